@@ -1,0 +1,24 @@
+using Gardalor;
+using Gardalor.Plugin;
+
+namespace ActiveDirectoryAuthentication
+{
+  public class ServiceModule : ModuleBase
+  {
+    /// <summary>
+    /// Left empty on purpose: this module has no sub-modules.
+    /// </summary>
+    public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ manager, hmxTE7Vzd6mMBPOFLPd context)
+    {
+    }
+
+    public override void RegisterServices(cOnbdTBlwhmpOD3QC0k builder, hmxTE7Vzd6mMBPOFLPd context)
+    {
+      // Registers three pairs of types with the container builder; the meaning of each pair is
+      // defined by x065Mp1dD55.
+      builder.x065Mp1dD55<iKdT03LlwlZupJWu9ow, S8xYCmSzaXxCRltP7Lb>();
+      builder.x065Mp1dD55<LQeKMdLdKqp4O6gBJtR, HjACeeSwyD7PUCiB61Z>();
+      builder.x065Mp1dD55<N0bXXHLOZcOpJiiYHtk, XrtfOU63pnFGBptEi3m>();
+    }
+  }
+}

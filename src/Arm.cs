@@ -1,0 +1,562 @@
+using Gardalor;
+using Gardalor.Archiving;
+using Gardalor.Archiving.InteractiveSearch;
+using Gardalor.Config;
+using Gardalor.RealTimeFrameProviding;
+
+using System;
+using System.Collections.Generic;
+using System.Net;
+
+/// <summary>
+/// This is a value type, so a copy read from a list or dictionary is independent. Changing its
+/// fields does not update the stored entry unless the copy is written back.
+/// </summary>
+public struct ObjectDescriptor
+{
+    public Type ObjectType;
+    public string Name;
+    public bool IsEnabled;
+    public bool IsReadOnly;
+    
+}
+public interface IPeerToPeerConnector : Gardalor.IService
+{
+    /// <summary>
+    /// The callback is set-only, so other code cannot read back which handler is installed.
+    /// </summary>
+    CallbackHandler Callback { set; }
+    System.Threading.Tasks.Task<IPeerConnection>
+     ConnectToPeerAsync(System.Net.IPEndPoint p0, System.Net.IPEndPoint p1, Gardalor.CloudIntegration.DataTransferObjects.EncryptionInfo p2, Gardalor.CloudIntegration.DataTransferObjects.ServerConnectionDelayInfo p3);
+    void ClosePeerConnection(Gardalor.CloudIntegration.PeerToPeer.PeerCloseStatusCode p0);
+    
+}
+public interface IFrameTransformer
+{
+    IMutableVideoFrame TryTransformFrame(IPooledFrame sharedMemoryVideoFrame);
+    void ClearTransformers();
+    
+}
+public static class ProtocolConstants
+{
+    /// <summary>
+    /// Other assemblies copy a public const into themselves when they compile. Changing 12 only
+    /// reaches callers that are rebuilt.
+    /// </summary>
+    public const int DefaultLimit = 12;
+    
+}
+public interface IFragmentArchive
+{
+    System.Collections.Generic.List<Gardalor.Archiving.VideoFragment> GetOriginalFragments
+     (System.Guid srcId, System.DateTime fromTime, System.DateTime toTime, int maxObjectsNum, Gardalor.AuthInfo authInfo);
+    
+}
+internal interface IStatusInfo
+{
+    string Description { get; }
+    bool IsActive { get; set; }
+    bool IsPending { get; }
+    bool IsReady { get; }
+    bool IsBusy { get; }
+    bool IsFaulted { get; }
+    bool IsDisabled { get; }
+}
+public interface IAccessController
+{
+    void ApplyPolicy(FrameMessage p0);
+    bool CheckAccess(System.Guid p0, int p1);
+    
+}
+public interface IAsyncRequestClient
+{
+    System.Threading.Tasks.Task<AccessToken>
+     SendRequestAsync(AsyncRequest p0, System.Threading.CancellationToken p1);
+    
+}
+public delegate void IssueReportedHandler(DiagnosticsIssue issue);
+/// <summary>
+/// Start is the only lifecycle call declared. Stopping and releasing resources go through Dispose,
+/// which comes from IDisposable.
+/// </summary>
+public interface IServiceRunner : Gardalor.IService, System.IDisposable
+{
+    void Start();
+    
+}
+public interface IBotLicenseService : Gardalor.IService
+{
+    System.Threading.Tasks.Task<BotResult>
+     RegisterBotServiceLicenseAsync(Gardalor.MessengerBotIntegrationDTO.AccountCredential p0, string p1, Gardalor.MessengerBotIntegration.DataTransferObject.BotServiceLicenceParameters p2);
+    
+}
+public interface ISsdpDeviceFetcher
+{
+    System.Threading.Tasks.Task<Rssdp.SsdpDevice>
+     GetAsync(Rssdp.DiscoveredSsdpDevice discoveredSsdpDevice, System.TimeSpan timeout);
+    
+}
+public interface ITimestampedSetter
+{
+    void SetTimestamp(System.DateTime p0);
+    void SetLabel(string p0);
+    
+}
+public interface ISystemEventSubscriber
+{
+    void SubscribeSystemEvent(System.Guid subscriberId, System.Type systemEventType, Gardalor.RealTimeFrameProviding.NewChannelEventEventHandler handler);
+    void SubscribeSystemEvent(System.Guid subscriberId, Gardalor.RealTimeFrameProviding.NewChannelEventEventHandler handler);
+    void UnsubscribeSystemEvent(System.Guid subscriberId);
+    void GenerateCoreEventOnServer(Gardalor.RealTimeFrameProviding.CoreEvent coreEvent);
+    
+}
+public interface IRequestFactory : Gardalor.IService
+{
+    WarningState
+     CreateRequest(ArchiveRequestSource p0, string p1, string p2, string p3, string p4);
+    
+}
+public interface ISignatureProvider : Gardalor.IService
+{
+    string ComputeSignature(string p0, string p1, System.DateTime p2, string p3);
+    
+}
+public interface IFrameStreamFactory
+{
+    /// <summary>
+    /// Callers bake the optional values 5 and 0 into their own code when they compile. Changing
+    /// these defaults does not affect callers that are not rebuilt.
+    /// </summary>
+    IPayloadWriter
+     CreateFrameWriter(System.IO.Stream p0, int p1 = 5, int p2 = 0);
+    bool IsReady();
+    
+}
+public interface IReplicationSynchronizerFactory
+{
+    IArchiveChannelSession
+     CreateReplicationArchiveSynchronizer(System.Guid p0, IRawFrameWriter p1);
+    IArchiveChannelSession
+     CreateExternalReplicationArchiveSynchronizer(System.Guid chanelId, IRawFrameWriter archiveFramesWriterStream, Gardalor.NewArchive.ArchiveTypes archiveType, Gardalor.Config.ReplicationSheduler replicationSheduler);
+    
+}
+public interface IMotionIndexBuilder
+{
+    /// <summary>
+    /// p1 is passed by ref, so an implementation may replace the list instance. Callers must use
+    /// the variable after the call rather than a reference they held earlier.
+    /// </summary>
+    void BuildMotionIndex(System.Collections.Generic.List<Gardalor.Archiving.InteractiveSearch.IndexatorPattern> p0, ref System.Collections.Generic.List<Gardalor.Analysis.MotionObjectIndex> p1);
+    
+}
+public interface IPluginLicenseRegistry : Gardalor.IService
+{
+    void RegisterController(System.Guid p0, Gardalor.PluginsLicensing.IPluginLicenseController p1);
+    /// <summary>
+    /// A concrete Dictionary is returned, so callers hold a type that can be modified. Nothing in
+    /// this signature says whether it is a copy.
+    /// </summary>
+    System.Collections.Generic.Dictionary<System.Guid, Gardalor.PluginsLicensing.IPluginLicenseController> GetControllers();
+    /// <summary>
+    /// This is the Try pattern: the result reports success, and p1 must be assigned on every path.
+    /// Callers should read p1 only when the call returns true.
+    /// </summary>
+    bool TryGetController(System.Guid p0, out Gardalor.PluginsLicensing.IPluginLicenseController p1);
+    
+}
+public interface IRequestProcessorFactory : Gardalor.IService
+{
+    CloudConfigReceiveResult
+     GetProcessor(ServerConnection p0);
+    
+}
+public interface IPeerConnectionInfoService : Gardalor.IService
+{
+    System.Threading.Tasks.Task<Gardalor.CloudIntegration.DataTransferObjects.PeerServerConnectionInfoForClient>
+     GetPeerServerConnectionInfoAsync(Gardalor.CloudIntegration.CloudAccountCredentials p0, System.Guid p1, Gardalor.CloudIntegration.DataTransferObjects.PeerClientConnectionInfo p2);
+    
+}
+public interface IRequestHandler : System.IDisposable
+{
+    string HandlerName { get; }
+    Gardalor.IMcLogger Logger { get; set; }
+    void ProcessRequest(IRequest request);
+    /// <summary>
+    /// The exception is returned rather than thrown, which lets the caller decide whether to throw
+    /// it, log it or drop it.
+    /// </summary>
+    System.Exception ValidateRequest(IRequest request);
+    void SetParameters(IUserHolder parameters);
+    void SetAntiFlooder(IStringSettingsStore antiFlooder);
+    
+}
+public interface IInitializable
+{
+    void Initialize();
+    void Shutdown();
+    
+}
+public interface IHandlerRegistrar
+{
+    void RegisterHandler(HandlerDescriptor p0);
+    
+}
+public interface ICertificateProvider : Gardalor.IService
+{
+    System.Security.Cryptography.X509Certificates.X509Certificate2 GetCertificate();
+    
+}
+public interface IIdentifiable
+{
+    void SetIdentifier(string p0);
+    
+}
+/// <summary>
+/// The language requires a handler to assign both out values before it returns. If several handlers
+/// are combined, only the last one's values reach the caller.
+/// </summary>
+public delegate void FramePartResultHandler(System.Guid reqId, out Gardalor.Archiving.FramePartLink link, out Gardalor.Archiving.ArchiveFramePartResultStatus operationStatus);
+/// <summary>
+/// This is a value type, so each assignment copies both flags. Setting a flag on a copy leaves the
+/// original unchanged.
+/// </summary>
+internal struct ToggleState
+{
+    public bool IsChanged;
+    public bool IsLocked;
+    
+}
+public interface INetworkAdapterMonitor : System.IDisposable
+{
+    ServiceSettings Settings { get; }
+    ServiceStatus Status { get; }
+    System.Collections.Generic.Dictionary<System.Net.NetworkInformation.NetworkInterface,
+     AdapterState> Adapters { get; }
+    
+}
+public interface IArchiveMediaProvider
+{
+    Gardalor.NewArchive.IMediaReader<ArchiveMediaKey> OpenMediaReader(ArchiveMediaKey p0, bool p1);
+    ArchiveCatalog GetArchiveInfo();
+    
+}
+public interface IFrameImage : System.IDisposable, Gardalor.IReferencedData, IVideoFrame, IFrameMetadata
+{
+    System.Drawing.Bitmap ToBitmap();
+    Gardalor.ImageData ToImageData();
+    IFrameImage Clone3();
+    byte[] RawBytes { get; }
+    
+}
+public interface IPausableService : Gardalor.IService
+{
+    void Pause();
+    void Resume();
+    
+}
+public interface IRecordingScheduler
+{
+    bool IsRecordingScheduled(System.DateTime utcTime, Gardalor.Config.SelectedStatus status);
+    object ResolveEntry(int p0, System.Guid p1, object p2);
+    
+}
+public interface IRealTimeChannelService2 : Gardalor.IService, ILoggerService
+{
+    void ExecuteChannelCommand(Gardalor.RealTimeFrameProviding.ChannelCommand channelCommand);
+    Gardalor.RealTimeFrameProviding.RealTimeCameraChannel GetRealTimeCameraChannel(System.Guid channelId);
+    
+}
+public interface IArchiveFrameWriter
+{
+    bool HasPendingWrites();
+    bool WriteFramesToArchive(Gardalor.RealTimeFrameProviding.RawFrameWrapper[] frames);
+    
+}
+public interface ICommandChannel : Gardalor.IService, System.IDisposable
+{
+    ICommandChannel Clone();
+    /// <summary>
+    /// The constraint restricts T0 to IRequest types, so a value type argument would be boxed when
+    /// used through the interface.
+    /// </summary>
+    IRequestHandler CreateRequestHandler<T0>(T0 p0) where T0 : IRequest;
+    IActionCommand OpenChannel(string p0);
+    ICommandProcessor
+     SendCommand(Gardalor.ClientServer.WebSockets.CommandType p0, IAuthenticatedSession p1);
+    
+}
+public interface IConnectionEndpoint : Gardalor.IService
+{
+    string Address { get; set; }
+    string Label { get; }
+    void Reconnect();
+    
+}
+public interface IRefreshable : Gardalor.IService
+{
+    void Refresh();
+    
+}
+public interface IArchiveReader2 : IStatusTimestamp
+{
+    IArchiveFrameReader ReaderState { get; }
+    ArchiveCatalog GetArchiveInfo();
+    bool HasArchiveAt(System.Guid p0, System.DateTime p1);
+    Gardalor.NewArchive.IMediaReader<ArchiveMediaKey> GetMediaReader(ArchiveMediaKey p0);
+    FrameData
+     ReadFrame(FrameQuery p0, ArchiveMediaKey p1);
+    /// <summary>
+    /// The int result and the out list are separate channels. An implementation must assign p3 on
+    /// every path, including when nothing is found.
+    /// </summary>
+    int SearchFrameParts(System.Collections.Generic.List<System.Guid> p0, Gardalor.Archiving.InteractiveSearch.InteractiveSearchParams p1, Gardalor.NewArchive.ArchiveTypes p2, out System.Collections.Generic.List<Gardalor.Archiving.FramePartLink> p3);
+    int SearchFrameLinks(System.Collections.Generic.List<System.Guid> p0, Gardalor.Archiving.InteractiveSearch.InteractiveSearchParams p1, Gardalor.NewArchive.ArchiveTypes p2, out System.Collections.Generic.List<Gardalor.Archiving.FramePartLink> p3);
+    /// <summary>
+    /// The link comes back only through p6, which must be assigned even when no part matches.
+    /// </summary>
+    int FindFramePart(System.Guid p0, System.Guid p1, System.DateTime p2, bool p3, bool p4, Gardalor.NewArchive.ArchiveTypes p5, out Gardalor.Archiving.FramePartLink p6);
+    /// <summary>
+    /// Null stands apart from any real time, so callers must not treat it as DateTime.MinValue.
+    /// </summary>
+    System.Nullable<System.DateTime> GetOldestFrameTime();
+    long GetTotalSize();
+    bool TryGetServerInfo(bool p0, Gardalor.Archiving.ArchiveChannelType p1, out Gardalor.Archiving.ArchiveServerInfo p2);
+    long GetUsedSpace();
+    long GetFreeSpace();
+    long GetFrameCount();
+    /// <summary>
+    /// Events come back through an out list, which must be assigned even when the count is zero.
+    /// </summary>
+    int FindUnifiedLogEvents(Gardalor.Archiving.FindUnifiedLogEventsOptions options, out System.Collections.Generic.List<Gardalor.RealTimeFrameProviding.IArchiveEventWithInitiator> events);
+    int FindSpecialEvents(Gardalor.Archiving.FindSpecialEventsOptions options, out System.Collections.Generic.List<Gardalor.RealTimeFrameProviding.IArchiveEvent> events);
+    /// <summary>
+    /// IsRecording, IsAvailable and IsSynced are three-state values. Null is neither true nor
+    /// false, so code reading them as plain bools has to choose how to handle null.
+    /// </summary>
+    System.Nullable<bool> IsRecording { get; }
+    System.Nullable<bool> IsAvailable { get; }
+    System.Nullable<bool> IsSynced { get; }
+    Gardalor.NewArchive.ArchiveTypes GetArchiveType();
+    ChannelInfoData ChannelInfo { get; }
+    
+}
+public interface IFilePathProvider : Gardalor.IService
+{
+    /// <summary>
+    /// When this returns false, p0 must still be assigned, as out parameters require. Its value
+    /// then carries no meaning.
+    /// </summary>
+    bool TryGetPath(out string p0);
+    
+}
+public interface IApplicationContext
+{
+    string GetInstallPath();
+    string DataFolder { get; }
+    string LogFolder { get; }
+    string TempFolder { get; }
+    string ConfigFolder { get; }
+    string ProductName { get; }
+    string InstanceName { get; }
+    bool IsFeatureEnabled(int p0);
+    string GetMachineId();
+    /// <summary>
+    /// The out bool reports separately whether the named mutex was created by this call or already
+    /// existed. The returned Mutex is IDisposable either way.
+    /// </summary>
+    System.Threading.Mutex CreateNamedMutex(string p0, out bool p1);
+    System.Threading.Mutex OpenNamedMutex(string p0);
+    System.Threading.EventWaitHandle CreateEventWaitHandle(string p0, bool p1);
+    System.IO.MemoryMappedFiles.MemoryMappedFile CreateSharedMemory(string p0, int p1);
+    System.Diagnostics.ProcessStartInfo CreateProcessStartInfo(string p0, string p1);
+    void RestartApplication();
+    System.Collections.Generic.IEnumerable<double[]> GetFeatureVectors();
+    
+}
+public interface IResettable : Gardalor.IService
+{
+    void ResetState();
+    
+}
+public interface IMessageReceiver
+{
+    void ReceiveMessage(IRecordingEventSink p0);
+    
+}
+public interface IIssueReporter : Gardalor.IService, System.IDisposable, IDiagnosticsHub
+{
+    void ReportIssue(Gardalor.SelfDiagnostics.Issues.IssueCode p0);
+    
+}
+public interface IRequest
+{
+    System.Guid Id { get; }
+    string ServerUrl { get; }
+    System.Guid ChannelId { get; }
+    bool IsSecure { get; }
+    System.Guid ClientId { get; }
+    System.Guid OwnerId { get; }
+    Gardalor.AuthInfo Authorization { get; }
+    
+}
+public interface IPayloadWriter : System.IDisposable
+{
+    double GetLatency();
+    /// <summary>
+    /// The default of false is compiled into each call site that leaves the argument out. Changing
+    /// it here does not change the behaviour of callers that are not rebuilt.
+    /// </summary>
+    bool Write(byte[] payload, int offset, int count, bool copyBytesBeforeSend = false);
+    /// <summary>
+    /// This overload takes no offset or count, so the whole ReusableArray is the payload.
+    /// </summary>
+    bool Write(Gardalor.ReusableArray<byte> payload);
+    
+}
+public interface ISharedBufferProvider
+{
+    IUiSynchronizer GetSharedBuffer();
+    
+}
+public interface ICounter
+{
+    int GetCount();
+    void SetCount(int p0);
+    
+}
+public interface IChannelInfoProvider : Gardalor.IService
+{
+    IPlanScheduler GetChannelSettings();
+    IMotionObjectAnalyzer GetChannelStatus();
+    IMotionIndexBuilder GetFrameSource();
+    
+}
+public interface IPeerToPeerService : Gardalor.IService
+{
+    System.Threading.Tasks.Task UpdatePeerToPeerSettingsAsync(Gardalor.Config.CommonConfig config);
+    System.Threading.Tasks.Task RestartPeerToPeerAsync();
+    
+}
+public interface IByteCounters
+{
+    long BytesSent { get; }
+    long BytesReceived { get; }
+    
+}
+public interface IServiceRegistry
+{
+    /// <summary>
+    /// T1 : T0 makes the compiler reject an implementation type that cannot be assigned to the
+    /// service type it is registered under.
+    /// </summary>
+    void RegisterService<T0, T1>() where T0 : Gardalor.IService where T1 : T0;
+    void RegisterInstance<T0>(T0 p0) where T0 : Gardalor.IService;
+    /// <summary>
+    /// This registration has the same constraints as RegisterService, and adds the plugin assembly
+    /// as a parameter.
+    /// </summary>
+    void RegisterWithConfig<T0, T1>(PluginAssembly p0) where T0 : Gardalor.IService where T1 : T0;
+    
+}
+public delegate void IssuesReportedHandler(System.Collections.Generic.List<Gardalor.SelfDiagnostics.SelfDiagnosticsIssue> issues);
+public interface IRawFrameWriter
+{
+    bool TryWriteAsync(Gardalor.RealTimeFrameProviding.RawFrameWrapper frame);
+    bool TryWriteAsync(Gardalor.RealTimeFrameProviding.RawFrameWrapper frame, out int bytesForWriting);
+    
+}
+public interface IDriveManager
+{
+    System.IO.DriveInfo GetDriveInfo(string p0);
+    System.IO.DriveInfo GetSystemDrive();
+    System.Collections.Generic.IEnumerable<System.IO.DriveInfo> GetDrives();
+    void RefreshDrives();
+    string GetNetworkPath(string p0);
+    bool ShareOneNetworkFolder(Gardalor.Config.NetworkDriveSettings ds, bool isServerRunNotAsSystem);
+    bool DetachNetworkDrive(Gardalor.Config.NetworkDriveSettings networkDriveSettings);
+    void RemoveDriveMapping(string p0);
+    
+}
+public interface IFeatureStatusProvider : Gardalor.IService
+{
+    DisabledFeaturesInfo GetDisabledFeaturesInfo();
+    
+}
+public interface IArchiveLoader
+{
+    void LoadArchive();
+    void UnloadAchive();
+    
+}
+public interface IPluginController : Gardalor.IService
+{
+    /// <summary>
+    /// As above, the callback can be set but not read. IsPaused is also write-only through this
+    /// interface.
+    /// </summary>
+    CallbackHandler Callback { set; }
+    bool IsPaused { set; }
+    void Activate(ActivationContext p0);
+    void Deactivate();
+    
+}
+public interface IMatchable
+{
+    bool Matches(IMatchable p0);
+    
+}
+public interface IVersionInfo2
+{
+    int GetMajorVersion();
+    int GetMinorVersion();
+    string GetVersionName();
+    
+}
+public interface IBotUserService : Gardalor.IService
+{
+    System.Threading.Tasks.Task<Gardalor.MessengerBotIntegration.Responses.BotServiceResponse<System.Collections.Generic.ICollection<Gardalor.Config.BotUser>>>
+     GetBotUsersAsync();
+    /// <summary>
+    /// This returns synchronously, unlike GetBotUsersAsync, and reflects whatever ClearCache and
+    /// the sync calls have left in place.
+    /// </summary>
+    System.Collections.Generic.ICollection<Gardalor.Config.BotUser> GetCachedBotUsers();
+    System.Threading.Tasks.Task<BotResult>
+     SyncBotUsersAsync();
+    System.Threading.Tasks.Task<Gardalor.MessengerBotIntegration.Responses.BotServiceResponse<Gardalor.Config.BotUser>>
+     GetBotUserAsync(string email);
+    System.Threading.Tasks.Task<BotResult> RegisterUserAsync(Gardalor.Config.BotUser botUser);
+    System.Threading.Tasks.Task<BotResult> UpdateUserAsync(Gardalor.Config.BotUser botUser);
+    System.Threading.Tasks.Task<BotResult> DeleteUserAsync(Gardalor.Config.BotUser botUser);
+    void ClearCache();
+}
+public interface IPluginFactory : Gardalor.IService
+{
+    ICrossCameraTrackingService
+     CreatePluginClient(Gardalor.AuthInfo p0, Gardalor.IPluginClientToolSet p1);
+    ISnapshotManager GetPluginSettings();
+    IGroupMembership GetPluginInfo();
+    
+}
+public interface IArchiveEventsProvider : Gardalor.IService
+{
+    Gardalor.Archiving.IArchiveEventsReader GetEventsReader();
+    
+}
+public interface IServiceLocator
+{
+    /// <summary>
+    /// The constraint limits both lookups to IService types, so other types cannot be resolved
+    /// through this locator.
+    /// </summary>
+    System.Collections.Generic.IEnumerable<T0> GetAllServices<T0>() where T0 : Gardalor.IService;
+    T0 GetService<T0>() where T0 : Gardalor.IService;
+    
+}
+public interface ISnapshotManager
+{
+    void ApplySnapshots(System.Collections.Generic.List<IArchiveFrameInfo> p0);
+    Snapshot GetSnapshotAt(System.DateTime p0);
+    SnapshotSet CreateSnapshot();
+    
+}

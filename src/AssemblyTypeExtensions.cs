@@ -1,0 +1,38 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Gardalor.Core;
+
+internal static class AssemblyTypeExtensions
+{
+	/// <summary>
+	/// Получает типы, реализующие интерфейс T0 из сборки
+	/// </summary>
+	internal static Type[] GetTypesMatching<T0>(this Assembly assembly)
+	{
+		if (assembly == null)
+		{
+			throw new ArgumentNullException("assembly");
+		}
+
+		try
+		{
+			// IsSubtypeOf decides the match; it may include T0 itself.
+			return (from type in assembly.GetTypes() where TypeExtensions2.IsSubtypeOf<T0>(type) select type).ToArray();
+		}
+		catch (Exception e)
+		{
+			var loaderExStr = "LoaderExceptions:";
+			// Only ReflectionTypeLoadException carries the per-type loader errors; other
+			// exceptions give an empty list in the message.
+			var ex = e as ReflectionTypeLoadException;
+			if (ex != null)
+			{
+				foreach (var l in ex.LoaderExceptions)
+					loaderExStr += l + "\n";
+			}
+			// The inner exception is not attached; the message text is the only diagnostic kept.
+			throw new ServicesRegistrationException("Error receiving types " + typeof(T0).FullName + " From the assembly " + assembly.FullName + ".Most likely the assembly is outdated.Details: " + loaderExStr + ".");
+		}
+	}
+}

@@ -1,0 +1,6 @@
+public struct ColorVector
+{
+    public double X;
+    public double Y;
+    public double Z;
+}

@@ -1,0 +1,38 @@
+/// <summary>
+/// A range given by a start and an end offset.
+/// </summary>
+public interface IOffsetRange
+{
+    long StartOffset { get; }
+    long EndOffset { get; }
+}
+
+public interface IEquivalentItem
+{
+    /// <summary>
+    /// Equivalence test that is separate from Equals.
+    /// </summary>
+    bool IsEquivalentTo(IEquivalentItem other);
+}
+
+public struct Point3D
+{
+    public double X;
+    public double Y;
+    public double Z;
+}
+
+internal struct ChannelFlags2
+{
+    public bool IsEnabled;
+    public bool IsAutoRestart;
+}
+
+public interface IRangeChecker
+{
+    /// <summary>
+    /// Checks a time span against the range, allowing the given tolerance.
+    /// </summary>
+    bool IsInRange(System.DateTime start, System.DateTime end, double tolerance);
+    bool IsInRange(int value, double tolerance);
+}

@@ -1,0 +1,24 @@
+using Gardalor.Config;
+
+public class CommonServicesModule : RegistrationModule
+{
+	public override void RegisterModules(IComponentRegistry moduleRegistrator,
+		IEnvironment environment)
+	{
+		// This order registers the common modules; core services come after the notification
+		// visitor.
+		moduleRegistrator.RegisterComponent<NotificationVisitor>();
+		moduleRegistrator.RegisterComponent<CoreServicesModule>();
+		moduleRegistrator.RegisterComponent<ExternalSystemModule>();
+	}
+
+	public override void RegisterServices(IServiceContainer serviceRegistrator,
+		IEnvironment environment)
+	{
+		serviceRegistrator.RegisterService<IKeyRegistry, ExpiringKeyService>();
+		serviceRegistrator.RegisterService<IRequestAuthenticator, DefaultServerConnectionFactory>();
+		// The time zone service gets its own new config holder rather than the one the container
+		// resolves.
+		serviceRegistrator.RegisterInstance<ITimeZoneService>(new TimeZoneService(new CommonConfigHolder()));
+	}
+}

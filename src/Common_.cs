@@ -1,0 +1,478 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Threading;
+using Gardalor;
+using Gardalor.ActiveDirectory;
+using Gardalor.Util;
+using Localization;
+using Task = System.Threading.Tasks.Task;
+
+public class CommandUtils
+{
+    public static CommandTypes ParseCommandType(string command)
+    {
+        // The match is case-insensitive, so "GET_SYSTEMS" also maps to GetSystems. Anything
+        // unmatched gives Unknown. Null throws.
+        command = command.ToLower();
+        if (command == "get_systems") return CommandTypes.GetSystems;
+        else if (command == "get_servers") return CommandTypes.GetServers;
+        else if (command == "get_channels") return CommandTypes.GetChannels;
+        else return CommandTypes.Unknown;
+    }
+
+    /// <summary>
+    /// Two objects count as equal when their BinarySerializer output matches byte for byte. Both
+    /// must be serializable. A serialization error is logged and rethrown rather than treated as
+    /// "not equal".
+    /// </summary>
+    public static bool AreObjectsEqual(object first, object second)
+    {
+        try
+        {
+            byte[] firstBytes, secondBytes;
+            using (MemoryStream firstStream = new MemoryStream())
+            {
+                BinarySerializer.Serialize(firstStream, first);
+                firstBytes = firstStream.ToArray();
+            }
+            using (MemoryStream secondStream = new MemoryStream())
+            {
+                BinarySerializer.Serialize(secondStream, second);
+                secondBytes = secondStream.ToArray();
+            }
+            if (firstBytes.Length != secondBytes.Length)
+                return false;
+            for (int i = 0; i < firstBytes.Length; i++)
+            {
+                if (firstBytes[i] != secondBytes[i])
+                    return false;
+            }
+            return true;
+        }
+        catch (Exception ex)
+        {
+            Logger2.LogException(ex, "Ошибка при сравнении объектов. sdh42543lj");
+            throw;
+        }
+    }
+
+    /// <summary>
+    /// Keeps at most the first four space-separated words, each followed by a space. "a b c d e"
+    /// gives "a b c d ". Consecutive spaces produce empty words that still count toward the four.
+    /// Null text throws.
+    /// </summary>
+    public static string TakeFirstWords(string text)
+    {
+        string result = string.Empty;
+        string[] words = text.Split(new char[]{' '});
+        int count = 0;
+        foreach (var word in words)
+        {
+            if (count < 4)
+            {
+                result += word;
+                result += " ";
+                count += 1;
+            }
+        }
+        return result;
+    }
+
+    public enum CommandTypes
+    {
+        Unknown = 0,
+        GetSystems = 1,
+        GetServers = 2,
+        GetChannels = 3,
+    }
+}
+
+public class NetworkHardwareClient : INetworkAdapterProvider
+{
+    public readonly string Host;
+    public readonly AuthInfo Credentials;
+
+    public NetworkHardwareClient(string host, AuthInfo credentials)
+    {
+        Host = host;
+        Credentials = credentials;
+    }
+
+    public List<DriveHardware> GetDriveHardwares(Gardalor.ClientServer.DriveHardwareRequest.SetDriveHardwaresAction action, string data)
+    {
+        try
+        {
+            using (var connection = new ServerConnection2(new Gardalor.ClientServer.DriveHardwareRequest(Host, Credentials, action, data)))
+            {
+                object result, received;
+                // KeepAliveEvent messages can arrive before the real reply, so they are skipped.
+                // The first other object is cast to the list. A reply of another type makes the
+                // cast throw, which is logged and rethrown.
+                do
+                {
+                    received = connection.Receive();
+                    result = received;
+                } while (received is Gardalor.ClientServer.KeepAliveEvent);
+
+                return (List<DriveHardware>)result;
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger2.LogException(ex, "error get info about DriveHardware list");
+            throw;
+        }
+    }
+
+    public List<NetworkAdapterInfo> GetNetworkAdapters()
+    {
+        try
+        {
+            return (List<NetworkAdapterInfo>)ServerConnection2.Execute
+                (
+                    new Gardalor.ClientServer.GetNetworkAdaptersRequest(Host, Credentials)
+                );
+        }
+        catch (Exception ex) 
+        {
+            Logger2.LogException(ex, Localization.Strings.ConfigStorage.Errors.ErrorWhileReceivingNetoworkAdapters);
+            throw;
+        }
+    }
+
+    /// <summary>
+    /// Returns the error TryExecute gives back for the set-adapter request instead of throwing it.
+    /// </summary>
+    public Exception GetAdapterError(NetworkAdapterInfo adapter)
+    {
+        return ServerConnection2.TryExecute(new Gardalor.ClientServer.SetNetworkAdapterRequest(Host, Credentials, adapter));
+    }
+}
+
+public static class ProcessExitHelper
+{
+    /// <summary>
+    /// Forces a full collection and waits for finalizers before ending the process, so finalizer
+    /// work gets a chance to run first. Any failure while waiting is logged and the process still
+    /// exits from the finally block.
+    /// </summary>
+    public static void ForceGarbageCollectAndExit(int exitCode)
+    {
+        try
+        {
+            System.GC.Collect(System.GC.MaxGeneration, GCCollectionMode.Forced);
+            if (Dispatcher.CurrentDispatcher == null)
+                GC.WaitForPendingFinalizers();
+            else if (Dispatcher.CurrentDispatcher.Thread == Thread.CurrentThread)
+            {
+                var finalizerThread = new Thread(GC.WaitForPendingFinalizers);
+                finalizerThread.IsBackground = true;
+                finalizerThread.Start();
+                int attempts = 0;
+
+                while (finalizerThread.IsAlive)
+                {
+                    if (attempts == 500)
+                        throw new Exception("Не удалось дождаться окончания сборки мусора");
+                    DispatcherHelper.DoEvents();
+                    Thread.Sleep(20);
+                    attempts++;
+                }
+            }
+            else
+                GC.WaitForPendingFinalizers();
+        }
+        catch (Exception ex)
+        {
+            Logger2.LogException(ex, "duyhrt75y5");
+        }
+        finally
+        {
+            try
+            {
+                // Interactive runs that are not in debug mode kill the process outright. Other
+                // runs go through Environment.Exit with the given code. Exceptions from either
+                // path are swallowed so this method never throws.
+                if (Environment.UserInteractive && !RuntimeFlags.IsDebugMode)
+                    Process.GetCurrentProcess().Kill();
+                else
+                    Environment.Exit(exitCode);
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}
+
+public static class AuthorizationHeaderBuilder
+{
+    /// <summary>
+    /// Builds "user:password", UTF-8 encodes it and Base64 encodes the result. "a" and "b" become
+    /// "Basic YTpi". A colon inside the user name makes the split ambiguous for the receiver.
+    /// </summary>
+    public static string BuildBasicAuthHeader(string userName, string password)
+    {
+        string credentials = string.Format("{0}:{1}", userName, password);
+        string encodedCredentials = Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials));
+        return string.Format("Basic {0}", encodedCredentials); 
+    }
+}
+
+internal static class EnumLocalizationExtensions
+{
+    public static String GetLocalizedName(this Enum value)
+    {
+        String key = EnumHelper.GetLocalizationKey(value);
+        return LocalizationManager.Instance.Translate(key);
+    }
+}
+
+public class ZipArchiveHelper
+{
+    public static void CreateZip(IEnumerable<String> files, String outputFileFullPath)
+    {
+        if (String.IsNullOrWhiteSpace(outputFileFullPath))
+        {
+            throw new ArgumentException("outputFileFullPath");
+        }
+        SaveZip(files, outputFileFullPath);
+    }
+
+    /// <summary>
+    /// The output path is not checked here, unlike CreateZip. LongRunning runs the blocking save on
+    /// a dedicated thread instead of the pool.
+    /// </summary>
+    public static async Task CreateZipAsync(IEnumerable<String> files, String outputFileFullPath)
+    {
+        await Task.Factory.StartNew(() => SaveZip(files, outputFileFullPath), TaskCreationOptions.LongRunning);
+    }
+
+    public static void ExtractZip(String zipFilePath, String outputDirectory)
+    {
+        using (var zip = new Ionic.Zip.ZipFile(zipFilePath))
+        {
+            // Existing files in the output directory are overwritten without prompting.
+            zip.ExtractAll(outputDirectory, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
+        }
+    }
+
+    private static void SaveZip(IEnumerable<String> files, String outputFileFullPath)
+    {
+        using (var zip = new Ionic.Zip.ZipFile())
+        {
+            // The second argument is false, so directory paths are not kept. Every file lands at
+            // the archive root, and two files with the same name collide.
+            zip.AddFiles(files, false, string.Empty);
+            zip.Save(outputFileFullPath);
+        }
+    }
+}
+
+public class ActionDispatchHandler : IModule
+{
+    public override void HandleAction(ILocalServiceRegistry registry, EnvironmentContext context)
+    {
+        registry.AddService<IModule>(ModuleRegistry.Default);
+    }
+
+    public override void HandleEvent(ServiceRegistrar registrar, EnvironmentContext context)
+    {
+        registrar.RegisterService<IProxyProvider, ProxyProvider>();
+    }
+}
+
+public static class ModelDataAccessor
+{
+    internal static IChannelFilter Current { get; set; }
+
+    /// <summary>
+    /// Both values are null when no filter has been set.
+    /// </summary>
+    public static int[] PrimaryIndices => Current?.AllowedChannels;
+
+    public static int[] SecondaryIndices => Current?.BlockedChannels;
+}
+
+public class PluginAnalystToolSet : Gardalor.Analysis.IPluginAnalystToolSet
+{
+    private readonly Gardalor.IPluginsConfigReader pluginsConfigReader;
+    private readonly Gardalor.Archiving.IArchiveEventsReader archiveEventsReader;
+    private readonly Gardalor.Services.IImageResizer imageResizer;
+    private readonly Gardalor.Services.IImageCreator imageCreator;
+
+    public Gardalor.IPluginsConfigReader PluginsConfigReader
+    {
+        get
+        {
+            return pluginsConfigReader;
+        }
+    }
+
+    public Gardalor.Archiving.IArchiveEventsReader ArchiveEventsReader
+    {
+        get
+        {
+            return archiveEventsReader;
+        }
+    }
+
+    public Gardalor.Services.IImageResizer ImageResizer
+    {
+        get
+        {
+            return imageResizer;
+        }
+    }
+
+    public Gardalor.Services.IImageCreator ImageCreator
+    {
+        get
+        {
+            return imageCreator;
+        }
+    }
+
+    public PluginAnalystToolSet
+        (
+                Gardalor.Config.ICommonConfigReader commonConfigReader, 
+                Gardalor.Archiving.IArchiveEventsReader archiveEventsReader,
+                Gardalor.Services.IImageResizer imageResizer,
+                Gardalor.Services.IImageCreator imageCreator)
+    {
+        // The plugins reader is built here from the common reader. The other services are stored
+        // as given.
+        pluginsConfigReader = new Gardalor.Config.PluginsConfigReader(commonConfigReader);
+        this.archiveEventsReader = archiveEventsReader;
+        this.imageResizer = imageResizer;
+        this.imageCreator = imageCreator; 
+    }
+}
+
+public static class ServerProblemsStorage
+{
+    public static void SaveServerProblems(ServerProblems problems)
+    {
+        // Without a server core nothing is written. LoadServerProblems makes the same check and
+        // returns NoProblem.
+        if (!ServerGateway.IsServerCoreSet) return;
+        string filePath = AppFileNames.ServerProblemFilePath;
+        try
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                BinarySerializer.Serialize(stream, problems);
+                FileStorage.WriteAllBytes(filePath, stream.ToArray());
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger2.LogException(ex, "");
+        }
+    }
+
+    /// <summary>
+    /// The stored problems are read only once. The finally block deletes the file whether the read
+    /// succeeded, failed or found no file, so a second call returns NoProblem. Any read or
+    /// deserialize error is logged and also gives NoProblem.
+    /// </summary>
+    public static ServerProblems LoadServerProblems()
+    {
+        if (!ServerGateway.IsServerCoreSet) return ServerProblems.NoProblem;
+        string filePath = AppFileNames.ServerProblemFilePath;
+        try
+        {
+            if (FileStorage.Exists(filePath) == true)
+            {
+                using (MemoryStream stream = new MemoryStream(FileStorage.ReadAllBytes(filePath)))
+                {
+                    return BinarySerializer.Deserialize<ServerProblems>(stream);
+                }
+            }
+            else
+            {
+                return ServerProblems.NoProblem;
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger2.LogException(ex, "");
+            return ServerProblems.NoProblem;
+        }
+        finally
+        {
+            try
+            {
+                FileStorage.Delete(filePath);
+            }
+            catch (Exception ex)
+            {
+                Logger2.LogException(ex, "");
+            }
+        }
+    }
+}
+
+public static class DependencyInjector
+{
+    public static IMobilePushService MobilePush { private get; set; }
+    public static IFrameFactoryService FrameSaver { private get; set; }
+    public static Gardalor.Archiving.IArchiveEventsReader ArchiveEventsReader { private get; set; }
+    public static IMessengerBotService BotService { private get; set; }
+    public static IBotUserService BotUsersStorage { private get; set; }
+    public static IArchiveFrameLookup DecodingFrameProvider { private get; set; }
+    public static Gardalor.Config.ICommonConfigReader CommonConfigReader { private get; set; }
+    public static Gardalor.RealTimeFrameProviding.IRtChannelsProvider RtChannelsProvider { private get; set; }
+    
+    /// <summary>
+    /// Only the services each action type uses are filled in. The values are whatever the static
+    /// setters last received, possibly null. A null action is ignored.
+    /// </summary>
+    public static void InjectDependencies(Gardalor.Action_.InternalAction action)
+    {
+        if (action == null) return;
+        
+        if (action is Gardalor.Action_.MobilePushServiceAction mobilePush)
+        {
+            mobilePush.MobilePush = MobilePush;
+            mobilePush.CommonConfigReader = CommonConfigReader;
+        }
+        if (action is Gardalor.Action_.SaveFrameAction saveFrame)
+        {
+            saveFrame.DecodingFrameProvider = DecodingFrameProvider;
+        }
+        if (action is Gardalor.Action_.SendEmailAction sendEmail)
+        {
+            sendEmail.DecodingFrameProvider = DecodingFrameProvider;
+        }
+        if (action is Gardalor.Action_.SendToMessengerAction sendToMessenger)
+        {
+            sendToMessenger.BotService = BotService;
+            sendToMessenger.BotUsersStorage = BotUsersStorage;
+            sendToMessenger.DecodingFrameProvider = DecodingFrameProvider;
+            sendToMessenger.CommonConfigReader = CommonConfigReader;
+        }
+    }
+}
+
+public static class AuthInfoExtensions
+{
+    /// <summary>
+    /// The stored password is decoded or decrypted only for the two Active Directory user types.
+    /// Every other type returns it unchanged.
+    /// </summary>
+    public static string GetPlainPassword(this AuthInfo authInfo)
+    {
+        var password = authInfo.Password;
+        if (authInfo.UserType == UserType.ActiveDirectoryWithEncodedPassword)
+            password = Base64Helper.DecodeText(password);
+        else if (authInfo.UserType == UserType.ActiveDirectoryWithEncryptedPassword)
+            password = ActiveDirectoryUser.GetDecryptedPassword(password);
+        return password;
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Condition callback returning true when met.
+/// </summary>
+public delegate bool ConditionCheck();

@@ -1,0 +1,4 @@
+/// <summary>
+/// A condition with no parameters, checked when invoked.
+/// </summary>
+public delegate bool ConditionChecker();

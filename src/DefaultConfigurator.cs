@@ -1,0 +1,6 @@
+/// <summary>
+/// Реестр самодиагностических проблем по умолчанию
+/// </summary>
+public sealed class DefaultConfigurator : IssueRegistryBase
+{
+}

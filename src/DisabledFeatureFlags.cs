@@ -1,0 +1,81 @@
+/// <summary>
+/// Набор признаков, в котором все возможности отключены.
+/// </summary>
+internal class DisabledFeatureFlags : DisabledFeatures2
+{
+    /// <summary>
+    /// Each check always returns false, so every feature is reported as off no matter which of the
+    /// fourteen is asked.
+    /// </summary>
+    public bool IsFeatureEnabled01()
+    {
+        // A hard-coded constant, not read from any configuration, so callers get the same answer
+        // every time.
+        return false;
+    }
+
+    public bool IsFeatureEnabled02()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled03()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled04()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled05()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled06()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled07()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled08()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled09()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled10()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled11()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled12()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled13()
+    {
+        return false;
+    }
+
+    public bool IsFeatureEnabled14()
+    {
+        return false;
+    }
+}

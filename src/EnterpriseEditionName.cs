@@ -1,0 +1,14 @@
+/// <summary>
+/// Название редакции "Enterprise".
+/// </summary>
+public class EnterpriseEditionName : EndpointSettings
+{
+    /// <summary>
+    /// Редакция.
+    /// </summary>
+    public string EditionName()
+    {
+        // Always returns this same literal on every call.
+        return "Enterprise";
+    }
+}

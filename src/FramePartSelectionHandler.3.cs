@@ -1,0 +1,4 @@
+using System.Collections.Generic;
+using Gardalor.Archiving;
+
+public delegate void FramePartSelectionHandler(FramePartLink sample, List<FramePartLink> objects, List<FramePartLink> selected);

@@ -1,0 +1,14 @@
+namespace Gardalor
+{
+    [System.Serializable]
+    [System.AlarusSerializable]
+    public class Box<T> where T : struct
+    {
+        public readonly T Value;
+
+        public Box(T value)
+        {
+            Value = value;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Gardalor.Config.CameraStreams
+{
+	[Serializable]
+	[AlarusSerializable]
+	public class CameraNotFoundException : AlarusException
+	{
+		public CameraNotFoundException()
+		{ }
+		
+		public CameraNotFoundException(string message) : base(message)
+		{ }
+
+		public CameraNotFoundException(string message, Exception inner) : base(message, inner)
+		{ }
+
+		protected CameraNotFoundException(SerializationInfo info,
+			StreamingContext context) : base(info, context)
+		{ }
+	}
+}

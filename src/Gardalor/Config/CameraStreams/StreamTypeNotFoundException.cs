@@ -1,0 +1,18 @@
+using System;
+
+namespace Gardalor.Config.CameraStreams
+{
+	[Serializable]
+	[AlarusSerializable]
+	public class StreamTypeNotFoundException : AlarusException
+	{
+		public StreamTypeNotFoundException(Guid cameraId, CameraStreamRole cameraStreamRole) 
+			: base(
+				$"At the camera {cameraId} not found suitable stream for destination {cameraStreamRole}.")
+		{ }
+
+		public StreamTypeNotFoundException(Guid cameraId)
+			: base($"At the camera {cameraId} Not found available streams.")
+		{ }
+	}
+}

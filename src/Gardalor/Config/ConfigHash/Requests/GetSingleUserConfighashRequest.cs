@@ -1,0 +1,14 @@
+using System;
+using Gardalor.ClientServer;
+
+namespace Gardalor.Config.ConfigHash.Requests
+{
+	[Serializable]
+	[AlarusSerializable]
+	public class GetSingleUserConfigHashRequest : SingleObjectRequest
+	{
+		public GetSingleUserConfigHashRequest(ServerUrls serverUrls, AuthInfo authInfo)
+			: base(serverUrls, Guid.Empty, authInfo)
+		{ }
+	}
+}

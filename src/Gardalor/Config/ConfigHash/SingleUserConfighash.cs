@@ -1,0 +1,14 @@
+using System;
+namespace Gardalor.Config.ConfigHash
+{
+	[Serializable]
+	[AlarusSerializable]
+	public class SingleUserConfigHash
+	{
+		public string HashString { get; set; }
+
+		public Guid ConfigId { get; set; }
+
+		public Guid UserId { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace Gardalor.Config.ConfigProviding
+{
+    /// <summary>
+    /// Returns the cached server settings.
+    /// </summary>
+    public interface IServerSettingsCache : IService
+    {
+        ServerSettings GetCachedServerSettings();
+    }
+}

@@ -1,0 +1,13 @@
+using Gardalor.Log;
+
+namespace Gardalor.Config
+{
+    /// <summary>
+    /// Both checks take only the credentials in AuthInfo.
+    /// </summary>
+    public interface IAuthenticator : IService
+    {
+        bool AuthenticateSuperUser(AuthInfo authInfo);
+        bool IsUserBlocked(AuthInfo authInfo);
+    }
+}

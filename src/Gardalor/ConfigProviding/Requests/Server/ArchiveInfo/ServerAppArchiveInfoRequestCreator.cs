@@ -1,0 +1,31 @@
+using Gardalor.ClientServer;
+using Gardalor.Config;
+
+namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
+{
+    public class ServerAppArchiveInfoRequestCreator : IArchiveInfoRequestCreator
+    {
+        private readonly ISingleServerConfigReader _singleServerConfigReader;
+
+        public ServerAppArchiveInfoRequestCreator(ISingleServerConfigReader singleServerConfig)
+        {
+            _singleServerConfigReader = singleServerConfig;
+        }
+
+        /// <summary>
+        /// Builds a local HTTP request to this server's own port, authenticated as the configured
+        /// super user.
+        /// </summary>
+        public GetArchiveInfoRequest CreateRequest()
+        {
+            var serverUrls = new ServerUrls(HttpHelper.BuildHttpUrl(_singleServerConfigReader.GetPortSettings().ServerPort));
+            // Assumes TryGetSingleServerConfig returns a result with a non-null Config; otherwise
+            // this line throws NullReferenceException.
+            CommonConfig conf = _singleServerConfigReader.TryGetSingleServerConfig().Config;
+            var authInfo = AuthInfo.CreateFromStrings(conf.SuperUser, conf.SuperPass);
+
+            var request = new GetArchiveInfoRequest(serverUrls, authInfo);
+            return request;
+        }
+    }
+}

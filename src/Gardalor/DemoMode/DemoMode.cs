@@ -1,0 +1,11 @@
+namespace Gardalor.DemoMode
+{
+    /// <summary>
+    /// Тип демо-ключа.
+    /// </summary>
+    public enum DemoMode
+    {
+        Public = 1,
+        PrivateDeveloper,
+    }
+}

@@ -1,0 +1,9 @@
+using Gardalor.Config;
+
+namespace Gardalor
+{
+    public interface ICaptionService : Gardalor.IService
+    {
+        CaptionParameters CaptionParameters { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Gardalor
+{
+    using System;
+
+    public interface IConnectionHandle : IDisposable
+    {
+        void Close();
+    }
+}

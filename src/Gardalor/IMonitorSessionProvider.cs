@@ -1,0 +1,7 @@
+namespace Gardalor
+{
+    public interface IMonitorSessionProvider
+    {
+        IPerformanceMonitor GetSession();
+    }
+}

@@ -1,0 +1,180 @@
+using System;
+using System.IO;
+
+namespace Gardalor.Log.LogService
+{
+    // NOTE: Limitation: only structures are supported now
+    internal class BinaryLogWriter<T> : IComponentLogger
+        where T : struct
+    {
+        private readonly string _logFileName;
+        private readonly string _logFilePath;
+        private readonly string _fullPath;
+
+        private FileHeader _currentHeader;
+
+        private readonly byte[] _recordControlBytes = new[] { byte.MaxValue, byte.MaxValue };
+
+        /// <summary>
+        /// Each file holds up to 100 MiB (104857600 bytes); three names in all: the live file plus
+        /// .1 and .2.
+        /// </summary>
+        private readonly int _fileSize = 1024 * 1024 * 100;
+        private readonly int _logFileCount = 3;
+
+        private readonly StructSerializer<T>  _serializer = new StructSerializer<T>();
+
+        public BinaryLogWriter(string name, string dirPath)
+        {
+            _logFileName = name;
+            _logFilePath = dirPath;
+            _fullPath = Path.Combine(dirPath, name);
+        }
+
+        public string Name => _logFileName;
+
+
+        /// <summary>
+        /// Throws ArgumentException when data is not a T. A null data also lands there, and
+        /// building the message then throws NullReferenceException instead.
+        /// </summary>
+        public void LogInfo(object data)
+        {
+            if (!(data is T))
+            {
+                throw new ArgumentException($"Argument {nameof(data)} have wrong type: {data.GetType().Name} but should be {typeof(T).Name}");
+            }
+
+            if (!File.Exists(_fullPath))
+            {
+                CreateNewLogFile();
+            }
+
+            // Rotation is checked before each write, so a file may pass the size limit by one
+            // record before the next call rotates it.
+            CheckLogFileForLoop();
+
+            WriteData(data);
+        }
+
+        private void CheckLogFileForLoop()
+        {
+            var fileInfo = new FileInfo(_fullPath);
+            if(!fileInfo.Exists)
+                return;
+
+            if(fileInfo.Length < _fileSize)
+                return;
+
+            ushort offset;
+            // A full file is rotated only once its header time is more than 65535 minutes old;
+            // until then writes keep appending.
+            if(TryGetTimeOffset(out offset))
+                return;
+
+            RotateLog();
+
+            CreateNewLogFile();
+        }
+
+        /// <summary>
+        /// Shifts .1 to .2 and so on, dropping the oldest, then renames the live file to .1. Only
+        /// the last Move lets its exception escape.
+        /// </summary>
+        private void RotateLog()
+        {
+            // Errors are ignored, because Move operation throws exception, if the source file doesn't exist
+            try
+            {
+                File.Delete(_fullPath + "." + (_logFileCount - 1));
+            }
+            catch (Exception) { }
+
+            // Walks from the highest index down so each Move targets a name that has just been
+            // freed.
+            for (var i = _logFileCount - 2; i > 0; i--)
+            {
+                try
+                {
+                    File.Move(_fullPath + "." + i, _fullPath + "." + (i + 1));
+                }
+                catch (Exception) {}
+            }
+
+            File.Move(_fullPath, _fullPath + ".1");
+        }
+
+        private void CreateNewLogFile()
+        {
+            try
+            {
+                if (!Directory.Exists(_logFilePath))
+                {
+                    Directory.CreateDirectory(_logFilePath);
+                }
+
+                // Another writer may have created the file between the caller's check and here;
+                // returning keeps its header.
+                if (File.Exists(_fullPath))
+                {
+                    return;
+                }
+
+                using (File.Create(_fullPath))
+                {
+                }
+            }
+            catch (IOException)
+            {
+                return;
+            }
+
+            // _currentHeader is set only when this instance created the file. If the file existed
+            // from a previous run, offsets are measured from the default header time.
+            _currentHeader = FileHeader.CreateCurrent(_serializer.UnmanagedSize);
+            WriteBytes(_currentHeader.Serialize());
+        }
+
+        private void WriteData(object data)
+        {
+            // Write control bytes
+            WriteBytes(_recordControlBytes);
+
+            // Write 2 byte offset in minutes
+            ushort offset;
+            // The return value is ignored. Past 65535 minutes the offset is written as 0.
+            TryGetTimeOffset(out offset);
+            WriteBytes(BitConverter.GetBytes(offset));
+
+            // Write data
+            var tmpBuffer = new byte[_serializer.UnmanagedSize];
+            _serializer.Serialize(tmpBuffer, (T)data);
+            WriteBytes(tmpBuffer);
+        }
+
+        private void WriteBytes(byte[] info)
+        {
+            // The file is reopened in append mode for every write, so a record's control bytes,
+            // offset and payload are three separate appends.
+            using (var logFileStream = new FileStream(_fullPath, FileMode.Append))
+            using (var logFileWriter = new BinaryWriter(logFileStream))
+            {
+                logFileWriter.Write(info);
+            }
+        }
+
+        private bool TryGetTimeOffset(out ushort offset)
+        {
+            offset = 0;
+            var offsetInMinutesDouble = (DateTime.UtcNow - _currentHeader.UtcTime).TotalMinutes;
+            if (offsetInMinutesDouble > ushort.MaxValue)
+            {
+                return false;
+            }
+
+            // Convert.ToUInt16 rounds to nearest, so 90.6 minutes becomes 91.
+            offset = Convert.ToUInt16(offsetInMinutesDouble);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Gardalor.MobilePush
+{
+    /// <summary>
+    /// Данные устройства
+    /// </summary>
+    [System.AlarusSerializable, System.Serializable]
+    public  class MobilePushAppleDeviceInfo : MobilePushDeviceInfo
+    {
+        /// <summary>
+        /// Fixes the OS value to Ios for every instance of this type.
+        /// </summary>
+        public MobilePushAppleDeviceInfo()
+        {
+            this.MobileOs = MobilePushOs.Ios;
+        }
+    }
+}

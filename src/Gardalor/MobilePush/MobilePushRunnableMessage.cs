@@ -1,0 +1,20 @@
+namespace Gardalor.MobilePush
+{
+    /// <summary>
+    /// Сообщения бегущей строки
+    /// </summary>
+
+    [System.AlarusSerializable, System.Serializable]
+    public class MobilePushRunnableMessage : MobilePushMessage
+    {
+        private MobilePushSendType _sendType;
+        /// <summary>
+        /// Тип отправки сообщения
+        /// </summary>
+        public MobilePushSendType SendType
+        {
+            get { return _sendType; }
+            set { _sendType = value; }
+        }
+    }
+}

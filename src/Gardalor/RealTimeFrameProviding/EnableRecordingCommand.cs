@@ -1,0 +1,36 @@
+using System;
+
+namespace Gardalor.RealTimeFrameProviding {
+	/// <summary>
+	/// Команда запуска ручной записи канала
+	/// </summary>
+	[Serializable]
+	[GardalorSerializable(24)]
+	public class EnableRecordingCommand : SwitchManualRecCommand {
+
+		/// <summary>
+		/// The parameterless constructor leaves ChannelId and Initiator unset.
+		/// </summary>
+		public EnableRecordingCommand() {
+			RecState = true;
+		}
+
+		public EnableRecordingCommand(Guid channelId, RecordInitiatorTypes initiator) {
+			ChannelId = channelId;
+			Initiator = initiator;
+			RecState = true;
+		}
+
+		public EnableRecordingCommand(Guid channelId, RecordInitiatorTypes initiator, int msInterval) {
+			Initiator = initiator;
+			RecState = true;
+			ChannelId = channelId;
+			TimeInterval = msInterval;
+		}
+		/// <summary>
+		/// -1 is the value when no interval was given; the three-argument constructor sets it from
+		/// msInterval in milliseconds.
+		/// </summary>
+		public int TimeInterval = -1;
+	}
+}

@@ -1,0 +1,13 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Gardalor.ScheduledReports
+{
+    /// <summary>
+    /// T is contravariant, so a sender for a base settings type accepts derived ones.
+    /// </summary>
+    public interface IScheduledReportSender<in T> where T : IScheduledReportSettingsForSend
+    {
+        Task SendAsync(IScheduledReportResult report, T settingsForSend, CancellationToken token);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Gardalor.Tour
+{
+    [Serializable, GardalorSerializable]
+    public enum PtzTourContinueType
+    {
+        FromFirstPreset,
+        FromPreviousPreset
+    }
+}

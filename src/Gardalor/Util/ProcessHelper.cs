@@ -1,0 +1,118 @@
+using System;
+using System.Diagnostics;
+using System.Text;
+
+namespace Gardalor.Util
+{
+    public static class ProcessHelper
+    {
+        /// <summary>
+        /// Returns true when the process started and, if waitExit is set, exited within
+        /// waitTimeoutMs; false on timeout or any start error.
+        /// </summary>
+        public static bool LaunchProgrammSilently(string pname, string pargs, bool waitExit, int waitTimeoutMs)
+        {
+            try
+            {
+                using (var process = new Process())
+                {
+                    process.StartInfo.FileName = pname;
+                    process.StartInfo.Arguments = pargs;
+                    // Stream redirection requires UseShellExecute to be false.
+                    process.StartInfo.UseShellExecute = false;
+                    process.StartInfo.RedirectStandardOutput = true;
+                    process.StartInfo.RedirectStandardInput = true;
+                    process.StartInfo.RedirectStandardError = true;
+                    process.EnableRaisingEvents = false;
+                
+                    process.StartInfo.CreateNoWindow = true;
+                
+                    process.Start();
+
+                    if (waitExit)
+                    {
+                        // Redirected output is never read here, so a program writing more than the
+                        // pipe buffer can block and hit the timeout.
+                        bool result = process.WaitForExit(waitTimeoutMs);
+                        if (!result)
+                        {
+                            // A timed-out process is killed, then given up to 60 seconds to exit
+                            // before the method returns false.
+                            process.Kill();
+                            process.WaitForExit(60000);
+                        }
+                        else
+                        {
+                            return true;
+                            
+                        }
+
+                        return false;
+                    }
+                
+                    return true;
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHost.LogException(ex,
+                    $"Error starting the program ({pname} {pargs})");
+                return false;
+            }
+        }
+
+
+
+
+        public static bool LaunchProgrammSilentlyAndReadOutput(string pname, string pargs, int waitTimeoutMs, out string outputString)
+        {
+            // Left empty on timeout or failure, so callers must check the return value before
+            // using it.
+            outputString = "";
+            
+            try
+            {
+                using (var process = new Process())
+                {
+                    process.StartInfo.FileName = pname;
+                    process.StartInfo.Arguments = pargs;
+                    process.StartInfo.UseShellExecute = false;
+                    process.StartInfo.RedirectStandardOutput = true;
+                    process.StartInfo.RedirectStandardInput = true;
+                    process.StartInfo.RedirectStandardError = true;
+                    
+                    process.EnableRaisingEvents = false;
+                
+                    process.StartInfo.StandardOutputEncoding = Encoding.UTF8;
+                    process.StartInfo.CreateNoWindow = true;
+                
+                    process.Start();
+
+                        // Output is read only after exit; a child that fills the pipe buffer
+                        // blocks and ends up killed by the timeout.
+                        bool result = process.WaitForExit(waitTimeoutMs);
+                        if (!result)
+                        {
+                            process.Kill();
+                            process.WaitForExit(60000);
+                        }
+                        else
+                        {
+                            outputString = process.StandardOutput.ReadToEnd();
+                            return true;
+
+                        }
+
+                        return false;
+                    
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHost.LogException(ex,
+                    $"Error when starting the program and read the result ({pname} {pargs})");
+                return false;
+            }
+        }
+    }
+}

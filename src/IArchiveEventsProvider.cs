@@ -1,0 +1,4 @@
+public interface IArchiveEventsProvider : Gardalor.IService
+{
+	Gardalor.Archiving.IArchiveEventsReader GetArchiveEventsReader();
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Registered as a service, so it can be resolved from a service locator.
+/// </summary>
+public interface IArchiveLocator : Gardalor.IService
+{
+    /// <summary>
+    /// Finds an archive from a frames provider locator; GetArchive takes no argument.
+    /// </summary>
+    ArchiveInfo2 FindArchive(IRawFramesProviderLocator locator);
+    ArchiveInfo2 GetArchive();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Supplies a dispatch queue that carries a search session.
+/// </summary>
+public interface IArchiveProvider
+{
+    IDispatchQueue GetSearchSession();
+}

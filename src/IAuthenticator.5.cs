@@ -1,0 +1,12 @@
+/// <summary>
+/// Returns true on success; only then can credentials be relied on.
+/// </summary>
+public interface IAuthenticator
+{
+    bool Authenticate
+    (
+        IAuthorizer authorizationChecker,
+        ServerConnection2 authorizationParams,
+        out ServerConnection credentials
+    );
+}

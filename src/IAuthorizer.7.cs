@@ -1,0 +1,4 @@
+public interface IAuthorizer
+{
+    bool TryAuthorize(ClientCredentials credentials);
+}

@@ -1,0 +1,7 @@
+public interface IByteCounterSource
+{
+    /// <summary>
+    /// Returns the incoming and outgoing byte counts.
+    /// </summary>
+    IByteTotals GetByteTotals();
+}

@@ -1,0 +1,13 @@
+using System;
+using Gardalor;
+using Gardalor.RealTimeFrameProviding;
+
+/// <summary>
+/// Sends commands to a camera and raises events it reports.
+/// </summary>
+public interface ICameraCommandChannel : IDisposable
+{
+    void Execute(CameraCommand command);
+
+    event EventHandler<EventArg<RawEvent>> NewEvent;
+}

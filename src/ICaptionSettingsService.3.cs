@@ -1,0 +1,7 @@
+using Gardalor;
+using Gardalor.Config;
+
+public interface ICaptionSettingsService : IService
+{
+    CaptionParameters CaptionParameters { get; set; }
+}

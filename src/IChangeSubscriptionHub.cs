@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Manages event subscriptions and handles plugin assembly changes.
+/// </summary>
+public interface IChangeSubscriptionHub : IDisposable
+{
+    void Subscribe<T>() where T : IEventSubscriber;
+    void Unsubscribe<T>() where T : IEventPublisher;
+    void ProcessChange(PluginAssembly pluginAssembly);
+}

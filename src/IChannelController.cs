@@ -1,0 +1,9 @@
+using Gardalor;
+
+public interface IChannelController : IService
+{
+    /// <summary>
+    /// The controller exposes only its logger.
+    /// </summary>
+    IMcLogger Logger { get; }
+}

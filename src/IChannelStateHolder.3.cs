@@ -1,0 +1,6 @@
+using Gardalor.RealTimeFrameProviding;
+
+public interface IChannelStateHolder
+{
+    ChannelState ChannelState { get; set; }
+}

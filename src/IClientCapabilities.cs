@@ -1,0 +1,15 @@
+using System;
+
+using Gardalor;
+using Gardalor.IpDevices;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Remote;
+
+
+/// <summary>
+/// Returns a real-time channel for the id, opened with the given auth info.
+/// </summary>
+public interface IClientCapabilities : IService
+{
+    RealTimeCameraChannel GetRtChannel(Guid channelId, AuthInfo authInfo);
+}

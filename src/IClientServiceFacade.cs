@@ -1,0 +1,54 @@
+using Gardalor;
+using Gardalor.ActiveDirectory;
+using Gardalor.Logger;
+
+#pragma warning disable 612
+
+/// <summary>
+/// A single entry point that hands out each server-side service a client needs.
+/// </summary>
+public interface IClientServiceFacade : IService
+{
+    IArchiveItemInfo GetSessionInfo();
+
+    IConfigSource GetSettingsSnapshot();
+
+    ITimelineSink GetTimeService();
+
+    IFrameSourceFactory GetDecoderFactory();
+    IDispatcherInvoker GetDispatcherInvoker();
+    IStringSink GetLogSink();
+    IActiveDirectoryUser FindUserProfile(ActiveDirectoryUser activeDirectoryUser);
+
+    INetworkAdapterManager GetNetworkAdapterManager();
+
+    ServerTimeInfo GetServerTimeInfo();
+
+    /// <summary>
+    /// Despite its name, this method returns an IDriveMonitor.
+    /// </summary>
+    IDriveMonitor GetLicenseInfo();
+
+    IPermissionChecker GetPermissionChecker();
+    ChannelListProvider GetChannelListProvider();
+    VideoSourceConfig GetVideoSourceConfig();
+
+    ArchiveDepthInfo GetArchiveDepthInfo();
+
+    ServerStatusInfo GetServerStatus();
+
+    IBufferManagerProvider GetBufferManagerProvider();
+
+    IStreamGate GetStreamGate();
+
+    IConsumerSink GetConsumerSink();
+
+    IBuildInfo GetBuildInfo();
+
+    /// <summary>
+    /// Despite its name, this method returns an IVersionInfo.
+    /// </summary>
+    IVersionInfo GetServiceUsage();
+
+    ArchiveSettingsInfo GetArchiveSettings();
+}

@@ -1,0 +1,37 @@
+using System;
+using Gardalor.Archiving;
+using Gardalor.Config;
+using Gardalor.RealTimeFrameProviding;
+
+/// <summary>
+/// One client connection with its own configuration and channel access.
+/// </summary>
+public interface IClientSession
+{
+    bool Authenticate();
+
+    CommonConfig Config { get; }
+
+    /// <summary>
+    /// Tells whether a new configuration differs from the client's current one.
+    /// </summary>
+    bool IsClientConfigChange(CommonConfig newConfig);
+
+    RealTimeCameraChannel GetClientRealTimeCameraChannel(Guid channelId);
+
+    /// <summary>
+    /// Overload that resolves the channel for a specific user.
+    /// </summary>
+    RealTimeCameraChannel GetClientRealTimeCameraChannel(Guid channelId, User user);
+
+    int[] ActiveChannelIds { get; }
+
+    int[] PendingChannelIds { get; }
+
+    /// <summary>
+    /// True when the session works without a server connection.
+    /// </summary>
+    bool IsOfflineMode { get; }
+
+    IArchiveEventsReader GetArchiveEventsReader();
+}

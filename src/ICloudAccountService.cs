@@ -1,0 +1,11 @@
+using Gardalor;
+using Gardalor.Cloud.Client;
+using Gardalor.CloudIntegration;
+
+public interface ICloudAccountService : IService
+{
+    /// <summary>
+    /// Checks the credentials against the address and returns a peer connection.
+    /// </summary>
+    IPeerConnection ValidateAccount(CloudAccountCredentials credentials, string address);
+}

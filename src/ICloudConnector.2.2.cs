@@ -1,0 +1,10 @@
+using Gardalor;
+using Gardalor.CloudIntegration;
+
+public interface ICloudConnector : IService
+{
+	/// <summary>
+	/// Returns an IPeerConnection of the kind PeerRequestWriter listens on.
+	/// </summary>
+	IPeerConnection GetCloudSession( CloudAccountCredentials credentials, string concatenatedIds );
+}

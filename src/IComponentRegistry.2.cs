@@ -1,0 +1,9 @@
+/// <summary>
+/// Registers handlers and descriptors and resolves commands by name.
+/// </summary>
+public interface IComponentRegistry
+{
+    void RegisterHandler<T>() where T : IRequestHandler;
+    void AddDescriptor(PluginAssembly pluginAssembly);
+    void ResolveByName<T>(string name) where T : IActionCommand;
+}

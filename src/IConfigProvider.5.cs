@@ -1,0 +1,7 @@
+/// <summary>
+/// Exposes byte counters only.
+/// </summary>
+public interface IConfigProvider
+{
+    IByteCounters GetByteCounters();
+}

@@ -1,0 +1,4 @@
+public interface IConfigProvider
+{
+	IRunnableService GetRunnableService();
+}

@@ -1,0 +1,6 @@
+public interface IConnectionProvider {
+	/// <summary>
+	/// Returns the current connection object.
+	/// </summary>
+	_paO4ITvnMuTLYR4tYMjuWSCc1OA GetConnection();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives the current number of consumers.
+/// </summary>
+public interface IConsumerSink
+{
+    void ReceiveConsumerCount(int depth);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Reports how many items there are.
+/// </summary>
+public interface ICountProvider
+{
+    int Count { get; }
+}

@@ -1,0 +1,4 @@
+public interface ICountable
+{
+    int Capacity { get; }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Read-only counter.
+/// </summary>
+public interface ICounterHolder
+{
+    int Counter { get; }
+}

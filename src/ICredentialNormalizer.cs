@@ -1,0 +1,4 @@
+public interface ICredentialNormalizer
+{
+    ClientCredentials Normalize(ClientCredentials credentials);
+}

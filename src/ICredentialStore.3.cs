@@ -1,0 +1,7 @@
+public interface ICredentialStore
+{
+    bool Contains(ClientCredentials credentials);
+    void Save(ClientCredentials credentials);
+    string UserName { get; }
+    string Password { get; }
+}

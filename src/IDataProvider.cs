@@ -1,0 +1,7 @@
+/// <summary>
+/// Supplies the configuration source.
+/// </summary>
+public interface IDataProvider
+{
+    ConfigSource GetConfigSource();
+}

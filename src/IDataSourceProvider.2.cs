@@ -1,0 +1,7 @@
+/// <summary>
+/// Returns the source of counter data.
+/// </summary>
+public interface IDataSourceProvider
+{
+    ICounterSource GetDataSource();
+}

@@ -1,0 +1,6 @@
+public interface IDataSourceProvider : Gardalor.IService
+{
+	IPlanScheduler GetDeviceSource();
+	IMotionIndexAnalyzer GetArchiveSource();
+	IMotionIndexSearcher GetMotionIndexSearcher();
+}

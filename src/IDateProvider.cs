@@ -1,0 +1,9 @@
+using System;
+
+public interface IDateProvider
+{
+    /// <summary>
+    /// Null means there is no timestamp yet.
+    /// </summary>
+    DateTime? GetLastTimestamp();
+}

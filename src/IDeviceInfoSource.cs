@@ -1,0 +1,4 @@
+public interface IDeviceInfoSource
+{
+    DeviceInfo GetDeviceInfo();
+}

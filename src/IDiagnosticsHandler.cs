@@ -1,0 +1,4 @@
+public interface IDiagnosticsHandler
+{
+	void Handle(DiagnosticsRecord record);
+}

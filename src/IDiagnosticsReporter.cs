@@ -1,0 +1,13 @@
+using System;
+using System.Threading.Tasks;
+using Gardalor.SelfDiagnostics;
+
+public interface IDiagnosticsReporter : IDisposable
+{
+    void Submit(ServerConnectionParameters parameters);
+
+    /// <summary>
+    /// The Task completes when the issue has been sent.
+    /// </summary>
+    Task SendIssueAsync(SelfDiagnosticsIssue issue);
+}

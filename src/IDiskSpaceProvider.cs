@@ -1,0 +1,7 @@
+/// <summary>
+/// Returns the current disk space.
+/// </summary>
+public interface IDiskSpaceProvider
+{
+    IDiskSpaceInfo GetDiskSpace();
+}

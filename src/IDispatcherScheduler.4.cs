@@ -1,0 +1,7 @@
+using System;
+using System.Windows.Threading;
+
+public interface IDispatcherScheduler
+{
+    IPollingTimer ScheduleTask(TimeSpan interval, DispatcherPriority priority, EventHandler handler, IWorkerThread workerThread);
+}

@@ -1,0 +1,6 @@
+using Gardalor;
+
+public interface IDisplayNameProvider : IService
+{
+	string DisplayName { get; }
+}

@@ -1,0 +1,7 @@
+using System;
+using Gardalor;
+
+public interface IDisposableService : IService, IDisposable
+{
+    IVideoDistributorFactory OpenSession();
+}

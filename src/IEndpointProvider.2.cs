@@ -1,0 +1,4 @@
+public interface IEndpointProvider : Gardalor.IService
+{
+    string Address { get; }
+}

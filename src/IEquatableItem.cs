@@ -1,0 +1,7 @@
+public interface IEquatableItem
+{
+	/// <summary>
+	/// Equality check across items without overriding Equals.
+	/// </summary>
+	bool IsEqualTo(IEquatableItem other);
+}

@@ -1,0 +1,8 @@
+public interface IEventBus
+{
+    /// <summary>
+    /// Subscription is by step type only, with no handler argument.
+    /// </summary>
+    void Subscribe<TStep>() where TStep : SetupStep;
+    void Publish<TStep>(ComponentRegistration registration) where TStep : SetupStep;
+}

@@ -1,0 +1,7 @@
+using System;
+using Gardalor.RealTimeFrameProviding;
+
+public interface IExpirationProvider
+{
+    DateTime? GetExpirationDate();
+}

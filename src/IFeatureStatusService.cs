@@ -1,0 +1,4 @@
+public interface IFeatureStatusService : Gardalor.IService
+{
+	DisabledFeatures2 GetDisabledFeaturesInfo();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Flushes buffered output.
+/// </summary>
+public interface IFlushable
+{
+    void Flush();
+}

@@ -1,0 +1,7 @@
+public interface IFrameConverter
+{
+    /// <summary>
+    /// Converts one frame. The navigator gives the time-range context.
+    /// </summary>
+    FrameData ConvertFrame(ITimeRangeNavigator navigator, FrameData frame);
+}

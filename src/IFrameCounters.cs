@@ -1,0 +1,7 @@
+public interface IFrameCounters {
+	/// <summary>
+	/// Counts of frames received and processed.
+	/// </summary>
+	int GetReceivedCount();
+	int GetProcessedCount();
+}

@@ -1,0 +1,6 @@
+using Gardalor;
+
+public interface IFrameRequester : IService
+{
+    void SendFrameRequest(ServerEndpoint endpoint);
+}

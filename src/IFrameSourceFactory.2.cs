@@ -1,0 +1,7 @@
+public interface IFrameSourceFactory
+{
+    /// <summary>
+    /// Each call creates a new frame source.
+    /// </summary>
+    IUiDispatcher CreateFrameSource();
+}

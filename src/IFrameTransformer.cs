@@ -1,0 +1,7 @@
+/// <summary>
+/// Преобразует кадр, полученный от декодера, в кадр приложения.
+/// </summary>
+public interface IFrameTransformer
+{
+    ITransformedFrame TryTransformFrame(IReferencedFrame sharedMemoryVideoFrame);
+}

@@ -1,0 +1,16 @@
+using Gardalor;
+using Gardalor.Archiving;
+using Gardalor.ClientServer;
+using Gardalor.Config;
+
+/// <summary>
+/// Gives receivers for archive frames and fragments; forceServerUrl, when set, selects the server.
+/// </summary>
+public interface IFramesReceiverProvider: IService
+{
+    IFramesReceiver GetFramesReceiver(ArchiveFramesReceiverParams receiverParams,
+        IFramesDistributor framesDistributor, int maxBufferedVideoFrames, User user = null,
+        string forceServerUrl = null);
+
+    IFragmentsReceiver CreateFragmentsReceiver(AuthInfo authInfo);
+}

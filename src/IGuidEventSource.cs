@@ -1,0 +1,9 @@
+using System;
+
+public interface IGuidEventSource
+{
+    /// <summary>
+    /// Raised with the identifier of a removed device.
+    /// </summary>
+    event Action<Guid> DeviceRemoved;
+}

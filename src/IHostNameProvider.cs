@@ -1,0 +1,6 @@
+using Gardalor;
+
+public interface IHostNameProvider : IService
+{
+    string HostName { get; }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Returns size information through ISizeInfo.
+/// </summary>
+public interface IInfoProvider
+{
+    ISizeInfo GetInfo();
+}

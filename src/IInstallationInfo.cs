@@ -1,0 +1,10 @@
+using Gardalor;
+using Gardalor.Server;
+
+public interface IInstallationInfo : IService
+{
+    /// <summary>
+    /// Reports what kind of installation this is.
+    /// </summary>
+    InstallationTypes GetInstallationType();
+}

@@ -1,0 +1,10 @@
+using Gardalor;
+using Gardalor.Server;
+
+/// <summary>
+/// Reports the installation type.
+/// </summary>
+public interface IInstallationInfoProvider : IService
+{
+    InstallationTypes GetInstallationType();
+}

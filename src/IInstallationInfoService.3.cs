@@ -1,0 +1,7 @@
+using Gardalor;
+using Gardalor.Server;
+
+public interface IInstallationInfoService : IService
+{
+    InstallationTypes GetInstallationType();
+}

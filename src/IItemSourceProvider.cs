@@ -1,0 +1,4 @@
+public interface IItemSourceProvider
+{
+    IRangeBounds GetItemSource();
+}

@@ -1,0 +1,5 @@
+public interface ILifecycleHandler
+{
+	void Start();
+	void Stop();
+}

@@ -1,0 +1,9 @@
+using Gardalor;
+
+public interface ILoggerProvider : IService
+{
+	/// <summary>
+	/// The logger this service writes to.
+	/// </summary>
+	IMcLogger Logger { get; }
+}

@@ -1,0 +1,9 @@
+using System;
+
+public interface IManagedSession : IDisposable, IIssueEvents
+{
+    /// <summary>
+    /// Finish is a separate step from Dispose.
+    /// </summary>
+    void Finish();
+}

@@ -1,0 +1,4 @@
+public interface IMatchable
+{
+    bool Matches(IMatchable other);
+}

@@ -1,0 +1,8 @@
+public interface IMeasurementHolder
+{
+    IAbstractIndex Unit { get; }
+
+    double Value { get; }
+
+    string Label { get; }
+}

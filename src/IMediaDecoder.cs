@@ -1,0 +1,11 @@
+using System;
+using Gardalor.RealTimeFrameProviding;
+
+public interface IMediaDecoder : IDisposable
+{
+    /// <summary>
+    /// popData defaults to true; pass false to decode without consuming the frame's data.
+    /// </summary>
+    IFrameImage DecodeVideoFrame(FrameRef fr, bool popData = true);
+    AudioChunk DecodeSoundFrame(FrameRef fr);
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Routes requests to registered processors and handlers.
+/// </summary>
+public interface IMessageBus
+{
+    void RegisterProcessor<T>() where T : IRequestProcessor2;
+    void Dispatch(IGardalorAssembly assembly);
+    void Resolve<T>(string commandName) where T : ICommandHandler;
+}

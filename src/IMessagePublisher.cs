@@ -1,0 +1,7 @@
+using Gardalor;
+
+public interface IMessagePublisher : IService
+{
+    void Publish(string message = "");
+    void Publish(int code, string message = "");
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Takes a single message string per call.
+/// </summary>
+public interface IMessageWriter
+{
+    void WriteMessage(string message);
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// IsKnown is a separate check from GetName.
+/// </summary>
+public interface INameResolver
+{
+    string GetName(Guid id);
+
+    bool IsKnown(Guid id);
+}

@@ -1,0 +1,9 @@
+using Gardalor;
+
+public interface INamedService : IService
+{
+    /// <summary>
+    /// A service that can be found by its name.
+    /// </summary>
+    string ServiceName { get; }
+}

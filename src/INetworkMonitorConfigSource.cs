@@ -1,0 +1,7 @@
+/// <summary>
+/// Provides the network monitor configuration.
+/// </summary>
+public interface INetworkMonitorConfigSource
+{
+    INetworkMonitor GetConfig();
+}

@@ -1,0 +1,8 @@
+using System;
+
+public interface IPayloadReader : IDisposable
+{
+    object GetPayload();
+    byte[] GetPayloadBytes();
+    void Release();
+}

@@ -1,0 +1,10 @@
+using Gardalor;
+
+/// <summary>
+/// Plugins are registered by type, and descriptors by an assembly reference.
+/// </summary>
+internal interface IPluginHost
+{
+    void RegisterPlugin<T>() where T : IPlugin;
+    void RegisterDescriptor(AssemblyReference type2Id);
+}

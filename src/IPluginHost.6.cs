@@ -1,0 +1,8 @@
+using Gardalor;
+
+internal interface IPluginHost
+{
+    void RegisterPlugin<TPlugin>() where TPlugin : IPlugin;
+
+    void Initialize(HandlerRegistration registration);
+}

@@ -1,0 +1,7 @@
+using Gardalor;
+
+internal interface IPluginRegistry
+{
+    void RegisterPlugin<T>() where T : IPlugin;
+    void Register(PluginDescriptor plugin);
+}

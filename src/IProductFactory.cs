@@ -1,0 +1,4 @@
+public interface IProductFactory
+{
+	TrafficCounter CreateProduct();
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Reports the product name and version.
+/// </summary>
+public interface IProductInfo
+{
+    string GetProductName();
+
+    Version GetProductVersion();
+}

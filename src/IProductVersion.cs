@@ -1,0 +1,9 @@
+/// <summary>
+/// Product version access.
+/// </summary>
+public interface IProductVersion
+{
+    int GetMajorVersion();
+    int GetMinorVersion();
+    string GetVersionString();
+}

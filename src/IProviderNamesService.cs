@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using Gardalor;
+
+public interface IProviderNamesService : IService
+{
+    List<string> Names { get; }
+}

@@ -1,0 +1,7 @@
+using System;
+using Gardalor.RealTimeFrameProviding;
+
+public interface IRawFrameProviderLocator
+{
+    IRawFramesProvider FindRawFramesProvider(Guid channelId);
+}

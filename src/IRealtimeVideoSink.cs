@@ -1,0 +1,18 @@
+using System;
+using Gardalor.NewArchive;
+using Gardalor.RealTimeFrameProviding;
+
+public interface IRealtimeVideoSink : IDisposable
+{
+    Guid ArchiveId { get; }
+
+    ArchiveTypes ArchiveType { get; }
+
+    IFrameBuffer Target { get; }
+
+    void AttachReceiver(IDateProvider dateProvider, IArchiveFrameSink frameSink, IFrameNotifier frameNotifier, Guid receiverId);
+
+    void Synchronize();
+
+    void NotifyAboutRealtimeVideoFrame(RawFrameWrapper rawFrame);
+}

@@ -1,0 +1,7 @@
+public interface IRecordProvider
+{
+    /// <summary>
+    /// Exposes the byte counters kept for records.
+    /// </summary>
+    IByteCounters GetByteCounters();
+}

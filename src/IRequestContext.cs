@@ -1,0 +1,5 @@
+public interface IRequestContext
+{
+    ICredentialStore Store();
+    ICredentialNormalizer Normalizer();
+}

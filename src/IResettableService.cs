@@ -1,0 +1,4 @@
+public interface IResettableService : Gardalor.IService
+{
+	void ResetState();
+}

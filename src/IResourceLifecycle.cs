@@ -1,0 +1,8 @@
+using System;
+
+public interface IResourceLifecycle : IDisposable
+{
+    void StartAcquisition();
+
+    void StopAcquisition();
+}

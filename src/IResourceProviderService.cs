@@ -1,0 +1,10 @@
+using System;
+using Gardalor;
+
+/// <summary>
+/// Hands out resource leases.
+/// </summary>
+public interface IResourceProviderService : IService, IDisposable
+{
+    ResourceLease AcquireResource();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Supplies a network adapter monitor.
+/// </summary>
+public interface IResultProvider
+{
+    INetworkAdapterMonitor GetNetworkAdapterMonitor();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Returns transfer counters.
+/// </summary>
+public interface IResultProvider
+{
+    ITransferCounters GetResult();
+}

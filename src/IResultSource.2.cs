@@ -1,0 +1,9 @@
+using Gardalor.Archiving;
+
+/// <summary>
+/// Supplies a search result set.
+/// </summary>
+public interface IResultSource
+{
+    SearchResultSet GetResultSet();
+}

@@ -1,0 +1,10 @@
+using Gardalor;
+
+/// <summary>
+/// Gives the selected item.
+/// </summary>
+public interface ISelectedItemProvider : IService
+{
+    SelectedItem Resolve(IRawFramesLocator locator);
+    SelectedItem GetCurrent();
+}

@@ -1,0 +1,6 @@
+using Gardalor;
+using Gardalor.ServerUpdate;
+
+public interface IServerUpdateInfoProvider: IService  {
+	ServerUpdateInfo GetServerUpdateInfo();
+}

@@ -1,0 +1,10 @@
+using Gardalor;
+using Gardalor.ServerUpdate;
+
+/// <summary>
+/// Read-only source of update info.
+/// </summary>
+public interface IServerUpdateInfoProvider : IService
+{
+    ServerUpdateInfo GetUpdateInfo();
+}

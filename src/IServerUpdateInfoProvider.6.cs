@@ -1,0 +1,7 @@
+using Gardalor;
+using Gardalor.ServerUpdate;
+
+public interface IServerUpdateInfoProvider : IService
+{
+    ServerUpdateInfo GetUpdateInfo();
+}

@@ -1,0 +1,10 @@
+using Gardalor;
+using Gardalor.ServerUpdate;
+
+/// <summary>
+/// Returns the server update information.
+/// </summary>
+public interface IServerUpdateProvider : IService
+{
+    ServerUpdateInfo GetUpdateInfo();
+}

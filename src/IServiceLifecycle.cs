@@ -1,0 +1,8 @@
+public interface IServiceLifecycle
+{
+    /// <summary>
+    /// Open and Close bracket the service lifetime.
+    /// </summary>
+    void Open();
+    void Close();
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Threshold bounds which matches count as similar for the given index.
+/// </summary>
+public interface ISimilaritySearchCriteria {
+	ObjectSearchIndex SearchIndex { get; }
+	double Threshold { get; }
+	string Label { get; }
+}

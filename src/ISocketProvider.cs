@@ -1,0 +1,8 @@
+using System.Net.Sockets;
+using Gardalor;
+
+public interface ISocketProvider : IService
+{
+    Socket CreateSocket(string host, int port);
+    void CloseSocket(Socket socket);
+}

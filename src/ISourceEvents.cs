@@ -1,0 +1,5 @@
+public interface ISourceEvents
+{
+    event IssueReportedHandler ConnectionChanged;
+    event IssueReportedHandler StatusChanged;
+}

@@ -1,0 +1,8 @@
+using System;
+
+public interface IStampedItem
+{
+    bool IsActive { get; }
+
+    DateTime Timestamp { get; }
+}

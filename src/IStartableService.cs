@@ -1,0 +1,7 @@
+/// <summary>
+/// A service that needs an explicit Start after resolution.
+/// </summary>
+public interface IStartableService : Gardalor.IService
+{
+	void Start();
+}

@@ -1,0 +1,4 @@
+public interface IStatusHandler
+{
+    void HandleStatus(StatusInfo status);
+}

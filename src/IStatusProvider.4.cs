@@ -1,0 +1,6 @@
+public interface IStatusProvider {
+	/// <summary>
+	/// Returns the current status snapshot.
+	/// </summary>
+	StatusInfo GetCurrentStatus();
+}

@@ -1,0 +1,4 @@
+public interface IStatusReporter
+{
+    void ReportStatus(string status);
+}

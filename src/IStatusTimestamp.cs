@@ -1,0 +1,7 @@
+using System;
+
+public interface IStatusTimestamp
+{
+    bool IsActive { get; }
+    DateTime LastUpdated { get; }
+}

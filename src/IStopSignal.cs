@@ -1,0 +1,2 @@
+/// <returns>Изменилось ли что-то</returns>
+public delegate bool IStopSignal();

@@ -1,0 +1,7 @@
+public interface IStringSink
+{
+    /// <summary>
+    /// Writes one line of text to the sink.
+    /// </summary>
+    void WriteMessage(string path);
+}

@@ -1,0 +1,5 @@
+public interface IValueRange
+{
+    long MinValue { get; }
+    long MaxValue { get; }
+}

@@ -1,0 +1,4 @@
+public interface IValueSink
+{
+    void SetValue(int value);
+}

@@ -1,0 +1,7 @@
+using System;
+using Gardalor;
+
+public interface IVersionService : IService
+{
+    Version Version { get; }
+}

@@ -1,0 +1,7 @@
+using System;
+
+public interface IVersionedComponent
+{
+    string GetChannelName();
+    Version GetVersion();
+}

@@ -1,0 +1,7 @@
+using System;
+using Gardalor;
+
+public interface IVideoDistributorService : IService, IDisposable
+{
+    IVideoDistributorFactory OpenSession();
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Pauses and resumes background work; callers pair each Pause with a Resume.
+/// </summary>
+public interface IWorkerControl
+{
+    void Pause();
+
+    void Resume();
+}

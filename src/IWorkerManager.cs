@@ -1,0 +1,5 @@
+public interface IWorkerManager
+{
+	void StartWorkers();
+	void StopWorkers();
+}

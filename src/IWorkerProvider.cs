@@ -1,0 +1,6 @@
+public interface IWorkerProvider {
+	/// <summary>
+	/// Hands out an async worker for posting callbacks.
+	/// </summary>
+	IAsyncWorker GetAsyncWorker();
+}

@@ -1,0 +1,35 @@
+using System;
+
+public class InactivityMonitor
+{
+    private DateTime _lastActivityTime;
+    private DateTime _lastUpdateTime;
+    private const int TimeoutMinutes = 15;
+    private bool _isTimedOut;
+    public bool IsTimedOut {
+        get {
+            return _isTimedOut;
+        }
+    }
+    public InactivityMonitor() {
+        _lastActivityTime = DateTime.UtcNow;
+        _lastUpdateTime = DateTime.UtcNow;
+    }
+    /// <summary>
+    /// A nonzero activity value, anything above 1e-8 in absolute terms, resets the timer and clears
+    /// the timeout.
+    /// </summary>
+    public void Update(double a) {
+        // Times out only when 15 minutes have passed with no activity while Update kept being
+        // called; a gap of 15 minutes or more between calls does not set the flag.
+        if ((DateTime.UtcNow - _lastActivityTime >= TimeSpan.FromMinutes(15)) &&
+            (DateTime.UtcNow - _lastUpdateTime < TimeSpan.FromMinutes(15))) {
+            _isTimedOut = true;
+        }
+        _lastUpdateTime = DateTime.UtcNow;
+        if (Math.Abs(a - (0.0D)) > 1E-08) {
+            _lastActivityTime = DateTime.UtcNow;
+            _isTimedOut = false;
+        }
+    }
+}

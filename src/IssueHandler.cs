@@ -1,0 +1,6 @@
+using Gardalor.Analysis.Analytic;
+
+/// <summary>
+/// Callback receiving one reported issue.
+/// </summary>
+public delegate void IssueHandler(ReportedIssue issue);

@@ -1,0 +1,5 @@
+public abstract class LimitsBase
+{
+    public const int MaxItemCount = 350;
+    public const int MaxVoiceLanguages = 4;
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Делегат нового серверного события
+/// </summary>
+public delegate void NewCoreEventHandler(IChannelStateHolder coreEventModel);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Called with true when no archive is available.
+/// </summary>
+public delegate void NoArchiveHandler(bool noArchive);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Reports whether an archive is absent.
+/// </summary>
+public delegate void NoArchiveHandler(bool noArchive);

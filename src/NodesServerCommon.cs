@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+
+public interface IVersionInfo
+{
+    string GetProductName();
+    Version GetVersion();
+}
+
+/// <summary>
+/// Items can be added, removed, listed or looked up by time.
+/// </summary>
+public interface IItemRepository
+{
+    RepositoryItem Add(RepositoryItem defDescr);
+
+    RepositoryItem Remove(RepositoryItem defDescr);
+
+    RepositoryItem GetByTime(DateTime time);
+
+    IEnumerable<RepositoryItem> GetAll();
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives the outcome of an asynchronous operation.
+/// </summary>
+public delegate void OperationResultCallback(OperationResult result);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback that receives the result of an operation.
+/// </summary>
+public delegate void OperationResultHandler( OperationResult result );

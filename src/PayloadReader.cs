@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Gardalor;
+
+public class PayloadReader : IDisposable
+{
+	private readonly Stream _stream;
+
+	private readonly PayloadCodec _codec;
+
+	private readonly FrameHandler _frameHandler;
+
+	private readonly PieceStreamReader _pieceReader;
+
+	private readonly List<ReusableArray<byte>> _pieces = new List<ReusableArray<byte>>();
+
+	public PayloadReader(Stream a, PayloadCodec b, FrameHandler c)
+	{
+		_stream = a;
+		_codec = b;
+		_frameHandler = c;
+		_pieceReader = new PieceStreamReader(a);
+	}
+
+	public object Read()
+	{
+		ReusableArray<byte> reusableArray = _pieceReader.ReadPiece();
+		if (reusableArray == null)
+		{
+			return null;
+		}
+		reusableArray = _frameHandler.Unpack(reusableArray);
+		int num = _codec.GetPieceCount(reusableArray);
+		_pieces.Clear();
+		reusableArray.DelConsumers(1);
+		for (int i = 0; i < num; i++)
+		{
+			reusableArray = _pieceReader.ReadPiece();
+			if (reusableArray == null)
+			{
+				return null;
+			}
+			_pieces.Add(_frameHandler.Unpack(reusableArray));
+		}
+		return _codec.Decode(_pieces);
+	}
+
+	public void Close()
+	{
+		Dispose();
+	}
+
+	public void Dispose()
+	{
+		_stream.Close();
+	}
+}

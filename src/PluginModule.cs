@@ -1,0 +1,17 @@
+public class PluginModule : IApplicationModule
+	{
+		/// <summary>
+		/// Nothing is registered; the module only satisfies IApplicationModule.
+		/// </summary>
+		public void Construct(IModuleBuilder builder)
+		{
+		}
+
+		public void Run(IMessageWriter writer)
+		{
+		}
+
+		public void Release()
+		{
+		}
+	}

@@ -1,0 +1,28 @@
+using System;
+using System.Diagnostics;
+
+public abstract class ProcessEnumerator : IProcessLauncher
+{
+    public abstract void StartProcess(ProcessStartInfo startInfo);
+
+    /// <summary>
+    /// Never throws: any failure is logged and an empty array is returned.
+    /// </summary>
+    public Process[] FindProcesses(ProcessQuery searchKey)
+    {
+        try
+        {
+            // True when no user is given, which is passed as the third argument to QueryProcesses.
+            var mathUser = string.IsNullOrEmpty(searchKey.UserName);
+            return QueryProcesses(searchKey.UserName, searchKey.ProcessName, mathUser);
+        }
+        catch (Exception ex)
+        {
+            Logger2.LogException(ex, "Ошибка при получении списка процессов");
+        }
+
+        return new Process[0];
+    }
+
+    protected abstract Process[] QueryProcesses(string aProcessUser, string aProcessPath, bool mathUser);
+}

@@ -1,0 +1,10 @@
+using System.Diagnostics;
+
+public interface ProcessLauncher
+{
+	void StartProcess( ProcessStartInfo startInfo );
+	/// <summary>
+	/// Returns the running processes that match the filter.
+	/// </summary>
+	Process[] GetRunningProcesses( ProcessNameFilter filter );
+}

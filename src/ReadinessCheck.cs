@@ -1,0 +1,4 @@
+/// <summary>
+/// Returns true when the checked component is ready.
+/// </summary>
+public delegate bool ReadinessCheck();

@@ -1,0 +1,48 @@
+using System;
+using Gardalor;
+
+/// <summary>
+/// Frame whose pixel data is a reference-counted byte view; it holds its own copy, which is
+/// released in Dispose.
+/// </summary>
+public class ReferencedBytesFrame : ReadonlyImageData
+{
+    private readonly IReferencedBytes _referencedBytes;
+
+    public ReferencedBytesFrame(
+        DateTime timestamp,
+        System.Drawing.Size resolution,
+        int quantizerParam,
+        int codecSubtype,
+        IReferencedBytes referencedBytes)
+        : base(timestamp, resolution, quantizerParam, codecSubtype)
+    {
+        this._referencedBytes = referencedBytes.CreateReferencedBytesCopy(); //copy, because referencedbytes may contain the same instance as this object
+    }
+
+    /// <summary>
+    /// Each call pins the buffer afresh, so the caller must dispose the result to free the pin.
+    /// </summary>
+    public override IUnsafeBytes TryGetUnsafeBytes()
+    {
+        return new PinnedUnsafeBytes(this._referencedBytes);
+    }
+
+    /// <summary>
+    /// Width is passed into the quantizer parameter position of the constructor.
+    /// </summary>
+    public override IReferencedData CreateReferencedCopy()
+    {
+        return new ReferencedBytesFrame(this.Timestamp,
+            this.ImageSize,
+            this.Width,
+            this.CodecSubtype,
+            this._referencedBytes.CreateReferencedBytesCopy());
+    }
+
+    public override void Dispose()
+    {
+        this._referencedBytes.Dispose();
+        base.Dispose();
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+
+public class RequestProcessorFactory : IRequestProcessorsFactory
+{
+    private readonly IRequestHandlerFactory _requestProcessorLocator;
+    public RequestProcessorFactory(IRequestHandlerFactory requestProcessorLocator)
+    {
+        if ( requestProcessorLocator == null )
+        {
+            throw new ArgumentNullException("requestProcessorLocator");
+        }
+        _requestProcessorLocator = requestProcessorLocator;
+    }
+
+    public IRequestHandler Dispatch<T>(T request, IRequestContext ipInfo) where T : IChannelInfo
+    {
+        try
+        {
+            IRequestHandler result = _requestProcessorLocator.CreateHandler<T>(request);
+            result.SetParameters(ipInfo);
+            return result;
+        }
+        catch ( Exception ex )
+        {
+            AppLog.LogExceptionWithReport(ex,
+                                          string.Format("Ошибка при получении обработчика для запроса '{0}'",
+                                                        typeof(T)));
+            throw;
+        }
+    }
+
+    public IRequestHandler SendRequest<T>(T request) where T : IChannelInfo
+    {
+        return _requestProcessorLocator.CreateHandler<T>(request);
+    }
+}

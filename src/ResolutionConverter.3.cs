@@ -1,0 +1,22 @@
+using Gardalor.IpDevices.Util;
+
+public static class ResolutionConverter {
+    public static string FormatResolution(Resolution a) {
+        return $"{a.Width} x {a.Height}";
+    }
+
+    /// <summary>
+    /// Empty or null input yields 640x480. The single letter between the numbers may be any word
+    /// character, so "1920x1080" and "1920 x 1080" both parse. Text without two numbers makes
+    /// int.Parse throw.
+    /// </summary>
+    public static Resolution ParseResolution(string a) {
+        if (!string.IsNullOrEmpty(a)) {
+            var b = System.Text.RegularExpressions.Regex.Match(a,
+                @"(?<w>\d+)\s*\w\s*(?<h>\d+)", System.Text.RegularExpressions.RegexOptions.Compiled);
+            return new Resolution(int.Parse(b.Groups["w"].Value), int.Parse(b.Groups["h"].Value));
+        }
+
+        return new Resolution(640, 480);
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using Gardalor;
+using Gardalor.SelfDiagnostics;
+using Gardalor.SelfDiagnostics.Issues;
+
+/// <summary>
+/// Receives a batch of self-diagnostics issues.
+/// </summary>
+public delegate void SelfDiagnosticsIssuesHandler(List<SelfDiagnosticsIssue> issues);
+
+public interface ISelfDiagnosticsReporter3 : IService, IDisposable, IDiagnosticsService
+{
+    /// <summary>
+    /// Reports a single issue by its code.
+    /// </summary>
+    void ReportIssue(IssueCode code);
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Reports a single diagnostic issue raised or cleared.
+/// </summary>
+public delegate void SelfDiagnosticsIssueHandler(DiagnosticIssue issue);

@@ -1,0 +1,8 @@
+using System;
+
+public class SerializableMarkerAttribute : Attribute
+{
+    public SerializableMarkerAttribute()
+    {
+    }
+}

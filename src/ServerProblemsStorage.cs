@@ -1,0 +1,74 @@
+using System;
+using System.IO.IsolatedStorage;
+using System.Text;
+using Gardalor;
+using Gardalor.Config;
+using Newtonsoft.Json;
+
+/// <summary>
+/// Keeps a one-shot notice of server problems in a file for the user interface: Load reads it once
+/// and then deletes it.
+/// </summary>
+public static class ServerProblemsStorage
+{
+    public static void Save(ServerProblems currentMessage)
+    {
+        // With the feature off nothing is written, and Load then always reports no problem.
+        if (!FeatureFlags.Exists)
+        {
+            return;
+        }
+
+        var uiFileName = AppPaths.FilenameOfServerNotification;
+        try
+        {
+            var data = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(currentMessage));
+            TransactionalFile.WriteFile(uiFileName, data);
+        }
+        catch (Exception exc)
+        {
+            // A failed write is logged and dropped, so the caller never sees it.
+            HandledExceptionLogger.HandleException(exc, "");
+        }
+    }
+
+    public static ServerProblems Load()
+    {
+        if (!FeatureFlags.Exists)
+        {
+            return ServerProblems.NoProblem;
+        }
+
+        var uiFileName = AppPaths.FilenameOfServerNotification;
+        try
+        {
+            if(TransactionalFile.TransactionFileExists(uiFileName))
+            {
+                var json = Encoding.UTF8.GetString(TransactionalFile.ReadFile(uiFileName));
+                return JsonConvert.DeserializeObject<ServerProblems>(json);
+            }
+            else
+            {
+                return ServerProblems.NoProblem;
+            }
+        }
+        catch (Exception exc)
+        {
+            HandledExceptionLogger.HandleException(exc, "");
+            return ServerProblems.NoProblem;
+        }
+        finally
+        {   
+            try
+            {
+                // Runs on every path, including read or parse failure, so a notice is shown at
+                // most once and a corrupt file does not keep failing.
+                TransactionalFile.DeleteFile(uiFileName);
+            }
+            catch (Exception exc)
+            {
+                HandledExceptionLogger.HandleException(exc, "");
+            }
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System.ServiceModel.Configuration;
+using System.ServiceModel;
+
+/// <summary>
+/// Plain holder of four status flags with no synchronisation; each getter returns whatever the
+/// matching setter last stored.
+/// </summary>
+public class ServiceStatus : Gardalor.IService, IServiceStatusSource
+{
+    #region IServiceStatusSource members
+
+    private bool _isRunning;
+    public bool GetIsRunning()
+    {
+        return _isRunning;
+    }
+    public void SetIsRunning(bool a)
+    {
+        _isRunning = a;
+    }
+
+    private int _priority;
+    public int GetPriority()
+    {
+        return _priority;
+    }
+    public void SetPriority(int a)
+    {
+        _priority = a;
+    }
+
+    private bool _isPaused;
+    public bool GetIsPaused()
+    {
+        return _isPaused;
+    }
+    public void SetIsPaused(bool a)
+    {
+        _isPaused = a;
+    }
+
+    private bool _isLocked;
+    public bool GetIsLocked()
+    {
+        return _isLocked;
+    }
+    public void SetIsLocked(bool a)
+    {
+        _isLocked = a;
+    }
+    #endregion
+}

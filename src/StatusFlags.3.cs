@@ -1,0 +1,6 @@
+public struct StatusFlags
+{
+    public bool IsEnabled;
+    public bool IsPaused;
+    public bool IsSelected;
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Cостояния камеры
+/// </summary>
+public interface StatusReporter
+{
+    /// <summary>
+    /// Получить состояния камеры
+    /// </summary>
+    IReadWriteCounters GetCounters();
+}

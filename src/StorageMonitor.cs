@@ -1,0 +1,9 @@
+using Gardalor;
+
+public interface StorageMonitor
+{
+	/// <summary>
+	/// This writes a single text message.
+	/// </summary>
+	void WriteMessage(string message);
+}

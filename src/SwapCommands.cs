@@ -1,0 +1,7 @@
+/// <summary>
+/// Command name strings.
+/// </summary>
+public static class SwapCommands
+{
+    public const string SwapCommand = "swap";
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the shared string value "swap".
+/// </summary>
+public static class SwapConstants
+{
+    public const string SwapValue = "swap";
+}

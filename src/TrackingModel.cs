@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using Gardalor.Archiving;
+
+/// <summary>
+/// Хранит информацию о треке в окрестности области срабатывания детектора.
+/// </summary>
+public class TrackingState
+{
+	public bool IsEnabled;
+	public bool IsTracking;
+	public List<FramePartLink> FramePartLinks;
+}
+
+/// <summary>
+/// Carries a fixed message; no inner exception or details.
+/// </summary>
+public class TrajectoryNotInitializedException : Exception {
+	public TrajectoryNotInitializedException() : base("Траектория не инициализирована") {
+
+	}
+}
