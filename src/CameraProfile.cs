@@ -1,6 +1,7 @@
 using Gardalor.Analysis;
 using System.Collections.Generic;
 using CommonTools.Indexator;
+using CamerasPositions = CommonTools.Indexator.CamerasPositions;
 using Localization.Strings.Common;
 
 /// <summary>
