@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Gardalor;
+using CommonTools;
 using Gardalor.Util;
 
 /// <summary>

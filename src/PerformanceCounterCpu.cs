@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 
 using Gardalor;
+using CommonTools;
 
 /// <summary>
 /// Счетчик производительности, использующий класс <see cref="PerformanceCounter"/>

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 
 using Gardalor;
+using CommonTools;
 
 /// <summary>
 /// Measures this process's CPU share, private memory and thread count over the interval between
