@@ -18,11 +18,6 @@ namespace CommonTools.QoS.TimersTree
             _timer.Tick += timerEventHandler;
         }
 
-        public bool IsEnabled
-        {
-            get { return _timer.IsEnabled; }
-        }
-
         public void Start()
         {
             _timer.Start();
