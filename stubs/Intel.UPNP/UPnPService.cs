@@ -133,13 +133,20 @@ namespace Intel.UPNP
                 var bytes = Encoding.UTF8.GetBytes(body.ToString());
                 using (var stream = request.GetRequestStream())
                     stream.Write(bytes, 0, bytes.Length);
-                answer = ReadSoapBody(request.GetResponse());
+
+                WebResponse response;
+                try
+                {
+                    response = request.GetResponse();
+                }
+                catch (WebException error) when (error.Response != null)
+                {
+                    // A SOAP fault comes with status 500; its body says what failed.
+                    response = error.Response;
+                }
+                answer = ReadSoapBody(response);
             }
-            catch (WebException error) when (error.Response != null)
-            {
-                answer = ReadSoapBody(error.Response);
-            }
-            catch (Exception error) when (!(error is UPnPInvokeException))
+            catch (Exception error)
             {
                 throw new UPnPInvokeException(actionName, arguments, error.Message, error);
             }
@@ -273,7 +280,7 @@ namespace Intel.UPNP
             {
                 var body = XDocument.Parse(reader.ReadToEnd()).Root?.Elements().FirstOrDefault(e => e.Name.LocalName == "Body");
                 if (body == null)
-                    throw new UPnPInvokeException(null, null, "The device answered with no SOAP body");
+                    throw new FormatException("The device answered with no SOAP body");
                 return body;
             }
         }
@@ -402,8 +409,8 @@ namespace Intel.UPNP
             Arguments = arguments;
         }
 
-        public string MethodName { get; }
+        internal string MethodName { get; }
 
-        public UPnPArgument[] Arguments { get; }
+        internal UPnPArgument[] Arguments { get; }
     }
 }

@@ -167,7 +167,9 @@ namespace Intel.UPNP
             }
 
             headers.TryGetValue("CACHE-CONTROL", out cacheControl);
-            var expiresAt = DateTime.UtcNow + MaxAge(cacheControl);
+            var maxAge = MaxAge(cacheControl);
+            // A device that gives no lifetime is kept until it says byebye.
+            var expiresAt = maxAge.HasValue ? DateTime.UtcNow + maxAge.Value : DateTime.MaxValue;
             Uri descriptionUrl;
             if (!headers.TryGetValue("LOCATION", out location) || !Uri.TryCreate(location, UriKind.Absolute, out descriptionUrl))
                 return;
@@ -187,13 +189,12 @@ namespace Intel.UPNP
             Task.Run(() => Load(key, descriptionUrl, sender, expiresAt));
         }
 
-        private static TimeSpan MaxAge(string cacheControl)
+        private static TimeSpan? MaxAge(string cacheControl)
         {
             int seconds;
             var maxAge = (cacheControl ?? string.Empty).Split(',').Select(d => d.Split('='))
                 .FirstOrDefault(d => d.Length == 2 && d[0].Trim().Equals("max-age", StringComparison.OrdinalIgnoreCase));
-            // A device that gives no lifetime is kept until it says byebye.
-            return maxAge != null && int.TryParse(maxAge[1].Trim(), out seconds) ? TimeSpan.FromSeconds(seconds) : TimeSpan.MaxValue - TimeSpan.FromDays(366 * 100);
+            return maxAge != null && int.TryParse(maxAge[1].Trim(), out seconds) ? TimeSpan.FromSeconds(seconds) : (TimeSpan?)null;
         }
 
         private async Task Load(string key, Uri descriptionUrl, IPEndPoint sender, DateTime expiresAt)
