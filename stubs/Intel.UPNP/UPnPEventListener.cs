@@ -44,7 +44,7 @@ namespace Intel.UPNP
             while (true)
             {
                 var client = await _listener.AcceptTcpClientAsync().ConfigureAwait(false);
-                var task = Task.Run(() => Serve(client));
+                _ = Task.Run(() => Serve(client));
             }
         }
 

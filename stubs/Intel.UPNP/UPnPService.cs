@@ -24,6 +24,7 @@ namespace Intel.UPNP
 
         private readonly Dictionary<string, UPnPAction> _actions = new Dictionary<string, UPnPAction>();
         private readonly Dictionary<string, UPnPStateVariable> _stateVariables = new Dictionary<string, UPnPStateVariable>();
+        private readonly object _subscriptionSync = new object();
         private string _subscriptionId;
         private Timer _renewalTimer;
 
@@ -293,7 +294,7 @@ namespace Intel.UPNP
                 request.Method = "SUBSCRIBE";
                 request.Headers.Add("TIMEOUT", "Second-" + timeout);
                 string subscriptionId;
-                lock (_actions)
+                lock (_subscriptionSync)
                     subscriptionId = _subscriptionId;
                 if (subscriptionId != null)
                 {
@@ -307,7 +308,7 @@ namespace Intel.UPNP
 
                 using (var response = (HttpWebResponse)request.GetResponse())
                 {
-                    lock (_actions)
+                    lock (_subscriptionSync)
                     {
                         _subscriptionId = response.Headers["SID"] ?? subscriptionId;
                         _renewalTimer?.Dispose();
@@ -319,7 +320,7 @@ namespace Intel.UPNP
             }
             catch (Exception)
             {
-                lock (_actions)
+                lock (_subscriptionSync)
                     _subscriptionId = null;
                 return false;
             }

@@ -59,7 +59,6 @@ namespace Rssdp
                 client.JoinMulticastGroup((int)LocalAddress.ScopeId, MulticastGroup);
             else
                 client.JoinMulticastGroup(MulticastGroup, LocalAddress);
-            client.MulticastLoopback = true;
             return client;
         }
     }
