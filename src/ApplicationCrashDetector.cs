@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Gardalor;
-using Gardalor.Localization;
+using Localization;
 using Gardalor.Localization.Core;
 using Gardalor.SelfDiagnostics;
 using Gardalor.SelfDiagnostics.Issues;

@@ -1,7 +1,7 @@
 using Gardalor.Analysis;
 using System.Collections.Generic;
 using CommonTools.Indexator;
-using Localization.Strings.Common;
+using static Localization.Strings.Common;
 
 /// <summary>
 /// Maps one mounting position to its localized label and view flags; fields are public and can be

@@ -5,7 +5,7 @@ using Gardalor;
 using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.Util;
-using Localization.Strings;
+using static Localization.Strings;
 using ServiceModel = Localization.Strings.ServerLib.ServerWorker;
 
 public class ClientConnectionWorker : ILogFormatter

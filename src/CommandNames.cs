@@ -4,7 +4,7 @@ using System.Windows;
 
 
 using Gardalor;
-using Gardalor.Localization;
+using Localization;
 
 /// <summary>
 /// Command names used to start each program; the fields are mutable statics, so any code can

@@ -10,7 +10,7 @@ using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
 
 using Localization;
-using Localization.Strings;
+using static Localization.Strings;
 
 /// <summary>
 /// Turns configuration identifiers into display names for the event log. Every TryConvert method

@@ -6,7 +6,7 @@ using System.Web;
 using Gardalor;
 using Gardalor.Util;
 using Localization;
-using Localization.Strings.ServerLib;
+using static Localization.Strings.ServerLib;
 
 /// <summary>
 /// Static helpers for building URLs, multipart part headers and HTML pages, plus process-wide

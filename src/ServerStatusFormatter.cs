@@ -60,13 +60,13 @@ public static class ServerStatusFormatter
         switch (a.ServerState)
         {
             case ServerStates.IncorrectConfig:
-                return Localization.Strings.MacroscopStatusInfo.MainWindow.ServerBlocked;
+                return Localization.Strings.GardalorStatusInfo.MainWindow.ServerBlocked;
             case ServerStates.LicenceError:
-                return Localization.Strings.MacroscopStatusInfo.MainWindow.LicenseNotInstalled;
+                return Localization.Strings.GardalorStatusInfo.MainWindow.LicenseNotInstalled;
             case ServerStates.Active:
-                return Localization.Strings.MacroscopStatusInfo.MainWindow.ServerActive;
+                return Localization.Strings.GardalorStatusInfo.MainWindow.ServerActive;
             case ServerStates.PortAlreadyUsed:
-                return Localization.Strings.MacroscopStatusInfo.MainWindow.ServerIsStopped;
+                return Localization.Strings.GardalorStatusInfo.MainWindow.ServerIsStopped;
             case ServerStates.Undefined:
             case ServerStates.ArchiveFilesCorrupted:
                 return string.Empty;
@@ -85,9 +85,9 @@ public static class ServerStatusFormatter
         {
             if (a.IsReplicationServer)
             {
-                message.Append(Localization.Strings.MacroscopStatusInfo.MainWindow.ReplicationServer);
+                message.Append(Localization.Strings.GardalorStatusInfo.MainWindow.ReplicationServer);
                 if (a.IsEnableManualReplication)
-                    message.AppendFormat(" ({0})", Localization.Strings.MacroscopStatusInfo.MainWindow.ConstantReplicationEnabled);
+                    message.AppendFormat(" ({0})", Localization.Strings.GardalorStatusInfo.MainWindow.ConstantReplicationEnabled);
                 message.Append(".\n");
             }
         }
@@ -116,14 +116,14 @@ public static class ServerStatusFormatter
 
         if (a.ServerState == ServerStates.Active)
         {
-            message.AppendFormat("{0} {1}.\n", Localization.Strings.MacroscopStatusInfo.MainWindow.ConfigurationName, a.ConfigName);
-            message.AppendFormat("{0} {1}.\n", Localization.Strings.MacroscopStatusInfo.MainWindow.LastTimeConfigurationApplied, a.ConfigTimeStamp.ToLocalTime());
+            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ConfigurationName, a.ConfigName);
+            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.LastTimeConfigurationApplied, a.ConfigTimeStamp.ToLocalTime());
             // Megabytes are integer-divided to gigabytes; for example 5000 MB shows as 4, and
             // anything under 1024 MB shows as 0.
-            message.AppendFormat("{0} {1}.\n", Localization.Strings.MacroscopStatusInfo.MainWindow.ArchiveSize, a.TotalArchiveSizeInMb / 1024);
+            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ArchiveSize, a.TotalArchiveSizeInMb / 1024);
             // Bytes per second become megabytes per second with two decimals; for example 3145728
             // gives 3.00.
-            message.AppendFormat("{0} {1:0.00}.\n", Localization.Strings.MacroscopStatusInfo.MainWindow.ArchiveWriteSpeed, a.ArchiveWriteBytesPerSecond / (1024.0 * 1024.0));
+            message.AppendFormat("{0} {1:0.00}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ArchiveWriteSpeed, a.ArchiveWriteBytesPerSecond / (1024.0 * 1024.0));
             message.Append(BuildRecordingDriveTypesReport(a));
             message.Append(BuildSmartGoodReport(a));
 
@@ -133,13 +133,13 @@ public static class ServerStatusFormatter
             if (a.ServerLatestRecordTime != DateTime.MinValue)
                 depth = (DateTime.UtcNow - a.ServerLatestRecordTime).TotalDays;
 
-            message.AppendFormat("{0} {1:0.0}.\n", Localization.Strings.MacroscopStatusInfo.MainWindow.ArchiveDepth, depth);
-            message.AppendFormat("{0} {1}.\n", Localization.Strings.MacroscopStatusInfo.MainWindow.ServerPort, a.ServerPort);
+            message.AppendFormat("{0} {1:0.0}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ArchiveDepth, depth);
+            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ServerPort, a.ServerPort);
         }
 
         if (a.ServerState != ServerStates.LicenceError && a.ServerState != ServerStates.ArchiveFilesCorrupted)
         {
-            message.AppendFormat("{0} {1}.\n", Localization.Strings.MacroscopStatusInfo.MainWindow.ServerInitTime, a.ServerInitTime.ToLocalTime());
+            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ServerInitTime, a.ServerInitTime.ToLocalTime());
         }
 
         // NoKeyOrIncorrectKey is left out here, as is None.
@@ -153,7 +153,7 @@ public static class ServerStatusFormatter
             var serverVersion = VersionInfoHelper.GetServerVersionLabel(a);
             // Format arguments are reordered so the edition is shown in parentheses before the
             // version label.
-            message.AppendFormat("{0} ({2}): {1}.\n", Localization.Strings.MacroscopStatusInfo.MainWindow.ServerVersion, serverVersion, MacroscopEditionCapabilities.GetEditionDescription(a.MacroscopEdition));
+            message.AppendFormat("{0} ({2}): {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ServerVersion, serverVersion, MacroscopEditionCapabilities.GetEditionDescription(a.MacroscopEdition));
         }
 
         if (!string.IsNullOrEmpty(a.IpDevicePackVersion))
@@ -163,7 +163,7 @@ public static class ServerStatusFormatter
 
         if (a.ServerState == ServerStates.Active && a.IsReservedModeActivated)
         {
-            message.Append(Localization.Strings.MacroscopStatusInfo.MainWindow.ReservedModeActivated);
+            message.Append(Localization.Strings.GardalorStatusInfo.MainWindow.ReservedModeActivated);
         }
 
         return message.ToString();
@@ -267,7 +267,7 @@ public static class ServerStatusFormatter
                 string mounpoint = smartInfo.RelatedHardDiskPartitionsMounPoint;
 
                 // Template arguments are the mount point as {0} and the drive model as {1}.
-                message.AppendFormat(Localization.Strings.MacroscopStatusInfo.MainWindow.SmartStatusLabelFail + Environment.NewLine, PathUtils.GetCorrectDriveName(mounpoint), driveModel);
+                message.AppendFormat(Localization.Strings.GardalorStatusInfo.MainWindow.SmartStatusLabelFail + Environment.NewLine, PathUtils.GetCorrectDriveName(mounpoint), driveModel);
             }
         }
 
@@ -292,7 +292,7 @@ public static class ServerStatusFormatter
             {
                 foreach (DriveHardwareSmartInfo smartInfo in listDrivesSmartStatus)
                 {
-                    string driveStatus = string.Format(Localization.Strings.MacroscopStatusInfo.MainWindow.SmartStatusLabelOneDiskGood, PathUtils.GetCorrectDriveName(smartInfo.RelatedHardDiskPartitionsMounPoint));
+                    string driveStatus = string.Format(Localization.Strings.GardalorStatusInfo.MainWindow.SmartStatusLabelOneDiskGood, PathUtils.GetCorrectDriveName(smartInfo.RelatedHardDiskPartitionsMounPoint));
                     message.AppendFormat("{0}\n", driveStatus);
                 }
             }
@@ -309,7 +309,7 @@ public static class ServerStatusFormatter
                 if (goodSmartDrivesPaths[goodSmartDrivesPaths.Length - 1] == ',')
                     goodSmartDrivesPaths = goodSmartDrivesPaths.Substring(0, goodSmartDrivesPaths.Length - 1);
 
-                message.AppendFormat(Localization.Strings.MacroscopStatusInfo.MainWindow.SmartStatusLabelSomeDisksGood + Environment.NewLine, goodSmartDrivesPaths);
+                message.AppendFormat(Localization.Strings.GardalorStatusInfo.MainWindow.SmartStatusLabelSomeDisksGood + Environment.NewLine, goodSmartDrivesPaths);
             }
         }
 

@@ -1,5 +1,5 @@
 using System;
-using Localization.Strings;
+using Localization;
 
 namespace Gardalor
 {

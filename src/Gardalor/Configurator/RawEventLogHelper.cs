@@ -4,7 +4,7 @@ using System.Text;
 using Gardalor.Config;
 using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
-using Localization.Strings.Configurator;
+using static Localization.Strings.Configurator;
 
 namespace Gardalor.Configurator
 {

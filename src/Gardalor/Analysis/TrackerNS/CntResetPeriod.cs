@@ -1,5 +1,5 @@
 using System;
-using Localization.Strings.GUI.Tracker;
+using static Localization.Strings.GUI.Tracker;
 
 namespace Gardalor.Analysis.TrackerNS
 {

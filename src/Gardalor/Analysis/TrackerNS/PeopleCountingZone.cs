@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Localization.Strings;
+using static Localization.Strings;
 
 namespace Gardalor.Analysis.TrackerNS
 {

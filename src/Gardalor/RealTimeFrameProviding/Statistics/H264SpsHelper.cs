@@ -1,5 +1,5 @@
 using System.IO;
-using Gardalor.Localization;
+using Localization;
 
 namespace Gardalor.RealTimeFrameProviding.Statistics
 {
