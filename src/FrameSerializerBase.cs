@@ -7,7 +7,7 @@ using Gardalor;
 using Gardalor.FramesProviding;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
-using MacroscopSDK;
+using Gardalor;
 
 public abstract class FrameSerializerBase
 {

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using Gardalor;
 using Gardalor.Config;
 using Gardalor.ObjectModel;
-using Macroscop;
-using Macroscop.Evidence;
-using Macroscop.Server;
+using Gardalor;
+using Gardalor;
+using Gardalor.Server;
 
 /// <summary>
 /// Endpoint identified only by a string; every other identity field returns an empty string,

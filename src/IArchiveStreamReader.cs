@@ -3,7 +3,7 @@ using Gardalor.ClientServer;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.SharedMemory;
 using JetBrains.Annotations;
-using MacroscopSDK;
+using Gardalor;
 using System.Drawing.Imaging;
 
 public interface IArchiveStreamReader

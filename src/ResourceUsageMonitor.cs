@@ -1,7 +1,7 @@
 using System;
 using Gardalor.SelfDiagnostics.Issues;
 using CommonTools;
-using Macroscop.Logging;
+using Gardalor;
 
 /// <summary>
 /// Raises an issue when usage stays above the limit across checks spanning the window, and resolves

@@ -13,7 +13,7 @@ using CommonTools;
 using System.Net.Sockets;
 using log4net.Appender;
 using log4net;
-using MacroscopSDK;
+using Gardalor;
 using Gardalor.FramesProviding;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.ArchiveVideoProviding;

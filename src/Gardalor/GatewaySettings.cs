@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using System.Security.AccessControl;
 using CommonTools;
-using Macroscop.Options.GatewaySettingsClasses;
+using Gardalor;
 
 namespace Gardalor
 {

@@ -1,5 +1,5 @@
 using System;
-using Macroscop.KeyboardDefinitions;
+using Gardalor;
 
 namespace Gardalor
 {

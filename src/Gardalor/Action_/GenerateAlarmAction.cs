@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using Gardalor.RealTimeFrameProviding;
 using Localization;
-using Macroscop;
+using Gardalor;
 
 namespace Gardalor.Action_
 {

@@ -5,7 +5,7 @@ using Gardalor.Archiving;
 using Gardalor.Email;
 using Localization;
 using System.Linq;
-using Macroscop;
+using Gardalor;
 using Gardalor.ScheduledReports;
 using System.Collections.Generic;
 

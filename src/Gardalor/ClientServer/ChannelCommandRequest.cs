@@ -4,7 +4,7 @@ using System.DirectoryServices;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
 
-using Macroscop;
+using Gardalor;
 
 using Newtonsoft.Json;
 

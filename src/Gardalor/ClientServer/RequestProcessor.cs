@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using Gardalor.Config;
 using Gardalor.Util;
-using Macroscop;
-using Macroscop.SecurityObjects;
+using Gardalor;
+using Gardalor;
 
 namespace Gardalor.ClientServer
 {

@@ -63,7 +63,7 @@ namespace Gardalor.ClientServer
     private string serverVersion;
     
     [System.Runtime.Serialization.OptionalField]
-    private MacroscopEditions macroscopEdition;
+    private BrirarelEditions macroscopEdition;
     
     private bool isReservedActivated;
     private bool isDatabaseUnavailable;
@@ -415,7 +415,7 @@ namespace Gardalor.ClientServer
       set { serverVersion = value; }
     }
 
-    public MacroscopEditions MacroscopEdition
+    public BrirarelEditions MacroscopEdition
     {
       get { return macroscopEdition; }
       set

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 
 using Gardalor.RealTimeFrameProviding;
 
-using Macroscop;
+using Gardalor;
 
 namespace Gardalor.ClientServer
 {

@@ -10,7 +10,7 @@ namespace Gardalor.Config
     public static class MacroscopEditionCapabilities
     {
         static bool isSetMacroscopEdition;
-        static MacroscopEditions macroscopEditions;
+        static BrirarelEditions macroscopEditions;
 
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace Gardalor.Config
         /// The edition is worked out on the first call and cached for the life of the process.
         /// Creating or deleting the marker file later has no effect until restart.
         /// </summary>
-        public static MacroscopEditions GetCurrentServerEdition()
+        public static BrirarelEditions GetCurrentServerEdition()
         {
             if (!isSetMacroscopEdition)
             {
@@ -34,14 +34,14 @@ namespace Gardalor.Config
                 if (OperatingSystemChecks.IsWindows(Environment.OSVersion))
                 {
                     macroscopEditions = IsNvr
-                        ? MacroscopEditions.WindowsNvr
-                        : MacroscopEditions.Windows;
+                        ? BrirarelEditions.WindowsNvr
+                        : BrirarelEditions.Windows;
                 }
                 else
                 {
                     macroscopEditions = IsNvr
-                        ? MacroscopEditions.LinuxNvr
-                        : MacroscopEditions.Linux;
+                        ? BrirarelEditions.LinuxNvr
+                        : BrirarelEditions.Linux;
                 }
 
                 isSetMacroscopEdition = true;
@@ -53,19 +53,19 @@ namespace Gardalor.Config
         /// <summary>
         /// Any value other than the three checked falls back to "Windows".
         /// </summary>
-        public static string GetEditionDescription(MacroscopEditions edition)
+        public static string GetEditionDescription(BrirarelEditions edition)
         {
-            if (edition == MacroscopEditions.WindowsNvr)
+            if (edition == BrirarelEditions.WindowsNvr)
             {
                 return "Windows NVR";
             }
 
-            if (edition == MacroscopEditions.Linux)
+            if (edition == BrirarelEditions.Linux)
             {
                 return "Linux";
             }
 
-            if (edition == MacroscopEditions.LinuxNvr)
+            if (edition == BrirarelEditions.LinuxNvr)
             {
                 return "Linux NVR";
             }
@@ -77,26 +77,26 @@ namespace Gardalor.Config
         /// Needs an exact, case-sensitive match on the strings GetEditionDescription produces.
         /// Anything else, null included, throws ArgumentOutOfRangeException.
         /// </summary>
-        public static MacroscopEditions GetEditionByDescriptionString(string editionDescription)
+        public static BrirarelEditions GetEditionByDescriptionString(string editionDescription)
         {
             if (editionDescription == "Windows NVR")
             {
-                return MacroscopEditions.WindowsNvr;
+                return BrirarelEditions.WindowsNvr;
             }
 
             if (editionDescription == "Windows")
             {
-                return MacroscopEditions.Windows;
+                return BrirarelEditions.Windows;
             }
 
             if (editionDescription == "Linux")
             {
-                return MacroscopEditions.Linux;
+                return BrirarelEditions.Linux;
             }
 
             if (editionDescription == "Linux NVR")
             {
-                return MacroscopEditions.LinuxNvr;
+                return BrirarelEditions.LinuxNvr;
             }
 
             throw new ArgumentOutOfRangeException();
@@ -105,15 +105,15 @@ namespace Gardalor.Config
         /// <summary>
         /// Offered only on the two Windows editions.
         /// </summary>
-        public static bool IsSupportNetworkSharing(MacroscopEditions edition)
+        public static bool IsSupportNetworkSharing(BrirarelEditions edition)
         {
-            return edition == MacroscopEditions.Windows || edition == MacroscopEditions.WindowsNvr;
+            return edition == BrirarelEditions.Windows || edition == BrirarelEditions.WindowsNvr;
         }
 
         /// <summary>
         /// Gives the same answer for every edition.
         /// </summary>
-        public static bool IsSupportNetworkInterfaces(MacroscopEditions edition)
+        public static bool IsSupportNetworkInterfaces(BrirarelEditions edition)
         {
             return true;
         }
@@ -122,55 +122,55 @@ namespace Gardalor.Config
         /// Update, restart, time setting, log retrieval and drive hardware info are offered only on
         /// the NVR editions.
         /// </summary>
-        public static bool IsSupportUpdate(MacroscopEditions edition)
+        public static bool IsSupportUpdate(BrirarelEditions edition)
         {
-            return edition == MacroscopEditions.LinuxNvr || edition == MacroscopEditions.WindowsNvr;
+            return edition == BrirarelEditions.LinuxNvr || edition == BrirarelEditions.WindowsNvr;
         }
 
-        public static bool IsSupportRestart(MacroscopEditions edition)
+        public static bool IsSupportRestart(BrirarelEditions edition)
         {
-            return edition == MacroscopEditions.LinuxNvr || edition == MacroscopEditions.WindowsNvr;
+            return edition == BrirarelEditions.LinuxNvr || edition == BrirarelEditions.WindowsNvr;
         }
 
-        public static bool IsSupportInstallLicence(MacroscopEditions edition)
+        public static bool IsSupportInstallLicence(BrirarelEditions edition)
         {
             return true;
         }
 
-        public static bool IsSupportSetTime(MacroscopEditions edition)
+        public static bool IsSupportSetTime(BrirarelEditions edition)
         {
-            return edition == MacroscopEditions.LinuxNvr || edition == MacroscopEditions.WindowsNvr;
+            return edition == BrirarelEditions.LinuxNvr || edition == BrirarelEditions.WindowsNvr;
         }
 
-        public static bool IsSupportGetLogs(MacroscopEditions edition)
+        public static bool IsSupportGetLogs(BrirarelEditions edition)
         {
-            return edition == MacroscopEditions.LinuxNvr || edition == MacroscopEditions.WindowsNvr;
+            return edition == BrirarelEditions.LinuxNvr || edition == BrirarelEditions.WindowsNvr;
         }
 
-        public static bool IsSupportDriveHadwareInfo(MacroscopEditions edition)
+        public static bool IsSupportDriveHadwareInfo(BrirarelEditions edition)
         {
-            return edition == MacroscopEditions.LinuxNvr || edition == MacroscopEditions.WindowsNvr;
+            return edition == BrirarelEditions.LinuxNvr || edition == BrirarelEditions.WindowsNvr;
         }
 
         /// <summary>
         /// Depends only on the UPnP flag, not on the edition passed in.
         /// </summary>
-        public static bool IsSupportUpnp(MacroscopEditions edition)
+        public static bool IsSupportUpnp(BrirarelEditions edition)
         {
             return !UpnpFeatureFlags.UpnpDisabled;
         }
 
-        public static bool IsSupportUpnpChangeIp(MacroscopEditions edition)
+        public static bool IsSupportUpnpChangeIp(BrirarelEditions edition)
         {
-            return edition == MacroscopEditions.LinuxNvr || edition == MacroscopEditions.WindowsNvr;
+            return edition == BrirarelEditions.LinuxNvr || edition == BrirarelEditions.WindowsNvr;
         }
 
         /// <summary>
         /// The archive path cannot be changed on either NVR edition.
         /// </summary>
-        public static bool IsSupportArchivePathChange(MacroscopEditions edition)
+        public static bool IsSupportArchivePathChange(BrirarelEditions edition)
         {
-            if (edition == MacroscopEditions.LinuxNvr || edition == MacroscopEditions.WindowsNvr)
+            if (edition == BrirarelEditions.LinuxNvr || edition == BrirarelEditions.WindowsNvr)
                 return false;
 
             return true;
@@ -180,33 +180,33 @@ namespace Gardalor.Config
         /// Analysis, SSL port adjustment, additional settings and AD authentication are not offered
         /// on either Linux edition.
         /// </summary>
-        public static bool IsSupportAnalyze(MacroscopEditions edition)
+        public static bool IsSupportAnalyze(BrirarelEditions edition)
         {
-            if (edition == MacroscopEditions.Linux || edition == MacroscopEditions.LinuxNvr)
+            if (edition == BrirarelEditions.Linux || edition == BrirarelEditions.LinuxNvr)
                 return false;
 
             return true;
         }
 
-        public static bool IsSslPortAdjustingAvailable(MacroscopEditions edition)
+        public static bool IsSslPortAdjustingAvailable(BrirarelEditions edition)
         {
-            if (edition == MacroscopEditions.Linux || edition == MacroscopEditions.LinuxNvr)
+            if (edition == BrirarelEditions.Linux || edition == BrirarelEditions.LinuxNvr)
                 return false;
 
             return true;
         }
 
-        public static bool IsSupportAdditionalSettings(MacroscopEditions edition)
+        public static bool IsSupportAdditionalSettings(BrirarelEditions edition)
         {
-            if (edition == MacroscopEditions.LinuxNvr || edition == MacroscopEditions.Linux)
+            if (edition == BrirarelEditions.LinuxNvr || edition == BrirarelEditions.Linux)
                 return false;
 
             return true;
         }
 
-        public static bool IsSupportAdAuthenticate(MacroscopEditions edition)
+        public static bool IsSupportAdAuthenticate(BrirarelEditions edition)
         {
-            if (edition == MacroscopEditions.LinuxNvr || edition == MacroscopEditions.Linux)
+            if (edition == BrirarelEditions.LinuxNvr || edition == BrirarelEditions.Linux)
                 return false;
 
             return true;

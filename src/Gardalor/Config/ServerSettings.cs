@@ -174,8 +174,8 @@ namespace Gardalor.Config
         /// Используемая на сервере редакция программы
         /// </summary>
         [OptionalField]
-        private MacroscopEditions macroscopEdition;
-        public MacroscopEditions MacroscopEdition
+        private BrirarelEditions macroscopEdition;
+        public BrirarelEditions MacroscopEdition
         {
             get { return macroscopEdition; }
             set { macroscopEdition = value; }

@@ -3,7 +3,7 @@ using System;
 using Gardalor.Core;
 using Gardalor.Events;
 
-using Macroscop.Core.Authority;
+using Gardalor.Core;
 
 namespace Gardalor.RealTimeFrameProviding
 {

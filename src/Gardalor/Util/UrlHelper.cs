@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Gardalor.Macroscop.Models;
+using Gardalor;
 using Gardalor.Network;
 using JetBrains.Annotations;
 
