@@ -2,7 +2,7 @@ using Gardalor.Analysis;
 using System.Collections.Generic;
 using CommonTools.Indexator;
 using CamerasPositions = CommonTools.Indexator.CamerasPositions;
-using Localization.Strings.Common;
+using static Localization.Strings.Common;
 
 /// <summary>
 /// Maps one mounting position to its localized label and view flags; fields are public and can be
