@@ -3,42 +3,42 @@
 /// </summary>
 class AllDisabledFeaturesInfo : DisabledFeaturesInfo
 {
-	public bool IsFeature01Disabled
+	public bool IsFeature1Disabled
 	{ get { return true; } }
 
-	public bool IsFeature02Disabled
+	public bool IsFeature2Disabled
 	{ get { return true; } }
 
-	public bool IsFeature03Disabled
+	public bool IsFeature3Disabled
 	{ get { return true; } }
 
-	public bool IsFeature04Disabled
+	public bool IsFeature4Disabled
 	{ get { return true; } }
 
-	public bool IsFeature05Disabled
+	public bool IsFeature5Disabled
 	{ get { return true; } }
 
-	public bool IsFeature06Disabled
+	public bool IsFeature6Disabled
 	{ get { return true; } }
 
-	public bool IsFeature07Disabled
+	public bool IsJuniorAdminDisabled
 	{ get { return true; } }
 
-	public bool IsFeature08Disabled
+	public bool IsFeature7Disabled
 	{ get { return true; } }
 
-	public bool IsFeature09Disabled
+	public bool IsUserBlockingDisabled
 	{ get { return true; } }
 
-	public bool IsFeature10Disabled
+	public bool IsConfigurableAccessToPlansDisabled
 	{ get { return true; } }
 
-	public bool IsFeature11Disabled
+	public bool IsConfigurableAccessToAnaliticsDisabled
 	{ get { return true; } }
 
-	public bool IsFeature12Disabled
+	public bool IsFeature8Disabled
 	{ get { return true; } }
 
-	public bool IsFeature13Disabled
+	public bool IsFeature9Disabled
 	{ get { return true; } }
 }

@@ -40,7 +40,7 @@ internal sealed class ArchiveStatusChecker : IssueReporterBase
 		else
 		{
 			var issueDescription = _serverArchiveProblemsAnalyzer.GenerateIssueDescription(serverInfo);
-			item.Description2 = issueDescription;
+			item.Value = issueDescription;
 			OnActualIssue(item);
 		}
 	}

@@ -37,7 +37,7 @@ internal sealed class ArchiveThinningChecker : IssueReporterBase
 			{
 				IssueEventArgs item = new IssueEventArgs(IssueCode.ArchiveThinning);
 				item.Status = IssueStatus.Resolved;
-				item.Description2 = state.ToString();
+				item.Value = state.ToString();
 				_lastThinnerTaskState = state;
 				return item;
 			}
@@ -48,7 +48,7 @@ internal sealed class ArchiveThinningChecker : IssueReporterBase
 		return new IssueEventArgs(IssueCode.ArchiveThinning)
 		{
 			DateTime = System.DateTime.UtcNow,
-			Description2 = state.ToString()
+			Value = state.ToString()
 		};
 	}
 

@@ -65,8 +65,8 @@ internal sealed class AuthorizationErrorMonitor : RealTimeCameraChannelBinder
 
 		var item = new IssueEventArgs(IssueCode.DeviceHasAuthorizationError)
 		{
-			Description2 = preBody,
-			Details = string.Format("{0}, {1}", channel.ChDef.Name, channel.ChDef.AddressPoint)
+			Value = preBody,
+			Initiator = string.Format("{0}, {1}", channel.ChDef.Name, channel.ChDef.AddressPoint)
 		};
 
 		OnActualIssue(item);

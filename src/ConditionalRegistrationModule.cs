@@ -8,7 +8,7 @@ public sealed class ConditionalRegistrationModule : MessageHandlerBase
     {
         // With a licence file present the analytics server client is registered and the locator is
         // skipped; without one, only the locator is registered.
-        if (context.LicenceFileExists)
+        if (context.GetFlagEnabled())
         {
             registry.RegisterService<IFeatureMarker, AnalyticsServerClient>();
             return;

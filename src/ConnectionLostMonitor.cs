@@ -96,8 +96,8 @@ internal sealed class ConnectionLostMonitor : RealTimeCameraChannelBinder
 
 		return new IssueEventArgs(IssueCode.DeviceConnectionHasBeenLost)
 		{
-			Description2 = body,
-			Details = body
+			Value = body,
+			Initiator = body
 		};
 	}
 

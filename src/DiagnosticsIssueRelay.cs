@@ -52,7 +52,7 @@ public sealed class DiagnosticsIssueRelay : IssueObserverBase
 	{
 		// Optional-component reports are not raised as events; they only update local status
 		// through the base, never back to the service.
-		base.UpdateIssue(e.IssueCode, e.DeviceIdentifier, e.IssueStatus);
+		base.UpdateIssue(e.Code, e.Initiator, e.Status);
 	}
 
 	private void DependedOnExternalSourceOnServiceIssueAppeared(IssueEventArgs e)

@@ -10,7 +10,7 @@ public sealed class EditionDependentModule : RegistrationModule
 	{
 		// With a licence file present, the analytics client is used; without one, only the URL
 		// provider is.
-		if (environment.LicenceFileExists)
+		if (environment.IsFeatureEnabled())
 		{
 			serviceRegistrator.RegisterService<IVideoAnalyticsService, VideoAnalyticsServerClient>();
 			return;

@@ -72,7 +72,7 @@ public sealed class IssueEventForwarder : IssueMonitor
         // Calls base.ReportIssue rather than this.ReportIssue, so an issue that came from the
         // external source is not sent back to it. The fields are passed one by one; passing the
         // event args object on whole breaks the order of events.
-        base.ReportIssue(container.Code, container.ObjectIdentifier,
+        base.ReportIssue(container.Code, container.Initiator,
             container.Status); //NOTICE 19652  тут не прокинуть container ибо сбивается порядок событий
     }
 

@@ -65,7 +65,7 @@ public sealed class IssueEventRelay : IssueEventDispatcher
   private void IndicatorValueHasBeenSet(IssueEventArgs args)
   {
     // поднимаем значения EventHandler от источника выше
-    base.SetIssueStatus(args.Code, args.Key, args.Status);
+    base.SetIssueStatus(args.Code, args.Initiator, args.Status);
   }
 
   private void IssueStatusHasBeenSet(IssueEventArgs args)

@@ -55,7 +55,7 @@ public sealed class IssueForwarder : SubscriberBase
     /// </summary>
     private void PropagateSelfDiagnosticsIssue(DiagnosticIssue issue)
     {
-        base.ActualizeIssueState(issue.FailureCode, issue.Reason, issue.Status);
+        base.ActualizeIssueState(issue.Code, issue.Initiator, issue.Status);
     }
 
     private void OnProblemCenterIssuerSynchronizationChanged(DiagnosticIssue args)

@@ -3,42 +3,42 @@
 /// </summary>
 class NoDisabledFeaturesInfo : DisabledFeaturesInfo
 {
-	public bool IsFeature01Disabled
+	public bool IsFeature1Disabled
 	{ get { return false; } }
 
-	public bool IsFeature02Disabled
+	public bool IsFeature2Disabled
 	{ get { return false; } }
 
-	public bool IsFeature03Disabled
+	public bool IsFeature3Disabled
 	{ get { return false; } }
 
-	public bool IsFeature04Disabled
+	public bool IsFeature4Disabled
 	{ get { return false; } }
 
-	public bool IsFeature05Disabled
+	public bool IsFeature5Disabled
 	{ get { return false; } }
 
-	public bool IsFeature06Disabled
+	public bool IsFeature6Disabled
 	{ get { return false; } }
 
-	public bool IsFeature07Disabled
+	public bool IsJuniorAdminDisabled
 	{ get { return false; } }
 
-	public bool IsFeature08Disabled
+	public bool IsFeature7Disabled
 	{ get { return false; } }
 
-	public bool IsFeature09Disabled
+	public bool IsUserBlockingDisabled
 	{ get { return false; } }
 
-	public bool IsFeature10Disabled
+	public bool IsConfigurableAccessToPlansDisabled
 	{ get { return false; } }
 
-	public bool IsFeature11Disabled
+	public bool IsConfigurableAccessToAnaliticsDisabled
 	{ get { return false; } }
 
-	public bool IsFeature12Disabled
+	public bool IsFeature8Disabled
 	{ get { return false; } }
 
-	public bool IsFeature13Disabled
+	public bool IsFeature9Disabled
 	{ get { return false; } }
 }

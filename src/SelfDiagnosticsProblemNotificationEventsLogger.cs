@@ -59,7 +59,7 @@ public sealed class SelfDiagnosticsProblemNotificationEventsLogger : Diagnostics
     {
         // Goes straight to the base, not this override, so the change is not sent back to the
         // reporter that raised it.
-        base.ReportIssue(args.IssueCode, args.IssueDescription, args.IssueStatus);
+        base.ReportIssue(args.Code, args.Initiator, args.Status);
     }
 
     private void DependedOnExternalSource_ArchiveThinningFinished(IssueEventArgs args)

@@ -58,7 +58,7 @@ public class ServerConnection : IDisposable
 
             _request = request;
 
-            AuthenticationMode authenticationMode = ClientContext.AuthenticationMode;
+            AuthenticationMode authenticationMode = SessionContext.AuthenticationMode;
 
             _concreteConnection = Factory.Authenticate(request, authenticationMode);
 
@@ -470,8 +470,8 @@ public class ServerConnection : IDisposable
 
             try
             {
-                var authInfo = ClientContext.CurrentUser != null
-                                   ? ClientContext.CurrentUser.GetAuthInfo()
+                var authInfo = SessionContext.CurrentUser != null
+                                   ? SessionContext.CurrentUser.GetAuthInfo()
                                    : _request.AuthInfo;
 
                 // Runs synchronously so the close reaches the server before the payload is cleared
@@ -508,7 +508,7 @@ public class ServerConnection : IDisposable
             var server = ServerForChannelResolver.FindServerByChannel(request.ChannelId);
             if (server != null)
             {
-                var whatConnection = ClientContext.GetNetworkProtocol();
+                var whatConnection = SessionContext.GetNetworkProtocol();
                 request.ServerUrls = server.GetServerUrls(whatConnection);
             }
         }

@@ -46,7 +46,7 @@ internal abstract class ThresholdIssueMonitor : IssueReporterBase
             {
                 Report(new IssueEventArgs(_code)
                 {
-                    Description2 = currentLoad.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                    Value = currentLoad.ToString(System.Globalization.CultureInfo.InvariantCulture),
                     Status = IssueStatus.Resolved
                 });
 
@@ -70,7 +70,7 @@ internal abstract class ThresholdIssueMonitor : IssueReporterBase
 
                 var tempIssue = new IssueEventArgs(_code)
                 {
-                    Description2 = currentLoad.ToString(System.Globalization.CultureInfo.InvariantCulture)
+                    Value = currentLoad.ToString(System.Globalization.CultureInfo.InvariantCulture)
                 };
 
                 // Raised directly instead of through Report, since the args have no explicit

@@ -27,7 +27,7 @@ namespace Gardalor.Config.XmlSerialization
 			}
 
 			// Map data is sent only if the group allows it and the feature is not switched off.
-			bool canAccessGis = userGroup.CanAccessGis && !disabledFeatures.Gis;
+			bool canAccessGis = userGroup.CanAccessGis && !disabledFeatures.IsMapDisabled;
 			XmlConfig servConfig = new XmlConfig
 			{
 				Id = cmnConfig.Id,

@@ -1,0 +1,13 @@
+namespace Gardalor.Action_
+{
+    /// <summary>
+    /// Где выполняется действие.
+    /// </summary>
+    public enum ActionTarget
+    {
+        Server,
+        Client,
+        Channel,
+        Active
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Gardalor.GUI.Reports
+{
+    /// <summary>
+    /// A report the server offers; PluginId names the plugin the report belongs to.
+    /// </summary>
+    public interface IReport
+    {
+        Guid PluginId { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GisLogging
+{
+    /// <summary>
+    /// Base of the TCP connections the server opens.
+    /// </summary>
+    public abstract class ConnectionBase
+    {
+    }
+}
