@@ -1,37 +1,37 @@
 /// <summary>
 /// Возможности продукта, отключенные лицензией. Новый набор ничего не отключает: каждый признак
-/// равен false, пока его не установят.
+/// равен false, пока его не установят; наборы с постоянными признаками переопределяют их.
 /// </summary>
 public class DisabledFeatures2
 {
-    public bool IsAdvancedReportingDisabled { get; set; }
+    public virtual bool IsAdvancedReportingDisabled { get; set; }
 
-    public bool IsExportDisabled { get; set; }
+    public virtual bool IsExportDisabled { get; set; }
 
-    public bool IsArchiveAccessDisabled { get; set; }
+    public virtual bool IsArchiveAccessDisabled { get; set; }
 
-    public bool IsUserManagementDisabled { get; set; }
+    public virtual bool IsUserManagementDisabled { get; set; }
 
-    public bool IsVideoDisabled { get; set; }
+    public virtual bool IsVideoDisabled { get; set; }
 
     /// <summary>
     /// Отключены планы (ГИС).
     /// </summary>
-    public bool IsMapDisabled { get; set; }
+    public virtual bool IsMapDisabled { get; set; }
 
-    public bool IsJuniorAdminDisabled { get; set; }
+    public virtual bool IsJuniorAdminDisabled { get; set; }
 
-    public bool IsSchedulingDisabled { get; set; }
+    public virtual bool IsSchedulingDisabled { get; set; }
 
-    public bool IsReportDesignerDisabled { get; set; }
+    public virtual bool IsReportDesignerDisabled { get; set; }
 
-    public bool IsConfigurableAccessToPlansDisabled { get; set; }
+    public virtual bool IsConfigurableAccessToPlansDisabled { get; set; }
 
-    public bool IsConfigurableAccessToAnaliticsDisabled { get; set; }
+    public virtual bool IsConfigurableAccessToAnaliticsDisabled { get; set; }
 
-    public bool IsLicenseCheckDisabled { get; set; }
+    public virtual bool IsLicenseCheckDisabled { get; set; }
 
-    public bool IsRemoteAccessDisabled { get; set; }
+    public virtual bool IsRemoteAccessDisabled { get; set; }
 
-    public bool IsExtendedLogDisabled { get; set; }
+    public virtual bool IsExtendedLogDisabled { get; set; }
 }

@@ -76,4 +76,32 @@ internal class EnabledFeatureFlags : DisabledFeatures2
     {
         return true;
     }
+
+    public override bool IsAdvancedReportingDisabled => IsFeatureEnabled01();
+
+    public override bool IsExportDisabled => IsFeatureEnabled02();
+
+    public override bool IsArchiveAccessDisabled => IsFeatureEnabled03();
+
+    public override bool IsUserManagementDisabled => IsFeatureEnabled04();
+
+    public override bool IsVideoDisabled => IsFeatureEnabled05();
+
+    public override bool IsMapDisabled => IsFeatureEnabled06();
+
+    public override bool IsJuniorAdminDisabled => IsFeatureEnabled07();
+
+    public override bool IsSchedulingDisabled => IsFeatureEnabled08();
+
+    public override bool IsReportDesignerDisabled => IsFeatureEnabled09();
+
+    public override bool IsConfigurableAccessToPlansDisabled => IsFeatureEnabled10();
+
+    public override bool IsConfigurableAccessToAnaliticsDisabled => IsFeatureEnabled11();
+
+    public override bool IsLicenseCheckDisabled => IsFeatureEnabled12();
+
+    public override bool IsRemoteAccessDisabled => IsFeatureEnabled13();
+
+    public override bool IsExtendedLogDisabled => IsFeatureEnabled14();
 }
