@@ -7,6 +7,7 @@ using Gardalor.RealTimeFrameProviding;
 using System;
 using System.Collections.Generic;
 using System.Net;
+using BotResult = BotResponseBase;
 
 /// <summary>
 /// This is a value type, so a copy read from a list or dictionary is independent. Changing its

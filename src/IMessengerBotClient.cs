@@ -7,6 +7,7 @@ using Gardalor.MessengerBotIntegration;
 using Gardalor.MessengerBotIntegration.DataTransferObject;
 using Gardalor.MessengerBotIntegration.Responses;
 using Gardalor.MessengerBotIntegrationDTO;
+using BotResult = BotResponseBase;
 
 /// <summary>
 /// Async client for the messenger-bot service. Most calls need account credentials.
