@@ -18,7 +18,7 @@ namespace Gardalor.Config
     /// </summary>
     [Serializable]
     [GardalorSerializable]
-    public class SecChannel
+    public class SecChannel : IChannelDescription
     {
         /// <summary>
         /// Device type names that schema 1 stored, with the registration Id each one became. Data
@@ -127,6 +127,8 @@ namespace Gardalor.Config
         private bool _isUseOprimizedAnalyzeTemp;
         private bool _useOnlyIFrame;
         private bool _useAnalysts;
+        [OptionalField]
+        private string _cameraBuiltInAnalystSettingsJson;
         private Dictionary<Guid, byte[]> _analystsSettings = new Dictionary<Guid, byte[]>();
         private List<Guid> _attachedEventProcessors = new List<Guid>();
         private Dictionary<Guid, byte[]> _eventProcessorsSettings = new Dictionary<Guid, byte[]>();
@@ -657,6 +659,16 @@ namespace Gardalor.Config
         }
 
         /// <summary>
+        /// The settings of the analysts built into the camera, as JSON that CameraSettingsReader
+        /// reads; null or empty when there are none.
+        /// </summary>
+        public string CameraBuiltInAnalystSettingsJson
+        {
+            get { return _cameraBuiltInAnalystSettingsJson; }
+            set { _cameraBuiltInAnalystSettingsJson = value; }
+        }
+
+        /// <summary>
         /// Serialized settings of each attached analyst, by analyst Id.
         /// </summary>
         public Dictionary<Guid, byte[]> AnalystsSettings
@@ -743,6 +755,15 @@ namespace Gardalor.Config
         public bool IsConfigured
         {
             get { return _devTypeId != Guid.Empty; }
+        }
+
+        /// <summary>
+        /// The parameters of the channel's two streams for its camera service: the main stream
+        /// first, the alternative stream second.
+        /// </summary>
+        public SubStreamParameters[] ExtractSubStreamParameters()
+        {
+            return new[] { _mainStreamSettings, _alternativeStreamSettings };
         }
 
         public bool IsAttachedAnalyst(Guid analystId)

@@ -11,7 +11,7 @@ namespace Gardalor.Config
     /// </summary>
     [Serializable]
     [GardalorSerializable]
-    public class SecObject
+    public class SecObject : ISecObjectDescription
     {
         private Guid _id = Guid.NewGuid();
         private string _name;

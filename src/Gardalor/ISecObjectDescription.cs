@@ -1,0 +1,10 @@
+namespace Gardalor
+{
+    /// <summary>
+    /// An object of the configuration's object tree as plug-ins receive it; SecObject is the
+    /// configuration's implementation.
+    /// </summary>
+    public interface ISecObjectDescription
+    {
+    }
+}
