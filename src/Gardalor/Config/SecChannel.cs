@@ -21,8 +21,9 @@ namespace Gardalor.Config
     public class SecChannel : IChannelDescription
     {
         /// <summary>
-        /// Device type names that schema 1 stored, with the registration Id each one became. Data
-        /// of schema 1 carries no names any more that this table would have to know.
+        /// Device type names that schema 1 stored, with the registration Id (as text) each one
+        /// became. No names are known to this code, so a schema-1 channel keeps an empty
+        /// DevTypeId.
         /// </summary>
         public static readonly Dictionary<string, string> ObsoleteV1DevTypeNames = new Dictionary<string, string>();
 
@@ -52,8 +53,8 @@ namespace Gardalor.Config
         private bool _isDoorphone;
         private bool _multicastEnabled;
         private bool _unicastSuppressed;
-        private bool _sDVideoCorrectionEnabled;
-        private bool _sDVideoStabilizationEnabled;
+        private bool _sdVideoCorrectionEnabled;
+        private bool _sdVideoStabilizationEnabled;
 
         // Archive
         private bool _archiveEnabled;
@@ -282,14 +283,14 @@ namespace Gardalor.Config
 
         public bool SDVideoCorrectionEnabled
         {
-            get { return _sDVideoCorrectionEnabled; }
-            set { _sDVideoCorrectionEnabled = value; }
+            get { return _sdVideoCorrectionEnabled; }
+            set { _sdVideoCorrectionEnabled = value; }
         }
 
         public bool SDVideoStabilizationEnabled
         {
-            get { return _sDVideoStabilizationEnabled; }
-            set { _sDVideoStabilizationEnabled = value; }
+            get { return _sdVideoStabilizationEnabled; }
+            set { _sdVideoStabilizationEnabled = value; }
         }
 
         public bool ArchiveEnabled
