@@ -68,7 +68,7 @@ internal class AnalyserParametersBuilder
             parameters.SilenceThresholdSeconds = chDef.ArcRecTemp;
         }
 
-        parameters.IsNormalized = chDef.AllowChangeArchiveStream && chDef.UseAlternativeStreams && chDef.ArchiveStreamType != ArchiveStreamEnum.Main;
+        parameters.IsNormalized = chDef.AllowChangeArchiveStream && chDef.UseAlternativeStreams && chDef.ArchiveStreamType != StreamTypes.Main;
 
         parameters.IsPlaybackRunning = chDef.IsUseOprimizedAnalyzeTemp && !hasServerAnalysts;
         parameters.IsSoundDetectionEnabled = chDef.SoundDetectorEnable && chDef.IsSoundOn;

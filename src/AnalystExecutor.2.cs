@@ -175,7 +175,7 @@ public class AnalystExecutor
         int inStride = imgDataFull.Stride;
         // Input bytes per pixel come from the source format's bit size, so 32 bits gives 4.
         int inPixelSize = PixelFormatHelper.GetPixelsBitSize(formatFull) / 8;
-        int bitPerPixel = imgDataFull.BitPerPixel;
+        int bitPerPixel = imgDataFull.BitsPerPixel;
 
         if (((int)format & 3) == 2)
         {
@@ -194,7 +194,7 @@ public class AnalystExecutor
             PixelConverter.RecalculateSingleChanneFromRgb(inData, data, width, height, inPixelSize, inStride, outStride);
         }
 
-        outData.BitPerPixel = bitPerPixel;
+        outData.BitsPerPixel = bitPerPixel;
         outData.Size = imgDataFull.Size;
         outData.Timestamp = imgDataFull.Timestamp;
         outData.Data = data;

@@ -129,7 +129,7 @@ public abstract class CameraServiceBase : ICameraServiceProvider
 		// Only SubVideo and SubAudio map to the sub stream; every other type, including relay and
 		// AudioOut, counts as main.
 		return channelStreamType == ChannelStreamTypes.SubVideo
-			|| channelStreamType == ChannelStreamTypes.SubAudio ? StreamTypes.Sub : StreamTypes.Main;
+			|| channelStreamType == ChannelStreamTypes.SubAudio ? StreamTypes.Alternative : StreamTypes.Main;
 	}
 
 	protected ChannelStreamTypes MapToParentStreamType(ChannelStreamTypes channelStreamType)

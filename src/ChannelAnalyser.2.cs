@@ -965,7 +965,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
         }
         
         // Careful handling of the archive stream, we think that if stream is set to alternative then we have in mind this setting
-        analyser.Settings.IsTracking = chDef.AllowChangeArchiveStream && chDef.UseAlternativeStream && chDef.ArchiveStreamType == StreamTypes.AlternativeType;
+        analyser.Settings.IsTracking = chDef.AllowChangeArchiveStream && chDef.UseAlternativeStream && chDef.ArchiveStreamType == StreamTypes.Alternative;
         analyser.Settings.IsBusy = chDef.IsUseOprimizedAnalyzeTemp;
 
         analyser.Settings.IsCloudUploadEnabled = chDef.SoundDetectorEnable && chDef.IsSoundOn;

@@ -884,7 +884,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
         else ca.settings.ArcRecTemp = chDef.ArcRecTemp;
 
         ca.settings.AllowChangeArchiveStream = chDef.AllowChangeArchiveStream && chDef.UseAlternativeStream
-            && chDef.ArchiveStreamType == StreamTypes.StreamTypeFull;
+            && chDef.ArchiveStreamType == StreamTypes.Alternative;
         ca.settings.UseOptymizedDecoding = chDef.IsUseOprimizedAnalyzeTemp;
         ca.settings.UseSoundDetector = chDef.SoundDetectorEnable && chDef.IsSoundOn;
         ca.settings.SoundDetectorLevel = chDef.SoundDetectorSettings.DetectionLevel;

@@ -105,7 +105,7 @@ internal class ChannelFrameRecorder : IChannelProcessor
         var maximumUsersInQueue = Math.Max(1, _m_channelSetting.MaxQueueSize / 8);
         _m_externalArchiveSyncsAdapter.TryInitializeSynchronizers(_m_archiveWriter, maximumUsersInQueue, replicationArchiveProvider, channelsConfigReader, multiServerConfigReader);
         // Producers are throttled only when tracking is on and the channel has an archive stream.
-        if (!_m_channelTypeSetting.IsTracking || secChannel.ArchiveStreamType == StreamTypes.None)
+        if (!_m_channelTypeSetting.IsTracking || secChannel.ArchiveStreamType == StreamTypes.Main)
         {
             _framesProducersControlAgent = new NoRateLimit();
         }
@@ -116,7 +116,7 @@ internal class ChannelFrameRecorder : IChannelProcessor
 
         // The archive stream type reaches the router only when the alternative stream is used.
         // Otherwise it gets None.
-        StreamTypes streamType = secChannel.UseAlternativeStream ? secChannel.ArchiveStreamType : StreamTypes.None;
+        StreamTypes streamType = secChannel.UseAlternativeStream ? secChannel.ArchiveStreamType : StreamTypes.Main;
 
         _m_mediaFrameSaver = new FrameStreamRouter(streamType, _framesProducersControlAgent);
         // The router raises this event with its video and sound queues whenever media is marked

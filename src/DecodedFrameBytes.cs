@@ -48,7 +48,7 @@ public class DecodedFrameBytes : IDisposable, IReferencedData, IReferencedBytes
             return this._frameImage.RawBytes.Length; }
     }
 
-    public byte[] Data
+    public byte[] Buffer
     {
         get {
             this.ThrowIfDisposed();

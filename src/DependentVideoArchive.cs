@@ -20,8 +20,8 @@ internal class DependentVideoArchive : IDisposable, IArchiveVideoSource
 	public DependentVideoArchive(StreamTypes currentFormat, IArchiveQueueController changeArchivesProvider)
 	{
 		_changeArchivesProvider = changeArchivesProvider;
-		// Any format other than MainAllValue starts on the alternative queue.
-		_currentQueue = currentFormat == StreamTypes.MainAllValue
+		// Any format other than Main starts on the alternative queue.
+		_currentQueue = currentFormat == StreamTypes.Main
 			? _mainVideoArchiveQueue
 			: _altVideoArchiveQueue;
 	}

@@ -96,8 +96,8 @@ public class ImageResizer2 : IImageResizer
 			using (var srcB = srcImage.TryGetUnsafeBytes())
 			using (var dstB = dstImage.TryGetUnsafeBytes())
 			{
-				var wSmallAdd = (byte*)srcB.Ptr.ToPointer();
-				var wBigAdd = (byte*)dstB.Ptr.ToPointer();
+				var wSmallAdd = (byte*)srcB.Pointer.ToPointer();
+				var wBigAdd = (byte*)dstB.Pointer.ToPointer();
 
 				var wSmallAddP = wSmallAdd;
 				var wBigAddP = wBigAdd;
@@ -134,7 +134,7 @@ public class ImageResizer2 : IImageResizer
 				fixed (byte* srcB = src.Data)
 				{
 					var wSmallAdd = (byte*) srcB;
-					var wBigAdd = (byte*) dstB.Ptr.ToPointer();
+					var wBigAdd = (byte*) dstB.Pointer.ToPointer();
 
 					var wSmallAddP = wSmallAdd;
 					var wBigAddP = wBigAdd;
@@ -190,8 +190,8 @@ public class ImageResizer2 : IImageResizer
 			using (var srcB = originalImage.TryGetUnsafeBytes())
 			using (var dstB = outImage.TryGetUnsafeBytes())
 			{
-				var wSmallAdd = (byte*) srcB.Ptr.ToPointer();
-				var wBigAdd = (byte*) dstB.Ptr.ToPointer();
+				var wSmallAdd = (byte*) srcB.Pointer.ToPointer();
+				var wBigAdd = (byte*) dstB.Pointer.ToPointer();
 
 				var wSmallAddP = wSmallAdd + offset;
 				var wBigAddP = wBigAdd;

@@ -5,12 +5,12 @@ using System.Windows;
 /// <summary>
 /// Non-negative integer size. The default struct value equals Empty (0,0).
 /// </summary>
-public struct IntSize : IEquatable<IntSize>
+public struct Int32Size : IEquatable<Int32Size>
 {
 	/// <summary>
 	/// создает выполнимый экземпляр этого вида
 	/// </summary>
-	public IntSize(int width, int height)
+	public Int32Size(int width, int height)
 	{
 		if (width < 0)
 		{
@@ -32,7 +32,7 @@ public struct IntSize : IEquatable<IntSize>
 
 	#region Equalities
 
-	public bool Equals(IntSize value)
+	public bool Equals(Int32Size value)
 	{
 		return Width == value.Width && Height == value.Height;
 	}
@@ -48,7 +48,7 @@ public struct IntSize : IEquatable<IntSize>
 	/// </summary>
 	public override bool Equals(object arg)
 	{
-		return ((arg is IntSize) && ((IntSize)arg).Width == Width && ((IntSize)arg).Height == Height);
+		return ((arg is Int32Size) && ((Int32Size)arg).Width == Width && ((Int32Size)arg).Height == Height);
 	}
 
 	/// <summary>
@@ -68,7 +68,7 @@ public struct IntSize : IEquatable<IntSize>
 	/// <summary>
 	/// Оператор равенства
 	/// </summary>
-	public static bool operator == (IntSize a, IntSize b)
+	public static bool operator == (Int32Size a, Int32Size b)
 	{
 		return a.Width == b.Width && a.Height == b.Height;
 	}
@@ -76,7 +76,7 @@ public struct IntSize : IEquatable<IntSize>
 	/// <summary>
 	/// Оператор неравенства
 	/// </summary>
-	public static bool operator != (IntSize a, IntSize b)
+	public static bool operator != (Int32Size a, Int32Size b)
 	{
 		return (a.Width != b.Width || a.Height != b.Height);
 	}
@@ -87,7 +87,7 @@ public struct IntSize : IEquatable<IntSize>
 
 	#region -> Match Validations <-
 
-	public static readonly IntSize Empty = new IntSize(0, 0);
+	public static readonly Int32Size Empty = new Int32Size(0, 0);
 
 	/// <summary>
 	/// Возвращает true, если размер равен пустому

@@ -28,8 +28,8 @@ public class VideoFrameConverter : IDisposable
     #endregion
 
     #region Public Methods
-    public void Convert(IntPtr sourceAddress, IntSize sourceSize, McPixelFormats sourcePixelFormat,
-        IntPtr targetAddress, IntSize targetSize, McPixelFormats targetPixelFormat)
+    public void Convert(IntPtr sourceAddress, Int32Size sourceSize, McPixelFormats sourcePixelFormat,
+        IntPtr targetAddress, Int32Size targetSize, McPixelFormats targetPixelFormat)
     {
         if (_disposed) throw new ObjectDisposedException("FFmpegConvertor->Convert");
         // A cached conversion whose sizes or formats no longer match is disposed before a new one

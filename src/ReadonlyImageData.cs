@@ -29,7 +29,7 @@ public abstract class ReadonlyImageData : IDisposable, IReferencedData, IReferen
 	
 	public int Stride { get { ThrowIfDisposed(); return _stride; } }
 
-	public int Channels { get { ThrowIfDisposed(); return _channels; } }
+	public int BitPerPixel { get { ThrowIfDisposed(); return _channels; } }
 
 	public abstract IReferencedData CreateReferencedCopy();
 

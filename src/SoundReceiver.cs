@@ -5,7 +5,7 @@ public class SoundReceiver : FrameReceiverBase
 {
 	protected override bool DoPreCreateConnectionStaff()
 	{
-		bool isMainstream = subParams.StreamType == StreamTypes.Mainstream;
+		bool isMainstream = subParams.StreamType == StreamTypes.Main;
 		var logId = isMainstream ? RequestId : SessionId;
 		var proxy = _urlSelector.GetServerUrl();
 		var authInfo = Auth ?? ClientSession.CurrentUser.GetAuthInfo();

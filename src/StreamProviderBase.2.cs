@@ -147,7 +147,7 @@ public abstract class StreamProviderBase : ICameraServiceProvider
         {
             case ChannelStreamTypes.VideoSp:
             case ChannelStreamTypes.AudioSp:
-                return StreamTypes.Secondary;
+                return StreamTypes.Alternative;
             default:
                 return StreamTypes.Main;
         }

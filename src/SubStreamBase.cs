@@ -150,7 +150,7 @@ public abstract class SubStreamBase
         }
         else
         {
-            if (subParams == null || subParams.StreamType == StreamTypes.MainStream)
+            if (subParams == null || subParams.StreamType == StreamTypes.Main)
             {
                 streamType = ChannelStreamTypes.Video;
             }
@@ -181,7 +181,7 @@ public abstract class SubStreamBase
         }
         else
         {
-            if (subParams == null || subParams.StreamType == StreamTypes.MainStream)
+            if (subParams == null || subParams.StreamType == StreamTypes.Main)
             {
                 streamType = ChannelStreamTypes.Audio;
             }

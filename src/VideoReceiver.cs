@@ -11,7 +11,7 @@ public class VideoReceiver : FrameReceiverBase
 	/// </summary>
 	protected override bool DoPreCreateConnectionStaff()
 	{
-		bool bIsVideoMainstream = subParams.StreamType == StreamTypes.Mainstream;
+		bool bIsVideoMainstream = subParams.StreamType == StreamTypes.Main;
 		// Main streams log under the request id, others under the session id.
 		Guid logId = bIsVideoMainstream ? RequestId : SessionId;
 		var proxy = _urlSelector.GetServerUrl();

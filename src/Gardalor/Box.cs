@@ -1,7 +1,7 @@
 namespace Gardalor
 {
     [System.Serializable]
-    [System.AlarusSerializable]
+    [System.GardalorSerializable]
     public class Box<T> where T : struct
     {
         public readonly T Value;

@@ -1,6 +1,6 @@
 namespace Gardalor
 {
-    [System.AlarusSerializable]
+    [System.GardalorSerializable]
     [System.Serializable]
     public class DebugArchiveCachingParams
     {
@@ -79,7 +79,7 @@ namespace Gardalor
         }
     }
 
-    [System.AlarusSerializable]
+    [System.GardalorSerializable]
     [System.Serializable]
     public class DebugLoggerParams
     {
@@ -134,7 +134,7 @@ namespace Gardalor
         }
     }
 
-    [System.AlarusSerializable]
+    [System.GardalorSerializable]
     [System.Serializable]
     public class DebugMobilePushParams
     {
@@ -153,7 +153,7 @@ namespace Gardalor
         }
     }
     
-    [System.AlarusSerializable]
+    [System.GardalorSerializable]
     [System.Serializable]
     public class DebugServerParams
     {
@@ -254,7 +254,7 @@ namespace Gardalor
         }
     }
 
-    [System.AlarusSerializable]
+    [System.GardalorSerializable]
     [System.Serializable]
     public class DebugSmartAssistantParams
     {
@@ -273,7 +273,7 @@ namespace Gardalor
         }
     }
     
-    [System.AlarusSerializable]
+    [System.GardalorSerializable]
     [System.Serializable]
     public class DebugVisualizationParams
     {

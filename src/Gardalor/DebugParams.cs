@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 namespace Gardalor
 {
     [Serializable]
-    [AlarusSerializable]
+    [GardalorSerializable]
     public class DebugParams
     {
         public DebugVisualizationParams DebugVisualizationParams { get; set; }

@@ -501,7 +501,7 @@ namespace Gardalor.ClientServer
 
         /// <summary>
         /// The older boolean is derived from the stream type so receivers that read only
-        /// IsAlternativeStream still get an answer. For example, StreamTypes.First gives true, and
+        /// IsAlternativeStream still get an answer. For example, StreamTypes.Alternative gives true, and
         /// Main gives false.
         /// </summary>
         public ProxyRequest(ServerUrls serverUrls, Guid channelId, AuthInfo authInfo, bool isVideo, StreamTypes streamType, Guid requesterId)
@@ -540,7 +540,7 @@ namespace Gardalor.ClientServer
                 if (_streamType != null)
                     return _streamType.Value;
 
-                return IsAlternativeStream ? StreamTypes.First : StreamTypes.Main;
+                return IsAlternativeStream ? StreamTypes.Alternative : StreamTypes.Main;
             }
         }
     }

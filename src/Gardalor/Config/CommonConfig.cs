@@ -284,10 +284,10 @@ namespace Gardalor.Config
 				{
 					foreach (SecChannel ch in channelsConfig.SecChannels)
 					{
-						ch.ArchiveStreamType = StreamTypes.TS;
-						ch.AnalyseStreamType = StreamTypes.TS;
+						ch.ArchiveStreamType = StreamTypes.Main;
+						ch.AnalyseStreamType = StreamTypes.Main;
 
-						ch.MainStreamSettings = new SubStreamParameters(StreamTypes.TS);
+						ch.MainStreamSettings = new SubStreamParameters(StreamTypes.Main);
 						ch.MainStreamSettings.StreamFormat = ch.StreamFormat;
 						ch.MainStreamSettings.VideoResolution = ResolutionFormatter.ParseVideoResolution(ch.VideoResolution.ToString());
 						ch.MainStreamSettings.AdditionalParams = ch.AdditionalParams;
@@ -297,7 +297,7 @@ namespace Gardalor.Config
 						ch.MainStreamSettings.IsUsingCamResolutionSetting = ch.IsUsingCamResolutionSetting;
 						ch.MainStreamSettings.LiveFrameRate = ch.LiveFrameRate;
 
-						ch.AlternativeStreamSettings = new SubStreamParameters(StreamTypes.Mjpg);
+						ch.AlternativeStreamSettings = new SubStreamParameters(StreamTypes.Alternative);
 					}
 				});
 			}

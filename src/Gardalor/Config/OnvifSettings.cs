@@ -81,14 +81,14 @@ namespace Gardalor.Config
                 StreamResolutions =
                     new Dictionary<StreamTypes, OnvifVideoSourceResolution>();
 
-                StreamResolutions[StreamTypes.MAIN_COMBINED_STREAM] =
+                StreamResolutions[StreamTypes.Main] =
                     MainStreamResolution;
 
-                StreamResolutions[StreamTypes.ADD_COMBINED_STREAM] =
+                StreamResolutions[StreamTypes.Alternative] =
                     AlternativeStreamResolution;
 
-                StreamResolutions[StreamTypes.SINGLE_MAIN_STREAM] = null;
-                StreamResolutions[StreamTypes.SINGLE_AUX_STREAM] = null;
+                StreamResolutions[StreamTypes.SecondAlternative] = null;
+                StreamResolutions[StreamTypes.ThirdAlternative] = null;
             }
 
             // Tokens migrate the same way as resolutions: the combined streams come from the old
@@ -96,13 +96,13 @@ namespace Gardalor.Config
             if (StreamResolutionTokens == null)
             {
                 StreamResolutionTokens = new Dictionary<StreamTypes, string>();
-                StreamResolutionTokens[StreamTypes.MAIN_COMBINED_STREAM] =
+                StreamResolutionTokens[StreamTypes.Main] =
                     MainStreamResolutionToken;
-                StreamResolutionTokens[StreamTypes.ADD_COMBINED_STREAM] =
+                StreamResolutionTokens[StreamTypes.Alternative] =
                     AlternativeStreamResolutionToken;
 
-                StreamResolutionTokens[StreamTypes.SINGLE_MAIN_STREAM] = null;
-                StreamResolutionTokens[StreamTypes.SINGLE_AUX_STREAM] = null;
+                StreamResolutionTokens[StreamTypes.SecondAlternative] = null;
+                StreamResolutionTokens[StreamTypes.ThirdAlternative] = null;
             }
         }
     }

@@ -49,7 +49,7 @@ namespace Gardalor.Configurator
             // an entry throws KeyNotFoundException.
             var streamTypesNames = new Dictionary<StreamTypes, string>
             {
-                {StreamTypes.Primary, LiveLogVisualizer.MainStream},
+                {StreamTypes.Main, LiveLogVisualizer.MainStream},
                 {StreamTypes.Alternative, LiveLogVisualizer.AlternativeStream},
                 {StreamTypes.SecondAlternative, LiveLogVisualizer.SecondAlternativeStream},
                 {StreamTypes.ThirdAlternative, LiveLogVisualizer.ThirdAlternativeStream}

@@ -3,7 +3,7 @@ namespace Gardalor.MobilePush
     /// <summary>
     /// Данные устройства
     /// </summary>
-    [System.AlarusSerializable, System.Serializable]
+    [System.GardalorSerializable, System.Serializable]
     public  class MobilePushAppleDeviceInfo : MobilePushDeviceInfo
     {
         /// <summary>

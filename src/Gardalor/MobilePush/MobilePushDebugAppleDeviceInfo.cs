@@ -3,7 +3,7 @@ namespace Gardalor.MobilePush
     /// <summary>
     /// Данные устройства, использовать тольок для целей отладки
     /// </summary>
-    [System.AlarusSerializable, System.Serializable]
+    [System.GardalorSerializable, System.Serializable]
     public class MobilePushDebugAppleDeviceInfo : MobilePushDeviceInfo
     {
         /// <summary>

@@ -5,7 +5,7 @@ namespace Gardalor.MobilePush
     /// <summary>
     /// Данные устройства
     /// </summary>
-    [System.AlarusSerializable, System.Serializable]
+    [System.GardalorSerializable, System.Serializable]
     [XmlInclude(typeof(MobilePushAppleDeviceInfo))]
     [XmlInclude(typeof(MobilePushDebugAppleDeviceInfo))]
     [XmlInclude(typeof(MobilePushAndroidDeviceInfo))]

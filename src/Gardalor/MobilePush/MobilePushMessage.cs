@@ -7,7 +7,7 @@ namespace Gardalor.MobilePush
     /// <summary>
     /// Сообщение пуш-сервера
     /// </summary>
-    [AlarusSerializable, System.Serializable]
+    [GardalorSerializable, System.Serializable]
     public abstract class MobilePushMessage
     {
 

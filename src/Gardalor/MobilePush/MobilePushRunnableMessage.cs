@@ -4,7 +4,7 @@ namespace Gardalor.MobilePush
     /// Сообщения бегущей строки
     /// </summary>
 
-    [System.AlarusSerializable, System.Serializable]
+    [System.GardalorSerializable, System.Serializable]
     public class MobilePushRunnableMessage : MobilePushMessage
     {
         private MobilePushSendType _sendType;

@@ -40,10 +40,10 @@ namespace Gardalor.Monitoring
             Name = name;
             // The dictionary must hold both Alt and Main entries, or the indexer throws
             // KeyNotFoundException and construction fails.
-            AltEnabled = streamsStatuses[StreamTypes.Alt].IsEnabled;
+            AltEnabled = streamsStatuses[StreamTypes.Alternative].IsEnabled;
             StreamsStatuses = streamsStatuses;
             ReceiveVideoMbps = streamsStatuses[StreamTypes.Main].VideoMbps;
-            ReceiveAltVideoMbps = streamsStatuses[StreamTypes.Alt].VideoMbps;
+            ReceiveAltVideoMbps = streamsStatuses[StreamTypes.Alternative].VideoMbps;
             WriteVideoMbps = writeVideoMbps;
             ConnectionStatus = status;
             // Status is the text form of the connection status, fixed at construction from the

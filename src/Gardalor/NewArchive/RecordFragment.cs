@@ -5,7 +5,7 @@ namespace Gardalor.NewArchive
     /// <summary>
     /// Представляет участок архива
     /// </summary>
-    [Serializable, AlarusSerializable]
+    [Serializable, GardalorSerializable]
     public struct RecordFragment : IComparable<RecordFragment>
     {
         public readonly DateTime FromTimeUtc;

@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 namespace Gardalor.Config.CameraStreams
 {
 	[Serializable]
-	[AlarusSerializable]
+	[GardalorSerializable]
 	public class CameraNotFoundException : AlarusException
 	{
 		public CameraNotFoundException()

@@ -17,10 +17,10 @@ namespace Gardalor.Config.CameraStreams
 		/// </summary>
 		private Dictionary<StreamTypes, int> _multicastPorts = new Dictionary<StreamTypes, int>
 		{
-			{StreamTypes.MasterRealtime, 4200},
-			{StreamTypes.SlaveRealtime, 4201},
-			{StreamTypes.MasterArchive, 4202},
-			{StreamTypes.SlaveArchive, 4203}
+			{StreamTypes.Main, 4200},
+			{StreamTypes.Alternative, 4201},
+			{StreamTypes.SecondAlternative, 4202},
+			{StreamTypes.ThirdAlternative, 4203}
 		};
 		
 		

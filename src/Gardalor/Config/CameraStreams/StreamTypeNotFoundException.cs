@@ -3,7 +3,7 @@ using System;
 namespace Gardalor.Config.CameraStreams
 {
 	[Serializable]
-	[AlarusSerializable]
+	[GardalorSerializable]
 	public class StreamTypeNotFoundException : AlarusException
 	{
 		public StreamTypeNotFoundException(Guid cameraId, CameraStreamRole cameraStreamRole) 

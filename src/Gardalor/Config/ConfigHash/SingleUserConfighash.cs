@@ -2,7 +2,7 @@ using System;
 namespace Gardalor.Config.ConfigHash
 {
 	[Serializable]
-	[AlarusSerializable]
+	[GardalorSerializable]
 	public class SingleUserConfigHash
 	{
 		public string HashString { get; set; }

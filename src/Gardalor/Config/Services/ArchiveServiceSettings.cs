@@ -1,7 +1,7 @@
 namespace Gardalor.Config.Services
 {
 	[System.Serializable]
-	[System.AlarusSerializable]
+	[System.GardalorSerializable]
 	public class ArchiveServiceSettings
 	{
 		/// <summary>

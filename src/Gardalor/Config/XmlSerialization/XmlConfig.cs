@@ -10,7 +10,7 @@ namespace Gardalor.Config.XmlSerialization
 	/// </summary>
 	[XmlType("Configuration")]
 	[Serializable]
-	[AlarusSerializable]
+	[GardalorSerializable]
 	public class XmlConfig
 	{
 		private Guid id;

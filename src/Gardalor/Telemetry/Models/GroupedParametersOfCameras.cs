@@ -158,8 +158,8 @@ namespace Gardalor.Telemetry.Models
             {
                 { StreamTypes.Main, new Dictionary<VideoStreamFormats, int>() },
                 { StreamTypes.Alternative, new Dictionary<VideoStreamFormats, int>() },
-                { StreamTypes.Alternative2, new Dictionary<VideoStreamFormats, int>() },
-                { StreamTypes.Alternative3, new Dictionary<VideoStreamFormats, int>() }
+                { StreamTypes.SecondAlternative, new Dictionary<VideoStreamFormats, int>() },
+                { StreamTypes.ThirdAlternative, new Dictionary<VideoStreamFormats, int>() }
             };
             var analysts = new Dictionary<Guid, int>();
 
@@ -216,9 +216,9 @@ namespace Gardalor.Telemetry.Models
                 .Select(pair => new StreamFormatInfo(pair.Key, pair.Value)).ToList();
             AlternativeStreamFormats = streamFormatUsers[StreamTypes.Alternative]
                 .Select(pair => new StreamFormatInfo(pair.Key, pair.Value)).ToList();
-            SecondAlternativeStreamFormats = streamFormatUsers[StreamTypes.Alternative2]
+            SecondAlternativeStreamFormats = streamFormatUsers[StreamTypes.SecondAlternative]
                 .Select(pair => new StreamFormatInfo(pair.Key, pair.Value)).ToList();
-            ThirdAlternativeStreamFormats = streamFormatUsers[StreamTypes.Alternative3]
+            ThirdAlternativeStreamFormats = streamFormatUsers[StreamTypes.ThirdAlternative]
                 .Select(pair => new StreamFormatInfo(pair.Key, pair.Value)).ToList();
         }
 

@@ -4,7 +4,7 @@ using Gardalor.ClientServer;
 namespace Gardalor.Config.ConfigHash.Requests
 {
 	[Serializable]
-	[AlarusSerializable]
+	[GardalorSerializable]
 	public class GetSingleUserConfigHashRequest : SingleObjectRequest
 	{
 		public GetSingleUserConfigHashRequest(ServerUrls serverUrls, AuthInfo authInfo)
