@@ -7,7 +7,7 @@ namespace Gardalor
     /// of user that tells how the password is to be read.
     /// </summary>
     [Serializable, GardalorSerializable]
-    public class AuthInfo
+    public partial class AuthInfo
     {
         /// <summary>
         /// Name of the administrator that a new configuration creates.
@@ -30,14 +30,6 @@ namespace Gardalor
         public static AuthInfo CreateFromStrings(string login, string password)
         {
             return new AuthInfo { UserName = login, Password = password, UserType = UserType.Internal };
-        }
-
-        /// <summary>
-        /// The credentials of the user signed in to this session, or null when nobody is.
-        /// </summary>
-        public static AuthInfo GetCurrent()
-        {
-            return SessionManager.CurrentUser?.GetAuthInfo();
         }
 
         /// <summary>
