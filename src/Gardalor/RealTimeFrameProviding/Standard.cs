@@ -16,11 +16,11 @@ namespace Gardalor.RealTimeFrameProviding
 	/// </summary>
     [Serializable]
     [GardalorSerializable]
-    [Gardalor.Events.EventLocalizedName("UnifiedLog.AuthorizationEventName")]
+    [EventLocalizedName("UnifiedLog.AuthorizationEventName")]
 	[EventTreePath("EventTree.User", "EventTree.Client")]
 	[System.Runtime.InteropServices.GuidAttribute("16EB3EA8-2B58-1FDC-327B-9C066AAA3123")]
-	[Gardalor.Events.EventNotUseInScenarios]
-	[Gardalor.Events.EventSaveable(Gardalor.Events.EventSaveMode.Save, "Authorization")]
+	[EventNotUseInScenarios]
+	[EventSaveable(EventSaveMode.Save, "Authorization")]
 	public class AuthorizationEvent : RawEvent
 	{
 		///<inheritdoc/>
@@ -61,10 +61,10 @@ namespace Gardalor.RealTimeFrameProviding
     [System.Runtime.InteropServices.GuidAttribute("6222596E-AA08-41A3-990C-705327C9D8EC")]
     [GardalorSerializable]
     [EventLocalizedName("UnifiedLog.CloseClientEventName")]
-    [Gardalor.Events.EventNotUseInScenarios]
-    [Gardalor.Events.EventSaveable(Gardalor.Events.EventSaveMode.Save, "closeclient")]
-    [Gardalor.Events.EventTreePath("EventTree.User", "EventTree.Client")]
-    public class CloseClientEvent : Gardalor.Events.RawEvent
+    [EventNotUseInScenarios]
+    [EventSaveable(EventSaveMode.Save, "closeclient")]
+    [EventTreePath("EventTree.User", "EventTree.Client")]
+    public class CloseClientEvent : RawEvent
     {
         ///<inheritdoc/>
         public override EventTextDescription GetDescription(IToStringConverter converter)
@@ -123,10 +123,10 @@ namespace Gardalor.RealTimeFrameProviding
     [Serializable]
     [EventLocalizedName("UnifiedLog.ReLoginEventName")]
     [System.Runtime.InteropServices.Guid("36384331-870D-40DB-AC75-44DAFDECC2BD")]
-    [Gardalor.Events.EventNotUseInScenarios]
+    [EventNotUseInScenarios]
     [GardalorSerializable]
     [EventTreePath("EventTree.User", "EventTree.Client")]
-    [Gardalor.Events.EventSaveable(Gardalor.Events.EventSaveMode.Save, "relogin")]
+    [EventSaveable(EventSaveMode.Save, "relogin")]
     public class ReLoginEvent : RawEvent
     {
         ///<inheritdoc/>
@@ -144,13 +144,13 @@ namespace Gardalor.RealTimeFrameProviding
     [Serializable]
     [GardalorSerializable]
     [EventSaveable(EventSaveMode.Save, "EnterExpertMode")]
-    [Gardalor.Events.EventNotUseInScenarios]
-    [Gardalor.Events.EventTreePath("EventTree.User", "EventTree.Actions")]
-    [Gardalor.Events.EventLocalizedName("UnifiedLog.EnterExpertModeEventName")]
+    [EventNotUseInScenarios]
+    [EventTreePath("EventTree.User", "EventTree.Actions")]
+    [EventLocalizedName("UnifiedLog.EnterExpertModeEventName")]
 #pragma warning disable 618
     [System.Runtime.InteropServices.GuidAttribute("21EB3EA8-3B58-9FDC-127B-4C066AAA3123")]
 #pragma warning restore 618
-    public class EnterExpertModeEvent : Gardalor.Events.RawEvent
+    public class EnterExpertModeEvent : RawEvent
     {
         ///<inheritdoc/>
         public override Gardalor.Events.EventTextDescription GetDescription(IToStringConverter converter)
@@ -167,11 +167,11 @@ namespace Gardalor.RealTimeFrameProviding
     [Serializable]
     [GardalorSerializable]
     [EventSaveable(EventSaveMode.Save, "InteractiveSearch")]
-    [Gardalor.Events.EventNotUseInScenarios]
-    [Gardalor.Events.EventTreePath("EventTree.User", "EventTree.Actions")]
-    [Gardalor.Events.EventLocalizedName("UnifiedLog.InteractiveSearchEventName")]
+    [EventNotUseInScenarios]
+    [EventTreePath("EventTree.User", "EventTree.Actions")]
+    [EventLocalizedName("UnifiedLog.InteractiveSearchEventName")]
 	[System.Runtime.InteropServices.GuidAttribute("47EB6EA7-2B58-7FDC-997B-6C066AAA3123")]
-    public class InteractiveSearchEvent : Gardalor.Events.RawEvent
+    public class InteractiveSearchEvent : RawEvent
     {
         ///<inheritdoc/>
         public override Gardalor.Events.EventTextDescription GetDescription(IToStringConverter converter)
@@ -188,10 +188,10 @@ namespace Gardalor.RealTimeFrameProviding
     [EventTreePath("EventTree.Server", "EventTree.ServerApp")]
     [Serializable]
     [System.Runtime.InteropServices.GuidAttribute("94EB3EA8-3B58-7FDC-227B-0C066AAA3123")]
-    [Gardalor.Events.EventNotUseInScenarios]
+    [EventNotUseInScenarios]
     [GardalorSerializable]
     [EventLocalizedName("UnifiedLog.ServerStartedEventName")]
-    [Gardalor.Events.EventSaveable(Gardalor.Events.EventSaveMode.Save, "ServerStarted")]
+    [EventSaveable(EventSaveMode.Save, "ServerStarted")]
     public class ServerStartedEvent : RawEvent
     {
         /// <inheritdoc/>
@@ -210,10 +210,10 @@ namespace Gardalor.RealTimeFrameProviding
     [EventTreePath("EventTree.Server", "EventTree.ServerApp")]
     [System.Runtime.InteropServices.GuidAttribute("36EB3EA8-2B58-8FDC-127B-9C066AAA3123")]
     [GardalorSerializable]
-    [Gardalor.Events.EventSaveable(Gardalor.Events.EventSaveMode.Save, "ServerStopping")]
-    [Gardalor.Events.EventNotUseInScenarios]
-    [Gardalor.Events.EventLocalizedName("UnifiedLog.ServerStoppingEventName")]
-    public class ServerStoppingEvent : Gardalor.Events.RawEvent
+    [EventSaveable(EventSaveMode.Save, "ServerStopping")]
+    [EventNotUseInScenarios]
+    [EventLocalizedName("UnifiedLog.ServerStoppingEventName")]
+    public class ServerStoppingEvent : RawEvent
     {
         ///<inheritdoc/>
         public override Gardalor.Events.EventTextDescription GetDescription(IToStringConverter converter)
