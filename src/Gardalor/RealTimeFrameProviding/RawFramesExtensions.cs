@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+
+namespace Gardalor.RealTimeFrameProviding
+{
+    /// <summary>
+    /// What kind of frame a wrapper holds, and whether a chain of frames can be decoded.
+    /// </summary>
+    public static class RawFramesExtensions
+    {
+        public static bool IsVideoFrame(this RawFrameWrapper frame)
+        {
+            return frame.FrameType == FrameTypes.Picture;
+        }
+
+        public static bool IsSoundFrame(this RawFrameWrapper frame)
+        {
+            return frame.FrameType == FrameTypes.Sound;
+        }
+
+        /// <summary>
+        /// True for a frame that needs the frames before it (a P or B frame).
+        /// </summary>
+        public static bool IsDependentFrame(this RawFrameWrapper frame)
+        {
+            return frame.Frame.IsDependentFrame();
+        }
+
+        public static bool IsPFrame(this RawFrameWrapper frame)
+        {
+            return frame.Frame.IsDependentFrame();
+        }
+
+        /// <summary>
+        /// True when every frame after the first depends on the one before it. A frame repeated in
+        /// place (the padding of streams with B-frames) keeps the chain.
+        /// </summary>
+        public static bool IsCorrectDepends(this IList<RawFrameWrapper> frames)
+        {
+            for (int i = 1; i < frames.Count; i++)
+            {
+                if (frames[i].Id == frames[i - 1].Id)
+                    continue;
+                if (!frames[i].PrevFrameId.HasValue || frames[i].PrevFrameId.Value != frames[i - 1].Id)
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// True when the reference holds everything its frame needs: the chain starts at a frame
+        /// that depends on no other and is unbroken.
+        /// </summary>
+        public static bool IsCompleteFrameRef(this FrameRef frameRef)
+        {
+            var frames = frameRef.FrameWithDepends;
+            return !frames[0].IsDependentFrame() && frames.IsCorrectDepends();
+        }
+    }
+}
