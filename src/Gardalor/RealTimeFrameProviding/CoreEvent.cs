@@ -7,7 +7,7 @@ namespace Gardalor.RealTimeFrameProviding
     /// SystemEventId for server-wide events), who caused it and its category.
     /// </summary>
     [Serializable]
-    public class CoreEvent
+    public class CoreEvent : IArchiveEventWithInitiator
     {
         /// <summary>
         /// The channel id of server-wide events, which belong to no channel.

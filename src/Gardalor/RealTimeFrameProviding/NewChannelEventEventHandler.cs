@@ -1,0 +1,4 @@
+namespace Gardalor.RealTimeFrameProviding
+{
+    public delegate void NewChannelEventEventHandler(object sender, NewChannelEventEventArgs e);
+}
