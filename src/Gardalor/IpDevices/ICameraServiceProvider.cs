@@ -1,0 +1,19 @@
+namespace Gardalor.IpDevices
+{
+    /// <summary>
+    /// A device driver's service for one channel: it starts and stops the channel's streams and
+    /// raises their frames and the device's events.
+    /// </summary>
+    public interface ICameraServiceProvider
+    {
+        event NewRawFrameEventHandler NewRawFrame;
+
+        event NewRawEventHandler NewRawEvent;
+
+        void StartStream(ChannelStreamTypes channelStreamType);
+
+        void StopStream(ChannelStreamTypes channelStreamType);
+
+        Storage.Archive.IDeviceArchiveController GetDeviceArchiveController();
+    }
+}

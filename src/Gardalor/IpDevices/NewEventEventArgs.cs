@@ -1,0 +1,17 @@
+using System;
+
+namespace Gardalor.IpDevices
+{
+    /// <summary>
+    /// An event that a device raised; drivers hand on their RawEvent objects as they are.
+    /// </summary>
+    public class NewEventEventArgs : EventArgs
+    {
+        public NewEventEventArgs(object argument)
+        {
+            Argument = argument;
+        }
+
+        public object Argument { get; private set; }
+    }
+}

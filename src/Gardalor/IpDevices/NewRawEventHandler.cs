@@ -1,0 +1,4 @@
+namespace Gardalor.IpDevices
+{
+    public delegate void NewRawEventHandler(object sender, NewEventEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Gardalor.IpDevices
+{
+    public delegate void NewRawFrameEventHandler(object sender, NewRawFrameEventArgs e);
+}
