@@ -6,7 +6,7 @@ using Gardalor.RealTimeFrameProviding;
 /// <summary>
 /// DecodingParams is readonly, so the reference is fixed but its fields stay mutable.
 /// </summary>
-public class DecodingSubscriptionInfo
+public class DecodingSubscriptionInfo : IFrameSubscriber
 {
     public Guid SourceId;
 

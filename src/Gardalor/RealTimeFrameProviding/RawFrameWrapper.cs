@@ -1,5 +1,6 @@
 using System;
 using Gardalor.Frames;
+using Gardalor.Frames.Video;
 
 namespace Gardalor.RealTimeFrameProviding
 {
@@ -62,6 +63,35 @@ namespace Gardalor.RealTimeFrameProviding
             if (frame == null)
                 throw new ArgumentNullException("frame");
             return new RawFrameWrapper { Frame = frame, ReceivedTime = DateTime.UtcNow };
+        }
+
+        /// <summary>
+        /// The frame's bytes as a muxer or other outside consumer needs them: a key frame that
+        /// carries its decoder init data (SPS/PPS and the like) separately gets it in front of its
+        /// bytes, in a block taken from memoryManager; any other frame gives its own bytes.
+        /// </summary>
+        public IReferencedBytes GetRawDataForExternalSystems(IBytesMemoryManager memoryManager)
+        {
+            var initData = GetSpecInitData();
+            var data = UndecodedRefData;
+            if (initData == null || initData.Length == 0)
+                return data;
+            var result = memoryManager.CreateReferencedBytes(initData.Length + data.Length);
+            Buffer.BlockCopy(initData, 0, result.Buffer, result.Offset, initData.Length);
+            Buffer.BlockCopy(data.Buffer, data.Offset, result.Buffer, result.Offset + initData.Length, data.Length);
+            return result;
+        }
+
+        private byte[] GetSpecInitData()
+        {
+            var h264 = Frame as RawH264IFrame;
+            if (h264 != null)
+                return h264.SpecInitData;
+            var hevc = Frame as RawHevcIFrame;
+            if (hevc != null)
+                return hevc.SpecInitData;
+            var mpeg4 = Frame as RawMPEG4IFrame;
+            return mpeg4 != null ? mpeg4.SpecInitData : null;
         }
 
         public byte[] GetAdditionalData()

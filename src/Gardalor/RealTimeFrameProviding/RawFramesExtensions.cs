@@ -27,7 +27,75 @@ namespace Gardalor.RealTimeFrameProviding
 
         public static bool IsPFrame(this RawFrameWrapper frame)
         {
-            return frame.Frame.IsDependentFrame();
+            switch (frame.EncodingFormat)
+            {
+                case FrameEncodingFormats.H264_P:
+                case FrameEncodingFormats.HevcP:
+                case FrameEncodingFormats.MPEG4_P:
+                case FrameEncodingFormats.MxPegP:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        public static bool IsBFrame(this RawFrameWrapper frame)
+        {
+            return frame.EncodingFormat == FrameEncodingFormats.H264_B || frame.EncodingFormat == FrameEncodingFormats.HevcB;
+        }
+
+        /// <summary>
+        /// True for the key frame of a codec whose other frames depend on it.
+        /// </summary>
+        public static bool IsIFrame(this RawFrameWrapper frame)
+        {
+            switch (frame.EncodingFormat)
+            {
+                case FrameEncodingFormats.H264_I:
+                case FrameEncodingFormats.HevcI:
+                case FrameEncodingFormats.MPEG4_I:
+                case FrameEncodingFormats.MxPegI:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        public static bool IsMjpeg(this RawFrameWrapper frame)
+        {
+            return frame.EncodingFormat == FrameEncodingFormats.MJPEG;
+        }
+
+        public static bool IsH264(this RawFrameWrapper frame)
+        {
+            return frame.EncodingFormat == FrameEncodingFormats.H264_I
+                || frame.EncodingFormat == FrameEncodingFormats.H264_P
+                || frame.EncodingFormat == FrameEncodingFormats.H264_B;
+        }
+
+        public static bool IsHevc(this RawFrameWrapper frame)
+        {
+            return frame.EncodingFormat == FrameEncodingFormats.HevcI
+                || frame.EncodingFormat == FrameEncodingFormats.HevcP
+                || frame.EncodingFormat == FrameEncodingFormats.HevcB;
+        }
+
+        /// <summary>
+        /// True for the frames of a video codec whose frames depend on the ones before them (MPEG-4,
+        /// H.264, H.265, MxPEG), key frames included; false for MJPEG and sound.
+        /// </summary>
+        public static bool IsVideoCodecWithDependencies(this RawFrameWrapper frame)
+        {
+            switch (frame.EncodingFormat)
+            {
+                case FrameEncodingFormats.MPEG4_I:
+                case FrameEncodingFormats.MPEG4_P:
+                case FrameEncodingFormats.MxPegI:
+                case FrameEncodingFormats.MxPegP:
+                    return true;
+                default:
+                    return frame.IsH264() || frame.IsHevc();
+            }
         }
 
         /// <summary>
