@@ -7,11 +7,11 @@ namespace Gardalor.IpDevices
     /// </summary>
     public class NewEventEventArgs : EventArgs
     {
-        public NewEventEventArgs(object argument)
+        public NewEventEventArgs(object @event)
         {
-            Argument = argument;
+            Event = @event;
         }
 
-        public object Argument { get; private set; }
+        public object Event { get; private set; }
     }
 }

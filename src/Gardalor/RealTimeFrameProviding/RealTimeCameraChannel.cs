@@ -268,7 +268,7 @@ namespace Gardalor.RealTimeFrameProviding
         /// </summary>
         private void OnNewRawEvent(object sender, NewEventEventArgs e)
         {
-            var rawEvent = e == null ? null : e.Argument as RawEvent;
+            var rawEvent = e == null ? null : e.Event as RawEvent;
             var receiver = EventReceiver;
             if (rawEvent == null || receiver == null)
                 return;
