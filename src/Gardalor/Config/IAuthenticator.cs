@@ -5,7 +5,7 @@ namespace Gardalor.Config
     /// <summary>
     /// Both checks take only the credentials in AuthInfo.
     /// </summary>
-    public interface IAuthenticator : IService
+    public partial interface IAuthenticator : IService
     {
         bool AuthenticateSuperUser(AuthInfo authInfo);
         bool IsUserBlocked(AuthInfo authInfo);
