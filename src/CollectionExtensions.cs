@@ -36,4 +36,12 @@ public static class CollectionExtensions
         newList.AddRange(currentList.Where(element => !targetList.Contains(element)));
         return newList;
     }
+
+    /// <summary>
+    /// A new list with the same items, so the caller can change it without touching the source.
+    /// </summary>
+    public static List<T> Clone<T>(this List<T> list)
+    {
+        return list == null ? null : new List<T>(list);
+    }
 }

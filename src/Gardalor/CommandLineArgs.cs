@@ -84,7 +84,7 @@ namespace Gardalor
                 case UserType.Cloud:
                     return authInfo.Password;
                 case UserType.ActiveDirectoryWithEncryptedPassword:
-                    return Base64Helper.Decode(ActiveDirectoryUser.GetDecryptedPassword(authInfo.Password));
+                    return Base64Helper.DecodeText(ActiveDirectoryUser.GetDecryptedPassword(authInfo.Password));
                 default:
                     return ExternalUserType;
             }
@@ -253,7 +253,7 @@ namespace Gardalor
 
                 if (result.IsExternalUser && !result.IsCloud)
                 {
-                    password = ActiveDirectoryUser.GetEncryptedPassword(Base64Helper.Encode(password));
+                    password = ActiveDirectoryUser.GetEncryptedPassword(Base64Helper.EncodeText(password));
                     result.PassHash = password;
                 }
                 else

@@ -297,16 +297,16 @@ namespace Gardalor.Config
 
         protected override void RegisterServicesWithDep(IServiceContainer serviceRegistrator, IEnvironment environment)
         {
-            serviceRegistrator.RegisterType<IAuthorizator, ClientAuthorizer>();
-            serviceRegistrator.RegisterType<IAuthenticator, ClientAuthorizer>();
-            serviceRegistrator.RegisterType<IChannelsConfigReader, ChannelsConfigReader>();
-            serviceRegistrator.RegisterType<IGeneralConfigParamsReader, GeneralConfigParamsReader>();
-            serviceRegistrator.RegisterType<IMultiServerConfigReader, MultiServerConfigReader>();
-            serviceRegistrator.RegisterType<ConfigProviding.IServerForChannelResolver, ChannelsConfigReader>();
-            serviceRegistrator.RegisterType<ICurrentUserService, AuthenticationService>();
-            serviceRegistrator.RegisterType<IAuthenticationSession, AuthenticationService>();
-            serviceRegistrator.RegisterType<IClientLimitService, RemoteClientControlService>();
-            serviceRegistrator.RegisterType<IRemoteClientManager, RemoteClientRegistry>();
+            serviceRegistrator.RegisterService<IAuthorizator, ClientAuthorizer>();
+            serviceRegistrator.RegisterService<IAuthenticator, ClientAuthorizer>();
+            serviceRegistrator.RegisterService<IChannelsConfigReader, ChannelsConfigReader>();
+            serviceRegistrator.RegisterService<IGeneralConfigParamsReader, GeneralConfigParamsReader>();
+            serviceRegistrator.RegisterService<IMultiServerConfigReader, MultiServerConfigReader>();
+            serviceRegistrator.RegisterService<ConfigProviding.IServerForChannelResolver, ChannelsConfigReader>();
+            serviceRegistrator.RegisterService<ICurrentUserService, AuthenticationService>();
+            serviceRegistrator.RegisterService<IAuthenticationSession, AuthenticationService>();
+            serviceRegistrator.RegisterService<IClientLimitService, RemoteClientControlService>();
+            serviceRegistrator.RegisterService<IRemoteClientManager, RemoteClientRegistry>();
         }
     }
 

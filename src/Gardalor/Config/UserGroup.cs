@@ -668,7 +668,7 @@ namespace Gardalor.Config
 			_ptzPriorityLevelOrNull = 0;
 
 			_canAccessArchiveEpisodes = isAdmin;
-			_archiveEpisodesAccessLevel = isAdmin ? ArchiveEpisodesAccessLevel.FullAccess : ArchiveEpisodesAccessLevel.NoAccess;
+			_archiveEpisodesAccessLevel = isAdmin ? ArchiveEpisodesAccessLevel.ReadAndWriteAndDeleteAllUsers : ArchiveEpisodesAccessLevel.ReadOnlySelf;
 
 			// Every grid type is allowed. The forbidden lists are replaced with new empty lists,
 			// not cleared, so lists that were handed out earlier keep their contents.
@@ -1046,13 +1046,13 @@ namespace Gardalor.Config
 				_limitOfClientConnectionsPerUser = MinLimitOfClientConnectionsPerUser;
 
 			// Older data had no episode flag, so only groups that are admins by IsAdmin's rule get
-			// full access. Every other group gets NoAccess. FullConfigAccess is already filled in
+			// full access. Every other group gets no access (the flag off, lowest level). FullConfigAccess is already filled in
 			// above, so this must stay after the canConfigure defaults.
 			if (!_canAccessArchiveEpisodes.HasValue)
 			{
 				var access = canConfigure && FullConfigAccess;
 				_canAccessArchiveEpisodes = access;
-				_archiveEpisodesAccessLevel = access ? ArchiveEpisodesAccessLevel.FullAccess : ArchiveEpisodesAccessLevel.NoAccess;
+				_archiveEpisodesAccessLevel = access ? ArchiveEpisodesAccessLevel.ReadAndWriteAndDeleteAllUsers : ArchiveEpisodesAccessLevel.ReadOnlySelf;
 			}
 		}
 

@@ -17,9 +17,9 @@ namespace Gardalor.Core
             Type moduleType = GetType();
             Type serviceType = typeof (TDependService);
             Type typeRealisation = typeof (TDependImpl);
-            Log2.LogInfo(
+            LogHost.ApplicationLogger.LogInfo(
                 $"Modular {moduleType.Name} Provided dependent service {serviceType.Name} as sales {typeRealisation.Name}.We register dependence.");
-            serviceRegistrator.RegisterType<TDependService, TDependImpl>();
+            serviceRegistrator.RegisterService<TDependService, TDependImpl>();
             // Runs after the dependent registration, so services registered here can rely on
             // TDependService being in the container.
             RegisterServicesWithDep(serviceRegistrator, environment);
