@@ -25,7 +25,7 @@ namespace Gardalor.Config
         [OptionalField]
         private bool _monitoringNewServerEnabled;
         [OptionalField]
-        private MonitoringProxySettings _proxySettings = new MonitoringProxySettings();
+        private Proxy.ProxySettings _proxySettings = new Proxy.ProxySettings();
 
         public string MonitoringUserName
         {
@@ -104,7 +104,7 @@ namespace Gardalor.Config
             }
         }
 
-        public MonitoringProxySettings ProxySettings
+        public Proxy.ProxySettings ProxySettings
         {
             get
             {
@@ -121,7 +121,7 @@ namespace Gardalor.Config
         {
             if (_proxySettings == null)
             {
-                _proxySettings = new MonitoringProxySettings();
+                _proxySettings = new Proxy.ProxySettings();
             }
         }
     }
@@ -286,28 +286,6 @@ namespace Gardalor.Config
         }
 
         #endregion
-    }
-
-    public class CommonConfigModule<TDependImplementation> : DependentModule<ICommonConfigReader, TDependImplementation> where TDependImplementation : ICommonConfigReader
-    {
-        public override void RegisterModules(IComponentRegistry moduleRegistrator, IEnvironment environment)
-        {
-
-        }
-
-        protected override void RegisterServicesWithDep(IServiceContainer serviceRegistrator, IEnvironment environment)
-        {
-            serviceRegistrator.RegisterService<IAuthorizator, ClientAuthorizer>();
-            serviceRegistrator.RegisterService<IAuthenticator, ClientAuthorizer>();
-            serviceRegistrator.RegisterService<IChannelsConfigReader, ChannelsConfigReader>();
-            serviceRegistrator.RegisterService<IGeneralConfigParamsReader, GeneralConfigParamsReader>();
-            serviceRegistrator.RegisterService<IMultiServerConfigReader, MultiServerConfigReader>();
-            serviceRegistrator.RegisterService<ConfigProviding.IServerForChannelResolver, ChannelsConfigReader>();
-            serviceRegistrator.RegisterService<ICurrentUserService, AuthenticationService>();
-            serviceRegistrator.RegisterService<IAuthenticationSession, AuthenticationService>();
-            serviceRegistrator.RegisterService<IClientLimitService, RemoteClientControlService>();
-            serviceRegistrator.RegisterService<IRemoteClientManager, RemoteClientRegistry>();
-        }
     }
 
     /// <summary>
