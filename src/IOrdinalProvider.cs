@@ -1,7 +1,7 @@
 public interface IOrdinalProvider
 {
     /// <summary>
-    /// Orders implementations against each other; compare by this value.
+    /// The schema version of the stored settings (CommonConfig, ServerSettings).
     /// </summary>
-    int Priority { get; }
+    int ActualSchemaVersion { get; }
 }
