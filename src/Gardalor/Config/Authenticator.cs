@@ -60,5 +60,13 @@ namespace Gardalor.Config
             return authInfo.UserName == _superUser && 
                 string.Equals(authInfo.Password, _superPassword, StringComparison.Ordinal); 
         }
+
+        /// <summary>
+        /// Its list holds credentials only, with no blocking, so no user of it is blocked.
+        /// </summary>
+        public bool IsUserBlocked(AuthInfo authInfo)
+        {
+            return false;
+        }
     }
 }

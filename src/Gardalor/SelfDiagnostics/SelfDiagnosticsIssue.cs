@@ -1,6 +1,7 @@
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using SelfDiagnosticsIssueCode = Gardalor.SelfDiagnostics.Issues.IssueCode;
 
 namespace Gardalor.SelfDiagnostics
 {
