@@ -1,7 +1,5 @@
 namespace Gardalor
 {
-    using Gardalor.AnalyzingProviding.GrpcGateway;
-    using Gardalor.IPCTypeConverters;
 
     /// <summary>
     /// Exposes a fixed integer capacity for components that hold a bounded number of items.

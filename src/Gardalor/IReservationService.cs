@@ -1,6 +1,5 @@
 namespace Gardalor
 {
-    using Gardalor.ArchiveFragmentsProviding;
     using System;
 
     /// <summary>

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Gardalor.CameraAnalytics.EvIds;
-using Gardalor.CameraAnalytics.Settings;
-using Gardalor.CameraAnalytics.Settings.AnalystSettings;
-using Gardalor.IpDevices.Registration;
 using BrirarelLics;
 
 namespace Gardalor.Config {

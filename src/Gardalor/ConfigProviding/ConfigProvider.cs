@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Gardalor.ClientServer;
-using Gardalor.ClientServer.EventLogging;
-using Gardalor.ClientServer.NetworkingExceptions;
 using Gardalor.ClientServer.Videowall;
 using Gardalor.Config;
 using Gardalor.Config.ConfigHash;

@@ -1,11 +1,7 @@
 using System;
 using Gardalor.Config;
 using Gardalor.Config.ConfigProviding;
-using Gardalor.Config.ConfigProviding.Settings;
-using Gardalor.Config.Options;
 using Gardalor.ConfigProviding;
-using Gardalor.GenericTypes.Entity;
-using Gardalor.Network.ServerInteraction;
 using Gardalor.Util;
 
 namespace Gardalor.ConfigProviding

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Gardalor.Archive;
 using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.Core;
