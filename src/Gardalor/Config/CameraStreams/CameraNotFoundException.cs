@@ -5,7 +5,7 @@ namespace Gardalor.Config.CameraStreams
 {
 	[Serializable]
 	[GardalorSerializable]
-	public class CameraNotFoundException : AlarusException
+	public class CameraNotFoundException : GardalorException
 	{
 		public CameraNotFoundException()
 		{ }

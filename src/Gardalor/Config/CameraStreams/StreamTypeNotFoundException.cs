@@ -4,7 +4,7 @@ namespace Gardalor.Config.CameraStreams
 {
 	[Serializable]
 	[GardalorSerializable]
-	public class StreamTypeNotFoundException : AlarusException
+	public class StreamTypeNotFoundException : GardalorException
 	{
 		public StreamTypeNotFoundException(Guid cameraId, CameraStreamRole cameraStreamRole) 
 			: base(
