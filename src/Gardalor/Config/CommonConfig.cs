@@ -1341,9 +1341,9 @@ namespace Gardalor.Config
 
 		public User FindUserByAuthInfo(AuthInfo authInfo)
 		{
-			// Unknown and cloud logins always go through full authorisation, whatever the number
+			// Cloud logins always go through full authorisation, whatever the number
 			// of users.
-			if (authInfo.UserType == UserType.Unknown || authInfo.UserType == UserType.Cloud)
+			if (authInfo.UserType == UserType.Cloud)
 			{
 				return GetAuthorizedUser(authInfo);
 			}
