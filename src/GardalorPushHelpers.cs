@@ -12,27 +12,12 @@ using static Localization.Strings.ServerLib;
 /// Static helpers for building URLs, multipart part headers and HTML pages, plus process-wide
 /// values shared by server and client.
 /// </summary>
-public static class HttpHelper
+public static partial class HttpHelper
 {
 	/// <summary>
 	/// Префикс локальных адресов
 	/// </summary>
 	private const string LoopbackV4Prefix = "127.0.0.";
-
-	/// <summary>
-	/// Порт HTTP по умолчанию
-	/// </summary>
-	public const int DefaultPort = 8080;
-
-	/// <summary>
-	/// Порт HTTPS сервера
-	/// </summary>
-	public const int SecurePort = 18080;
-
-	/// <summary>
-	/// Разделитель фрагментов для HTTP
-	/// </summary>
-	public const string DefaultBoundary = "GardalorBoundary";
 
 	/// <summary>
 	/// User-Agent HTTP-агента
@@ -74,11 +59,6 @@ public static class HttpHelper
 	public static string ProtocolVersionNameKey = "MelneDorProtocolVersionName";
 	public static string ProductTypeNameKey = "MelneDorProductTypeName";
 	public static string VersionNameKey = "MelneDorVersionName";
-
-	/// <summary>
-	/// Алгоритм мультиплексирования фрагментов
-	/// </summary>
-	public static readonly string MultipartContentType = $"multipart/x-mixed-replace; boundary={DefaultBoundary}";
 
 	/// <summary>
 	/// Unlike the constants above, this and the key names are mutable statics, so any code can
@@ -134,28 +114,6 @@ public static class HttpHelper
 	}
 
 	/// <summary>
-	/// Определяет, что переданный адрес - локальный
-	/// </summary>
-	public static bool IsLocalAddress(string addr)
-	{
-		return addr.Contains(LoopbackV4Prefix) || IsLocalAdressV6(addr);
-	}
-
-	/// <summary>
-	/// Определяет, что переданный адрес - IPv6
-	/// </summary>
-	public static bool IsIPv6Address(string addr)
-	{
-		IPAddress address;
-
-		if (!IPAddress.TryParse(addr, out address))
-		{
-			return false;
-		}
-		return address.AddressFamily == AddressFamily.InterNetworkV6;
-	}
-
-	/// <summary>
 	/// Создает url из хоста и порта
 	/// </summary>
 	public static string BuildBaseUrl(string host, int port)
@@ -183,15 +141,6 @@ public static class HttpHelper
 				Array.ConvertAll(replyParams.AllKeys, name => String.Format("{0}={1}", HttpUtility.UrlEncode(name), HttpUtility.UrlEncode(replyParams[name]))));
 		}
 		return "";
-	}
-
-	/// <summary>
-	/// Возвращает шаблон страницы с сообщением
-	/// </summary>
-	public static string GetErrorPageTemplate()
-	{
-		// The "{0}" slot is meant to be filled with String.Format.
-		return "<html><head><meta http-equiv=\"content-type\" content=\"text/html;charset=utf-8\" /><title>MelneDor</title></head><body><h1>MelneDor</h1><p>{0}</p></body></html>";
 	}
 
 	/// <summary>
@@ -293,27 +242,6 @@ public static class HttpHelper
 					</div>
 				</body>
 				</html>";
-	}
-
-	/// <summary>
-	/// Возвращает страницу, redirect-ящую на 'silverlight/index.html' ('v' = текущая версия)
-	/// </summary>
-	public static string GetSilverlightRedirectPage()
-	{
-		// The refresh delay is 0, so the browser loads the target at once. The version in "v"
-		// makes browsers fetch a fresh copy after an upgrade.
-		return @"<!DOCTYPE html>
-					<html lang=""ru"">
-					<head>
-						<meta charset=""utf-8"" />
-						<meta name=""viewport"" content=""width=device-width, initial-scale=1"" >
-						<meta http-equiv=""refresh"" content=""0; url=/web/silverlight/index.html?v=" + ProductTypeRegistry.Version.Version + @""" />
-						<title>melnedor</title>
-						<link rel=""icon"" href=""/web/Content/favicon.ico"" type=""image/x-icon"" />
-						<link rel=""shortcut icon"" href=""/web/Content/favicon.ico"" type=""image/x-icon"" />
-					</head>
-					<body></body>
-					</html>";
 	}
 
 	/// <summary>

@@ -11,7 +11,7 @@ using Gardalor.ClientServer;
 using Gardalor.Network;
 using Gardalor.Util;
 
-public static class HttpHelper
+public static partial class HttpHelper
 {
 	public const string DefaultBoundary = "GardalorBoundary";
 	private const string c_localHost = "127.0.0.";

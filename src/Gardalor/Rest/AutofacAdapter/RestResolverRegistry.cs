@@ -4,7 +4,7 @@ using Autofac;
 namespace Gardalor.Rest.AutofacAdapter
 {
     /// <summary> Хост контроллеров из autofac контейнера. </summary>
-    internal class RestResolverRegistry : IService, IRestResolverService, IRestResolverRegistry
+    internal class RestResolverRegistry : IService, IRestResolverService, IRestHost
     {
         private readonly IContainer _container;
 
