@@ -91,12 +91,6 @@ public interface IBotLicenseService : Gardalor.IService
      RegisterBotServiceLicenseAsync(Gardalor.MessengerBotIntegrationDTO.AccountCredential p0, string p1, Gardalor.MessengerBotIntegration.DataTransferObject.BotServiceLicenceParameters p2);
     
 }
-public interface ISsdpDeviceFetcher
-{
-    System.Threading.Tasks.Task<Rssdp.SsdpDevice>
-     GetAsync(Rssdp.DiscoveredSsdpDevice discoveredSsdpDevice, System.TimeSpan timeout);
-    
-}
 public interface ITimestampedSetter
 {
     void SetTimestamp(System.DateTime p0);

@@ -187,11 +187,6 @@ public interface IArchiveLoader
     void UnloadAchive();
 }
 
-public interface ISsdpDeviceFetcher
-{
-    System.Threading.Tasks.Task<Rssdp.SsdpDevice> GetAsync(Rssdp.DiscoveredSsdpDevice discoveredSsdpDevice, TimeSpan timeout);
-}
-
 public interface IStateSnapshotProvider : Gardalor.IService, IDisposable
 {
     IStateSnapshot GetStateSnapshot();

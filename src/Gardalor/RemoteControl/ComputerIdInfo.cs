@@ -34,11 +34,11 @@ public class ComputerIdProvider
         Guid id;
 
         // If the file is missing or cannot be read, a new id is made and saved.
-        if (MyFile.Exists(filename))
+        if (TransactionalFile.TransactionFileExists(filename))
         {
             try
             {
-                using (var memoryStream = new MemoryStream(MyFile.ReadFile(filename)))
+                using (var memoryStream = new MemoryStream(TransactionalFile.ReadFile(filename)))
                 {
                     computerIdInfo = BinarySerializer.Unserialize<Gardalor.RemoteControl.ComputerIdInfo>(memoryStream);
                     _computerIdInfo = computerIdInfo;
@@ -62,7 +62,7 @@ public class ComputerIdProvider
             using (var memoryStream = new MemoryStream())
             {
                 BinarySerializer.Serialize(memoryStream, computerIdInfo);
-                MyFile.WriteFile(filename, memoryStream.ToArray());
+                TransactionalFile.WriteFile(filename, memoryStream.ToArray());
                 // The cache is only set once the id has been written, so a failed write leads to a
                 // new id on the next call.
                 _computerIdInfo = computerIdInfo;

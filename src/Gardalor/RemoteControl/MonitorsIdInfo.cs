@@ -46,11 +46,11 @@ public class MonitorIdProvider
         Guid id;
 
         // If the file is missing or cannot be read, a new id is made instead.
-        if (MyFile.Exists(filename))
+        if (TransactionalFile.TransactionFileExists(filename))
         {
             try
             {
-                using (var memoryStream = new MemoryStream(MyFile.ReadFile(filename)))
+                using (var memoryStream = new MemoryStream(TransactionalFile.ReadFile(filename)))
                 {
                     monitorIdInfoSettings = new Tuple<MonitorIdInfo, int>(BinarySerializer.Unserialize<MonitorIdInfo>(memoryStream), currentMonitornumber);
                     _mnitorIdInfoSettings = monitorIdInfoSettings;
@@ -74,7 +74,7 @@ public class MonitorIdProvider
             using (var memoryStream = new MemoryStream())
             {
                 BinarySerializer.Serialize(memoryStream, monitorIdInfoSettings.Item1);
-                MyFile.WriteFile(filename, memoryStream.ToArray());
+                TransactionalFile.WriteFile(filename, memoryStream.ToArray());
                 // The cache is only set after the write succeeds. If the write fails, the new id
                 // is still returned but is not kept, so the next call makes another id.
                 _mnitorIdInfoSettings = monitorIdInfoSettings;

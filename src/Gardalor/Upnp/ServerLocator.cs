@@ -132,7 +132,7 @@ namespace Gardalor.Upnp
             }
             catch (Exception error)
             {
-                Logging.Logger2.LogInfoException(error, "Error searching servers");
+                Logging.Logger.LogInfoException(error, "Error searching servers");
             }
         }
 
@@ -162,7 +162,7 @@ namespace Gardalor.Upnp
             }
             catch (Exception error)
             {
-                Logging.Logger2.LogInfoException(error, "Error when receiving information and generating events");
+                Logging.Logger.LogInfoException(error, "Error when receiving information and generating events");
             }
            
         }
@@ -210,7 +210,7 @@ namespace Gardalor.Upnp
             }
             catch (Exception error)
             {
-                Logging.Logger2.LogInfoException(error, "Device Unvailable");
+                Logging.Logger.LogInfoException(error, "Device Unvailable");
             }
 
 
