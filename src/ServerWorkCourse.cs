@@ -22,7 +22,7 @@ public class ServerWorkCourse
 
 	private readonly IValueStorage _antiFlooder;
 
-	private readonly ConditionPredicate _stopping;
+	private readonly ReadinessCheck _stopping;
 
 	public string UserSessionIdentifier
 	{
@@ -36,7 +36,7 @@ public class ServerWorkCourse
 		}
 	}
 
-	public ServerWorkCourse(ClientSession context, ThreadsMonitor networkThreadsMonitor, int networkServerMonitorThreadId, IRequestProcessor requestProcessorsFactory, IValueStorage antiFlooder, ConditionPredicate stopping)
+	public ServerWorkCourse(ClientSession context, ThreadsMonitor networkThreadsMonitor, int networkServerMonitorThreadId, IRequestProcessor requestProcessorsFactory, IValueStorage antiFlooder, ReadinessCheck stopping)
 	{
 		_context = context;
 		_networkThreadsMonitor = networkThreadsMonitor;

@@ -11,7 +11,7 @@ public class StreamRequestContext : IUserHolder
     private readonly Stream _inputStream;
     private readonly FrameSplitter _protocol;
     private readonly PayloadCodec _logger;
-    private readonly ConditionPredicate _format;
+    private readonly ReadinessCheck _format;
     private readonly IServerRequestInfo _server;
     private readonly NetworkType _networkType;
 
@@ -19,7 +19,7 @@ public class StreamRequestContext : IUserHolder
     public Stream InputStream { get { return _inputStream; } }
     public FrameSplitter Protocol { get { return _protocol; } }
     public PayloadCodec Logger { get { return _logger; } }
-    public ConditionPredicate Format { get { return _format; } }
+    public ReadinessCheck Format { get { return _format; } }
     public IServerRequestInfo Server { get { return _server; } }
     public string GetDisplayName() { return DisplayNames.DefaultName2; }
     public Gardalor.Config.User User { get; set; }
@@ -28,7 +28,7 @@ public class StreamRequestContext : IUserHolder
     /// <summary>
     /// server defaults to null, so Server can be null when the caller omits it.
     /// </summary>
-    public StreamRequestContext(ClientConnectionInfo requestContext, Stream inputStream, FrameSplitter protocol, PayloadCodec logger, ConditionPredicate format, NetworkType network, IServerRequestInfo server = null)
+    public StreamRequestContext(ClientConnectionInfo requestContext, Stream inputStream, FrameSplitter protocol, PayloadCodec logger, ReadinessCheck format, NetworkType network, IServerRequestInfo server = null)
     {
         _requestContext = requestContext;
         _inputStream = inputStream;

@@ -98,7 +98,7 @@ namespace Gardalor.ClientServer
         protected Stream OutputStream;
         protected FrameSplitter Serializer;
         protected PayloadCodec Cipher;
-        protected ConditionPredicate ClosingDelegate;
+        protected ReadinessCheck ClosingDelegate;
         protected IValueStorage AntiFlooder;
         private TRequestType _proxyRequest;
 

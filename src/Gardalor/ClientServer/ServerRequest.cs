@@ -732,8 +732,8 @@ namespace Gardalor.ClientServer
         /// </summary>
         public void ReverseInfoChannelIdAndLastSentRequestId()
         {
-            _infoChannelId = new Guid(_infoChannelId.ToByteArray().Reverse().ToArray());
-            _lastSentRequestId = new Guid(_lastSentRequestId.ToByteArray().Reverse().ToArray());
+            _infoChannelId = new Guid(Enumerable.Reverse(_infoChannelId.ToByteArray()).ToArray());
+            _lastSentRequestId = new Guid(Enumerable.Reverse(_lastSentRequestId.ToByteArray()).ToArray());
         }
 
         [OnDeserialized]
