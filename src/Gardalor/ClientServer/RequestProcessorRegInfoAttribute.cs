@@ -1,6 +1,4 @@
 using System;
-using Gardalor.ClientServer.Routing;
-using Gardalor.RealTimeFrameProviding.Dvr;
 
 namespace Gardalor.ClientServer
 {
@@ -95,6 +93,32 @@ namespace Gardalor.ClientServer
             {
                 _needAuth = value;
             }
+        }
+
+        bool IChannelStatus.IsActive
+        {
+            get { return NeedAuth; }
+            set { NeedAuth = value; }
+        }
+
+        bool IChannelStatus.IsConnected
+        {
+            get { return NeedLicense; }
+        }
+
+        bool IChannelStatus.IsRecording
+        {
+            get { return NeedConfig; }
+        }
+
+        bool IChannelStatus.IsPaused
+        {
+            get { return NeedSameVersion; }
+        }
+
+        bool IChannelStatus.IsReady
+        {
+            get { return CanExecuteWhenIncorrectState; }
         }
     }
 }
