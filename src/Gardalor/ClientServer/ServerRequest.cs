@@ -573,7 +573,7 @@ namespace Gardalor.ClientServer
                 // Each read attaches a fresh copy of the saved bytes. Every caller therefore gets
                 // its own buffer and cannot change the stored frameData.
                 if (frame != null)
-                    frame.UndecodedRefData = (frameData).CreateCopy();
+                    frame.UndecodedRefData = ((byte[])frameData.Clone()).ToIReferencedBytes();
                 return frame;
             }
             set

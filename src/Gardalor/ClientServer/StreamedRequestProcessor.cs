@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading;
-using Gardalor.ClientServer.Routing;
 using CommonTools;
 
 namespace Gardalor.ClientServer
