@@ -9,15 +9,15 @@ using Gardalor.Email;
 
 public class CachingTokenProvider: IAsyncRequestHandler
 {
-    public async Task<OAuthToken> HandleAsync(OAuthCredentials request, CancellationToken cancellationToken)
+    public async Task<TokenProviderRefreshResult> HandleAsync(OAuthCredentials request, CancellationToken cancellationToken)
     {
-        OAuthToken token;
+        TokenProviderRefreshResult token;
         // The cache is keyed by user only and is seeded from the credentials on the first request
         // for that user. After that, later credentials for the same user are not used to fill the
         // cache.
         if (!this._tokenCache.TryGetValue(request.User, out token))
         {
-            token = new OAuthToken(request.AccessToken, request.RefreshToken, request.ExpireTimeUtc);
+            token = new TokenProviderRefreshResult(request.AccessToken, request.RefreshToken, request.ExpireTimeUtc);
             _tokenCache.Add(request.User,token);
         }
 
@@ -26,12 +26,12 @@ public class CachingTokenProvider: IAsyncRequestHandler
         
         // The refresh receives the whole credentials object, and its result replaces the cached
         // token for that user.
-        OAuthToken result = await this._refresher.RefreshAccessTokenAsync(request, cancellationToken);
+        TokenProviderRefreshResult result = await this._refresher.RefreshAccessTokenAsync(request, cancellationToken);
         this._tokenCache[request.User] = result;
         return result;
     }
 
-    private bool IsExpired(OAuthToken token)
+    private bool IsExpired(TokenProviderRefreshResult token)
     {
         DateTime utcNow = DateTime.UtcNow;
         // Tokens count as expired 10 seconds early, so one that expires at 12:00:00 is renewed
@@ -45,7 +45,7 @@ public class CachingTokenProvider: IAsyncRequestHandler
     /// This is a plain Dictionary with no locking, so concurrent calls on one instance can race on
     /// it.
     /// </summary>
-    private readonly Dictionary<string, OAuthToken> _tokenCache = new Dictionary<string, OAuthToken>();
+    private readonly Dictionary<string, TokenProviderRefreshResult> _tokenCache = new Dictionary<string, TokenProviderRefreshResult>();
 }
 
 namespace Gardalor.Email
