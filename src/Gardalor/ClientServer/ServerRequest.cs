@@ -170,6 +170,26 @@ namespace Gardalor.ClientServer
             set { _lifetime = value; }
         }
 
+        bool IServerRequestInfo.IsActive
+        {
+            get { return IsProxy; }
+        }
+
+        Guid IServerRequestInfo.SessionId2
+        {
+            get { return UserSessionId; }
+        }
+
+        Guid IServerRequestInfo.ClientId2
+        {
+            get { return ProxyServerId; }
+        }
+
+        AuthInfo IServerRequestInfo.Credentials
+        {
+            get { return AuthInfo; }
+        }
+
         public ServerRequest(
 			ServerUrls serverUrls,
 			Guid channelId,
