@@ -15,5 +15,12 @@ namespace Gardalor
         byte this[int relativeIndex] { get; set; }
 
         IReferencedBytes CreateReferencedBytesCopy();
+
+        /// <summary>
+        /// Counts count more holders on the same bytes; each is given back with ReleaseConsumers.
+        /// </summary>
+        void RetainConsumers(int count);
+
+        void ReleaseConsumers(int count);
     }
 }
