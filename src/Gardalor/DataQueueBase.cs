@@ -32,21 +32,6 @@ public static class ResolutionFormatter
     }
 }
 
-/// <summary>
-/// Обертка в качестве облегчения локализатора при перемещении в общие бибилиотеки
-/// </summary>
-public class LocalizationManagerAdapter : Localization.ILocalizationManager
-{
-    /// <summary>
-    /// Every call goes to the shared LocalizationManager instance, so the adapter holds no state of
-    /// its own.
-    /// </summary>
-    public string Translate(string key)
-    {
-        return Localization.LocalizationManager.Instance.Translate(key);
-    }
-}
-
 namespace Gardalor
 {
     /// <summary>

@@ -9,6 +9,15 @@ namespace Gardalor.RealTimeFrameProviding
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public class EventSaveable : Attribute
     {
+        /// <summary>
+        /// The other form names the event's archive type and frequency by LowLevelType and
+        /// SavingFrequency and gives no table name.
+        /// </summary>
+        public EventSaveable(EventSaveMode saveMode)
+            : this(saveMode, null)
+        {
+        }
+
         public EventSaveable(EventSaveMode saveMode, string databaseUniqueName, EventGenerationFrequency generationFrequency = EventGenerationFrequency.Normal)
         {
             SaveMode = saveMode;
@@ -21,5 +30,13 @@ namespace Gardalor.RealTimeFrameProviding
         public string DatabaseUniqueName { get; private set; }
 
         public EventGenerationFrequency GenerationFrequency { get; private set; }
+
+        public EventTypes LowLevelType { get; set; }
+
+        public EventGenerationFrequency SavingFrequency
+        {
+            get { return GenerationFrequency; }
+            set { GenerationFrequency = value; }
+        }
     }
 }
