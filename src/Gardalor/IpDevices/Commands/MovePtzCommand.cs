@@ -1,5 +1,4 @@
 using System;
-using Gardalor.IpDevices.FrameProvider.Common;
 using Gardalor.RealTimeFrameProviding;
 
 namespace Gardalor.IpDevices.Commands

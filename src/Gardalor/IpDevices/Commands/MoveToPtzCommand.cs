@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Gardalor.IpDevices.FrameProvider.Common;
 using Gardalor.RealTimeFrameProviding;
 
 namespace Gardalor.IpDevices.Commands

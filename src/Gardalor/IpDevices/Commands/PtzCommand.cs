@@ -1,8 +1,6 @@
 using System;
 using Gardalor.Config;
-using Gardalor.IpDevices.Utils;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.Utils;
 
 namespace Gardalor.IpDevices.Commands
 {
