@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Gardalor.Hardware;
 using Localization;
 
 namespace Gardalor.RealTimeFrameProviding

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Gardalor.RealTimeVideoProviding;
-using Gardalor.Hardware;
 using Localization;
 
 namespace Gardalor.RealTimeFrameProviding

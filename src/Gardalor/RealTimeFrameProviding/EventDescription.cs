@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Gardalor.IInterface.Media;
-using Gardalor.IInterface.Detectors;
 
 namespace Gardalor.RealTimeFrameProviding
 {

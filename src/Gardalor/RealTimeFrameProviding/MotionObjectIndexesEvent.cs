@@ -1,5 +1,4 @@
 using System;
-using Gardalor.ClientServer.Events;
 
 
 namespace Gardalor.RealTimeFrameProviding

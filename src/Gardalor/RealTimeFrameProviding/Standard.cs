@@ -1,12 +1,6 @@
 using System;
 using Gardalor;
-using Gardalor.Database;
-using Gardalor.Description;
 using Gardalor.Events;
-using Gardalor.Xml;
-using Gardalor.Events.DbCleanup;
-using Gardalor.Language;
-using Gardalor.Logging;
 using Gardalor.RealTimeFrameProviding;
 
 namespace Gardalor.RealTimeFrameProviding
