@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Gardalor.Gis.Resources.Strings;
 
 namespace Gardalor.Gis
 {

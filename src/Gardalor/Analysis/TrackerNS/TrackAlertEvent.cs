@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using CommonTools.Algorithms.Tracking;
-using Gardalor.Analysis.VideoAnalysts;
 using Gardalor.RealTimeFrameProviding;
 
 namespace Gardalor.Analysis.TrackerNS
