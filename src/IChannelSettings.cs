@@ -1,13 +1,12 @@
 #region
 
-using Gardalor.PlatformInvoke.Cuda;
 
 #endregion
 
 /// <summary>
 /// Only IsActive is settable; the other flags are read-only here.
 /// </summary>
-internal interface IChannelSettings
+public interface IChannelSettings
 {
     string ChannelName { get; }
     bool IsActive { get; set; }

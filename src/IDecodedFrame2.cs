@@ -5,7 +5,7 @@ using Gardalor;
 /// <summary>
 /// Decoded frame that can be converted to a Bitmap or raw bytes; dispose it when done.
 /// </summary>
-public interface IDecodedFrame2 : IDisposable, IReferencedData, IFrameDimensions, IDecodedFrame
+public interface IDecodedFrame2 : IDisposable, IReferencedData, IFrameSize, IDecodedFrame
 {
 	Bitmap ToBitmap();
 	ImageData ToImageData();

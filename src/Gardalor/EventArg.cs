@@ -3,6 +3,18 @@ using System;
 namespace Gardalor
 {
     /// <summary>
+    /// One-value form of the same pattern.
+    /// </summary>
+    public class EventArg<T1> : EventArgs
+    {
+        public readonly T1 Parameter1;
+        public EventArg(T1 param1)
+        {
+            Parameter1 = param1;
+        }
+    }
+
+    /// <summary>
     /// Carries two typed values with an event; the fields are readonly, so a handler cannot swap
     /// them out.
     /// </summary>
