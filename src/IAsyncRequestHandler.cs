@@ -9,5 +9,5 @@ public interface IAsyncRequestHandler
     /// <summary>
     /// Honours the cancellation token passed in.
     /// </summary>
-    Task<HandlerResult> HandleAsync(OAuthCredentials credentials, CancellationToken cancellationToken);
+    Task<TokenProviderRefreshResult> HandleAsync(OAuthCredentials credentials, CancellationToken cancellationToken);
 }
