@@ -6,7 +6,7 @@ using Gardalor.RealTimeFrameProviding;
 
 #endregion
 
-public interface IFrameArchiveWriter : IDisposable, IWriterState
+public interface IFrameArchiveWriter : IDisposable, IClosableResource
 {
     /// <summary>
     /// Writes a batch of frames; saveDependencies defaults to true.
