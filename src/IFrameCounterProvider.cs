@@ -1,6 +1,5 @@
 using Gardalor;
 using Gardalor.Analysis;
-using Gardalor.Analysis.Analyzers.SmokeAndFire;
 
 /// <summary>
 /// Supplies counters for received and processed frames.
