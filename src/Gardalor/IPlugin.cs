@@ -1,0 +1,12 @@
+namespace Gardalor
+{
+    /// <summary>
+    /// An external plugin: the application finds it among the registered plugins and initializes it with the plugin host.
+    /// </summary>
+    internal interface IPlugin
+    {
+        string Name { get; }
+
+        void Initialize(IPluginHost host);
+    }
+}
