@@ -86,12 +86,12 @@ public abstract class ActiveDirectoryAuthenticator : IActiveDirectoryAuthenticat
 		catch( COMException e )
 		{
 			var errorCode = e.ErrorCode;
-			if( errorCode == ActiveDirectoryLog.WrongCredentialsErrorCode )
+			if( errorCode == ActiveDirectoryLog.WrongCredentialsHResult )
 			{
 				throw new WrongCredentialsActiveDirectoryException( "See the inner exception for details.", e );
 			}
 
-			if( errorCode == ActiveDirectoryLog.ServerUnavailableErrorCode )
+			if( errorCode == ActiveDirectoryLog.ServerUnavailableHResult )
 			{
 				throw new DomainUnavailableActiveDirectoryException( "See the inner exception for details.", e );
 			}

@@ -15,7 +15,7 @@ public static class AppEnvironment
     {
         get
         {
-            return LicenceValidator.IsLicenceValid();
+            return LicenseFileReader.IsLicenseValid;
         }
     }
 
@@ -137,7 +137,7 @@ public static class AppEnvironment
             // Checked once; a licence file created or deleted later is not seen until the process
             // restarts.
             if (!_licenceFileExists.HasValue)
-                _licenceFileExists = File.Exists(BrirarelPaths.CloudConfigFilePath);
+                _licenceFileExists = File.Exists(MacroscopPaths.CloudConfigFilePath);
 
             return _licenceFileExists.Value;
         }

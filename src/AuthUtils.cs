@@ -5,7 +5,7 @@ using Gardalor;
 using Gardalor.ActiveDirectory;
 using Gardalor.Config;
 
-internal static class ActiveDirectoryAuthorizer {
+internal static class AuthorizedUserFinder {
     public static User GetAuthorizedUser(AuthInfo authInfo, IList<User> usersList) {
         var encodedPassword = authInfo.GetEffectivePassword();
         var checkLoginUser = new ActiveDirectoryUser(authInfo.UserName, encodedPassword);

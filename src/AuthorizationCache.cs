@@ -64,7 +64,7 @@ internal class AuthorizationCache
         }
 
         // Only successes are cached; a null result is asked for again each time.
-        userWithRights = ActiveDirectoryAuthorizer.GetAuthorizedUser(authInfo, usersList);
+        userWithRights = AuthorizedUserFinder.GetAuthorizedUser(authInfo, usersList);
         if (userWithRights != null)
         {
             SaveSuccessfulAuthenticationInCache(authInfo, userWithRights);
