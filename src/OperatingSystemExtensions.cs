@@ -22,6 +22,13 @@ public static class OperatingSystemExtensions {
 		return false;
 	}
     
+	/// <summary>
+	/// The systems with session-wide (Global) named objects: the Windows NT family.
+	/// </summary>
+	public static bool IsSupported( OperatingSystem operatingSystem ) {
+		return operatingSystem.Platform == PlatformID.Win32NT;
+	}
+
     public static bool IsOlderThanWindows8( this Version version ) {
 		// Windows 8 reports version 6.2, so 6.1 and lower count as older.
 		return version < new Version( 6, 2 );
