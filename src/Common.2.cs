@@ -15,13 +15,6 @@ public interface IEquivalentItem
     bool IsEquivalentTo(IEquivalentItem other);
 }
 
-public struct Point3D
-{
-    public double X;
-    public double Y;
-    public double Z;
-}
-
 internal struct ChannelFlags2
 {
     public bool IsEnabled;
