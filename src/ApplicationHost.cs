@@ -120,6 +120,21 @@ public class ApplicationHost : IService, IMessageWriter
         set { Default._pluginHost = value; }
     }
 
+    /// <summary>
+    /// The plugin host and the service locator under the names ApplicationHost.2.cs gave them,
+    /// which their callers use.
+    /// </summary>
+    public static PluginHost Host
+    {
+        get { return PluginHost; }
+        set { PluginHost = value; }
+    }
+
+    public static IServiceLocator PluginManager
+    {
+        get { return Default._serviceLocator; }
+    }
+
     private ApplicationHost(IApplicationModule applicationModule,
         StartupOptions startupOptions)
     {

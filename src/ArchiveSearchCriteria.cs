@@ -130,6 +130,14 @@ public class ArchiveSearchCriteria : IEquatable<ArchiveSearchCriteria>
         return obj != null && SearchMode == obj.SearchMode;
     }
 
+    /// <summary>
+    /// The source of a search is its camera.
+    /// </summary>
+    public bool MatchesSource(ArchiveSearchCriteria obj)
+    {
+        return obj != null && CameraId == obj.CameraId;
+    }
+
     public bool MatchesResultLimit(ArchiveSearchCriteria obj)
     {
         return obj != null && ResultLimit == obj.ResultLimit;

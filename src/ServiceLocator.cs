@@ -174,7 +174,7 @@ internal class ServiceLocator : IDisposable, IServiceLocator
     /// </summary>
     void EnsureAccessible()
     {
-        if (!_stateProvider.IsBuildStage && !AppEnvironment.IsTestHost)
+        if (!_stateProvider.IsBuildStage() && !AppEnvironment.IsTestHost)
         {
             throw new ServiceResolveException("Any access to the service to the locator is available only at the application assembly stage.");
         }
