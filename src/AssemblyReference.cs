@@ -79,7 +79,7 @@ public class AssemblyReference
     public Type[] GetImplementationTypes<T>()
     {
         // Accessing Assembly here triggers the lazy load, so this may throw the load errors below.
-        return AssemblyHelper.GetImplementationTypes<T>(this.Assembly);
+        return AssemblyExtensions.GetDerivedTypes<T>(this.Assembly);
     }
     
     public override string ToString()
