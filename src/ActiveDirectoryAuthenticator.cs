@@ -32,7 +32,7 @@ public abstract class ActiveDirectoryAuthenticator : IActiveDirectoryAuthenticat
 	/// </summary>
 	protected ActiveDirectoryAuthenticator( AuthInfo credentials )
 	{
-		var secPass = AuthInfoExtensions.GetPlainPassword( credentials );
+		var secPass = AuthInfoExtensions.GetActualPassword( credentials );
 		_adAuthInfo = new ActiveDirectoryUser( credentials.UserName, secPass );
 
 		// Throws one of the typed directory exceptions when the connection cannot be made, so

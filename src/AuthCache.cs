@@ -63,7 +63,7 @@ static class AuthCache
         // changed password forces a fresh check.
         if (!authInfo.Equals(cachedUserAuthInfo))
             return false;
-        if (AuthInfoExtensions.GetPlainPassword(authInfo) != AuthInfoExtensions.GetPlainPassword(cachedUserAuthInfo))
+        if (AuthInfoExtensions.GetActualPassword(authInfo) != AuthInfoExtensions.GetActualPassword(cachedUserAuthInfo))
             return false;
 
         user = cacheItem.User;

@@ -1,6 +1,6 @@
 using System.Security.Cryptography;
 
-public static class Base64Helper
+public static partial class Base64Helper
 {
     public static string EncodeBytes(byte[] binaryData)
     {

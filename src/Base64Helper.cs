@@ -3,7 +3,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 
-public static class Base64Helper
+public static partial class Base64Helper
 {
     /// <summary>
     /// Кодирует набор байтов в BASE64.

@@ -51,7 +51,7 @@ class AdConnectionLimiter
 
     private static string GetUserKey(Gardalor.AuthInfo authInfo)
     {
-        string secret = AuthInfoExtensions.GetSecret(authInfo);
+        string secret = AuthInfoExtensions.GetActualPassword(authInfo);
         using (System.Security.Cryptography.SHA256 sha = System.Security.Cryptography.SHA256.Create())
         {
             byte[] hash = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(authInfo.UserName + secret));

@@ -26,7 +26,7 @@ public static class HttpRequestSenderExtensions
 			throw new ArgumentNullException(nameof(authInfo));
 
 		var login = authInfo.UserName;
-		var password = AuthInfoExtensions.GetBasicAuthorizationPassword(authInfo);
+		var password = AuthInfoExtensions.GetActualPassword(authInfo);
 		var authorizationString = AuthHeaderBuilder.BuildBasicAuthHeader(login, password);
 		httpClientService.Headers.Add(HttpRequestHeader.Authorization, authorizationString);
 	}
