@@ -348,7 +348,7 @@ internal partial class ArchivePlaybackController : IDisposable, IArchiveSearcher
     {
         // The requested range is widened by one hour on each side, clamped by AddHoursClamped.
         // Fragments that only overlap the edges are then found too.
-        this._ArchiveProvider.FindFragments(DateTimeExtensions2.AddHoursClamped(beginTime, -1d), DateTimeExtensions2.AddHoursClamped(endTime, 1d));
+        this._ArchiveProvider.FindFragments(DateTimeExtensions.AddHoursClamped(beginTime, -1d), DateTimeExtensions.AddHoursClamped(endTime, 1d));
     }
     public ReferencedFrame PlayAndGetFrame(bool forward, double speed, bool isSingleStep, bool isSyncPlayback, int skipCount, int imageQuality, Guid requestId, SearchTypes searchMode = SearchTypes.Nearest, DateTime? startTime = null, bool withAudio = false, bool keepPosition = false, bool forceRefresh = false)
     {
