@@ -258,6 +258,12 @@ public static class LogHost
         _errorLogger.LogError(message);
         EnsureLoggingFlagLoaded();
     }
+    public static void LogErrorMessage(string message) => LogError(message);
+    public static void LogWarning(string message)
+    {
+        _errorLogger.LogInfo(message);
+        EnsureLoggingFlagLoaded();
+    }
     // ReSharper disable once UnusedMember.Global
     public static void LogDebugMessage(string message) => _debugLogger.LogDebug(message);
     public static void LogDebug(string message)
