@@ -1,4 +1,4 @@
-public static class ExceptionExtensions
+public static partial class ExceptionExtensions
 {
     /// <summary>
     /// Matches the exact type only, not subclasses, checking the exception itself and then each

@@ -1,6 +1,6 @@
 using System;
 
-public static class ExceptionExtensions
+public static partial class ExceptionExtensions
 {
 	/// <summary>
 	/// Matches the exact type only, not derived types. It walks the InnerException chain but not

@@ -4,16 +4,16 @@ public class FileTransactionManager : IFileTransactionManager
 {
     public bool IsFileExists(string filePath)
     {
-        return TransactedFile.FileExists(filePath);
+        return TransactionalFile.TransactionFileExists(filePath);
     }
 
     public byte[] ReadWithTransaction(string fileToRead)
     {
-        return TransactedFile.ReadFile(fileToRead);
+        return TransactionalFile.ReadFile(fileToRead);
     }
 
     public bool WriteWithTransaction(string fileToWrite, byte[] bytesToWrite)
     {
-        return TransactedFile.WriteFile(fileToWrite, bytesToWrite);
+        return TransactionalFile.WriteFile(fileToWrite, bytesToWrite);
     }
 }
