@@ -26,7 +26,7 @@ public class FormatterPayloadCodec : PayloadCodec
 			RawFrameWrapper rawFrameWrapper = a as RawFrameWrapper;
 			if (rawFrameWrapper != null)
 			{
-				list.Add(FrameSerializer.Serialize(rawFrameWrapper));
+				list.Add(RawFrameSerializer.Serialize(rawFrameWrapper));
 			}
 			else
 			{
@@ -59,9 +59,9 @@ public class FormatterPayloadCodec : PayloadCodec
 
 	public override int GetPieceCount(ReusableArray<byte> a)
 	{
-		if (FrameSerializer.IsSerializedFrame(a))
+		if (RawFrameSerializer.HasValidHeader(a))
 		{
-			_currentObject = FrameSerializer.Deserialize(a);
+			_currentObject = RawFrameSerializer.Deserialize(a);
 		}
 		else
 		{

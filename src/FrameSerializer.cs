@@ -11,7 +11,7 @@ using Gardalor.RealTimeFrameProviding;
 /// matches the tag to pick a frame kind or link. A new tag must differ in both bytes' combination
 /// from all tags here.
 /// </summary>
-public static class FrameSerializer
+public static class RawFrameSerializer
 {
     static readonly byte[] Id = new byte[] { 0x02, 0x02, 0x02, 0x02 };
     static readonly byte[] Mjpeg = new byte[] { 0xD2, 0x00 };

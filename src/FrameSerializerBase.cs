@@ -106,7 +106,7 @@ public class FrameSerializer : FrameSerializerBase
     /// </returns>
     public override int Deserialize(ReusableArray<byte> firstChunk)
     {
-        if (RawFrameSerializer.CanDeserialize(firstChunk))
+        if (RawFrameSerializer.HasValidHeader(firstChunk))
         {
             _deserializedObject = RawFrameSerializer.Deserialize(firstChunk);
         }

@@ -163,7 +163,7 @@ public static class Logger2 {
     private static void TrimLogFolder(long curSize, long maxSize) {
         // First tries removing old files; whole folders are deleted only if the size still exceeds
         // the limit.
-        if (LogDirectoryTrimmer.TrimOldFiles(curSize, maxSize, logFolderPath) <= maxSize) {
+        if (LogFolderCleaner.RemoveOldFiles(curSize, maxSize, logFolderPath) <= maxSize) {
             return;
         }
         DeleteOldLogFolders(curSize, maxSize);
@@ -376,6 +376,8 @@ public static class Logger2 {
     private static void CreateLogger(string name) {
         CreateLogger(name, DEFAULT_CONVERSION_PATTERN);
     }
+
+    public static IMcLogger GetLogger(string name) => FindOrCreateLogger(name);
 
     /// <summary>
     /// Найти логгер по имени или создать его
