@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using Gardalor.Archiving;
 
-/// <summary>
-/// Receives a sample part, the candidate objects and the list of parts selected from them.
-/// </summary>
-public delegate void FramePartSelectionHandler(FramePartLink sample, List<FramePartLink> objects, List<FramePartLink> selected);
-
 public interface IFramePartMatcher
 {
     /// <summary>
