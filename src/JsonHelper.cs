@@ -36,7 +36,7 @@ public class JsonHelper
     /// </summary>
     public static T DeserializeJsonFormatted<T>(string a, bool b)
     {
-        List<string> dateFormats = new List<string> { DateTimeFormats.DateTimeMillisFormat, DateTimeFormats.FullDateTimeFormat, DateTimeFormats.DateTimeOffsetFormat };
+        List<string> dateFormats = new List<string> { DateTimeFormats.DateTimeMillisFormat, DateTimeFormats.FullDateTimeFormat, DateTimeFormats.DateTimeMillisZoneFormat };
         List<JsonConverter> converters = new List<JsonConverter> { new StringEnumConverter(), new MultiFormatDateTimeConverter { DateFormats = dateFormats } };
         var format = b ? Formatting.Indented : Formatting.None;
         var serializerSettings = new JsonSerializerSettings

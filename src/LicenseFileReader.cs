@@ -63,7 +63,7 @@ public static class LicenseFileReader
     public static void LoadLicense()
     {
         ResetState();
-        _licenseFileExists = FileStorage.FileExists(AppFileNames.LicenceFilePath);
+        _licenseFileExists = TransactionalFile.TransactionFileExists(AppFileNames.LicenceFilePath);
         
         if (!_licenseFileExists)
         {
@@ -75,7 +75,7 @@ public static class LicenseFileReader
 
     public static byte[] ReadLicenseBytes()
     {
-        return FileStorage.ReadAllBytes(AppFileNames.LicenceFilePath);
+        return TransactionalFile.ReadFile(AppFileNames.LicenceFilePath);
     }
 
     private static void ResetState()
