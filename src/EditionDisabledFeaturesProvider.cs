@@ -27,7 +27,7 @@ internal class EditionDisabledFeaturesProvider : IService, IDisabledFeaturesSour
 	/// <summary>
 	/// An edition missing from the table throws KeyNotFoundException.
 	/// </summary>
-	public DisabledFeatures2 GetDisabledFeaturesInfo() => _disabledFeaturesInfos[ProductEdition];
+	public DisabledFeatures2 DisabledFeaturesInfo => _disabledFeaturesInfos[ProductEdition];
 
 	private ProductEditions ProductEdition => _productEditionProvider.ProductEdition;
 
