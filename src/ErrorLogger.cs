@@ -26,6 +26,8 @@ public static class ErrorLogger
 
     public static void Error(Exception exception, string message) => LogHost.LogException(exception, message);
 
+    public static void Exception(Exception exception, string message) => LogHost.LogException(exception, message);
+
     public static void Error(string message) => LogHost.LogError(message);
 
     public static void LogError(Exception exception, string message) => LogHost.LogException(exception, message);
@@ -38,7 +40,7 @@ public static class ErrorLogger
 
     public static void Warn(string message) => LogHost.LogWarning(message);
 
-    public static void LogInfo(string message) => LogHost.ApplicationLogger.LogInfo(message);
+    public static void LogInfo(string message) => LogHost.LogInfo(message);
 
     public static void LogDebug(string message) => LogHost.LogDebug(message);
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using Gardalor.Archiving.ArchiveExport;
 
 /// <summary>
 /// Starts the FFmpeg executable with the given arguments and owns that process until it is

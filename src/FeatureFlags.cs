@@ -8,4 +8,9 @@ internal static class FeatureFlags
     /// in the partial class sets it.
     /// </summary>
     public static readonly bool IsDevExpressThemeSupported;
+
+    /// <summary>
+    /// Trace-level FFmpeg output with a report file beside the output; off unless set.
+    /// </summary>
+    public static readonly bool IsDetailedLoggingEnabled;
 }

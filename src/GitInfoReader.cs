@@ -30,7 +30,7 @@ internal sealed class GitInfoReader
             // instead.
             string resultStr = result.ToString().TrimEnd('\r', '\n');
             string resultStrToLog = string.IsNullOrEmpty(resultStr) ? UndefinedInfo : resultStr;
-            ErrorLogger.Log.LogInfo(resultStrToLog);
+            ErrorLogger.Logger.LogInfo(resultStrToLog);
         }
         catch (System.Exception ex)
         {

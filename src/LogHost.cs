@@ -259,11 +259,13 @@ public static class LogHost
         EnsureLoggingFlagLoaded();
     }
     public static void LogErrorMessage(string message) => LogError(message);
-    public static void LogWarning(string message)
+    public static void LogMessage(string message) => LogInfo(message);
+    public static void LogInfo(string message)
     {
         _errorLogger.LogInfo(message);
         EnsureLoggingFlagLoaded();
     }
+    public static void LogWarning(string message) => LogInfo(message);
     // ReSharper disable once UnusedMember.Global
     public static void LogDebugMessage(string message) => _debugLogger.LogDebug(message);
     public static void LogDebug(string message)

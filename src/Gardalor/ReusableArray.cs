@@ -37,6 +37,9 @@ namespace Gardalor
 
 		public int Length { get; }
 
+		/// <summary>The element at index, counted from Offset.</summary>
+		public T this[int index] => Data[Offset + index];
+
 		public void AddConsumers(int cnt)
 		{
 			Interlocked.Add(ref _consumers, cnt);
