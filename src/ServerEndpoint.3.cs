@@ -5,21 +5,15 @@ using Gardalor.Config;
 /// <summary>
 /// Immutable record of a discovered server: address, port, product version and OS type.
 /// </summary>
-public class ServerEndpoint
+public partial class ServerEndpoint
 {
     private readonly string _ipAddress;
-    private readonly int _serverPort;
     private readonly string _productTypeVersion;
     private readonly string _osType;
 
     public string IpAddress
     {
         get { return _ipAddress; }
-    }
-
-    public int ServerPort
-    {
-        get { return _serverPort; }
     }
 
     public string ProductTypeVersion

@@ -1,7 +1,7 @@
 /// <summary>
 /// Pairs a port with a priority. Both are fixed at construction and not range-checked.
 /// </summary>
-public class ServerEndpoint
+public partial class ServerEndpoint
 {
     private readonly int _serverPort;
     private readonly int _serverPriority;

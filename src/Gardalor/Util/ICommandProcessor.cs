@@ -156,6 +156,14 @@ namespace Gardalor.Util
     public static class ThreadUtils
     {
         /// <summary>
+        /// The stack size worker threads are created with, from the device info provider.
+        /// </summary>
+        public static int ThreadMaxStackSize
+        {
+            get { return global::AnalystSettingsRegistry.ServiceHub.GetDeviceInfoProvider().ThreadMaxStackSize; }
+        }
+
+        /// <summary>
         /// Threads are background threads, so they do not keep the process alive. Their stack size
         /// comes from the device info provider.
         /// </summary>
