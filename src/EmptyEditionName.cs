@@ -6,7 +6,7 @@ internal class EmptyEditionName : EndpointSettings
     /// <summary>
     /// Редакция.
     /// </summary>
-    public string EditionName()
+    public override string EditionName()
     {
         // Always returns an empty string for an edition that is not defined.
         return "";

@@ -6,7 +6,7 @@ public class EnterpriseEditionName : EndpointSettings
     /// <summary>
     /// Редакция.
     /// </summary>
-    public string EditionName()
+    public override string EditionName()
     {
         // Always returns this same literal on every call.
         return "Enterprise";

@@ -6,7 +6,7 @@ internal class UltraEditionName : EndpointSettings
     /// <summary>
     /// Редакция.
     /// </summary>
-    public string EditionName()
+    public override string EditionName()
     {
         // This literal is returned as is on every call and never varies.
         return "Ultra";
