@@ -29,7 +29,6 @@ public interface ILoggable
 {
     IMcLogger Logger { get; }
 
-
     string GetFormattedLogStr(string info);
 }
 
@@ -149,23 +148,6 @@ public interface IArchiveSynchronizer : IDisposable
     void StartSynchronization(ILastTimeProvider lastTimeProvider, IFrameArchiveWriter archiveWriter, IFrameFeed frameFeed, Guid serverId);
     void Synchronize();
     void NotifyAboutRealtimeVideoFrame(RawFrameWrapper rawFrame);
-}
-
-public interface IFrameWriterStream
-{
-    bool TryWriteAsync(RawFrameWrapper frame);
-    /// <summary>
-    /// This overload also reports bytesForWriting through an out value.
-    /// </summary>
-    bool TryWriteAsync(RawFrameWrapper frame, out int bytesForWriting);
-}
-
-public interface IMediaFrame : IDisposable, IReferencedData
-{
-    Guid SourceId { get; }
-    DateTime Timestamp { get; }
-    bool IsKeyFrame { get; }
-    FrameEncodingFormats Encoding { get; }
 }
 
 public interface IDecodedVideoFrame : IDisposable, IReferencedData, IVideoFrame, IMediaFrame
@@ -355,7 +337,6 @@ internal interface IFeatureFlags
     bool IsLicensed { get; }
     bool IsReadOnly { get; }
 }
-
 
 public static class StorageKeys
 {

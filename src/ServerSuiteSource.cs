@@ -165,16 +165,6 @@ public interface IBotRegistrationService : Gardalor.IService
     System.Threading.Tasks.Task<BotServiceResult> SendInviteAsync(Gardalor.MessengerBotIntegrationDTO.AccountCredential credentials, Guid systemToken, Gardalor.Config.BotUser user);
 }
 
-public interface IArchiveFramesService : Gardalor.IService
-{
-    /// <summary>
-    /// The null defaults are compiled into each call site, so implementations must accept a null
-    /// user and null server URLs. Changing a default needs callers rebuilt.
-    /// </summary>
-    IFramesReceiver GetFramesReceiver(Gardalor.Archiving.ArchiveFramesReceiverParams receiverParams, IFramesDistributor framesDistributor, int maxBufferedVideoFrames, Gardalor.Config.User user = null, Gardalor.ClientServer.ServerUrls forceServerUrls = null);
-    IVideoFragmentSource CreateFragmentsReceiver(AuthInfo authInfo);
-}
-
 public interface IArchiveReaderFactory
 {
     Gardalor.NewArchive.IMediaReader<ArchiveItem> CreateMediaReader(ArchiveItem item, bool readOnly);
@@ -256,12 +246,6 @@ public interface IClientConnectionService : Gardalor.IService
     void DisconnectClients(List<string> clients);
 }
 
-public interface ISmtpServerSelector : Gardalor.IService
-{
-    ISmtpMailSender GetSmtpConfig(string address);
-    Gardalor.Email.SmtpServer SelectSmtpServer(List<Gardalor.Email.SmtpServer> servers, int index);
-}
-
 interface IPluginHost
 {
     void LoadPlugin<T>() where T : Gardalor.IPlugin;
@@ -306,7 +290,6 @@ public interface IPluginLicenseRegistry : Gardalor.IService
     /// </summary>
     bool TryGetLicenseController(Guid pluginId, out Gardalor.PluginsLicensing.IPluginLicenseController controller);
 }
-
 
 public interface IActiveDirectoryAuthenticator
 {

@@ -59,11 +59,6 @@ public interface IAppModule
     void Release();
 }
 
-public interface IHasLogger : IService
-{
-    IMcLogger Logger { get; }
-}
-
 public interface IStateResettable : IService
 {
     void ResetState();

@@ -18,15 +18,6 @@ public interface ILoginService : IService
     ISessionToken GetSessionToken(AuthInfo authInfo, String name);
 }
 
-public interface IArchiveWriter : IDisposable, IClosableResource
-{
-    /// <summary>
-    /// The saveDependencies flag defaults to true, so callers that omit it get the default
-    /// behaviour of the writer.
-    /// </summary>
-    Gardalor.Archiving.ArchiveExport.SaveFrameStatus WriteFrame(Boolean isVideo, Gardalor.RealTimeFrameProviding.RawFrameWrapper[] frames, RotationModes rotationModes, Guid srcId, String channelName, Boolean saveDependencies = true);
-}
-
 /// <summary>
 /// Mutable struct: copies taken from collections or properties change independently of the stored
 /// value.
@@ -190,15 +181,6 @@ public interface IDelayScheduler
     void SetTimeout(Int32 milliseconds);
 }
 
-public interface IFrameBuffer
-{
-    Boolean TryWriteAsync(Gardalor.RealTimeFrameProviding.RawFrameWrapper frame);
-    /// <summary>
-    /// This overload also reports, through an out parameter, how many bytes the frame needs for
-    /// writing.
-    /// </summary>
-    Boolean TryWriteAsync(Gardalor.RealTimeFrameProviding.RawFrameWrapper frame, out Int32 bytesForWriting);
-}
 public interface IServerInfoReceiver : IService
 {
     System.Threading.Tasks.Task<Gardalor.ClientServer.ServerInfoEx> ReceiveServerInfoExAsync();

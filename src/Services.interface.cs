@@ -33,7 +33,6 @@ using System.IO;
 using System.ServiceProcess;
 using System.Threading.Tasks;
 
-
         /// <summary>
         /// Contract for a processor that has a separate preparation step, so Prepare can run apart
         /// from Execute and Execute works against whatever frame provider locator it is given.
@@ -86,15 +85,6 @@ using System.Threading.Tasks;
             Guid ServerId { get; }
 
             AuthInfo Credentials { get; }
-        }
-        public interface IChannelGroupMap {
-            string Title { get; }
-
-            /// <summary>
-            /// Keyed by group Guid, with a list of member Guids as each value. The setter is
-            /// absent, but the returned dictionary itself is mutable.
-            /// </summary>
-            Dictionary<Guid, List<Guid>> ChannelGroups { get; }
         }
         public interface IPluginInfo : IService {
             string Name { get; }
@@ -252,10 +242,6 @@ using System.Threading.Tasks;
             IReferencedBytes ConvertSoundFragment(FrameRef soundFrameRef, FrameEncodingFormats soundFormat);
 
             IAudioStream AdjustTempo(IAudioStream stream, double tempo);
-        }
-        public interface IFrameDecoderNotifier : IDisposable {
-
-            event Action<DecodedFrameStatus, IFrameMetadata> FrameDecoded;
         }
         public interface IServerClient {
             TResponse SendRequest<TResponse>(ServerRequest request);

@@ -1,0 +1,15 @@
+using System;
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.Config;
+using Gardalor.Archiving;
+
+public interface IArchiveFramesService : Gardalor.IService
+{
+    /// <summary>
+    /// The null defaults are compiled into each call site, so implementations must accept a null
+    /// user and null server URLs. Changing a default needs callers rebuilt.
+    /// </summary>
+    IFramesReceiver GetFramesReceiver(Gardalor.Archiving.ArchiveFramesReceiverParams receiverParams, IFramesDistributor framesDistributor, int maxBufferedVideoFrames, Gardalor.Config.User user = null, Gardalor.ClientServer.ServerUrls forceServerUrls = null);
+    IVideoFragmentSource CreateFragmentsReceiver(AuthInfo authInfo);
+}

@@ -1,0 +1,7 @@
+using Gardalor.DecodingSystem;
+using System;
+
+        public interface IFrameDecoderNotifier : IDisposable {
+
+            event Action<DecodedFrameStatus, IFrameMetadata> FrameDecoded;
+        }

@@ -1,0 +1,6 @@
+using Gardalor;
+
+public interface IHasLogger : IService
+{
+    IMcLogger Logger { get; }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using Gardalor;
+
+public interface ISmtpServerSelector : Gardalor.IService
+{
+    ISmtpMailSender GetSmtpConfig(string address);
+    Gardalor.Email.SmtpServer SelectSmtpServer(List<Gardalor.Email.SmtpServer> servers, int index);
+}
