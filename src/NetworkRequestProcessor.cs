@@ -46,7 +46,7 @@ internal class NetworkRequestProcessor
         options = null;
         _networkThreadsMonitor.UpdateStatusOfThreadById("Processing GardalorRequest", _networkServerMonitorThreadId);
         PayloadCodec codec = new FormatterPayloadCodec();
-        FrameHandler trace = new ResponseTrace();
+        ByteArrayTransformer trace = new PassThroughTransformer();
         Guid monitorId;
         Guid.TryParse(request.Headers["MonitorId"], out monitorId);
         Guid computerId;

@@ -9,13 +9,13 @@ public class PayloadReader : IDisposable
 
 	private readonly PayloadCodec _codec;
 
-	private readonly FrameHandler _frameHandler;
+	private readonly ByteArrayTransformer _frameHandler;
 
 	private readonly PieceStreamReader _pieceReader;
 
 	private readonly List<ReusableArray<byte>> _pieces = new List<ReusableArray<byte>>();
 
-	public PayloadReader(Stream a, PayloadCodec b, FrameHandler c)
+	public PayloadReader(Stream a, PayloadCodec b, ByteArrayTransformer c)
 	{
 		_stream = a;
 		_codec = b;
@@ -30,7 +30,7 @@ public class PayloadReader : IDisposable
 		{
 			return null;
 		}
-		reusableArray = _frameHandler.Unpack(reusableArray);
+		reusableArray = _frameHandler.Decode(reusableArray);
 		int num = _codec.GetPieceCount(reusableArray);
 		_pieces.Clear();
 		reusableArray.DelConsumers(1);
@@ -41,7 +41,7 @@ public class PayloadReader : IDisposable
 			{
 				return null;
 			}
-			_pieces.Add(_frameHandler.Unpack(reusableArray));
+			_pieces.Add(_frameHandler.Decode(reusableArray));
 		}
 		return _codec.Decode(_pieces);
 	}

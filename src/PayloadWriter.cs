@@ -7,11 +7,11 @@ public class PayloadWriter : IDisposable
 {
 	private readonly PayloadCodec _codec;
 
-	private readonly FrameHandler _frameHandler;
+	private readonly ByteArrayTransformer _frameHandler;
 
 	private readonly Stream _stream;
 
-	public PayloadWriter(Stream a, PayloadCodec b, FrameHandler c)
+	public PayloadWriter(Stream a, PayloadCodec b, ByteArrayTransformer c)
 	{
 		_stream = a;
 		_codec = b;
@@ -24,7 +24,7 @@ public class PayloadWriter : IDisposable
 		List<ReusableArray<byte>> list2 = new List<ReusableArray<byte>>();
 		for (int i = 0; i < list.Count; i++)
 		{
-			list2.Add(_frameHandler.Pack(list[i]));
+			list2.Add(_frameHandler.Encode(list[i]));
 		}
 		for (int j = 0; j < list2.Count; j++)
 		{
