@@ -539,7 +539,7 @@ namespace Gardalor.Config
             this.secObjects = secObjects;
         }
 
-        public IMcLogger LoggerInstance
+        public IMcLogger Logger
         {
             get
             {

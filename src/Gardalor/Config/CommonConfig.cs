@@ -2034,7 +2034,7 @@ namespace Gardalor.Config
 
 		public static IMcLogger CommonConfigLogger { get { return commonConfigLogger; } }
 
-		public IMcLogger LoggerInstance { get { return CommonConfigLogger; } }
+		public IMcLogger Logger { get { return CommonConfigLogger; } }
 
 		public string GetFormattedLogStr(string info)
 		{
