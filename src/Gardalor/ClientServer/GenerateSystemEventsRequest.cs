@@ -13,9 +13,9 @@ namespace Gardalor.ClientServer
 	public class GenerateSystemEventsRequest : CommandRequest
 	{
 		[OptionalField]
-		public readonly Core.CoreEvent[] CoreEvents;
+		public readonly RealTimeFrameProviding.CoreEvent[] CoreEvents;
 
-		public GenerateSystemEventsRequest(ServerUrls serverUrls, AuthInfo authInfo, Core.CoreEvent[] coreEvents)
+		public GenerateSystemEventsRequest(ServerUrls serverUrls, AuthInfo authInfo, RealTimeFrameProviding.CoreEvent[] coreEvents)
 			: base(serverUrls, Guid.Empty, authInfo)
 		{
 			CoreEvents = coreEvents;
