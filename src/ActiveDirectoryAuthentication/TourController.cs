@@ -115,7 +115,7 @@ namespace ActiveDirectoryAuthentication
 
       // The index goes to 0 and then advances, so a FromBeginning tour resumes at state 1, or 0 if
       // it has a single state.
-      if (CurrentTour.ContinueType == PtzTourContinueType.FromBeginning)
+      if (CurrentTour.ContinueType == PtzTourContinueType.FromFirstPreset)
       {
         CurrentIndex = 0;
       }
