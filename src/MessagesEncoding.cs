@@ -82,6 +82,17 @@ public class ReferencedBytesSlice : IReferencedBytes
 		get { return _referencedBytes[_offset + relativeIndex]; }
 		set { _referencedBytes[_offset + relativeIndex] = value; }
 	}
+
+	public void RetainConsumers(int count)
+	{
+		// The slice has no counter of its own: holders are counted on the bytes it wraps.
+		_referencedBytes.RetainConsumers(count);
+	}
+
+	public void ReleaseConsumers(int count)
+	{
+		_referencedBytes.ReleaseConsumers(count);
+	}
 	#endregion
 
 }
