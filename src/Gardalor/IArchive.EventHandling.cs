@@ -10,8 +10,8 @@ namespace Gardalor
         /// </summary>
         [Serializable, RealTimeFrameProviding.EventNotUseInScenarios,
             RealTimeFrameProviding.EventSaveable(RealTimeFrameProviding.EventSaveMode.Continuous, "disablerecord", RealTimeFrameProviding.EventGenerationFrequency.FourTimesPerMinute),
-            GardalorSerializable, RealTimeFrameProviding.EventLocalizedName(Localization.Strings.UnifiedLog.EventNames.DisableRecordEventName),
-            RealTimeFrameProviding.EventTreePath(new string[] { Localization.Strings.UnifiedLog.GroupingEvents.ServerEventTreePath, Localization.Strings.UnifiedLog.GroupingEvents.ArchiveEventTreePath }),
+            GardalorSerializable, RealTimeFrameProviding.EventLocalizedName("UnifiedLog.EventNames.DisableRecordEventName"),
+            RealTimeFrameProviding.EventTreePath(new string[] { "UnifiedLog.GroupingEvents.ServerEventTreePath", "UnifiedLog.GroupingEvents.ArchiveEventTreePath" }),
             System.Runtime.InteropServices.Guid("9E3EA86D-28F7-481D-8271-B97DF836CA9A")]
         public class DisableRecordEvent : RealTimeFrameProviding.RawEvent
         {

@@ -8,7 +8,7 @@ namespace Gardalor
         /// The Guid attribute gives this event type a fixed identity, so it must not change once
         /// events have been stored.
         /// </summary>
-        [Serializable, RealTimeFrameProviding.EventSaveable(RealTimeFrameProviding.EventSaveMode.Continuous, "gohomeptz", RealTimeFrameProviding.EventGenerationFrequency.FourTimesPerMinute), RealTimeFrameProviding.EventNotUseInScenarios, System.Runtime.InteropServices.Guid("F56085E3-1106-4F1F-950C-C3CD5CE7656A"), RealTimeFrameProviding.EventTreePath(new string[] { Localization.Strings.UnifiedLog.GroupingEvents.DeviceEventTreePath, Localization.Strings.UnifiedLog.GroupingEvents.ControlEventTreePath }), GardalorSerializable, RealTimeFrameProviding.EventLocalizedName(Localization.Strings.UnifiedLog.EventNames.GoHomePtzEventName)]
+        [Serializable, RealTimeFrameProviding.EventSaveable(RealTimeFrameProviding.EventSaveMode.Continuous, "gohomeptz", RealTimeFrameProviding.EventGenerationFrequency.FourTimesPerMinute), RealTimeFrameProviding.EventNotUseInScenarios, System.Runtime.InteropServices.Guid("F56085E3-1106-4F1F-950C-C3CD5CE7656A"), RealTimeFrameProviding.EventTreePath(new string[] { "UnifiedLog.GroupingEvents.DeviceEventTreePath", "UnifiedLog.GroupingEvents.ControlEventTreePath" }), GardalorSerializable, RealTimeFrameProviding.EventLocalizedName("UnifiedLog.EventNames.GoHomePtzEventName")]
         public class GoHomePtzEvent : RealTimeFrameProviding.RawEvent
         {
 

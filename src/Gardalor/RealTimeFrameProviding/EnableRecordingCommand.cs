@@ -27,10 +27,5 @@ namespace Gardalor.RealTimeFrameProviding {
 			ChannelId = channelId;
 			TimeInterval = msInterval;
 		}
-		/// <summary>
-		/// -1 is the value when no interval was given; the three-argument constructor sets it from
-		/// msInterval in milliseconds.
-		/// </summary>
-		public int TimeInterval = -1;
 	}
 }
