@@ -25,7 +25,7 @@ namespace Gardalor.Buffering
         private readonly object _enqueuLocker = new object();
         private DateTime? _lastDequedTime;
 
-        private readonly DateTimeFlowStatistics _receiveStat = new DateTimeFlowStatistics(totalStatMs: 10000, maxSampleCount: 5);
+        private readonly DateTimeFlowStatistics _receiveStat = new DateTimeFlowStatistics(analyseWindowMs: 10000, analysePortions: 5);
         private readonly DoubleFlowStatistics _delayStat = new DoubleFlowStatistics(300);
         private readonly double _defaultAvgFramesIntervalMs;
 
