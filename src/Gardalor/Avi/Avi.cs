@@ -42,8 +42,8 @@ namespace Gardalor.Avi
 
         public virtual int AddFrame(IAudioStream soundFrame)
         {
-            if (WaveFormat.nSamplesPerSec == soundFrame.BitsPerSample 
-                && WaveFormat.wBitsPerSample == soundFrame.SampleRate 
+            if (WaveFormat.nSamplesPerSec == soundFrame.SampleRate 
+                && WaveFormat.wBitsPerSample == soundFrame.BitsPerSample 
                 && WaveFormat.nChannels == soundFrame.Channels)
             {
                 return WriteFrameToFile(soundFrame.AudioData);
