@@ -22,4 +22,12 @@ namespace CommonTools.CS2CppWrapper.Scenarios.LineCounting
     public class GeneralSettings
     {
     }
+
+    /// <summary>
+    /// Per-channel settings of the scenario; created empty by Gardalor.Analysis.TrackerNS.Settings.
+    /// </summary>
+    [Serializable]
+    public class ChannelSettings
+    {
+    }
 }
