@@ -32,7 +32,7 @@ public abstract class ActiveDirectoryAuthenticator : IActiveDirectoryAuthenticat
 	/// </summary>
 	protected ActiveDirectoryAuthenticator( AuthInfo credentials )
 	{
-		var secPass = AuthInfoExtensions.GetPlainPassword( credentials );
+		var secPass = AuthInfoExtensions.GetActualPassword( credentials );
 		_adAuthInfo = new ActiveDirectoryUser( credentials.UserName, secPass );
 
 		// Throws one of the typed directory exceptions when the connection cannot be made, so
@@ -86,12 +86,12 @@ public abstract class ActiveDirectoryAuthenticator : IActiveDirectoryAuthenticat
 		catch( COMException e )
 		{
 			var errorCode = e.ErrorCode;
-			if( errorCode == ActiveDirectoryLog.WrongCredentialsErrorCode )
+			if( errorCode == ActiveDirectoryLog.WrongCredentialsHResult )
 			{
 				throw new WrongCredentialsActiveDirectoryException( "See the inner exception for details.", e );
 			}
 
-			if( errorCode == ActiveDirectoryLog.ServerUnavailableErrorCode )
+			if( errorCode == ActiveDirectoryLog.ServerUnavailableHResult )
 			{
 				throw new DomainUnavailableActiveDirectoryException( "See the inner exception for details.", e );
 			}
