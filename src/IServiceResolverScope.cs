@@ -5,7 +5,7 @@ using Gardalor;
 /// <summary>
 /// Service resolver that can create child scopes and find derived types.
 /// </summary>
-public interface IServiceResolverScope : IService, IDisposable, IServiceResolver
+internal interface IServiceResolverScope : IService, IDisposable, IServiceResolver
 {
     IServiceResolver CreateScope();
     IEnumerable<Type> GetDerivedTypes(Type baseType);
