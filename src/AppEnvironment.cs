@@ -64,6 +64,11 @@ public static class AppEnvironment
 
     public static bool IsTrialExpired => false;
 
+    /// <summary>
+    /// As AppEnvironment.3.cs has it, for Paths: this build is no preview build.
+    /// </summary>
+    public static bool IsPreviewBuild => false;
+
     public static bool HasBrirarelName
     {
         get

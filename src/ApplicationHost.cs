@@ -207,7 +207,7 @@ public class ApplicationHost : IService, IMessageWriter
             // Before Start has marked the host initialized there is nothing to release, so the
             // process exits at once with the given code.
             if (!_initialized)
-                StartupMutexProvider.CollectGarbageAndExit(exitCode);
+                ProcessHelper.CollectGarbageAndExit(exitCode);
             else
                 WaitEventHandling();
         }
@@ -268,7 +268,7 @@ public class ApplicationHost : IService, IMessageWriter
             StartupLogger.LogInfo("The application is stopped.");
             // Runs even if logging or marking above throws, so a shutdown request always ends the
             // process with exitCode.
-            StartupMutexProvider.CollectGarbageAndExit(exitCode);
+            ProcessHelper.CollectGarbageAndExit(exitCode);
         }
     }
 
@@ -439,7 +439,7 @@ public class ApplicationHost : IService, IMessageWriter
     private static void KillAppAndSendMessageAboutException(Exception exc, string message)
     {
         StartupLogger.LogException(exc, message);
-        StartupMutexProvider.CollectGarbageAndExit(1);
+        ProcessHelper.CollectGarbageAndExit(1);
     }
 
     private void KillAppAndSendMessageAboutException(string message)
