@@ -21,16 +21,6 @@ public interface IAsyncProcessor {
     /// </summary>
     System.Threading.Tasks.Task<ProcessResult> ProcessAsync(AsyncRequest request, System.Threading.CancellationToken cancellationToken);
 }
-public interface IHostController {
-    void Configure(System.String host, System.String settings);
-    void Start();
-    void Stop();
-    void Connect(System.String address);
-}
-public interface IItemEventSource {
-    event IssueCallback ItemAdded;
-    event IssueCallback ItemRemoved;
-}
 public interface IStateService : Gardalor.IService {
     void Initialize();
     void Shutdown();
@@ -71,14 +61,6 @@ public interface IPeerConnector2 : Gardalor.IService {
     System.Threading.Tasks.Task<IPeerConnection> ConnectAsync(System.Net.IPEndPoint localEndPoint, System.Net.IPEndPoint remoteEndPoint, Gardalor.CloudIntegration.DataTransferObjects.EncryptionInfo encryptionInfo, Gardalor.CloudIntegration.DataTransferObjects.ServerConnectionDelayInfo delayInfo);
     void Disconnect(Gardalor.CloudIntegration.PeerToPeer.PeerCloseStatusCode statusCode);
 }
-public interface IChannelTopology {
-    System.String Label { get; }
-    /// <summary>
-    /// Exposes a mutable Dictionary and Lists, so a caller can change the hierarchy seen by every
-    /// other holder of this topology.
-    /// </summary>
-    System.Collections.Generic.Dictionary<System.Guid, System.Collections.Generic.List<System.Guid>> ChannelHierarchy { get; }
-}
 public interface IPluginLogger {
     System.String Name { get; }
     void LogInfo(System.Object data);
@@ -101,15 +83,6 @@ public interface IRequestProcessor : System.IDisposable {
 internal struct StreamFlags {
     public System.Boolean IsActive;
     public System.Boolean IsPaused;
-}
-public interface INetworkInfoProvider {
-    System.Collections.Generic.List<Gardalor.NetworkAdapterInfo> GetNetworkAdapters();
-    System.Collections.Generic.IEnumerable<DiscoveredDevice> GetDiscoveredDevices();
-    /// <summary>
-    /// The four arrays are separate address and port lists. Each one is passed on its own, so any
-    /// of them can be empty without affecting the others.
-    /// </summary>
-    void ApplyNetworkRules(System.String name, System.String address, System.Boolean enabled, System.String[] allowedAddresses, System.String[] deniedAddresses, System.String[] allowedPorts, System.String[] deniedPorts);
 }
 /// <summary>
 /// Public const values are copied into every assembly that reads them at compile time. After
@@ -206,19 +179,8 @@ public interface IServerNameProvider : Gardalor.IService {
 public interface IFrameDecoder : System.IDisposable {
     event System.Action<Gardalor.DecodingSystem.DecodedFrameStatus, IFrameInfo> FrameDecoded;
 }
-public interface IMotionIndexer {
-    /// <summary>
-    /// indexes is passed by ref, so the implementation may replace the list. Reread the caller's
-    /// variable after the call instead of keeping an earlier reference to the list.
-    /// </summary>
-    void BuildMotionIndex(System.Collections.Generic.List<Gardalor.Archiving.InteractiveSearch.IndexatorPattern> patterns, ref System.Collections.Generic.List<Gardalor.Analysis.MotionObjectIndex> indexes);
-}
 public interface IFilePathResolver : Gardalor.IService {
     System.String ResolveFilePath(System.String rootPath, System.String channelName, System.DateTime time, System.String extension);
-}
-public interface IEndpointProvider {
-    System.Net.IPEndPoint GetLocalEndpoint();
-    System.String GetHostName();
 }
 internal interface IServerInfoChecker {
     System.Boolean IsCompatible(Gardalor.ClientServer.ServerInfo serverInfo);
@@ -274,10 +236,6 @@ public interface IVideoFrame2 : System.IDisposable, Gardalor.IReferencedData, IF
     IVideoFrame2 Clone();
     Gardalor.VideoRequiredTypes RequiredParts { get; }
     Gardalor.VideoRequiredTypes OptionalParts { get; }
-}
-public interface ITimestampedItem {
-    System.Boolean IsExpired { get; }
-    System.DateTime ExpiresAt { get; }
 }
 public interface IAuthTokenProvider : Gardalor.IService {
     AuthToken GetTokenFor(IRawFramesProviderLocator locator);
@@ -367,11 +325,6 @@ public interface IFrameInfo : System.IDisposable, Gardalor.IReferencedData {
 public interface IArchiveIntervalProvider : Gardalor.IService {
     System.Threading.Tasks.Task<System.Collections.Generic.List<Gardalor.Archiving.ArchiveDateTimeInterval>> GetArchiveIntervalsAsync(System.Collections.Generic.List<System.Guid> channels, System.DateTime fromTimeUtc, System.DateTime toTimeUtc);
 }
-public interface IConfigNotifier : System.IDisposable {
-    System.Boolean IsReady();
-    System.String ResolveValue(System.String key);
-    void NotifyConfigChanged(Gardalor.Config.CommonConfig commonConfig);
-}
 public interface IServerStatusProvider : Gardalor.IService {
     System.Boolean IsLicensed { get; }
     System.Guid GetInstanceId();
@@ -387,13 +340,6 @@ public interface IApplicationModule {
     void Construct(IServiceLocator2 serviceLocator);
     void Run(IMessageSender appTerminator);
     void Release();
-}
-public interface ISmtpMailSender {
-    /// <summary>
-    /// The token can cancel the send part way, so a cancelled task does not show whether the server
-    /// already accepted the message.
-    /// </summary>
-    System.Threading.Tasks.Task SendMailAsync(MimeKit.MimeMessage message, Gardalor.Email.SmtpServer server, System.Threading.CancellationToken cancellationToken);
 }
 public interface IChannelSubscription : System.IDisposable {
     event System.Action ChannelUpdated;
@@ -423,7 +369,4 @@ public interface IAuthorizationProvider : Gardalor.IService {
 public interface IFrameQueueRouter : Gardalor.IService {
     void Enqueue(System.Guid channelId, Gardalor.Frames.RawFrame frame);
     void RegisterWriter(System.Guid channelId, Gardalor.IQueueWriter<Gardalor.Frames.RawFrame> writer);
-}
-public interface IDataSourceProvider2 {
-    IDispatchContext GetDataSource();
 }

@@ -55,21 +55,9 @@ public interface IMotionObjectMatcher
 	AnalysisResult FindMotionObjects(MotionObjectIndex index, double threshold);
 }
 
-public interface IDisabledFeaturesProvider : Gardalor.IService
-{
-	IDisabledFeatures GetDisabledFeaturesInfo();
-}
-
 public interface IProductInfo : Gardalor.IService
 {
 	string ProductName { get; }
-}
-
-public interface ITrafficCounters
-{
-	long BytesReceived { get; }
-
-	long BytesSent { get; }
 }
 
 public interface IErrorMessageProvider : Gardalor.IService

@@ -330,13 +330,6 @@ public interface IExternalSystemRegistry : Gardalor.IService
 	void RegisterSettingsControlFactory(Guid systemId, IExternalSystemSettingsControlFactory factory);
 }
 
-public interface ITimeMarkService
-{
-	void SetMarkTime(DateTime time);
-
-	void SetMarkLabel(string label);
-}
-
 public interface IFrameReference : IDisposable, Gardalor.IReferencedData, IVideoFrame2, IFrameInfo
 {
 	bool IsShared { get; }

@@ -122,11 +122,6 @@ public interface IArchiveEventsProvider : IService
     IArchiveEventsReader GetEventsReader();
 }
 
-public interface IArchiveIntervalsProvider : IService
-{
-    Task<List<ArchiveDateTimeInterval>> GetArchiveIntervalsAsync(List<Guid> channelIds, DateTime from, DateTime to);
-}
-
 public interface IArchiveServerObserver : IService
 {
     /// <summary>
@@ -180,23 +175,6 @@ public interface IFragmentsReceiver
     /// Returns at most maxObjectsNum fragments from the time range.
     /// </summary>
     List<VideoFragment> GetOriginalFragments(Guid srcId, DateTime fromTime, DateTime toTime, int maxObjectsNum, AuthInfo authInfo);
-}
-
-public interface IRecordStore
-{
-    void ImportItems(List<IFramePart> items);
-
-    IRecord GetRecord(DateTime time);
-
-    TimedPathIndex GetCurrentState();
-}
-
-public interface ISearchIndexBuilder
-{
-    /// <summary>
-    /// The index list is passed by ref, so the method may replace the list as well as fill it.
-    /// </summary>
-    void CollectPatterns(List<IndexatorPattern> patterns, ref List<IAbstractIndex> indexes);
 }
 
 public interface ISimilarObjectFinder

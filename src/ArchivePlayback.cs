@@ -55,10 +55,3 @@ public interface IDetectedFramePart
     Archiving.FramePartLink Link { get; }
 }
 
-public interface ITimestampProvider
-{
-    /// <summary>
-    /// Returns null when no timestamp is available.
-    /// </summary>
-    DateTime? GetTimestamp();
-}

@@ -9,18 +9,6 @@ using System.Collections.Generic;
 using System.Net;
 using BotResult = BotResponseBase;
 
-/// <summary>
-/// This is a value type, so a copy read from a list or dictionary is independent. Changing its
-/// fields does not update the stored entry unless the copy is written back.
-/// </summary>
-public struct ObjectDescriptor
-{
-    public Type ObjectType;
-    public string Name;
-    public bool IsEnabled;
-    public bool IsReadOnly;
-    
-}
 public interface IPeerToPeerConnector : Gardalor.IService
 {
     /// <summary>
@@ -46,22 +34,6 @@ public static class ProtocolConstants
     /// </summary>
     public const int DefaultLimit = 12;
     
-}
-public interface IFragmentArchive
-{
-    System.Collections.Generic.List<Gardalor.Archiving.VideoFragment> GetOriginalFragments
-     (System.Guid srcId, System.DateTime fromTime, System.DateTime toTime, int maxObjectsNum, Gardalor.AuthInfo authInfo);
-    
-}
-internal interface IStatusInfo
-{
-    string Description { get; }
-    bool IsActive { get; set; }
-    bool IsPending { get; }
-    bool IsReady { get; }
-    bool IsBusy { get; }
-    bool IsFaulted { get; }
-    bool IsDisabled { get; }
 }
 public interface IAccessController
 {
@@ -89,42 +61,6 @@ public interface IBotLicenseService : Gardalor.IService
 {
     System.Threading.Tasks.Task<BotResult>
      RegisterBotServiceLicenseAsync(Gardalor.MessengerBotIntegrationDTO.AccountCredential p0, string p1, Gardalor.MessengerBotIntegration.DataTransferObject.BotServiceLicenceParameters p2);
-    
-}
-public interface ITimestampedSetter
-{
-    void SetTimestamp(System.DateTime p0);
-    void SetLabel(string p0);
-    
-}
-public interface ISystemEventSubscriber
-{
-    void SubscribeSystemEvent(System.Guid subscriberId, System.Type systemEventType, Gardalor.RealTimeFrameProviding.NewChannelEventEventHandler handler);
-    void SubscribeSystemEvent(System.Guid subscriberId, Gardalor.RealTimeFrameProviding.NewChannelEventEventHandler handler);
-    void UnsubscribeSystemEvent(System.Guid subscriberId);
-    void GenerateCoreEventOnServer(Gardalor.RealTimeFrameProviding.CoreEvent coreEvent);
-    
-}
-public interface IRequestFactory : Gardalor.IService
-{
-    WarningState
-     CreateRequest(ArchiveRequestSource p0, string p1, string p2, string p3, string p4);
-    
-}
-public interface ISignatureProvider : Gardalor.IService
-{
-    string ComputeSignature(string p0, string p1, System.DateTime p2, string p3);
-    
-}
-public interface IFrameStreamFactory
-{
-    /// <summary>
-    /// Callers bake the optional values 5 and 0 into their own code when they compile. Changing
-    /// these defaults does not affect callers that are not rebuilt.
-    /// </summary>
-    IPayloadWriter
-     CreateFrameWriter(System.IO.Stream p0, int p1 = 5, int p2 = 0);
-    bool IsReady();
     
 }
 public interface IReplicationSynchronizerFactory
@@ -157,12 +93,6 @@ public interface IPluginLicenseRegistry : Gardalor.IService
     /// Callers should read p1 only when the call returns true.
     /// </summary>
     bool TryGetController(System.Guid p0, out Gardalor.PluginsLicensing.IPluginLicenseController p1);
-    
-}
-public interface IRequestProcessorFactory : Gardalor.IService
-{
-    CloudConfigReceiveResult
-     GetProcessor(ServerConnection p0);
     
 }
 public interface IPeerConnectionInfoService : Gardalor.IService
@@ -201,34 +131,11 @@ public interface ICertificateProvider : Gardalor.IService
     System.Security.Cryptography.X509Certificates.X509Certificate2 GetCertificate();
     
 }
-public interface IIdentifiable
-{
-    void SetIdentifier(string p0);
-    
-}
 /// <summary>
 /// The language requires a handler to assign both out values before it returns. If several handlers
 /// are combined, only the last one's values reach the caller.
 /// </summary>
 public delegate void FramePartResultHandler(System.Guid reqId, out Gardalor.Archiving.FramePartLink link, out Gardalor.Archiving.ArchiveFramePartResultStatus operationStatus);
-/// <summary>
-/// This is a value type, so each assignment copies both flags. Setting a flag on a copy leaves the
-/// original unchanged.
-/// </summary>
-internal struct ToggleState
-{
-    public bool IsChanged;
-    public bool IsLocked;
-    
-}
-public interface INetworkAdapterMonitor : System.IDisposable
-{
-    ServiceSettings Settings { get; }
-    ServiceStatus Status { get; }
-    System.Collections.Generic.Dictionary<System.Net.NetworkInformation.NetworkInterface,
-     AdapterState> Adapters { get; }
-    
-}
 public interface IArchiveMediaProvider
 {
     Gardalor.NewArchive.IMediaReader<ArchiveMediaKey> OpenMediaReader(ArchiveMediaKey p0, bool p1);
@@ -344,30 +251,6 @@ public interface IFilePathProvider : Gardalor.IService
     bool TryGetPath(out string p0);
     
 }
-public interface IApplicationContext
-{
-    string GetInstallPath();
-    string DataFolder { get; }
-    string LogFolder { get; }
-    string TempFolder { get; }
-    string ConfigFolder { get; }
-    string ProductName { get; }
-    string InstanceName { get; }
-    bool IsFeatureEnabled(int p0);
-    string GetMachineId();
-    /// <summary>
-    /// The out bool reports separately whether the named mutex was created by this call or already
-    /// existed. The returned Mutex is IDisposable either way.
-    /// </summary>
-    System.Threading.Mutex CreateNamedMutex(string p0, out bool p1);
-    System.Threading.Mutex OpenNamedMutex(string p0);
-    System.Threading.EventWaitHandle CreateEventWaitHandle(string p0, bool p1);
-    System.IO.MemoryMappedFiles.MemoryMappedFile CreateSharedMemory(string p0, int p1);
-    System.Diagnostics.ProcessStartInfo CreateProcessStartInfo(string p0, string p1);
-    void RestartApplication();
-    System.Collections.Generic.IEnumerable<double[]> GetFeatureVectors();
-    
-}
 public interface IResettable : Gardalor.IService
 {
     void ResetState();
@@ -383,17 +266,6 @@ public interface IIssueReporter : Gardalor.IService, System.IDisposable, IDiagno
     void ReportIssue(Gardalor.SelfDiagnostics.Issues.IssueCode p0);
     
 }
-public interface IRequest
-{
-    System.Guid Id { get; }
-    string ServerUrl { get; }
-    System.Guid ChannelId { get; }
-    bool IsSecure { get; }
-    System.Guid ClientId { get; }
-    System.Guid OwnerId { get; }
-    Gardalor.AuthInfo Authorization { get; }
-    
-}
 public interface IPayloadWriter : System.IDisposable
 {
     double GetLatency();
@@ -406,11 +278,6 @@ public interface IPayloadWriter : System.IDisposable
     /// This overload takes no offset or count, so the whole ReusableArray is the payload.
     /// </summary>
     bool Write(Gardalor.ReusableArray<byte> payload);
-    
-}
-public interface ISharedBufferProvider
-{
-    IUiSynchronizer GetSharedBuffer();
     
 }
 public interface ICounter
@@ -438,21 +305,6 @@ public interface IByteCounters
     long BytesReceived { get; }
     
 }
-public interface IServiceRegistry
-{
-    /// <summary>
-    /// T1 : T0 makes the compiler reject an implementation type that cannot be assigned to the
-    /// service type it is registered under.
-    /// </summary>
-    void RegisterService<T0, T1>() where T0 : Gardalor.IService where T1 : T0;
-    void RegisterInstance<T0>(T0 p0) where T0 : Gardalor.IService;
-    /// <summary>
-    /// This registration has the same constraints as RegisterService, and adds the plugin assembly
-    /// as a parameter.
-    /// </summary>
-    void RegisterWithConfig<T0, T1>(PluginAssembly p0) where T0 : Gardalor.IService where T1 : T0;
-    
-}
 public delegate void IssuesReportedHandler(System.Collections.Generic.List<Gardalor.SelfDiagnostics.SelfDiagnosticsIssue> issues);
 public interface IRawFrameWriter
 {
@@ -470,11 +322,6 @@ public interface IDriveManager
     bool ShareOneNetworkFolder(Gardalor.Config.NetworkDriveSettings ds, bool isServerRunNotAsSystem);
     bool DetachNetworkDrive(Gardalor.Config.NetworkDriveSettings networkDriveSettings);
     void RemoveDriveMapping(string p0);
-    
-}
-public interface IFeatureStatusProvider : Gardalor.IService
-{
-    DisabledFeaturesInfo GetDisabledFeaturesInfo();
     
 }
 public interface IArchiveLoader

@@ -57,7 +57,6 @@ internal interface IScheduleItem
     int Priority { get; }
 }
 
-
 public interface IStartableService
 {
     void Start();
@@ -73,7 +72,6 @@ public interface IBitmapRenderer
 {
     System.Drawing.Bitmap RenderBitmap(int width, int height, byte[] data, int stride);
 }
-
 
 public interface IFrameWriter
 {
@@ -116,13 +114,11 @@ public interface ICredentialValidator
     bool CheckCredentials(int userId, string password);
 }
 
-
 public interface IConsumerCounter
 {
     void AddConsumers(int cnt);
     void DelConsumers(int cnt);
 }
-
 
 public interface IStatusSource2
 {
@@ -136,7 +132,6 @@ internal interface IKeyStore
     bool HasEntry(string key, string value);
     bool IsValidKey(string key);
 }
-
 
 #region ArchiveIteractivesearch
 
@@ -157,12 +152,6 @@ public delegate void CoreEventCallback
 (
     CoreEventModel coreEventModel
 );
-
-
-public interface IPatternMatcher
-{
-    void MatchPatterns(List<IndexatorPattern> patterns, ref List<MatchResult> results);
-}
 
 public interface IIntervalChecker
 {
@@ -188,11 +177,6 @@ public delegate double PatternScoreFunction(VideoObjectIndex objIx1, VideoObject
 
 public delegate void ArchiveFramePartHandler(Guid reqId, out FramePartLink link,
     out ArchiveFramePartResultStatus operationStatus);
-
-public interface ISessionNotifier
-{
-    event Action<Guid> SessionClosed;
-}
 
 public interface IServiceHost : IService
 {
@@ -251,7 +235,6 @@ public interface IArchiveSearch : IDisposable
         Guid requestId, SearchTypes searchType = SearchTypes.Nearest, DateTime? startTime = default(DateTime?),
         bool exact = false, bool includeEvents = false, bool restart = false);
 }
-
 
 public partial class DvrArchiveProvider : ArchiveProviderBase
 {

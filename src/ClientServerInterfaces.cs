@@ -6,28 +6,6 @@ using Gardalor.ClientServer.Videowall;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 
-/// <summary>
-/// Connection settings for one server, including the session and authentication data used with it.
-/// </summary>
-public interface IServerConfig
-{
-    Guid Id { get; }
-
-    string ServerUrl { get; }
-
-    Guid ParentId { get; }
-
-    bool IsSecure { get; }
-
-    Guid SessionId { get; }
-
-    string ServerName { get; }
-
-    Guid ClientId { get; }
-
-    AuthInfo Auth { get; }
-}
-
 internal interface IServerValidator
 {
     bool IsValidServer(ServerInfo serverInfo);
@@ -70,11 +48,6 @@ public interface IConnection : IDisposable
     bool Accept(IConnectionContext context);
 }
 
-public interface IServerIdNotifier
-{
-    event Action<Guid> ServerIdChanged;
-}
-
 public interface IChannelFactory : IService
 {
     IChannel CreateChannel(IFrameProviderLocator locator);
@@ -114,16 +87,6 @@ public interface IVideowallConfigProvider : IDisposable
     VideowallConfig GetDefaultVideowallConfig();
 
     void SetVideowallConfig(VideowallConfig config);
-}
-
-public interface IGroupedChannels
-{
-    string Label { get; }
-
-    /// <summary>
-    /// Maps each group id to the ids of its member channels.
-    /// </summary>
-    Dictionary<Guid, List<Guid>> GroupMembers { get; }
 }
 
 internal interface IRouteFactory

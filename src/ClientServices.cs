@@ -16,28 +16,10 @@ public interface ICredentialService : IService
     LoginResult LoginWithCredentials(AuthInfo authInfo, string password);
 }
 
-public interface IPlanSchedule
-{
-    void Initialize(List<Config.Plan> planList);
-    /// <summary>
-    /// Maps each plan id to the moment it expires.
-    /// </summary>
-    SortedList<Guid, DateTime> CalculateExpirations(List<Tuple<Guid, DateTime>> plans);
-    /// <summary>
-    /// Results are keyed by plan id and give the time left as of the passed moment.
-    /// </summary>
-    SortedList<Guid, TimeSpan> CalculateRemainingTime(Guid planId, DateTime time);
-}
-
 public interface ISessionLifecycle : IDisposable
 {
     void Start();
     void Resume();
-}
-
-public interface IPersistentStateProvider
-{
-    IPerformanceSource LoadState();
 }
 
 public interface IServiceManager

@@ -103,15 +103,6 @@ public interface IServerInstance
     bool IsChannelAvailable(Guid channelId);
 }
 
-public interface IPathValidator
-{
-    void ValidatePath(string path);
-
-    bool IsPathValid(string path);
-}
-
-public delegate void ArchiveFlagHandler(bool noArchive);
-
 public interface ILogFormatter
 {
     IMcLogger Logger { get; }
@@ -193,12 +184,6 @@ public struct Vector2D
 {
     public double X;
     public double Y;
-}
-
-public interface ILoggedService : IService
-{
-    IMcLogger Logger { get; }
-
 }
 
 public interface ITimestamped
@@ -506,16 +491,6 @@ public interface IChannelRegistry
         int streamNumber);
 }
 
-public interface IEventSubscription : IDisposable
-{
-    event Action Closed;
-
-    Guid SessionId { get; }
-
-    bool Matches(
-        IWatchFilter filter);
-}
-
 public interface IStringLogger
 {
     void Log(string message);
@@ -576,19 +551,6 @@ public interface IServerInfoReceiver : IService
     Task<ClientServer.ServerInfoEx> ReceiveServerInfoExAsync();
 }
 
-/// <summary>
-/// The reporting service is an IIssueReporter and adds ClearIssue. Code holding only an
-/// IIssueReporter cannot clear issues.
-/// </summary>
-public interface IIssueReportingService
-    : IService,
-    IDisposable,
-    IIssueReporter
-{
-    void ClearIssue(
-        SelfDiagnostics.Issues.IssueCode code);
-}
-
 public interface IArchiveLoader
 {
     void LoadArchive();
@@ -622,24 +584,6 @@ public interface IGenericHandler
     void Handle<TPayload>(
         IHandlerContext context)
         where TPayload : IGenericPayload;
-}
-
-/// <summary>
-/// IVideoFrame already brings in the interfaces listed before it. Naming them again changes
-/// nothing, but any member added to them is still reached through IVideoFrame.
-/// </summary>
-public interface IBitmapFrame :
-    IDisposable,
-    IReferencedData,
-    IVideoFrame2,
-    IFrameMetadata,
-    IVideoFrame
-{
-    IUnsafeBytes GetBytes();
-
-    System.Drawing.Bitmap ToBitmap();
-
-    IBitmapFrame CloneBitmapFrame();
 }
 
 public interface IVersionProvider
@@ -719,21 +663,6 @@ public interface IRequestHandlerService : IService
 
     IServerCommand GetCommand(
         string name);
-}
-
-public interface IEventSourceBundle
-{
-    void Start();
-
-    void Stop();
-
-    event EventHandler Started;
-
-    event EventHandler Stopped;
-
-    event EventHandler Connected;
-
-    event EventHandler Disconnected;
 }
 
 public delegate void ResultCallback(

@@ -4,78 +4,6 @@ using Gardalor;
 using Config = Gardalor.Config;
 using ConfigProviding = Gardalor.ConfigProviding;
 
-public class WarningState
-{
-    bool _hasWarning;
-    string _warning;
-
-    public WarningState(bool hasWarning, string warning)
-    {
-        HasWarning = hasWarning;
-        Warning = warning;
-    }
-
-    public bool HasWarning
-    {
-        get => _hasWarning;
-        private set => _hasWarning = value;
-    }
-
-    public string Warning
-    {
-        get => _warning;
-        private set => _warning = value;
-    }
-}
-
-
-/// <summary>
-/// Maps the installed edition to the product type object that supplies its display name and
-/// disabled-feature flags.
-/// </summary>
-class ProductTypeProvider : IService, IProductTypeProvider
-{
-    readonly IProductEditionService _productEditionService;
-    readonly IDisabledFeaturesProvider _disabledFeaturesProvider;
-
-    /// <summary>
-    /// Develop maps to the Ultra product type, so it shows the same name. An edition with no entry
-    /// here makes ProductType throw KeyNotFoundException.
-    /// </summary>
-    readonly System.Collections.Generic.Dictionary<Config.ProductEditions, ArchiveRequestSource> _productTypeInfos =
-        new System.Collections.Generic.Dictionary<Config.ProductEditions, ArchiveRequestSource>
-        {
-            {Config.ProductEditions.Lite, new LiteProductType()},
-            {Config.ProductEditions.Ultra2019, new UltraProductType()},
-            {Config.ProductEditions.Develop, new UltraProductType()},
-            {Config.ProductEditions.Enterprise, new EnterpriseProductType()},
-            {Config.ProductEditions.Ultra, new UltraProductType()}
-        };
-
-    public ProductTypeProvider(IProductEditionService productEditionService, IDisabledFeaturesProvider disabledFeaturesProvider)
-    {
-        _productEditionService = productEditionService;
-        _disabledFeaturesProvider = disabledFeaturesProvider;
-    }
-
-    public DisabledFeaturesInfo DisabledFeaturesInfo
-    {
-        get { return _disabledFeaturesProvider.DisabledFeaturesInfo; }
-    }
-
-    public ArchiveRequestSource ProductType
-    {
-        // Reads the edition on every call. The edition itself is cached by the edition service, so
-        // the result does not change after the first read.
-        get { return _productTypeInfos[ProductEdition]; }
-    }
-
-    Config.ProductEditions ProductEdition
-    {
-        get { return _productEditionService.ProductEdition; }
-    }
-}
-
 /// <summary>
 /// Reads this server's edition from the single-server config once, on first access, and caches it
 /// for the lifetime of the instance.
@@ -120,7 +48,6 @@ public class ProductEditionProvider : IService, IProductEditionService
         return Config.ProductEditions.Lite;
     }
 }
-
 
 /// <summary>
 /// Picks the config updater that matches the installed edition.

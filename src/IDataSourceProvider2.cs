@@ -1,0 +1,3 @@
+public interface IDataSourceProvider2 {
+    IDispatchContext GetDataSource();
+}

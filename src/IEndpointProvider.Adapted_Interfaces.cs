@@ -1,0 +1,4 @@
+public interface IEndpointProvider {
+    System.Net.IPEndPoint GetLocalEndpoint();
+    System.String GetHostName();
+}

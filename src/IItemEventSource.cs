@@ -1,0 +1,4 @@
+public interface IItemEventSource {
+    event IssueCallback ItemAdded;
+    event IssueCallback ItemRemoved;
+}

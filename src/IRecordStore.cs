@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Gardalor;
+using Gardalor.Archiving;
+using Gardalor.Archiving.InteractiveSearch;
+using Gardalor.Config;
+using Gardalor.ConfigProviding.Requests.Server.ArchiveInfo;
+using Gardalor.NewArchive;
+using Gardalor.RealTimeFrameProviding;
+
+public interface IRecordStore
+{
+    void ImportItems(List<IFramePart> items);
+
+    IRecord GetRecord(DateTime time);
+
+    TimedPathIndex GetCurrentState();
+}

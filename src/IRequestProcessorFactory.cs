@@ -1,0 +1,16 @@
+using Gardalor;
+using Gardalor.Archiving;
+using Gardalor.Archiving.InteractiveSearch;
+using Gardalor.Config;
+using Gardalor.RealTimeFrameProviding;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using BotResult = BotResponseBase;
+
+public interface IRequestProcessorFactory : Gardalor.IService
+{
+    CloudConfigReceiveResult
+     GetProcessor(ServerConnection p0);
+    
+}

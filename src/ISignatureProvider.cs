@@ -1,0 +1,15 @@
+using Gardalor;
+using Gardalor.Archiving;
+using Gardalor.Archiving.InteractiveSearch;
+using Gardalor.Config;
+using Gardalor.RealTimeFrameProviding;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using BotResult = BotResponseBase;
+
+public interface ISignatureProvider : Gardalor.IService
+{
+    string ComputeSignature(string p0, string p1, System.DateTime p2, string p3);
+    
+}

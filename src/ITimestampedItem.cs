@@ -1,0 +1,4 @@
+public interface ITimestampedItem {
+    System.Boolean IsExpired { get; }
+    System.DateTime ExpiresAt { get; }
+}
