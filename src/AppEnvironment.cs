@@ -69,6 +69,11 @@ public static class AppEnvironment
     /// </summary>
     public static bool IsPreviewBuild => false;
 
+    /// <summary>
+    /// As AppEnvironment.4.cs has it, for FileNames and AnalyticsTracker: never the legacy mode.
+    /// </summary>
+    public static bool IsLegacyMode => false;
+
     public static bool HasBrirarelName
     {
         get
