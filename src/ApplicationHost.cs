@@ -92,7 +92,7 @@ public class ApplicationHost : IService, IMessageWriter
 
     public static IServiceFactoryHub CoreServices { get; internal set; }
 
-    public static IServiceResolver BuildServices<TRootApp>(
+    internal static IServiceResolver BuildServices<TRootApp>(
         Dictionary<Type, IService> services = null) where TRootApp : RegistrationModule
     {
         // Builds a host without diagnostics, so the splash screen is never shown; services passed
@@ -106,7 +106,7 @@ public class ApplicationHost : IService, IMessageWriter
         return host._serviceLocator;
     }
 
-    public static IServiceResolver BuildServices(Dictionary<Type, IService> services = null)
+    internal static IServiceResolver BuildServices(Dictionary<Type, IService> services = null)
     {
         return BuildServices<TestModuleWithDecoders>(services);
     }
@@ -318,12 +318,12 @@ public class ApplicationHost : IService, IMessageWriter
     private void SetCoreServices(IServiceResolver serviceResolver)
     {
         CoreServices = serviceResolver.GetService<IServiceFactoryHub>();
-        CoreServices.GetEnvironmentInfo().Initialize();
+        CoreServices.GetEnvironmentInfo().RefreshEnvironment();
     }
 
     private void SetDependencies(IServiceResolver serviceResolver)
     {
-        FieldDependenciesInjectorProvider.Initialize(serviceResolver.GetService<IFieldDependenciesInjector>());
+        FieldDependenciesInjectorProvider.Initialize(serviceResolver.ResolveService<IFieldDependenciesInjector>(typeof(IFieldDependenciesInjector)));
     }
 
     /// <summary>
@@ -457,7 +457,7 @@ public class ApplicationHost : IService, IMessageWriter
         _serviceLocator.BuildLocator();
         // The cast assumes the registered IPluginHost is the concrete PluginHost; otherwise
         // InvalidCastException is thrown and startup fails with "Error loading services."
-        _pluginHost = (PluginHost)((IServiceResolver)_serviceLocator).GetService<IPluginHost>();
+        _pluginHost = (PluginHost)((IServiceResolver)_serviceLocator).ResolveService<IPluginHost>(typeof(IPluginHost));
     }
 
     private void RegisterPlugins()
