@@ -92,7 +92,7 @@ public class ApplicationHost : IService, IMessageWriter
 
     public static IServiceFactoryHub CoreServices { get; internal set; }
 
-    public static IServiceResolver BuildServices<TRootApp>(
+    internal static IServiceResolver BuildServices<TRootApp>(
         Dictionary<Type, IService> services = null) where TRootApp : RegistrationModule
     {
         // Builds a host without diagnostics, so the splash screen is never shown; services passed
@@ -106,7 +106,7 @@ public class ApplicationHost : IService, IMessageWriter
         return host._serviceLocator;
     }
 
-    public static IServiceResolver BuildServices(Dictionary<Type, IService> services = null)
+    internal static IServiceResolver BuildServices(Dictionary<Type, IService> services = null)
     {
         return BuildServices<TestModuleWithDecoders>(services);
     }
@@ -207,7 +207,7 @@ public class ApplicationHost : IService, IMessageWriter
             // Before Start has marked the host initialized there is nothing to release, so the
             // process exits at once with the given code.
             if (!_initialized)
-                StartupMutexProvider.CollectGarbageAndExit(exitCode);
+                ProcessHelper.CollectGarbageAndExit(exitCode);
             else
                 WaitEventHandling();
         }
@@ -268,7 +268,7 @@ public class ApplicationHost : IService, IMessageWriter
             StartupLogger.LogInfo("The application is stopped.");
             // Runs even if logging or marking above throws, so a shutdown request always ends the
             // process with exitCode.
-            StartupMutexProvider.CollectGarbageAndExit(exitCode);
+            ProcessHelper.CollectGarbageAndExit(exitCode);
         }
     }
 
@@ -318,12 +318,12 @@ public class ApplicationHost : IService, IMessageWriter
     private void SetCoreServices(IServiceResolver serviceResolver)
     {
         CoreServices = serviceResolver.GetService<IServiceFactoryHub>();
-        CoreServices.GetEnvironmentInfo().Initialize();
+        CoreServices.GetEnvironmentInfo().RefreshEnvironment();
     }
 
     private void SetDependencies(IServiceResolver serviceResolver)
     {
-        FieldDependenciesInjectorProvider.Initialize(serviceResolver.GetService<IFieldDependenciesInjector>());
+        FieldDependenciesInjectorProvider.Initialize(serviceResolver.ResolveService<IFieldDependenciesInjector>(typeof(IFieldDependenciesInjector)));
     }
 
     /// <summary>
@@ -439,7 +439,7 @@ public class ApplicationHost : IService, IMessageWriter
     private static void KillAppAndSendMessageAboutException(Exception exc, string message)
     {
         StartupLogger.LogException(exc, message);
-        StartupMutexProvider.CollectGarbageAndExit(1);
+        ProcessHelper.CollectGarbageAndExit(1);
     }
 
     private void KillAppAndSendMessageAboutException(string message)
@@ -457,7 +457,7 @@ public class ApplicationHost : IService, IMessageWriter
         _serviceLocator.BuildLocator();
         // The cast assumes the registered IPluginHost is the concrete PluginHost; otherwise
         // InvalidCastException is thrown and startup fails with "Error loading services."
-        _pluginHost = (PluginHost)((IServiceResolver)_serviceLocator).GetService<IPluginHost>();
+        _pluginHost = (PluginHost)((IServiceResolver)_serviceLocator).ResolveService<IPluginHost>(typeof(IPluginHost));
     }
 
     private void RegisterPlugins()
