@@ -22,7 +22,7 @@ class FfmpegProcess : IDisposable
 
         // UseShellExecute is false so that environment variables such as FFREPORT can be set for
         // the process.
-        var sponfo = new ProcessStartInfo(AppLauncher.Instance.GetFFmpegApp().ExecutablePath, arguments)
+        var sponfo = new ProcessStartInfo(FfmpegConfig.FfmpegExePath, arguments)
         {
             UseShellExecute = false,
             WorkingDirectory = AppEnvironment.ExecutableDirectory

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Gardalor;
-using Gardalor.FramesProviding;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
 using Gardalor;
@@ -72,7 +71,7 @@ public class FrameSerializer : FrameSerializerBase
             {
                 using (var r = new MemoryStream())
                 {
-                    ObjectSerializer.Serialize(r, obj);
+                    BinarySerializer.Serialize(r, obj);
                     d.Add(new ReusableArray<byte>(r.ToArray()));
                 }
             }
@@ -114,7 +113,7 @@ public class FrameSerializer : FrameSerializerBase
         {
             using (var r = new MemoryStream(firstChunk.Data, firstChunk.Offset, firstChunk.Length))
             {
-                _deserializedObject = ObjectSerializer.Deserialize<object>(r);
+                _deserializedObject = BinarySerializer.Deserialize<object>(r);
             }
         }
 

@@ -28,4 +28,5 @@ public interface IServiceFactoryHub : Gardalor.IService
 	IBitmapFactory GetAlarmService();
 	IFileArchiver GetReportService();
 	IPlatformInfoProvider GetDiagnosticsService();
+	IMemoryDumpWriter GetDiagnostics();
 }

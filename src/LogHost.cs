@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using Gardalor;
+using Gardalor.Util;
 using log4net.Repository.Hierarchy;
 using System.Collections.Generic;
 using System.IO;

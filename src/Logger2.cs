@@ -294,6 +294,22 @@ public static class Logger2 {
         CheckDisableLogging();
     }
 
+    public static void LogError(string comment) => LogErrorMessage(comment);
+
+    public static void LogMessage(string comment) {
+        errorLogger.LogInfo(comment);
+        CheckDisableLogging();
+    }
+
+    public static void LogWarning(string comment) => LogMessage(comment);
+
+    public static void LogWarningMessage(string comment) => LogMessage(comment);
+
+    public static void LogInfoException(Exception ex, string comment) {
+        errorLogger.LogInfoException(ex, comment);
+        CheckDisableLogging();
+    }
+
     /// <summary> Логгирует в лог для отладочной информации </summary>
     public static void LogToDebugFile(string comment) {
         debugLogger.LogDebug(comment);
@@ -378,6 +394,8 @@ public static class Logger2 {
     }
 
     public static IMcLogger GetLogger(string name) => FindOrCreateLogger(name);
+
+    public static IMcLogger GetLog(string name) => FindOrCreateLogger(name);
 
     /// <summary>
     /// Найти логгер по имени или создать его

@@ -114,5 +114,15 @@ namespace Gardalor.Util
                 return false;
             }
         }
+
+        /// <summary>
+        /// Collects what garbage it can, then ends the process with exitCode.
+        /// </summary>
+        public static void CollectGarbageAndExit(int exitCode)
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Environment.Exit(exitCode);
+        }
     }
 }

@@ -18,6 +18,8 @@ namespace Gardalor.Archiving.ArchiveExport
 		/// <summary>
 		/// Склейка нескольких файлов с удалением дубликатов/преразрыва по времени
 		/// </summary>
-		FilesConcatenation
+		FilesConcatenation,
+
+		VideoEncoding
 	}
 }
