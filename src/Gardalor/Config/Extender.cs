@@ -25,7 +25,7 @@ namespace Gardalor.Config
         [OptionalField]
         private bool _monitoringNewServerEnabled;
         [OptionalField]
-        private MonitoringProxySettings _proxySettings = new MonitoringProxySettings();
+        private Proxy.ProxySettings _proxySettings = new Proxy.ProxySettings();
 
         public string MonitoringUserName
         {
@@ -104,7 +104,7 @@ namespace Gardalor.Config
             }
         }
 
-        public MonitoringProxySettings ProxySettings
+        public Proxy.ProxySettings ProxySettings
         {
             get
             {
@@ -121,7 +121,7 @@ namespace Gardalor.Config
         {
             if (_proxySettings == null)
             {
-                _proxySettings = new MonitoringProxySettings();
+                _proxySettings = new Proxy.ProxySettings();
             }
         }
     }
@@ -286,28 +286,6 @@ namespace Gardalor.Config
         }
 
         #endregion
-    }
-
-    public class CommonConfigModule<TDependImplementation> : DependentModule<ICommonConfigReader, TDependImplementation> where TDependImplementation : ICommonConfigReader
-    {
-        public override void RegisterModules(IComponentRegistry moduleRegistrator, IEnvironment environment)
-        {
-
-        }
-
-        protected override void RegisterServicesWithDep(IServiceContainer serviceRegistrator, IEnvironment environment)
-        {
-            serviceRegistrator.RegisterType<IAuthorizator, ClientAuthorizer>();
-            serviceRegistrator.RegisterType<IAuthenticator, ClientAuthorizer>();
-            serviceRegistrator.RegisterType<IChannelsConfigReader, ChannelsConfigReader>();
-            serviceRegistrator.RegisterType<IGeneralConfigParamsReader, GeneralConfigParamsReader>();
-            serviceRegistrator.RegisterType<IMultiServerConfigReader, MultiServerConfigReader>();
-            serviceRegistrator.RegisterType<ConfigProviding.IServerForChannelResolver, ChannelsConfigReader>();
-            serviceRegistrator.RegisterType<ICurrentUserService, AuthenticationService>();
-            serviceRegistrator.RegisterType<IAuthenticationSession, AuthenticationService>();
-            serviceRegistrator.RegisterType<IClientLimitService, RemoteClientControlService>();
-            serviceRegistrator.RegisterType<IRemoteClientManager, RemoteClientRegistry>();
-        }
     }
 
     /// <summary>
