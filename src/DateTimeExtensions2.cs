@@ -46,7 +46,7 @@ public static class DateTimeExtensions2
 	public static double MillisecondsSinceUtc(this DateTime time)
 	{
 		// Returns the absolute difference, so a time in the future also gives a positive value.
-		return (MillisecondsBetween(time, DateTime.UtcNow));
+		return (time.MillisecondsBetween(DateTime.UtcNow));
 	}
 	#endregion
 

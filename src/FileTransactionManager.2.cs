@@ -7,7 +7,7 @@ public class FileTransactionManager : IFileTransactionManager
 {
     public bool IsFileExists(string filePath)
     {
-        return TransactionalFile.FileExists(filePath);
+        return TransactionalFile.Exists(filePath);
     }
 
     public byte[] ReadWithTransaction(string fileToRead)

@@ -4,16 +4,16 @@ public class FileTransactionManager : IFileTransactionManager
 {
     public bool IsFileExists(string filePath)
     {
-        return TransactionalFile.TransactionFileExists(filePath);
+        return TransactedFile.FileExists(filePath);
     }
 
     public byte[] ReadWithTransaction(string fileToRead)
     {
-        return TransactionalFile.ReadFile(fileToRead);
+        return TransactedFile.ReadFile(fileToRead);
     }
 
     public bool WriteWithTransaction(string fileToWrite, byte[] bytesToWrite)
     {
-        return TransactionalFile.WriteFile(fileToWrite, bytesToWrite);
+        return TransactedFile.WriteFile(fileToWrite, bytesToWrite);
     }
 }

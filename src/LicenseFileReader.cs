@@ -63,7 +63,7 @@ public static class LicenseFileReader
     public static void LoadLicense()
     {
         ResetState();
-        _licenseFileExists = TransactionalFile.TransactionFileExists(AppFileNames.LicenceFilePath);
+        _licenseFileExists = TransactionalFile.Exists(AppFileNames.LicenceFilePath);
         
         if (!_licenseFileExists)
         {
@@ -75,7 +75,7 @@ public static class LicenseFileReader
 
     public static byte[] ReadLicenseBytes()
     {
-        return TransactionalFile.ReadFile(AppFileNames.LicenceFilePath);
+        return TransactionalFile.Read(AppFileNames.LicenceFilePath);
     }
 
     private static void ResetState()

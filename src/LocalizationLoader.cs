@@ -62,7 +62,7 @@ public static class LocalizationLoader
 			var path = Path.Combine(AppEnvironment.ExecutableDirectory, LanguageSettingFile);
 			if (File.Exists(path))
 			{
-				var result = TransactionalFile.ReadFile(path);
+				var result = TransactionalFile.Read(path);
 				if (result != null)
 				{
 					var strCulture = Encoding.UTF8.GetString(result);
@@ -94,7 +94,7 @@ public static class LocalizationLoader
 				return;
 			}
 
-			TransactionalFile.WriteFile(path, Encoding.UTF8.GetBytes(culture.Name));
+			TransactionalFile.Write(path, Encoding.UTF8.GetBytes(culture.Name));
 		}
 		catch (Exception ex)
 		{

@@ -66,7 +66,7 @@ public static class LocalizationSetup
 
             if (File.Exists(filePath))
             {
-                var encoding = TransactionalFile.ReadFile(filePath);
+                var encoding = TransactionalFile.Read(filePath);
                 if (encoding != null)
                 {
                     string text = Encoding.UTF8.GetString(encoding);
@@ -99,7 +99,7 @@ public static class LocalizationSetup
                 return;
             }
 
-            TransactionalFile.WriteFile(filePath, Encoding.UTF8.GetBytes(culture.Name));
+            TransactionalFile.Write(filePath, Encoding.UTF8.GetBytes(culture.Name));
         }
         catch ( Exception ex )
         {

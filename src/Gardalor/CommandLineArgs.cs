@@ -262,7 +262,7 @@ namespace Gardalor
             catch (Exception ex)
             {
                 LogHost.LogException(ex, "Incorrect command line parameters");
-                UiHelper.CollectGarbageAndExit(0);
+                Util.ProcessHelper.CollectGarbageAndExit(0);
                 return null;
             }
 
