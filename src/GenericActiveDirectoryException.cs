@@ -5,7 +5,7 @@ using Gardalor.ActiveDirectory.Exceptions;
 /// <summary>
 /// Fallback exception whose user-facing text is the raw message, with no localization.
 /// </summary>
-public class GenericActiveDirectoryException : ActiveDirectoryException
+public class GenericActiveDirectoryException : Gardalor.ActiveDirectory.Exceptions.ActiveDirectoryException
 {
     public GenericActiveDirectoryException(string message, Exception innerException)
         : base(message, innerException) { }
