@@ -23,7 +23,7 @@ public static class ServerProblemsStorage
         try
         {
             var data = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(currentMessage));
-            TransactionalFile.WriteFile(uiFileName, data);
+            TransactionalFile.Write(uiFileName, data);
         }
         catch (Exception exc)
         {
@@ -42,9 +42,9 @@ public static class ServerProblemsStorage
         var uiFileName = AppPaths.FilenameOfServerNotification;
         try
         {
-            if(TransactionalFile.TransactionFileExists(uiFileName))
+            if(TransactionalFile.Exists(uiFileName))
             {
-                var json = Encoding.UTF8.GetString(TransactionalFile.ReadFile(uiFileName));
+                var json = Encoding.UTF8.GetString(TransactionalFile.Read(uiFileName));
                 return JsonConvert.DeserializeObject<ServerProblems>(json);
             }
             else
@@ -63,7 +63,7 @@ public static class ServerProblemsStorage
             {
                 // Runs on every path, including read or parse failure, so a notice is shown at
                 // most once and a corrupt file does not keep failing.
-                TransactionalFile.DeleteFile(uiFileName);
+                TransactionalFile.Delete(uiFileName);
             }
             catch (Exception exc)
             {

@@ -15,7 +15,7 @@ public static class TimeUtils {
     public static DateTime SafeMaxDate = DateTime.MaxValue.AddDays(-1.0);
 
     /// <summary> Получить положительную разницу между двумя интервалами (b - a) в мс </summary>
-    public static double MillisecondsBetween(this DateTime a, DateTime b) {
+    public static double MillisecondsBetween(DateTime a, DateTime b) {
         // Subtraction is symmetric once Abs is applied, so argument order does not matter: 10:00
         // and 10:02 give 120000 either way.
         var timeDif = (b - a).TotalMilliseconds;
@@ -23,7 +23,7 @@ public static class TimeUtils {
     }
 
     /// <summary> Сколько миллисекунд назад было время (относительно DateTime.UtcNow) </summary>
-    public static double MillisecondsSinceUtc(this DateTime a) {
+    public static double MillisecondsSinceUtc(DateTime a) {
         return MillisecondsBetween(a, DateTime.UtcNow);
     }
 

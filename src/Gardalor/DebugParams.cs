@@ -73,7 +73,7 @@ namespace Gardalor
                     XmlSerializer serializer = new XmlSerializer(typeof(DebugParams));
                     serializer.Serialize(sw, debugParams);
 
-                    if (!TransactedFile.WriteFile(Path.Combine(AppEnvironment.ExecutableDirectory, "DebugParams.xml"), sw.ToArray()))
+                    if (!TransactionalFile.Write(Path.Combine(AppEnvironment.ExecutableDirectory, "DebugParams.xml"), sw.ToArray()))
                         throw new Exception("serialization exception");
                 }
             }
