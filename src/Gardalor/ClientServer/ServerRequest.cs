@@ -170,6 +170,26 @@ namespace Gardalor.ClientServer
             set { _lifetime = value; }
         }
 
+        bool IServerRequestInfo.IsActive
+        {
+            get { return IsProxy; }
+        }
+
+        Guid IServerRequestInfo.SessionId2
+        {
+            get { return UserSessionId; }
+        }
+
+        Guid IServerRequestInfo.ClientId2
+        {
+            get { return ProxyServerId; }
+        }
+
+        AuthInfo IServerRequestInfo.Credentials
+        {
+            get { return AuthInfo; }
+        }
+
         public ServerRequest(
 			ServerUrls serverUrls,
 			Guid channelId,
@@ -573,7 +593,7 @@ namespace Gardalor.ClientServer
                 // Each read attaches a fresh copy of the saved bytes. Every caller therefore gets
                 // its own buffer and cannot change the stored frameData.
                 if (frame != null)
-                    frame.UndecodedRefData = (frameData).CreateCopy();
+                    frame.UndecodedRefData = ((byte[])frameData.Clone()).ToIReferencedBytes();
                 return frame;
             }
             set
@@ -732,8 +752,8 @@ namespace Gardalor.ClientServer
         /// </summary>
         public void ReverseInfoChannelIdAndLastSentRequestId()
         {
-            _infoChannelId = new Guid(_infoChannelId.ToByteArray().Reverse().ToArray());
-            _lastSentRequestId = new Guid(_lastSentRequestId.ToByteArray().Reverse().ToArray());
+            _infoChannelId = new Guid(Enumerable.Reverse(_infoChannelId.ToByteArray()).ToArray());
+            _lastSentRequestId = new Guid(Enumerable.Reverse(_lastSentRequestId.ToByteArray()).ToArray());
         }
 
         [OnDeserialized]
