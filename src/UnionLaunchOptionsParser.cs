@@ -7,5 +7,5 @@ internal static class UnionLaunchOptionsParser
     /// without a colon throws IndexOutOfRangeException.
     /// </summary>
     public static UnionLaunchOptions ParseUnionLaunchOptions(string argument) =>
-        JsonHelper.DeserializeJson<UnionLaunchOptions>(Base64Helper.Decode(argument.Split(':')[1]));
+        JsonHelper.DeserializeJson<UnionLaunchOptions>(Base64Helper.DecodeText(argument.Split(':')[1]));
 }
