@@ -137,10 +137,10 @@ public class PtzTourPlayer
         if (CurrentTour == null)
             return;
 
-        // A Newly tour restarts from index 0, and MoveToNextState then advances it. With 3 states
+        // A FromFirstPreset tour restarts from index 0, and MoveToNextState then advances it. With 3 states
         // it resumes at 1, or at 0 if the tour has one state.
         if (CurrentTour.ContinueType
-            == PtzTourContinueType.Newly)
+            == PtzTourContinueType.FromFirstPreset)
             CurrentStateIndex = 0;
 
         MoveToNextState();

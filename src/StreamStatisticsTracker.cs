@@ -71,7 +71,7 @@ public class StreamStatisticsTracker
         var allCalculators = _allTrafficAnalyzers.Values;
         foreach (var calculator in allCalculators)
         {
-            calculator.ClearAll();
+            calculator.Reset();
         }
     }
     #endregion
