@@ -52,7 +52,7 @@ public class ServerDiscoveryService
         }
         catch (Exception exc)
         {
-            HandledExceptionLogger.HandleException(exc, string.Empty);
+            ErrorLogger.LogHandledExceptionEx(exc, string.Empty);
         }
 
         _macroscopServerDiscovery = new MacroscopServerDiscovery();
@@ -66,7 +66,7 @@ public class ServerDiscoveryService
         }
         catch (NullReferenceException exc)
         {
-            HandledExceptionLogger.LogWarning(exc.Message + " : " + exc.StackTrace);
+            ErrorLogger.LogWarning(exc.Message + " : " + exc.StackTrace);
         }
     }
 
@@ -121,12 +121,12 @@ public class ServerDiscoveryService
             }
             catch (Exception ex)
             {
-                HandledExceptionLogger.HandleException(ex, "");
+                ErrorLogger.LogHandledExceptionEx(ex, "");
             }
         }
         catch (Exception exc)
         {
-            HandledExceptionLogger.HandleException(exc, "");
+            ErrorLogger.LogHandledExceptionEx(exc, "");
         }
     }
 
@@ -177,14 +177,14 @@ public class ServerDiscoveryService
                     }
                     catch (Exception exc)
                     {
-                        HandledExceptionLogger.HandleException(exc, "");
+                        ErrorLogger.LogHandledExceptionEx(exc, "");
                     }
                 }
             }
         }
         catch (Exception exc)
         {
-            HandledExceptionLogger.HandleException(exc, "");
+            ErrorLogger.LogHandledExceptionEx(exc, "");
         }
     }
 }

@@ -28,7 +28,7 @@ public static class ServerProblemsStorage
         catch (Exception exc)
         {
             // A failed write is logged and dropped, so the caller never sees it.
-            HandledExceptionLogger.HandleException(exc, "");
+            ErrorLogger.LogHandledExceptionEx(exc, "");
         }
     }
 
@@ -54,7 +54,7 @@ public static class ServerProblemsStorage
         }
         catch (Exception exc)
         {
-            HandledExceptionLogger.HandleException(exc, "");
+            ErrorLogger.LogHandledExceptionEx(exc, "");
             return ServerProblems.NoProblem;
         }
         finally
@@ -67,7 +67,7 @@ public static class ServerProblemsStorage
             }
             catch (Exception exc)
             {
-                HandledExceptionLogger.HandleException(exc, "");
+                ErrorLogger.LogHandledExceptionEx(exc, "");
             }
         }
     }
