@@ -14,7 +14,7 @@ public static class ServerProblemsStorage
     public static void Save(ServerProblems currentMessage)
     {
         // With the feature off nothing is written, and Load then always reports no problem.
-        if (!FeatureFlags.Exists)
+        if (!ServerGateway.IsServerCoreSet)
         {
             return;
         }
@@ -34,7 +34,7 @@ public static class ServerProblemsStorage
 
     public static ServerProblems Load()
     {
-        if (!FeatureFlags.Exists)
+        if (!ServerGateway.IsServerCoreSet)
         {
             return ServerProblems.NoProblem;
         }
