@@ -11,7 +11,7 @@ using Autofac.Builder;
 /// Wraps a single container that starts empty and is filled later through a second builder; lookups
 /// are refused until BuildLocator has run.
 /// </summary>
-internal class ServiceLocator : IDisposable, IServiceLocator
+internal class ServiceLocator : IDisposable, IServiceLocator, IServiceResolver
 {
     bool _rootModuleRegistered = false;
     bool _isBuilt = false;
@@ -166,6 +166,18 @@ internal class ServiceLocator : IDisposable, IServiceLocator
     {
         EnsureAccessible();
         return _resolver.GetService<T>();
+    }
+
+    T IServiceResolver.ResolveService<T>(Type serviceType)
+    {
+        EnsureAccessible();
+        return _resolver.ResolveService<T>(serviceType);
+    }
+
+    IEnumerable<T> IServiceResolver.ResolveAllServices<T>(Type serviceType)
+    {
+        EnsureAccessible();
+        return _resolver.ResolveAllServices<T>(serviceType);
     }
 
     /// <summary>
