@@ -16,7 +16,7 @@ internal class HostEnvironment : IEnvironment
 		// value stays.
 		if (Environment.OSVersion.IsWindows())
 			_osType = Gardalor.OSType.Windows;
-		if (Environment.OSVersion.IsLinux())
+		if (Environment.OSVersion.IsUnix())
 			_osType = Gardalor.OSType.Linux;
 		_isFeatureEnabled = AppEnvironment.LicenceFileExists;
 	}

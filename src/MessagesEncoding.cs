@@ -82,6 +82,19 @@ public class ReferencedBytesSlice : IReferencedBytes
 		get { return _referencedBytes[_offset + relativeIndex]; }
 		set { _referencedBytes[_offset + relativeIndex] = value; }
 	}
+
+	/// <summary>
+	/// The slice has no counter of its own: consumers are counted on the bytes it views.
+	/// </summary>
+	public void RetainConsumers(int count)
+	{
+		_referencedBytes.RetainConsumers(count);
+	}
+
+	public void ReleaseConsumers(int count)
+	{
+		_referencedBytes.ReleaseConsumers(count);
+	}
 	#endregion
 
 }

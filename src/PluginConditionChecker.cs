@@ -106,7 +106,7 @@ class PluginConditionChecker
         return
             OperatingSystemExtensions.IsWindows(Environment.OSVersion) &&
             osType == OsTypeCondition.Windows ||
-            OperatingSystemExtensions.IsLinux(Environment.OSVersion) &&
+            OperatingSystemExtensions.IsUnix(Environment.OSVersion) &&
             osType == OsTypeCondition.Linux;
     }
 

@@ -168,7 +168,7 @@ public class PushClient
     public object ReadResponse()
     {
         // Blocks until the reader returns a payload.
-        return this.receiver.ReadPayload();
+        return this.receiver.Read();
     }
     
     /// <summary>
@@ -177,6 +177,6 @@ public class PushClient
     /// <param name="o">объект к отправке</param>
     public void Send(object o)
     {
-        this.processor.WritePayload(o);
+        this.processor.Write(o);
     }
 }

@@ -19,11 +19,11 @@ internal class StreamResponseHandler : IErrorObserver
 
     public void OnError(Exception exception)
     {
-        _queryResultDataSendHelper.WritePayload(new ServerResponseError(exception));
+        _queryResultDataSendHelper.Write(new ServerResponseError(exception));
     }
 
     public void OnCompleted()
     {
-        _queryResultDataSendHelper.WritePayload(new ServerResponseOk());
+        _queryResultDataSendHelper.Write(new ServerResponseOk());
     }
 }

@@ -100,4 +100,17 @@ public class SubReferencedBytes : IDisposable, IReferencedData, IReferencedBytes
     {
         return Create(this, startIndex, length);
     }
+
+    /// <summary>
+    /// The window has no counter of its own: consumers are counted on the parent's bytes.
+    /// </summary>
+    public void RetainConsumers(int count)
+    {
+        this._referencedBytes.RetainConsumers(count);
+    }
+
+    public void ReleaseConsumers(int count)
+    {
+        this._referencedBytes.ReleaseConsumers(count);
+    }
 }
