@@ -573,7 +573,7 @@ namespace Gardalor.Config
 			if (licFileValue >= 0 && licFileValue < MaxFaceRecognDatabaseSizeRealCounts.Length)
 				return MaxFaceRecognDatabaseSizeRealCounts[licFileValue];
 
-			LogHost.Error(string.Format("Unknown value recorded in the slot of restrictions of the number of persons in the database: {0}.", licFileValue));
+			LogHost.LogError(string.Format("Unknown value recorded in the slot of restrictions of the number of persons in the database: {0}.", licFileValue));
 			return 0;
 		}
 
