@@ -123,7 +123,7 @@ namespace Gardalor.ConfigProviding.Requests
 
             if (info == null)
             {
-                LogHost.Error(Localization.Strings.ConfigStorage.Errors.GetConfigIsNull);
+                LogHost.LogError(Localization.Strings.ConfigStorage.Errors.GetConfigIsNull);
                 throw new ConfigProviderNullableException(Localization.Strings.ConfigStorage.Errors.GetConfigIsNull);
             }
 
@@ -166,7 +166,7 @@ namespace Gardalor.ConfigProviding.Requests
 
             if (config == null)
             {
-                LogHost.Error(Localization.Strings.ConfigStorage.Errors.GetConfigIsNull);
+                LogHost.LogError(Localization.Strings.ConfigStorage.Errors.GetConfigIsNull);
                 throw new ConfigProviderNullableException(Localization.Strings.ConfigStorage.Errors.GetConfigIsNull);
             }
             return config;
@@ -202,7 +202,7 @@ namespace Gardalor.ConfigProviding.Requests
 
             if (info == null)
             {
-                LogHost.Error(Localization.Strings.ConfigStorage.Errors.GetConnectionsInfoIsNull);
+                LogHost.LogError(Localization.Strings.ConfigStorage.Errors.GetConnectionsInfoIsNull);
                 throw new ConfigProviderNullableException(Localization.Strings.ConfigStorage.Errors.GetConnectionsInfoIsNull);
             }
 
@@ -223,7 +223,7 @@ namespace Gardalor.ConfigProviding.Requests
 
             if (config == null)
             {
-                LogHost.Error(Localization.Strings.ConfigStorage.Errors.StorageStatusIsNull);
+                LogHost.LogError(Localization.Strings.ConfigStorage.Errors.StorageStatusIsNull);
                 throw new ConfigProviderNullableException(Localization.Strings.ConfigStorage.Errors.StorageStatusIsNull);
             }
             return config;
@@ -243,7 +243,7 @@ namespace Gardalor.ConfigProviding.Requests
 
             if (config == null)
             {
-                LogHost.Error(Localization.Strings.ConfigStorage.Errors.ErrorPlanIsNull);
+                LogHost.LogError(Localization.Strings.ConfigStorage.Errors.ErrorPlanIsNull);
                 throw new ConfigProviderNullableException(Localization.Strings.ConfigStorage.Errors.ErrorPlanIsNull);
             }
             return config;
@@ -266,7 +266,7 @@ namespace Gardalor.ConfigProviding.Requests
 
             if (config == null)
             {
-                LogHost.Error(Localization.Strings.ConfigStorage.Errors.GetNonExistedPlansIsNull);
+                LogHost.LogError(Localization.Strings.ConfigStorage.Errors.GetNonExistedPlansIsNull);
                 throw new ConfigProviderNullableException(Localization.Strings.ConfigStorage.Errors.GetNonExistedPlansIsNull);
             }
 
@@ -287,7 +287,7 @@ namespace Gardalor.ConfigProviding.Requests
 
             if (config == null)
             {
-                LogHost.Error(Localization.Strings.ConfigStorage.Errors.ErrorVideowallConfigIsNull);
+                LogHost.LogError(Localization.Strings.ConfigStorage.Errors.ErrorVideowallConfigIsNull);
                 throw new ConfigProviderNullableException(Localization.Strings.ConfigStorage.Errors.ErrorVideowallConfigIsNull);
             }
             return config;
@@ -311,7 +311,7 @@ namespace Gardalor.ConfigProviding.Requests
 
             if (location == null)
             {
-                LogHost.Error(Localization.Strings.ConfigStorage.Errors.StorageUrlIsNull);
+                LogHost.LogError(Localization.Strings.ConfigStorage.Errors.StorageUrlIsNull);
                 throw new ConfigProviderNullableException(Localization.Strings.ConfigStorage.Errors.StorageUrlIsNull);
             }
             return location;
@@ -335,7 +335,7 @@ namespace Gardalor.ConfigProviding.Requests
 
             if (storageId == null || storageId.Value == Guid.Empty)
             {
-                LogHost.Error(Localization.Strings.ConfigStorage.Errors.ErrorStorageIdIsnull);
+                LogHost.LogError(Localization.Strings.ConfigStorage.Errors.ErrorStorageIdIsnull);
                 throw new ConfigProviderNullableException(Localization.Strings.ConfigStorage.Errors.ErrorStorageIdIsnull);
             }
             return storageId.Value;
@@ -405,7 +405,7 @@ namespace Gardalor.ConfigProviding.Requests
 
             if (config == null)
             {
-                LogHost.Error(Localization.Strings.ConfigStorage.Errors.ErrorCommonConfigInfoIsNull);
+                LogHost.LogError(Localization.Strings.ConfigStorage.Errors.ErrorCommonConfigInfoIsNull);
                 throw new ConfigProviderNullableException(Localization.Strings.ConfigStorage.Errors.ErrorCommonConfigInfoIsNull);
             }
             return config;
