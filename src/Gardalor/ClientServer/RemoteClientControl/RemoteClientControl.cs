@@ -427,34 +427,6 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
     }
 }
 
-public class NameValuePair
-{
-    private readonly string _name;
-    private readonly string _value;
-
-    public string Name
-    {
-        get
-        {
-            return _name;
-        }
-    }
-
-    public string Value
-    {
-        get
-        {
-            return _value;
-        }
-    }
-
-    public NameValuePair(string name, string value)
-    {
-        _name = name;
-        _value = value;
-    }
-}
-
 namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     [Serializable, GardalorSerializable]
