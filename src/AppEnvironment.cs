@@ -64,6 +64,16 @@ public static class AppEnvironment
 
     public static bool IsTrialExpired => false;
 
+    /// <summary>
+    /// As AppEnvironment.3.cs has it, for Paths: this build is no preview build.
+    /// </summary>
+    public static bool IsPreviewBuild => false;
+
+    /// <summary>
+    /// As AppEnvironment.4.cs has it, for FileNames and AnalyticsTracker: never the legacy mode.
+    /// </summary>
+    public static bool IsLegacyMode => false;
+
     public static bool HasBrirarelName
     {
         get
