@@ -14,7 +14,7 @@ public static class ServerProblemsStorage
     public static void Save(ServerProblems currentMessage)
     {
         // With the feature off nothing is written, and Load then always reports no problem.
-        if (!FeatureFlags.Exists)
+        if (!ServerGateway.IsServerCoreSet)
         {
             return;
         }
@@ -23,18 +23,18 @@ public static class ServerProblemsStorage
         try
         {
             var data = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(currentMessage));
-            TransactionalFile.WriteFile(uiFileName, data);
+            TransactionalFile.Write(uiFileName, data);
         }
         catch (Exception exc)
         {
             // A failed write is logged and dropped, so the caller never sees it.
-            HandledExceptionLogger.HandleException(exc, "");
+            ErrorLogger.LogHandledExceptionEx(exc, "");
         }
     }
 
     public static ServerProblems Load()
     {
-        if (!FeatureFlags.Exists)
+        if (!ServerGateway.IsServerCoreSet)
         {
             return ServerProblems.NoProblem;
         }
@@ -42,9 +42,9 @@ public static class ServerProblemsStorage
         var uiFileName = AppPaths.FilenameOfServerNotification;
         try
         {
-            if(TransactionalFile.TransactionFileExists(uiFileName))
+            if(TransactionalFile.Exists(uiFileName))
             {
-                var json = Encoding.UTF8.GetString(TransactionalFile.ReadFile(uiFileName));
+                var json = Encoding.UTF8.GetString(TransactionalFile.Read(uiFileName));
                 return JsonConvert.DeserializeObject<ServerProblems>(json);
             }
             else
@@ -54,7 +54,7 @@ public static class ServerProblemsStorage
         }
         catch (Exception exc)
         {
-            HandledExceptionLogger.HandleException(exc, "");
+            ErrorLogger.LogHandledExceptionEx(exc, "");
             return ServerProblems.NoProblem;
         }
         finally
@@ -63,11 +63,11 @@ public static class ServerProblemsStorage
             {
                 // Runs on every path, including read or parse failure, so a notice is shown at
                 // most once and a corrupt file does not keep failing.
-                TransactionalFile.DeleteFile(uiFileName);
+                TransactionalFile.Delete(uiFileName);
             }
             catch (Exception exc)
             {
-                HandledExceptionLogger.HandleException(exc, "");
+                ErrorLogger.LogHandledExceptionEx(exc, "");
             }
         }
     }
