@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Gardalor.Avi;
 using Gardalor.Sound;
-using Common;
 using static Gardalor.Avi.Avi;
 
 namespace Gardalor.Avi
