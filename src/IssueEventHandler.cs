@@ -1,4 +1,4 @@
 /// <summary>
 /// Handles an event that carries a single issue.
 /// </summary>
-public delegate void IssueEventHandler(Issue issue);
+public delegate void IssueEventHandler(IssueEventArgs issue);
