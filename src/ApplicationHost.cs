@@ -28,7 +28,7 @@ public class ApplicationHost : IService, IMessageWriter
         new Lazy<IRunnableService>(
             () =>
             {
-                var service = CoreServices.GetConfigProvider().CreateRunnableService();
+                var service = CoreServices.GetConfigProvider().GetRunnableService();
                 service.Start();
                 return service;
             },

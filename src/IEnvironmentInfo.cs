@@ -37,5 +37,9 @@ public interface IEnvironmentInfo
 	/// Path and name properties can return stale values until this is called.
 	/// </summary>
 	void RefreshEnvironment();
+	/// <summary>
+	/// A text describing the host's configuration, which the host logs once it has started.
+	/// </summary>
+	string BuildTextOfHostConfiguration();
 	IEnumerable<double[]> GetDataPoints();
 }
