@@ -30,7 +30,7 @@ static class AuthCache
         User authorizedUser;
         if (TryGetUserFromCache(authInfo, out authorizedUser))
             return authorizedUser;
-        authorizedUser = ActiveDirectoryAuthenticator2.GetAuthorizedUser(authInfo, usersList);
+        authorizedUser = AuthorizedUserFinder.GetAuthorizedUser(authInfo, usersList);
         // Only successful sign-ins are cached; a failed attempt always goes to the authenticator
         // again.
         if (authorizedUser != null)

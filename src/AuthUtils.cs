@@ -54,7 +54,7 @@ internal static class PasswordExtensions {
         string b = a.Password;
         // Other user types pass the password through unchanged.
         if (a.UserType == UserType.ActiveDirectoryWithEncodedPassword) {
-            b = PasswordHelper.Decode(b);
+            b = Base64Helper.DecodePassword(b);
         }
         else if (a.UserType == UserType.ActiveDirectoryWithEncryptedPassword) {
             b = ActiveDirectoryUser.GetDecryptedPassword(b);
