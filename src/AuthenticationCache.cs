@@ -61,7 +61,7 @@ internal class AuthenticationCache
             return false;
         }
 
-        ActiveDirectoryLog.LogAuthInfo("User failed auth recently", $"Auth for {authInfo.UserName} failed at {cacheRecord.Timestamp.ToLocalTime()}");
+        ActiveDirectoryLog.LogAuthInfo("User failed auth recently", $"Auth for {authInfo.UserName} failed at {cacheRecord.GetCreatedAt().ToLocalTime()}");
         return true;
     }
 
@@ -77,7 +77,7 @@ internal class AuthenticationCache
             return false;
         }
 
-        ActiveDirectoryLog.LogAuthInfo("User failed auth recently with wrong credentials", $"Auth for {authInfo.UserName} failed at {cacheRecord.Timestamp.ToLocalTime()}");
+        ActiveDirectoryLog.LogAuthInfo("User failed auth recently with wrong credentials", $"Auth for {authInfo.UserName} failed at {cacheRecord.GetCreatedAt().ToLocalTime()}");
         return true;
     }
 
@@ -88,12 +88,12 @@ internal class AuthenticationCache
             RandomHelper.GetRandomNumber(recCacheExpirationMillisecond,
                 plusMinusPercientRecCacheExpirationMillisecond);
 
-        if (DateTimeExtensions2.IsTimeOver(DateTime.UtcNow, cacheRecord.Timestamp, recCacheExpirationMillisecondRnd, true))
+        if (DateTimeExtensions2.IsTimeOver(DateTime.UtcNow, cacheRecord.GetCreatedAt(), recCacheExpirationMillisecondRnd, true))
         {
             return false;
         }
 
-        return IsAuthTheSame(authInfo, cacheRecord.AuthInfo);
+        return IsAuthTheSame(authInfo, cacheRecord.GetAuthInfo());
     }
 
     private static bool IsAuthTheSame(AuthInfo a, AuthInfo b)

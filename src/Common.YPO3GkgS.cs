@@ -64,7 +64,7 @@ class AdConnectionLimiter
         string pendingAuths;
         lock (_syncRoot)
         {
-            System.Collections.Generic.IEnumerable<string> pending = System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(_userLocks.Values, (AuthLock pendingAuth) => pendingAuth.IsHeld), (AuthLock pendingAuth) => string.Format("{0} started at {1}", pendingAuth.CurrentAuthInfo.UserName, pendingAuth.StartTime.ToLocalTime()));
+            System.Collections.Generic.IEnumerable<string> pending = System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(_userLocks.Values, (AuthLock pendingAuth) => pendingAuth.IsHeld), (AuthLock pendingAuth) => string.Format("{0} started at {1}", pendingAuth.CurrentAuthInfo.UserName, pendingAuth.AcquiredAt.ToLocalTime()));
             pendingAuths = string.Join(", ", pending);
         }
         ActiveDirectoryLog.LogAuthInfo(message, "Already making maximum number requests to AD. Auth for user " + userName + " dropped. Pending auths: " + pendingAuths);
