@@ -72,37 +72,6 @@ public class ReferencedFrame : FrameDataWithReqId, IDisposable, IReferencedData
     }
 }
 
-/// <summary>
-/// Orders frame parts by Link.ColorDistance, smallest first. A null sorts before any non-null part.
-/// </summary>
-public class FramePartDistanceComparer : IComparer<FramePartWithReqId>
-{
-    public int Compare(FramePartWithReqId x, FramePartWithReqId y)
-    {
-        if (x == null)
-        {
-            if (y == null)
-            {
-                return 0;
-            }
-            return -1;
-        }
-        if (y == null)
-        {
-            return 1;
-        }
-        if (x.Link.ColorDistance > y.Link.ColorDistance)
-        {
-            return 1;
-        }
-        if (x.Link.ColorDistance < y.Link.ColorDistance)
-        {
-            return -1;
-        }
-        return 0;
-    }
-}
-
 public class ArchiveFrameSearchResult
 {
     /// <summary>
