@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Gardalor;
 using Gardalor.Config;
-using Gardalor.ObjectModel;
 using Gardalor;
 using Gardalor;
 using Gardalor.Server;

@@ -121,7 +121,7 @@ internal partial class HttpListenerRequestAdapter : IEndpointProvider
     public string GetHostName()
     {
         string text = this._request.Headers["X-Forwarded-Host"];
-        return UrlHelper.GetHostFromUrl(!string.IsNullOrEmpty(text) ? text : this.UserHostName);
+        return UrlHelper.GetHostFromUrl(!string.IsNullOrEmpty(text) ? text : this.GetUserHostName());
     }
 
     public override bool Equals(object obj)

@@ -1,7 +1,6 @@
 using Gardalor;
 using Gardalor.Config;
 using Gardalor.Network;
-using Gardalor.Sessions;
 using CommonTools;
 using System.Collections.Specialized;
 using System.IO;
