@@ -78,7 +78,7 @@ public static class SmokeTests
     /// </summary>
     internal static void Initialize(string folderForLog, IMessageWriter appTerminator) {
         if (_initialized) {
-            throw new Gardalor.AlarusException("Repeated initialization of smoke tests.");
+            throw new Gardalor.GardalorException("Repeated initialization of smoke tests.");
         }
         if (string.IsNullOrWhiteSpace(folderForLog)) {
             throw new System.ArgumentException("folderForLog");
@@ -106,11 +106,11 @@ public static class SmokeTests
                 }
 
                 if (!System.IO.File.Exists(_logFilePath)) {
-                    throw new Gardalor.AlarusException("Failed to create a file for flue logging.");
+                    throw new Gardalor.GardalorException("Failed to create a file for flue logging.");
                 }
             } catch (System.Exception ex) {
                 _isEnabled = false;
-                throw new Gardalor.AlarusException("Error during the initialization of smoke logging.", ex);
+                throw new Gardalor.GardalorException("Error during the initialization of smoke logging.", ex);
             }
         }
     }
@@ -139,7 +139,7 @@ public static class SmokeTests
                 if (lastError != null) {
                     throw lastError;
                 }
-                throw new Gardalor.AlarusException("Unknown error while writing the smoke mark.");
+                throw new Gardalor.GardalorException("Unknown error while writing the smoke mark.");
             }
         } catch (System.Exception ex) {
             LogHost.LogException(ex, "!!! Failed to write a smoke brand !!!");
