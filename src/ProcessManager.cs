@@ -16,8 +16,8 @@ public abstract class ProcessManager : IProcessLauncher
         {
             // Session-id ordering is requested only when no machine name is given, including an
             // empty string.
-            var useOrderBySessionId = string.IsNullOrEmpty(processQuery.MachineName);
-            return QueryProcesses(processQuery.MachineName, processQuery.ProcessName,
+            var useOrderBySessionId = string.IsNullOrEmpty(processQuery.UserName);
+            return QueryProcesses(processQuery.UserName, processQuery.ProcessName,
                 useOrderBySessionId);
         }
         catch (Exception ex)
