@@ -16,7 +16,7 @@ public class MediaPacket : IDisposable, Gardalor.IReferencedData
 
     public static MediaPacket Create(ArchiveIdentity archive, FrameInfo header, byte[] metadata, byte[] payload)
     {
-        return new MediaPacket(archive, header, metadata, ReferencedBytesExtensions.ToReferencedBytes(payload));
+        return new MediaPacket(archive, header, metadata, ReferencedBytesExtensions.ToIReferencedBytes(payload));
     }
 
     /// <summary>
@@ -99,7 +99,7 @@ public class MediaPacket : IDisposable, Gardalor.IReferencedData
         // Time and the third argument are not stored in the binary form, so fixed values are used
         // here.
         var header = new FrameInfo(DateTime.MinValue, frameId, -1, format, ressting);
-        var payload = ReferencedBytesExtensions.ToReferencedBytes(payloadBytes);
+        var payload = ReferencedBytesExtensions.ToIReferencedBytes(payloadBytes);
 
         // The archive identity is not part of the binary layout, so a deserialized packet always
         // carries the default identity and the caller must set Archive.
@@ -113,7 +113,7 @@ public class MediaPacket : IDisposable, Gardalor.IReferencedData
     public void SerializeInto(byte[] buffer, int offset) {
         var position = offset;
 
-        HeaderCodec.WriteHeader(buffer, ref position, SerializedLength);
+        HeaderCodec.PutPresenceMarkerAndVersion(buffer, ref position, SerializedLength);
         Buffer.BlockCopy(Header.FrameId.ToByteArray(), 0, buffer, position, 24);
         position += 24;
         Buffer.BlockCopy(BitConverter.GetBytes((int)Header.EncodingFormat), 0, buffer, position, sizeof(Gardalor.FrameEncodingFormats));
