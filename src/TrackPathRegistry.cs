@@ -38,22 +38,22 @@ public class TrackPathRegistry
     {
         foreach (var history in _pointHistoryList)
         {
-            if (time >= history.PeriodStart && time <= history.PeriodEnd)
+            if (time >= history.StartTime && time <= history.EndTime)
             {
-                return history.Id; // Возвращаем Id пути, если указанное время попадает в его период
+                return history.TrackId; // Возвращаем Id пути, если указанное время попадает в его период
             }
         }
         // Times outside all periods clamp to the first or last added path. This is by list
         // position, not by the earliest or latest period.
         if (_pointHistoryList.Count > 0)
         {
-            if (time < _pointHistoryList[0].PeriodStart)
+            if (time < _pointHistoryList[0].StartTime)
             {
-                return _pointHistoryList[0].Id;
+                return _pointHistoryList[0].TrackId;
             }
-            else if (time > _pointHistoryList[_pointHistoryList.Count-1].PeriodEnd)
+            else if (time > _pointHistoryList[_pointHistoryList.Count-1].EndTime)
             {
-                return _pointHistoryList[_pointHistoryList.Count - 1].Id;
+                return _pointHistoryList[_pointHistoryList.Count - 1].TrackId;
             }
         }
 
