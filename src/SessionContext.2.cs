@@ -3,7 +3,7 @@ using Gardalor.Config;
 using Gardalor.Network;
 using System;
 
-public class SessionContext
+internal partial class SessionContext
 {
     private static IAuthorizator _authorizator;
 

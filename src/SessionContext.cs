@@ -5,7 +5,7 @@ using Gardalor.ClientServer;
 /// Context for one client session. Connection info, endpoints and query headers are all read from
 /// the session once, in the constructor, and never refreshed.
 /// </summary>
-internal class SessionContext : IUserHolder
+internal partial class SessionContext : IUserHolder
 {
 	private readonly ClientSession _session;
     private readonly IEndpointInfo _connectionInfo;
