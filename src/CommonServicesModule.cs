@@ -7,7 +7,7 @@ public class CommonServicesModule : RegistrationModule
 	{
 		// This order registers the common modules; core services come after the notification
 		// visitor.
-		moduleRegistrator.RegisterComponent<NotificationVisitor>();
+		moduleRegistrator.RegisterComponent<ReadOnlyStateHandler>();
 		moduleRegistrator.RegisterComponent<CoreServicesModule>();
 		moduleRegistrator.RegisterComponent<ExternalSystemModule>();
 	}

@@ -11,7 +11,8 @@ internal class CoreServicesModule : RegistrationModule
 		// These provide the product edition, disabled features and application settings for every
 		// setup that includes the common services.
 		serviceRegistrator.RegisterService<IProductEditionProvider, ProductEditionProvider2>();
-		serviceRegistrator.RegisterService<IDisabledFeaturesSource, DisabledFeaturesSource>();
+		serviceRegistrator.RegisterService<Gardalor.IDisabledFeaturesSource, EditionDisabledFeaturesProvider>();
 		serviceRegistrator.RegisterService<ApplicationSettings, ProductTypeInfoProvider>();
+		serviceRegistrator.RegisterService<IServiceFactoryHub, ServiceFactoryHub>();
 	}
 }

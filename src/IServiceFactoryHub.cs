@@ -1,3 +1,5 @@
+using Gardalor;
+
 /// <summary>
 /// Central accessor for server-wide components; each getter returns one component contract.
 /// </summary>
@@ -29,4 +31,9 @@ public interface IServiceFactoryHub : Gardalor.IService
 	IFileArchiver GetReportService();
 	IPlatformInfoProvider GetDiagnosticsService();
 	IMemoryDumpWriter GetDiagnostics();
+	IDispatcherTimerScheduler GetTimerScheduler();
+	IDispatcherTimerScheduler GetDispatcherTimerScheduler();
+	INetworkInterfaceMonitor GetInterfaceMonitor();
+	IVersionedComponent GetCommonConfigReader();
+	IBufferManagerProvider GetBufferManagerProvider();
 }

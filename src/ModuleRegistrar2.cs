@@ -16,7 +16,7 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
     private readonly IServiceContainer _serviceRegistrator;
     private readonly IMessageBus _requestProcessorRegistrator;
     private readonly IDependencyContainer _requestControllerRegistrator;
-    private readonly IRestResourceResolverRegistry _restResourcesResolversRegistrator;
+    private readonly IRestResolverRegistry _restResourcesResolversRegistrator;
     private readonly IMcLogger _logger;
     private readonly IEnvironment _environmentContext;
 
@@ -39,7 +39,7 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
 
     public ModuleRegistrar2(IServiceContainer serviceRegistrator, IMessageBus requestProcessorRegistrator,
         IDependencyContainer requestControllerRegistrator, IMcLogger logger, IEnvironment environmentContext,
-        IRestResourceResolverRegistry restResourcesResolversRegistrator)
+        IRestResolverRegistry restResourcesResolversRegistrator)
     {
         if (serviceRegistrator == null) throw new System.ArgumentNullException(nameof(serviceRegistrator));
         if (requestProcessorRegistrator == null) throw new System.ArgumentNullException(nameof(requestProcessorRegistrator));

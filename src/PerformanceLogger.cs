@@ -38,7 +38,7 @@ public class PerformanceLogger
             // header row is written only once per process.
             if (logger == null)
             {
-                monitor = ApplicationHost.CoreServices.GetSystemServices().GetInterfaceMonitor();
+                monitor = ApplicationHost.CoreServices.GetInterfaceMonitor();
                 LogHost.CreateLogger("Performance", "%m%n");
                 logger = LogHost.GetLogger2("Performance");
                 logger.LogInfo("DateTime\tTotal,%\tProc,%\tPrv,Mb\tGC,Mb\tThreads");

@@ -3,7 +3,7 @@ public class PluginModule : IApplicationModule
 		/// <summary>
 		/// Nothing is registered; the module only satisfies IApplicationModule.
 		/// </summary>
-		public void Construct(IModuleBuilder builder)
+		public void Construct(IServiceLocator builder)
 		{
 		}
 

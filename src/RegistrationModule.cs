@@ -43,7 +43,7 @@ public abstract class RegistrationModule
 	{
 	}
 
-	public virtual void CompleteRegistration(IModuleContext environment, IEnvironment host)
+	public virtual void CompleteRegistration(IRestResolverRegistry environment, IEnvironment host)
 	{
 	}
 

@@ -3,7 +3,7 @@ using Autofac;
 /// <summary>
 /// Registry of REST resource resolvers
 /// </summary>
-class RestResolversRegistry : Gardalor.IService, IRestResolverProvider, IRestResolverRegistrar
+class RestResolversRegistry : Gardalor.IService, IRestResolverProvider, IRestResolverRegistry
 {
     private readonly Autofac.IContainer _childContainer;
 

@@ -112,7 +112,7 @@ internal class ServiceLocator : IDisposable, IServiceLocator, IServiceResolver
         _serviceRegistrar.RegisterInstance<IReportProvider>(_reportService);
         _serviceRegistrar.RegisterInstance<IRestResolverProvider>(_restResolversRegistry);
         // The same registry object serves both the provider and the registry interfaces.
-        _serviceRegistrar.RegisterInstance<IRestResolversRegistry>(_restResolversRegistry);
+        _serviceRegistrar.RegisterInstance<IRestResolverRegistry>(_restResolversRegistry);
         _serviceRegistrar.RegisterInstance(_fieldInjector);
         _serviceRegistrar.RegisterInstance<IPluginLicenseRegistry>(_pluginLicenseControllersStorage);
 

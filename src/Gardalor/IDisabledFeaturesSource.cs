@@ -3,7 +3,7 @@ namespace Gardalor
     /// <summary>
     /// Gives the set of features that the licence or the edition turns off.
     /// </summary>
-    public interface IDisabledFeaturesSource
+    public interface IDisabledFeaturesSource : IService
     {
         DisabledFeatures2 DisabledFeaturesInfo { get; }
     }

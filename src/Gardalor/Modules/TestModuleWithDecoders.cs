@@ -19,7 +19,7 @@ namespace Gardalor.Modules
 			// the service visitor is added.
 			base.RegisterModules(moduleRegistrator, environment);
 
-			moduleRegistrator.RegisterComponent<ServiceVisitor>();
+			moduleRegistrator.RegisterComponent<ModuleRegistrar>();
 		}
 
 		public override void RegisterServices(IServiceContainer serviceRegistrator,
@@ -41,7 +41,7 @@ namespace Gardalor.Modules
 		{
 			base.RegisterModules(moduleRegistrator, environment);
 
-			moduleRegistrator.RegisterComponent<DelegatingVisitor>();
+			moduleRegistrator.RegisterComponent<GuardedStateHandler>();
 		}
 	}
 
