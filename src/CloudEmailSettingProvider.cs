@@ -45,7 +45,7 @@ public class CloudEmailSettingProvider : IService, ISmtpServerSelector
 		{
 			if (!File.Exists(MacroscopPaths.CloudEmailConfigFilePath))
 			{
-				LogHost.WriteError("CloudEmailConfig does not exist");
+				LogHost.LogError("CloudEmailConfig does not exist");
 				return new CloudEmailConfig();
 			}
 

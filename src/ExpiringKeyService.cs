@@ -86,7 +86,7 @@ public class ExpiringKeyService : IService, IKeyRegistry
     private async Task<bool> IsServiceOnlineAsync(string key)
     {
         var url = UrlHelper.CombineUrl(key, "status");
-        var flag = (await new WebRequestClient()._kR71TL3GO1vyRpLqnenktvaUXT(url)).StatusCode == System.Net.HttpStatusCode.OK;
+        var flag = (await new WebRequestClient().GetAsync(url)).StatusCode == System.Net.HttpStatusCode.OK;
         return flag;
     }
 }

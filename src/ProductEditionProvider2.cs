@@ -36,7 +36,7 @@ internal class ProductEditionProvider2 : IService, IProductEditionProvider
 				return ReadProductEditionFromProductTypeFile(productFilePath);
 			}
 
-			LogHost.WriteError("File identifying product type Product, was not found on the way (" + productFilePath + ").");
+			LogHost.LogError("File identifying product type Product, was not found on the way (" + productFilePath + ").");
 		}
 		catch (Exception exception)
 		{
@@ -54,7 +54,7 @@ internal class ProductEditionProvider2 : IService, IProductEditionProvider
 			var lines = File.ReadAllLines(productFilePath);
 			if (!lines.Any())
 			{
-				LogHost.WriteError("Error occurred while product file reading. Product file empty.");
+				LogHost.LogError("Error occurred while product file reading. Product file empty.");
 				return ProductEditions.Lite;
 			}
 
@@ -71,7 +71,7 @@ internal class ProductEditionProvider2 : IService, IProductEditionProvider
 				return ProductEditions.Lite;
 			}
 
-			LogHost.WriteError("Error occurred while product file reading. Invalid product name: " + productName + ".");
+			LogHost.LogError("Error occurred while product file reading. Invalid product name: " + productName + ".");
 		}
 		catch (Exception exception)
 		{

@@ -7,7 +7,7 @@ public static class ZipHelper
     public static byte[] Zip( List<ZipItem> zipItems )
     {
         // The compressor comes from the application host on every call. Nothing is cached here.
-        return global::ApplicationHost.EnvironmentPaths.GetCompressor().Zip( zipItems );
+        return global::ApplicationHost.CoreServices.GetReportService().Zip( zipItems );
     }
 
     /// <summary>
@@ -22,7 +22,7 @@ public static class ZipHelper
 
     public static List<ZipItem> UnzipItems( byte[] zippedBytes )
     {
-        return global::ApplicationHost.EnvironmentPaths.GetCompressor().UnzipItems( zippedBytes );
+        return global::ApplicationHost.CoreServices.GetReportService().UnzipItems( zippedBytes );
     }
 
     public class ZipItem
