@@ -45,6 +45,15 @@ public class ClientAuthorizer : IService, IAuthenticator, IAuthorizator
 
     #region methods
     /// <summary>
+    /// A user is authenticated when the config holds a user for these credentials (as
+    /// CommonConfigAuthorizator, the other version of this class, does).
+    /// </summary>
+    public bool AuthenticateUser(AuthInfo authInfo)
+    {
+        return this.TryGetAuthenticatedUser(authInfo) != null;
+    }
+
+    /// <summary>
     /// Метод проверяет является данный пользователь супер
     /// пользователем или нет.
     /// </summary>
@@ -148,12 +157,12 @@ public class ClientAuthorizer : IService, IAuthenticator, IAuthorizator
 
             var isAuthenticated = this.AuthenticateSuperUser(authInfo);
             // A super user has no config entry, so User stays null even on success.
-            result.Status = isAuthenticated ? AuthStatus.Ok : AuthStatus.AuthorizationFailed;
+            result.Status = isAuthenticated ? AuthStatus.Success : AuthStatus.AuthorizationFailed;
             return result;
         }
 
-        result.Status = user.IsBlocked ? AuthStatus.UserBlocked : AuthStatus.Ok;
-        if (result.Status != AuthStatus.Ok)
+        result.Status = user.IsBlocked ? AuthStatus.UserBlocked : AuthStatus.Success;
+        if (result.Status != AuthStatus.Success)
         {
             return result;
         }

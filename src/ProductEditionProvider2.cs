@@ -87,7 +87,7 @@ internal class ProductEditionProvider2 : IService, IProductEditionProvider
 		// the product file is looked for in that path's parent.
 		if (!File.Exists(TestingAppPathFileName))
 		{
-			return Path.Combine(MacroscopPaths.InstallDirectory, ProductFileName);
+			return Path.Combine(MacroscopPaths.ExecutableDirectory, ProductFileName);
 		}
 
 		// An empty testing file throws here; that is caught by the caller, which then returns

@@ -95,7 +95,7 @@ namespace Gardalor.Config
                 var reservingServer = FindReservingServerByChannel(channelConfig.Id);
                 if (reservingServer != null)
                 {
-                    var networkProtocol = NetworkProtocolExtractor.ExtractAvailableProtocol();
+                    var networkProtocol = UserCredentialsController.GetNetworkProtocol();
                     var serverUrls = reservingServer.GetServerUrls(networkProtocol);
                     proxyConnectionParameters.ReservingServerUrls = serverUrls;
                     var server = FindServerByChannel(channelConfig.Id);

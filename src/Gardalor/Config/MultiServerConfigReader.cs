@@ -92,7 +92,7 @@ namespace Gardalor.Config
                 throw new ServerInConfigNotFoundException(serverId);
             }
 
-            var networkProtocol = SafeWcf.ForcedTcpProtocol();
+            var networkProtocol = UserCredentialsController.GetNetworkProtocol();
             return serverInCfg.GetServerUrls(networkProtocol);
         }
 
