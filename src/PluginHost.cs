@@ -23,7 +23,6 @@ using Gardalor.Events.Dto;
 using System.Xml.Serialization;
 using Gardalor.ExternalSystemSync;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.RealTimeFrameProviding.EventInitiators;
 using Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions;
 using Gardalor.Archiving;
 using Gardalor.Action_;
