@@ -18,7 +18,7 @@ internal class ChannelEventForwarder
 
 	public void FireNewChannelEvent(RawEvent newEvent)
 	{
-		var coreEvent = CoreEvent.CreateChannelEvent(_channelId, newEvent, SystemInitiator.GetInitiator(SystemInitiatorTypes.Empty), EventCategories.SystemService);
+		var coreEvent = CoreEvent.CreateChannelEvent(_channelId, newEvent, SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty), EventCategories.SystemService);
 		_serverEventReceiver.GenerateEvent(coreEvent);
 	}
 

@@ -68,7 +68,7 @@ public class EventArchiveConverter
                 throw new Exception("Can't convert to RawChannelEvent");
             }
 
-            var coreEvent = CoreEvent.CreateSystemEvent(eventObj, SystemInitiators.GetInitiator(SystemInitiatorTypes.Empty), default(EventCategories));
+            var coreEvent = CoreEvent.CreateSystemEvent(eventObj, SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty), default(EventCategories));
 
             return CompileFromEvent(eventDescription, coreEvent);
         }
@@ -131,7 +131,7 @@ public class EventArchiveConverter
             }
             else
             {
-                eventInitiator = SystemInitiators.GetInitiator(SystemInitiatorTypes.Empty);
+                eventInitiator = SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty);
             }
 
             // Starts at the first description after the fixed columns already read, so iItem is
@@ -190,7 +190,7 @@ public class EventArchiveConverter
             // params blob always have values.
             if (eventInitiator == null)
             {
-                eventInitiator = SystemInitiators.GetInitiator(SystemInitiatorTypes.Empty);
+                eventInitiator = SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty);
             }
 
             // The params blob is built once before the loop and is only stored under key 6.

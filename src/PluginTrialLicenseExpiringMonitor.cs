@@ -154,7 +154,7 @@ public class PluginTrialLicenseExpiringMonitor : IService, IDisposable, IShutdow
             serverName, 
             serverIp);
 
-        EventInitiator initiator = SystemInitiatorProvider.GetInitiator(SystemInitiatorTypes.Server);
+        EventInitiator initiator = SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Server);
 
         CoreEvent coreEvent = CoreEvent.CreateSystemEvent(
             expiringEvent, 

@@ -53,11 +53,11 @@ public class SslCertificateRenewer
         if (_sslCertificate.Type == CertificateType.SelfGenerated)
         {
             var ssl = _certificateStore.FindBySubject(_sslCertificate.Info.Name);
-            _certificateStore.RemoveCertificate(ssl);
+            _certificateStore.RemoveCertificateFromStore(ssl);
         }
 
         VideoServerFacade.DistributeCoreEvent(CoreEvent.CreateSystemEvent(
             new SslCertificateExpiredEvent(Environment.MachineName, _sslCertificate.Info.Name),
-            SystemInitiator.GetInitiator(SystemInitiatorTypes.Server)));
+            SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Server)));
     }
 }
