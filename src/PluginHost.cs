@@ -18,7 +18,6 @@ using Gardalor.ClientServer;
 using Gardalor.ClientServer.Watchdog;
 using Gardalor.Usability;
 using Gardalor.Config;
-using Gardalor.UnifiedLog;
 using Gardalor.Events.Dto;
 using System.Xml.Serialization;
 using Gardalor.ExternalSystemSync;
