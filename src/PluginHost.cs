@@ -6,17 +6,11 @@ using Gardalor.Analysis;
 using Gardalor.Events;
 using Gardalor.Rest;
 using Gardalor.Server;
-using Gardalor.Server.Authority;
-using Gardalor.Server.Configurators;
 using Gardalor.InputControllers;
-using Gardalor.InputControllers.Actions;
 using Gardalor.IpDevices.Registration;
 using Gardalor.IpDevices.Util;
-using Gardalor.Data;
-using Gardalor.ProtoBuf;
 using Gardalor.ClientServer;
 using Gardalor.ClientServer.Watchdog;
-using Gardalor.Usability;
 using Gardalor.Config;
 using Gardalor.UnifiedLog;
 using Gardalor.Events.Dto;
@@ -29,18 +23,12 @@ using Gardalor.Archiving;
 using Gardalor.Action_;
 using Gardalor.PluginsLicensing;
 using Gardalor.CloudProviding;
-using Gardalor.InputControllers.DeviceConfigurators;
-using Gardalor.InputControllers.DeviceConfigurators.Device_Detecting;
-using Gardalor.InputControllers.DeviceConfigurators.Device_Detecting.Identifiers;
 using System.Net.Http.Headers;
-using Gardalor.Usability.Search;
 using Gardalor.IpDevices;
-using Gardalor.Rtfr;
-using Gardalor.Rendering;
 using Localization;
 public class PluginHost : IService, IPluginHost
 {
-    readonly RestResourcesResolverRegistry _restResolverRegistry;
+    readonly IRestResolverRegistry _restResolverRegistry;
     readonly IPluginLicenseRegistry _licenseRegistry;
     readonly IExternalSystemRegistrar _externalSystemRegistrar;
     readonly IExternalBinaryFramesProvider _externalBinaryFramesProvider;
@@ -90,7 +78,7 @@ public class PluginHost : IService, IPluginHost
     private readonly LocalizationManagerAdapter _localizationManager = new LocalizationManagerAdapter();
 
 
-    public PluginHost(RestResourcesResolverRegistry restResolverRegistry, IPluginLicenseRegistry licenseRegistry, IExternalSystemRegistrar externalSystemRegistrar, IExternalBinaryFramesProvider externalBinaryFramesProvider)
+    public PluginHost(IRestResolverRegistry restResolverRegistry, IPluginLicenseRegistry licenseRegistry, IExternalSystemRegistrar externalSystemRegistrar, IExternalBinaryFramesProvider externalBinaryFramesProvider)
     {
         _pluginHostFactory = new PluginHostFactory();
         _entityIdQuery = new ProductGuidCatalog();
@@ -430,7 +418,7 @@ public class PluginHost : IService, IPluginHost
 
     public void RegisterExternalSystem(Guid systemId, string systemName)
     {
-        _externalSystemRegistrar.RegisterSystem(systemId, systemName);
+        _externalSystemRegistrar.RegisterExternalSystem(systemId, systemName);
     }
 
 
@@ -1235,6 +1223,21 @@ public class PluginHost : IService, IPluginHost
             return index;
 
         return null;
+    }
+
+    /// <summary>
+    /// A plugin registered by type is created and initialized with this host, as AppLauncher does
+    /// with the external plugins it finds.
+    /// </summary>
+    void IPluginHost.RegisterPlugin<T>()
+    {
+        ((IPlugin)Activator.CreateInstance(typeof(T), true)).Initialize(this);
+    }
+
+    void IPluginHost.RegisterDescriptor(AssemblyReference type2Id)
+    {
+        foreach (var pluginType in type2Id.Assembly.GetTypes().Where(x => !x.IsAbstract && typeof(IPlugin).IsAssignableFrom(x)))
+            ((IPlugin)Activator.CreateInstance(pluginType, true)).Initialize(this);
     }
 
 }

@@ -9,7 +9,7 @@ namespace Gardalor.Analysis
     /// GenerateEvent (and ReplaceMotionDetector), calls Initialize, then hands it frames at the rate
     /// and in the form the analyst asks for; the analyst raises its events through GenerateEvent.
     /// </summary>
-    public abstract class VideoAnalyst : IDisposable
+    public abstract class VideoAnalyst : IDisposable, IVideoAnalyst
     {
         /// <summary>
         /// Raises an analyst event on the channel; the flag marks it as an alarm.

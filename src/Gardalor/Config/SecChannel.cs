@@ -767,6 +767,17 @@ namespace Gardalor.Config
             return new[] { _mainStreamSettings, _alternativeStreamSettings };
         }
 
+        /// <summary>
+        /// The connection parameters of the channel's camera service, from the settings the channel
+        /// holds; it holds no login, password, channel number or port mapping, so those stay empty.
+        /// </summary>
+        public ConnectionParameters ExtractConnectionParameters()
+        {
+            return new ConnectionParameters(Id, Ip, 0, DevTypeId, IsMultiChannelServer, IsNarrow, IsSoundOn, IsTransmitSoundOn, null, null,
+                IsCamMDEnabled, IsPTZ, IsIOProcessingOn, false, null, null, null, null,
+                MulticastEnabled, UnicastSuppressed, null, SDVideoCorrectionEnabled, SDVideoStabilizationEnabled, false, false);
+        }
+
         public bool IsAttachedAnalyst(Guid analystId)
         {
             return _attachedAnalysts.Contains(analystId);
