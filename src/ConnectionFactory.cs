@@ -8,10 +8,10 @@ using Gardalor;
 /// </summary>
 public class ConnectionFactory : ITcpClientFactory
 {
-    private readonly PushSubsystem m_pushSubsystem;
+    private readonly IPushSubsystem m_pushSubsystem;
     private readonly ConnectionParameters m_conParams;
 
-    public ConnectionFactory(PushSubsystem pushSubsystem, ConnectionParameters conParams)
+    public ConnectionFactory(IPushSubsystem pushSubsystem, ConnectionParameters conParams)
     {
         m_pushSubsystem = pushSubsystem;
         m_conParams = conParams;

@@ -8,11 +8,11 @@ public interface IEntityIdQuery
 {
     List<Guid> GetActiveIds();
     List<Guid> GetInactiveIds();
-    List<Guid> GetPendingIds();
+    List<Guid> GetExtraIds();
     List<Guid> GetFailedIds();
     /// <summary>
-    /// Counts are keyed by name, not by id.
+    /// Keyed by lowercase id strings, not by Guid.
     /// </summary>
-    Dictionary<string, int> GetCountsByName();
+    Dictionary<string, int> GetIdOrder();
     List<Guid> GetDeletedIds();
 }

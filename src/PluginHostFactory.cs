@@ -3,7 +3,6 @@ using System;
 using Gardalor;
 using Gardalor.Analysis;
 using Gardalor.Config;
-using Gardalor.Frozen.ConfigStorage;
 using Gardalor.RealTimeFrameProviding;
 
 /// <summary>

@@ -14,7 +14,7 @@ using static Gardalor.RealTimeFrameProviding.RawFramesExtensions;
 /// </summary>
 public class PushChannel : SubStreamChannelBase
 {
-    private PushSubsystem _pushSubsystem;
+    private IPushSubsystem _pushSubsystem;
 
     private Socket _socket;
     private FramePayloadReader _reader;
@@ -23,7 +23,7 @@ public class PushChannel : SubStreamChannelBase
     {
     }
 
-    internal void SetSubsystem(PushSubsystem pushSubsystem)
+    internal void SetSubsystem(IPushSubsystem pushSubsystem)
     {
         this._pushSubsystem = pushSubsystem;
     }

@@ -11,13 +11,13 @@ using Gardalor.RealTimeFrameProviding;
 /// </summary>
 public class PushStreamProvider : StreamProviderBase
 {
-    private readonly PushSubsystem _pushSubsystem;
+    private readonly IPushSubsystem _pushSubsystem;
 
     /// <summary>
     /// Same as the other constructor, but it also sets Auth from authInfo.
     /// </summary>
     public PushStreamProvider(IServerForChannelResolver serverForChannelResolver,
-        PushSubsystem pushSubsystem,
+        IPushSubsystem pushSubsystem,
         ConnectionParameters conParams, SubStreamParameters[] subParams, AuthInfo authInfo) :
         base(serverForChannelResolver, conParams, subParams)
     {
@@ -46,7 +46,7 @@ public class PushStreamProvider : StreamProviderBase
 
     [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "2", Justification = "Fix with Guid params")]
     public PushStreamProvider(IServerForChannelResolver serverForChannelResolver,
-        PushSubsystem pushSubsystem, ConnectionParameters conParams, SubStreamParameters[] subParams) :
+        IPushSubsystem pushSubsystem, ConnectionParameters conParams, SubStreamParameters[] subParams) :
         base(serverForChannelResolver, conParams, subParams)
     {
         if (pushSubsystem == null)

@@ -10,7 +10,7 @@ using Gardalor;
 public class PushTcpClient : IDisposable, ITcpClient
 {
     readonly TcpClient tcpClient;
-    readonly PushSubsystem m_pushSubsystem;
+    readonly IPushSubsystem m_pushSubsystem;
     private bool noDelay;
     private int receiveBufferSize;
     private int receiveTimeout;
@@ -99,7 +99,7 @@ public class PushTcpClient : IDisposable, ITcpClient
     /// The fields stay at zero until set. The factory sets all of them before Connect, so
     /// SetSettings never writes zeros.
     /// </summary>
-    public PushTcpClient(PushSubsystem pushSubsystem)
+    public PushTcpClient(IPushSubsystem pushSubsystem)
     {
         if (pushSubsystem == null)
         {

@@ -15,7 +15,7 @@ using Gardalor;
 /// </summary>
 public class PushWebRequest : IWebRequest
 {
-    private readonly PushSubsystem m_pushSubsystem;
+    private readonly IPushSubsystem m_pushSubsystem;
     private readonly ConnectionParameters m_conParams;
     private readonly String m_query;
     private Socket m_socket;
@@ -34,7 +34,7 @@ public class PushWebRequest : IWebRequest
     /// Only pushSubsystem is checked here; a null conParams fails later, when GetResponse or
     /// ConstructRequest reads it.
     /// </summary>
-    public PushWebRequest(PushSubsystem pushSubsystem, ConnectionParameters conParams, string query)
+    public PushWebRequest(IPushSubsystem pushSubsystem, ConnectionParameters conParams, string query)
     {
         if (pushSubsystem == null)
         {
