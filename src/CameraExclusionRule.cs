@@ -34,7 +34,7 @@ internal sealed class CameraExclusionRule : ObjectRule
         DevType_RegInfo regInfo;
         // A channel whose device type is not in the catalog is also excluded, because the brand
         // name cannot be filled in.
-        if (!ApplicationHost.CameraCatalog.DevTypeRegInfos.TryGetValue(camera.SecChannel.DevTypeId, out regInfo))
+        if (!ApplicationHost.PluginHost.DevTypes.TryGetValue(camera.SecChannel.DevTypeId, out regInfo))
         {
             LogHost.LogDebug("The object will not be created, the specified camera is missing in the configuration");
             return true;

@@ -29,7 +29,7 @@ internal sealed class IoExclusionRule : ObjectRule
         DevType_RegInfo regInfo;
         // The IO is excluded when its channel's device type has no catalog entry, so no brand name
         // is set.
-        if (!ApplicationHost.CameraCatalog.DevTypeRegInfos.TryGetValue(io.SecChannel.DevTypeId, out regInfo))
+        if (!ApplicationHost.PluginHost.DevTypes.TryGetValue(io.SecChannel.DevTypeId, out regInfo))
         {
             LogHost.LogDebug("The object will not be created, the brand model is missing in the configuration");
             return true;

@@ -143,7 +143,7 @@ public abstract class SubStreamChannelBase
         conParams = connectionParams;
         string devTypeName;
         // An unknown device type id is shown as "dedicated" in the channel description.
-        if (!ApplicationHost.CameraCatalog.ModelNames.TryGetValue(conParams.DevTypeId, out devTypeName))
+        if (!ApplicationHost.PluginHost.DeviceModelNames.TryGetValue(conParams.DevTypeId, out devTypeName))
         {
             devTypeName = "dedicated";
         }

@@ -83,10 +83,10 @@ namespace Gardalor.Config
 		static bool TryGetDevTypeRegInfo(this IChannelDescription channelDescription, out IpDevices.Registration.DevType_RegInfo device)
 		{
 			device = null;
-			if (!ApplicationHost.PluginHost.DevTypeRegInfos.ContainsKey(channelDescription.DevTypeId))
+			if (!ApplicationHost.PluginHost.DevTypes.ContainsKey(channelDescription.DevTypeId))
 				return false;
 
-			device = ApplicationHost.PluginHost.DevTypeRegInfos[channelDescription.DevTypeId];
+			device = ApplicationHost.PluginHost.DevTypes[channelDescription.DevTypeId];
 			return true;
 		}
 	}

@@ -119,10 +119,10 @@ namespace Gardalor.Config {
 
             // A device type missing from the catalog makes the channel a full channel, never
             // recorder-only.
-            if (!ApplicationHost.CameraCatalog.DevTypeRegInfos.ContainsKey(chDef.DevTypeId))
+            if (!ApplicationHost.PluginHost.DevTypes.ContainsKey(chDef.DevTypeId))
                 return false;
 
-            var dtInfo = ApplicationHost.CameraCatalog.DevTypeRegInfos[chDef.DevTypeId];
+            var dtInfo = ApplicationHost.PluginHost.DevTypes[chDef.DevTypeId];
 
             const long flag1 = 64;
 

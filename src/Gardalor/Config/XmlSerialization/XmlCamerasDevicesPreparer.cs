@@ -14,7 +14,7 @@ namespace Gardalor.Config.XmlSerialization
 		{
 			XmlCameras result = new XmlCameras();
 			List<XmlManufacturer> xmlManufacturers = result.Manufacturers;
-			foreach (KeyValuePair<string, List<Guid>> pair in ApplicationHost.CameraCatalog.ManufacturerModelIds)
+			foreach (KeyValuePair<string, List<Guid>> pair in ApplicationHost.PluginHost.DeviceTypesByBrand)
 			{
 
 				XmlManufacturer xmlManufacturer = new XmlManufacturer() 
@@ -27,7 +27,7 @@ namespace Gardalor.Config.XmlSerialization
 					XmlCameraModel xmlCameraModel = new XmlCameraModel() 
 					{ 
 						Id = cameraId,
-						Name = ApplicationHost.CameraCatalog.ModelNames[cameraId]
+						Name = ApplicationHost.PluginHost.DeviceModelNames[cameraId]
 					};
 					xmlManufacturer.Models.Add(xmlCameraModel);
 				}

@@ -207,12 +207,12 @@ namespace Gardalor.Config.XmlSerialization
 				scenario => new XmlUserScenarioInfo(scenario.Id, scenario.Name, scenario.NeedConfirmation)).
 				ToList();
 
-			string manufacturer = ApplicationHost.CameraCatalog.ManufacturerModelIds
+			string manufacturer = ApplicationHost.PluginHost.DeviceTypesByBrand
 				.FirstOrDefault(x => x.Value.Contains(chDef.DevTypeId)).Key;
 
 			// A model missing from the catalog leaves devType null, so the device text ends with
 			// just the manufacturer and a space.
-			ApplicationHost.CameraCatalog.ModelNames.TryGetValue(chDef.DevTypeId, out var devType);
+			ApplicationHost.PluginHost.DeviceModelNames.TryGetValue(chDef.DevTypeId, out var devType);
 			var isHumanCountingSetAnalyst = chDef.IsAttachedAnalyst(new Guid("3FD6A594-8795-44F9-B1E1-8D53112E518C"));
 			StreamTypes archiveStreamType = chDef.ArchiveStreamType;
 			// Throws if the channel has no settings for its archive stream type.

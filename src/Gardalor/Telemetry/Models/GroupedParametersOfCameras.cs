@@ -228,7 +228,7 @@ namespace Gardalor.Telemetry.Models
         /// </summary>
         private string GetCameraBrand(SecChannel camera)
         {
-            return ApplicationHost.CameraCatalog.ManufacturerModelIds
+            return ApplicationHost.PluginHost.DeviceTypesByBrand
                 .FirstOrDefault(
                     vendorAndModels => vendorAndModels.Value.Contains(camera.DevTypeId))
                 .Key;
@@ -237,7 +237,7 @@ namespace Gardalor.Telemetry.Models
         private string GetCameraModel(SecChannel camera)
         {
             // A missing device type leaves model as null instead of throwing.
-            ApplicationHost.CameraCatalog.ModelNames.TryGetValue(camera.DevTypeId, out var model);
+            ApplicationHost.PluginHost.DeviceModelNames.TryGetValue(camera.DevTypeId, out var model);
             return model;
         }
     }
