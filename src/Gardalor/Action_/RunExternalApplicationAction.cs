@@ -66,7 +66,7 @@ namespace Gardalor.Action_
         public bool IsAppLocatedInAllowedDirectory()
         {
             var appDirectory = Path.GetDirectoryName(AppPath);
-            return appDirectory != null && appDirectory.StartsWith(BrirarelPaths.ScriptsPath);
+            return appDirectory != null && appDirectory.StartsWith(MacroscopPaths.ScriptsPath);
         }
 
         private bool CheckCanRunExternalApp()

@@ -193,7 +193,7 @@ namespace Gardalor.Config
 
         public DatabaseConfig GetDatabaseConfig(ArchiveDatabaseType dbType = ArchiveDatabaseType.Firebird)
         {
-            string pathToUnembededConfig = BrirarelPaths.ArchiveSystemXmlFilePath;
+            string pathToUnembededConfig = MacroscopPaths.ArchiveSystemXmlFilePath;
             if (!FileExchangeHelper.FileExists(pathToUnembededConfig))
             {
                 throw new System.IO.FileNotFoundException("Database config not exist. " + pathToUnembededConfig);
@@ -246,7 +246,7 @@ namespace Gardalor.Config
         public string GetFullPathToImage()
         {
             return System.IO.Path.Combine(
-                BrirarelPaths.PlansImagesClientPath,
+                MacroscopPaths.PlansImagesClientPath,
                 _commonConfigId.ToString(),
                 ImageId.ToString());
         }
