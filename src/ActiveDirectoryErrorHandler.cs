@@ -46,7 +46,7 @@ public class ActiveDirectoryErrorHandler
     {
         // The format placeholder is filled with an empty string, so the message ends "HResult=."
         // because non-COM errors carry no code here.
-        AppLog.GetLogger(LogName).LogException(exception, string.Format(ActiveDirectoryUnknownErrorMessage, string.Empty));
+        LogHost.GetLogger2(LogName).LogException(exception, string.Format(ActiveDirectoryUnknownErrorMessage, string.Empty));
     }
     
     /// <summary>
@@ -56,7 +56,7 @@ public class ActiveDirectoryErrorHandler
     /// <param name="argument">Дополнительная информация</param>
     public static void LogError(Exception exception, string argument)
     {
-        AppLog.GetLogger(LogName).LogException(exception, argument);
+        LogHost.GetLogger2(LogName).LogException(exception, argument);
     }
     
     private static readonly Dictionary<int, string> LogErrorMessages = new Dictionary<int, string>
@@ -81,7 +81,7 @@ public class ActiveDirectoryErrorHandler
 
         // Logged at info level with the exception, as COM errors here are treated as expected
         // conditions.
-        AppLog.GetLogger(LogName).LogInfoException(exception, errorMessage);
+        LogHost.GetLogger2(LogName).LogInfoException(exception, errorMessage);
     }
 
     /// <summary>

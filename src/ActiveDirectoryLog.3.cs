@@ -17,7 +17,7 @@ public class ActiveDirectoryLog
 
 	private const string ACTIVE_DIRECTORY_ERROR_UNKNOWN = "Error in  Active Directory. Unknown error, HResult={0}.";
 
-	private static readonly IMcLogger _logHelper = Logger2.GetMcLogger( TRACE_IDENT );
+	private static readonly IMcLogger _logHelper = LogHost.GetLogger2( TRACE_IDENT );
 	/// <summary>
 	/// Info traces go through an anti-flood policy with a 60000 ms window, so repeated messages
 	/// from a source are limited.

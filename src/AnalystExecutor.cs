@@ -120,7 +120,7 @@ public class AnalystExecutor
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "Исключение в аналитике");
+            LogHost.LogException(ex, "Исключение в аналитике");
         }
         finally
         {

@@ -132,7 +132,7 @@ public class AnalystScheduler
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "Произошла ошибка в потоке AnalisysExecution");
+            LogHost.LogException(ex, "Произошла ошибка в потоке AnalisysExecution");
         }
     }
 }

@@ -172,7 +172,7 @@ public static class AppHelpers
 			IsProxyEnabled = false;
 
 		try { EnableUnsafeHeaderParsing(); }
-		catch( Exception ex ) { AppLog.LogExceptionWithReport( ex, "" ); }
+		catch( Exception ex ) { LogHost.LogException( ex, "" ); }
 	}
 
 	public static DateTime? MinDate( DateTime? dt1, DateTime? dt2 )
@@ -226,7 +226,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex ) 
 		{
-			AppLog.LogExceptionWithReport( ex, "Ошибка при сравнении объектов. edgd35gfgnf" );
+			LogHost.LogException( ex, "Ошибка при сравнении объектов. edgd35gfgnf" );
 			throw;
 		}
 	}
@@ -293,7 +293,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, "IsTimeOver for DateTime" );
+			LogHost.LogException( ex, "IsTimeOver for DateTime" );
 		}
 		return true;
 	}
@@ -310,7 +310,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, "IsTimeOver for DateTime" );
+			LogHost.LogException( ex, "IsTimeOver for DateTime" );
 		}
 
 		if ( result ) opTime = now;
@@ -440,7 +440,7 @@ public static class AppHelpers
 				}
 				catch ( Exception ex )
 				{
-					AppLog.LogExceptionWithReport( ex, "" );
+					LogHost.LogException( ex, "" );
 					result = false;
 				}
 			}
@@ -455,7 +455,7 @@ public static class AppHelpers
 				}
 				catch ( Exception ex )
 				{
-					AppLog.LogExceptionWithReport( ex, "" );
+					LogHost.LogException( ex, "" );
 					result = false;
 				}
 			}
@@ -463,7 +463,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, "" );
+			LogHost.LogException( ex, "" );
 			result = false;
 		}
 
@@ -503,7 +503,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, String.Format( "Ошибка при запуске программы ({0} {1})", filename, arguments ) );
+			LogHost.LogException( ex, String.Format( "Ошибка при запуске программы ({0} {1})", filename, arguments ) );
 			return false;
 		}
 	}
@@ -544,7 +544,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, String.Format( "Ошибка при запуске программы и чтении результата ({0} {1})", filename, arguments ) );
+			LogHost.LogException( ex, String.Format( "Ошибка при запуске программы и чтении результата ({0} {1})", filename, arguments ) );
 			return false;
 		}
 	}
@@ -567,7 +567,7 @@ public static class AppHelpers
 				}
 				catch ( Exception ex )
 				{
-					AppLog.LogExceptionWithReport( ex, "" );
+					LogHost.LogException( ex, "" );
 				}
 			}
 
@@ -583,14 +583,14 @@ public static class AppHelpers
 				}
 				catch (Exception ex)
 				{
-					AppLog.LogExceptionWithReport( ex, "" );
+					LogHost.LogException( ex, "" );
 				}
 			}
 			return size;
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, "" );
+			LogHost.LogException( ex, "" );
 			return 0;
 		}
 	}
@@ -721,7 +721,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, "" );
+			LogHost.LogException( ex, "" );
 		}
 	}
 
@@ -744,7 +744,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, "" );
+			LogHost.LogException( ex, "" );
 			return ServerProblems.NoProblem;
 		}
 		finally
@@ -755,7 +755,7 @@ public static class AppHelpers
 			}
 			catch ( Exception ex )
 			{
-				AppLog.LogExceptionWithReport( ex, "" );
+				LogHost.LogException( ex, "" );
 			}
 		}
 	}
@@ -837,7 +837,7 @@ public static class AppHelpers
 		} 
 		catch ( Exception ex ) 
            {
-			AppLog.LogExceptionWithReport( ex, "" );
+			LogHost.LogException( ex, "" );
 			return false;
 		}
 	}
@@ -1169,7 +1169,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, "" );
+			LogHost.LogException( ex, "" );
 			return false;
 		}
 	}
@@ -1188,7 +1188,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, "" );
+			LogHost.LogException( ex, "" );
 		}
 	}
 
@@ -1205,7 +1205,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, "" );
+			LogHost.LogException( ex, "" );
 		}
 	}
 
@@ -1221,7 +1221,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, "" );
+			LogHost.LogException( ex, "" );
 			return null;
 		}
 	}
@@ -1337,7 +1337,7 @@ public static class AppHelpers
            }
 	    catch ( Exception ex )
 	    {
-	        AppLog.LogExceptionWithReport( ex, string.Empty );
+	        LogHost.LogException( ex, string.Empty );
 	    }
 
 	    return null;
@@ -1356,7 +1356,7 @@ public static class AppHelpers
            }
            catch ( Exception ex )
            {
-               AppLog.LogExceptionWithReport( ex, string.Empty );
+               LogHost.LogException( ex, string.Empty );
            }
 
            return null;
@@ -1374,7 +1374,7 @@ public static class AppHelpers
            }
            catch ( Exception ex )
            {
-               AppLog.LogExceptionWithReport( ex, string.Empty );
+               LogHost.LogException( ex, string.Empty );
            }
 
            return null;
@@ -1398,7 +1398,7 @@ public static class AppHelpers
 		}
            catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, string.Empty );
+			LogHost.LogException( ex, string.Empty );
 		}
 
 		return null;
@@ -1419,7 +1419,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, string.Empty );
+			LogHost.LogException( ex, string.Empty );
 		}
 
 		return null;
@@ -1459,7 +1459,7 @@ public static class AppHelpers
            }
            catch ( Exception ex )
            {
-               AppLog.LogExceptionWithReport( ex, "Ошибка при сравнении объектов. sdh42543lj" );
+               LogHost.LogException( ex, "Ошибка при сравнении объектов. sdh42543lj" );
                throw;
            }
 	}
@@ -1497,7 +1497,7 @@ public static class AppHelpers
 		}
 		catch ( Exception ex )
 		{
-			AppLog.LogExceptionWithReport( ex, "duyhrt75y5" );
+			LogHost.LogException( ex, "duyhrt75y5" );
 		}
 		finally
 		{

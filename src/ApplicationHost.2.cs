@@ -99,7 +99,7 @@ public class ApplicationHost : Gardalor.IService, IMessageLogger
         System.Windows.Forms.Application.ThreadException += OnThreadException;
     }
 
-    private static readonly Gardalor.IMcLogger Logger = AppLog.ApplicationLogger;
+    private static readonly Gardalor.IMcLogger Logger = LogHost.ApplicationLogger;
 
     private System.Action<int> beforeRelease;
     private System.Action afterRelease;
@@ -224,7 +224,7 @@ public class ApplicationHost : Gardalor.IService, IMessageLogger
         var networkProtocolVersion = string.Format("NetworkProtocolVersion: {0} \n", info.Description);
         var productTypeVersionName = string.Format("ProductType_Version: {0} \nProductType_Name: {1}", info.Version, info.Name);
         var infoMsg = networkProtocolVersion + productTypeVersionName;
-        AppLog.GetLogger2("!_System_!").LogInfo(infoMsg);
+        LogHost.GetLogger2("!_System_!").LogInfo(infoMsg);
     }
 
     /// <summary>
@@ -488,7 +488,7 @@ public class ApplicationHost : Gardalor.IService, IMessageLogger
 
     private static void OnUnobservedTaskException(object sender, System.Threading.Tasks.UnobservedTaskExceptionEventArgs e)
     {
-        AppLog.LogErrorMessage("Необработанное исключение TaskScheduler.UnobservedTaskException.\n" + string.Format("{0}", e.Exception));
+        LogHost.LogErrorMessage("Необработанное исключение TaskScheduler.UnobservedTaskException.\n" + string.Format("{0}", e.Exception));
         // Marking the exception observed keeps it from escalating when the task is finalized, so
         // it is only logged.
         e.SetObserved();
@@ -496,7 +496,7 @@ public class ApplicationHost : Gardalor.IService, IMessageLogger
 
     private static void OnThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
     {
-        AppLog.LogErrorMessage(string.Format("Необработанное исключение Application.ThreadException.\n{0}", e.Exception));
+        LogHost.LogErrorMessage(string.Format("Необработанное исключение Application.ThreadException.\n{0}", e.Exception));
     }
 
     private static readonly object _instanceLock = new object();
@@ -517,7 +517,7 @@ public class ApplicationHost : Gardalor.IService, IMessageLogger
 
         if (OperatingSystemExtensions.IsWindows(System.Environment.OSVersion) &&
             !Gardalor.DebugParams.Instance.DebugLoggerParams.DisableErrorLogOpening)
-            System.Diagnostics.Process.Start(AppLog.GetLogFilePath("Error"));
+            System.Diagnostics.Process.Start(LogHost.GetLogFilePath("Error"));
     }
 
     /// <summary>
@@ -534,14 +534,14 @@ public class ApplicationHost : Gardalor.IService, IMessageLogger
             {
                 // The crash dump is written before the report, so it is taken while the process
                 // state is closest to the failure.
-                AppLog.WriteCrashDump(exception);
+                LogHost.CaptureMemoryDump(exception);
 
-                AppLog.LogExceptionWithReport(exception, "Необработанное исключение в домене приложения.\n");
+                LogHost.LogException(exception, "Необработанное исключение в домене приложения.\n");
             }
 
             if (e.IsTerminating)
             {
-                AppLog.LogErrorMessage("Аварийное завершение приложения из-за необработанного исключения в домене приложения.");
+                LogHost.LogErrorMessage("Аварийное завершение приложения из-за необработанного исключения в домене приложения.");
             }
 
             // Exits with code 1 even when IsTerminating is false.

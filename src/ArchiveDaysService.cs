@@ -84,7 +84,7 @@ internal sealed class ArchiveDaysService
         }
         catch (Exception e)
         {
-            AppLog.LogExceptionWithReport(e, "Ошибка при обработке архивных интервалов");
+            LogHost.LogException(e, "Ошибка при обработке архивных интервалов");
         }
     }
 

@@ -189,7 +189,7 @@ public class ArchiveExpertFramesReceiver : IDisposable
             }
             catch (Exception e)
             {
-                Logger2.LogException(e, @"fkdkfmufdugfdmk");
+                LogHost.LogException(e, @"fkdkfmufdugfdmk");
             }
         }
     }
@@ -279,7 +279,7 @@ public class ArchiveExpertFramesReceiver : IDisposable
             }
             catch (Exception e)
             {
-                Logger2.LogException(e, @"fkdkfmufdugfdmk");
+                LogHost.LogException(e, @"fkdkfmufdugfdmk");
             }
         }
         // The thread reference is taken and cleared under the lock, so a second Stop or a new Play
@@ -363,7 +363,7 @@ public class ArchiveExpertFramesReceiver : IDisposable
         }
         catch (Exception exception)
         {
-            Logger2.LogException(exception, @"Archive grid play func error occurred.");
+            LogHost.LogException(exception, @"Archive grid play func error occurred.");
         }
     }
 
@@ -709,7 +709,7 @@ public class ArchiveExpertFramesReceiver : IDisposable
             }
             catch (Exception exception)
             {
-                Logger2.LogException(exception, @"Error occurred while running preloading task");
+                LogHost.LogException(exception, @"Error occurred while running preloading task");
             }
         }, _preloadCancellation.Token);
     }

@@ -80,7 +80,7 @@ public class ArchiveExportVideoController : ArchiveExportWorkerBase
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "sfdksfklsdk");
+            LogHost.LogException(ex, "sfdksfklsdk");
 
             // Any failure also ends the channel, so the save loop cannot keep waiting for frames
             // that will never come.
@@ -106,7 +106,7 @@ public class ArchiveExportVideoController : ArchiveExportWorkerBase
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "dffdgfgd");
+            LogHost.LogException(ex, "dffdgfgd");
         }
     }
 

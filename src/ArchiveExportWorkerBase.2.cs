@@ -102,7 +102,7 @@ public abstract class ArchiveExportWorkerBase : IDisposable
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "sfefesdfsd");
+            LogHost.LogException(ex, "sfefesdfsd");
         }
         finally
         {
@@ -121,7 +121,7 @@ public abstract class ArchiveExportWorkerBase : IDisposable
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "dffdgfgd");
+            LogHost.LogException(ex, "dffdgfgd");
         }
     }
 
@@ -204,7 +204,7 @@ public abstract class ArchiveExportWorkerBase : IDisposable
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "Unexpected error while export (2)");
+            LogHost.LogException(ex, "Unexpected error while export (2)");
             _exportSucceeded = false;
         }
         finally
@@ -320,7 +320,7 @@ public abstract class ArchiveExportWorkerBase : IDisposable
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "dfkkfgmgfkk");
+            LogHost.LogException(ex, "dfkkfgmgfkk");
         }
     }
 
@@ -366,12 +366,12 @@ public abstract class ArchiveExportWorkerBase : IDisposable
                 }
                 catch (NotEnoughSpaceOnDiskException ex)
                 {
-                    Logger2.LogException(ex, "Not enough space while export");
+                    LogHost.LogException(ex, "Not enough space while export");
                     throw;
                 }
                 catch (Exception ex)
                 {
-                    Logger2.LogException(ex, "Unexpected error while export");
+                    LogHost.LogException(ex, "Unexpected error while export");
                     errorCount++;
                     // The error count is shared across every channel of one export; the 351st
                     // error aborts it.

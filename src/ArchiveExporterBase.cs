@@ -77,7 +77,7 @@ public abstract class ArchiveExporterBase : IDisposable {
             // Waits up to 120000 ms (two minutes), then aborts the thread.
             if (thread != null && !thread.Join(120000)) thread.Abort();
         } catch (Exception e) {
-            AppLog.LogExceptionWithReport(e, "sfefesdfsd");
+            LogHost.LogException(e, "sfefesdfsd");
         } finally {
             exportThread = null;
         }
@@ -89,7 +89,7 @@ public abstract class ArchiveExporterBase : IDisposable {
             isSuccessful = true;
             CancelRequested = true;
         } catch (Exception e) {
-            AppLog.LogExceptionWithReport(e, "dffdgfgd");
+            LogHost.LogException(e, "dffdgfgd");
         }
     }
 
@@ -141,7 +141,7 @@ public abstract class ArchiveExporterBase : IDisposable {
         } catch (GardalorException) {
             isSuccessful = false;
         } catch (Exception e) {
-            AppLog.LogExceptionWithReport(e, "Unexpected error while export (2)");
+            LogHost.LogException(e, "Unexpected error while export (2)");
             isSuccessful = false;
         } finally {
             // The queue is emptied before the outcome is raised, so queued frames are disposed on
@@ -223,7 +223,7 @@ public abstract class ArchiveExporterBase : IDisposable {
 
             SaveFramesQueue.Clear();
         } catch (Exception e) {
-            AppLog.LogExceptionWithReport(e, "dfkkfgmgfkk");
+            LogHost.LogException(e, "dfkkfgmgfkk");
         }
     }
 
@@ -264,7 +264,7 @@ public abstract class ArchiveExporterBase : IDisposable {
                     // reported as success.
                     if (saveFrameStatus == SaveFrameStatus.NotEnoughSpace) break;
                 } catch (Exception exception) {
-                    AppLog.LogExceptionWithReport(exception, "Unexpected error while export");
+                    LogHost.LogException(exception, "Unexpected error while export");
                     errorCount += 1;
                     // Errors are counted over the whole export, not per channel; the 351st error
                     // throws and the outcome becomes a conversion error.

@@ -91,11 +91,11 @@ public class ArchiveFrameHeader
         }
         catch (System.Threading.ThreadAbortException ex)
         {
-            AppLog.LogDebugOnly("fdfgsdffdkgf,dl" + ex.Message);
+            LogHost.LogDebugMessage("fdfgsdffdkgf,dl" + ex.Message);
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при преобразовании архивного заголовка в массив байт.");
+            LogHost.LogException(ex, "Ошибка при преобразовании архивного заголовка в массив байт.");
         }
 
         return null;
@@ -156,11 +156,11 @@ public class ArchiveFrameHeader
         }
         catch (System.Threading.ThreadAbortException ex)
         {
-            AppLog.LogDebugOnly("fdfgsdffdkgf,dl" + ex.Message);
+            LogHost.LogDebugMessage("fdfgsdffdkgf,dl" + ex.Message);
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при создани архивного заголовка из потока байт.");
+            LogHost.LogException(ex, "Ошибка при создани архивного заголовка из потока байт.");
         }
 
         return false;

@@ -130,11 +130,11 @@ public class ArchiveFrameHeader
         {
             // Catching a thread abort does not stop it; the runtime raises it again after this
             // block.
-            Logger2.LogMessage("fdfgsdffdkgf,dl" + exception.Message); return null;
+            LogHost.LogMessage("fdfgsdffdkgf,dl" + exception.Message); return null;
         }
         catch (Exception err)
         {
-            Logger2.LogException(
+            LogHost.LogException(
                 err, "Ошибка при преобразовании архивного заголовка в массив байт.");
         }
 
@@ -194,11 +194,11 @@ public class ArchiveFrameHeader
         }
         catch (ThreadAbortException exception)
         {
-            Logger2.LogMessage("fdfgsdffdkgf,dl" + exception.Message); return false;
+            LogHost.LogMessage("fdfgsdffdkgf,dl" + exception.Message); return false;
         }
         catch (Exception err)
         {
-            Logger2.LogException(
+            LogHost.LogException(
                 err, 
                 "Ошибка при создани архивного заголовка из потока байт.");
         }

@@ -96,11 +96,11 @@ public class ArchiveFrameSerializer
         }
         catch (ThreadAbortException ex)
         {
-            AppLog.LogDebugOnly("fdfgsdffdkgf,dl" + ex.Message);
+            LogHost.LogDebugMessage("fdfgsdffdkgf,dl" + ex.Message);
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при записи архивных данных в поток.");
+            LogHost.LogException(ex, "Ошибка при записи архивных данных в поток.");
         }
 
         return 0;
@@ -129,13 +129,13 @@ public class ArchiveFrameSerializer
             // parsed.
             if (AppHelpers.IsAllZero(headerBuffer))
             {
-                AppLog.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
+                LogHost.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
                 return 0;
             }
 
             if (!header.DeserializeHeader(headerBuffer, 0))
             {
-                AppLog.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
+                LogHost.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
                 return 0;
             }
             // The size of the main data is the total minus the additional part; a negative value
@@ -143,7 +143,7 @@ public class ArchiveFrameSerializer
             read = header.payloadLength - header.additionalDataLength;
             if (read < 0 || read > MaxFrameSize)
             {
-                AppLog.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
+                LogHost.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
                 return 0;
             }
             var payload = new ReusableArray<byte>(new byte[read]);
@@ -163,7 +163,7 @@ public class ArchiveFrameSerializer
                 // The additional data is limited separately to MaxFrameSize.
                 if (header.additionalDataLength > MaxFrameSize)
                 {
-                    AppLog.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
+                    LogHost.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
                     return 0;
                 }
                 additionalData = new byte[header.additionalDataLength];
@@ -194,11 +194,11 @@ public class ArchiveFrameSerializer
         }
         catch (ThreadAbortException ex)
         {
-            AppLog.LogDebugOnly("fdfgsdffdkgf,dl" + ex.Message);
+            LogHost.LogDebugMessage("fdfgsdffdkgf,dl" + ex.Message);
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при чтении архивных данных из потока.");
+            LogHost.LogException(ex, "Ошибка при чтении архивных данных из потока.");
         }
 
         return 0;

@@ -140,11 +140,11 @@ public class ArchiveFrameSerializer
         }
         catch (ThreadAbortException exception)
         {
-            Logger2.LogMessage("fdfgsdffdkgf,dl" + exception.Message); return 0;
+            LogHost.LogMessage("fdfgsdffdkgf,dl" + exception.Message); return 0;
         }
         catch (Exception err)
         {
-            Logger2.LogException(err, "Ошибка при записи архивных данных в поток.");
+            LogHost.LogException(err, "Ошибка при записи архивных данных в поток.");
         }
 
         return 0;
@@ -176,7 +176,7 @@ public class ArchiveFrameSerializer
             // An all-zero header is treated as damaged, such as unwritten space in a file.
             if (EqualityHelper.IsBytesEmpty(headerBuffer) || !Header.TryReadHeader(headerBuffer, 0))
             {
-                Logger2.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
+                LogHost.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
                 return 0;
             }
 
@@ -186,7 +186,7 @@ public class ArchiveFrameSerializer
             //Check buffer size
             if (curRead < 0 || curRead > MaxFrameDataSize)
             {
-                Logger2.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
+                LogHost.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
                 return 0;
             }
 
@@ -211,7 +211,7 @@ public class ArchiveFrameSerializer
                 //Check buffer size
                 if (Header.additionalDataLength > MaxFrameDataSize)
                 {
-                    Logger2.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
+                    LogHost.LogErrorMessage("Не смог прочитать с диска поврежденный кадр.");
                     return 0;                        
                 }
 
@@ -248,11 +248,11 @@ public class ArchiveFrameSerializer
         }
         catch (ThreadAbortException exception)
         {
-            Logger2.LogMessage("fdfgsdffdkgf,dl" + exception.Message); return 0;
+            LogHost.LogMessage("fdfgsdffdkgf,dl" + exception.Message); return 0;
         }
         catch (Exception err)
         {
-            Logger2.LogException(err, "Ошибка при чтении архивных данных из потока.");
+            LogHost.LogException(err, "Ошибка при чтении архивных данных из потока.");
         }
 
         return 0;

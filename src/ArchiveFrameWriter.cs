@@ -55,7 +55,7 @@ public class ArchiveFrameWriter : ITimeProvider, IFrameArchiveWriter
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "ksldksdlksldedsa");
+            LogHost.LogException(ex, "ksldksdlksldedsa");
         }
 
         return result;
@@ -93,7 +93,7 @@ public class ArchiveFrameWriter : ITimeProvider, IFrameArchiveWriter
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "lsdksldksldklskdl");
+            LogHost.LogException(ex, "lsdksldksldklskdl");
         }
 
         return false;

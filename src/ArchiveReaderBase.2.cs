@@ -45,7 +45,7 @@ public abstract class ArchiveReaderBase : IDisposable, IConnectionHandle
     /// <summary>
     /// Логгер
     /// </summary>
-    protected IMcLogger Logger = Logger2.CreateLoggerInstance("Mcm");
+    protected IMcLogger Logger = LogHost.GetLogger2("Mcm");
 
     #endregion
 

@@ -20,7 +20,7 @@ public abstract class ArchiveReaderBase : IDisposable, ISeekableSource
     /// </summary>
     protected bool loggingEnabled;
     
-    protected IMcLogger logger = AppLog.GetLogger2("Mcm");
+    protected IMcLogger logger = LogHost.GetLogger2("Mcm");
 
     public abstract void Close();
     public abstract void Dispose();

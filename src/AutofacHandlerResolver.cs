@@ -61,7 +61,7 @@ internal class AutofacHandlerResolver : IService, IExtensionHost
         catch (System.Exception)
         {
             var serviceResolveException = new ServiceResolveException(string.Format("Обработчик http команды {0} не был зарегистрирован.", name));
-            Logger2.LogException(serviceResolveException, "Ошибка при получении обработчика http команды.");
+            LogHost.LogException(serviceResolveException, "Ошибка при получении обработчика http команды.");
             throw serviceResolveException;
         }
     }
@@ -82,7 +82,7 @@ internal class AutofacHandlerResolver : IService, IExtensionHost
             var serviceResolveException = new ServiceResolveException(
                 string.Format("Обработчик запроса {0} не был зарегистрирован, либо его не удалось создать.", requestProcessorType.FullName),
                 excep);
-            Logger2.LogException(serviceResolveException, "Ошибка при получении обработчика запроса.");
+            LogHost.LogException(serviceResolveException, "Ошибка при получении обработчика запроса.");
             throw serviceResolveException;
         }
     }
@@ -99,7 +99,7 @@ internal class AutofacHandlerResolver : IService, IExtensionHost
         catch (System.Exception)
         {
             var serviceResolveException = new ServiceResolveException(string.Format("Обработчик http запроса {0} не был зарегистрирован.", name));
-            Logger2.LogException(serviceResolveException, "Ошибка при получении обработчика http запроса.");
+            LogHost.LogException(serviceResolveException, "Ошибка при получении обработчика http запроса.");
             throw serviceResolveException;
         }
     }

@@ -165,5 +165,5 @@ internal class AviExport : ArchiveExportBase
 		}
 	}
 
-	private static readonly IMcLogger Logger = Logger2.GetLogger("ArchiveExportMp4");
+	private static readonly IMcLogger Logger = LogHost.GetLogger2("ArchiveExportMp4");
 }

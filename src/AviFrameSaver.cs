@@ -118,7 +118,7 @@ internal class AviExportFrameSaver : ArchiveExportFrameSaver
                 }
                 catch (Exception e)
                 {
-                    AppLog.LogExceptionWithReport(e, "");
+                    LogHost.LogException(e, "");
                 }
             }
             
@@ -159,7 +159,7 @@ internal class AviExportFrameSaver : ArchiveExportFrameSaver
                 }
                 catch (Exception e)
                 {
-                    AppLog.LogExceptionWithReport(e, ""); //возможно к сожалению даже в релизе нужно, в случае неполучения имени если вдруг таковое отсутствует
+                    LogHost.LogException(e, ""); //возможно к сожалению даже в релизе нужно, в случае неполучения имени если вдруг таковое отсутствует
                 }
             }
 
@@ -369,7 +369,7 @@ internal class AviExportFrameSaver : ArchiveExportFrameSaver
             }
             catch (Exception e)
             {
-                AppLog.LogExceptionWithReport(e, "dgfukdfbd,fldlfd");
+                LogHost.LogException(e, "dgfukdfbd,fldlfd");
             }
             _aviWriter = null;
         }
@@ -442,7 +442,7 @@ internal class AviExportFrameSaver : ArchiveExportFrameSaver
         }
         catch (Exception e)
         {
-            AppLog.LogExceptionWithReport(e, "Error creating avi file writer");
+            LogHost.LogException(e, "Error creating avi file writer");
             throw new AviWriterCreationException("Error creating avi file writer", e);
         }
     }

@@ -151,7 +151,7 @@ public abstract class CameraCommandProcessor : IDisposable
         }
         catch (Exception exc)
         {
-            Logger2.LogException(exc, "{7C929B89-3894-4733-992C-D2B7168606DC}");
+            LogHost.LogException(exc, "{7C929B89-3894-4733-992C-D2B7168606DC}");
         }
     }
 

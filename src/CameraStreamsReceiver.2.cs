@@ -92,12 +92,12 @@ public class CameraStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
         }
         catch (ServerConnectionException connectionException)
         {
-            AppLog.LogDebugOnly("Нет доступа к серверу " + connectionException);
+            LogHost.LogDebugMessage("Нет доступа к серверу " + connectionException);
             return new List<CameraStreamsInfo>();
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Получение инфы о потоках камеры.");
+            LogHost.LogException(ex, "Получение инфы о потоках камеры.");
             return new List<CameraStreamsInfo>();
         }
     }

@@ -148,7 +148,7 @@ public class CameraStreamsService : IService, IDisposable, ICameraStreamsProvide
             }
             catch (Exception ex)
             {
-                AppLog.LogExceptionWithReport(ex,
+                LogHost.LogException(ex,
                     "Ошибка при выполнении подписки на событие изменения размера потока.");
             }
         }

@@ -105,7 +105,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "");
+            LogHost.LogException(ex, "");
         }
     }
 
@@ -188,7 +188,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
                     }
                     else
                     {
-                        Logger2.LogErrorMessage("Результаты работы индексатора некорректны.");
+                        LogHost.LogErrorMessage("Результаты работы индексатора некорректны.");
                     }
                 }
             }
@@ -197,7 +197,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
         }
         catch (Exception e)
         {
-            Logger2.LogException(e, "aneieirosados");
+            LogHost.LogException(e, "aneieirosados");
         }
     }
 
@@ -458,7 +458,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
                 }
                 catch (OutOfMemoryException ex)
                 {
-                    Logger2.LogException(ex, "Сбрасываем сервер.");
+                    LogHost.LogException(ex, "Сбрасываем сервер.");
                     ServerProblemsStorage.SaveServerProblems(ServerProblems.OutOfMemory);
                     // Out of memory saves the problem flag and exits the process with code 1,
                     // instead of continuing the loop.
@@ -472,7 +472,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
                 }
                 catch (Exception ex)
                 {
-                    Logger2.LogException(ex, "Ошибка в системе анализа");
+                    LogHost.LogException(ex, "Ошибка в системе анализа");
                 }
                 finally
                 {
@@ -493,13 +493,13 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
         { }
         catch (OutOfMemoryException ex)
         {
-            Logger2.LogException(ex, "Сбрасываем сервер.");
+            LogHost.LogException(ex, "Сбрасываем сервер.");
             ServerProblemsStorage.SaveServerProblems(ServerProblems.OutOfMemory);
             ProcessExitHelper.ForceGarbageCollectAndExit(1);
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "anmain");
+            LogHost.LogException(ex, "anmain");
             
         }
 
@@ -565,7 +565,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
             if (_stopRequested)
             {
                 if (!_analysisThread.Join(5000))
-                    Logger2.LogErrorMessage("Не дождались остановки потока аналайзера. 84yra9iw83hr.");
+                    LogHost.LogErrorMessage("Не дождались остановки потока аналайзера. 84yra9iw83hr.");
             }
             else
                 threadAlive = true;
@@ -576,7 +576,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
             if (_stopRequested)
             {
                 if (!_secondThread.Join(10000))
-                    Logger2.LogErrorMessage("Не дождались остановки второго потока аналайзера. 8476yra9iw83hr.");
+                    LogHost.LogErrorMessage("Не дождались остановки второго потока аналайзера. 8476yra9iw83hr.");
             }
             else
                 threadAlive = true;
@@ -664,14 +664,14 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
             {
                 if (!_analysisThread.Join(timeOut))
                 {
-                    Logger2.LogErrorMessage("Не удалось завершить поток ChannelAnalyser за указанное время. Поток завис.");
+                    LogHost.LogErrorMessage("Не удалось завершить поток ChannelAnalyser за указанное время. Поток завис.");
                     return false;
                 }
 
                 if (IsSecondThreadNeeded && _secondThread != null && _secondThread.IsAlive &&
                     !_secondThread.Join(timeOut))
                 {
-                    Logger2.LogErrorMessage("Не удалось завершить второй поток ChannelAnalyser за указанное время. Поток завис.");
+                    LogHost.LogErrorMessage("Не удалось завершить второй поток ChannelAnalyser за указанное время. Поток завис.");
                     return false;
                 }
                 return true;
@@ -758,7 +758,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
                         // This id is skipped silently when it is not registered. Every other
                         // unknown analyst id is logged.
                         if (a != new Guid("A20F7DEA-F95E-4259-854D-85A2CC3D63D2"))
-                            Logger2.LogErrorMessage(string.Format("На канале {0}, id = {1} не удалось загрузить аналитик id = {2}", chDef.Name, chDef.Id, a));
+                            LogHost.LogErrorMessage(string.Format("На канале {0}, id = {1} не удалось загрузить аналитик id = {2}", chDef.Name, chDef.Id, a));
                         continue;
                     }
 
@@ -789,7 +789,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
                         }
                         catch (Exception ex)
                         {
-                            Logger2.LogException(ex, "");
+                            LogHost.LogException(ex, "");
                         }
 
                         List<MDZone> zones = new List<MDZone>();
@@ -837,7 +837,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
                 }
                 catch (Exception ex)
                 {
-                    Logger2.LogException(ex, string.Empty);
+                    LogHost.LogException(ex, string.Empty);
                 }
 
             }
@@ -1175,7 +1175,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
             }
             catch(Exception ex)
             {
-                Logger2.LogException(ex, "");
+                LogHost.LogException(ex, "");
             }
             finally
             {

@@ -83,7 +83,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "");
+            LogHost.LogException(ex, "");
         }
     }
 
@@ -171,13 +171,13 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
                             context.AddMotionObject(mo);
                         }
                         else
-                            AppLog.LogErrorMessage("Результаты работы индексатора некорректны.");
+                            LogHost.LogErrorMessage("Результаты работы индексатора некорректны.");
                     }// if (fdIndexator != null)
                 }// End for (i = 0; i < nmotionObjects; i++)
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "aneieirosados");
+            LogHost.LogException(ex, "aneieirosados");
         }
     }// End CreateArchiveRecords
 
@@ -439,12 +439,12 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
                 }
                 catch (OutOfMemoryException ex)
                 {
-                    AppLog.LogExceptionWithReport(ex, "Сбрасываем сервер.");
+                    LogHost.LogException(ex, "Сбрасываем сервер.");
                     AppHelpers.LogProblem(ServerProblems.OutOfMemory);
                     AppHelpers.CollectAndExit(1);
                 }
                 catch (ThreadAbortException){ needDispose = true; } // Поток был прерван. Нормальная ситуация.
-                catch (Exception ex) { AppLog.LogExceptionWithReport(ex, "Ошибка в системе анализа"); }
+                catch (Exception ex) { LogHost.LogException(ex, "Ошибка в системе анализа"); }
                 finally
                 {
                     // Frames from frameSource are disposed here on every path through the loop
@@ -464,13 +464,13 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
         {} // Поток был прерван. Нормальная ситуация.
         catch (OutOfMemoryException ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Сбрасываем сервер.");
+            LogHost.LogException(ex, "Сбрасываем сервер.");
             AppHelpers.LogProblem(ServerProblems.OutOfMemory);
             AppHelpers.CollectAndExit(1);
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "anmain");
+            LogHost.LogException(ex, "anmain");
         }
     } // End executeAnalysingThreadWithArchive
 
@@ -505,7 +505,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, string.Empty);
+            LogHost.LogException(ex, string.Empty);
         }
         return null;
     } // End ExecuteAnalystCommand
@@ -528,7 +528,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
             if (needDispose)
             {
                 if (!thread.Join(5000))
-                    AppLog.LogErrorMessage("Не дождались остановки потока аналайзера. 84yra9iw83hr.");
+                    LogHost.LogErrorMessage("Не дождались остановки потока аналайзера. 84yra9iw83hr.");
             }
             else
                 isStillRunning = true;
@@ -538,7 +538,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
             if (needDispose)
             {
                 if (!secondAnalyserThread.Join(10000))
-                    AppLog.LogErrorMessage("Не дождались остановки второго потока аналайзера. 8476yra9iw83hr.");
+                    LogHost.LogErrorMessage("Не дождались остановки второго потока аналайзера. 8476yra9iw83hr.");
             }
             else
                 isStillRunning = true;
@@ -619,7 +619,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
             {
                 if (!thread.Join(timeout))
                 {
-                    AppLog.LogErrorMessage("Не удалось завершить поток ChannelAnalyser за указанное время. Поток завис.");
+                    LogHost.LogErrorMessage("Не удалось завершить поток ChannelAnalyser за указанное время. Поток завис.");
                     return false;
                 }
                 // The second thread is waited for only after the main thread has ended. Each join
@@ -627,7 +627,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
                 if (NeedSecondAnalyserThread && secondAnalyserThread != null && secondAnalyserThread.IsAlive
                     && !secondAnalyserThread.Join(timeout))
                 {
-                    AppLog.LogErrorMessage("Не удалось завершить второй поток ChannelAnalyser за указанное время. Поток завис.");
+                    LogHost.LogErrorMessage("Не удалось завершить второй поток ChannelAnalyser за указанное время. Поток завис.");
                     return false;
                 }
                 return true;
@@ -711,7 +711,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
                 {
                     if (!ApplicationHost.Host.Plugins.ContainsKey(analystId))
                     {
-                        AppLog.LogErrorMessage(string.Format("На канале {0}, id = {1} не удалось загрузить аналитик id = {2}",
+                        LogHost.LogErrorMessage(string.Format("На канале {0}, id = {1} не удалось загрузить аналитик id = {2}",
                             chDef.Name, chDef.Id, analystId));
                         continue;
                     }
@@ -736,7 +736,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
                     }
                     catch (Exception ex)
                     {
-                        AppLog.LogExceptionWithReport(ex, "");
+                        LogHost.LogException(ex, "");
                     }
                     var mdZones = new List<MDZone>();
                     if (chDef.Zones != null)
@@ -777,7 +777,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
                 }
                 catch (Exception ex)
                 {
-                    AppLog.LogExceptionWithReport(ex, string.Empty);
+                    LogHost.LogException(ex, string.Empty);
                 }
             }
 
@@ -1078,7 +1078,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
             foreach (VideoAnalyst va in videoAnalysts_) va.Dispose();
             videoAnalysts_.Clear();
         }
-        catch (Exception ex) { AppLog.LogExceptionWithReport(ex, ""); }
+        catch (Exception ex) { LogHost.LogException(ex, ""); }
         finally { GC.SuppressFinalize(this); }
     }// End Dispose
     #endregion

@@ -95,7 +95,7 @@ public class ChannelArchiveExporter : ArchiveExporterBase {
                 FrameStreamEnded = true;
             }
         } catch (Exception e) {
-            AppLog.LogExceptionWithReport(e, "sfdksfklsdk");
+            LogHost.LogException(e, "sfdksfklsdk");
             // A failure while queuing ends the current channel instead of leaving the loop
             // waiting.
             FrameStreamEnded = true;
@@ -112,7 +112,7 @@ public class ChannelArchiveExporter : ArchiveExporterBase {
             if (player != null)
                 player.Stop();
         } catch (Exception e) {
-            AppLog.LogExceptionWithReport(e, "dffdgfgd");
+            LogHost.LogException(e, "dffdgfgd");
         }
     }
 

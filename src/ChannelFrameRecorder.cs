@@ -967,7 +967,7 @@ internal class ChannelFrameRecorder : IChannelProcessor
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, string.Empty);
+            LogHost.LogException(ex, string.Empty);
         }
     }
 

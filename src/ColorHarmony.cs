@@ -257,7 +257,7 @@ public static class ColorHarmony
 				}
 				catch (Exception exc)
 				{
-					Logger2.LogException(exc, "Не удалось инициализировать сравнение цветов");
+					LogHost.LogException(exc, "Не удалось инициализировать сравнение цветов");
 				}
 			}
 		}

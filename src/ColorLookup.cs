@@ -394,7 +394,7 @@ public class ColorLookup
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "Не удалось прочитать файл сравнения цветов");
+            LogHost.LogException(ex, "Не удалось прочитать файл сравнения цветов");
             throw;
         }
     }

@@ -93,7 +93,7 @@ internal class CommandInterpreter
                     if (!this._readErrorFlag) // Log read error only one time
                     {
                         this._readErrorFlag = true;
-                        AppLog.LogException(readException, "Ошибка во время чтения команд интерпритатора. Интерпритатор работать не будет.");
+                        LogHost.LogException(readException, "Ошибка во время чтения команд интерпритатора. Интерпритатор работать не будет.");
                     }
                     Thread.Sleep(10000);
                 }

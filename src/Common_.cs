@@ -56,7 +56,7 @@ public class CommandUtils
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "Ошибка при сравнении объектов. sdh42543lj");
+            LogHost.LogException(ex, "Ошибка при сравнении объектов. sdh42543lj");
             throw;
         }
     }
@@ -124,7 +124,7 @@ public class NetworkHardwareClient : INetworkAdapterProvider
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "error get info about DriveHardware list");
+            LogHost.LogException(ex, "error get info about DriveHardware list");
             throw;
         }
     }
@@ -140,7 +140,7 @@ public class NetworkHardwareClient : INetworkAdapterProvider
         }
         catch (Exception ex) 
         {
-            Logger2.LogException(ex, Localization.Strings.ConfigStorage.Errors.ErrorWhileReceivingNetoworkAdapters);
+            LogHost.LogException(ex, Localization.Strings.ConfigStorage.Errors.ErrorWhileReceivingNetoworkAdapters);
             throw;
         }
     }
@@ -316,7 +316,7 @@ public static class ServerProblemsStorage
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "");
+            LogHost.LogException(ex, "");
         }
     }
 
@@ -345,7 +345,7 @@ public static class ServerProblemsStorage
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "");
+            LogHost.LogException(ex, "");
             return ServerProblems.NoProblem;
         }
         finally
@@ -356,7 +356,7 @@ public static class ServerProblemsStorage
             }
             catch (Exception ex)
             {
-                Logger2.LogException(ex, "");
+                LogHost.LogException(ex, "");
             }
         }
     }

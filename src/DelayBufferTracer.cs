@@ -33,26 +33,26 @@ internal class DelayBufferTracer
                 {
                     if (timeToEnqueue > 65)
                     {
-                        AppLog.GetLogger("!!!_delayBuffer_enqeue").LogInfo("----- FREEZE DETECTED (>65ms): " +
+                        LogHost.GetLogger2("!!!_delayBuffer_enqeue").LogInfo("----- FREEZE DETECTED (>65ms): " +
                                                                            string.Format("ENQUEUE: {0}, DEQUEUE: {1}", enqueueTimePoint.ToString("mm:ss.fff"),
                                                                                dequeueTimePoint.Value.ToString("mm:ss.fff")));
                     }
                     else
                     {
-                        AppLog.GetLogger("!!!_delayBuffer_enqeue").LogInfo("----- FREEZE DETECTED (>65ms): " +
+                        LogHost.GetLogger2("!!!_delayBuffer_enqeue").LogInfo("----- FREEZE DETECTED (>65ms): " +
                                                                            string.Format("enqueue: {0}, DEQUEUE: {1}", enqueueTimePoint.ToString("mm:ss.fff"),
                                                                                dequeueTimePoint.Value.ToString("mm:ss.fff")));
                     }
                 }
                 else if (timeToEnqueue > 65)
                 {
-                    AppLog.GetLogger("!!!_delayBuffer_enqeue").LogInfo("----- FREEZE DETECTED (>65ms): " +
+                    LogHost.GetLogger2("!!!_delayBuffer_enqeue").LogInfo("----- FREEZE DETECTED (>65ms): " +
                                                                        string.Format("ENQUEUE: {0}, dequeue: {1}", enqueueTimePoint.ToString("mm:ss.fff"),
                                                                            dequeueTimePoint.Value.ToString("mm:ss.fff")));
                 }
                 else
                 {
-                    AppLog.GetLogger("!!!_delayBuffer_enqeue").LogInfo(string.Format("enqueue: {0}, dequeue: {1}", enqueueTimePoint.ToString("mm:ss.fff"),
+                    LogHost.GetLogger2("!!!_delayBuffer_enqeue").LogInfo(string.Format("enqueue: {0}, dequeue: {1}", enqueueTimePoint.ToString("mm:ss.fff"),
                         dequeueTimePoint.Value.ToString("mm:ss.fff")));
                 }
         }

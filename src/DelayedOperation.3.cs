@@ -56,7 +56,7 @@ public class DelayedOperation
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "dfmjkkffidsidf");
+            LogHost.LogException(ex, "dfmjkkffidsidf");
         }
     }
 
@@ -96,7 +96,7 @@ public class DelayedOperation
         }
         catch (Exception ex)
         {
-          Logger2.LogException(ex, "vdfjkfkdmflgbcd");
+          LogHost.LogException(ex, "vdfjkfkdmflgbcd");
         }
     }
 
@@ -119,7 +119,7 @@ public class DelayedOperation
                 if (_state == DelayedOperationState.Running)
                 {
                     //НЕ кидаем ее а только логгируем
-                    Logger2.LogWarning(string.Format("Операция {0} не была заверешена, возможно она зависла.", _lockKey));
+                    LogHost.LogWarning(string.Format("Операция {0} не была заверешена, возможно она зависла.", _lockKey));
                 }
 
                 // Reset under the lock so Start can launch a new thread right away, even while the
@@ -132,7 +132,7 @@ public class DelayedOperation
                     // the state and the reference are cleared.
                     if (Thread.CurrentThread.ManagedThreadId == _thread.ManagedThreadId)
                     {
-                        Logger2.LogErrorMessage("Пытаемся остановить поток из того же потока");
+                        LogHost.LogErrorMessage("Пытаемся остановить поток из того же потока");
                     }
                     else
                     {
@@ -156,7 +156,7 @@ public class DelayedOperation
                     }
                     catch (Exception ex)
                     {
-                        Logger2.LogException(ex, "hoktuyrtsfv");
+                        LogHost.LogException(ex, "hoktuyrtsfv");
                     }
                 }, threadToJoin);
             }
@@ -164,7 +164,7 @@ public class DelayedOperation
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "fudiivffdinmfk");
+            LogHost.LogException(ex, "fudiivffdinmfk");
         }
     }
 }

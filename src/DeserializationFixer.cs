@@ -35,7 +35,7 @@ public static class DeserializationFixer
             }
             catch (Exception e)
             {
-                Logger2.LogException(e, string.Format("Не удалось полностью десериализовать поле {0} в объекте {1}", fieldInfo.Name, objType.Name));
+                LogHost.LogException(e, string.Format("Не удалось полностью десериализовать поле {0} в объекте {1}", fieldInfo.Name, objType.Name));
             }
         }
     }

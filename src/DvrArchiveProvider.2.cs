@@ -51,7 +51,7 @@ public partial class DvrArchiveProvider : ArchiveProviderBase {
                 _searchFragmentsCts = null;
             }
         } catch (Exception xc) {
-            Logger2.LogException(xc, "yuuytjgdufddftsdsdsdm");
+            LogHost.LogException(xc, "yuuytjgdufddftsdsdsdm");
         }
     }
 
@@ -149,7 +149,7 @@ public partial class DvrArchiveProvider : ArchiveProviderBase {
                 ClearPlayParams();
             }
         } catch (Exception ec) {
-            Logger2.LogException(ec, "gdufddftsdsdsdm");
+            LogHost.LogException(ec, "gdufddftsdsdsdm");
         }
     }
 
@@ -237,14 +237,14 @@ public partial class DvrArchiveProvider : ArchiveProviderBase {
                             }
                         }
                     } catch (Exception er) {
-                        Logger2.LogException(er, "dfinwemf kdsvd");
+                        LogHost.LogException(er, "dfinwemf kdsvd");
                     }
                 }
             } finally {
                 ReceiveFrameInfoTerminate(ush);
             }
         } catch (Exception er) {
-            Logger2.LogException(er, "fjkfdkdfl,ldf");
+            LogHost.LogException(er, "fjkfdkdfl,ldf");
         }
     }
 

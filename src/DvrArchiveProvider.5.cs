@@ -77,7 +77,7 @@ public class DvrArchiveProvider : ArchiveProviderBase
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(
+            LogHost.LogException(
                 ex,
                 "usmatstdfsdfmk"
             );
@@ -113,7 +113,7 @@ public class DvrArchiveProvider : ArchiveProviderBase
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(
+            LogHost.LogException(
                 ex,
                 "yuuytjgdufddftsdsdsdm"
             );
@@ -327,7 +327,7 @@ public class DvrArchiveProvider : ArchiveProviderBase
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(
+            LogHost.LogException(
                 ex,
                 "gdufddftsdsdsdm"
             );
@@ -480,7 +480,7 @@ public class DvrArchiveProvider : ArchiveProviderBase
                     {
                         // A failure in one pass is logged and the loop goes on until Stopped is
                         // set.
-                        AppLog.LogExceptionWithReport(
+                        LogHost.LogException(
                             ex,
                             "dfinwemf kdsvd"
                         );
@@ -496,7 +496,7 @@ public class DvrArchiveProvider : ArchiveProviderBase
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(
+            LogHost.LogException(
                 ex,
                 "fjkfdkdfl,ldf"
             );

@@ -215,7 +215,7 @@ internal class EmailSender
         }
         catch(WebException e)
         {
-            Logger2.LogErrorMessage(e.Message);                
+            LogHost.LogErrorMessage(e.Message);                
             return false;
         }
     }
@@ -270,7 +270,7 @@ internal class EmailSender
         }
         catch (WebException e)
         {
-            Logger2.LogErrorMessage(e.Message);
+            LogHost.LogErrorMessage(e.Message);
             return false;
         }
     }

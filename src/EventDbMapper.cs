@@ -31,14 +31,14 @@ public class EventDbMapper
             // Without a database name there is nowhere to store the event, so it is not converted.
             if (string.IsNullOrEmpty(eventDescription.DatabaseName))
             {
-                AppLog.LogErrorMessage("Событие не имеет атрибута EventDatabaseName или атрибут не имеет содержимого.");
+                LogHost.LogErrorMessage("Событие не имеет атрибута EventDatabaseName или атрибут не имеет содержимого.");
                 return null;
             }
             return CompileFromEvent(eventDescription, ev);
         }
         else
         {
-            AppLog.LogErrorMessage("Неизвестный тип " + guid + " события. Событие не зарегистрировано в системе.");
+            LogHost.LogErrorMessage("Неизвестный тип " + guid + " события. Событие не зарегистрировано в системе.");
             return null;
         }
     }
@@ -66,7 +66,7 @@ public class EventDbMapper
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, string.Empty);
+            LogHost.LogException(ex, string.Empty);
         }
         return null;
     }
@@ -133,7 +133,7 @@ public class EventDbMapper
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Реконструкция объекта события");
+            LogHost.LogException(ex, "Реконструкция объекта события");
         }
 
         return null;
@@ -221,7 +221,7 @@ public class EventDbMapper
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Извлечение полей объекта события");
+            LogHost.LogException(ex, "Извлечение полей объекта события");
         }
 
         return null;

@@ -46,7 +46,7 @@ internal class ExternalSyncHelper : IDisposable
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "ExternalSyncHelper create");
+            LogHost.LogException(ex, "ExternalSyncHelper create");
         }
     }
 
@@ -102,7 +102,7 @@ internal class ExternalSyncHelper : IDisposable
             }
             catch (Exception ex)
             {
-                AppLog.LogExceptionWithReport(ex, "ExternalSyncHelper initialize");
+                LogHost.LogException(ex, "ExternalSyncHelper initialize");
             }
         }
     }
@@ -121,7 +121,7 @@ internal class ExternalSyncHelper : IDisposable
             }
             catch (Exception ex)
             {
-                AppLog.LogExceptionWithReport(ex, "ExternalSyncHelper TryNotifyAboutRealtimeVideoFrame");
+                LogHost.LogException(ex, "ExternalSyncHelper TryNotifyAboutRealtimeVideoFrame");
             }
         }
     }
@@ -140,7 +140,7 @@ internal class ExternalSyncHelper : IDisposable
             }
             catch (Exception ex)
             {
-                AppLog.LogExceptionWithReport(ex, "ExternalSyncHelper TrySynchronize");
+                LogHost.LogException(ex, "ExternalSyncHelper TrySynchronize");
             }
         }
     }
@@ -157,7 +157,7 @@ internal class ExternalSyncHelper : IDisposable
             }
             catch (Exception ex)
             {
-                AppLog.LogExceptionWithReport(ex, "ExternalSyncHelper Dispose");
+                LogHost.LogException(ex, "ExternalSyncHelper Dispose");
             }
         }
     }

@@ -30,7 +30,7 @@ class FFmpegUnsafeImageConvertor : IDisposable
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "~FFmpegUnsafeImageConvertor");
+            LogHost.LogException(ex, "~FFmpegUnsafeImageConvertor");
         }
     }
 

@@ -42,7 +42,7 @@ public class FormatterPayloadCodec : PayloadCodec
 		}
 		catch (Exception ex)
 		{
-			AppLog.LogExceptionWithReport(ex, "");
+			LogHost.LogException(ex, "");
 			throw;
 		}
 		RawFrameWrapper rawFrameWrapper2 = a as RawFrameWrapper;

@@ -101,7 +101,7 @@ static class FrameDependencyExpander
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, $"error was occured while recovering dependencies, index: {a}, storage count: {storage.Count}");
+            LogHost.LogException(ex, $"error was occured while recovering dependencies, index: {a}, storage count: {storage.Count}");
         }
 
         return null;

@@ -115,7 +115,7 @@ public abstract class FrameReceiverBase : SubStreamBase
 		}
 		catch (Exception e)
 		{
-			Logger2.LogDebugMessage(e, "Ошибка при выставлении адреса для проксирования на серверной стороне");
+			LogHost.LogDebugException(e, "Ошибка при выставлении адреса для проксирования на серверной стороне");
 		}
 		return string.Empty;
 	}

@@ -176,7 +176,7 @@ public static class FrameSerializer
         { }
         catch (Exception exc)
         {
-            Logger2.LogException(exc, "");
+            LogHost.LogException(exc, "");
         }
         return null;
     }
@@ -286,7 +286,7 @@ public static class FrameSerializer
         { }
         catch (Exception exc)
         {
-            Logger2.LogException(exc, "");
+            LogHost.LogException(exc, "");
         }
         return null;
     }
@@ -311,7 +311,7 @@ public static class FrameSerializer
         { }
         catch (Exception exc)
         {
-            Logger2.LogException(exc, "");
+            LogHost.LogException(exc, "");
         }
         return null;
     }
@@ -335,7 +335,7 @@ public static class FrameSerializer
         { }
         catch (Exception exc)
         {
-            Logger2.LogException(exc, "");
+            LogHost.LogException(exc, "");
         }
         return null;
     }
@@ -360,7 +360,7 @@ public static class FrameSerializer
         { }
         catch (Exception exc)
         {
-            Logger2.LogException(exc, "");
+            LogHost.LogException(exc, "");
         }
         return null;
     }
@@ -410,7 +410,7 @@ public static class FrameSerializer
         { }
         catch (Exception exc)
         {
-            Logger2.LogException(exc, "");
+            LogHost.LogException(exc, "");
         }
         return null;
     }
@@ -439,7 +439,7 @@ public static class FrameSerializer
         { }
         catch (Exception exc)
         {
-            Logger2.LogException(exc, "");
+            LogHost.LogException(exc, "");
         }
         return null;
     }
@@ -467,7 +467,7 @@ public static class FrameSerializer
         { }
         catch (Exception exc)
         {
-            Logger2.LogException(exc, "");
+            LogHost.LogException(exc, "");
         }
         return null;
     }

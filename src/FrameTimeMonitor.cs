@@ -20,7 +20,7 @@ public class FrameTimeMonitor
 	public FrameTimeMonitor(string operationName, string loggerName, Guid channelId)
 	{
 		this.operationName = operationName;
-		logger = Logger2.GetLogger(loggerName);
+		logger = LogHost.GetLogger2(loggerName);
 		this.channelId = channelId;
 		
 	}

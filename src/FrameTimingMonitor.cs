@@ -28,7 +28,7 @@ public class FrameTimingMonitor : RateLimiter
         {
             // After a failure the history restarts empty.
             deltasLast.Reset();
-            Logger2.LogException(exc, "Ошибка обработки времени кадра");
+            LogHost.LogException(exc, "Ошибка обработки времени кадра");
             return false;
         }
     }

@@ -73,7 +73,7 @@ public class DependencyFrameHelper
         catch (Exception exception)
         {
             // An exception is logged, and the count of frames processed before it is returned.
-            AppLog.GetLogger2("ErrorDecoder").LogInfoException(exception, string.Empty);
+            LogHost.GetLogger2("ErrorDecoder").LogInfoException(exception, string.Empty);
             return processedCount;
         }
     }
@@ -104,7 +104,7 @@ public class LogThrottler
     {
         lock (m_locker)
         {
-            m_logger = AppLog.GetLogger2(loggerName);
+            m_logger = LogHost.GetLogger2(loggerName);
             // Up to 10% jitter is added, so throttlers created together do not all expire in step.
             // For example timeOut 1000 gives 1000 to 1099. With timeOut below 10 the jitter is
             // zero.

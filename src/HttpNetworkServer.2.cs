@@ -190,7 +190,7 @@ public class HttpNetworkServer : ILogFormatter
         _sslPort = sslPort;
         _serverName = serverName;
         _authorizator = authorizator;
-        _logger = Logger2.GetLogger(serverName);
+        _logger = LogHost.GetLogger2(serverName);
         
     }
 
@@ -225,7 +225,7 @@ public class HttpNetworkServer : ILogFormatter
                         catch (Exception ex)
                         {
                             LoggerExtensions.LogException(this, ex, "Не удалось открыть SSL порт. Пытаемся запустить без SSL.");
-                            Logger2.ApplicationLogger.LogInfo("Не удалось открыть SSL порт. Пытаемся запустить без SSL.");
+                            LogHost.ApplicationLogger.LogInfo("Не удалось открыть SSL порт. Пытаемся запустить без SSL.");
                             _listener = new HttpListener();
 
                             _listener.Prefixes.Add(string.Format("http://*:{0}/", _port));
@@ -270,7 +270,7 @@ public class HttpNetworkServer : ILogFormatter
                                         }
                                         catch (Exception ex)
                                         {
-                                            Logger2.LogException(ex, "ifdkgkdfgmfgdkfd");
+                                            LogHost.LogException(ex, "ifdkgkdfgmfgdkfd");
                                             continue;
                                         }
                                         
@@ -310,13 +310,13 @@ public class HttpNetworkServer : ILogFormatter
 
                                 if(TimeUtils.RestartIfTimeOver(ref tickCount, maxInterval))
                                 {
-                                    Logger2.GetLogger("ThreadsMonitor").LogInfo(ServerWorker2.NetworkThreadsMonitor.GetDebugString());
+                                    LogHost.GetLogger2("ThreadsMonitor").LogInfo(ServerWorker2.NetworkThreadsMonitor.GetDebugString());
                                 }
                             }
                         }
                         catch(OutOfMemoryException ex)
                         {
-                            Logger2.LogException(ex, "Сбрасываем сервер.");
+                            LogHost.LogException(ex, "Сбрасываем сервер.");
                             ServerProblemsStorage.SaveServerProblems(ServerProblems.OutOfMemory);
                             ProcessExitHelper.ForceGarbageCollectAndExit(1);                    
                         }

@@ -139,7 +139,7 @@ public static class HttpResponseWriter
 
                     if (proxyStream == null)
                     {
-                        Logger2.LogError("Не удалось получить прокси стрим (proxyStream is null)");
+                        LogHost.LogError("Не удалось получить прокси стрим (proxyStream is null)");
                         return;
                     }
 
@@ -205,11 +205,11 @@ public static class HttpResponseWriter
         }
         catch (WebException e)
         {
-            Logger2.GetLogger(LoggerName).LogDebug(e.Message);
+            LogHost.GetLogger2(LoggerName).LogDebug(e.Message);
         }
         catch (IOException e)
         {
-            Logger2.GetLogger(LoggerName).LogDebug(e.Message);
+            LogHost.GetLogger2(LoggerName).LogDebug(e.Message);
         }
     }
 }

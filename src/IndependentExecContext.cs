@@ -56,7 +56,7 @@ public abstract class IndependentExecContext : IAsyncWorkQueue
 
         // Waits at most 2 s; on timeout the thread is only logged and then forgotten.
         if (!_worker.Join(2000))
-            AppLog.LogErrorMessage(@"Не дождались завершения IndepExecContext.Stop()");
+            LogHost.LogErrorMessage(@"Не дождались завершения IndepExecContext.Stop()");
 
 
         _worker = null;
@@ -82,7 +82,7 @@ public abstract class IndependentExecContext : IAsyncWorkQueue
         }
         catch (System.Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, @"Произошла ошибка в потоке IndepExecContext");
+            LogHost.LogException(ex, @"Произошла ошибка в потоке IndepExecContext");
         }
     }
 
@@ -112,7 +112,7 @@ public abstract class IndependentExecContext : IAsyncWorkQueue
         }
         catch (System.Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "");
+            LogHost.LogException(ex, "");
         }
     }
 }

@@ -26,7 +26,7 @@ public abstract class IndependentExecutionContext : IDispatcherContext
         }
         catch (Exception e)
         {
-            Logger2.LogException(e, "");
+            LogHost.LogException(e, "");
         }
     }
 
@@ -81,7 +81,7 @@ public abstract class IndependentExecutionContext : IDispatcherContext
             // logged.
             if (!_thread.Join(2000))
             {
-                Logger2.LogErrorMessage("Не дождались завершения IndepExecContext.Stop()");
+                LogHost.LogErrorMessage("Не дождались завершения IndepExecContext.Stop()");
             }
             _thread = null;
         }
@@ -110,7 +110,7 @@ public abstract class IndependentExecutionContext : IDispatcherContext
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "Произошла ошибка в потоке IndepExecContext");
+            LogHost.LogException(ex, "Произошла ошибка в потоке IndepExecContext");
         }
     }
 

@@ -216,7 +216,7 @@ public class InteractiveFrameSearch
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при получении части кадра.");
+            LogHost.LogException(ex, "Ошибка при получении части кадра.");
             frameRef = null;
             link = null;
             operationStatus = ArchiveFramePartResultStatus.Empty;
@@ -255,7 +255,7 @@ public class InteractiveFrameSearch
             _monotonyMotionInt = false;
             if (_iframesPrev.Count == 0)
             {
-                AppLog.LogDebugOnly("список prevFrames пуст.");
+                LogHost.LogDebugMessage("список prevFrames пуст.");
                 return;
             }
             _frames = _iframesPrev.ToArray();
@@ -264,7 +264,7 @@ public class InteractiveFrameSearch
             // incomplete and no frame is returned.
             if (DependencyFrameHelper.FillDependens(_frames) != _iframesPrev.Count)
             {
-                AppLog.LogDebugOnly("frame's depends not correct");
+                LogHost.LogDebugMessage("frame's depends not correct");
                 return;
             }
             _monotonyMotionInt = true;
@@ -328,12 +328,12 @@ public class InteractiveFrameSearch
                         }
                         else
                         {
-                            AppLog.LogErrorMessage("Не смог продекодирвоать кадр при интерактивном поиске.");
+                            LogHost.LogErrorMessage("Не смог продекодирвоать кадр при интерактивном поиске.");
                         }
                     }
                     catch (Exception ex)
                     {
-                        AppLog.LogExceptionWithReport(ex, "fsdkfdgdfl");
+                        LogHost.LogException(ex, "fsdkfdgdfl");
                     }
                 }
 
@@ -344,7 +344,7 @@ public class InteractiveFrameSearch
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "kfgd,gldfl");
+            LogHost.LogException(ex, "kfgd,gldfl");
         }
         finally
         {

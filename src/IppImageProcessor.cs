@@ -34,7 +34,7 @@ public class IppImageProcessor
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при конвертировании в формат Gray (-1-)");
+            LogHost.LogException(ex, "Ошибка при конвертировании в формат Gray (-1-)");
             return false;
         }
     }
@@ -61,7 +61,7 @@ public class IppImageProcessor
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при конвертировании в формат 32bpp (-1-)");
+            LogHost.LogException(ex, "Ошибка при конвертировании в формат 32bpp (-1-)");
             return false;
         }
     }
@@ -87,7 +87,7 @@ public class IppImageProcessor
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при конвертировании в формат 32bpp (-2-)");
+            LogHost.LogException(ex, "Ошибка при конвертировании в формат 32bpp (-2-)");
             return false;
         }
     }
@@ -122,7 +122,7 @@ public class IppImageProcessor
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при конвертировании в формат 32bpp (-2-)");
+            LogHost.LogException(ex, "Ошибка при конвертировании в формат 32bpp (-2-)");
             return false;
         }
     }
@@ -240,7 +240,7 @@ public class IppImageProcessor
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при масштабировании кадра JPEG");
+            LogHost.LogException(ex, "Ошибка при масштабировании кадра JPEG");
             return false;
         }
     }
@@ -259,7 +259,7 @@ public class IppImageProcessor
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при масштабировании кадра JPEG");
+            LogHost.LogException(ex, "Ошибка при масштабировании кадра JPEG");
             return false;
         }
     }
@@ -283,7 +283,7 @@ public class IppImageProcessor
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при масштабировании кадра JPEG");
+            LogHost.LogException(ex, "Ошибка при масштабировании кадра JPEG");
             return false;
         }
     }
@@ -313,7 +313,7 @@ public class IppImageProcessor
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при масштабировании кадра JPEG");
+            LogHost.LogException(ex, "Ошибка при масштабировании кадра JPEG");
             return false;
         }
     }

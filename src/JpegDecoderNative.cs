@@ -102,7 +102,7 @@ public static class JpegDecoderNative
 		}
 		catch (Exception innerException)
 		{
-			AppLog.LogExceptionWithReport(innerException, "Îøèáêà ïðè ïðåîáðàçîâàöèè öâåòà èç YCbCr444Gray â BGR24");
+			LogHost.LogException(innerException, "Îøèáêà ïðè ïðåîáðàçîâàöèè öâåòà èç YCbCr444Gray â BGR24");
 			return -1;
 		}
 		return result;
@@ -120,7 +120,7 @@ public static class JpegDecoderNative
 		}
 		catch (Exception innerException)
 		{
-			AppLog.LogExceptionWithReport(innerException, "Îøèáêà ïðè ïðåîáðàçîâàöèè öâåòà èç YCbCr444 â BGR24");
+			LogHost.LogException(innerException, "Îøèáêà ïðè ïðåîáðàçîâàöèè öâåòà èç YCbCr444 â BGR24");
 			return -1;
 		}
 		return result;
@@ -138,7 +138,7 @@ public static class JpegDecoderNative
 		}
 		catch (Exception innerException)
 		{
-			AppLog.LogExceptionWithReport(innerException, "Îøèáêà ïðè ïðåîáðàçîâàöèè öâåòà èç YCbCr422 â BGR24");
+			LogHost.LogException(innerException, "Îøèáêà ïðè ïðåîáðàçîâàöèè öâåòà èç YCbCr422 â BGR24");
 			return -1;
 		}
 		return result;
@@ -156,7 +156,7 @@ public static class JpegDecoderNative
 		}
 		catch (Exception innerException)
 		{
-			AppLog.LogExceptionWithReport(innerException, "Îøèáêà ïðè ïðåîáðàçîâàöèè öâåòà èç YCbCr420 â BGR24");
+			LogHost.LogException(innerException, "Îøèáêà ïðè ïðåîáðàçîâàöèè öâåòà èç YCbCr420 â BGR24");
 			return -1;
 		}
 		return result;
@@ -174,7 +174,7 @@ public static class JpegDecoderNative
 		}
 		catch (Exception innerException)
 		{
-			AppLog.LogExceptionWithReport(innerException, "Îøèáêà ïðè ïðåîáðàçîâàöèè öâåòà èç YCbCr411 â BGR24");
+			LogHost.LogException(innerException, "Îøèáêà ïðè ïðåîáðàçîâàöèè öâåòà èç YCbCr411 â BGR24");
 			return -1;
 		}
 		return result;

@@ -34,7 +34,7 @@ public static class LocalizationLoader
 			}
 			catch (Exception ex)
 			{
-				Logger2.LogException(ex, "{CA753F8E-CA58-474C-AA81-A3635A6CB1BD}");
+				LogHost.LogException(ex, "{CA753F8E-CA58-474C-AA81-A3635A6CB1BD}");
 			}
 			finally
 			{
@@ -46,7 +46,7 @@ public static class LocalizationLoader
 		}
 		catch (Exception ex)
 		{
-			Logger2.LogException(ex, "{B0794E6B-5BE5-4967-B592-61F5F4395645}");
+			LogHost.LogException(ex, "{B0794E6B-5BE5-4967-B592-61F5F4395645}");
 		}
 	}
 
@@ -71,12 +71,12 @@ public static class LocalizationLoader
 			}
 			else
 			{
-				Logger2.LogErrorMessage(string.Format("Failed to open localization file {0}", path));
+				LogHost.LogErrorMessage(string.Format("Failed to open localization file {0}", path));
 			}
 		}
 		catch (Exception ex)
 		{
-			Logger2.LogException(ex, "{83437928-BBD2-4A49-B7E9-7FC324F902D0}");
+			LogHost.LogException(ex, "{83437928-BBD2-4A49-B7E9-7FC324F902D0}");
 		}
 
 		return culture != null;
@@ -98,7 +98,7 @@ public static class LocalizationLoader
 		}
 		catch (Exception ex)
 		{
-			Logger2.LogException(ex, "{A67241CD-A832-4948-8282-7C039C3AFB33}");
+			LogHost.LogException(ex, "{A67241CD-A832-4948-8282-7C039C3AFB33}");
 		}
 	}
 }

@@ -79,7 +79,7 @@ class Log4NetLogger : IMcLogger
 
     public void LogInfo(string info)
     {
-        if (AppLog.LoggingDisabled)
+        if (LogHost.IsLoggingDisabled)
             return; // в процессе закрытия
         EnsureEventLogged();
         log.Info(info);
@@ -103,7 +103,7 @@ class Log4NetLogger : IMcLogger
 
     public void LogDebug(string info)
     {
-        if (!AppLog.DeepLoggingEnabled)
+        if (!LogHost.IsDeepLoggingEnabled)
             return;
         LogInfo(string.Format("DEBUG\r\n{0}", info));
     }

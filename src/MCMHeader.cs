@@ -64,7 +64,7 @@ public class McmHeader {
                 return memoryStream.ToArray();
             }
         } catch (Exception obj) {
-            Logger2.LogException(obj, "MCM Header->ToByteArray");
+            LogHost.LogException(obj, "MCM Header->ToByteArray");
             return null;
         }
     }
@@ -118,7 +118,7 @@ public class McmHeader {
 
             return true;
         } catch (Exception obj) {
-            Logger2.LogException(obj, "MCM Header->FromByteArray");
+            LogHost.LogException(obj, "MCM Header->FromByteArray");
             return false;
         }
     }

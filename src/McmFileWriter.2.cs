@@ -56,7 +56,7 @@ public class McmFileWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, 
                     fs.Flush();
                 }
             } catch (Exception obj) {
-                Logger2.LogException(obj, string.Format("Ошибка при попытке создать MCM файл: {0}", filePath));
+                LogHost.LogException(obj, string.Format("Ошибка при попытке создать MCM файл: {0}", filePath));
                 // Any failure while creating the file is logged and rethrown wrapped, so a writer
                 // is never returned without an open stream.
                 throw new McmCreateFileException(string.Format("Ошибка при попытке создать MCM файл: {0}", filePath), obj);
@@ -132,7 +132,7 @@ public class McmFileWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, 
                 // is rewound so the next frame overwrites any partial data.
                 fs.Position = Timeline.WritePosition;
             } catch (Exception obj) {
-                Logger2.LogException(obj, "MCM->WriteFrame");
+                LogHost.LogException(obj, "MCM->WriteFrame");
             }
 
             return SaveFrameStatus.Error;
@@ -170,7 +170,7 @@ public class McmFileWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, 
                     fs = null;
                 }
             } catch (Exception obj) {
-                Logger2.LogException(obj, "MCMWriter->Close");
+                LogHost.LogException(obj, "MCMWriter->Close");
             }
         }
     }
@@ -201,7 +201,7 @@ public class McmFileWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, 
                 fs.Flush();
             }
         } catch (Exception obj) {
-            Logger2.LogException(obj, "MCM->FlushHeader");
+            LogHost.LogException(obj, "MCM->FlushHeader");
         } finally {
             fs.Position = Timeline.WritePosition;
         }
@@ -261,7 +261,7 @@ public class McmFileWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, 
             LogIfEnabled("Успешно сохранили в конец файла фрагменты и ссылки");
             return position;
         } catch (Exception obj) {
-            Logger2.LogException(obj, "MCM->SaveFragmentsAndLinks");
+            LogHost.LogException(obj, "MCM->SaveFragmentsAndLinks");
         }
 
         return 0L;

@@ -59,7 +59,7 @@ public class McmReader : ArchiveReaderBase, IDisposable, IArchiveReader, ISeekab
       _videoFrameLinks = null;
     } catch (Exception e) {
       string message = String.Format("Ошибка при попытке открыть MCM файл: {0}", fileName);
-      AppLog.LogExceptionWithReport(e, message);
+      LogHost.LogException(e, message);
 
       // Closing the half-opened stream has its own try so that a failure while closing does not
       // hide the original error, which is rethrown wrapped.
@@ -68,7 +68,7 @@ public class McmReader : ArchiveReaderBase, IDisposable, IArchiveReader, ISeekab
           _fileStream.Dispose();
         }
       } catch (Exception ex) {
-        AppLog.LogExceptionWithReport
+        LogHost.LogException
             (ex, String.Format("Ошибка при попытке закрыть недооткрытый MCM файл: {0}", fileName));
       }
 
@@ -87,7 +87,7 @@ public class McmReader : ArchiveReaderBase, IDisposable, IArchiveReader, ISeekab
         _fileStream = null;
       }
     } catch (Exception e) {
-      AppLog.LogExceptionWithReport(e, "MCMRead->Close");
+      LogHost.LogException(e, "MCMRead->Close");
     }
   }
 
@@ -146,7 +146,7 @@ public class McmReader : ArchiveReaderBase, IDisposable, IArchiveReader, ISeekab
 
       return null;
     } catch (Exception ex) {
-      AppLog.LogExceptionWithReport(ex, "MCM->TryFindNearestFramePos");
+      LogHost.LogException(ex, "MCM->TryFindNearestFramePos");
     }
 
     return null;
@@ -197,7 +197,7 @@ public class McmReader : ArchiveReaderBase, IDisposable, IArchiveReader, ISeekab
 
       return pos;
     } catch (Exception ex) {
-      AppLog.LogExceptionWithReport(ex, "MCM->TryFindNextFramePos");
+      LogHost.LogException(ex, "MCM->TryFindNextFramePos");
     }
 
     return null;
@@ -244,7 +244,7 @@ public class McmReader : ArchiveReaderBase, IDisposable, IArchiveReader, ISeekab
         return new FrameRef(frames, channelId);
       }
     } catch (Exception ex) {
-      AppLog.LogExceptionWithReport(ex, "MCM->TryReadFrame");
+      LogHost.LogException(ex, "MCM->TryReadFrame");
     }
 
     return null;
@@ -328,7 +328,7 @@ public class McmReader : ArchiveReaderBase, IDisposable, IArchiveReader, ISeekab
       LogIfEnabled("Прочитали фрагменты записи.");
     } catch (Exception ex) {
       LogIfEnabled("Ошибка: не могу прочитать фрагменты записи, т.к. во время чтения произошла I/O ошибка. Скорее всего, при создании МСМ файла произошла ошибка. Фрагменты будет отсутствовать.");
-      AppLog.LogExceptionWithReport(ex, "MCM->TryReadFragments;");
+      LogHost.LogException(ex, "MCM->TryReadFragments;");
     }
   }
 
@@ -366,7 +366,7 @@ public class McmReader : ArchiveReaderBase, IDisposable, IArchiveReader, ISeekab
       LogIfEnabled("Прочитали ссылки для быстрого позиционирования");
     } catch (Exception ex) {
       LogIfEnabled("Ошибка: не могу прочитать ссылки для быстрого позиционирования, т.к. произошла ошибка I/O. Скорее всего, при создании МСМ файла произошла ошибка. Позиционирование по файлу будет медленным.");
-      AppLog.LogExceptionWithReport(ex, "MCM->TryReadLinks");
+      LogHost.LogException(ex, "MCM->TryReadLinks");
     }
   }
 

@@ -181,7 +181,7 @@ internal class ModuleLoader : IDisposable, ILocalServiceRegistry
                 result = ": Inconsistency between the version of the executing assembly and the assembly storing the specified module.";
             }
 
-            Logger2.LogException(excep, string.Format("Fail registrate submodules in module: {0}{1}.", moduleType.FullName, result));
+            LogHost.LogException(excep, string.Format("Fail registrate submodules in module: {0}{1}.", moduleType.FullName, result));
         }
 
         try
@@ -198,7 +198,7 @@ internal class ModuleLoader : IDisposable, ILocalServiceRegistry
                 result = ": Inconsistency between the version of the executing assembly and the assembly storing the specified module.";
             }
 
-            Logger2.LogException(excep, string.Format("Ошибка во время регистрации сервисов в модуле {0}{1}.", moduleType.FullName, result));
+            LogHost.LogException(excep, string.Format("Ошибка во время регистрации сервисов в модуле {0}{1}.", moduleType.FullName, result));
         }
 
         try
@@ -213,7 +213,7 @@ internal class ModuleLoader : IDisposable, ILocalServiceRegistry
                 result = ": Inconsistency between the version of the executing assembly and the assembly storing the specified module.";
             }
 
-            Logger2.LogException(excep, string.Format("Ошибка во время регистрации обработчиков событий в модуле {0}{1}.", moduleType.FullName, result));
+            LogHost.LogException(excep, string.Format("Ошибка во время регистрации обработчиков событий в модуле {0}{1}.", moduleType.FullName, result));
         }
 
         // Reached on every path after the push, because the phases above never throw.

@@ -38,7 +38,7 @@ class Mp4FrameSaver : ArchiveExportBase
 	{
 		_segmentFiles = new List<string>();
 		_fpsDetector = new FpsDetector();
-		_logger = Logger2.GetLogger("ArchiveExportMp4");
+		_logger = LogHost.GetLogger2("ArchiveExportMp4");
 	}
 
 	protected override void DisposeInternal(bool disposing)

@@ -94,7 +94,7 @@ public class PerformanceMonitor
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при старте процесса мониторинга за производительностью");
+            LogHost.LogException(ex, "Ошибка при старте процесса мониторинга за производительностью");
         }
     }
     private static void MonitorLoop()
@@ -119,7 +119,7 @@ public class PerformanceMonitor
                 }
                 catch (Exception)
                 {
-                    AppLog.ApplicationLogger.LogInfo("Performance Error. Не удалось создаnь системный счетчик производительности: % Processor Time\\_Total");
+                    LogHost.ApplicationLogger.LogInfo("Performance Error. Не удалось создаnь системный счетчик производительности: % Processor Time\\_Total");
                     // Fallback to this process's CPU time. The instance name comes from the
                     // process name, so it can clash when several processes share that name.
                     _cpuCounter = new PerformanceCounter();
@@ -169,7 +169,7 @@ public class PerformanceMonitor
                 }
                 catch (Exception ex)
                 {
-                    AppLog.LogExceptionWithReport(ex, "Не удалось инициализировать сетевые счетчики производительности");
+                    LogHost.LogException(ex, "Не удалось инициализировать сетевые счетчики производительности");
                 }
 
                 #endregion
@@ -202,7 +202,7 @@ public class PerformanceMonitor
                                 }
                                 catch (Exception ex)
                                 {
-                                    AppLog.LogExceptionWithReport(ex, "Ошибка в рабочей функции мониторинга. Получение загрузки процессора.");
+                                    LogHost.LogException(ex, "Ошибка в рабочей функции мониторинга. Получение загрузки процессора.");
                                 }
                                 psi.CurrentCPU = _cpu;
                                 try
@@ -211,7 +211,7 @@ public class PerformanceMonitor
                                 }
                                 catch (Exception ex)
                                 {
-                                    AppLog.LogExceptionWithReport(ex, "Ошибка в рабочей функции мониторинга. Получение кол-ва потоков.");
+                                    LogHost.LogException(ex, "Ошибка в рабочей функции мониторинга. Получение кол-ва потоков.");
                                 }
                                 psi.ThreadsCount = _threadsCount;
                                 try
@@ -223,7 +223,7 @@ public class PerformanceMonitor
                                 }
                                 catch (Exception ex)
                                 {
-                                    AppLog.LogExceptionWithReport(ex, "Ошибка в рабочей функции мониторинга. Получение данных потребления памяти.");
+                                    LogHost.LogException(ex, "Ошибка в рабочей функции мониторинга. Получение данных потребления памяти.");
                                     // -1 marks that the process memory could not be read for this
                                     // sample; system memory fields keep their previous values.
                                     _processRam = -1;
@@ -273,7 +273,7 @@ public class PerformanceMonitor
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            AppLog.LogExceptionWithReport(ex, "slfdlfdl");
+                                                            LogHost.LogException(ex, "slfdlfdl");
                                                         }
                                                     }
                                                     
@@ -297,7 +297,7 @@ public class PerformanceMonitor
                                 }
                                 catch (Exception ex)
                                 {
-                                    AppLog.LogExceptionWithReport(ex, "Ошибка в рабочей функции мониторинга. Получение данных по загрузке сетевых адаптеров.");
+                                    LogHost.LogException(ex, "Ошибка в рабочей функции мониторинга. Получение данных по загрузке сетевых адаптеров.");
                                 }
                                 // Holds the load of whichever matched adapter was processed last,
                                 // not a total across adapters.
@@ -345,7 +345,7 @@ public class PerformanceMonitor
                                 }
                                 catch (Exception ex)
                                 {
-                                    AppLog.LogExceptionWithReport(ex, "Ошибка в рабочей функции мониторинга. Вычисление средних и трендов.");
+                                    LogHost.LogException(ex, "Ошибка в рабочей функции мониторинга. Вычисление средних и трендов.");
                                 }
                                 psi.AvgCPU = _avgCpu;
                                 psi.AvgRAM = _avgRam;
@@ -370,13 +370,13 @@ public class PerformanceMonitor
                 }
                 catch (Exception ex)
                 {
-                    AppLog.LogExceptionWithReport(ex, "Ошибка в рабочей функции мониторинга");
+                    LogHost.LogException(ex, "Ошибка в рабочей функции мониторинга");
                 }
                 AppHelpers.SleepSafely(300);
             }
             catch (Exception ex)
             {
-                AppLog.LogExceptionWithReport(ex, "Ошибка при инициализации счетчиков за производительностью");
+                LogHost.LogException(ex, "Ошибка при инициализации счетчиков за производительностью");
             }
 
         }

@@ -94,7 +94,7 @@ public class PerformanceProvider: IDisposable, IPerformanceMonitor
 				// about once every three minutes.
 				if (errorsCount % 180 == 1)
 				{
-					Logger2.LogException(ex, $"Ошибка при получении общей загрузки ЦП ({errorsCount})");
+					LogHost.LogException(ex, $"Ошибка при получении общей загрузки ЦП ({errorsCount})");
 				}
 
 				Thread.Sleep(1000);

@@ -33,7 +33,7 @@ public class PluginHost : IService, IPluginHost
     private readonly PluginHostFactory _pluginHostFactory;
 
     private readonly IMcLogger _eventRegistrationLogger =
-        Logger2.GetLogger("EventRegistration");
+        LogHost.GetLogger2("EventRegistration");
 
     public readonly Dictionary<Guid, Guid[]> AlternativeDeviceGuids =
         new Dictionary<Guid, Guid[]>();
@@ -376,7 +376,7 @@ public class PluginHost : IService, IPluginHost
             }
             else
             {
-                Logger2.LogErrorMessage(
+                LogHost.LogErrorMessage(
                     string.Format("Ошибка при регистрации компонента RTFR устройства: дублирование устройств, {0}",
                         regInfo.DeviceTypeGuid));
             }
@@ -517,7 +517,7 @@ public class PluginHost : IService, IPluginHost
     {
         if (!eventType.IsSubclassOf(typeof(RawEvent)))
         {
-            Logger2.LogErrorMessage(
+            LogHost.LogErrorMessage(
                 "Тип события " + eventType.Name + " не унаследован от класса ChEv_External.");
             return;
         }
@@ -557,7 +557,7 @@ public class PluginHost : IService, IPluginHost
             {
                 if (!Guid.TryParse(((GuidAttribute) t).Value, out guid))
                 {
-                    Logger2.LogErrorMessage(
+                    LogHost.LogErrorMessage(
                         errorPrefix +
                         "В атрибуте GuidAttribute задан неверный GUID.");
                     return;
@@ -595,7 +595,7 @@ public class PluginHost : IService, IPluginHost
         // An event with no GuidAttribute keeps Guid.Empty and is rejected here.
         if (guid == Guid.Empty)
         {
-            Logger2.LogErrorMessage(
+            LogHost.LogErrorMessage(
                 errorPrefix +
                 $"Событие {eventType.Name} не имеет атрибута GuidAttribute.");
             return;
@@ -606,7 +606,7 @@ public class PluginHost : IService, IPluginHost
         // events.
         if (EventDescriptions.ContainsKey(guid))
         {
-            Logger2.LogWarningMessage(
+            LogHost.LogWarning(
                 $"{errorPrefix} Событие {eventType.Name} конфликтует с другим событием, события имеют одинаковый GuidAttribute = {guid}");
             return;
         }
@@ -616,7 +616,7 @@ public class PluginHost : IService, IPluginHost
         if (databaseName != null && (databaseName.Length > 30
                                      || databaseName.IndexOf(' ') != -1))
         {
-            Logger2.LogErrorMessage(
+            LogHost.LogErrorMessage(
                 errorPrefix +
                 "Неверное название таблицы в атрибуте EventDatabaseName.");
             return;
@@ -624,7 +624,7 @@ public class PluginHost : IService, IPluginHost
 
         if (!isSerializable)
         {
-            Logger2.LogErrorMessage(
+            LogHost.LogErrorMessage(
                 errorPrefix +
                 "Событие не имеет атрибута Serializable.");
             return;
@@ -805,7 +805,7 @@ public class PluginHost : IService, IPluginHost
         // field.
         if (field.FieldType != typeof(int) && enumType != null)
         {
-            Logger2.LogException(new Exception("EnumTypeIsNotInteger"), "Тип enum'a не соответствует!");
+            LogHost.LogException(new Exception("EnumTypeIsNotInteger"), "Тип enum'a не соответствует!");
             return false;
         }
         if (field.FieldType == typeof(int))
@@ -832,7 +832,7 @@ public class PluginHost : IService, IPluginHost
         {
             if (isIndexable)
             {
-                Logger2.LogErrorMessage(errorPrefix + "Данный тип поля " + field.FieldType.Name + " не может индексироваться.");
+                LogHost.LogErrorMessage(errorPrefix + "Данный тип поля " + field.FieldType.Name + " не может индексироваться.");
                 return false;
             }
             dbType = ArchiveDbDataType.String;
@@ -845,7 +845,7 @@ public class PluginHost : IService, IPluginHost
             // EventGuidDescriptionForVideoAnalystZones. Without one it is rejected.
             if (!string.IsNullOrEmpty(localizedName) && analystGuid == Guid.Empty)
             {
-                Logger2.LogErrorMessage(errorPrefix + "Данный тип поля " + field.FieldType.Name + " события " + eventType + " не может иметь аттрибут EventFieldLocalizedNameGUI и не иметь аттрибута EventGuidDescriptionForVideoAnalystZones.");
+                LogHost.LogErrorMessage(errorPrefix + "Данный тип поля " + field.FieldType.Name + " события " + eventType + " не может иметь аттрибут EventFieldLocalizedNameGUI и не иметь аттрибута EventGuidDescriptionForVideoAnalystZones.");
                 return false;
             }
         }
@@ -853,7 +853,7 @@ public class PluginHost : IService, IPluginHost
         {
             if (isIndexable)
             {
-                Logger2.LogErrorMessage(errorPrefix + "Данный тип поля " + field.FieldType.Name + " не может индексироваться.");
+                LogHost.LogErrorMessage(errorPrefix + "Данный тип поля " + field.FieldType.Name + " не может индексироваться.");
                 return false;
             }
             dbType = ArchiveDbDataType.Blob;
@@ -868,7 +868,7 @@ public class PluginHost : IService, IPluginHost
         }
         else
         {
-            Logger2.LogErrorMessage(string.Concat(new object[]
+            LogHost.LogErrorMessage(string.Concat(new object[]
             {
                 errorPrefix,
                 "Неподдерживаемый тип ",
@@ -888,7 +888,7 @@ public class PluginHost : IService, IPluginHost
         var anyUpscoreSymbol = fieldInfo.Name.Contains('_');
         if (anyUpscoreSymbol)
         {
-            Logger2.LogErrorMessage(errorStr + "Запрещается использовать нижнее подчеркивание в полях. " + "Поле " + fieldInfo.Name + ".");
+            LogHost.LogErrorMessage(errorStr + "Запрещается использовать нижнее подчеркивание в полях. " + "Поле " + fieldInfo.Name + ".");
             return false;
         }
 
@@ -896,13 +896,13 @@ public class PluginHost : IService, IPluginHost
         // way the field is rejected.
         if (orderNum < 0)
         {
-            Logger2.LogErrorMessage(errorStr + "Неверный порядковый номер поля " + fieldInfo.Name + ".");
+            LogHost.LogErrorMessage(errorStr + "Неверный порядковый номер поля " + fieldInfo.Name + ".");
             return false;
         }
         // Two fields with the same Order collide at the same key, and the second one fails.
         if (eventDiscription.FieldsDescription.ContainsKey(orderNum + shift))
         {
-            Logger2.LogErrorMessage(string.Concat(new object[]
+            LogHost.LogErrorMessage(string.Concat(new object[]
             {
                 errorStr,
                 "Порядковый номер поля (",
@@ -932,7 +932,7 @@ public class PluginHost : IService, IPluginHost
                 if (!Guid.TryParse(
                     ((GuidAttribute) t).Value, out guid))
                 {
-                    Logger2.LogErrorMessage(
+                    LogHost.LogErrorMessage(
                         "Fail register event initiator. " +
                         "В атрибуте GuidAttribute задан неверный GUID.");
                     return;
@@ -944,7 +944,7 @@ public class PluginHost : IService, IPluginHost
 
         if (guid == Guid.Empty)
         {
-            Logger2.LogErrorMessage(
+            LogHost.LogErrorMessage(
                 "Fail register event initiator. " +
                 $"Событие {eventInitiatorType.Name} не имеет атрибута GuidAttribute.");
             return;
@@ -954,14 +954,14 @@ public class PluginHost : IService, IPluginHost
         // EventInitiatorDescriptions.
         if (EventDescriptions.ContainsKey(guid))
         {
-            Logger2.LogWarningMessage(
+            LogHost.LogWarning(
                 $"{"Fail register event initiator. "} Событие {eventInitiatorType.Name} конфликтует с другим событием, события имеют одинаковый GuidAttribute = {guid}");
             return;
         }
 
         if (!isSerializable)
         {
-            Logger2.LogErrorMessage(
+            LogHost.LogErrorMessage(
                 "Fail register event initiator. " +
                 "Событие не имеет атрибута Serializable.");
             return;
@@ -992,7 +992,7 @@ public class PluginHost : IService, IPluginHost
             // A field that goes into the unified log must carry an Order of 0 or more.
             if (isUnifiedLogField && index < 0)
             {
-                Logger2.LogErrorMessage(
+                LogHost.LogErrorMessage(
                     "Fail register event initiator. " +
                     " в описании поля инициатора не указан порядковый номер поля");
                 return;
@@ -1044,7 +1044,7 @@ public class PluginHost : IService, IPluginHost
                 }
                 else
                 {
-                    Logger2.LogErrorMessage(
+                    LogHost.LogErrorMessage(
                         "Fail register event initiator. " +
                         "Неподдерживаемый тип " + field.FieldType.Name + " поля " +
                         field.Name + " класса.");
@@ -1057,7 +1057,7 @@ public class PluginHost : IService, IPluginHost
                 // initiator.
                 if (orderedFields.ContainsKey(index))
                 {
-                    Logger2.LogErrorMessage(
+                    LogHost.LogErrorMessage(
                         "Fail register event initiator. " +
                         "Порядковый номер поля уже существует.");
                     return;
@@ -1153,7 +1153,7 @@ public class PluginHost : IService, IPluginHost
         // them up by Type.GUID.
         if (!serviceType.GetCustomAttributes(true).Any(x => x is GuidAttribute))
         {
-            Logger2.LogErrorMessage(
+            LogHost.LogErrorMessage(
                 "Невозможно зарегистрировать сервис, т.к. у него остуствует GUID");
             return;
         }
@@ -1193,7 +1193,7 @@ public class PluginHost : IService, IPluginHost
             {
                 if (!Guid.TryParse(((GuidAttribute) t).Value, out guid))
                 {
-                    Logger2.LogErrorMessage(
+                    LogHost.LogErrorMessage(
                         "Fail register action." + "В атрибуте GuidAttribute задан неверный GUID.");
                     return;
                 }
@@ -1217,7 +1217,7 @@ public class PluginHost : IService, IPluginHost
         // to them.
         if (localizedActionName == null)
         {
-            Logger2.LogErrorMessage(
+            LogHost.LogErrorMessage(
                 "Fail register action." +
                 "Действие не имеет атрибута ActionGUIName.");
             return;
@@ -1225,7 +1225,7 @@ public class PluginHost : IService, IPluginHost
 
         if (!isSerializable)
         {
-            Logger2.LogErrorMessage(
+            LogHost.LogErrorMessage(
                 "Fail register action." +
                 "Действие не имеет атрибута Serializable.");
             return;
@@ -1296,7 +1296,7 @@ public class PluginHost : IService, IPluginHost
                 }
                 catch (Exception ex)
                 {
-                    Logger2.LogException(ex, "Ошибка при создании компонента RTFR устройства.");
+                    LogHost.LogException(ex, "Ошибка при создании компонента RTFR устройства.");
                 }
             }
         }

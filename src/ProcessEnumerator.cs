@@ -18,7 +18,7 @@ public abstract class ProcessEnumerator : IProcessLauncher
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "Ошибка при получении списка процессов");
+            LogHost.LogException(ex, "Ошибка при получении списка процессов");
         }
 
         return new Process[0];

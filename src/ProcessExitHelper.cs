@@ -47,7 +47,7 @@ public static class ProcessExitHelper
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "duyhrt75y5");
+            LogHost.LogException(ex, "duyhrt75y5");
         }
         finally
         {

@@ -22,7 +22,7 @@ public abstract class ProcessManager : IProcessLauncher
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "Ошибка при получении списка процессов");
+            LogHost.LogException(ex, "Ошибка при получении списка процессов");
         }
 
         return new Process[0];

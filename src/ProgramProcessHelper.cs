@@ -20,7 +20,7 @@ public class ProgramProcessHelper
         }
         catch (Exception exc)
         {
-            Logger2.LogException(exc, "start serverg process with same arguments");
+            LogHost.LogException(exc, "start serverg process with same arguments");
             throw;
         }
     }
@@ -37,7 +37,7 @@ public class ProgramProcessHelper
         }
         catch (Exception exc)
         {
-            Logger2.LogException(exc, "start guardian process with same arguments");
+            LogHost.LogException(exc, "start guardian process with same arguments");
             throw;
         }
     }
@@ -160,7 +160,7 @@ public class ProgramProcessHelper
             }
         }
 
-        Logger2.ApplicationLogger.LogInfo(arguments);
+        LogHost.ApplicationLogger.LogInfo(arguments);
         return arguments;
     }
 }

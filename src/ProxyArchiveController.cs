@@ -44,11 +44,11 @@ public class ProxyArchiveController : IDeviceArchiveController
 		}
 		catch (System.Threading.ThreadAbortException ex)
 		{
-			Logger2.LogDebugMessage(ex, "proxy GetArchiveFragments");
+			LogHost.LogDebugException(ex, "proxy GetArchiveFragments");
 		}
 		catch (Exception ex)
 		{
-			Logger2.LogDebugMessage(ex, "proxy GetArchiveFragments");
+			LogHost.LogDebugException(ex, "proxy GetArchiveFragments");
 		}
 		return null;
 	}
@@ -72,7 +72,7 @@ public class ProxyArchiveController : IDeviceArchiveController
 					}
 					catch (Exception ex)
 					{
-						Logger2.LogException(ex, "Ошибка при получении или обработке фрагментов");
+						LogHost.LogException(ex, "Ошибка при получении или обработке фрагментов");
 					}
 				}
 				// Reached only once cancellation was requested after failed attempts, and reports
@@ -81,7 +81,7 @@ public class ProxyArchiveController : IDeviceArchiveController
 			}
 			catch (Exception ex)
 			{
-				Logger2.LogException(ex, "Ошибка при обработке фрагментов");
+				LogHost.LogException(ex, "Ошибка при обработке фрагментов");
 			}
 			finally
 			{

@@ -17,7 +17,7 @@ public static class QueryStringParser
         }
         catch (Exception exp)
         {
-            Logger2.LogException(exp, "Error in ProcessParam in HttpRequestParamsParser");
+            LogHost.LogException(exp, "Error in ProcessParam in HttpRequestParamsParser");
 
             // On failure the raw, undecoded value is kept.
             return strOLD;
@@ -71,7 +71,7 @@ public static class QueryStringParser
         catch (Exception exp)
         {
             // On error, including a null url, the pairs parsed so far are returned.
-            Logger2.LogException(exp, "Error in ParseQuery");
+            LogHost.LogException(exp, "Error in ParseQuery");
         }
         return d;
     }

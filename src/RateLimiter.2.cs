@@ -26,7 +26,7 @@ public class RateLimiter
 			}
 			catch (Exception e)
 			{
-				Logger2.LogException(e, "");
+				LogHost.LogException(e, "");
 			}
 		}
 	}

@@ -35,7 +35,7 @@ public class RequestProcessorFactory : IEntityResolver
         {
             // Failures are logged with the request type and rethrown unchanged, so callers still
             // see the original exception.
-            Logger2.LogException(exception, $"Ошибка при получении обработчика для запроса \'{typeof(TRequest)}\'");
+            LogHost.LogException(exception, $"Ошибка при получении обработчика для запроса \'{typeof(TRequest)}\'");
             throw;
         }
     }

@@ -22,7 +22,7 @@ public class RequestProcessorFactory : IRequestProcessorsFactory
         }
         catch ( Exception ex )
         {
-            AppLog.LogExceptionWithReport(ex,
+            LogHost.LogException(ex,
                                           string.Format("Ошибка при получении обработчика для запроса '{0}'",
                                                         typeof(T)));
             throw;

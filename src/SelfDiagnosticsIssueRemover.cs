@@ -59,17 +59,17 @@ public sealed class SelfDiagnosticsIssueRemover: IDisposable, IDiagnosticsReport
 						// Authentication and connection failures raise ConnectionLost before
 						// logging, so the owner can supply new parameters through Submit.
 						ConnectionLost?.Invoke(this, EventArgs.Empty);
-						Logger2.GetLog("SelfDiagnostics").LogInfoException(ex, "Ошибка при попытке получения информации о сервере, возможно изменились данные");
+						LogHost.GetLogger2("SelfDiagnostics").LogInfoException(ex, "Ошибка при попытке получения информации о сервере, возможно изменились данные");
 					}
 					catch (Exception ex)
 					{
-						Logger2.GetLog("SelfDiagnostics").LogInfoException(ex, "Ошибка во время принудительного удаления уведомления с сервера");
+						LogHost.GetLogger2("SelfDiagnostics").LogInfoException(ex, "Ошибка во время принудительного удаления уведомления с сервера");
 					}
 				}, System.Threading.Tasks.TaskCreationOptions.LongRunning);
 		}
 		catch (Exception ex)
 		{
-			Logger2.GetLog("SelfDiagnostics").LogInfoException(ex, "Ошибка во время принудительного удаления уведомления с сервера");
+			LogHost.GetLogger2("SelfDiagnostics").LogInfoException(ex, "Ошибка во время принудительного удаления уведомления с сервера");
 		}
 	}
 }

@@ -10,7 +10,7 @@ internal static class SelfDiagnosticsLog
     /// </summary>
     static SelfDiagnosticsLog()
     {
-        _logger = AppLog.GetLogger("SelfDiagnostics");
+        _logger = LogHost.GetLogger2("SelfDiagnostics");
     }
 
     public static Gardalor.IMcLogger Logger

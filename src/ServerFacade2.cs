@@ -33,7 +33,7 @@ public static class ServerFacade2
         // it, so later messages from either method share that name.
         if (_logger == null)
         {
-            _logger = AppLog.GetLogger2("ConfigUpdate");
+            _logger = LogHost.GetLogger2("ConfigUpdate");
         }
 
         _logger.LogInfo("Изменилась конфигурация на сервере. Нужна перезагрузка.");
@@ -51,7 +51,7 @@ public static class ServerFacade2
     {
         if (_logger == null)
         {
-            _logger = AppLog.GetLogger2("ChannelsDeletedOrAddedInConfig");
+            _logger = LogHost.GetLogger2("ChannelsDeletedOrAddedInConfig");
         }
 
         _logger.LogInfo("Попытка обновить общую конфигурацию без перезагрузки.");

@@ -96,12 +96,12 @@ public class ServerStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
         }
         catch (ServerConnectionException ex)
         {
-            Logger2.LogWarning("Нет доступа к серверу " + ex);
+            LogHost.LogWarning("Нет доступа к серверу " + ex);
             return new List<CameraStreamsInfo>();
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "Получение инфы о потоках камеры.");
+            LogHost.LogException(ex, "Получение инфы о потоках камеры.");
             return new List<CameraStreamsInfo>();
         }
     }

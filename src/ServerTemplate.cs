@@ -122,7 +122,7 @@ public class ServerTemplate : ILogFormatter
     public ServerTemplate(string name, Int32 maxStackSize, Boolean logErrors = true)
     {
         Name = name;
-        logger = Logger2.GetLogger(Name);
+        logger = LogHost.GetLogger2(Name);
 
         _isStarting = false;
         _isStopRequested = false;

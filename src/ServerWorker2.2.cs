@@ -176,7 +176,7 @@ public class ServerWorker2 : ILogFormatter
         _id = id;
         _context = context;
         _workerThread = new Thread(OnWork) { IsBackground = true, Name = string.Format("Server Worker: {0:X}", context.Request.GetHashCode()) };
-        _logger = Logger2.GetLogger(serverName);
+        _logger = LogHost.GetLogger2(serverName);
         _requestProcessorsFactory = requestProcessorsFactory;
         _antiFlooder = antiFlooder;
         _authorizator = authorizator;
@@ -252,7 +252,7 @@ public class ServerWorker2 : ILogFormatter
                         }
                         catch (Exception ex)
                         {
-                            Logger2.LogDebugMessage($"dfkdfkmfgk {ex.Message}");
+                            LogHost.LogDebug($"dfkdfkmfgk {ex.Message}");
                         }
                         NetworkThreadsMonitor.UpdateStatusOfThreadById("Closing_response", idThread);
                         try
@@ -261,7 +261,7 @@ public class ServerWorker2 : ILogFormatter
                         }
                         catch (Exception ex)
                         {
-                            Logger2.LogDebugMessage($"dfkdsdfgfgfkmfgk {ex.Message}");
+                            LogHost.LogDebug($"dfkdsdfgfgfkmfgk {ex.Message}");
                         }
                         NetworkThreadsMonitor.UpdateStatusOfThreadById("Closing_response.Abort", idThread);
                         httpResponse.Abort();

@@ -135,7 +135,7 @@ public abstract class ServiceInstallerBase : Installer
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "");
+            LogHost.LogException(ex, "");
         }
     }
 

@@ -51,7 +51,7 @@ public abstract class ServiceInstallerBase : Installer
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "");
+            LogHost.LogException(ex, "");
         }
     }
 

@@ -41,7 +41,7 @@ internal class ServiceLocator : IDisposable, IServiceLocator
 
             _stateProvider = stateProvider;
 
-            _logger = Logger2.Instance;
+            _logger = LogHost.ApplicationLogger;
 
             // An empty container is built first so the resolver and handler resolver can hold it
             // from the start; later registrations go to a second builder and are applied by Build.

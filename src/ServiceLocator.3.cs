@@ -78,7 +78,7 @@ internal class ServiceLocator : IDisposable, IServiceLocator
         }
 
         _appStateProvider = stateProvider;
-        _logger = AppLog.AppConstructLogger;
+        _logger = LogHost.AppConstructLogger;
         _containerBuilder = new ContainerBuilder();
         // This empty container is built first so that the resolver and adapter below can hold a
         // reference to it. Registrations are applied to the same instance later by BuildLocator.

@@ -45,7 +45,7 @@ public class SessionManager
             }
             else
             {
-                AppLog.LogErrorMessage(
+                LogHost.LogErrorMessage(
                     string.Format("Некорректная аутентификация. ServerAddr = {0}:{1}, Username = {2}",
                         currentInfo.Host, currentInfo.Port,
                         currentInfo.Credentials));
@@ -54,7 +54,7 @@ public class SessionManager
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "");
+            LogHost.LogException(ex, "");
         }    
     }
     
@@ -67,7 +67,7 @@ public class SessionManager
         }
         catch (Exception ex)
         {
-            AppLog.LogExceptionWithReport(ex, "");
+            LogHost.LogException(ex, "");
         }
     }
 }

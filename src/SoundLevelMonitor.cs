@@ -53,7 +53,7 @@ public class SoundLevelMonitor : IDisposable
 		}
 		catch (Exception ex)
 		{
-			Logger2.LogException(ex, string.Empty);
+			LogHost.LogException(ex, string.Empty);
 		}
 	}
 	public bool ShouldEmitShort()

@@ -84,7 +84,7 @@ public class SpecialEventExporter
 		{ }
 		catch (Exception ex)
 		{
-			Logger2.LogException(ex, "fdkfkfdkfgkdvdf");
+			LogHost.LogException(ex, "fdkfkfdkfgkdvdf");
 		}
 		finally
 		{

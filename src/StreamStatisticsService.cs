@@ -175,7 +175,7 @@ public class StreamStatisticsService : IService, IDisposable, ICameraStreamsServ
             {
                 // A throwing handler is logged and swallowed so the remaining changed channels
                 // still get their events; later handlers in the same invocation list are skipped.
-                Logger2.LogException(ex, "Ошибка при выполнении подписки на событие изменения размера потока.");
+                LogHost.LogException(ex, "Ошибка при выполнении подписки на событие изменения размера потока.");
             }
         }
     }

@@ -62,7 +62,7 @@ public class RealTimeFrameSerializer : StubPiecer
         catch (System.Threading.ThreadAbortException) { }
         catch (System.Exception ex)
         {
-            Logger2.LogException(ex, "");
+            LogHost.LogException(ex, "");
             throw;
         }
 

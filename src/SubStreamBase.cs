@@ -324,7 +324,7 @@ public abstract class SubStreamBase
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex
+            LogHost.LogException(ex
             , "Ошибка при освобождении ресурсов.");
         }
     }
@@ -376,12 +376,12 @@ public abstract class SubStreamBase
         catch (Gardalor.ClientServer.ClientLib.ServerConnectionException ex)
         {
             var message = conParams != null ? String.Format("Network error while try connect in SubStream: " + "{0} ({1:D}). \r\n Error:\r\n  {2}", conParams.Address, conParams.Id, ex.Message) : String.Format("Network error while try connect in SubStream: \r\n{0}", ex.Message);
-            Logger2.LogDebugMessage(ex, message);
+            LogHost.LogDebugException(ex, message);
             return false;
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex,
+            LogHost.LogException(ex,
                 String.Format("Ошибка при попытке подключения к камере."));
             return false;
         }
@@ -414,7 +414,7 @@ public abstract class SubStreamBase
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex,
+            LogHost.LogException(ex,
                 String.Format("Ошибка при освобождении ресурсов."));
         }
     }
@@ -446,7 +446,7 @@ public abstract class SubStreamBase
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex
+            LogHost.LogException(ex
             , "Ошибка при получении кадров с камеры.");
             RaiseNoDataEvent();
         }
@@ -528,7 +528,7 @@ public abstract class SubStreamBase
                 }
                 catch (Exception ex)
                 {
-                    Logger2.LogException(ex
+                    LogHost.LogException(ex
                     , "{337AD7E4-193C-434B-9BEA-E9F2F7ED3390}");
                 }
             } while (!IsArchive);
@@ -537,7 +537,7 @@ public abstract class SubStreamBase
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex
+            LogHost.LogException(ex
             , "{D11B42C7-E984-43EA-9D79-0B8B4393059F}");
         }
     }

@@ -147,7 +147,7 @@ public class DriveSmartReader
         }
         catch (Exception e)
         {
-            Logger2.LogException(e, string.Format("Ошибка при запуске smartctl {0})", e));
+            LogHost.LogException(e, string.Format("Ошибка при запуске smartctl {0})", e));
             bResult = false;
         }
 

@@ -119,7 +119,7 @@ public static class TimeUtils {
             // && binds tighter than ||, so negativeIsOver only affects the negative case.
             return timeDif > timeoutMs || negativeIsOver && timeDif < 0;
         } catch(Exception ex) {
-            Logger2.LogException(ex, "IsTimeOver for DateTime");
+            LogHost.LogException(ex, "IsTimeOver for DateTime");
         }
         return true;
     }
@@ -138,7 +138,7 @@ public static class TimeUtils {
             double timeDif = (now - timestamp).TotalMilliseconds;
             isTimeOver = timeDif > timeoutMs || timeDif < 0;
         } catch(Exception ex) {
-            Logger2.LogException(ex, "IsTimeOver for DateTime");
+            LogHost.LogException(ex, "IsTimeOver for DateTime");
         }
         if (isTimeOver) {
             timestamp = now;

@@ -34,7 +34,7 @@ internal class VideoPipeWriter
 	public VideoPipeWriter(string directory, string extension, bool reencode, Guid id)
 	{
 		_reencode = reencode;
-		_logger = Logger2.GetLogger("ArchiveExportMp4");
+		_logger = LogHost.GetLogger2("ArchiveExportMp4");
 		// The id in "N" form keeps the file and pipe names unique per export, so parallel exports
 		// do not collide.
 		string name = string.Format("video{0}.{1}", id.ToString("N"), extension);

@@ -144,7 +144,7 @@ using Gardalor.Util;
 			}
 			catch (System.Exception exception_)
 			{
-				AppLog.LogExceptionWithReport(exception_, "Watchdog logic thread");
+				LogHost.LogException(exception_, "Watchdog logic thread");
 			}
 		}
 

@@ -352,7 +352,7 @@ public class WorkerSession : IDisposable, IRequestProcessor, ILogFormatter
 	public IMcLogger Logger
 	{
 		// The logger is created on first use unless one was set through Logger3 before.
-		get { return _logger ?? (_logger = Logger2.GetLogger("RawRequestProcessor")); }
+		get { return _logger ?? (_logger = LogHost.GetLogger2("RawRequestProcessor")); }
 	}
 
 	public string GetFormattedLogStr(string info)

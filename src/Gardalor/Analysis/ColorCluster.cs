@@ -214,7 +214,7 @@ namespace Gardalor.Analysis
                 // values.
                 sx = sy = sr = sg = sb = sn = srad = ymin = ymax = dy_del_dx =
                     rMin = gMin = bMin = rMax = gMax = bMax = 0;
-                Logger2.LogException(ex, "");
+                LogHost.LogException(ex, "");
             }
         }
 

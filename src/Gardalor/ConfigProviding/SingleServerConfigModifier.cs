@@ -10,7 +10,7 @@ namespace Gardalor.ConfigProviding
         private readonly CycledFileKeeper<CommonConfig> _commonConfigKeeper;
         private readonly CycledFileKeeper<string> _serverIdKeeper;
         private readonly CycledFileKeeper<ServerSettings> _serverSettingsKeeper;
-        private readonly IMcLogger _logger = AppLog.GetLogger2("ConfigStorage_Server");
+        private readonly IMcLogger _logger = LogHost.GetLogger2("ConfigStorage_Server");
 
         public SingleServerConfigModifier(bool allowCache = false)
         {

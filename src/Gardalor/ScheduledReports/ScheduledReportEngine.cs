@@ -25,7 +25,7 @@ namespace Gardalor.ScheduledReports
         private readonly CircularConcurrentQueue<Guid> _reportQueueByActionId;
         private readonly IScheduledReportSender<MailScheduledReportSettingsForSend> _sender;
 
-        private readonly IMcLogger _logger = Logger2.GetLogger("ScheduledReports");
+        private readonly IMcLogger _logger = LogHost.GetLogger2("ScheduledReports");
         private CancellationTokenSource _tokenSource;
 
         public ScheduledReportEngine()

@@ -75,7 +75,7 @@ public class FrameRetrievalService : Gardalor.IService, IArchiveFrameLookup
         }
         catch (Exception error)
         {
-            Logger2.LogException(error, $"Error occured while getting frame from realtime for channel {cameraId}. ");
+            LogHost.LogException(error, $"Error occured while getting frame from realtime for channel {cameraId}. ");
             return false;
         }
     }
@@ -201,7 +201,7 @@ public static class TelemetryLogger
     static TelemetryLogger()
     {
         LastMultiServerRevId = Guid.Empty;
-        ErrorLogger = Logger2.GetLogger(SystemLogErrorsLogName);
+        ErrorLogger = LogHost.GetLogger2(SystemLogErrorsLogName);
         RateLimiter = new ActionRateLimiter();
         ClientInfoLogger = LoggerFactory.CreateLogger(ClientInfoLogName);
         SystemInfoLogger = LoggerFactory.CreateLogger(SystemInfoLogName);
