@@ -224,8 +224,8 @@ public class HttpNetworkServer : ILogFormatter
 
                                 this.LogDebug(string.Format(
                                     "Accepted client {0} (Customer Code {1:X})",
-                                    client.EndpointInfo.ClientEndpoint, client.EndpointInfo.GetHashCode()));
-                                var clientEndPoint = client.EndpointInfo.ClientEndpoint;
+                                    client.Request.ClientEndpoint, client.Request.GetHashCode()));
+                                var clientEndPoint = client.Request.ClientEndpoint;
 
                                 // Отсекаем заблокированные адреса
                                 if (notDebug && clientEndPoint != null && clientEndPoint.Address != null)
@@ -237,7 +237,7 @@ public class HttpNetworkServer : ILogFormatter
                                         {
                                             // The banned client is answered through Reconnect and
                                             // is never given a worker.
-                                            client.ResponseWriter.Reconnect();
+                                            client.Response.Reconnect();
                                         }
                                         catch (Exception ex)
                                         {

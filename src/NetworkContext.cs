@@ -7,17 +7,17 @@ public class NetworkContext : ClientSession
         _networkType = networkType;
     }
 
-    public IEndpointInfo GetRequest()
+    public override IEndpointInfo GetRequest()
     {
         return _request;
     }
 
-    public IResponseInfo GetResponse()
+    public override IResponseInfo GetResponse()
     {
         return _response;
     }
 
-    public Gardalor.ClientServer.NetworkType GetNetworkType()
+    public override Gardalor.ClientServer.NetworkType GetNetworkType()
     {
         return _networkType;
     }
