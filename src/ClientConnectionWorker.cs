@@ -153,7 +153,7 @@ public class ClientConnectionWorker : ILogFormatter
             {
                 try
                 {
-                    LoggerExtensions.LogFatal(this, "A zero context is transmitted to the client request processing flow.");
+                    LoggerExtensions.LogError(this, "A zero context is transmitted to the client request processing flow.");
                 }
                 catch (Exception ex)
                 {
@@ -466,7 +466,7 @@ public class ClientConnectionWorker : ILogFormatter
     }
 
     #region Члены ILogFormatter
-    IMcLogger ILogFormatter.Logger2
+    IMcLogger ILogFormatter.Logger
     {
         get { return _logger; }
     }
