@@ -10,8 +10,8 @@ public class ConnectionSession : IRequestContext
 {
     private readonly IEventBus _server;
     private readonly System.IO.Stream _dataStream;
-    private readonly PayloadCodec _options;
-    private readonly FrameHandler _handler;
+    private readonly FrameSplitter _options;
+    private readonly ByteArrayTransformer _handler;
     private readonly ConditionProvider _limits;
     private readonly IChannelInfo _endpoint;
     private readonly AuthInfo _credentials;
@@ -26,12 +26,12 @@ public class ConnectionSession : IRequestContext
         get { return _dataStream; }
     }
 
-    public PayloadCodec Options
+    public FrameSplitter Options
     {
         get { return _options; }
     }
 
-    public FrameHandler Handler
+    public ByteArrayTransformer Handler
     {
         get { return _handler; }
     }
@@ -62,8 +62,8 @@ public class ConnectionSession : IRequestContext
     public ConnectionSession(
         IEventBus server,
         System.IO.Stream dataStream,
-        PayloadCodec options,
-        FrameHandler handler,
+        FrameSplitter options,
+        ByteArrayTransformer handler,
         ConditionProvider limits,
         AuthInfo credentials,
         IChannelInfo endpoint = null)

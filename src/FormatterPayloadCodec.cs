@@ -7,13 +7,13 @@ using System.Threading;
 using Gardalor;
 using Gardalor.RealTimeFrameProviding;
 
-public class FormatterPayloadCodec : PayloadCodec
+public class FormatterPayloadCodec : FrameSplitter
 {
 	private object _currentObject;
 
 	private readonly BinaryFormatter _formatter = new BinaryFormatter();
 
-	public override List<ReusableArray<byte>> Encode(object a)
+	public override List<ReusableArray<byte>> Split(object a)
 	{
 		List<ReusableArray<byte>> list = new List<ReusableArray<byte>>();
 		try
@@ -82,7 +82,7 @@ public class FormatterPayloadCodec : PayloadCodec
 		return 0;
 	}
 
-	public override object Decode(List<ReusableArray<byte>> a)
+	public override object Assemble(List<ReusableArray<byte>> a)
 	{
 		RawFrameWrapper rawFrameWrapper = _currentObject as RawFrameWrapper;
 		if (rawFrameWrapper != null)

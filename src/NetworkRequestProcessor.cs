@@ -45,7 +45,7 @@ internal class NetworkRequestProcessor
     {
         options = null;
         _networkThreadsMonitor.UpdateStatusOfThreadById("Processing GardalorRequest", _networkServerMonitorThreadId);
-        PayloadCodec codec = new FormatterPayloadCodec();
+        FrameSplitter codec = new FormatterPayloadCodec();
         ByteArrayTransformer trace = new PassThroughTransformer();
         Guid monitorId;
         Guid.TryParse(request.Headers["MonitorId"], out monitorId);

@@ -7,7 +7,7 @@ public class PayloadReader : IDisposable
 {
 	private readonly Stream _stream;
 
-	private readonly PayloadCodec _codec;
+	private readonly FrameSplitter _codec;
 
 	private readonly ByteArrayTransformer _frameHandler;
 
@@ -15,7 +15,7 @@ public class PayloadReader : IDisposable
 
 	private readonly List<ReusableArray<byte>> _pieces = new List<ReusableArray<byte>>();
 
-	public PayloadReader(Stream a, PayloadCodec b, ByteArrayTransformer c)
+	public PayloadReader(Stream a, FrameSplitter b, ByteArrayTransformer c)
 	{
 		_stream = a;
 		_codec = b;
@@ -43,7 +43,7 @@ public class PayloadReader : IDisposable
 			}
 			_pieces.Add(_frameHandler.Decode(reusableArray));
 		}
-		return _codec.Decode(_pieces);
+		return _codec.Assemble(_pieces);
 	}
 
 	public void Close()

@@ -5,13 +5,13 @@ using Gardalor;
 
 public class PayloadWriter : IDisposable
 {
-	private readonly PayloadCodec _codec;
+	private readonly FrameSplitter _codec;
 
 	private readonly ByteArrayTransformer _frameHandler;
 
 	private readonly Stream _stream;
 
-	public PayloadWriter(Stream a, PayloadCodec b, ByteArrayTransformer c)
+	public PayloadWriter(Stream a, FrameSplitter b, ByteArrayTransformer c)
 	{
 		_stream = a;
 		_codec = b;
@@ -20,7 +20,7 @@ public class PayloadWriter : IDisposable
 
 	public void Write(object a)
 	{
-		List<ReusableArray<byte>> list = _codec.Encode(a);
+		List<ReusableArray<byte>> list = _codec.Split(a);
 		List<ReusableArray<byte>> list2 = new List<ReusableArray<byte>>();
 		for (int i = 0; i < list.Count; i++)
 		{

@@ -11,7 +11,7 @@ internal class StreamResponseHandler : IErrorObserver
     private readonly HttpListenerContext _context;
     private readonly PayloadWriter _queryResultDataSendHelper;
 
-    public StreamResponseHandler(HttpListenerContext context, PayloadCodec payloadCodec, ByteArrayTransformer byteArrayTransformer)
+    public StreamResponseHandler(HttpListenerContext context, FrameSplitter payloadCodec, ByteArrayTransformer byteArrayTransformer)
     {
         _context = context;
         _queryResultDataSendHelper = new PayloadWriter(context.Response.OutputStream, payloadCodec, byteArrayTransformer);

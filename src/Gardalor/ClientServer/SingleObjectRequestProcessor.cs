@@ -78,7 +78,7 @@ namespace Gardalor.ClientServer
 
     private void SendData(TData data, bool bigData)
     {
-      var packets = bigData ? PrepareBigDataForSending(data) : Serializer.Serialize(data);
+      var packets = bigData ? PrepareBigDataForSending(data) : Serializer.Split(data);
       // Every packet is encoded before the writer is opened, so the whole result is held in memory
       // at once.
       packets = packets.Select(t => Cipher.Encode(t)).ToList();

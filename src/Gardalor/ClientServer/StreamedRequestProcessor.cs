@@ -158,11 +158,11 @@ namespace Gardalor.ClientServer
                             if (NeedSerializeResponseData)
                             {
                                 // Сериализация данных запроса
-                                var sendObjs = Serializer.Serialize(dataObj);
+                                var sendObjs = Serializer.Split(dataObj);
                                 var encryptedInfo = new List<ReusableArray<byte>>();
                                 for (int i = 0; i < sendObjs.Count; i++)
                                 {
-                                    encryptedInfo.Add(Cipher.Encrypt(sendObjs[i]));
+                                    encryptedInfo.Add(Cipher.Encode(sendObjs[i]));
                                 }
                                 // Every part is encrypted before any is written. A close or abort
                                 // stops sending partway through an object.
