@@ -555,6 +555,10 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
         /// The explicit interface entry point skips the context type check, because its argument is
         /// already an IRemoteMonitorClient.
         /// </summary>
+        bool IClientProcessor.RequiresAuth => true;
+        Guid IClientProcessor.Id => GetType().GUID;
+        int IClientProcessor.Priority => 0;
+        bool IClientProcessor.IsBackground => false;
         object IClientProcessor.Execute(IRemoteMonitorClient clientProcessorExecContext)
         {
             return ExecuteInternal(clientProcessorExecContext);
