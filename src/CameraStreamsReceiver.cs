@@ -82,7 +82,7 @@ public class CameraStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
 			var serverAddress = GetOptimizedServerUrl(foundedServer, _observerId);
 			// 15 seconds, three times the polling interval.
 			const int timeout = 1000 * 15;
-			var request = new CameraStreamsInfoRequest(serverAddress, authInfo) { TimeoutMs = timeout };
+			var request = new CameraStreamsInfoRequest(new ServerUrls(serverAddress), authInfo) { TimeoutMs = timeout };
 
 			using (var dispatcher = new ServerRequestDispatcher(request))
 			{
@@ -120,7 +120,7 @@ public class CameraStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
 		try
 		{
 			var timeout = 1000 * 15;
-			var infoReq = new ServerInfoRequest(GetOptimizedServerUrl(foundedServer, observerId)) { TimeoutMs = timeout };
+			var infoReq = new ServerInfoRequest(new ServerUrls(GetOptimizedServerUrl(foundedServer, observerId))) { TimeoutMs = timeout };
 
 			var serverInfoEx = ServerRequestDispatcher.SendRequestIsolated(infoReq) as ServerInfoEx;
 

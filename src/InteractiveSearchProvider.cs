@@ -76,7 +76,7 @@ public class InteractiveSearchProvider
     protected virtual Gardalor.ClientServer.ServerRequest CreateRequest(
         string endpointPath, InteractiveSearchParams searchParams, AuthInfo usrAuth, ArchiveTypes archiveType)
     {
-        return new Gardalor.ClientServer.InteractiveSearchRequest(endpointPath, searchParams, usrAuth, archiveType);
+        return new Gardalor.ClientServer.InteractiveSearchRequest(new Gardalor.ClientServer.ServerUrls(endpointPath), searchParams, usrAuth, archiveType);
     }
 
     #endregion

@@ -66,6 +66,6 @@ public class InteractiveSearchSession
     /// </summary>
     protected virtual ServerRequest CreateServerRequest(string url, InteractiveSearchParams parameters, AuthInfo auth, ArchiveTypes archiveType)
     {
-        return new InteractiveSearchRequest(url, parameters, auth, archiveType);
+        return new InteractiveSearchRequest(new ServerUrls(url), parameters, auth, archiveType);
     }
 }

@@ -520,7 +520,7 @@ public class ServerConnection2 : IDisposable
 				// original request.
 				var authInfo = currentUser != null ? currentUser.GetAuthInfo() : _serverRequest.AuthInfo;
 				// формируем запрос на закрытие
-				var cqr = new ClosingQueryRequest(_serverRequest.ServerUrl, _serverRequest.Id, authInfo) { UseBlockingMode = this.NeedBlockingClosingQueryRequest};
+				var cqr = new ClosingQueryRequest(_serverRequest.ServerUrls, _serverRequest.Id, authInfo) { UseBlockingMode = this.NeedBlockingClosingQueryRequest};
 				ExecuteServerCommand(cqr);
 			}
 			catch (Exception e)

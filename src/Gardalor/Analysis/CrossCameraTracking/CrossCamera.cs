@@ -182,7 +182,7 @@ namespace Gardalor.Analysis.CrossCameraTracking {
 
 		public CrossCameraTrackingStartRequest( string serverUrl, Guid channelId, AuthInfo authInfo,
 												CrossCameraTrackingStartParameters parameters )
-			: base( serverUrl, channelId, authInfo ) {
+			: base( new ServerUrls(serverUrl), channelId, authInfo ) {
 			_parameters = parameters;
 		}
 	}

@@ -121,7 +121,7 @@ namespace Gardalor.Analysis.NeuroTracking {
 		}
 
 		public TrackingResultSaveRequest( string serverUrl, Guid channelId, AuthInfo authInfo, TrackingResult result )
-			: base( serverUrl, channelId, authInfo ) {
+			: base( new ServerUrls(serverUrl), channelId, authInfo ) {
 			_result = result;
 		}
 	}
