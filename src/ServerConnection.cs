@@ -236,7 +236,7 @@ public class ServerConnection : IDisposable
     /// </summary>
     /// <param name="request"> The command that needs to be performed on the server. </param>
     /// <returns> The error that occurred, or null on success. </returns>
-    public static Exception ExecuteServerCommand(CommandRequest request)
+    public static Exception SendCommand(CommandRequest request)
     {
         try
         {
@@ -271,7 +271,7 @@ public class ServerConnection : IDisposable
 
     private static void ExecuteServerCommandCallback(object state)
     {
-        ExecuteServerCommand((CommandRequest)state);
+        SendCommand((CommandRequest)state);
     }
 
     public static void ExecuteServerCommandInBackground(CommandRequest request)
@@ -475,9 +475,9 @@ public class ServerConnection : IDisposable
                                    : _request.AuthInfo;
 
                 // Runs synchronously so the close reaches the server before the payload is cleared
-                // below; ExecuteServerCommand returns failures instead of throwing, so the catch
+                // below; SendCommand returns failures instead of throwing, so the catch
                 // here only sees errors raised while building the request.
-                ExecuteServerCommand(new ClosingQueryRequest(_request.ServerUrls, _request.Id, authInfo) { UseBlockingMode = UseBlockingMode }); //NOTE: It is better not to switch to ExecuteServerCommandInBackground
+                SendCommand(new ClosingQueryRequest(_request.ServerUrls, _request.Id, authInfo) { UseBlockingMode = UseBlockingMode }); //NOTE: It is better not to switch to ExecuteServerCommandInBackground
             }
             catch (Exception e)
             {

@@ -22,14 +22,14 @@ namespace Gardalor.ConfigProviding
         /// </summary>
         public static void CheckServersAreEqual(ServerUrls serverUrls1, ServerUrls serverUrls2)
         {
-            var serverInfo1 = (ServerInfo)ServerConnection.SendGlobalRequestWithoutRetryingSubscribe(new ServerInfoRequest(serverUrls1));
+            var serverInfo1 = (ServerInfo)ServerConnection.SendRequest(new ServerInfoRequest(serverUrls1));
             if (serverInfo1 == null)
             {
                 throw new ConfigProviderException(string.Format(Strings.Configurator.ConfigStorage.CantFindServer, serverUrls1));
             }
             // The second address is queried only after the first has answered, so a failure always
             // names the first unreachable address.
-            var serverInfo2 = (ServerInfo)ServerConnection.SendGlobalRequestWithoutRetryingSubscribe(new ServerInfoRequest(serverUrls2));
+            var serverInfo2 = (ServerInfo)ServerConnection.SendRequest(new ServerInfoRequest(serverUrls2));
             if (serverInfo2 == null)
             {
                 throw new ConfigProviderException(string.Format(Strings.Configurator.ConfigStorage.CantFindServer, serverUrls2));
@@ -46,7 +46,7 @@ namespace Gardalor.ConfigProviding
         /// </summary>
         public static void CheckServerIdOnAddress(ServerUrls serverUrls, Guid serverId)
         {
-            var serverInfo = (ServerInfo)ServerConnection.SendGlobalRequestWithoutRetryingSubscribe(new ServerInfoRequest(serverUrls));
+            var serverInfo = (ServerInfo)ServerConnection.SendRequest(new ServerInfoRequest(serverUrls));
             if (serverInfo == null)
             {
                 throw new ConfigProviderException(string.Format(Strings.Configurator.ConfigStorage.CantFindServer, serverUrls));
@@ -216,7 +216,7 @@ namespace Gardalor.ConfigProviding
             {
                 try
                 {
-                    var serverInfo = (ServerInfo)ServerConnection.SendGlobalRequestWithoutRetryingSubscribe(new ServerInfoRequest(requestSender.ServerUrls));
+                    var serverInfo = (ServerInfo)ServerConnection.SendRequest(new ServerInfoRequest(requestSender.ServerUrls));
 
                     if (serverInfo != null)
                     {
@@ -243,7 +243,7 @@ namespace Gardalor.ConfigProviding
                             continue;
                         }
 
-                        var inactiveSingleServerInfo = (ServerIsAvailableInfo)ServerConnection.SendGlobalRequestWithoutRetryingSubscribe(new ServerIsAvailableRequest(requestSender.ServerUrls));
+                        var inactiveSingleServerInfo = (ServerIsAvailableInfo)ServerConnection.SendRequest(new ServerIsAvailableRequest(requestSender.ServerUrls));
                         UnbindActionLogger.LogInfo("CheckServerWasDetachedFromSystem: " +
                             $"\nServerIsAvailableInfo:  == null : {inactiveSingleServerInfo == null}, " +
                             $"IsApplyingSingleServerConfig : {inactiveSingleServerInfo?.IsApplyingSingleServerConfig ?? false}");

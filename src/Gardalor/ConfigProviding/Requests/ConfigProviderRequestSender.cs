@@ -346,7 +346,7 @@ namespace Gardalor.ConfigProviding.Requests
         /// </summary>
         public Guid GetServerId(ServerUrls serverUrls)
         {
-            var serverInfo = (ServerInfo)ServerConnection.SendPublicRequest(new ServerInfoRequest(serverUrls));
+            var serverInfo = (ServerInfo)ServerConnection.SendRequest(new ServerInfoRequest(serverUrls));
             if (serverInfo == null)
                 throw new ConfigStorageException(string.Format(Localization.Strings.Configurator.ConfigStorage.CantFindServer, serverUrls));
 
