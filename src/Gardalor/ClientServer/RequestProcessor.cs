@@ -24,7 +24,7 @@ namespace Gardalor.ClientServer
         /// </param>
         private void SetParameters(StreamRequestContext parameters)
         {
-            ClientData = parameters.ClientData;
+            ClientData = parameters.GetRequestContext();
             OutputStream = parameters.InputStream;
             Serializer = parameters.Protocol;
             Cipher = parameters.Logger;
@@ -38,7 +38,7 @@ namespace Gardalor.ClientServer
             }
 
             User = parameters.User;
-            NetworkType = parameters.TransportType;
+            NetworkType = parameters.GetNetworkType();
             // Runs last so that overrides see every parameter already assigned.
             AfterConstruct();
         }
@@ -220,7 +220,7 @@ namespace Gardalor.ClientServer
             AntiFlooder = antiFlooder;
         }
 
-        IMcLogger ILogFormatter.Logger2 => Logger;
+        IMcLogger ILogFormatter.Logger => Logger;
         string ILogFormatter.GetFormattedLogStr(string info)
         {
             // Falls back to the bare text after Dispose, because Dispose clears ClientData.
