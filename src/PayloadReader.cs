@@ -11,7 +11,7 @@ public class PayloadReader : IDisposable
 
 	private readonly ByteArrayTransformer _frameHandler;
 
-	private readonly PieceStreamReader _pieceReader;
+	private readonly FrameStreamReader _pieceReader;
 
 	private readonly List<ReusableArray<byte>> _pieces = new List<ReusableArray<byte>>();
 
@@ -20,12 +20,12 @@ public class PayloadReader : IDisposable
 		_stream = a;
 		_codec = b;
 		_frameHandler = c;
-		_pieceReader = new PieceStreamReader(a);
+		_pieceReader = new FrameStreamReader(a);
 	}
 
 	public object Read()
 	{
-		ReusableArray<byte> reusableArray = _pieceReader.ReadPiece();
+		ReusableArray<byte> reusableArray = _pieceReader.ReadFrame();
 		if (reusableArray == null)
 		{
 			return null;
@@ -36,7 +36,7 @@ public class PayloadReader : IDisposable
 		reusableArray.DelConsumers(1);
 		for (int i = 0; i < num; i++)
 		{
-			reusableArray = _pieceReader.ReadPiece();
+			reusableArray = _pieceReader.ReadFrame();
 			if (reusableArray == null)
 			{
 				return null;
