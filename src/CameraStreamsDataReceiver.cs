@@ -102,7 +102,7 @@ public class CameraStreamsDataReceiver : IDynamicDataReceiver<List<CameraStreams
             using (var connection = new ServerConnection(request))
             {
                 // A response of any other type is treated the same as no data.
-                var response = connection.GetResponse() as CameraStreamsInfoRequestResponse;
+                var response = connection.ReceiveObject() as CameraStreamsInfoRequestResponse;
                 if (response == null)
                 {
                     return new List<CameraStreamsInfo>();

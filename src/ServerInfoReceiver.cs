@@ -63,7 +63,7 @@ public class ServerInfoReceiver : IDynamicDataReceiver<ArchiveServerInfo>
             request.TimeoutMs = 15000;
 
             using (var connection = new ServerConnection(request))
-                return connection.GetResponse() as ArchiveServerInfo;
+                return connection.ReceiveObject() as ArchiveServerInfo;
         }
         catch (ServerConnectionException e)
         {

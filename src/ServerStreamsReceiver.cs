@@ -86,7 +86,7 @@ public class ServerStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
             request.TimeoutMs = 15000;
             using (ServerConnection2 serverConnection = new ServerConnection2(request))
             {
-                var response = serverConnection.ExecuteRequest() as CameraStreamsInfoRequestResponse;
+                var response = serverConnection.Execute() as CameraStreamsInfoRequestResponse;
                 if (response == null)
                 {
                     return new List<CameraStreamsInfo>();
