@@ -23,6 +23,6 @@ internal class ServerRequestProxy : IServerRequestSender
     public void SendCommand(CommandRequest request)
     {
         // The command result, if there is one, is not returned.
-        ServerConnection.Run(request);
+        ServerConnection.SendCommand(request);
     }
 }
