@@ -84,9 +84,9 @@ public class CameraStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
 			const int timeout = 1000 * 15;
 			var request = new CameraStreamsInfoRequest(new ServerUrls(serverAddress), authInfo) { TimeoutMs = timeout };
 
-			using (var dispatcher = new ServerRequestDispatcher(request))
+			using (var dispatcher = new ServerConnection(request))
 			{
-				var statisticsResponse = dispatcher.SendRequest() as CameraStreamsInfoRequestResponse;
+				var statisticsResponse = dispatcher.ReceiveObject() as CameraStreamsInfoRequestResponse;
 				if (statisticsResponse == null)
 				{
 					return new List<CameraStreamsInfo>();
@@ -122,7 +122,7 @@ public class CameraStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
 			var timeout = 1000 * 15;
 			var infoReq = new ServerInfoRequest(new ServerUrls(GetOptimizedServerUrl(foundedServer, observerId))) { TimeoutMs = timeout };
 
-			var serverInfoEx = ServerRequestDispatcher.SendRequestIsolated(infoReq) as ServerInfoEx;
+			var serverInfoEx = ServerConnection.SendRequest(infoReq) as ServerInfoEx;
 
 			return serverInfoEx != null && serverInfoEx.IsStreamStatisticSupported;
 		}
