@@ -78,7 +78,7 @@ public abstract class CameraServiceBase : ICameraServiceProvider
 	public IDeviceArchiveController GetDeviceArchiveController()
 	{
 		var server = this._serverForChannelResolver.FindServerByChannel(_conParams.Id);
-		var endpointAddress = HttpHelper.BuildBaseUrl(server.Ip, server.Port);
+		var endpointAddress = HttpHelper.BuildUrl(server.Ip, server.Port);
 
 		// The connection is created on the first call and cached; later calls still resolve the
 		// server but return the cached instance.

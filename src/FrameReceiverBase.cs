@@ -110,7 +110,7 @@ public abstract class FrameReceiverBase : SubStreamBase
 			SecServer server = _multiServerConfigReader.FindServerByChannel(ChannelGuid);
 			if (server != null)
 			{
-				return HttpHelper.BuildBaseUrl(server.Ip, server.Port);
+				return HttpHelper.BuildUrl(server.Ip, server.Port);
 			}
 		}
 		catch (Exception e)

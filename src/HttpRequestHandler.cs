@@ -120,9 +120,9 @@ internal class HttpRequestHandler
         response.ContentType = HttpHelper.MultipartContentType;
 
         IPluginDescriptor serverVersion = ProductTypeRegistry.Current;
-        response.Headers.Add(HttpHelper.ProtocolVersionNameKey, serverVersion.Description);
-        response.Headers.Add(HttpHelper.VersionNameKey, serverVersion.Version);
-        response.Headers.Add(HttpHelper.ProductTypeNameKey, serverVersion.Name);
+        response.Headers.Add(HttpHelper.ProtocolVersionHeader, serverVersion.Description);
+        response.Headers.Add(HttpHelper.VersionHeader, serverVersion.Version);
+        response.Headers.Add(HttpHelper.ProductTypeHeader, serverVersion.Name);
 
         // Resolve throws if no processor matches; that exception is not caught here.
         IRequestProcessor processor = _requestProcessorsFactory.Resolve<IConnectionDescriptor>(gardalorRequest);

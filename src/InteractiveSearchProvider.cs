@@ -54,7 +54,7 @@ public class InteractiveSearchProvider
 
         // The date argument is not used; the request is built only from the server address, the
         // search parameters and the user captured at construction.
-        string path = HttpHelper.BuildBaseUrl(_server.Ip, _server.Port);
+        string path = HttpHelper.BuildUrl(_server.Ip, _server.Port);
 
         if (string.IsNullOrEmpty(path))
         {

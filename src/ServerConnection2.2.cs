@@ -236,9 +236,9 @@ public class ServerConnection2 : IDisposable
 			_serverWebRequest.UserAgent = "GardalorCALLEVEL/1.0";
 			_serverWebRequest.Headers.Add("RequestId", serverRequest.Id.ToString());
 			var clientInfo = ProductTypeRegistry.Current;
-			_serverWebRequest.Headers.Add(HttpHelper.ProtocolVersionNameKey, clientInfo.Description);
-			_serverWebRequest.Headers.Add(HttpHelper.VersionNameKey, clientInfo.Version);
-			_serverWebRequest.Headers.Add(HttpHelper.ProductTypeNameKey, clientInfo.Name);
+			_serverWebRequest.Headers.Add(HttpHelper.ProtocolVersionHeader, clientInfo.Description);
+			_serverWebRequest.Headers.Add(HttpHelper.VersionHeader, clientInfo.Version);
+			_serverWebRequest.Headers.Add(HttpHelper.ProductTypeHeader, clientInfo.Name);
 			var monitorId = MonitorId;
 			if (monitorId != Guid.Empty)
 			{
@@ -280,12 +280,12 @@ public class ServerConnection2 : IDisposable
 			// The server version is recorded only when both the protocol and version headers are
 			// present. Otherwise the static Last values are cleared, which also affects
 			// NeedRaiseConnectionFailedSerializationException.
-			if (response.Headers != null && !string.IsNullOrEmpty(response.Headers[HttpHelper.ProtocolVersionNameKey])
-				&& !string.IsNullOrEmpty(response.Headers[HttpHelper.VersionNameKey]))
+			if (response.Headers != null && !string.IsNullOrEmpty(response.Headers[HttpHelper.ProtocolVersionHeader])
+				&& !string.IsNullOrEmpty(response.Headers[HttpHelper.VersionHeader]))
 			{
-				ServerVersion = response.Headers[HttpHelper.VersionNameKey];
-				ServerProtocolVersion = response.Headers[HttpHelper.ProtocolVersionNameKey];
-				ServerProductType = response.Headers[HttpHelper.ProductTypeNameKey];
+				ServerVersion = response.Headers[HttpHelper.VersionHeader];
+				ServerProtocolVersion = response.Headers[HttpHelper.ProtocolVersionHeader];
+				ServerProductType = response.Headers[HttpHelper.ProductTypeHeader];
 
 				LastServerVersion = ServerVersion;
 				LastServerProtocolVersion = ServerProtocolVersion;
@@ -375,7 +375,7 @@ public class ServerConnection2 : IDisposable
 			var server = _serverForChannelResolver.FindServerByChannel(serverRequest.ChannelId);
 			if (server != null)
 			{
-				serverRequest.ServerUrl = HttpHelper.BuildBaseUrl(server.Ip, server.Port);
+				serverRequest.ServerUrl = HttpHelper.BuildUrl(server.Ip, server.Port);
 			}
 		}
 		if (string.IsNullOrEmpty(serverRequest.ServerUrl))

@@ -134,8 +134,8 @@ public class ServerStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
         // address.
         if (serverToConnect.Id == observerId)
         {
-            return HttpHelper.BuildBaseUrl("127.0.0.1", serverToConnect.Port);
+            return HttpHelper.BuildUrl("127.0.0.1", serverToConnect.Port);
         }
-        return HttpHelper.BuildBaseUrl(serverToConnect.Ip, serverToConnect.Port);
+        return HttpHelper.BuildUrl(serverToConnect.Ip, serverToConnect.Port);
     }
 }

@@ -321,9 +321,9 @@ public class ServerWorker2 : ILogFormatter
             // Не удалось прочитать клиентский запрос. 
             return;
 
-        var type = httpRequest.Headers[HttpHelper.ProtocolVersionNameKey];
+        var type = httpRequest.Headers[HttpHelper.ProtocolVersionHeader];
 
-        var clientName = httpRequest.Headers[HttpHelper.ProductTypeNameKey];
+        var clientName = httpRequest.Headers[HttpHelper.ProductTypeHeader];
         if (serverSideClientSocket.IsLocked)
         {
             var configurationFaultMessage = string.Empty;
