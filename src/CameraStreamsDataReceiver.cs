@@ -39,7 +39,7 @@ public class CameraStreamsDataReceiver : IDynamicDataReceiver<List<CameraStreams
     /// <summary>
     /// Identifiers of the servers that are not video analytics servers.
     /// </summary>
-    public List<Guid> NonAnalyticsServerIds
+    public List<Guid> Sources
     {
         get
         {

@@ -28,7 +28,7 @@ public class CameraStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
 	/// <summary>
 	/// Empty when no configuration exists, so nothing is polled.
 	/// </summary>
-	public List<Guid> ServerIds
+	public List<Guid> Sources
 	{
 		get
 		{

@@ -29,7 +29,7 @@ public class ServerInfoReceiver : IDynamicDataReceiver<ArchiveServerInfo>
     /// <summary>
     /// Ids of the servers from the general configuration
     /// </summary>
-    public List<Guid> SourceIds
+    public List<Guid> Sources
     {
         get
         {

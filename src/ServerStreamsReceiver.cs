@@ -21,7 +21,7 @@ public class ServerStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
     /// <summary>
     /// Идентификаторы серверов с которых получать данные.
     /// </summary>
-    public List<Guid> ServerIds
+    public List<Guid> Sources
     {
         // Built fresh on every read from the current config; empty when no config exists.
         get
