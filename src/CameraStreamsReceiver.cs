@@ -28,7 +28,7 @@ public class CameraStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
 	/// <summary>
 	/// Empty when no configuration exists, so nothing is polled.
 	/// </summary>
-	public List<Guid> ServerIds
+	public List<Guid> Sources
 	{
 		get
 		{
@@ -82,11 +82,11 @@ public class CameraStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
 			var serverAddress = GetOptimizedServerUrl(foundedServer, _observerId);
 			// 15 seconds, three times the polling interval.
 			const int timeout = 1000 * 15;
-			var request = new CameraStreamsInfoRequest(serverAddress, authInfo) { TimeoutMs = timeout };
+			var request = new CameraStreamsInfoRequest(new ServerUrls(serverAddress), authInfo) { TimeoutMs = timeout };
 
-			using (var dispatcher = new ServerRequestDispatcher(request))
+			using (var dispatcher = new ServerConnection(request))
 			{
-				var statisticsResponse = dispatcher.SendRequest() as CameraStreamsInfoRequestResponse;
+				var statisticsResponse = dispatcher.ReceiveObject() as CameraStreamsInfoRequestResponse;
 				if (statisticsResponse == null)
 				{
 					return new List<CameraStreamsInfo>();
@@ -120,9 +120,9 @@ public class CameraStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
 		try
 		{
 			var timeout = 1000 * 15;
-			var infoReq = new ServerInfoRequest(GetOptimizedServerUrl(foundedServer, observerId)) { TimeoutMs = timeout };
+			var infoReq = new ServerInfoRequest(new ServerUrls(GetOptimizedServerUrl(foundedServer, observerId))) { TimeoutMs = timeout };
 
-			var serverInfoEx = ServerRequestDispatcher.SendRequestIsolated(infoReq) as ServerInfoEx;
+			var serverInfoEx = ServerConnection.SendRequest(infoReq) as ServerInfoEx;
 
 			return serverInfoEx != null && serverInfoEx.IsStreamStatisticSupported;
 		}

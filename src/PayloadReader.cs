@@ -7,25 +7,25 @@ public class PayloadReader : IDisposable
 {
 	private readonly Stream _stream;
 
-	private readonly PayloadCodec _codec;
+	private readonly FrameSplitter _codec;
 
 	private readonly ByteArrayTransformer _frameHandler;
 
-	private readonly PieceStreamReader _pieceReader;
+	private readonly FrameStreamReader _pieceReader;
 
 	private readonly List<ReusableArray<byte>> _pieces = new List<ReusableArray<byte>>();
 
-	public PayloadReader(Stream a, PayloadCodec b, ByteArrayTransformer c)
+	public PayloadReader(Stream a, FrameSplitter b, ByteArrayTransformer c)
 	{
 		_stream = a;
 		_codec = b;
 		_frameHandler = c;
-		_pieceReader = new PieceStreamReader(a);
+		_pieceReader = new FrameStreamReader(a);
 	}
 
 	public object Read()
 	{
-		ReusableArray<byte> reusableArray = _pieceReader.ReadPiece();
+		ReusableArray<byte> reusableArray = _pieceReader.ReadFrame();
 		if (reusableArray == null)
 		{
 			return null;
@@ -36,14 +36,14 @@ public class PayloadReader : IDisposable
 		reusableArray.DelConsumers(1);
 		for (int i = 0; i < num; i++)
 		{
-			reusableArray = _pieceReader.ReadPiece();
+			reusableArray = _pieceReader.ReadFrame();
 			if (reusableArray == null)
 			{
 				return null;
 			}
 			_pieces.Add(_frameHandler.Decode(reusableArray));
 		}
-		return _codec.Decode(_pieces);
+		return _codec.Assemble(_pieces);
 	}
 
 	public void Close()
