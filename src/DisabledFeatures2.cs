@@ -34,4 +34,9 @@ public class DisabledFeatures2
     public virtual bool IsRemoteAccessDisabled { get; set; }
 
     public virtual bool IsExtendedLogDisabled { get; set; }
+
+    /// <summary>
+    /// Отключен вход пользователей Active Directory.
+    /// </summary>
+    public virtual bool ActiveDirectoryAuthentication { get; set; }
 }

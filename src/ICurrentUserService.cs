@@ -5,4 +5,6 @@ public interface ICurrentUserService : Gardalor.IService
 	/// Sets the session that CurrentUser is based on.
 	/// </summary>
 	void SetUserSession(ConnectionSettings session);
+	ConnectionSettings GetCredentials();
+	Gardalor.AuthenticationMode GetAuthenticationMode();
 }

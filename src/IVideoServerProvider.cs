@@ -12,7 +12,7 @@ using Gardalor.RealTimeFrameProviding;
 public interface IVideoServerProvider
 {
 	[ Obsolete( "Используйте сервис IVideoServerProvider.GetServerSettings()" ) ] ServerSettings ServerSettings { get; }
-	[ Obsolete( "Используйте сервис IVideoServerProvider.GetArchiveReader()" ) ] IArchiveReader2 GetLegacyArchiveReader();
+	[ Obsolete( "Используйте сервис IVideoServerProvider.GetArchiveReader()" ) ] IArchiveReader GetLegacyArchiveReader();
 	[ Obsolete( "Используйте сервис IVideoServerProvider.ApplyServerSettings()" ) ] void SetNewServerSettings( ServerSettings settings );
 	[ Obsolete( "Используйте сервис IVideoServerProvider.GetServerId()" ) ] Guid ServerId { get; }
 	[ Obsolete( "Используйте сервис IVideoServerProvider.GetServerNetworkSettings()" ) ]
@@ -62,4 +62,9 @@ public interface IVideoServerProvider
 	/// Looks up real-time channels by site id.
 	/// </summary>
 	bool HasRealTimeChannel( Guid siteid );
+	void Initialize();
+	bool IsServerStopped();
+	void Stop();
+	bool WhiteSaverRecording { get; set; }
+	object ServerContext { get; }
 }

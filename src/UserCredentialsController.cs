@@ -17,7 +17,7 @@ public class UserCredentialsController
       get
       {
         ICurrentUserService userService = (ICurrentUserService) UserCredentialsController._authenticationSession;
-        return userService == null ? null : userService.CurrentCredentials;
+        return userService == null ? null : userService.GetCredentials();
       }
     }
 
@@ -46,7 +46,7 @@ public class UserCredentialsController
       get
       {
         ICurrentUserService userService = (ICurrentUserService) UserCredentialsController._authenticationSession;
-        return userService == null ? Gardalor.AuthenticationMode.Default : userService.AuthenticationMode;
+        return userService == null ? Gardalor.AuthenticationMode.Default : userService.GetAuthenticationMode();
       }
     }
 
@@ -89,6 +89,6 @@ public class UserCredentialsController
     {
       if (AppEnvironment.IsSilentMode)
         return NetworkProtocol.Http;
-      return UserCredentialsController.CurrentCredentials == null ? NetworkProtocol.Http : UserCredentialsController.CurrentCredentials.Protocol ?? Gardalor.Network.NetworkProtocol.Http;
+      return UserCredentialsController.CurrentCredentials == null ? NetworkProtocol.Http : UserCredentialsController.CurrentCredentials.Protocol;
     }
 }

@@ -4,8 +4,6 @@ using Gardalor;
 using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.Objects.Datagrid;
-using Gardalor.Objects.BusinessLogic;
 using Gardalor.Services;
 using Common;
 
@@ -44,9 +42,9 @@ public static class VideoServerFacade
     public static ServerSettings ServerSettings => _context.ServerSettings;
 
     [Obsolete("Используйте сервис IVideoServerProvider.GetArchiveReader()")]
-    public static IArchiveReader2 GetArchiveReader()
+    public static IArchiveReader GetArchiveReader()
     {
-        return _context.GetArchiveReader();
+        return _context.GetLegacyArchiveReader();
     }
 
     [Obsolete("Используйте сервис IVideoServerProvider.ApplyServerSettings()")]
@@ -59,24 +57,24 @@ public static class VideoServerFacade
     public static Guid ServerId => _context.ServerId;
     
     [Obsolete("Используйте сервис IVideoServerProvider.GetServerNetworkSettings()")]
-    public static ActivationContext ServerNetworkSettings => _context.ServerNetworkSettings;
+    public static ActivationContext ServerNetworkSettings => _context.LegacyNetworkSettings;
 
     [Obsolete("Используйте сервис IVideoServerProvider.GetServerState()")]
     public static ServerStates ServerState => _context.ServerState;
 
-    public static bool IsServerInitialized => _context.IsServerInitialized;
+    public static bool IsServerInitialized => _context.IsStartupComplete();
 
-    public static string ServerDescription => _context.ServerDescription;
+    public static string ServerDescription => _context.ServerDisplayName;
     
     public static string ServerHostName => _context.ServerHostName;
 
     public static IncorrectConfigProblem ConfigProblem => _context.ConfigProblem;
 
-    public static SubSystemStates ReportedState => _context.ReportedState;
+    public static SubSystemStates ReportedState => _context.SubSystemStates;
 
-    public static ServerProblems CurrentServerProblems => _context.CurrentServerProblems;
+    public static ServerProblems CurrentServerProblems => _context.ServerIssues;
 
-    public static DateTime ServerStartTime => _context.ServerStartTime;
+    public static DateTime ServerStartTime => _context.StartupTime;
 
     public static void Initialize()
     {
@@ -95,7 +93,7 @@ public static class VideoServerFacade
 
     public static ServerStateSaveable LoadServerState(ServerStateAccess accessId)
     {
-        return _context.LoadServerState(accessId);
+        return _context.GetServerStateSaveable(accessId);
     }
 
     public static void ReloadConfiguration()
@@ -151,7 +149,7 @@ public static class VideoServerFacade
 
     public static IConfigWatcher GetHealthInfo()
     {
-        return _context?.GetHealthInfo();
+        return _context?.GetServerStatistics();
     }
 
     /// <summary>
@@ -162,7 +160,7 @@ public static class VideoServerFacade
     { 
         get
         {
-            return _context == null ? new object() : _context.SyncRoot;
+            return _context == null ? new object() : _context.StateLock;
         }
     }
 
@@ -212,6 +210,6 @@ public static class VideoServerFacade
 
     public static bool HasRealTimeCameraChannel(Guid computerId)
     {
-        return _context.HasRealTimeCameraChannel(computerId);
+        return _context.HasRealTimeChannel(computerId);
     }
 }

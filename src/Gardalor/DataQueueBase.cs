@@ -30,6 +30,18 @@ public static class ResolutionFormatter
         else
             return new Resolution(640, 480);
     }
+
+    /// <summary>
+    /// Reads a resolution out of a name such as "_1920x1080" or "1920 x 1080"; a text that holds
+    /// no width and height gives the empty resolution (0 x 0).
+    /// </summary>
+    public static Resolution ParseVideoResolution(string text)
+    {
+        var m = System.Text.RegularExpressions.Regex.Match(text ?? string.Empty, @"(?<w>\d+)\s*[xX*]\s*(?<h>\d+)");
+        if (!m.Success)
+            return new Resolution();
+        return new Resolution(int.Parse(m.Groups["w"].Value), int.Parse(m.Groups["h"].Value));
+    }
 }
 
 namespace Gardalor

@@ -1303,7 +1303,7 @@ namespace Gardalor.Config
 			{
 				case UserType.Cloud:
 					// Cloud users are authorised against the cloud settings and the current users.
-					var cloudIntegrationAuthenticationService = new CloudIntegrationAuthenticationService();
+					var cloudIntegrationAuthenticationService = new AuthorizedUserProvider();
 					return cloudIntegrationAuthenticationService.GetAuthorizedUser(authInfo, CloudSettings, usersList);
 
 				case UserType.Internal:

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 
-using Gardalor.ExceptionHandling;
 using Gardalor.Joystick;
 using Gardalor.Security;
 
@@ -768,7 +767,7 @@ namespace Gardalor.Config
         {
             get 
             {
-                return CurrentUser.Group.CanChangeChannelMode;
+                return UserCredentialsController.CurrentUser.Group.CanChangeChannelMode;
             }
         }
 
@@ -799,7 +798,7 @@ namespace Gardalor.Config
                 systemName = config.Name;
                 revId = config.RevId;
 
-                UserGroup userGroup = CurrentUser.Group;
+                UserGroup userGroup = UserCredentialsController.CurrentUser.Group;
 
                 // Removals are collected first because allChannels cannot be changed while it is
                 // being enumerated.

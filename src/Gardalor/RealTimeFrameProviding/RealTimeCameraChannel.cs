@@ -55,6 +55,11 @@ namespace Gardalor.RealTimeFrameProviding
 
         public EventReceiver EventReceiver { get; set; }
 
+        /// <summary>
+        /// Runs the commands sent to this channel.
+        /// </summary>
+        public CommandProcessor CommandProcessor { get; } = new CommandProcessor();
+
         public ICameraServiceProvider CameraService
         {
             get { return _cameraService; }

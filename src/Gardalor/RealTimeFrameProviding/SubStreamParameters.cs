@@ -1,5 +1,6 @@
 using System;
 using Gardalor.Config;
+using Gardalor.IpDevices.Util;
 
 namespace Gardalor.RealTimeFrameProviding
 {
@@ -20,6 +21,7 @@ namespace Gardalor.RealTimeFrameProviding
         private bool _isUsingCamFrameRateSetting;
         private bool _isUsingCamResolutionSetting;
         private int _liveFrameRate;
+        private Resolution _videoResolution;
 
         public SubStreamParameters(StreamTypes streamType)
         {
@@ -71,6 +73,12 @@ namespace Gardalor.RealTimeFrameProviding
         {
             get { return _liveFrameRate; }
             set { _liveFrameRate = value; }
+        }
+
+        public Resolution VideoResolution
+        {
+            get { return _videoResolution; }
+            set { _videoResolution = value; }
         }
     }
 }
