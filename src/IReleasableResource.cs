@@ -5,5 +5,5 @@ using System;
 /// </summary>
 public interface IReleasableResource : IDisposable, IIssueNotifier
 {
-    void Release();
+    void Check();
 }

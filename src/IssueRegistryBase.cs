@@ -265,7 +265,7 @@ public abstract class IssueRegistryBase : IService, IDisposable, ISelfDiagnostic
                 {
                     // Notifiers are polled before the queue is drained, so issues they raise in
                     // this pass go out in the same pass.
-                    item.RunningNotifier();
+                    item.Check();
                 }
 
                 DispatchQueuedEvents();

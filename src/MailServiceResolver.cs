@@ -1,7 +1,8 @@
 using Gardalor.Email;
 
-public static class MailServiceResolver
+public static partial class MailServiceResolver
 {
+	// Public mutable fields: any assignment changes how every later call is resolved.
 	public static string GmailHost = "smtp.gmail.com";
 	public static string YandexHost = "smtp.yandex.ru";
 

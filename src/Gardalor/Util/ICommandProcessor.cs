@@ -5,7 +5,7 @@ using System.Text;
 using System.Threading;
 using Gardalor.Email;
 
-public static class MailServiceResolver
+public static partial class MailServiceResolver
 {
     /// <summary>
     /// The host must match exactly, including case. Anything else maps to Other.
@@ -23,13 +23,6 @@ public static class MailServiceResolver
         return MailService.Other;
     }
 
-
-    /// <summary>
-    /// These are public mutable fields, so any assignment changes how every later call is resolved.
-    /// </summary>
-    public static string GmailHost = "smtp.gmail.com";
-
-    public static string YandexHost = "smtp.yandex.ru";
 }
 
 
@@ -149,116 +142,6 @@ public class FrameRetrievalService : Gardalor.IService, IArchiveFrameLookup
         }
         return flag;
     }
-}
-
-namespace Gardalor.Util
-{
-    public static class ThreadUtils
-    {
-        /// <summary>
-        /// The stack size worker threads are created with, from the device info provider.
-        /// </summary>
-        public static int ThreadMaxStackSize
-        {
-            get { return global::AnalystSettingsRegistry.ServiceHub.GetDeviceInfoProvider().ThreadMaxStackSize; }
-        }
-
-        /// <summary>
-        /// Threads are background threads, so they do not keep the process alive. Their stack size
-        /// comes from the device info provider.
-        /// </summary>
-        public static Thread CreateThread(ThreadStart threadStart, string name, ThreadPriority priority)
-        {
-            return new Thread(threadStart, global::AnalystSettingsRegistry.ServiceHub.GetDeviceInfoProvider().ThreadMaxStackSize)
-            {
-                Name = name,
-                IsBackground = true,
-                Priority = priority
-            };
-        }
-
-        public static Thread CreateThread(ThreadStart threadStart, string name)
-        {
-            return CreateThread(threadStart, name, ThreadPriority.Normal);
-        }
-
-        public static Thread CreateThread(ParameterizedThreadStart threadStart, string name, ThreadPriority priority)
-        {
-            return new Thread(threadStart, global::AnalystSettingsRegistry.ServiceHub.GetDeviceInfoProvider().ThreadMaxStackSize)
-            {
-                Name = name,
-                IsBackground = true,
-                Priority = priority
-            };
-        }
-
-        public static Thread CreateThread(ParameterizedThreadStart threadStart, string name)
-        {
-            return CreateThread(threadStart, name, ThreadPriority.Normal);
-        }
-
-        public static void StartThread(ThreadStart threadStart, string name)
-        {
-            CreateThread(threadStart, name).Start();
-        }
-
-        public static void StartThread(ThreadStart threadStart, string name, ThreadPriority priority)
-        {
-            CreateThread(threadStart, name, priority).Start();
-        }
-
-        public static void StartThread(ParameterizedThreadStart threadStart, string name, object parameter)
-        {
-            CreateThread(threadStart, name).Start(parameter);
-        }
-
-        /// <summary>
-        /// An interrupt ends the sleep early instead of throwing.
-        /// </summary>
-        public static void SleepSmart(int msTimeout)
-        {
-            try
-            {
-                Thread.Sleep(msTimeout);
-            }
-            catch (ThreadInterruptedException)
-            {
-            }
-        }
-
-        /// <summary>
-        /// Interrupt wakes a thread blocked in Sleep, Wait or Join, and Abort then ends it.
-        /// </summary>
-        public static void SleepInterruptAndAbort(Thread thread)
-        {
-            if (thread != null && thread.IsAlive)
-            {
-                thread.Interrupt();
-                thread.Abort();
-            }
-        }
-
-        /// <summary>
-        /// This returns true when the thread is null or already finished. It returns false on
-        /// timeout, and also when the calling thread is interrupted while waiting, since Join then
-        /// throws and the method falls through to true.
-        /// </summary>
-        public static bool TryJoin(Thread thread, int waitMs)
-        {
-            if (thread != null && thread.IsAlive)
-            {
-                try
-                {
-                    return thread.Join(waitMs);
-                }
-                catch (ThreadInterruptedException)
-                {
-                }
-            }
-            return true;
-        }
-    }
-
 }
 
 public static class TelemetryLogger
