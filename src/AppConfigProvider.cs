@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 
 public class AppConfigProvider : IService, IAppConfigProvider
 {
-    public IClientIdentity Config
+    public AppConfig Config
     {
         get { return _appConfig.Value; }
     }

@@ -151,7 +151,7 @@ public static class UltraLicenseChecks
 	private static List<SecChannel> GetChannelsWithFace(List<SecChannel> channelsOnUltraLicense)
 	{
 		return (from a in channelsOnUltraLicense
-				where a.IsAttachedAnalyst("74C3C7B3-21CC-440D-9AE4-8A041EADC240") || a.IsAttachedAnalyst("F5F3730A-715B-402D-A660-EAAE2832A613") || a.IsAttachedAnalyst("BB3B38A2-22D4-41B1-A577-32F2CF109F2B")
+				where a.IsAttachedAnalyst(new Guid("74C3C7B3-21CC-440D-9AE4-8A041EADC240")) || a.IsAttachedAnalyst(new Guid("F5F3730A-715B-402D-A660-EAAE2832A613")) || a.IsAttachedAnalyst(new Guid("BB3B38A2-22D4-41B1-A577-32F2CF109F2B"))
 				select a).ToList();
 	}
 }

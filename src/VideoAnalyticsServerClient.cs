@@ -41,7 +41,7 @@ internal class VideoAnalyticsServerClient : IService, IVideoAnalyticsService
             {
                 return _balancerUrl;
             }
-            string configured = _configProvider.Config.BalancerUrl;
+            string configured = _configProvider.Config.AnalyticsServiceProviderUrl;
             _balancerUrl = !string.IsNullOrEmpty(configured) ? configured : DefaultBalancerUrl;
             return _balancerUrl;
         }

@@ -3,7 +3,7 @@ using System;
 namespace Gardalor
 {
     [Serializable]
-    class AppConfig : IClientIdentity
+    public class AppConfig
     {
         public AppConfig()
         {
