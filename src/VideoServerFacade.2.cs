@@ -5,7 +5,6 @@ using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Services;
-using Common;
 
 
 /// <summary>
