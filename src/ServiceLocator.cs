@@ -34,6 +34,11 @@ internal class ServiceLocator : IDisposable, IServiceLocator, IServiceResolver
 
     public event Action<Assembly> AssemblyLoaded;
 
+    /// <summary>
+    /// Opens users' directories for directory sign-in (AuthorizedUserFinder).
+    /// </summary>
+    public static UserDirectoryConnector UserDirectories { get; } = new UserDirectoryConnector();
+
     public ServiceLocator(IEnvironment environment, IAppStateProvider stateProvider)
     {
         if (environment == null)

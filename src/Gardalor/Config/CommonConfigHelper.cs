@@ -11,9 +11,7 @@ namespace Gardalor.Config
         /// </summary>
         public static User CurrentUser
         {
-#pragma warning disable 618 // UserCredentialsController is marked obsolete, but it is where the session's user stands
             get { return UserCredentialsController.CurrentUser; }
-#pragma warning restore 618
         }
     }
 }
