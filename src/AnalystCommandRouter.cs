@@ -32,7 +32,6 @@ public class AnalystCommandRouter : IService, IAnalystPluginCommandSender
         _remoteAnalyticsService = remoteAnalyticsService;
         _channelsConfigReader = channelsConfigReader;
         _videoServerProvider = videoServerProvider;
-        Gardalor.Action_.ActionHost.PluginCommandSender = this;
     }
 
     public object SendCommand(Guid channelId, Guid analystPluginId, object command)

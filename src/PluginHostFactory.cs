@@ -92,5 +92,7 @@ public class PluginHostFactory
         _pushSubsystem = pushSubsystem;
         _pluginsConfigReader = new PluginsConfigReader(commonConfigReader, systemInfoProvider);
         _analystPluginCommandSender = analystPluginCommandSender;
+        Gardalor.Action_.ActionHostFactory.Initialize(commonConfigReader);
+        Gardalor.Action_.ActionHost.PluginCommandSender = analystPluginCommandSender;
     }
 }

@@ -7,7 +7,7 @@ namespace Gardalor.Action_
     /// <summary>
     /// What an action running for one channel is offered by the server: the common configuration it
     /// was built from, and a way to ask plugins. Plugin commands go through the server's analyst
-    /// plugin command sender (AnalystCommandRouter sets itself as PluginCommandSender).
+    /// plugin command sender, which PluginHostFactory.InjectDependencies hands on as PluginCommandSender.
     /// </summary>
     public class ActionHost : IActionHost
     {
