@@ -79,7 +79,7 @@ class ControllerRegistrar : IDisposable, IDependencyContainer
         // The event is raised even when some controllers failed, because those failures were only
         // logged.
         if (ControllersRegistered != null)
-            ControllersRegistered(gardalorAssembly.Assembly);
+            ControllersRegistered(gardalorAssembly.LoadedAssembly);
 
         _logger.LogDebug("End of the registration of httpapi controllers from the assembly " + gardalorAssembly.Name);
     }
@@ -91,7 +91,7 @@ class ControllerRegistrar : IDisposable, IDependencyContainer
     {
         _logger.LogDebug("Start registration WebSocket controllers from assembly " + gardalorAssembly.Name);
 
-        var apiControllerTypesList = gardalorAssembly.GetImplementingTypes<IWebSocketController>();
+        var apiControllerTypesList = gardalorAssembly.GetTypesMatching<IWebSocketController>();
         foreach (var implementedType in apiControllerTypesList)
         {
             // Abstract types and interfaces are skipped here so they are not logged as errors;
@@ -121,7 +121,7 @@ class ControllerRegistrar : IDisposable, IDependencyContainer
     {
         _logger.LogDebug("Start registration of WebAPI controllers from the assembly " + gardalorAssembly.Name);
 
-        var apiControllerTypesList = gardalorAssembly.GetImplementingTypes<IWebApiController>();
+        var apiControllerTypesList = gardalorAssembly.GetTypesMatching<IWebApiController>();
         foreach (var implementedType in apiControllerTypesList)
         {
             if (implementedType.IsAbstract || implementedType.IsInterface)

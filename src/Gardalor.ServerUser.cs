@@ -37,11 +37,6 @@ public interface IAuthenticatedSession
     System.Threading.Tasks.Task CloseAsync(System.Net.WebSockets.WebSocketCloseStatus closeStatus, string closeStatusDescription);
 }
 
-public interface IUserHolder
-{
-    Gardalor.Config.User User { get; set; }
-}
-
 /// <summary>
 /// Drive hardware info and SMART data; Refresh reloads the drive list, and self-tests accept a
 /// cancellation token.

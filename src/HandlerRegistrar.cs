@@ -58,13 +58,13 @@ internal class HandlerRegistrar : IDisposable, IMessageBus
 
         // Abstract types and interfaces are already filtered out here, so the non-throwing path in
         // RegisterRequestHandler only matters for direct calls.
-        foreach (var requestHandlerType in gardalorAssembly.GetImplementingTypes<IRequestProcessor2>()
+        foreach (var requestHandlerType in gardalorAssembly.GetTypesMatching<IRequestProcessor2>()
             .Where(type => !type.IsAbstract && !type.IsInterface))
         {
             RegisterRequestHandler(requestHandlerType, false);
         }
 
-        foreach (var webSocketHandlerType in gardalorAssembly.GetImplementingTypes<ICommandProcessor>()
+        foreach (var webSocketHandlerType in gardalorAssembly.GetTypesMatching<ICommandProcessor>()
             .Where(type => !type.IsAbstract && !type.IsInterface))
         {
             RegisterWebSocketHandler(webSocketHandlerType);
@@ -72,7 +72,7 @@ internal class HandlerRegistrar : IDisposable, IMessageBus
 
         // Runs after the built-in handlers are registered, so subscribers can add to or override
         // them for the same assembly.
-        ExecuteExternals?.Invoke(gardalorAssembly.Assembly);
+        ExecuteExternals?.Invoke(gardalorAssembly.LoadedAssembly);
 
         _logger.LogDebug("End of registration of event handlers from assembly " + gardalorAssembly.Name);
     }

@@ -26,7 +26,7 @@ public interface ICommandHandler
     /// <summary>
     /// Binds the user and parsed parameters to the command.
     /// </summary>
-    void InitCommandProcessor(User user, IEnumerable<ParsedParameter> parsedParams);
+    void InitCommandProcessor(User user, IEnumerable<NameValuePair> parsedParams);
 
     /// <summary>
     /// Returns the command's result to be sent back to the client.

@@ -3,7 +3,7 @@
 /// </summary>
 public interface IMessageBus
 {
-    void RegisterProcessor<T>() where T : IRequestProcessor2;
+    void RegisterRequestHandler<T>() where T : IRequestProcessor2;
     void Dispatch(IGardalorAssembly assembly);
     void Resolve<T>(string commandName) where T : ICommandHandler;
 }

@@ -6,5 +6,5 @@ using Gardalor;
 internal interface IPluginRegistry
 {
     void RegisterPlugin<T>() where T : IPlugin;
-    void RegisterDescriptor(PluginAssembly pluginAssembly);
+    void Initialize(IGardalorAssembly gardalorAssembly);
 }

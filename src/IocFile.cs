@@ -30,7 +30,7 @@ class IocFile
     /// <summary>
     /// Reads the IOC file and returns the plugins listed in it
     /// </summary>
-    public PluginsAndErrors LoadPlugins()
+    public PluginLoadResult LoadPlugins()
     {
         // The checker receives the IOC path, presumably so that relative conditions resolve
         // against it.
@@ -57,7 +57,7 @@ class IocFile
     /// Bad entries are collected as exceptions rather than thrown, so one missing DLL does not stop
     /// the other plugins from loading.
     /// </summary>
-    private PluginsAndErrors FilterPlugins(IEnumerable<PluginDescriptor> pluginsElements)
+    private PluginLoadResult FilterPlugins(IEnumerable<PluginDescriptor> pluginsElements)
     {
         var pluginList = new List<IGardalorAssembly>();
         var exceptions = new List<Exception>();
@@ -84,7 +84,7 @@ class IocFile
             pluginList.Add(plugin);
         }
         
-        return new PluginsAndErrors(pluginList, exceptions);
+        return new PluginLoadResult(pluginList, exceptions);
     }
 
     private Exception CheckAssemblyPath(string pluginsRelativePathCandidate)

@@ -95,7 +95,7 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
 
         // Each module is registered on its own; a registration error is logged and the loop moves
         // on to the next module, so one bad module does not stop the rest of the assembly.
-        foreach (Type type in gardalorAssembly.GetModuleTypes<TModule>().Where(type => !type.IsAbstract && !type.IsInterface))
+        foreach (Type type in gardalorAssembly.GetTypesMatching<TModule>().Where(type => !type.IsAbstract && !type.IsInterface))
             try
             {
                 RegisterModule(type);
@@ -107,7 +107,7 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
             }
 
         _assemblyStack.Pop();
-        AssemblyRegistered?.Invoke(gardalorAssembly.Assembly);
+        AssemblyRegistered?.Invoke(gardalorAssembly.LoadedAssembly);
 
         _logger.LogDebug("End of the registration of the assembly " + gardalorAssembly.Name);
     }
@@ -179,7 +179,7 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
             module.RegisterServices(_serviceRegistrator, _environmentContext);
             // Added again after each module's services, so this mapping is registered once for
             // every module.
-            _serviceRegistrator.RegisterType<IRequestBuilderService, ProtocolVersionChecker>();
+            _serviceRegistrator.RegisterService<IRequestBuilderService, ProtocolVersionChecker>();
         }
         catch (System.Exception e)
         {

@@ -37,7 +37,7 @@ internal sealed class PluginLoader
         _loader = new IocFile(fullPathToPluginsList, flags);
     }
 
-    public void RegistrationLogicOfPlugins(IComponentRegistry componentRegistry)
+    public void RegisterModules(IComponentRegistry componentRegistry)
     {
         // A failure in one plugin is logged and the rest are still registered.
         foreach (var pluginInfo in LoadPluginInfos())
@@ -53,7 +53,7 @@ internal sealed class PluginLoader
         }
     }
 
-    public void RegistrationSupportingServices(IServiceContainer serviceContainer)
+    public void RegisterServices(IServiceContainer serviceContainer)
     {
         var pluginRegistry = serviceContainer as IPluginRegistry;
         // Without IPluginRegistry, report factories are still registered, but plugins are not
@@ -78,7 +78,7 @@ internal sealed class PluginLoader
         }
     }
 
-    public void RegistrationLogicOfMessageHandlerPlugins(IMessageBus messageBus)
+    public void PrepareModuleRegistration(IMessageBus messageBus)
     {
         foreach (var pluginInfo in LoadPluginInfos())
         {

@@ -57,13 +57,13 @@ internal class ServiceLocator : IDisposable, IServiceLocator, IServiceResolver
         _containerBuilder = new ContainerBuilder();
 
         _serviceRegistrar = new ServiceRegistrar(_containerBuilder, _logger);
-        _serviceRegistrar.AssemblyLoaded += OnAssemblyLoaded;
+        _serviceRegistrar.AssemblyRegistered += OnAssemblyLoaded;
 
         _handlerRegistrar = new HandlerRegistrar(_containerBuilder, _logger);
-        _handlerRegistrar.AssemblyLoaded += OnAssemblyLoaded;
+        _handlerRegistrar.ExecuteExternals += OnAssemblyLoaded;
 
         var controllerRegistrar = new ControllerRegistrar(_containerBuilder, _logger);
-        controllerRegistrar.AssemblyLoaded += OnAssemblyLoaded;
+        controllerRegistrar.ControllersRegistered += OnAssemblyLoaded;
         _controllerRegistrar = controllerRegistrar;
 
         _restResolversRegistry = new RestResolversRegistry(_container);
@@ -77,7 +77,7 @@ internal class ServiceLocator : IDisposable, IServiceLocator, IServiceResolver
             environment,
             _restResolversRegistry);
 
-        _moduleRegistrar.AssemblyLoaded += OnAssemblyLoaded;
+        _moduleRegistrar.AssemblyRegistered += OnAssemblyLoaded;
 
         _resolver = new ServiceLocator2(_container, _logger);
         _lifetimeScopeResolver = new LifetimeScopeResolver(_container);
@@ -116,8 +116,8 @@ internal class ServiceLocator : IDisposable, IServiceLocator, IServiceResolver
         _serviceRegistrar.RegisterInstance(_fieldInjector);
         _serviceRegistrar.RegisterInstance<IPluginLicenseRegistry>(_pluginLicenseControllersStorage);
 
-        _serviceRegistrar.RegisterType<IExternalBinaryFramesProvider, BinaryFrameCache>();
-        _serviceRegistrar.RegisterType<IPluginHost, PluginHost>();
+        _serviceRegistrar.RegisterService<IExternalBinaryFramesProvider, BinaryFrameCache>();
+        _serviceRegistrar.RegisterService<IPluginHost, PluginHost>();
 
         // The flag is set before module registration, so a failure inside it still blocks a retry.
         _rootModuleRegistered = true;

@@ -36,7 +36,7 @@ internal class ServiceRegistrar : IDisposable, IServiceContainer, IPluginRegistr
         AssemblyRegistered = null;
     }
 
-    public void Register<TService, TImplementation>() where TService : IService where TImplementation : TService
+    public void RegisterService<TService, TImplementation>() where TService : IService where TImplementation : TService
     {
         Register(typeof(TService), typeof(TImplementation));
     }
@@ -78,13 +78,13 @@ internal class ServiceRegistrar : IDisposable, IServiceContainer, IPluginRegistr
 
         // Abstract types and interfaces are filtered out here because Register would throw on
         // them.
-        foreach (Type implementationType in gardalorAssembly._FEVpC2wdfwEhtFKE4EHXD2hleAu<TImplementation>().Where(type => !type.IsAbstract && !type.IsInterface))
+        foreach (Type implementationType in gardalorAssembly.GetTypesMatching<TImplementation>().Where(type => !type.IsAbstract && !type.IsInterface))
         {
             Register(serviceType, implementationType);
         }
         // The event is raised once after all types are registered, even when the assembly yielded
         // none.
-        AssemblyRegistered?.Invoke(gardalorAssembly._iLAKj9d55y2Nq5sHYXYuDRVqx4A);
+        AssemblyRegistered?.Invoke(gardalorAssembly.LoadedAssembly);
 
 
         _logger.LogDebug("End of the registration of the assembly " + gardalorAssembly.Name);
@@ -321,13 +321,13 @@ internal class ServiceRegistrar : IDisposable, IServiceContainer, IPluginRegistr
 
         _logger.LogDebug("The beginning of the registration of plugins " + pluginInterface.Name + " From the assembly " + gardalorAssembly.Name);
 
-        foreach (Type pluginType in gardalorAssembly._FEVpC2wdfwEhtFKE4EHXD2hleAu<IPlugin>().Where(type => !type.IsAbstract && !type.IsInterface))
+        foreach (Type pluginType in gardalorAssembly.GetTypesMatching<IPlugin>().Where(type => !type.IsAbstract && !type.IsInterface))
         {
             RegisterPlugin(pluginType);
         }
         // Subscribers are notified only after every plugin type from the assembly has been
         // registered.
-        AssemblyRegistered?.Invoke(gardalorAssembly._iLAKj9d55y2Nq5sHYXYuDRVqx4A);
+        AssemblyRegistered?.Invoke(gardalorAssembly.LoadedAssembly);
 
 
         _logger.LogDebug("End of plugin registration From the assembly " + gardalorAssembly.Name);
