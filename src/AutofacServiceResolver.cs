@@ -36,9 +36,9 @@ class AutofacServiceResolver : Gardalor.IService, IDisposable, IScopeFactory, IS
     }
 
     /// <inheritdoc />
-    public IEnumerable<object> GetServices(Type type)
+    public IEnumerable<object> ResolveAll(Type type)
     {
-        return _serviceResolver.GetServices(type);
+        return _serviceResolver.ResolveAll(type);
     }
 
     public IEnumerable<Type> GetRegisteredTypes(Type serviceType)

@@ -59,7 +59,7 @@ public class PluginAssembly
 
     public Type[] FindTypes<T0>()
     {
-        return AssemblyExtensions.FindTypes<T0>(this.LoadedAssembly);
+        return AssemblyExtensions.GetDerivedTypes<T0>(this.LoadedAssembly);
     }
 
     public override string ToString()

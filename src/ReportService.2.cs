@@ -25,7 +25,7 @@ class ReportService: Gardalor.IService, IReportProvider
         return ((IServiceLocator)_resolver).GetServices<T>();
     }
 
-    public T CreateReport<T>(Type concreteType) where T : IReport
+    public T GetReport<T>(Type concreteType) where T : IReport
     {
         return _resolver.ResolveService<T>(concreteType);
     }
