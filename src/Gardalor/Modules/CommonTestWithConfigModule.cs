@@ -18,15 +18,15 @@ namespace Gardalor.Modules
 		/// TDependImplementation, so modules further down the chain get the config only for
 		/// reading.
 		/// </summary>
-		public override void RegisterModules(IEventBus moduleRegistrator, StepEnvironment environment)
+		public override void RegisterModules(IComponentRegistry moduleRegistrator, IEnvironment environment)
 		{
-			moduleRegistrator.Subscribe<CommonServicesModule>();
-			moduleRegistrator.Subscribe<CommonConfigModule<TDependImplementation>>();
+			moduleRegistrator.RegisterComponent<CommonServicesModule>();
+			moduleRegistrator.RegisterComponent<CommonConfigModule<TDependImplementation>>();
 		}
 		/// <summary>
 		/// There is nothing of its own to register; this module only wires up the dependency chain.
 		/// </summary>
-		protected override void RegisterServicesWithDep(IServiceRegistry serviceRegistrator, StepEnvironment environment)
+		protected override void RegisterServicesWithDep(IServiceContainer serviceRegistrator, IEnvironment environment)
 		{ }
 	}
 }
