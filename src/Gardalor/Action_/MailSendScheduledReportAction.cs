@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ApplicationFrame;
 using Localization;
 using Gardalor.Archiving;
-using Gardalor.AdService;
 using System.Xml;
 using System.Xml.Schema;
 using Gardalor.Email;

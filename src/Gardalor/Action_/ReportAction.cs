@@ -1,5 +1,4 @@
 using System;
-using Gardalor.AdService;
 using ApplicationFrame;
 using Gardalor.Archiving;
 using Gardalor.Email;

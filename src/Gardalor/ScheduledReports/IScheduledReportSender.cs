@@ -8,6 +8,6 @@ namespace Gardalor.ScheduledReports
     /// </summary>
     public interface IScheduledReportSender<in T> where T : IScheduledReportSettingsForSend
     {
-        Task SendAsync(IScheduledReportResult report, T settingsForSend, CancellationToken token);
+        Task Send(IScheduledReportResult report, T settingsForSend, CancellationToken token);
     }
 }

@@ -86,7 +86,7 @@ namespace Gardalor.ScheduledReports
 
             var htmlMimePart = new MimePart("text", "html")
             {
-                ContentObject = new ContentObject(stream, ContentEncoding.Default),
+                Content = new MimeContent(stream, ContentEncoding.Default),
                 ContentDisposition = new ContentDisposition("attachment"),
                 ContentTransferEncoding = ContentEncoding.Base64,
                 FileName = $"{DateTime.Now:dd_MM_yyyy HH.mm.ss}.{"html"}"
@@ -106,7 +106,7 @@ namespace Gardalor.ScheduledReports
 
             var attachment = new MimePart("text", "csv")
             {
-                ContentObject = new ContentObject(stream, ContentEncoding.Default),
+                Content = new MimeContent(stream, ContentEncoding.Default),
                 ContentDisposition = new ContentDisposition("attachment"),
                 ContentTransferEncoding = ContentEncoding.Base64,
                 FileName = desiredFileName

@@ -63,7 +63,7 @@ namespace Gardalor.ScheduledReports
                 // settings, so at most one report per action waits at a time.
                 string state = _activeReportsByActionId.ContainsKey(actionId) ? "replaced" : "added";
                 _logger.LogInfo($"Report settings for {channelInfoString} is {state}");
-                _activeReportsByActionId[actionId] = sendScheduledReportAction.CreateReportSettingsForSend();
+                _activeReportsByActionId[actionId] = sendScheduledReportAction.CreateReportSettingsForSend().First();
             } catch (Exception ex) {
                 _logger.LogException(ex, "Failed to generate a scheduled report");
             }
@@ -86,7 +86,7 @@ namespace Gardalor.ScheduledReports
 
                 try {
                     InitSendReportAction(sendScheduledReportAction, secChannel.Id);
-                    var report = sendScheduledReportAction.CreateReportSettingsForSend();
+                    var report = sendScheduledReportAction.CreateReportSettingsForSend().First();
                     // The action is queued even when no matching generator is added; the loop then
                     // skips it because no settings or generator exist.
                     _reportQueueByActionId.Enqueue(actionId);
