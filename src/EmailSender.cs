@@ -291,7 +291,7 @@ internal class EmailSender
 
     static bool ParseTokenString(SmtpServer smtpServer, string str)
     {
-        JsonConverter converter = new JsonConverter();
+        JsonHelper converter = new JsonHelper();
         AccessTokenResponse response = converter.DeserializeObj<AccessTokenResponse>(str);
         string accessToken = response.access_token;
         string refreshToken = response.refresh_token;
