@@ -23,7 +23,7 @@ namespace Gardalor.RealTimeFrameProviding
 		public static EventInitiator Compile(EventInitiatorTypes initiatorType, Guid initiatorId, object[] initiatorParams)
 		{
 			// Throws KeyNotFoundException if no type is registered for initiatorType.
-			Type initiatorCompiledType = ApplicationHost.CameraCatalog.EventInitiatorTypesMap[initiatorType];
+			Type initiatorCompiledType = ApplicationHost.PluginHost.EventInitiatorTypesMap[initiatorType];
 			// The object is created without running any constructor, so only the fields set below
 			// get values and all others stay at default.
 			EventInitiator compiledInitiator = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(initiatorCompiledType) as EventInitiator;
@@ -34,7 +34,7 @@ namespace Gardalor.RealTimeFrameProviding
 			
 			// The description is looked up by the GUID of the compiled type, so that type must be
 			// registered in EventInitiatorDescriptions.
-			EventInitiatorDescription initiatorDescription = ApplicationHost.CameraCatalog.EventInitiatorDescriptions[initiatorCompiledType.GUID];
+			EventInitiatorDescription initiatorDescription = ApplicationHost.PluginHost.EventInitiatorDescriptions[initiatorCompiledType.GUID];
 			//заполняют описание и идентификатор
 			initiatorDescription.EventInitiatorTypeDescription.FieldInfo.SetValue(compiledInitiator, initiatorType);
 			initiatorDescription.EventInitiatorIdDescription.FieldInfo.SetValue(compiledInitiator, initiatorId);

@@ -18,7 +18,7 @@ namespace Gardalor.Archiving.InteractiveSearch
 
         public Analysis.MotionObjectIndex GetDeserializedIndex()
         {
-            return ApplicationHost.CameraCatalog.DeserializeIndex(_index);
+            return ApplicationHost.PluginHost.DeserializeMotionObjectIndex(_index);
         }
 
         public byte[] Index => _index;
