@@ -39,7 +39,7 @@ public class CameraStreamsDataReceiver : IDynamicDataReceiver<List<CameraStreams
     /// <summary>
     /// Identifiers of the servers that are not video analytics servers.
     /// </summary>
-    public List<Guid> NonAnalyticsServerIds
+    public List<Guid> Sources
     {
         get
         {
@@ -102,7 +102,7 @@ public class CameraStreamsDataReceiver : IDynamicDataReceiver<List<CameraStreams
             using (var connection = new ServerConnection(request))
             {
                 // A response of any other type is treated the same as no data.
-                var response = connection.GetResponse() as CameraStreamsInfoRequestResponse;
+                var response = connection.ReceiveObject() as CameraStreamsInfoRequestResponse;
                 if (response == null)
                 {
                     return new List<CameraStreamsInfo>();

@@ -110,12 +110,12 @@ public abstract class FrameReceiverBase : SubStreamBase
 			SecServer server = _multiServerConfigReader.FindServerByChannel(ChannelGuid);
 			if (server != null)
 			{
-				return HttpHelper.BuildBaseUrl(server.Ip, server.Port);
+				return HttpHelper.BuildUrl(server.Ip, server.Port);
 			}
 		}
 		catch (Exception e)
 		{
-			Logger2.LogDebugMessage(e, "Ошибка при выставлении адреса для проксирования на серверной стороне");
+			LogHost.LogDebugException(e, "Ошибка при выставлении адреса для проксирования на серверной стороне");
 		}
 		return string.Empty;
 	}

@@ -54,7 +54,7 @@ public class InteractiveSearchProvider
 
         // The date argument is not used; the request is built only from the server address, the
         // search parameters and the user captured at construction.
-        string path = HttpHelper.BuildBaseUrl(_server.Ip, _server.Port);
+        string path = HttpHelper.BuildUrl(_server.Ip, _server.Port);
 
         if (string.IsNullOrEmpty(path))
         {
@@ -76,7 +76,7 @@ public class InteractiveSearchProvider
     protected virtual Gardalor.ClientServer.ServerRequest CreateRequest(
         string endpointPath, InteractiveSearchParams searchParams, AuthInfo usrAuth, ArchiveTypes archiveType)
     {
-        return new Gardalor.ClientServer.InteractiveSearchRequest(endpointPath, searchParams, usrAuth, archiveType);
+        return new Gardalor.ClientServer.InteractiveSearchRequest(new Gardalor.ClientServer.ServerUrls(endpointPath), searchParams, usrAuth, archiveType);
     }
 
     #endregion

@@ -21,7 +21,7 @@ public class ServerStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
     /// <summary>
     /// Идентификаторы серверов с которых получать данные.
     /// </summary>
-    public List<Guid> ServerIds
+    public List<Guid> Sources
     {
         // Built fresh on every read from the current config; empty when no config exists.
         get
@@ -81,12 +81,12 @@ public class ServerStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
             }
 
             AuthInfo authInfo = AuthInfo.GetCurrent();
-            CameraStreamsInfoRequest request = new CameraStreamsInfoRequest(GetOptimizedServerUrl(foundedServer, _observerId), authInfo); //значение из конфигурационного файла
+            CameraStreamsInfoRequest request = new CameraStreamsInfoRequest(new ServerUrls(GetOptimizedServerUrl(foundedServer, _observerId)), authInfo); //значение из конфигурационного файла
             // 15000 ms per request, a quarter of the one-minute collect interval.
             request.TimeoutMs = 15000;
             using (ServerConnection2 serverConnection = new ServerConnection2(request))
             {
-                var response = serverConnection.ExecuteRequest() as CameraStreamsInfoRequestResponse;
+                var response = serverConnection.Execute() as CameraStreamsInfoRequestResponse;
                 if (response == null)
                 {
                     return new List<CameraStreamsInfo>();
@@ -96,12 +96,12 @@ public class ServerStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
         }
         catch (ServerConnectionException ex)
         {
-            Logger2.LogWarning("Нет доступа к серверу " + ex);
+            LogHost.LogWarning("Нет доступа к серверу " + ex);
             return new List<CameraStreamsInfo>();
         }
         catch (Exception ex)
         {
-            Logger2.LogException(ex, "Получение инфы о потоках камеры.");
+            LogHost.LogException(ex, "Получение инфы о потоках камеры.");
             return new List<CameraStreamsInfo>();
         }
     }
@@ -115,7 +115,7 @@ public class ServerStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
             {
                 // A failed lookup stores null, which makes the next call retry rather than caching
                 // the failure.
-                serverInfo = ServerConnection2.SendInfoRequest(new ServerInfoRequest(GetOptimizedServerUrl(foundedServer, observerId)) { TimeoutMs = 15000 }) as ServerInfoEx;
+                serverInfo = ServerConnection2.SendInfoRequest(new ServerInfoRequest(new ServerUrls(GetOptimizedServerUrl(foundedServer, observerId))) { TimeoutMs = 15000 }) as ServerInfoEx;
                 ServerInfoCache[foundedServer.Id] = serverInfo;
             }
             
@@ -134,8 +134,8 @@ public class ServerStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
         // address.
         if (serverToConnect.Id == observerId)
         {
-            return HttpHelper.BuildBaseUrl("127.0.0.1", serverToConnect.Port);
+            return HttpHelper.BuildUrl("127.0.0.1", serverToConnect.Port);
         }
-        return HttpHelper.BuildBaseUrl(serverToConnect.Ip, serverToConnect.Port);
+        return HttpHelper.BuildUrl(serverToConnect.Ip, serverToConnect.Port);
     }
 }
