@@ -6,6 +6,7 @@ using Gardalor.Archiving;
 using System.Xml;
 using System.Xml.Schema;
 using Gardalor.Email;
+using Gardalor.RealTimeFrameProviding;
 using System.Security.Principal;
 using Gardalor.ScheduledReports;
 using Gardalor.ScheduledReports.Common;
