@@ -88,7 +88,7 @@ public class HttpServerConnection : IDisposable, IPayloadHolder
             return;
         }
 
-        _peerRouter.PeersChanged += PeerRouterPeersChanged;
+        _peerRouter.keyExpired += PeerRouterPeersChanged;
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ public class HttpServerConnection : IDisposable, IPayloadHolder
     {
         if (_peerRouter != null)
         {
-            _peerRouter.PeersChanged -= PeerRouterPeersChanged;
+            _peerRouter.keyExpired -= PeerRouterPeersChanged;
         }
 
         _clientResponseReader?.Dispose();
@@ -158,7 +158,7 @@ public class HttpServerConnection : IDisposable, IPayloadHolder
         }
         httpWebRequest.Headers.Add(HttpHelper.ProtocolVersionHeader, "1.12");
         httpWebRequest.Headers.Add(HttpHelper.VersionHeader, "3.6.84");
-        httpWebRequest.Headers.Add(HttpHelper.ProductTypeHeader, ProductContext.CurrentProduct.Name);
+        httpWebRequest.Headers.Add(HttpHelper.ProductTypeHeader, ProductContext.ProductTypeInfo.Name);
         var monitorId = ServerConnection.ClientSessionId;
         if (monitorId != Guid.Empty)
         {

@@ -7,4 +7,5 @@ public interface IKeyRegistry : IService
 {
     void RegisterKey(string key);
     bool IsKeyRegistered(string key);
+    event System.Action<string> keyExpired;
 }
