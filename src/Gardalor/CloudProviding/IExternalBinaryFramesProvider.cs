@@ -5,7 +5,7 @@ namespace Gardalor.CloudProviding
     /// <summary>
     /// Frames that come from outside (a plugin or the cloud) kept per camera until they are taken.
     /// </summary>
-    public interface IExternalBinaryFramesProvider
+    public interface IExternalBinaryFramesProvider : IService
     {
         void AddFrame(IBinaryFrame binaryFrame);
 
