@@ -12,8 +12,7 @@ public static class DeepCopyExtensions
 	/// <returns>Полная копия объекта.</returns>
 	public static T DeepCopy<T>(this T source)
 	{
-		// Delegates entirely to SerializationHelper, so the type must support whatever that helper
-		// needs to copy it.
-		return Gardalor.Util.SerializationHelper.GetDeepCopy<T>(source);
+		// Delegates entirely to ObjectCloner, so the type must be serializable.
+		return ObjectCloner.DeepCopy<T>(source);
 	}
 }

@@ -15,7 +15,7 @@ public class EnterpriseEditionUpdate : IConfigUpdater
         if (config == null) { throw new System.ArgumentNullException("config"); }
 
         // The upgrade runs before the edition is set, the same order as the Ultra updater.
-        ProductUpgrader.UpgradeToVersionWithJuniorAdmins(config);
+        ConfigUpgrader.UpgradeToVersionWithJuniorAdmins(config);
         
         config.ProductEdition = Gardalor.Config.ProductEditions.Enterprise;
     }

@@ -54,7 +54,7 @@ internal sealed class EventLogWrapper : IEventLogs
     /// <summary>
     /// Every read makes a new snapshot of the whole log, which is costly for large logs.
     /// </summary>
-    public IReadOnlyCollection<EventLogEntryRecord> ReadEntries
+    public IReadOnlyCollection<EventLogEntryRecord> Entries
     {
         get
         {

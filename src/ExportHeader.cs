@@ -107,7 +107,7 @@ public class ExportHeader
 			// curPos - смещаем на длину заголовка
 			int len;
 			// The stored length covers the signature, so the version byte follows it directly.
-			if (!idError.ReadHeaderLen(buffer, curPos, out len))
+			if (!idError.FindMarker(buffer, curPos, out len))
 			{
 				throw new Exception("Invalid heading ExportChannel");
 			}

@@ -32,7 +32,7 @@ internal static class ExportHeaderExtensions
             int len;
             // Scans from offset 0, not the current position, so the header is expected at the
             // start of the stream.
-            if (!idError.ReadHeaderLen(stream, 0, out len))
+            if (!idError.FindMarker(stream, 0, out len))
             {
                 return -1;
             }
@@ -78,7 +78,7 @@ internal static class ExportHeaderExtensions
             if (chosenChannelHdr != null)
             {
                 // Audio uses SoundPos, which UpdateSavedPos sets to the latest audio position.
-                return isVideo ? chosenChannelHdr.LastVideoPos : chosenChannelHdr.SoundPos;
+                return isVideo ? chosenChannelHdr.VideoPos : chosenChannelHdr.SoundPos;
             }
         }
         catch (System.Exception ex)
@@ -148,7 +148,7 @@ internal static class ExportHeaderExtensions
                     chosenChannelHdr.FirstArchivePos = pos;
                     chosenChannelHdr.FirstArchiveTime = time;
                 }
-                chosenChannelHdr.LastVideoPos = pos;
+                chosenChannelHdr.VideoPos = pos;
                 chosenChannelHdr.LastArchiveTime = time;
                 chosenChannelHdr.LastVideoFrameId = frameId;
                 if (fishEyeSettingsBytes != null)

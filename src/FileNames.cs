@@ -385,7 +385,7 @@ public static class FileNames
 
 	public static readonly string ConfiguratorExeName = string.Concat(ProductNames.Configurator, ".exe");
 
-	public static readonly string ClientExeName = string.Concat(ProductNames.ClientName, ".exe");
+	public static readonly string ClientExeName = string.Concat(ProductNames.Client, ".exe");
 
 	/// <summary>
 	/// Static initializers run in textual order, so this and the paths below are fixed once when

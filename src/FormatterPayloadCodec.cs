@@ -48,7 +48,7 @@ public class FormatterPayloadCodec : FrameSplitter
 		RawFrameWrapper rawFrameWrapper2 = a as RawFrameWrapper;
 		if (rawFrameWrapper2 != null)
 		{
-			list.Add(((RefDataBuffer)rawFrameWrapper2.UndecodedRefData).GetBuffer());
+			list.Add(((ReusableReferencedBytes)rawFrameWrapper2.UndecodedRefData).GetReusableArray());
 		}
 		if (list.Count <= 0)
 		{
@@ -87,7 +87,7 @@ public class FormatterPayloadCodec : FrameSplitter
 		RawFrameWrapper rawFrameWrapper = _currentObject as RawFrameWrapper;
 		if (rawFrameWrapper != null)
 		{
-			rawFrameWrapper.UndecodedRefData = new RefDataBuffer(a[0]);
+			rawFrameWrapper.UndecodedRefData = new ReusableReferencedBytes(a[0]);
 		}
 		else if (_currentObject is LargePayloadWrapper)
 		{

@@ -54,7 +54,7 @@ public class FrameMonitor : IDisposable
     /// </summary>
     /// <param name="aStatus">Статус декодирования</param>
     /// <param name="aFrame">Декодированный кадр</param>
-    private void OnFrameStatusChanged(Gardalor.DecodingSystem.DecodedFrameStatus aStatus, IEncodedFrame aFrame)
+    private void OnFrameStatusChanged(Gardalor.DecodingSystem.DecodedFrameStatus aStatus, IFrameMetadata aFrame)
     {
         try
         {

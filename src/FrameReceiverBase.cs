@@ -44,7 +44,7 @@ public abstract class FrameReceiverBase : SubStreamBase
 		_multiServerConfigReader = multiServerConfigReader;
 	}
 
-	protected override void DestroyAfterDisconnectInital()
+	protected override void CloseConnection()
 	{
 		if (_serverConnection != null)
 		{

@@ -1,3 +1,5 @@
+using Gardalor.RealTimeFrameProviding;
+
 internal class FrameRepeatCounter
 {
     private int framesSinceComplete;

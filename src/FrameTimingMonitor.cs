@@ -9,7 +9,7 @@ public class FrameTimingMonitor : RateLimiter
         deltasLast = new Deltas8ByLast(50, IntervalMilliseconds);
     }
 
-    public override bool TryAcquire(DateTime time)
+    public override bool TryAccept(DateTime time)
     {
         try
         {

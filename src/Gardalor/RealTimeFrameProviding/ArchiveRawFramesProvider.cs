@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Gardalor.Channels;
 using Gardalor.IpDevices;
-using Gardalor.VideoProviding;
 
 namespace Gardalor.RealTimeFrameProviding
 {

@@ -14,7 +14,8 @@ namespace Gardalor.RealTimeFrameProviding
             // other receiver ignores the command.
             var serverEventReceiver = RtChannel.EventReceiver as ServerEventReceiver;
             if (serverEventReceiver != null)
-                serverEventReceiver.GenerateEvent(generateEventCmd.RawEvent);
+                serverEventReceiver.GenerateEvent(CoreEvent.CreateChannelEvent(RtChannel.ChannelId, generateEventCmd.RawEvent,
+                    SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty), EventCategories.SystemService));
         }
     }
 }
