@@ -72,7 +72,7 @@ public class GatewayController : IDisposable, IConfigChangeTracker
 					_logger.LogError("It was not possible to encode the settings for Gateway");
 					return false;
 				}
-				string argsExceptPath = BuildArguments(text, VideoServerFacade.ServerSenderId);
+				string argsExceptPath = BuildArguments(text, VideoServerFacade.ServerId);
 				ProcessStartInfo startInfo = _environmentInfo.CreateProcessStartInfo(Path.Combine(AppEnvironment.ExecutableDirectory, ComponentNames.GatewayComponentName), argsExceptPath);
 				_processLauncher.StartProcess(startInfo);
 				try
@@ -122,7 +122,7 @@ public class GatewayController : IDisposable, IConfigChangeTracker
 				return;
 			}
 			int num = (_settings.Port == 0) ? DefaultPort : _settings.Port;
-			Exception ex = ServerConnection.TrySendRequest(new GatewayApplyCommonConfigRequest(new ServerUrls($"http://{"127.0.0.1"}:{num}"), commonConfig));
+			Exception ex = ServerConnection.SendCommand(new GatewayApplyCommonConfigRequest(new ServerUrls($"http://{"127.0.0.1"}:{num}"), commonConfig));
 			if (ex != null)
 			{
 				throw ex;
