@@ -143,7 +143,7 @@ public class EventArchiveConverter
                 // A field is read only if it was saved for this storage kind; skipped fields leave
                 // no item in the record, so iItem must not advance for them.
                 bool thisEventHasParam = fieldDescription.EventSaveOption
-                    .HasFlag(unifiedEvent != null ? EventSaveOptions.SaveToUnifiedLog : EventSaveOptions.SaveToSeparateTable);
+                    .HasFlag(unifiedEvent != null ? EventSaveOptions.SaveToUnifiedLogTable : EventSaveOptions.SaveToSpecialTable);
 
                 // Optional fields can be dropped when needOptionalFields is false, but only if the
                 // writer also left them out, otherwise later values are misaligned.
@@ -151,7 +151,7 @@ public class EventArchiveConverter
 
                 if (thisEventHasParam && !ignore)
                 {
-                    fieldDescription.FieldInfo.SetValue(eventObj, dbData.GetDataItem(iItem++).Value);
+                    fieldDescription.FieldInfo.SetValue(eventObj, dbData.GetDataItem(iItem++).Data);
                 }
             }
 

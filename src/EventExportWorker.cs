@@ -5,8 +5,6 @@ using System.Threading;
 using Gardalor;
 using Gardalor.Analysis.AutoVPRSCommon;
 using Gardalor.Archiving;
-using Gardalor.LoggingUtils;
-using Gardalor.Log4net.Helpers;
 using Gardalor.RealTimeFrameProviding;
 using log4net;
 
@@ -120,7 +118,7 @@ public class EventExportWorker
         }
         catch (Exception x)
         {
-            ExceptionLogger.LogException(x, "fdkfkfdkfgkdvdf");
+            LogHost.LogException(x, "fdkfkfdkfgkdvdf");
         }
         finally
         {
@@ -153,7 +151,7 @@ public class EventExportWorker
 
         if (result.Events != null && result.Events.Length != 0)
         {
-            EventDescription eventDescription = ServiceLocator.EventDescriptionRegistry.EventDescriptions[PlateEventTypeId];
+            EventDescription eventDescription = ApplicationHost.PluginHost.EventDescriptions[PlateEventTypeId];
 
             // Fields are located by case-insensitive substring of their names, so the first match
             // wins; "plateText" also matches "plateTextFormat", so the order of FieldsDescription

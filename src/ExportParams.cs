@@ -14,9 +14,9 @@ public class ExportParams {
   public readonly List<string> labels;
   public readonly double frameRate;
   public readonly bool isCompressed;
-  public readonly List<ChannelConfig> channels;
+  public readonly List<ChannelInfo> channels;
 
-  public ExportParams(List<ChannelConfig> channels, bool isSyncEnabled, DateTime fromDate, DateTime toDate, Gardalor.Archiving.ArchiveExport.ExportType exportType, List<string> labels, double frameRate, bool isCompressed, bool isFinal) {
+  public ExportParams(List<ChannelInfo> channels, bool isSyncEnabled, DateTime fromDate, DateTime toDate, Gardalor.Archiving.ArchiveExport.ExportType exportType, List<string> labels, double frameRate, bool isCompressed, bool isFinal) {
     this.isSyncEnabled = isSyncEnabled;
     this.fromDate = fromDate;
     this.toDate = toDate;
@@ -33,7 +33,7 @@ public class ExportParams {
   /// otherwise the list indexer throws ArgumentOutOfRangeException.
   /// </summary>
   public ExportParams ForChannel(int x) {
-    var c = new List<ChannelConfig> {channels[x]};
+    var c = new List<ChannelInfo> {channels[x]};
     var f = new List<string> {labels[x]};
 
     return new ExportParams(

@@ -60,7 +60,7 @@ using Gardalor.Util;
             if (channelStreamType != ChannelStreamTypes.Video) return;
 
             var ct = _cancellationTokenSource.Token;
-            TaskUtility.TaskLauncher.RunLongRunningTaskAsync(
+            Gardalor.Util.TaskUtility.TaskLauncher.RunLongRunningTaskAsync(
                 () => ProcessFrames(ct),
                 ct,
                 "Error in WebSocketCameraServiceProvider.WorkFunc {831E6450-420A-4AD9-B8CA-2C1E54CAE9C6}");
@@ -89,7 +89,7 @@ using Gardalor.Util;
                         continue;
                     }
 
-                    RawFrameReceived?.Invoke(this, new NewRawFrameEventArgs(ChannelStreamTypes.Video, frame));
+                    NewRawFrame?.Invoke(this, new NewRawFrameEventArgs(ChannelStreamTypes.Video, frame));
                 }
                 catch (Exception ex)
                 {
@@ -102,6 +102,6 @@ using Gardalor.Util;
             }
         }
 
-        public event NewRawFrameEventHandler RawFrameReceived;
-        public event NewRawEventHandler RawDataReceived;
+        public event NewRawFrameEventHandler NewRawFrame;
+        public event NewRawEventHandler NewRawEvent;
     }

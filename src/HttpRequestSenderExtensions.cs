@@ -175,7 +175,7 @@ public static class HttpRequestSenderExtensions
 	{
 		try
 		{
-			return await httpRequestSender.ReadAsStringAsync(serverUrls.LocalUrl, cancellationToken);
+			return await httpRequestSender.GetStringAsync(serverUrls.LocalUrl, cancellationToken);
 		}
 		catch (Exception ex)
 		{
@@ -183,7 +183,7 @@ public static class HttpRequestSenderExtensions
 				ExceptionDispatchInfo.Capture(ex).Throw();
 		}
         LogFailedToConnect(httpRequestSender, serverUrls);
-        return await httpRequestSender.ReadAsStringAsync(serverUrls.ExternalUrl, cancellationToken);
+        return await httpRequestSender.GetStringAsync(serverUrls.ExternalUrl, cancellationToken);
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ internal class HttpResultHandler : IErrorHandler
     private readonly HttpListenerContext _context;
     private readonly MessageWriter _writer;
 
-    public HttpResultHandler(HttpListenerContext context, MessageSerializer serializer, BufferTransform transform)
+    public HttpResultHandler(HttpListenerContext context, FrameSerializer serializer, BufferTransform transform)
     {
         _context = context;
         _writer = new MessageWriter(context.Response.OutputStream, serializer, transform);
