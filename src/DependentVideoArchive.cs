@@ -7,7 +7,7 @@ using Gardalor.RealTimeFrameProviding;
 /// Holds main and alternative frame queues and reports which one archive writing uses, switching on
 /// controller requests.
 /// </summary>
-internal class DependentVideoArchive : IDisposable, IArchiveVideoSource
+internal class DependentVideoArchive : IDisposable, IArchiveFrameQueues
 {
 	private readonly IArchiveQueueController _changeArchivesProvider;
 	public event EventHandler<QueueChangedEventArgs> ArchiveQueueChanged;
@@ -26,22 +26,22 @@ internal class DependentVideoArchive : IDisposable, IArchiveVideoSource
 			: _altVideoArchiveQueue;
 	}
 
-	Guid IArchiveVideoSource.MainArchiveId
+	Guid IArchiveFrameQueues.MainArchiveId
 	{
 		get { return _mainVideoArchiveId; }
 	}
 
-	IQueueWriter<FrameRef> IArchiveVideoSource.MainArchVideoFrameQueue
+	IQueueWriter<FrameRef> IArchiveFrameQueues.MainArchVideoFrameQueue
 	{
 		get { return _mainVideoArchiveQueue; }
 	}
 
-	Guid IArchiveVideoSource.AltArchiveId
+	Guid IArchiveFrameQueues.AltArchiveId
 	{
 		get { return _altVideoArchiveId; }
 	}
 
-	IQueueWriter<FrameRef> IArchiveVideoSource.AltArchVideoFrameQueue
+	IQueueWriter<FrameRef> IArchiveFrameQueues.AltArchVideoFrameQueue
 	{
 		get { return _altVideoArchiveQueue; }
 	}

@@ -34,7 +34,7 @@ public class GmailEmailSender : IEmailSender
 	public async Task SendEmailAsync(MimeMessage message, Gardalor.Email.SmtpServer server, CancellationToken cancellationToken)
 	{
 		OAuthCredentials credentials = OAuthCredentials.FromServer(server);
-		AccessTokenResponse accessTokenResponse;
+		TokenProviderRefreshResult accessTokenResponse;
 		try
 		{
 			// A token failure is logged and rethrown unchanged, so no request is made without an
@@ -56,7 +56,7 @@ public class GmailEmailSender : IEmailSender
 			message.WriteTo(stream, cancellationToken);
 			// Gmail expects the raw message in URL-safe Base64, so '+' and '/' become '-' and '_';
 			// a message whose bytes encode to "a+b/" is sent as "a-b_".
-			string raw = Base64Helper.Encode(stream.ToArray()).Replace('+', '-').Replace('/', '_');
+			string raw = Base64Helper.Base64Encode(stream.ToArray()).Replace('+', '-').Replace('/', '_');
 
 			encodedMessage = JsonHelper.SerializeJson(new Dictionary<string, string> { { "raw", raw } });
 		}
@@ -72,7 +72,7 @@ public class GmailEmailSender : IEmailSender
 		}
 	}
 
-	private async Task<HttpResponseMessage> SendEmailRequestAsync(string url, AccessTokenResponse accessToken, string content, CancellationToken cancellationToken)
+	private async Task<HttpResponseMessage> SendEmailRequestAsync(string url, TokenProviderRefreshResult accessToken, string content, CancellationToken cancellationToken)
 	{
 		var client = new WebRequestClient();
 		string authorization = "Bearer " + accessToken.AccessToken;

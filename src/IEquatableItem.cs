@@ -4,4 +4,6 @@ public interface IEquatableItem
 	/// Equality check across items without overriding Equals.
 	/// </summary>
 	bool IsEqualTo(IEquatableItem other);
+	int Hits { get; }
+	int Misses { get; }
 }

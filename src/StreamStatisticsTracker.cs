@@ -49,14 +49,14 @@ public class StreamStatisticsTracker
         _allTrafficAnalyzers[streamType].UpdateVideoStreamFrameStatistics(frame);
     }
 
-    public int GetVideoFrameCountByStreamType(Gardalor.IpDevices.ChannelStreamTypes streamType)
+    public int GetVideoFrameCount(Gardalor.IpDevices.ChannelStreamTypes streamType)
     {
         if (!_allTrafficAnalyzers.ContainsKey(streamType))
             return 0;
         return _allTrafficAnalyzers[streamType].GetVideoFrameCount();
     }
 
-    public int GetDeltaSecondsTotalByStreamType(Gardalor.IpDevices.ChannelStreamTypes streamType)
+    public int GetDeltaSecondsTotal(Gardalor.IpDevices.ChannelStreamTypes streamType)
     {
         if (!_allTrafficAnalyzers.ContainsKey(streamType))
             return 0;
@@ -66,7 +66,7 @@ public class StreamStatisticsTracker
     /// <summary>
     /// Resets the statistics of every tracked stream but keeps the set of tracked stream types.
     /// </summary>
-    public void ClearAll()
+    public void Reset()
     {
         var allCalculators = _allTrafficAnalyzers.Values;
         foreach (var calculator in allCalculators)
