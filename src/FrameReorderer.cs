@@ -12,13 +12,13 @@ internal class FrameReorderer : IDisposable
 {
 	private bool _disposed;
 
-	private FrameStore _currentStore;
+	private ArchiveFramesStorage _currentStore;
 
 	private readonly FrameSourceSwitcher _sourceSwitcher;
 
-	private readonly FrameStore _forwardStore;
+	private readonly ArchiveFramesStorage _forwardStore;
 
-	private readonly FrameStore _backwardStore;
+	private readonly ArchiveFramesStorage _backwardStore;
 
 	private readonly object _syncRoot = new object();
 
@@ -27,8 +27,8 @@ internal class FrameReorderer : IDisposable
 		_sourceSwitcher = sourceSwitcher;
 		// The forward store is built with true and the backward store with false; ShouldKeep reads
 		// this back through IsForward.
-		_forwardStore = new FrameStore(true);
-		_backwardStore = new FrameStore(false);
+		_forwardStore = new ArchiveFramesStorage(true);
+		_backwardStore = new ArchiveFramesStorage(false);
 		// _currentStore is read and written only under _syncRoot, because the provider-change
 		// handler can swap it while other calls are reading it.
 		lock (_syncRoot)
@@ -82,7 +82,7 @@ internal class FrameReorderer : IDisposable
 
 	public bool HasPendingFrames()
 	{
-		return GetStore().HasPendingFrames();
+		return GetStore().HasEnoughFrames();
 	}
 
 	public bool IsEmpty()
@@ -138,7 +138,7 @@ internal class FrameReorderer : IDisposable
 		ArchiveSearchCriteria currentId = e.NewProvider;
 		// The store is picked from the new provider's IsActive flag: active means the forward
 		// store, inactive means the backward store.
-		FrameStore store = (currentId.IsActive ? _forwardStore : _backwardStore);
+		ArchiveFramesStorage store = (currentId.IsActive ? _forwardStore : _backwardStore);
 		lock (_syncRoot)
 		{
 			_currentStore = store;
@@ -163,7 +163,7 @@ internal class FrameReorderer : IDisposable
 
 	private bool TryGetLastTimestamp(out DateTime timestamp)
 	{
-		FrameStore store = GetStore();
+		ArchiveFramesStorage store = GetStore();
 		if (!store.HasFrames())
 		{
 			timestamp = default(DateTime);
@@ -181,9 +181,9 @@ internal class FrameReorderer : IDisposable
 		}
 	}
 
-	private FrameStore GetStore()
+	private ArchiveFramesStorage GetStore()
 	{
-		FrameStore store;
+		ArchiveFramesStorage store;
 		lock (_syncRoot)
 		{
 			store = _currentStore;
@@ -195,7 +195,7 @@ internal class FrameReorderer : IDisposable
 	{
 		// A first provider (previous is null) and an equivalent provider both leave the buffered
 		// frames untouched.
-		if ((previous == null) || previous.IsEquivalentTo(current))
+		if ((previous == null) || previous.MatchesPlaybackSpeedAndIsActive(current))
 		{
 			return;
 		}
@@ -243,7 +243,7 @@ internal class FrameReorderer : IDisposable
 		}
 	}
 
-	private void TransferFrames(FrameStore source, FrameStore target)
+	private void TransferFrames(ArchiveFramesStorage source, ArchiveFramesStorage target)
 	{
 		// The target is emptied first so that it holds only the frames carried over from the
 		// source.
@@ -277,7 +277,7 @@ internal class FrameReorderer : IDisposable
 		source.ClearFrames();
 	}
 
-	private bool ShouldKeep(FrameStore store, FrameRequestDataWithLink frame)
+	private bool ShouldKeep(ArchiveFramesStorage store, FrameRequestDataWithLink frame)
 	{
 		if (store.IsForward)
 		{
@@ -310,7 +310,7 @@ internal class FrameReorderer : IDisposable
 	{
 		public FrameReorderer Owner;
 
-		public FrameStore Store;
+		public ArchiveFramesStorage Store;
 
 		internal bool Matches(FrameRequestDataWithLink frame)
 		{
