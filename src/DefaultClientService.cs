@@ -3,7 +3,6 @@ using System.Linq;
 using Gardalor;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.Tools;
 
 /// <summary>
 /// Default capabilities: local server only, no cloud. Only IsReplicationSupported is virtual, so it
