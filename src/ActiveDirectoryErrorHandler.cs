@@ -17,8 +17,8 @@ public class ActiveDirectoryErrorHandler
     /// <summary>
     /// Лог с информацией AD
     /// </summary>
-    private static readonly Throttler InfoLog = 
-        new Throttler(InfoLogName, 60000, false);
+    private static readonly LogThrottler InfoLog = 
+        new LogThrottler(InfoLogName, 60000, false);
 
     /// <summary>
     /// Ошибка "логин или пароль неверны"

@@ -10,7 +10,7 @@ public class PooledBufferStorage : IReusableStorage<byte>, IDisposable
 	public PooledBufferStorage(long maxBufferPoolSize = 16777216L, int maxBufferSize = 524288)
 	{
 		IBufferManagerProvider provider = ApplicationHost.CoreServices.GetBufferManagerProvider();
-		_bufferManager = provider.GetBufferManager(maxBufferPoolSize, maxBufferSize);
+		_bufferManager = provider.CreateBufferManager(maxBufferPoolSize, maxBufferSize);
 	}
 
 	public byte[] AcquireData(int size)

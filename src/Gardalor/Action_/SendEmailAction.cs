@@ -104,7 +104,7 @@ namespace Gardalor.Action_
             var smtpServer = smtpServers[selectedServerIndex];
             var sender = new EmailSender(attachments, smtpServer, mailInfo);
             // OAuth only where a token exists and the server is a known mail service, as for reports.
-            if (!string.IsNullOrEmpty(smtpServer.AccessToken) && MailServiceResolver.ParseMailService(smtpServer.ServerAdress) != Gardalor.Email.MailService.Other)
+            if (!string.IsNullOrEmpty(smtpServer.AccessToken) && MailServiceResolver.ToMailService(smtpServer.ServerAdress) != Gardalor.Email.MailService.Other)
                 sender.SendWithOAuth();
             else
                 sender.SendWithPassword();

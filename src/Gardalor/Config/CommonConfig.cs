@@ -515,6 +515,11 @@ namespace Gardalor.Config
 		[OptionalField]
 		private BotServiceSettings _botServiceSettings = new BotServiceSettings();
 		/// <summary>
+		/// The SMTP servers that scheduled reports are mailed through (SmtpServersProvider)
+		/// </summary>
+		[OptionalField]
+		private List<Email.SmtpServer> _smtpServers = new List<Email.SmtpServer>();
+		/// <summary>
 		/// The logger name
 		/// </summary>
 		public static readonly string LoggerName = "CommonConfig";
@@ -941,6 +946,11 @@ namespace Gardalor.Config
 		{
 			get { return _systemActionsSettings; }
 			set { _systemActionsSettings = value; }
+		}
+		public List<Email.SmtpServer> SmtpServers
+		{
+			get { return _smtpServers; }
+			set { _smtpServers = value; }
 		}
 		public ServersReservingSettings ServersReservingSettings
 		{

@@ -60,6 +60,11 @@ namespace Gardalor.RealTimeFrameProviding
         /// </summary>
         public CommandProcessor CommandProcessor { get; } = new CommandProcessor();
 
+        /// <summary>
+        /// Records this channel's archive; the channel's archive commands act on it.
+        /// </summary>
+        public IChannelArchiveController ArchiveConroller { get; set; }
+
         public ICameraServiceProvider CameraService
         {
             get { return _cameraService; }

@@ -20,7 +20,7 @@ namespace Gardalor.ScheduledReports
 
             var mailSender = new EmailSender(reportContentList, settingsForSend.SmtpServer, settingsForSend.MailInfo);
 
-            var mailService = MailServiceResolver.ParseMailService(settingsForSend.SmtpServer.ServerAdress);
+            var mailService = MailServiceResolver.ToMailService(settingsForSend.SmtpServer.ServerAdress);
             // OAuth is used only when a token exists and the server maps to a known mail service;
             // otherwise password login is used.
             if (!string.IsNullOrEmpty(settingsForSend.SmtpServer.AccessToken) && (mailService != MailService.Other))
