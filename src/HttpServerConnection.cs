@@ -105,11 +105,11 @@ public class HttpServerConnection : IDisposable, IPayloadHolder
         ClearPayload();
     }
 
-    public bool IsExternalRoute { get; set; }
+    public bool UseBlockingMode { get; set; }
 
-    public string SessionToken { get; set; }
-    public string RoutingKey { get; set; }
-    public string CorrelationId { get; set; }
+    public string SessionKey { get; set; }
+    public string ReadWriteConnectionUrl { get; set; }
+    public string AuthToken { get; set; }
 
     /// <summary>
     /// Safe to call repeatedly: every member is null-checked, and unsubscribing an absent handler

@@ -11,4 +11,9 @@ public interface IPayloadHolder : IDisposable
     /// Clears the payload without disposing the holder.
     /// </summary>
     void ClearPayload();
+
+    bool UseBlockingMode { get; set; }
+    string SessionKey { get; set; }
+    string ReadWriteConnectionUrl { get; set; }
+    string AuthToken { get; set; }
 }

@@ -21,7 +21,7 @@ using ServerRequest = Gardalor.ClientServer.ServerRequest;
 // ReSharper disable ThrowingSystemException
 // ReSharper disable CatchAllClause
 // ReSharper disable once CheckNamespace
-public class ServerConnection : IDisposable
+public partial class ServerConnection : IDisposable
 {
     public const int ShortTimeoutMs = 2500;
     public const int LongTimeoutMs = 30000;
