@@ -102,7 +102,7 @@ public class HttpNetworkServer : ILogFormatter
         }
     }
 
-    IMcLogger ILogFormatter.Logger2
+    IMcLogger ILogFormatter.Logger
     {
         get
         {
@@ -224,8 +224,8 @@ public class HttpNetworkServer : ILogFormatter
 
                                 this.LogDebug(string.Format(
                                     "Accepted client {0} (Customer Code {1:X})",
-                                    client.Request.ClientEndpoint, client.Request.GetHashCode()));
-                                var clientEndPoint = client.Request.ClientEndpoint;
+                                    client.Request.GetEndPoint(), client.Request.GetHashCode()));
+                                var clientEndPoint = client.Request.GetEndPoint();
 
                                 // Отсекаем заблокированные адреса
                                 if (notDebug && clientEndPoint != null && clientEndPoint.Address != null)
@@ -288,10 +288,10 @@ public class HttpNetworkServer : ILogFormatter
                         {
                             LogHost.LogException(ex, "Reset the server.");
 
-                            ServerProblemsStore.RaiseServerProblem(ServerProblems.OutOfMemory);
+                            ServerProblemsStore.Inject(ServerProblems.OutOfMemory);
                             // On out of memory the process records the problem and exits instead
                             // of continuing to accept clients.
-                            InternalRemoting.CollectGarbageAndExit(1);
+                            Gardalor.Util.ProcessHelper.CollectGarbageAndExit(1);
                         }
                         catch (Exception ex)
                         {
@@ -305,7 +305,7 @@ public class HttpNetworkServer : ILogFormatter
                     Console.WriteLine("%%% Error: The application port is already busy.");
                     this.LogException(ex, string.Format("Error: The port of the application is already busy.WINERROR CODE: {0}", ex.ErrorCode));
 
-                    ServerProblemsStore.RaiseServerProblem(ServerProblems.PortAlreadyUsed);
+                    ServerProblemsStore.Inject(ServerProblems.PortAlreadyUsed);
                     // Set so that StartListener stops waiting right away. The port problem has
                     // already been recorded.
                     _firstRun = true;
@@ -315,7 +315,7 @@ public class HttpNetworkServer : ILogFormatter
                     this.LogException(ex, "Error starting NetworkServer.");
                     // Any other start-up error writes the detector file and ends the process.
                     LogServerNotStarted();
-                    InternalRemoting.CollectGarbageAndExit(1);
+                    Gardalor.Util.ProcessHelper.CollectGarbageAndExit(1);
                 }
             }
             finally
@@ -422,7 +422,7 @@ public class HttpNetworkServer : ILogFormatter
     private void LogServerNotStarted()
     {
         this.LogInfo("write network server doesn't started file!");
-        if (AppFileStore.FileExists(MacroscopPaths.NetworkInitProblemsDetectorFilePath))
+        if (AtomicFile.FileExists(MacroscopPaths.NetworkInitProblemsDetectorFilePath))
         {
             return;
         }
@@ -435,7 +435,7 @@ public class HttpNetworkServer : ILogFormatter
                 // stream. MemoryStream.ToArray still works after the stream is closed.
                 streamWriter.WriteLine(1);
             }
-            AppFileStore.WriteFile(MacroscopPaths.NetworkInitProblemsDetectorFilePath, memoryStream.ToArray());
+            AtomicFile.WriteFile(MacroscopPaths.NetworkInitProblemsDetectorFilePath, memoryStream.ToArray());
         }
     }
     

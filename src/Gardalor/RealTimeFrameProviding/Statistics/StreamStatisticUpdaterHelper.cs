@@ -3,7 +3,6 @@ using Gardalor.Frames;
 using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.RealTimeFrameProviding.Statistics;
-using Gardalor.Util.Diag;
 using Gardalor.Util;
 
 // ReSharper disable once CheckNamespace
