@@ -22,7 +22,7 @@ internal class FFmpegProcess : IDisposable {
             arguments += " -loglevel trace";
         }
 
-        var startInfo = new ProcessStartInfo(ApplicationHost.EnvironmentPaths.GetCurrent().FFmpegExecutablePath, arguments) {UseShellExecute = false, WorkingDirectory = AppEnvironment.ExecutableDirectory};
+        var startInfo = new ProcessStartInfo(FfmpegConfig.FfmpegExePath, arguments) {UseShellExecute = false, WorkingDirectory = AppEnvironment.ExecutableDirectory};
         if ( !isDetailedLogging ) {
             startInfo.CreateNoWindow = true;
         }

@@ -45,7 +45,7 @@ public class FileSender : IDisposable
     string zipPackagePath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
     try {
-      await ApplicationHost.EnvironmentPaths.GetCompressor().CreateZipPackage(fileFullPaths, zipPackagePath);
+      await ZipArchiveWriter.CreateZipAsync(fileFullPaths, zipPackagePath);
     } catch (Exception exception) {
       throw new GardalorException("Error trying to collect a zip package.", exception);
     }
