@@ -26,8 +26,8 @@ internal class AviExportFrameSaver : ArchiveExportFrameSaver
     /// numbered file.
     /// </summary>
     private const uint MaxFileSize = 681574400;
-    private readonly IFrameDecoder _frameDecoder = ApplicationHost.PluginManager.Resolve<IFrameFactory>().CreateFrameBuffer(false);
-    private readonly ISoundFragmentProvider _soundFragmentProvider = ApplicationHost.PluginManager.Resolve<IFrameFactory>().CreateEncoderFactory();
+    private readonly IFrameDecoder _frameDecoder = ApplicationHost.PluginManager.GetService<IFrameFactory>().CreateFrameBuffer(false);
+    private readonly ISoundFragmentProvider _soundFragmentProvider = ApplicationHost.PluginManager.GetService<IFrameFactory>().CreateEncoderFactory();
     private AviVideoFormat _aviVideoFormat;
     private AviVideoCodecSettings _videoCodecSettings;
     private double _soundFrameDuration = 40;

@@ -7,7 +7,7 @@ using Gardalor.Archiving;
 /// </summary>
 public class FrameThumbnailBuilder
 {
-    private readonly IFrameFactory frameFactory = ApplicationHost.PluginManager.Resolve<IFrameFactory>();
+    private readonly IFrameFactory frameFactory = ApplicationHost.PluginManager.GetService<IFrameFactory>();
 
     public static readonly double DefaultThumbnailSize = 150d;
 

@@ -159,7 +159,7 @@ public class LegacyAuthService : IService, IServerAuthorization
     {
         int maxLogSize = DebugParams.Instance.DebugLoggerParams.MaxLogSize;
 
-        if (ProductNames.ServerProductName == AppEnvironment.ExecutableName || ProductNames.ProductName == AppEnvironment.ExecutableName)
+        if (ProductNames.ServerName == AppEnvironment.ExecutableName || ProductNames.ProductBaseName == AppEnvironment.ExecutableName)
         {
             // The server and the main product executable get a log size of at least 500, whatever
             // the debug settings say.

@@ -30,4 +30,5 @@ public interface IServerFacade : IService
 	IVersionInfo GetVersionInfo();
 	IProductInfo GetPlaybackService();
 	IBitmapRenderer GetBitmapRenderer();
+	IWorkQueueFactory GetWorkQueueFactory();
 }

@@ -9,4 +9,8 @@ public interface IUserInfo
 	string Email { get; }
 	string Phone { get; }
 	string Comment { get; }
+	/// <summary>
+	/// The stack size, in bytes, that the program's own threads are started with (AppHelpers.ThreadStackSize); 0 takes the default.
+	/// </summary>
+	int ThreadStackSize { get; }
 }

@@ -375,7 +375,7 @@ public class InteractiveFrameSearch
     private const int ARCHIVE_FRAMEPART_PLAYER_DEFAULTSIZE = 8192;
 
     private bool _isFramePrevParsed = true;
-    private readonly IFrameDecoder _decoder = ApplicationHost.PluginManager.Resolve<IFrameFactory>().CreateFrameBuffer(false);
+    private readonly IFrameDecoder _decoder = ApplicationHost.PluginManager.GetService<IFrameFactory>().CreateFrameBuffer(false);
 
     private RawFrameWrapper[] _frames;
     private List<RawFrameWrapper> _iframesPrev = new List<RawFrameWrapper>();

@@ -1,6 +1,6 @@
 using System;
 
-public class ServerConnection
+public partial class ServerConnection
 {
     public string Description;
     public string Host;

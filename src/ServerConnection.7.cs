@@ -5,7 +5,7 @@ using Gardalor;
 /// <summary>
 /// Профиль входа на сервер
 /// </summary>
-public partial class ServerConnection
+public class ServerConnection
 {
     public string Host; // server
     private AuthInfo credentials;

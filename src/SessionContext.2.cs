@@ -50,7 +50,7 @@ internal partial class SessionContext
     {
         try
         {
-            var user = _authorizator.FindUserInConfig(credentials.UserName);
+            var user = _authorizator.FindUserInConfig(credentials.Credentials);
 
             if (user != null)
             {
@@ -60,7 +60,7 @@ internal partial class SessionContext
             }
 
             ErrorLogger.LogError(String.Format("Некорректная аутентификация. ServerUrl = {0} Username = {1}", credentials.ServerUrl,
-                credentials.UserName));
+                credentials.Credentials.UserName));
         }
         catch (Exception ex)
         {

@@ -36,12 +36,12 @@ public class SessionManager
     {
         try 
         {
-            var authenticatedUser = _authorizator.TryGetStandartAuthenticatedUserOrActiveDirectoryUserWithoutAuthentication(currentInfo.Credentials);
+            var authenticatedUser = _authorizator.TryGetAuthenticatedUser(currentInfo.Credentials);
             
             if (authenticatedUser != null)
             {
                 currentUser = authenticatedUser;
-                currentServer = currentInfo.Clone();
+                currentServer = currentInfo.Duplicate();
             }
             else
             {
@@ -63,7 +63,7 @@ public class SessionManager
         try
         {
             currentUser = null;
-            currentServer = ServerConnection.Empty;
+            currentServer = ServerConnection.Default;
         }
         catch (Exception ex)
         {
