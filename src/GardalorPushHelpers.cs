@@ -228,10 +228,10 @@ public static partial class HttpHelper
 						</div>
 						<div class=""links-and-info"">
 							<div class=""links"">
-								<a class=""link"" href=""/web/index.html?v=" + ProductTypeRegistry.Version.Version + @""">
+								<a class=""link"" href=""/web/index.html?v=" + ProductTypeRegistry.ProductTypeProvider.Version + @""">
 									<img class=""link-image"" src=""/web/Content/melnedor.png"" alt=""logo"" /><span class=""link-text"">" + ServerWorker.NewWebClientLink + @"</span>
 								</a>
-								<a class=""link"" href=""/web/silverlight/index.html?v=" + ProductTypeRegistry.Version.Version + "&lang=" + LocalizationManager.Instance.CurrentLanguage.TwoLetterISOLanguageName + @""">
+								<a class=""link"" href=""/web/silverlight/index.html?v=" + ProductTypeRegistry.ProductTypeProvider.Version + "&lang=" + LocalizationManager.Instance.CurrentLanguage.TwoLetterISOLanguageName + @""">
 									<img class=""link-image"" src=""/web/Content/melnedor.png"" alt=""logo"" /><span class=""link-text"">" + ServerWorker.WebClientLink + @"</span>
 								</a>
 							</div>
@@ -254,7 +254,7 @@ public static partial class HttpHelper
 					<head>
 						<meta charset=""utf-8"" />
 						<meta name=""viewport"" content=""width=device-width, initial-scale=1"" >
-						<meta http-equiv=""refresh"" content=""0; url=/web/index.html?v=" + ProductTypeRegistry.Version.Version + @""" />
+						<meta http-equiv=""refresh"" content=""0; url=/web/index.html?v=" + ProductTypeRegistry.ProductTypeProvider.Version + @""" />
 						<title>melnedor</title>
 						<link rel=""icon"" href=""/web/Content/favicon.ico"" type=""image/x-icon"" />
 						<link rel=""shortcut icon"" href=""/web/Content/favicon.ico"" type=""image/x-icon"" />

@@ -119,7 +119,7 @@ internal class HttpRequestHandler
         response.KeepAlive = false;
         response.ContentType = HttpHelper.MultipartContentType;
 
-        IPluginDescriptor serverVersion = ProductTypeRegistry.Current;
+        IPluginDescriptor serverVersion = ProductTypeRegistry.ProductTypeProvider;
         response.Headers.Add(HttpHelper.ProtocolVersionHeader, serverVersion.Description);
         response.Headers.Add(HttpHelper.VersionHeader, serverVersion.Version);
         response.Headers.Add(HttpHelper.ProductTypeHeader, serverVersion.Name);
