@@ -155,7 +155,7 @@ public class LegacyAuthService : IService, IServerAuthorization
         return canRun;
     }
 
-    public RollingLogSettings GetLoggerParameters()
+    public RollingLogSettings GetRollingLogSettings()
     {
         int maxLogSize = DebugParams.Instance.DebugLoggerParams.MaxLogSize;
 

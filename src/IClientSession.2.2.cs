@@ -3,10 +3,12 @@ using Gardalor.Archiving;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 
+namespace Gardalor
+{
 /// <summary>
 /// One client connection with its own configuration and channel access.
 /// </summary>
-public interface IClientSession
+public partial interface IClientSession
 {
     bool Authenticate();
 
@@ -34,4 +36,5 @@ public interface IClientSession
     bool IsOfflineMode { get; }
 
     IArchiveEventsReader GetArchiveEventsReader();
+}
 }

@@ -6,8 +6,10 @@ using Gardalor;
 using Gardalor.Config;
 using Gardalor.ClientServer;
 
-static class UserAuthorizer
+class UserAuthorizer : IUserAuthorizer
 {
+    User IUserAuthorizer.GetAuthorizedUser(AuthInfo authInfo, IList<User> usersList) => GetAuthorizedUser(authInfo, usersList);
+
     public static User GetAuthorizedUser(AuthInfo authInfo, IList<User> usersList)
     {
         var authorizedUser = usersList

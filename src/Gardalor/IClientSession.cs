@@ -4,7 +4,7 @@ using Gardalor.RealTimeFrameProviding;
 
 namespace Gardalor
 {
-    public interface IClientSession
+    public partial interface IClientSession
     {
         /// <summary>
         /// Context holds the request info that validators use to make per-client checks.
