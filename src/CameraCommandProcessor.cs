@@ -51,7 +51,7 @@ public abstract class CameraCommandProcessor : IDisposable
     /// <param name="commandQueueBase">Очередь команд для выполнения</param>
     protected CameraCommandProcessor(ICameraCommandExecutor commandExecutor, DataQueue<CameraCommand> commandQueueBase)
     {
-        Logger = AnalystSettingsRegistry.Instance.GetCamerasLogManager();
+        Logger = ApplicationHost.PluginHost.GetCamerasLogManager();
 
         CommandQueueBase = commandQueueBase;
         // The special queue gets twice the capacity of the base queue, e.g. a base MaxSize of 50
@@ -61,7 +61,7 @@ public abstract class CameraCommandProcessor : IDisposable
         CommandExecutor = commandExecutor;
         // Executor events are re-raised as this processor's NewEvent, so subscribers never need
         // the executor itself.
-        CommandExecutor.NewEvent += (s, a) => OnNewEvent(a.Value);
+        CommandExecutor.NewEvent += (s, a) => OnNewEvent(a.Parameter1);
 
         // Запуск отдельного потока для выполнения команд
         ThreadUtils.StartThread(ExecuteCommandsLoop, $"Command Executor Thread");

@@ -54,10 +54,10 @@ public class FrameThumbnailBuilder
         
         if (scale < 1 && width > 0 && height > 0)
         {
-            return frameFactory.Crop(frame, cropRect, new System.Drawing.Size((int)(width * scale), (int)(height * scale)));
+            return frameFactory.CropFrame(frame, cropRect, new System.Drawing.Size((int)(width * scale), (int)(height * scale)));
         }
 
-        return frameFactory.Crop(frame, cropRect);
+        return frameFactory.CropFrame(frame, cropRect);
     }
 
     /// <summary>

@@ -15,6 +15,12 @@ namespace Gardalor.RealTimeFrameProviding
         public IServerCommandExecutor Executor { get; set; }
 
         /// <summary>
+        /// The queue that sends camera commands to the channel's device; null while the channel
+        /// has no device commands.
+        /// </summary>
+        public CameraCommandProcessor IpDeviceCommandsService { get; set; }
+
+        /// <summary>
         /// isLocal tells that the command is known to be meant for this server's own channel, so
         /// it is run here without other checks; a command that is not marked local is run only
         /// when it names a channel.

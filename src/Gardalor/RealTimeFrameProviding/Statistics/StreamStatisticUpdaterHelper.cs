@@ -38,7 +38,7 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
                     return true;
                 }
 
-                using (IFrameDecoder strategy = frameDecodingService.CreateBufferPool(false))
+                using (IFrameDecoder strategy = frameDecodingService.CreateFrameBuffer(false))
                 {
                     using (IDecodedFrame image = strategy.DecodeVideoFrame(frameRef, true))
                     {
