@@ -1,0 +1,130 @@
+using System;
+using System.Linq;
+using Gardalor;
+using Gardalor.Config;
+using Xunit;
+
+namespace Gardalor.Tests
+{
+	public class ConfigTests
+	{
+		static CommonConfig ConfigWithChannel(out SecChannel channel, out UserGroup operators)
+		{
+			var config = new CommonConfig("");
+			operators = new UserGroup { Name = "operators" };
+			config.AddUserGroup(operators);
+			config.AddUser(new User { Name = "op", PassHash = "ABCDEF", Group = operators });
+			channel = new SecChannel { Id = Guid.NewGuid(), Name = "cam" };
+			var channels = new ChannelsConfig();
+			channels.AddChannel(null, channel);
+			config.SetChannelsConfig(channels);
+			return config;
+		}
+
+		[Fact]
+		public void NewConfigHasARootAdministratorWithEmptyPasswordAndARandomSuperUser()
+		{
+			var config = new CommonConfig("");
+			var root = config.GetAuthorizedUser(AuthInfo.GetDefault());
+			Assert.NotNull(root);
+			Assert.True(root.Group.IsAdmin);
+			Assert.Equal(7, config.ActualSchemaVersion);
+			Assert.False(config.CheckSuperUser(AuthInfo.GetDefault()));
+			Assert.NotEqual(config.SuperUser, new CommonConfig("").SuperUser);
+		}
+
+		[Fact]
+		public void DeepCopyKeepsUsersGroupsAndChannelRights()
+		{
+			var config = ConfigWithChannel(out var channel, out var operators);
+			config.AllowRTchannel(channel.Id, operators);
+			config.ForbidArchiveChannel(channel.Id, operators);
+
+			var copy = config.GetDeepCopy();
+
+			Assert.NotSame(config, copy);
+			Assert.Equal(config.Id, copy.Id);
+			Assert.Equal(new[] { "root", "op" }, copy.Users.Select(u => u.Name));
+			var copiedGroup = copy.GetGroupByName("operators");
+			Assert.True(copy.ChannelsBindings[channel.Id].IsArchiveForbidden(copiedGroup));
+			Assert.False(copy.ChannelsBindings[channel.Id].IsRealTimeForbidden(copiedGroup));
+			Assert.Same(copiedGroup, copy.GetUserByName("op").Group);
+		}
+
+		[Fact]
+		public void NewChannelIsForbiddenToGroupsThatMayNotSeeNewCamerasAndConfigurableOnlyByAdmins()
+		{
+			var config = ConfigWithChannel(out var channel, out var operators);
+			var bindings = config.ChannelsBindings[channel.Id];
+			var admins = config.GetGroupByName(config.UserGroups.First().Name);
+
+			Assert.True(bindings.IsRealTimeForbidden(operators));
+			Assert.True(bindings.IsConfigureForbidden(operators));
+			Assert.False(bindings.IsRealTimeForbidden(admins));
+			Assert.False(bindings.IsConfigureForbidden(admins));
+
+			config.SetChannelsConfig(new ChannelsConfig());
+			Assert.False(config.ChannelsBindings.ContainsKey(channel.Id));
+		}
+
+		[Fact]
+		public void RightsChangesRejectUnknownChannelsAndGroups()
+		{
+			var config = ConfigWithChannel(out var channel, out var operators);
+			Assert.Throws<GardalorException>(() => config.ForbidRTchannel(Guid.NewGuid(), operators));
+			Assert.Throws<GardalorException>(() => config.ForbidRTchannel(channel.Id, new UserGroup { Name = "stranger" }));
+
+			config.AllowRTchannel(channel.Id, operators);
+			Assert.False(config.ChannelsBindings[channel.Id].IsRealTimeForbidden(operators));
+		}
+
+		[Fact]
+		public void RemovingAGroupRemovesItsUsersAndLiftsItsChannelRestrictions()
+		{
+			var config = ConfigWithChannel(out var channel, out var operators);
+			config.RemoveUserGroup(operators);
+
+			Assert.False(config.UserExists("op"));
+			Assert.False(config.UserGroupExists("operators"));
+			Assert.Empty(config.ChannelsBindings[channel.Id].GetAllForbiddenRealTimeGroups());
+			Assert.Throws<GardalorException>(() => config.RemoveUserGroup(operators));
+		}
+
+		[Fact]
+		public void RemovingAServerClearsItFromForbiddenListsAndUnknownServersThrow()
+		{
+			var config = ConfigWithChannel(out _, out var operators);
+			var server = new SecServer { Id = Guid.NewGuid() };
+			config.AddServerAndForbidForOtherJuniorAdmins(Guid.Empty, server);
+			Assert.False(config.UserGroupHasSecServer(operators.Id, server.Id));
+			Assert.True(config.UserGroupHasSecServer(config.UserGroups.First().Id, server.Id));
+
+			config.RemoveServer(server);
+			Assert.Throws<GardalorException>(() => config.RemoveServer(server));
+		}
+
+		[Fact]
+		public void ChannelsConfigRejectsDuplicateChannelsAndUnknownParents()
+		{
+			var channels = new ChannelsConfig();
+			var channel = new SecChannel { Id = Guid.NewGuid() };
+			channels.AddChannel(null, channel);
+			Assert.Throws<ChannelsConfigException>(() => channels.AddChannel(null, channel));
+			Assert.Throws<GardalorException>(() => channels.AddChannel(new SecObject(), new SecChannel { Id = Guid.NewGuid() }));
+			Assert.Same(channel, channels.GetChannel(channel.Id));
+		}
+
+		[Fact]
+		public void IpDeviceUpgradeTurnsAnSdCardIntoDeviceArchive()
+		{
+			var sd = new SecChannel { SDCardEnabled = true };
+			CommonConfig.CheckAndUpgradeIpDeviceConfig(sd);
+			Assert.True(sd.IsUseDeviceArchive);
+			Assert.Equal(DeviceStorageType.SdCard, sd.DeviceStorageType);
+
+			var rtsp = new SecChannel { IsUseDeviceArchive = true };
+			CommonConfig.CheckAndUpgradeIpDeviceConfig(rtsp);
+			Assert.Equal(DeviceStorageType.RtspIp, rtsp.DeviceStorageType);
+		}
+	}
+}

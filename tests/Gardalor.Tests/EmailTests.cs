@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Gardalor.Action_;
+using Gardalor.Email;
+using MimeKit;
+using Xunit;
+
+namespace Gardalor.Tests
+{
+	public class EmailTests
+	{
+		/// <summary>
+		/// Accepts one SMTP session on 127.0.0.1 without authentication and returns what the client sent.
+		/// </summary>
+		static Task<string> ReceiveOneMail(TcpListener listener)
+		{
+			return Task.Run(() =>
+			{
+				using (var client = listener.AcceptTcpClient())
+				using (var stream = client.GetStream())
+				using (var reader = new StreamReader(stream, Encoding.ASCII))
+				using (var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true })
+				{
+					var log = new StringBuilder();
+					writer.WriteLine("220 localhost");
+					string line;
+					while ((line = reader.ReadLine()) != null)
+					{
+						log.AppendLine(line);
+						if (line.StartsWith("DATA"))
+						{
+							writer.WriteLine("354 go on");
+							while ((line = reader.ReadLine()) != ".")
+								log.AppendLine(line);
+							writer.WriteLine("250 queued");
+						}
+						else if (line.StartsWith("QUIT"))
+						{
+							writer.WriteLine("221 bye");
+							break;
+						}
+						else
+							writer.WriteLine("250 ok");
+					}
+					return log.ToString();
+				}
+			});
+		}
+
+		[Fact]
+		public void MessageIsSentToTheConfiguredSmtpServerWithItsAttachments()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				var received = ReceiveOneMail(listener);
+				var server = new SmtpServer { ServerAdress = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port };
+				var mail = new MailInfo("cams@example.org", "guard@example.org; chief@example.org", "Motion at the gate");
+				var parts = new List<MimeEntity> { new TextPart("plain") { Text = "report body" } };
+
+				new EmailSender(parts, server, mail).SendWithPasswordAsync(CancellationToken.None).Wait(10000);
+
+				Assert.True(received.Wait(10000));
+				var log = received.Result;
+				Assert.Contains("MAIL FROM:<cams@example.org>", log);
+				Assert.Contains("RCPT TO:<guard@example.org>", log);
+				Assert.Contains("RCPT TO:<chief@example.org>", log);
+				Assert.Contains("Subject: Motion at the gate", log);
+				Assert.Contains("report body", log);
+				Assert.DoesNotContain("AUTH", log);
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+
+		[Fact]
+		public void OnlyTheExactGmailAndYandexHostsAreKnownMailServices()
+		{
+			Assert.Equal(Gardalor.Email.MailService.Gmail, MailServiceResolver.ToMailService("smtp.gmail.com"));
+			Assert.Equal(Gardalor.Email.MailService.Yandex, MailServiceResolver.ToMailService("smtp.yandex.ru"));
+			Assert.Equal(Gardalor.Email.MailService.Other, MailServiceResolver.ToMailService("SMTP.gmail.com"));
+			Assert.Equal(Gardalor.Email.MailService.Other, MailServiceResolver.ToMailService(null));
+			Assert.Equal(Gardalor.Action_.MailService.Yandex, MailServiceFinder.FindByAddr("smtp.yandex.ru"));
+			Assert.Equal(Gardalor.Action_.MailService.Other, MailServiceFinder.FindByAddr("smtp.yandex.ru "));
+		}
+	}
+}
