@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using Gardalor.Archiving;
+using Gardalor.Config;
+using Gardalor.Cryptography;
+using Gardalor.RealTimeFrameProviding;
+using Xunit;
+
+namespace Gardalor.Tests
+{
+	public class ArchiveTests
+	{
+		[Fact]
+		public void ExportHeaderWithChannelsReadsBackAsWritten()
+		{
+			var header = new ExportHeader { Encryption = EncryptionMode.Aes128, TimeZoneOffset = TimeSpan.FromHours(3), lastChangeTime = 77 };
+			var gate = new ArchivedChannel
+			{
+				ChannelId = Guid.NewGuid(),
+				ChannelName = "Gate",
+				FirstArchivePos = new ArchivePos(Guid.NewGuid(), 1024),
+				FirstArchiveTime = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc),
+				LastVideoFrameId = new FrameId { SeqId = Guid.NewGuid(), NumInSeq = 9 },
+				ArchiveRotationMode = RotationModes.Rotate180,
+				Speed = 2f,
+				Volume = 200,
+			};
+			header.Channels.Add(gate);
+			header.Channels.Add(new ArchivedChannel { ChannelId = Guid.NewGuid() });
+			var bytes = header.ToBytes();
+
+			var read = new ExportHeader();
+			Assert.True(read.TryParseBytes(bytes, 0));
+			Assert.Equal(header.ExportId, read.ExportId);
+			Assert.Equal(EncryptionMode.Aes128, read.Encryption);
+			Assert.Equal(TimeSpan.FromHours(3), read.TimeZoneOffset);
+			Assert.Equal(77, read.lastChangeTime);
+			Assert.Equal(2, read.Channels.Count);
+			var first = read.Channels[0];
+			Assert.Equal("Gate", first.ChannelName);
+			Assert.Equal(gate.FirstArchivePos, first.FirstArchivePos);
+			Assert.Equal(gate.FirstArchiveTime, first.FirstArchiveTime);
+			Assert.Equal(gate.LastVideoFrameId, first.LastVideoFrameId);
+			Assert.Equal(RotationModes.Rotate180, first.ArchiveRotationMode);
+			Assert.Equal(2f, first.Speed);
+			Assert.Equal(200, first.Volume);
+			Assert.Null(first.LastArchivePos);
+			Assert.Equal(string.Empty, read.Channels[1].ChannelName);
+		}
+
+		[Fact]
+		public void ExportHeaderIsFoundAfterLeadingBytesAndBrokenHeadersAreRefused()
+		{
+			var bytes = new ExportHeader().ToBytes();
+			var shifted = new byte[bytes.Length + 5];
+			Buffer.BlockCopy(bytes, 0, shifted, 5, bytes.Length);
+			Assert.True(new ExportHeader().TryParseBytes(shifted, 5));
+
+			Assert.False(new ExportHeader().TryParseBytes(new byte[200], 0));
+			Assert.False(new ExportHeader().TryParseBytes(bytes, bytes.Length - 10));
+			var noChannelHeading = new ExportHeader();
+			noChannelHeading.Channels.Add(new ArchivedChannel());
+			var broken = noChannelHeading.ToBytes();
+			broken[bytes.Length] = (byte)'x';
+			Assert.False(new ExportHeader().TryParseBytes(broken, 0));
+		}
+
+		[Fact]
+		public void ChannelRecordWithAnotherVersionByteFallsBackToNoRotation()
+		{
+			var channel = new ArchivedChannel { ArchiveRotationMode = RotationModes.Rotate90 };
+			var bytes = channel.ToByteArray();
+			var versionAt = 2 + 4 + 16 + 24 + 8 + 24 + 8 + 24 + 24 + 8 + 24 + 8 + 24;
+			Assert.Equal(113, bytes[versionAt]);
+			bytes[versionAt] = 112;
+			var read = new ArchivedChannel();
+			Assert.True(read.FromByteArray(bytes, 0));
+			Assert.Equal(RotationModes.None, read.ArchiveRotationMode);
+		}
+
+		[Fact]
+		public void ArchivePositionNeedsTwentyFourBytesFromItsOffset()
+		{
+			var pos = new ArchivePos(Guid.NewGuid(), long.MaxValue - 1);
+			var bytes = new byte[30];
+			Buffer.BlockCopy(pos.ToByteArray(), 0, bytes, 6, 24);
+			Assert.Equal(pos, new ArchivePos(bytes, 6));
+			Assert.Throws<ArgumentException>(() => new ArchivePos(bytes, 7));
+			Assert.Throws<ArgumentException>(() => new ArchivePos(new byte[23]));
+		}
+
+		[Fact]
+		public void ArchiveConfigIsSavedAsXmlAndLoadedForAnotherFile()
+		{
+			var dir = Path.Combine(Path.GetTempPath(), "gardalor-tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			try
+			{
+				var file = Path.Combine(dir, "archive.xml");
+				var config = new ArchiveConfig(file, Guid.NewGuid()) { ArchiveFileSizeInMb = 64, NewArchiveStartTime = new DateTime(2026, 5, 1) };
+				config.PostgreSqlConfig.Port = 5433;
+				Assert.True(config.Serialize());
+
+				var loaded = ArchiveConfig.Deserialize(Path.Combine(dir, "copy.xml"), file);
+				Assert.Equal(config.ArchiveId, loaded.ArchiveId);
+				Assert.Equal(64, loaded.ArchiveFileSizeInMb);
+				Assert.Equal(5433, loaded.PostgreSqlConfig.Port);
+				Assert.Equal(config.NewArchiveStartTime, loaded.NewArchiveStartTime);
+				Assert.True(loaded.Serialize());
+				Assert.True(File.Exists(Path.Combine(dir, "copy.xml")));
+				Assert.Null(ArchiveConfig.Deserialize(file, Path.Combine(dir, "missing.xml")));
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+	}
+}
