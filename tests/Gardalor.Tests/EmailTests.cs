@@ -18,7 +18,7 @@ namespace Gardalor.Tests
 		/// <summary>
 		/// Accepts one SMTP session on 127.0.0.1 without authentication and returns what the client sent.
 		/// </summary>
-		static Task<string> ReceiveOneMail(TcpListener listener)
+		internal static Task<string> ReceiveOneMail(TcpListener listener)
 		{
 			return Task.Run(() =>
 			{
@@ -65,7 +65,7 @@ namespace Gardalor.Tests
 				var mail = new MailInfo("cams@example.org", "guard@example.org; chief@example.org", "Motion at the gate");
 				var parts = new List<MimeEntity> { new TextPart("plain") { Text = "report body" } };
 
-				new EmailSender(parts, server, mail).SendWithPasswordAsync(CancellationToken.None).Wait(10000);
+				new EmailSender(parts, server, mail).SendWithPassword();
 
 				Assert.True(received.Wait(10000));
 				var log = received.Result;

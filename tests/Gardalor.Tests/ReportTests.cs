@@ -1,0 +1,65 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Gardalor.Email;
+using Gardalor.ScheduledReports;
+using Gardalor.ScheduledReports.ReportResults;
+using MimeKit;
+using Xunit;
+
+namespace Gardalor.Tests
+{
+	public class ReportTests
+	{
+		[Fact]
+		public void CsvReportIsMailedWithItsSummaryAndTheTableAttached()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				var received = EmailTests.ReceiveOneMail(listener);
+				var server = new SmtpServer { ServerAdress = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port };
+				var settings = new MailScheduledReportSettingsForSend(null, server, new MailInfo("cams@example.org", "chief@example.org", "Weekly visitors"), Guid.NewGuid());
+				var report = new CsvReportResult("Visitors: 12\nPeak: 14:00", "hour;count\n14;12\n");
+
+				new MailScheduledReportSender().Send(report, settings, CancellationToken.None).Wait(10000);
+
+				Assert.True(received.Wait(10000));
+				var log = received.Result;
+				Assert.Contains("Subject: Weekly visitors", log);
+				Assert.Contains("Visitors: 12<br>Peak: 14:00", log);
+				Assert.Contains("Content-Type: text/csv", log);
+				Assert.Contains(Convert.ToBase64String(Encoding.UTF8.GetBytes("hour;count\n14;12\n")), log);
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+
+		[Fact]
+		public void LargeTablesGoAsAnAttachmentAndAMismatchedResultIsRefused()
+		{
+			var generator = new MailScheduledReportContentGenerator();
+			var small = generator.GetReportContent(new HtmlTableReportResult("s", "<table></table>"));
+			Assert.Equal(2, small.Count);
+			Assert.Equal("<table></table>", ((TextPart)small[1]).Text);
+
+			var large = generator.GetReportContent(new HtmlTableReportResult("s", new string('я', 50000)));
+			Assert.True(((MimePart)large[1]).IsAttachment);
+			Assert.EndsWith(".html", ((MimePart)large[1]).FileName);
+
+			Assert.Throws<InvalidCastException>(() => generator.GetReportContent(new MismatchedResult()));
+		}
+
+		class MismatchedResult : IScheduledReportResult
+		{
+			public ScheduledReportType ReportType => ScheduledReportType.Graph;
+			public string ResultSummary => "";
+		}
+	}
+}
