@@ -1,0 +1,39 @@
+using System.Linq;
+using Gardalor.SelfDiagnostics;
+using Gardalor.SelfDiagnostics.Issues;
+using Xunit;
+
+namespace Gardalor.Tests
+{
+	public class DiagnosticsTests
+	{
+		[Fact]
+		public void IssueTravelsAsJsonWithItsCodeAsNumberAndNameAndItsStatusByName()
+		{
+			var issue = new SelfDiagnosticsIssue
+			{
+				SelfDiagnosticsIssueCode = IssueCode.ArchiveHasBadStatus,
+				SelfDiagnosticsIssueStatus = SelfDiagnosticsIssueStatus.Resolved,
+				Initiator = "archive",
+			};
+			var json = JsonHelper.SerializeJson(issue);
+			Assert.Contains($"\"IssueCode\":{(int)IssueCode.ArchiveHasBadStatus}", json);
+			Assert.Contains("\"Description\":\"ArchiveHasBadStatus\"", json);
+			Assert.Contains("\"IssueStatus\":\"Resolved\"", json);
+
+			var read = JsonHelper.DeserializeJson<SelfDiagnosticsIssue>(json);
+			Assert.Equal(IssueCode.ArchiveHasBadStatus, read.SelfDiagnosticsIssueCode);
+			Assert.Equal(SelfDiagnosticsIssueStatus.Resolved, read.SelfDiagnosticsIssueStatus);
+			Assert.Equal(issue.DateTime, read.DateTime);
+		}
+
+		[Fact]
+		public void BuildInfoNamesEachRepositoryWithItsBranchAndCommit()
+		{
+			var repositories = GitInfoReporter.GetRepositories().ToList();
+			Assert.Equal(new[] { "Core", "Integration" }, repositories.Select(r => r.RepName));
+			Assert.Equal("release/3.6", repositories[0].BranchName);
+			Assert.Equal(40, repositories[1].LastCommitHash.Length);
+		}
+	}
+}
