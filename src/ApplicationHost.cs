@@ -92,6 +92,11 @@ public class ApplicationHost : IService, IMessageWriter
 
     public static IServiceFactoryHub CoreServices { get; internal set; }
 
+    /// <summary>
+    /// The console listener Start creates; the program starts it once the host has started.
+    /// </summary>
+    internal static ConsoleListener ConsoleListener => _consoleListener;
+
     internal static IServiceResolver BuildServices<TRootApp>(
         Dictionary<Type, IService> services = null) where TRootApp : RegistrationModule
     {

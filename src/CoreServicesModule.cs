@@ -14,5 +14,6 @@ internal class CoreServicesModule : RegistrationModule
 		serviceRegistrator.RegisterService<Gardalor.IDisabledFeaturesSource, EditionDisabledFeaturesProvider>();
 		serviceRegistrator.RegisterService<ApplicationSettings, ProductTypeInfoProvider>();
 		serviceRegistrator.RegisterService<IServiceFactoryHub, ServiceFactoryHub>();
+		serviceRegistrator.RegisterService<IEnvironmentInfo, HostEnvironmentInfo>();
 	}
 }

@@ -7,7 +7,7 @@ using System.Threading;
 /// Host facts and OS primitives: paths, ports, named sync objects, shared memory and process start
 /// info.
 /// </summary>
-public interface IEnvironmentInfo
+public interface IEnvironmentInfo : Gardalor.IService
 {
 	string GetHostName();
 	string InstallPath { get; }
