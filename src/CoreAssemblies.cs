@@ -18,7 +18,7 @@ public static class ComponentPaths
     public static IGardalorAssembly ServerCoreEsAssembly { get { return ServerCoreEsAssembly_; } }
     public static IGardalorAssembly ServerLibAssembly { get { return ServerLibAssembly_; } }
     public static IGardalorAssembly DecodersAssembly { get { return DecodersAssembly_; } }
-    public static IGardalorAssembly EditionModulesAssembly { get { return ProgramAssembly_; } }
+    public static IGardalorAssembly EditionModulesAssembly { get { return new IGardalorAssembly(ProgramPath); } }
     public static IGardalorAssembly DecodersPlatformAssembly
     {
         get
@@ -59,7 +59,7 @@ public static class ComponentPaths
     {
         get
         {
-            return ProgramAssembly_;
+            return new IGardalorAssembly(ProgramPath);
         }
     }
 
@@ -67,7 +67,7 @@ public static class ComponentPaths
     /// These instances are created when the class is first used, and no file is read at that point.
     /// A missing file only shows up later, when LoadedAssembly or GetTypesMatching is first called.
     /// </summary>
-    private static readonly IGardalorAssembly ProgramAssembly_ = new IGardalorAssembly(Assembly.GetExecutingAssembly().Location);
+    private static readonly string ProgramPath = Assembly.GetExecutingAssembly().Location;
     private static readonly IGardalorAssembly ServerCoreAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "ServerCore.dll"));
     private static readonly IGardalorAssembly ServerCoreNhAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "ServerCore.Nh.dll"));
     private static readonly IGardalorAssembly ServerCoreHnAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "ServerCore.Hn.dll"));
@@ -75,15 +75,15 @@ public static class ComponentPaths
     private static readonly IGardalorAssembly ServerCoreGuAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "ServerCore.Gu.dll"));
     private static readonly IGardalorAssembly ServerCoreEsAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "ServerCore.Es.dll"));
     private static readonly IGardalorAssembly ServerLibAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "ServerLib.dll"));
-    private static readonly IGardalorAssembly DecodersAssembly_ = ProgramAssembly_;
+    private static readonly IGardalorAssembly DecodersAssembly_ = new IGardalorAssembly(ProgramPath);
     private static readonly IGardalorAssembly CodecsWrapperAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "CodecsWrapper.dll"));
-    private static readonly IGardalorAssembly ConfigStorageAssembly_ = ProgramAssembly_;
+    private static readonly IGardalorAssembly ConfigStorageAssembly_ = new IGardalorAssembly(ProgramPath);
     private static readonly IGardalorAssembly McMonitoringServerExecutable_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "McMonitoringServer.exe"));
     private static readonly IGardalorAssembly AutoUpdateServerExecutable_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "AutoUpdateServer.exe"));
     private static readonly IGardalorAssembly VirtualIpCameraExecutable_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "Brirarel Virtual Ip Camera.exe"));
-    private static readonly IGardalorAssembly MessengerBotIntegrationAssembly_ = ProgramAssembly_;
+    private static readonly IGardalorAssembly MessengerBotIntegrationAssembly_ = new IGardalorAssembly(ProgramPath);
     private static readonly IGardalorAssembly CloudIntegrationAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "CloudIntegration.dll"));
-    private static readonly IGardalorAssembly ExternalSystemDataSyncAssembly_ = ProgramAssembly_;
+    private static readonly IGardalorAssembly ExternalSystemDataSyncAssembly_ = new IGardalorAssembly(ProgramPath);
 
     /// <summary>
     /// Plugin configuration files, with a .NetCore variant that is chosen when the guard is

@@ -15,5 +15,7 @@ internal class CoreServicesModule : RegistrationModule
 		serviceRegistrator.RegisterService<ApplicationSettings, ProductTypeInfoProvider>();
 		serviceRegistrator.RegisterService<IServiceFactoryHub, ServiceFactoryHub>();
 		serviceRegistrator.RegisterService<IEnvironmentInfo, HostEnvironmentInfo>();
+		serviceRegistrator.RegisterService<IConfigProvider, RunnableServiceProvider>();
+		serviceRegistrator.RegisterService<IDispatcherTimerScheduler, DispatcherTimerScheduler>();
 	}
 }

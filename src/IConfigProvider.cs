@@ -1,4 +1,4 @@
-public interface IConfigProvider
+public interface IConfigProvider : Gardalor.IService
 {
 	IRunnableService GetRunnableService();
 }

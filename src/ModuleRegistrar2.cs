@@ -22,6 +22,7 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
 
     private readonly Stack<IGardalorAssembly> _assemblyStack;
     private readonly Stack<Type> _moduleStack;
+    private readonly HashSet<Type> _registeredModules = new HashSet<Type>();
 
     #endregion
 
@@ -95,7 +96,10 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
 
         // Each module is registered on its own; a registration error is logged and the loop moves
         // on to the next module, so one bad module does not stop the rest of the assembly.
-        foreach (Type type in gardalorAssembly.GetTypesMatching<TModule>().Where(type => !type.IsAbstract && !type.IsInterface))
+        // The program's parts now build into one assembly, so a factory skips the modules that are
+        // registered already or being registered, and the generic ones that need type arguments.
+        foreach (Type type in gardalorAssembly.GetTypesMatching<TModule>().Where(type => !type.IsAbstract && !type.IsInterface
+                     && !type.ContainsGenericParameters && !_registeredModules.Contains(type)))
             try
             {
                 RegisterModule(type);
@@ -135,6 +139,7 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
         // Pushed only after the checks, so the throws above leave the stack unchanged. The throw
         // from CreateInstance below happens after the push, so the type stays on the stack.
         _moduleStack.Push(moduleType);
+        _registeredModules.Add(moduleType);
 
         RegistrationModule module;
         try
