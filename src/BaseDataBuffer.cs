@@ -25,7 +25,7 @@ public class DescribedSizeItem
 /// <summary>
 /// Base for payload writers that track how many bytes per second they send.
 /// </summary>
-public abstract class ThroughputTrackingWriter : IDisposable, IPayloadWriter
+public abstract class ThroughputTrackingWriter : IDisposable, Gardalor.IPayloadWriter
 {
     private TickCountFlowStatistics timestampStat = new TickCountFlowStatistics(5000, 5, 0);
     private DoubleFlowStatistics dataSizeStat = new DoubleFlowStatistics(100, 5, 0);

@@ -8,7 +8,7 @@ internal class CameraMessageFormatter : IService, ISignatureService
 	{
 		string message;
 		var time_ = time.ToUniversalTime();
-		if (AppEnvironment.HasEocortexName)
+		if (AppEnvironment.HasLornelioName)
 		{
 			message = "Camera name: {0} IP-address: {1} Time UTC: {2}";
 		}

@@ -38,7 +38,7 @@ public static class BgrToYuvConverter
 		const int colorDepth = 24, bytesPerPixel = 3;
 		// Source rows may be padded to the buffer factory's 24-bit stride, while output planes are
 		// tightly packed.
-		var bufferStride = ImageBufferFactory.GetStride(width, colorDepth);
+		var bufferStride = ChartRenderer.GetStride(width, colorDepth);
 
 		// convert every pixel
 		for (var j = 0; j < height; j++)

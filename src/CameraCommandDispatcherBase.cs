@@ -23,7 +23,7 @@ public abstract class CameraCommandDispatcherBase : IDisposable
     // CONSTRUCTION -------------------------------------------
     protected CameraCommandDispatcherBase(ICameraCommandChannel commandExecutor, DataQueue<CameraCommand> commandQueueBase)
     {
-        this.logger = ServiceLocator.LogManagers.GetCamerasLogManager();
+        this.logger = ApplicationHost.PluginHost.GetCamerasLogManager();
 
         CommandQueueBase = commandQueueBase;
         // Twice the base queue's size, so queries are not lost when several of them are queued
@@ -98,7 +98,7 @@ public abstract class CameraCommandDispatcherBase : IDisposable
         catch (Exception ex)
         {
             // Reached only by errors outside a single command; these end the executor thread.
-            ErrorHandler.HandleException(ex, "{7C929B89-3894-4733-992C-D2B7168606DC}");
+            ErrorLogger.LogException(ex, "{7C929B89-3894-4733-992C-D2B7168606DC}");
         }
     }
 

@@ -51,7 +51,7 @@ public abstract class CameraCommandProcessor : IDisposable
     /// <param name="commandQueueBase">Очередь команд для выполнения</param>
     protected CameraCommandProcessor(ICameraCommandExecutor commandExecutor, DataQueue<CameraCommand> commandQueueBase)
     {
-        Logger = AnalystSettingsRegistry.Instance.GetCamerasLogManager();
+        Logger = ApplicationHost.PluginHost.GetCamerasLogManager();
 
         CommandQueueBase = commandQueueBase;
         // The special queue gets twice the capacity of the base queue, e.g. a base MaxSize of 50

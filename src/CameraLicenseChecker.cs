@@ -121,7 +121,7 @@ public class CameraLicenseChecker
 				// default(ProductTypes) counts as Mc or Eo.
 				if (productTypes == default(ProductTypes) ||
 					productTypes == ProductTypes.Mc ||
-					productTypes == ProductTypes.Eocortex)
+					productTypes == ProductTypes.Lornelio)
 					return true;
 
 				// IAPS or Sorb

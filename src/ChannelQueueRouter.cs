@@ -51,7 +51,7 @@ public class ChannelQueueRouter : Gardalor.IQueueWriter<MultiplexedFrame>
         this.EnqueueFrame(data);
     }
 
-    public bool QueuesAreNull
+    public bool IsDisposed
     {
         get { return queues == null; }
     }

@@ -21,7 +21,7 @@ public static class ColorHarmony
 			return isLoaded;
 		}
 	}
-	private static readonly string GreyMapPath = Path.Combine(AppEnvironment.ExecutableDirectory, ColorAnalysis.AnalysisFolder, "greymap.bin");
+	private static readonly string GreyMapPath = Path.Combine(AppEnvironment.ExecutableDirectory, ColorClassifier.AnalysisFolder, "greymap.bin");
 	private static object SyncRoot = new object();
 	public static void SaveData()
 	{
@@ -163,8 +163,8 @@ public static class ColorHarmony
 		}
 		return false;
 	}
-	private static readonly string SavePath = Path.Combine(AppEnvironment.ExecutableDirectory, ColorAnalysis.AnalysisFolder, "BaseColorsHSV.bin");
-	private static readonly string LoadPath = Path.Combine(AppEnvironment.ExecutableDirectory, ColorAnalysis.AnalysisFolder, "BaseColorsHSV.bin");
+	private static readonly string SavePath = Path.Combine(AppEnvironment.ExecutableDirectory, ColorClassifier.AnalysisFolder, "BaseColorsHSV.bin");
+	private static readonly string LoadPath = Path.Combine(AppEnvironment.ExecutableDirectory, ColorClassifier.AnalysisFolder, "BaseColorsHSV.bin");
 	public static void LoadData()
 	{
 		using (FileStream fileStream = new FileStream(LoadPath, FileMode.Open))

@@ -1,4 +1,3 @@
-using Gardalor.ClientServer.Messages.Base;
 using System;
 using System.Runtime.InteropServices;
 

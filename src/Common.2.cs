@@ -21,7 +21,7 @@ internal struct ChannelFlags2
     public bool IsAutoRestart;
 }
 
-public interface IRangeChecker
+public partial interface IRangeChecker
 {
     /// <summary>
     /// Checks a time span against the range, allowing the given tolerance.

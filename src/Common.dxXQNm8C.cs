@@ -20,7 +20,7 @@ public class ServerRequestService : INetworkAdapterProvider
                 object response;
                 do
                 {
-                    response = connection.ReceiveResponse();
+                    response = connection.ReceiveObject();
                     result = response;
                 } while (response is Gardalor.ClientServer.KeepAliveEvent);
                 return (System.Collections.Generic.List<Gardalor.DriveHardware>)result;
@@ -48,6 +48,6 @@ public class ServerRequestService : INetworkAdapterProvider
 
     public System.Exception ValidateAdapter(Gardalor.NetworkAdapterInfo adapter)
     {
-        return ServerConnection.TrySendRequest(new Gardalor.ClientServer.SetNetworkAdapterRequest(ServerUrls, AuthInfo, adapter));
+        return ServerConnection.SendCommand(new Gardalor.ClientServer.SetNetworkAdapterRequest(ServerUrls, AuthInfo, adapter));
     }
 }

@@ -13,7 +13,7 @@ public static class ConfigZipper
         {
             using (GZipStream gzipStream = new GZipStream(memoryStream, CompressionLevel.Optimal))
             {
-                ObjectSerializer.Serialize(gzipStream, config);
+                BinarySerializer.Serialize(gzipStream, config);
             }
 
             return memoryStream.ToArray();
@@ -30,7 +30,7 @@ public static class ConfigZipper
         {
             using (GZipStream gzipStream = new GZipStream(memoryStream, CompressionMode.Decompress))
             {
-                return ObjectSerializer.Deserialize<CommonConfig>(gzipStream);
+                return BinarySerializer.Deserialize<CommonConfig>(gzipStream);
             }
         }
     }

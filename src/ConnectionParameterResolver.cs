@@ -36,8 +36,8 @@ public static class ConnectionParameterResolver {
     }
 
     private static string TryGetServerUrl(ISingleServerConfigReader singleServerConfigReader) {
-        var port = singleServerConfigReader.GetServerPort();
+        var port = singleServerConfigReader.GetPortSettings().ServerPort;
         // Always loopback, so these parameters only reach a server on the same machine.
-        return UrlBuilder.GetServerUrl("127.0.0.1", port);
+        return HttpHelper.BuildUrl("127.0.0.1", port);
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Gardalor.ClientServer.ClientVideo.VideoSizeItems;
 
 // ReSharper disable once CheckNamespace
 // ReSharper disable once InconsistentNaming

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Checks dates or a value against a range, allowing a tolerance.
 /// </summary>
-public interface IRangeChecker
+public partial interface IRangeChecker
 {
     /// <summary>
     /// The tolerance is a double for both overloads.

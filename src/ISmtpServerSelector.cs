@@ -4,6 +4,6 @@ using Gardalor;
 
 public interface ISmtpServerSelector : Gardalor.IService
 {
-    ISmtpMailSender GetSmtpConfig(string address);
+    IEmailSender ProvideMailSender(string address);
     Gardalor.Email.SmtpServer SelectSmtpServer(List<Gardalor.Email.SmtpServer> servers, int index);
 }

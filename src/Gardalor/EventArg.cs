@@ -7,10 +7,10 @@ namespace Gardalor
     /// </summary>
     public class EventArg<T1> : EventArgs
     {
-        public readonly T1 Parameter1;
+        public readonly T1 Value;
         public EventArg(T1 param1)
         {
-            Parameter1 = param1;
+            Value = param1;
         }
     }
 

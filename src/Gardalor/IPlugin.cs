@@ -3,7 +3,7 @@ namespace Gardalor
     /// <summary>
     /// An external plugin: the application finds it among the registered plugins and initializes it with the plugin host.
     /// </summary>
-    internal interface IPlugin
+    public interface IPlugin
     {
         string Name { get; }
 
