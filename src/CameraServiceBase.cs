@@ -73,7 +73,7 @@ public abstract class CameraServiceBase : ICameraServiceProvider
 		throw new NotSupportedException();
 	}
 
-	private DeviceArchiveConnection _deviceArchiveConnection;
+	private ProxyArchiveController _deviceArchiveConnection;
 
 	public IDeviceArchiveController GetDeviceArchiveController()
 	{
@@ -82,7 +82,7 @@ public abstract class CameraServiceBase : ICameraServiceProvider
 
 		// The connection is created on the first call and cached; later calls still resolve the
 		// server but return the cached instance.
-		return _deviceArchiveConnection ?? (_deviceArchiveConnection = new DeviceArchiveConnection(endpointAddress, this._conParams));
+		return _deviceArchiveConnection ?? (_deviceArchiveConnection = new ProxyArchiveController(endpointAddress, this._conParams));
 	}
 
 	private void NewRawFrameReceived(ChannelStreamTypes streamType, RawFrame frame)

@@ -6,8 +6,6 @@ using Gardalor;
 using Gardalor.Frames;
 using Gardalor.Frames.Sound;
 using Gardalor.IpDevices;
-using Gardalor.IpDevices.Controllers;
-using Gardalor.IpDevices.HAL;
 using Gardalor.IpDevices.IO;
 using Gardalor.IpDevices.PTZ;
 using Gardalor.IpDevices.Storage;
@@ -16,8 +14,8 @@ using Gardalor.Util.TaskUtility;
 
 public class CameraStreamService : ICameraServiceProvider
 {
-	public event NewRawFrameEventHandler FrameReceived;
-	public event NewRawEventHandler RawDataReceived;
+	public event NewRawFrameEventHandler NewRawFrame;
+	public event NewRawEventHandler NewRawEvent;
 
 	private readonly AsyncDataQueue<RawFrame> _dataQueue = new AsyncDataQueue<RawFrame>(50, false, false);
 	private readonly CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
@@ -98,7 +96,7 @@ public class CameraStreamService : ICameraServiceProvider
 					break;
 				}
 
-				FrameReceived?.Invoke(this, new NewRawFrameEventArgs(ChannelStreamTypes.MainStream, frame));
+				NewRawFrame?.Invoke(this, new NewRawFrameEventArgs(ChannelStreamTypes.MainStream, frame));
 			}
 		}
 		catch (Exception ex)

@@ -6,7 +6,6 @@ using Gardalor.ClientServer;
 using Gardalor.ClientServer.ClientLib;
 using Gardalor.Config;
 using Gardalor.DynamicDataCollecting;
-using Gardalor.Utils;
 
 /// <summary>
 /// Fetches per-server camera stream information; every failure path yields an empty list instead of
@@ -98,12 +97,12 @@ public class CameraStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
 		}
 		catch (ServerConnectionException ex)
 		{
-			_ILog.Message("Нет доступа к серверу " + ex);
+			LogHost.LogMessage("Нет доступа к серверу " + ex);
 			return new List<CameraStreamsInfo>();
 		}
 		catch (Exception ex)
 		{
-			_ILog.Message(ex, "Получение инфы о потоках камеры.");
+			LogHost.LogException(ex, "Получение инфы о потоках камеры.");
 			return new List<CameraStreamsInfo>();
 		}
 	}
@@ -139,8 +138,8 @@ public class CameraStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
 	private static String GetOptimizedServerUrl(SecServer serverToConnect, Guid observerId)
 	{
 		return serverToConnect.Id == observerId
-			? UrlBuilder.GetAddressWSpecPort("127.0.0.1", serverToConnect.Port)
-			: UrlBuilder.GetAddressWSpecPort(serverToConnect.Ip, serverToConnect.Port);
+			? HttpHelper.BuildUrl("127.0.0.1", serverToConnect.Port)
+			: HttpHelper.BuildUrl(serverToConnect.Ip, serverToConnect.Port);
 	}
 
 	#endregion

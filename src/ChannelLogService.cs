@@ -14,7 +14,7 @@ public class ChannelLogService
     private readonly Timer timer;
     private readonly IComponentLogger logger;
     private readonly ChannelIdMap channelIdMap = new ChannelIdMap();
-    private readonly ChannelIdMapLogger channelIdMapLogger = new ChannelIdMapLogger();
+    private readonly ChannelGuidsPersister channelIdMapLogger = new ChannelGuidsPersister();
     private readonly ConcurrentDictionary<Guid, ChannelMetrics> channels = new ConcurrentDictionary<Guid, ChannelMetrics>();
 
     private ChannelLogService()
@@ -74,7 +74,7 @@ public class ChannelLogService
 
             // The id map is logged before the stats so that the short ids in the stats can be
             // matched to channel Guids.
-            channelIdMapLogger.LogMap(channelIdMap);
+            channelIdMapLogger.Save(channelIdMap);
 
             foreach (var s in stats)
             {

@@ -58,7 +58,7 @@ public class CloudServerConnectionFactory : IService, IRequestAuthenticator
             UserEmail = serverRequest.AuthInfo.UserName,
             Password = serverRequest.AuthInfo.Password,
         };
-        var preCloud = _cloudAccountService.Login(authInfo, serverRequest.ServerUrl);
+        var preCloud = _cloudAccountService.ValidateAccount(authInfo, serverRequest.ServerUrl);
         return new PeerServerConnection(serverRequest, preCloud, _memoryManager);
     }
 
@@ -69,7 +69,7 @@ public class CloudServerConnectionFactory : IService, IRequestAuthenticator
     /// </summary>
     private ServerConnectionType DetectConnectionType(ServerRequest serverRequest, AuthenticationMode authMode)
     {
-        if (authMode == AuthenticationMode.Direct)
+        if (authMode == AuthenticationMode.Default)
         {
             return ServerConnectionType.DefaultHttp;
         }
