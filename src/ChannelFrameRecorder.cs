@@ -757,7 +757,7 @@ internal class ChannelFrameRecorder : IChannelProcessor
             EventDescription eventDescription;
             // Event types not in the registry are never saved. Registered types are saved unless
             // marked DoNotSave.
-            if (AnalystSettingsRegistry.Current.EventDescriptions.TryGetValue(coreEvent.RawEvent.GetType().GUID, out eventDescription))
+            if (ApplicationHost.PluginHost.EventDescriptions.TryGetValue(coreEvent.RawEvent.GetType().GUID, out eventDescription))
             {
                 if (eventDescription.SaveMode != EventSaveMode.DoNotSave)
                 {
