@@ -3,34 +3,29 @@ using System.Runtime.Serialization;
 
 namespace Gardalor.ClientServer
 {
-    /// <summary>
-    /// The server refuses plain HTTP connections. The server side passes the port to retry on over
-    /// HTTPS as the message; clients read it back through SslPort.
-    /// </summary>
-    [Serializable]
-    [GardalorSerializable]
-    public class ServerHttpConnectionsDeniedException : ServerRequestException
-    {
-        public ServerHttpConnectionsDeniedException(string sslPort)
-            : base(sslPort)
-        {
-        }
+	/// <summary>
+	/// The server refuses connections over plain HTTP (its security settings deny them): the
+	/// client is to come back over HTTPS, on SslPort when the server names one.
+	/// </summary>
+	[Serializable]
+	[GardalorSerializable]
+	public class ServerHttpConnectionsDeniedException : ApplicationException
+	{
+		public ServerHttpConnectionsDeniedException(string message) : base(message)
+		{
+		}
 
-        protected ServerHttpConnectionsDeniedException(SerializationInfo info, StreamingContext context)
-            : base(info, context)
-        {
-        }
+		protected ServerHttpConnectionsDeniedException(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+			SslPort = info.GetInt32(nameof(SslPort));
+		}
 
-        /// <summary>
-        /// 0 when the message holds no port number.
-        /// </summary>
-        public int SslPort
-        {
-            get
-            {
-                int port;
-                return int.TryParse(Message, out port) ? port : 0;
-            }
-        }
-    }
+		public int SslPort { get; set; }
+
+		public override void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			base.GetObjectData(info, context);
+			info.AddValue(nameof(SslPort), SslPort);
+		}
+	}
 }
