@@ -9,11 +9,11 @@ using Gardalor.RealTimeFrameProviding;
 /// session; ChannelIds, ClientChannelOrder and GetArchiveEventsReader throw.
 /// </summary>
 public static class ClientFacade {
-    static IClientSession _client;
+    static IClientConnectionSession _client;
 
-    public static IClientSession Client => _client;
+    public static IClientConnectionSession Client => _client;
 
-    public static void SetClient(IClientSession a) {
+    public static void SetClient(IClientConnectionSession a) {
         _client = a;
     }
 
@@ -53,7 +53,7 @@ public static class ClientFacade {
 
     #endregion
 
-    public static int[] ChannelIds => _client.ChannelIds;
+    public static int[] ChannelIds => _client.ActiveChannelIds;
 
     public static int[] ClientChannelOrder => _client.PendingChannelIds;
 

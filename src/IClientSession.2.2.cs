@@ -6,7 +6,7 @@ using Gardalor.RealTimeFrameProviding;
 /// <summary>
 /// One client connection with its own configuration and channel access.
 /// </summary>
-public interface IClientSession
+public interface IClientConnectionSession
 {
     bool Authenticate();
 
