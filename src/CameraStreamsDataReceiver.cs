@@ -169,7 +169,7 @@ public class CameraStreamsDataReceiver : IDynamicDataReceiver<List<CameraStreams
             return new ServerUrls(HttpHelper.BuildUrl("127.0.0.1", serverToConnect.Port), string.Empty);
         }
         // Other servers get urls chosen by the client's configured network protocol.
-        NetworkProtocol protocol = ClientNetworkSettings.GetNetworkProtocol();
+        NetworkProtocol protocol = UserCredentialsController.GetNetworkProtocol();
         return serverToConnect.GetServerUrls(protocol);
     }
 }

@@ -370,7 +370,7 @@ public class ColorLookup
     {
         try
         {
-            FineSamples = ColorClassification.LoadFromFile(Path.Combine(AppEnvironment.ExecutableDirectory, AnalysisSettings.AnalysisFolder, "newcolorsmap2.bin"));
+            FineSamples = ColorClassification.LoadFromFile(Path.Combine(AppEnvironment.ExecutableDirectory, ColorClassifier.AnalysisFolder, "newcolorsmap2.bin"));
             FineGrid = new ColorClassification[37, 11, 11];
             foreach (var item in FineSamples)
             {
@@ -381,7 +381,7 @@ public class ColorLookup
                 var valueIndex = (int)Math.Round(item.BStar / 10.0);
                 FineGrid[num, saturationIndex, valueIndex] = item;
             }
-            CoarseSamples = ColorClassification.LoadFromFile(Path.Combine(AppEnvironment.ExecutableDirectory, AnalysisSettings.AnalysisFolder, "newcolorsmapBWG.bin"));
+            CoarseSamples = ColorClassification.LoadFromFile(Path.Combine(AppEnvironment.ExecutableDirectory, ColorClassifier.AnalysisFolder, "newcolorsmapBWG.bin"));
             CoarseGrid = new ColorClassification[21, 21];
             foreach (var item2 in CoarseSamples)
             {
