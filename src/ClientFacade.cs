@@ -9,11 +9,11 @@ using Gardalor.RealTimeFrameProviding;
 /// session; ChannelIds, ClientChannelOrder and GetArchiveEventsReader throw.
 /// </summary>
 public static class ClientFacade {
-    static IClientConnectionSession _client;
+    static Gardalor.IClientSession _client;
 
-    public static IClientConnectionSession Client => _client;
+    public static Gardalor.IClientSession Client => _client;
 
-    public static void SetClient(IClientConnectionSession a) {
+    public static void SetClient(Gardalor.IClientSession a) {
         _client = a;
     }
 
