@@ -61,7 +61,7 @@ public abstract class CameraCommandProcessor : IDisposable
         CommandExecutor = commandExecutor;
         // Executor events are re-raised as this processor's NewEvent, so subscribers never need
         // the executor itself.
-        CommandExecutor.NewEvent += (s, a) => OnNewEvent(a.Parameter1);
+        CommandExecutor.NewEvent += (s, a) => OnNewEvent(a.Value);
 
         // Запуск отдельного потока для выполнения команд
         ThreadUtils.StartThread(ExecuteCommandsLoop, $"Command Executor Thread");
