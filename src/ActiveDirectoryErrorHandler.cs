@@ -17,8 +17,8 @@ public class ActiveDirectoryErrorHandler
     /// <summary>
     /// Лог с информацией AD
     /// </summary>
-    private static readonly Throttler InfoLog = 
-        new Throttler(InfoLogName, 60000, false);
+    private static readonly ThrottledLogger InfoLog = 
+        new ThrottledLogger(InfoLogName, 60000, false);
 
     /// <summary>
     /// Ошибка "логин или пароль неверны"
@@ -91,6 +91,6 @@ public class ActiveDirectoryErrorHandler
     /// <param name="argument">Дополнительная информация</param>
     public static void LogInfo(string errorMessage, string argument)
     {
-        InfoLog.LogInfo(errorMessage, argument, false);
+        InfoLog.LogInfoThrottled(errorMessage, argument, false);
     }
 }

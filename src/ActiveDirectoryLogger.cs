@@ -111,7 +111,7 @@ public class ActiveDirectoryLogger
     public static void LogInfoTitled(string prefixMessage, string message)
     {
         // Goes through the throttled logger, so repeated messages may be suppressed.
-        _infoLogger.LogInfo(prefixMessage, message, false);
+        _infoLogger.LogInfoThrottled(prefixMessage, message, false);
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ public class ActiveDirectoryLogger
     /// </summary>
     public static void LogExceptionTitled(string prefixMessage, System.Exception ex, string message)
     {
-        _infoLogger.LogError(prefixMessage, ex, message, false);
+        _infoLogger.LogExceptionThrottled(prefixMessage, ex, message, false);
     }
 
     /// <summary>

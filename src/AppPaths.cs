@@ -183,7 +183,7 @@ public static class AppPaths
   /// type initialization; an IO failure would surface as TypeInitializationException.
   /// </summary>
   public static readonly string ConfiguratorExeName = string.Format("{0}.exe", (object) ProductNames.Configurator);
-  public static readonly string ClientExeName = string.Format("{0}.exe", (object) ProductNames.ClientProductName);
+  public static readonly string ClientExeName = string.Format("{0}.exe", (object) ProductNames.Client);
   public static readonly string InstallDirectory = AppEnvironment.ExecutableDirectory;
   public static readonly string AnalyticsIdFilePath = Path.Combine(AppPaths.ConfigDirectory, "analytics.id");
   /// <summary>

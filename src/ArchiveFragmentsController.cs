@@ -35,7 +35,7 @@ public class ArchiveFragmentsController : IDeviceArchiveController
             var authInfo = AuthInfo.GetCurrent();
             using (var client = new ServerConnection(new ProxyDeviceArchiveFragmentsRequest(_serverUrls, conParams.Id, authInfo, startTime, endTime, false)))
             {
-                return (List<ArchiveFragment>)client.Receive();
+                return (List<ArchiveFragment>)client.ReceiveObject();
             }
         }
         catch (System.Threading.ThreadAbortException ex)

@@ -35,7 +35,7 @@ public class ArchiveFrameSource : SubStreamChannelBase
 
     private object GetFrame()
     {
-        var frame = _client.Receive();
+        var frame = _client.ReceiveObject();
         if (frame == null)
         {
             _needRestartConnection = true;

@@ -429,7 +429,7 @@ public class ArchiveFrameSearcher
             if (connection == null) return;
 
             object item;
-            while ((item = connection.ReadNext()) != null)
+            while ((item = connection.ReceiveObject()) != null)
             {
                 if (item is ArchiveFramePartResultStatus)
                 {

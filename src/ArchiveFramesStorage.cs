@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Gardalor;
+using Gardalor.RealTimeFrameProviding;
 
 internal class ArchiveFramesStorage : IDisposable
 {
@@ -124,7 +125,7 @@ internal class ArchiveFramesStorage : IDisposable
             else
             {
                 frames = new List<FrameRequestDataWithLink>();
-                frames.Add(FrameDependencyBuilder.GetFrameFromFrameWrap(frame));
+                frames.Add(FrameDependencyBuilder.TakeLastDependency(frame));
             }
 
             int idx = 0;

@@ -17,7 +17,7 @@ internal sealed class ArchiveStatusChecker : IssueNotifierBase
         _serverArchiveProblemsAnalyzer = serverArchiveProblemsAnalyzer;
     }
 
-    public override void Update()
+    public override void Check()
     {
         var serverInfo = _serverInfoGetter.GetServerInfo();
         // The filter reports whether the server info has archive errors; its name does not
@@ -30,13 +30,13 @@ internal sealed class ArchiveStatusChecker : IssueNotifierBase
         if (!hasIssue)
         {
             issue.Status = IssueStatus.Resolved;
-            this.ReportResolved(issue);
+            this.ResolveIssue(issue);
             return;
         }
 
         // The data is the archive error report built from the same server info that was checked.
         var badArchives = _serverArchiveProblemsAnalyzer.GetFilterName(serverInfo);
         issue.Data = badArchives;
-        this.Report(issue);
+        this.RaiseIssue(issue);
     }
 }

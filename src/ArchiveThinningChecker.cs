@@ -15,11 +15,11 @@ internal sealed class ArchiveThinningChecker : IssueNotifierBase
         _channelAnalyser = channelAnalyser;
     }
 
-    public override void Update()
+    public override void Check()
     {
         var issue = this.GetIssue(_channelAnalyser.ThinningDepth);
         if (issue != null)
-            this.Notify(issue);
+            this.HandleIssue(issue);
     }
 
     private InternalIssue GetIssue(int currentThinnedPercent)

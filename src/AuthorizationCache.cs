@@ -91,7 +91,7 @@ internal class AuthorizationCache
 
         // Treats the entry as expired once _secondsToDelay has passed since CachedAt, and then
         // asks the authorizer again.
-        if (RateLimiter.IsTimeWithDeltaLessThenOther(DateTime.UtcNow, failureAuthenticationInfo.CachedAt, _secondsToDelay, true))
+        if (TimeUtils.IsTimeOver(DateTime.UtcNow, failureAuthenticationInfo.CachedAt, _secondsToDelay * 1000.0, true))
         {
             return false;
         }

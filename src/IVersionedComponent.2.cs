@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Gives a component's name and version.
 /// </summary>
-public interface IVersionedComponent
+public partial interface IVersionedComponent
 {
     string GetName();
     Version GetVersion();

@@ -1,7 +1,6 @@
 using System;
 
-public interface IVersionedComponent
+public partial interface IVersionedComponent
 {
     string GetChannelName();
-    Version GetVersion();
 }

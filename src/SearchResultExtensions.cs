@@ -13,7 +13,7 @@ public static class SearchResultExtensions
     /// </summary>
     /// <param name="searchResult">The search result.</param>
     /// <returns></returns>
-    public static string GetObjectSidString( this SearchResult searchResult )
+    public static string GetObjectSidString( this System.DirectoryServices.SearchResult searchResult )
     {
         // Reads the first objectSid value as raw bytes and turns it into the string form of the
         // SID. A missing attribute gives a null array for the SecurityIdentifier constructor.
@@ -28,7 +28,7 @@ public static class SearchResultExtensions
     /// <param name="fieldName">Field name.</param>
     /// <param name="fieldsDefault">The default value.</param>
     /// <returns></returns>
-    public static T GetProperty<T>( this SearchResult searchResult, string fieldName, T fieldsDefault = default ) where T : class
+    public static T GetProperty<T>( this System.DirectoryServices.SearchResult searchResult, string fieldName, T fieldsDefault = default ) where T : class
     {
         // For strings the given default is always replaced by an empty string, so a string
         // property never comes back null when it is absent.
