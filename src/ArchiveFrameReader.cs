@@ -29,7 +29,7 @@ class ArchiveFrameReader
 
         try
         {
-            byte[] headerBytes = new byte[ArchiveHeader.FixedHeaderSize];
+            byte[] headerBytes = new byte[ArchiveHeader.HeaderSize];
 
             // Seeking only when the position differs saves a seek on sequential reads.
             if (readStream.Position != link.FilePos)
@@ -87,7 +87,7 @@ class ArchiveFrameReader
             //запомним также предполагаемое значение поиска
             Gardalor.Archiving.ArchivePos prevPos = null;
             //запомним также время предыдущего фрейма
-            DateTime prevTimeStamp = DateTimeExtensions2.MinValidTime;
+            DateTime prevTimeStamp = AppHelpers.MinValidDate;
 
             ArchiveHeader prevHeader = null;
             ArchiveHeader lastHeader = null;
@@ -102,7 +102,7 @@ class ArchiveFrameReader
                     }
                     lastHeader = TryReadArchiveDataHeader(readStream, link2);
                     headersBuffer++;
-                } while (searchKeyFrame && lastHeader != null && headersBuffer < 500 && EncodingFormatHelper.IsPredictedFrame(lastHeader.EncodingFormat));
+                } while (searchKeyFrame && lastHeader != null && headersBuffer < 500 && FrameFormatExtensions.IsPFrame(lastHeader.EncodingFormat));
 
 
 
@@ -262,7 +262,7 @@ class ArchiveFrameReader
 
                 // When only intra frames are wanted, it moves along the chain until it meets an
                 // intra or MJPEG frame. The limit of 400 steps is treated as a failure.
-                if (!isLoadOnlyI || EncodingFormatHelper.IsMjpeg(addedFrameType) || EncodingFormatHelper.IsIntraFrame(addedFrameType))
+                if (!isLoadOnlyI || FrameFormatExtensions.IsMjpeg(addedFrameType) || FrameFormatExtensions.IsKeyFrame(addedFrameType))
                 {
                     break; //стартовый кадр считан правильно, начинаем читать остальную цепочку
                 }

@@ -55,6 +55,16 @@ public abstract partial class ArchivePlayerBase: IDisposable, IArchivePlayer {
 
   protected readonly ObjectKeeper<ArchiveFrame> LastFrameWithReqIdEx;
 
+  private Action<Guid, ArchiveFrame> OnGotFrame;
+  private Action<Guid, ArchiveFrame> OnGotRealFrame;
+  private Action<Guid, DateTime, DateTime, List<VideoFragment>> OnFragments;
+
+  /// <summary>
+  /// The id handed to frame and fragment handlers (the source the player plays), set by the
+  /// derived player.
+  /// </summary>
+  protected Guid DestinationId { get; set; }
+
   /// <summary>
   /// OnGotFrame and OnGotRealFrame are separate chains: "received" and "queued" subscribers are
   /// notified independently.

@@ -93,7 +93,7 @@ public class AtomicFile
 							}
 							catch (Exception e)
 							{
-								LogHost.LogException(e);
+								LogHost.LogException(e, string.Empty);
 							}
 
 							return true;
@@ -224,7 +224,7 @@ public class AtomicFile
 							}
 							catch (Exception e)
 							{
-								LogHost.LogException(e);
+								LogHost.LogException(e, string.Empty);
 							}
 
 							if (File.Exists(fileName))
@@ -305,7 +305,7 @@ public class AtomicFile
 							}
 							catch (Exception e)
 							{
-								LogHost.LogException(e);
+								LogHost.LogException(e, string.Empty);
 								return false;
 							}
 
@@ -316,7 +316,7 @@ public class AtomicFile
 							}
 							catch (Exception e)
 							{
-								LogHost.LogException(e);
+								LogHost.LogException(e, string.Empty);
 								return false;
 							}
 
@@ -390,7 +390,7 @@ public class AtomicFile
 							}
 							catch (Exception e)
 							{
-								LogHost.LogException(e);
+								LogHost.LogException(e, string.Empty);
 							}
 
 							try
@@ -402,7 +402,7 @@ public class AtomicFile
 							}
 							catch (Exception e)
 							{
-								LogHost.LogException(e);
+								LogHost.LogException(e, string.Empty);
 							}
 						}
 						catch (Exception e)
@@ -567,7 +567,7 @@ public class AtomicFile
 							}
 							catch (Exception e)
 							{
-								LogHost.LogException(e);
+								LogHost.LogException(e, string.Empty);
 							}
 
 							// The action runs inside the lock, so it must not call the other
