@@ -38,9 +38,9 @@ internal class AnalysisFrame : IDisposable
             _isFree = false;
 
             _image = (IEncodedFrame)image.CreateReferencedCopy();
-            Timestamp = ((IFrameHeader)_image).Timestamp;
+            Timestamp = _image.Timestamp;
             if (rgbImage != null)
-                _rgbImage = rgbImage.Clone3();
+                _rgbImage = rgbImage.Clone();
 
             // With no motion map the background and mask are left untouched from the previous
             // frame.
@@ -82,7 +82,7 @@ internal class AnalysisFrame : IDisposable
 
     private void CopyBackground(MotionDetectorBase2 backMap)
     {
-        backMap.FillBackground(_background.Background.Data, _backgroundMask);
+        backMap.OnGetBayerFromDll(_background.Background.Data, _backgroundMask);
         // Any nonzero mask value counts as background.
         for (int index = 0; index < _pixelCount; index++)
             _background.IsBackground[index] = _backgroundMask[index] != 0;

@@ -791,7 +791,7 @@ public static class MotionMapUtils
 		}
 		catch (Exception e)
 		{
-			ExceptionLogger.Log(e, "Ошибка при серилизации MotionMap");
+			LogHost.LogException(e, "Ошибка при серилизации MotionMap");
 		}
 		return null;
 	}
@@ -853,7 +853,7 @@ public static class MotionMapUtils
 		}
 		catch (Exception e)
 		{
-			ExceptionLogger.Log(e, "Ошибка при десериализации MotionMap");
+			LogHost.LogException(e, "Ошибка при десериализации MotionMap");
 			return null;
 		}
 
@@ -895,7 +895,7 @@ public static class MotionMapUtils
 		}
 		catch (Exception e)
 		{
-			ExceptionLogger.Log(e, "Ошибка при серилизации MotionObject");
+			LogHost.LogException(e, "Ошибка при серилизации MotionObject");
 		}
 		return null;
 	}

@@ -143,7 +143,7 @@ public class AnalystExecutor
         var width = image.Width;
         var height = image.Height;
         var sImageLineLength = image.Stride;
-        var bytesPerPixel = pixelFormat.BitsPerPixel() / 8;
+        var bytesPerPixel = pixelFormat.GetBitsPerPixel() / 8;
         int bitsPerPixel = image.BitsPerPixel;
 
         // A Grey8 request takes this branch and produces 24-bit output in a 32-bit buffer.

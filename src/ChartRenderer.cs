@@ -47,4 +47,13 @@ public static class ChartRenderer
 
         return bitmap;
     }
+
+    /// <summary>
+    /// An empty buffer of height rows of GetStride(width, bitsPerPixel) bytes, for a converter to
+    /// fill (Data and Stride).
+    /// </summary>
+    public static Gardalor.ImageData CreateBuffer(int width, int height, int bitsPerPixel)
+    {
+        return new Gardalor.ImageData(width, height, DateTime.Now, bitsPerPixel, GetStride(width, bitsPerPixel));
+    }
 }
