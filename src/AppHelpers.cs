@@ -717,7 +717,7 @@ public static class AppHelpers
 		try
 		{
 			byte[] data = Encoding.UTF8.GetBytes( Convert.ToInt64( serverProblems ).ToString( CultureInfo.InvariantCulture ) );
-			FileTransactionOperations.WriteAllBytes( tempFile, data );
+			TransactionalFile.Write( tempFile, data );
 		}
 		catch ( Exception ex )
 		{
@@ -733,9 +733,9 @@ public static class AppHelpers
 		string tempFile = AppPaths.ServerProblemFilePath;
 		try
 		{
-			if ( FileTransactionOperations.Exists( tempFile ) )
+			if ( TransactionalFile.Exists( tempFile ) )
 			{
-				string text = Encoding.UTF8.GetString( FileTransactionOperations.ReadAllBytes( tempFile ) );
+				string text = Encoding.UTF8.GetString( TransactionalFile.Read( tempFile ) );
 				long value = long.Parse( text, CultureInfo.InvariantCulture );
 				return (ServerProblems)Enum.ToObject( typeof( ServerProblems ), value );
 			}
@@ -751,7 +751,7 @@ public static class AppHelpers
 		{
 			try
 			{
-				FileTransactionOperations.Delete( tempFile );
+				TransactionalFile.Delete( tempFile );
 			}
 			catch ( Exception ex )
 			{
@@ -846,7 +846,7 @@ public static class AppHelpers
 			new Lazy< IAsyncWorkQueue >(
 					() =>
 					{
-						IAsyncWorkQueue tmp = PlatformServices.GetWorkQueueFactory().CreateWorkQueue();
+						IAsyncWorkQueue tmp = PlatformServices.GetEventHandlerFactory().GetEventHandler();
 						tmp.Enqueue();
 						return tmp;
 					},
@@ -859,7 +859,7 @@ public static class AppHelpers
 
 	private static readonly Lazy< IServerFacade > platformServices =
 			new Lazy< IServerFacade >(
-					() => ApplicationHost.PluginManager.Resolve<IServerFacade>(),
+					() => ApplicationHost.PluginManager.GetService<IServerFacade>(),
 			true );
 	public static IServerFacade PlatformServices
 	{

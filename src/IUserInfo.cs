@@ -9,4 +9,5 @@ public interface IUserInfo
 	string Email { get; }
 	string Phone { get; }
 	string Comment { get; }
+	int ThreadStackSize { get; }
 }
