@@ -846,7 +846,7 @@ public static class AppHelpers
 			new Lazy< IAsyncWorkQueue >(
 					() =>
 					{
-						IAsyncWorkQueue tmp = PlatformServices.GetEventHandlerFactory().GetEventHandler();
+						IAsyncWorkQueue tmp = PlatformServices.GetWorkQueueFactory().CreateWorkQueue();
 						tmp.Enqueue();
 						return tmp;
 					},
