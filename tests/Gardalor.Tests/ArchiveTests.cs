@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Gardalor;
 using Gardalor.Archiving;
 using Gardalor.Config;
 using Gardalor.Cryptography;
@@ -76,6 +77,26 @@ namespace Gardalor.Tests
 			var read = new ArchivedChannel();
 			Assert.True(read.FromByteArray(bytes, 0));
 			Assert.Equal(RotationModes.None, read.ArchiveRotationMode);
+		}
+
+		[Fact]
+		public void ExportEncryptionIsAesKeyedByExportIdAndPasswordAndNoneLeavesDataAsIs()
+		{
+			var exportId = new Guid("0f8fad5b-d9cb-469f-a165-70867728950e");
+			var factory = new EncryptorFactory();
+			var data = System.Text.Encoding.UTF8.GetBytes("frame bytes of the export");
+			var cipher = factory.CreateEncryptor(EncryptionMode.Aes128, exportId, "pass");
+
+			var encrypted = cipher.Encrypt(data);
+			Assert.NotEqual(data, encrypted);
+			Assert.Equal(0, encrypted.Length % 16);
+			Assert.Equal(data, factory.CreateEncryptor(EncryptionMode.Aes128, exportId, "pass").Decrypt(encrypted));
+			var slice = cipher.Encrypt(new ReusableReferencedBytes(new ReusableArray<byte>(new byte[] { 9, 9, 1, 2, 3 }, 2, 3)));
+			Assert.Equal(new byte[] { 1, 2, 3 }, cipher.Decrypt(slice.ToByteArray()));
+			Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => factory.CreateEncryptor(EncryptionMode.Aes128, exportId, "other").Decrypt(encrypted));
+
+			Assert.Same(data, factory.CreateEncryptor(EncryptionMode.None, exportId, null).Encrypt(data));
+			Assert.Throws<ArgumentOutOfRangeException>(() => factory.CreateEncryptor((EncryptionMode)7, exportId, "pass"));
 		}
 
 		[Fact]

@@ -52,6 +52,19 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void ZippedConfigUnzipsToTheSameUsersAndSchema()
+		{
+			var config = ConfigWithChannel(out var channel, out _);
+			var zipped = ConfigZipper.GetZippedConfig(config);
+			var unzipped = ConfigZipper.GetUnzippedConfig(zipped);
+			Assert.Equal(config.Id, unzipped.Id);
+			Assert.Equal(config.SuperPass, unzipped.SuperPass);
+			Assert.Equal(7, unzipped.ActualSchemaVersion);
+			Assert.NotNull(unzipped.ChannelsConfig.GetChannel(channel.Id));
+			Assert.ThrowsAny<Exception>(() => ConfigZipper.GetUnzippedConfig(new byte[] { 1, 2, 3 }));
+		}
+
+		[Fact]
 		public void NewChannelIsForbiddenToGroupsThatMayNotSeeNewCamerasAndConfigurableOnlyByAdmins()
 		{
 			var config = ConfigWithChannel(out var channel, out var operators);
