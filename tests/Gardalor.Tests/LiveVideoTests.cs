@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Gardalor;
+using Gardalor.Frames;
 using Gardalor.Frames.Video;
+using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
 using Xunit;
 
@@ -19,6 +21,45 @@ namespace Gardalor.Tests
 			frame.PrevFrameId = previous;
 			frame.DependenciesCount = dependencies;
 			return frame;
+		}
+
+		[Fact]
+		public void CameraFramesReachTheChannelQueueNumberedAndChainedFromTheFirstKeyFrame()
+		{
+			var cameraId = Guid.NewGuid();
+			var receiver = new VideoFrameReceiver();
+			var channel = new RealTimeCameraChannel(false) { ChannelId = cameraId, CameraService = new CameraStreamService(cameraId, receiver) };
+			var queue = new DataQueue<FrameRef>(10);
+			channel.AttachFrameQueue(ChannelStreamTypes.MainStream, Guid.NewGuid(), queue);
+			channel.StartReceivingFrames(ChannelStreamTypes.MainStream);
+			try
+			{
+				RawFrame Raw(RawVideoFrame raw)
+				{
+					raw.UndecodedRefData = new ReusableReferencedBytes(new ReusableArray<byte>(new byte[4]));
+					return raw;
+				}
+				receiver.PushRawFrame(cameraId, Raw(new RawH264PFrame()));
+				receiver.PushRawFrame(cameraId, Raw(new RawH264IFrame()));
+				receiver.PushRawFrame(cameraId, Raw(new RawH264PFrame()));
+				receiver.PushRawFrame(cameraId, Raw(new RawH264PFrame()));
+
+				var key = queue.Dequeue(5000).FrameWrapper;
+				var first = queue.Dequeue(5000).FrameWrapper;
+				var second = queue.Dequeue(5000).FrameWrapper;
+				Assert.IsType<RawH264IFrame>(key.Frame);
+				Assert.Null(key.PrevFrameId);
+				Assert.Equal(key.Id.NumInSeq + 1, first.Id.NumInSeq);
+				Assert.Equal(key.Id, first.PrevFrameId);
+				Assert.Equal(first.Id, second.PrevFrameId);
+				Assert.Equal(key.Id.SeqId, second.Id.SeqId);
+				Assert.Equal(2, second.DependenciesCount);
+				Assert.Null(queue.Dequeue(100));
+			}
+			finally
+			{
+				channel.StopReceivingFrames(ChannelStreamTypes.MainStream);
+			}
 		}
 
 		[Fact]
