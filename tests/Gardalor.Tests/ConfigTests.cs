@@ -64,6 +64,43 @@ namespace Gardalor.Tests
 			Assert.ThrowsAny<Exception>(() => ConfigZipper.GetUnzippedConfig(new byte[] { 1, 2, 3 }));
 		}
 
+		static void SetSchemaVersion(CommonConfig config, int version)
+		{
+			typeof(CommonConfig).GetField("_actualSchemaVersion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(config, version);
+		}
+
+		[Fact]
+		public void ConfigOfAnOlderSchemaIsUpgradedStepByStepWhenLoaded()
+		{
+			var config = ConfigWithChannel(out var channel, out _);
+			channel.VideoResolution = (VideoResolutions)1;
+			channel.IsLegacyInteractiveSearchEnabled = false;
+			SetSchemaVersion(config, 2);
+
+			var loaded = config.GetDeepCopy();
+
+			Assert.Equal(7, loaded.ActualSchemaVersion);
+			var upgraded = loaded.ChannelsConfig.GetChannel(channel.Id);
+			Assert.Equal((VideoResolutions)20, upgraded.VideoResolution);
+			Assert.True(upgraded.IsLegacyInteractiveSearchEnabled);
+			Assert.Equal(SystemEditions.ST, loaded.SystemEdition);
+			Assert.NotNull(upgraded.MainStreamSettings);
+			Assert.Equal(StreamTypes.Main, upgraded.ArchiveStreamType);
+		}
+
+		[Fact]
+		public void ConfigOfANewerSchemaIsTakenAsTheCurrentOneWithoutUpgrade()
+		{
+			var config = ConfigWithChannel(out var channel, out _);
+			channel.VideoResolution = (VideoResolutions)1;
+			SetSchemaVersion(config, 9);
+
+			var loaded = config.GetDeepCopy();
+
+			Assert.Equal(7, loaded.ActualSchemaVersion);
+			Assert.Equal((VideoResolutions)1, loaded.ChannelsConfig.GetChannel(channel.Id).VideoResolution);
+		}
+
 		[Fact]
 		public void NewChannelIsForbiddenToGroupsThatMayNotSeeNewCamerasAndConfigurableOnlyByAdmins()
 		{
