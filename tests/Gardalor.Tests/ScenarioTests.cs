@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using Gardalor.Action_;
+using Gardalor.Archiving;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Scenario;
+using Xunit;
+
+namespace Gardalor.Tests
+{
+	public class ScenarioTests
+	{
+		static ScenarioAction Reload(ScenarioAction action)
+		{
+			var formatter = new BinaryFormatter();
+			using (var stream = new MemoryStream())
+			{
+				formatter.Serialize(stream, action);
+				stream.Position = 0;
+				return (ScenarioAction)formatter.Deserialize(stream);
+			}
+		}
+
+		[Fact]
+		public void ConditionsOfferOrderingOnlyForOrderedFieldTypes()
+		{
+			var provider = new ScenarioConditionComparisonProvider();
+			Assert.Equal("Equal",
+				string.Join(",", provider.GetAvailableComparisonsForCondition(new EventFieldDescription { Type = ArchiveDbDataType.Int32, OnlyExactEqualityComparer = true })));
+			Assert.Equal("Equal,NotEqual,Like",
+				string.Join(",", provider.GetAvailableComparisonsForCondition(new EventFieldDescription { Type = ArchiveDbDataType.String })));
+			Assert.Equal(2, provider.GetAvailableComparisonsForCondition(new EventFieldDescription { Type = ArchiveDbDataType.Int32, EnumDescription = typeof(DayOfWeek) }).Count);
+			Assert.True(provider.IsComparisonAvailable(ScenarioConditionComparison.SmallerOrEqual, new EventFieldDescription { Type = ArchiveDbDataType.Double }));
+			Assert.False(provider.IsComparisonAvailable(ScenarioConditionComparison.Bigger, new EventFieldDescription { Type = ArchiveDbDataType.Guid }));
+		}
+
+		[Fact]
+		public void LoadedActionGetsTheDefaultRepeatIntervalUnlessItIsAPause()
+		{
+			var alarm = Reload(new ScenarioAction { Action = new GenerateAlarmAction(), RepeatIntervalMs = 0, Conditions = null, Restrictions = null });
+			Assert.Equal(ScenarioAction.DefaultRepeatInterval, alarm.RepeatIntervalMs);
+			Assert.Empty(alarm.Conditions);
+			Assert.NotNull(alarm.Restrictions);
+
+			Assert.Equal(0, Reload(new ScenarioAction { Action = new PauseAction(), RepeatIntervalMs = 0 }).RepeatIntervalMs);
+		}
+
+		[Fact]
+		public void ActionsOfChannelsOnThemselvesAreTheSameScenarioWhateverTheChannel()
+		{
+			ScenarioAction OnSelf(Guid channel) => new ScenarioAction { OwnerChannelId = channel, ChannelIdList = { channel }, Action = new PauseAction() };
+			Assert.Equal(OnSelf(Guid.NewGuid()), OnSelf(Guid.NewGuid()));
+
+			var other = OnSelf(Guid.NewGuid());
+			other.Conditions.Add(new ScenarioCondition { FieldOrderNum = 1, Value = 3 });
+			Assert.NotEqual(OnSelf(Guid.NewGuid()), other);
+		}
+	}
+}
