@@ -1,5 +1,10 @@
 using System;
 using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using Gardalor;
 using Gardalor.Network;
 using Gardalor.Util;
@@ -9,6 +14,40 @@ namespace Gardalor.Tests
 {
 	public class HttpTests
 	{
+		[Fact]
+		public void TextAnswerIsSentAsUtf8WithItsStatusAndContentType()
+		{
+			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			using (var listener = new HttpListener())
+			{
+				listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+				listener.Start();
+				var serve = Task.Run(() =>
+				{
+					var context = listener.GetContext();
+					HttpResponseWriter.WriteText(context.Response, HttpStatusCode.Forbidden, "доступ закрыт");
+					context.Response.Close();
+				});
+
+				var request = WebRequest.CreateHttp($"http://127.0.0.1:{port}/configex?login=root");
+				request.Proxy = null;
+				var error = Assert.Throws<WebException>(() => request.GetResponse());
+				using (var response = (HttpWebResponse)error.Response)
+				using (var body = new MemoryStream())
+				{
+					response.GetResponseStream().CopyTo(body);
+					Assert.Equal(HttpStatusCode.Forbidden, response.StatusCode);
+					Assert.StartsWith("text/plain", response.ContentType);
+					var expected = Encoding.UTF8.GetPreamble().Concat(Encoding.UTF8.GetBytes("доступ закрыт" + Environment.NewLine)).ToArray();
+					Assert.Equal(expected, body.ToArray());
+				}
+				serve.Wait(5000);
+			}
+		}
+
 		[Fact]
 		public void QueryParametersAreDecodedWithLowercasedNamesAndTheFirstDuplicateWins()
 		{
