@@ -60,7 +60,7 @@ public static class BgrToYuvConverter
 
 				// the order of summand is very important due to prevent the clipping 
 				// while silky background is present
-				var v = -0.1678 * bgr[bgrPos + 2] - 0.3313 * bgr[bgrPos + 1] + 0.5 * bgr[bgrPos + 0] + 128;
+				var v = -0.1687 * bgr[bgrPos + 2] - 0.3313 * bgr[bgrPos + 1] + 0.5 * bgr[bgrPos + 0] + 128;
 				if (v > 255)
 					v = 255;
 				if (v < 0)

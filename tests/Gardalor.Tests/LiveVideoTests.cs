@@ -127,6 +127,18 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void BgrPixelsBecomePlanarYuvWithTheBt601WeightsSkippingRowPadding()
+		{
+			var bgr = new byte[]
+			{
+				0, 0, 255,   0, 0, 0,     99, 99,
+				255, 0, 0,   0, 255, 0,   99, 99,
+			};
+			var yuv = BgrToYuvConverter.BgrToYuv444(bgr, 2, 2);
+			Assert.Equal(new byte[] { 76, 0, 29, 149, 84, 128, 255, 43, 255, 128, 107, 21 }, yuv);
+		}
+
+		[Fact]
 		public void ObjectsOtherThanFramesTravelAsOneSerializedChunk()
 		{
 			var chunks = new FrameSerializer().Serialize(AuthInfo.CreateFromStrings("root", "x"));
