@@ -141,6 +141,21 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void IntegrityCheckRefusesBindingsToUnknownGroupsAndChannelsWithoutBindings()
+		{
+			var config = ConfigWithChannel(out var channel, out var operators);
+			config.RemoveUserGroups(new System.Collections.Generic.List<UserGroup> { operators });
+			config.CheckConfigIntegrityAndFixIfCan();
+
+			config.ChannelsBindings[channel.Id].ForbidArchiveForGroup(new UserGroup { Name = "gone" });
+			Assert.Throws<CommonConfigException>(() => config.CheckConfigIntegrityAndFixIfCan());
+
+			var unbound = ConfigWithChannel(out var other, out _);
+			unbound.ChannelsBindings.Remove(other.Id);
+			Assert.Throws<CommonConfigException>(() => unbound.CheckConfigIntegrityAndFixIfCan());
+		}
+
+		[Fact]
 		public void RemovingAServerClearsItFromForbiddenListsAndUnknownServersThrow()
 		{
 			var config = ConfigWithChannel(out _, out var operators);
