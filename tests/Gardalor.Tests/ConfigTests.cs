@@ -180,6 +180,25 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void FolderIsAddedAsACopyAndRemovedWithItsChannels()
+		{
+			var channels = new ChannelsConfig();
+			var folder = new SecObject();
+			var inner = new SecChannel { Id = Guid.NewGuid() };
+			folder.channels.Add(inner);
+			channels.AddSecObject(null, folder);
+
+			Assert.True(channels.HasSecObject(folder.Id));
+			Assert.NotSame(inner, channels.GetChannel(inner.Id));
+			Assert.Throws<ChannelsConfigException>(() => channels.AddSecObject(null, folder));
+
+			channels.RemoveSecObject(folder.Id);
+			Assert.False(channels.HasSecChannel(inner.Id));
+			Assert.False(channels.HasSecObject(folder.Id));
+			Assert.Empty(channels.RootSecObject.childObjects);
+		}
+
+		[Fact]
 		public void IpDeviceUpgradeTurnsAnSdCardIntoDeviceArchive()
 		{
 			var sd = new SecChannel { SDCardEnabled = true };
