@@ -158,7 +158,7 @@ internal class EmailSender
     {
         // The token is renewed 10 seconds before it expires so it does not lapse while connecting.
         // For example, a token expiring at 12:00:00 is renewed from 11:59:50 on.
-        if (DateTime.UtcNow >= smtpServer.ExpireTimeUtc - new TimeSpan(0, 0, 10))
+        if (DateTime.UtcNow + new TimeSpan(0, 0, 10) >= smtpServer.ExpireTimeUtc)
         {
             return true;
         }

@@ -82,6 +82,61 @@ namespace Gardalor.Tests
 			}
 		}
 
+		static int FreePort()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		/// <summary>
+		/// Answers one token request on 127.0.0.1 with the given JSON and returns the form that was posted.
+		/// </summary>
+		static string RefreshThroughTokenServer(SmtpServer server, string answer, out Exception sendError)
+		{
+			var port = FreePort();
+			using (var listener = new HttpListener())
+			{
+				listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+				listener.Start();
+				var form = Task.Run(() =>
+				{
+					var context = listener.GetContext();
+					var posted = new StreamReader(context.Request.InputStream).ReadToEnd();
+					var body = Encoding.UTF8.GetBytes(answer);
+					context.Response.OutputStream.Write(body, 0, body.Length);
+					context.Response.Close();
+					return posted;
+				});
+				server.TokenUri = $"http://127.0.0.1:{port}/token";
+				server.ServerAdress = "127.0.0.1";
+				server.Port = FreePort();
+				var mail = new MailInfo("cams@example.org", "chief@example.org", "s");
+				sendError = Record.Exception(() => new EmailSender(new List<MimeEntity>(), server, mail).SendWithOAuth());
+				Assert.True(form.Wait(5000), sendError?.ToString());
+				return form.Result;
+			}
+		}
+
+		[Fact]
+		public void ExpiredOAuthTokenIsRenewedBeforeSendingAndAFailedRenewalStopsTheSend()
+		{
+			var server = new SmtpServer { ClientId = "id", ClientSecret = "secret", RefreshToken = "r1", AccessToken = "old", ExpireTimeUtc = DateTime.UtcNow.AddSeconds(5) };
+			var form = RefreshThroughTokenServer(server, "{\"access_token\":\"new\",\"expires_in\":\"3600\"}", out var error);
+			Assert.Equal("client_id=id&client_secret=secret&refresh_token=r1&grant_type=refresh_token", form);
+			Assert.Equal("new", server.AccessToken);
+			Assert.Equal("r1", server.RefreshToken);
+			Assert.InRange(server.ExpireTimeUtc, DateTime.UtcNow.AddMinutes(59), DateTime.UtcNow.AddMinutes(61));
+			Assert.NotNull(error);
+
+			server.ExpireTimeUtc = DateTime.MinValue;
+			RefreshThroughTokenServer(server, "{\"error\":\"invalid_grant\"}", out error);
+			Assert.Equal("oauth token refresh error", error.Message);
+			Assert.Equal("new", server.AccessToken);
+		}
+
 		[Fact]
 		public void OnlyTheExactGmailAndYandexHostsAreKnownMailServices()
 		{
