@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Gardalor;
 using Gardalor.Archiving;
 using Gardalor.Config;
@@ -108,6 +109,44 @@ namespace Gardalor.Tests
 			Assert.Equal(pos, new ArchivePos(bytes, 6));
 			Assert.Throws<ArgumentException>(() => new ArchivePos(bytes, 7));
 			Assert.Throws<ArgumentException>(() => new ArchivePos(new byte[23]));
+		}
+
+		static ArchiveDateTimeInterval Interval(Guid channel, int fromDay, int toDay)
+		{
+			return new ArchiveDateTimeInterval { ChannelId = channel, StartArchiveDateTime = new DateTime(2026, 3, fromDay, 8, 0, 0), EndArchiveDateTime = new DateTime(2026, 3, toDay, 20, 0, 0) };
+		}
+
+		[Fact]
+		public void ArchiveDaysJoinAcrossNextDayAndSplitAtLongerGapsPerChannel()
+		{
+			var gate = Guid.NewGuid();
+			var yard = Guid.NewGuid();
+			var merger = new SequenceArchiveMerger();
+			merger.AddIntervals(new System.Collections.Generic.List<ArchiveDateTimeInterval> { Interval(gate, 1, 2), Interval(gate, 3, 4), Interval(gate, 7, 8), Interval(yard, 5, 12) });
+
+			var gateDays = merger.AllDays.Where(d => d.ChannelId == gate).ToList();
+			Assert.Equal(2, gateDays.Count);
+			Assert.Equal(new DateTime(2026, 3, 4, 20, 0, 0), gateDays[0].EndDateTime);
+			Assert.Equal(new DateTime(2026, 3, 1, 8, 0, 0), merger.EarliestDay.StartDateTime);
+			Assert.Equal(yard, merger.LatestDay.ChannelId);
+
+			merger.AddIntervals(new System.Collections.Generic.List<ArchiveDateTimeInterval> { Interval(gate, 4, 7) });
+			var joined = Assert.Single(merger.AllDays, d => d.ChannelId == gate);
+			Assert.Equal(new DateTime(2026, 3, 1, 8, 0, 0), joined.StartDateTime);
+			Assert.Equal(new DateTime(2026, 3, 8, 20, 0, 0), joined.EndDateTime);
+		}
+
+		// Fault in SequenceArchiveMerger.Merge (first commit, not mended): an existing range that starts before a newly
+		// added one keeps only its start, and its end is taken from the new range, so days after it are lost.
+		[Fact(Skip = "first-commit fault, reported: SequenceArchiveMerger shrinks a range when a shorter range inside it is added")]
+		public void AddingDaysInsideAKnownRangeKeepsTheWholeRange()
+		{
+			var gate = Guid.NewGuid();
+			var merger = new SequenceArchiveMerger();
+			merger.AddIntervals(new System.Collections.Generic.List<ArchiveDateTimeInterval> { Interval(gate, 1, 10) });
+			merger.AddIntervals(new System.Collections.Generic.List<ArchiveDateTimeInterval> { Interval(gate, 3, 5) });
+			var days = Assert.Single(merger.AllDays);
+			Assert.Equal(new DateTime(2026, 3, 10, 20, 0, 0), days.EndDateTime);
 		}
 
 		[Fact]
