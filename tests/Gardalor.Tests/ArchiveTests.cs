@@ -101,6 +101,24 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void SearchResultLinksTravelWithTheirFrameAddressAndObjectPlace()
+		{
+			var time = new DateTime(2026, 3, 4, 10, 0, 0, DateTimeKind.Utc);
+			var part = new FramePartLink(Guid.NewGuid(), Guid.NewGuid(), time, new byte[] { 1, 2, 3 }, new System.Drawing.RectangleF(0.25f, 0.5f, 0.1f, 0.2f)) { index = new byte[] { 7 } };
+			var read = (FramePartLink)RawFrameSerializer.Deserialize(RawFrameSerializer.SerializeFramePartLink(part));
+			Assert.Equal(part.id, read.id);
+			Assert.Equal(part.srcid, read.srcid);
+			Assert.Equal(time, read.timestmp);
+			Assert.Equal(new byte[] { 1, 2, 3 }, read.physicLink);
+			Assert.Equal(part.PositionF, read.PositionF);
+			Assert.Equal(new byte[] { 7 }, read.index);
+
+			var link = (FrameLink)RawFrameSerializer.Deserialize(RawFrameSerializer.SerializeFrameLink(new FrameLink(part.srcid, time, null)));
+			Assert.IsNotType<FramePartLink>(link);
+			Assert.Null(link.physicLink);
+		}
+
+		[Fact]
 		public void ArchivePositionNeedsTwentyFourBytesFromItsOffset()
 		{
 			var pos = new ArchivePos(Guid.NewGuid(), long.MaxValue - 1);
