@@ -75,7 +75,9 @@ namespace Gardalor.Tests
 		public void DomainLoginIsRefusedWhenTheDirectoryCannotBeReached()
 		{
 			var users = new User[] { new ActiveDirectoryGroup("Guards", "127.0.0.1", "S-1") { Group = new UserGroup() } };
+#pragma warning disable CS0618 // the plain-password directory login that older clients still send
 			var login = new AuthInfo { UserName = "ivan@127.0.0.1", Password = "pw", UserType = UserType.ActiveDirectory };
+#pragma warning restore CS0618
 			Assert.Null(ActiveDirectoryAuthorizer.GetAuthorizedUser(login, users, DateTime.UtcNow.Ticks));
 		}
 
