@@ -56,6 +56,17 @@ namespace Gardalor.Tests
 			Assert.Throws<InvalidCastException>(() => generator.GetReportContent(new MismatchedResult()));
 		}
 
+		[Fact]
+		public void ChartIsEmbeddedAsAPngThatTheHtmlRefersTo()
+		{
+			var chart = new ChartReportResult("s", "<h1>Visitors</h1>", new System.Drawing.Size(2, 2), new byte[16]);
+			var body = (MultipartRelated)new MailScheduledReportContentGenerator().GetReportContent(chart)[1];
+			var html = body.OfType<TextPart>().Single(p => p.IsHtml).Text;
+			var image = body.OfType<MimePart>().Single(p => p.ContentType.MimeType == "image/png");
+			Assert.Contains($"<img src=\"cid:{image.ContentId}\">", html);
+			Assert.StartsWith("<h1>Visitors</h1>", html);
+		}
+
 		class MismatchedResult : IScheduledReportResult
 		{
 			public ScheduledReportType ReportType => ScheduledReportType.Graph;
