@@ -51,6 +51,39 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void ExportKeepsTheFirstAndLastPositionsOfEachChannelAndTheBufferSizeCanBeReadBack()
+		{
+			var header = new ExportHeader { BufferSize = 4096 };
+			var channel = Guid.NewGuid();
+			var first = new ArchivePos(Guid.NewGuid(), 10);
+			var last = new ArchivePos(first.FileId, 900);
+			var sound = new ArchivePos(first.FileId, 500);
+			var lastFrame = new FrameId { SeqId = Guid.NewGuid(), NumInSeq = 3 };
+			header.UpdateSavedPos(channel, true, RotationModes.None, new DateTime(2026, 1, 1), first, new FrameId(), "Gate", null);
+			header.UpdateSavedPos(channel, false, RotationModes.None, new DateTime(2026, 1, 2), sound, new FrameId(), "Gate", null);
+			header.UpdateSavedPos(channel, true, RotationModes.Rotate90, new DateTime(2026, 1, 3), last, lastFrame, "Gate 2", null);
+
+			var record = Assert.Single(header.Channels);
+			Assert.Equal(first, record.FirstArchivePos);
+			Assert.Equal(new DateTime(2026, 1, 3), record.LastArchiveTime);
+			Assert.Equal("Gate 2", record.ChannelName);
+			Assert.Equal(last, header.GetLastArchivePos(channel, true));
+			Assert.Equal(sound, header.GetLastArchivePos(channel, false));
+			Assert.Equal(lastFrame, header.GetLastFrameId(channel, true));
+			Assert.Null(header.GetLastArchivePos(Guid.NewGuid(), true));
+
+			using (var file = new MemoryStream())
+			{
+				var bytes = header.ToBytes();
+				file.Write(bytes, 0, bytes.Length);
+				file.Position = 3;
+				Assert.Equal(4096, ExportHeaderExtensions.ReadHeaderLength(file));
+				Assert.Equal(3, file.Position);
+				Assert.Equal(-1, ExportHeaderExtensions.ReadHeaderLength(new MemoryStream(new byte[8])));
+			}
+		}
+
+		[Fact]
 		public void ExportHeaderIsFoundAfterLeadingBytesAndBrokenHeadersAreRefused()
 		{
 			var bytes = new ExportHeader().ToBytes();
