@@ -152,6 +152,35 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void RecordedFrameHeaderReadsBackFromItsPlaceInTheFile()
+		{
+			var header = new ArchiveHeader
+			{
+				PrimaryPos = new ArchivePos(Guid.NewGuid(), 4096),
+				ReferenceIndex = 5,
+				frameId = new FrameId { SeqId = Guid.NewGuid(), NumInSeq = 77 },
+				ContentGuid = Guid.NewGuid(),
+				Timestamp = new DateTime(2026, 2, 3, 4, 5, 6, DateTimeKind.Utc),
+				FrameType = FrameTypes.Picture,
+				EncodingFormat = FrameEncodingFormats.H264_I,
+				Flags = 3,
+			};
+			var file = new byte[10 + ArchiveHeader.HeaderSize];
+			Buffer.BlockCopy(header.ToReusableBytes().Data, 0, file, 10, ArchiveHeader.HeaderSize);
+
+			var read = new ArchiveHeader();
+			Assert.True(read.ReadFrom(file, 10));
+			Assert.Equal(header.PrimaryPos, read.PrimaryPos);
+			Assert.Null(read.SecondaryPos);
+			Assert.Equal(header.frameId, read.frameId);
+			Assert.Equal(header.ContentGuid, read.ContentGuid);
+			Assert.Equal(header.Timestamp, read.Timestamp);
+			Assert.Equal(FrameEncodingFormats.H264_I, read.EncodingFormat);
+			Assert.Equal(3, read.Flags);
+			Assert.False(new ArchiveHeader().ReadFrom(file, 20));
+		}
+
+		[Fact]
 		public void ArchivePositionNeedsTwentyFourBytesFromItsOffset()
 		{
 			var pos = new ArchivePos(Guid.NewGuid(), long.MaxValue - 1);
