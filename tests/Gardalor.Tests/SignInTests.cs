@@ -19,7 +19,7 @@ namespace Gardalor.Tests
 			var config = new CommonConfig("");
 			var group = config.UserGroups.First();
 			config.AddUser(new User { Name = "op", PassHash = "ABCDEF0123", Group = group });
-			config.AddUser(new ActiveDirectoryUser("ext", "ABCDEF0123") { Group = group });
+			config.AddUser(new ActiveDirectoryUser("ext", "pw") { PassHash = "ABCDEF0123", Group = group });
 
 			Assert.Equal("op", config.GetAuthorizedUser(AuthInfo.CreateFromStrings("op", "abcdef0123")).Name);
 			Assert.Null(config.GetAuthorizedUser(AuthInfo.CreateFromStrings("op", "abcdef0124")));
