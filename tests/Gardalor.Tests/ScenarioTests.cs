@@ -47,6 +47,28 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void AlarmActionTurnsTheEventIntoAnAlarmAndPassesTheMonitorLagOnlyWhenAsked()
+		{
+			var source = new StateRefreshEvent();
+			var chEvent = CoreEvent.CreateChannelEvent(Guid.NewGuid(), source, SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty), EventCategories.None);
+			var raised = new System.Collections.Generic.List<(RawEvent Event, bool IsAlarm)>();
+			var action = new GenerateAlarmAction { NeedActivateViewer = true, ArchiveCellLagOnAlarmMonitorSec = 15 };
+			action.GenerateEvent = (e, isAlarm) => raised.Add((e, isAlarm));
+
+			action.Run(chEvent);
+			action.NeedUseVideoLagOnAlarmMonitor = true;
+			action.Run(chEvent);
+
+			Assert.Equal(EventCategories.Alarm, chEvent.EventCategory);
+			var first = (OtherChannelAlarmEvent)raised[0].Event;
+			Assert.True(raised[0].IsAlarm);
+			Assert.Same(source, first.SourceEvent);
+			Assert.True(first.NeedActivateViewer);
+			Assert.Equal(0, first.ArchiveCellLagOnAlarmMonitorSec);
+			Assert.Equal(15, ((OtherChannelAlarmEvent)raised[1].Event).ArchiveCellLagOnAlarmMonitorSec);
+		}
+
+		[Fact]
 		public void ActionsOfChannelsOnThemselvesAreTheSameScenarioWhateverTheChannel()
 		{
 			ScenarioAction OnSelf(Guid channel) => new ScenarioAction { OwnerChannelId = channel, ChannelIdList = { channel }, Action = new PauseAction() };
