@@ -12,6 +12,7 @@ public interface IFileArchiver
     /// </summary>
     System.Threading.Tasks.Task WriteFilesAsync(System.Collections.Generic.IEnumerable<string> filePaths, string archivePath);
     void MoveFile(string sourcePath, string destinationPath);
+    void UnpackToFolder(string archivePath, string targetDirectoryPath);
     /// <summary>
     /// Zip and UnzipItems work on byte arrays only and never touch the disk.
     /// </summary>

@@ -23,14 +23,14 @@ namespace ActiveDirectoryAuthentication {
                 // Example: dequeues at 10.000 and 10.080 give 80 ms, a freeze.
                 if (dequeueDelta > 65) {
                     if (enqueueDelta > 65)
-                        ErrorLogger.GetLogger("!!!_delayBuffer_enqeue").Debug("----- FREEZE DETECTED (>65ms): ENQUEUE: " + enqueueTime.ToString("mm:ss.fff") + ", DEQUEUE: " + dequeueTime.Value.ToString("mm:ss.fff"));
+                        ErrorLogger.GetLogger("!!!_delayBuffer_enqeue").LogDebug("----- FREEZE DETECTED (>65ms): ENQUEUE: " + enqueueTime.ToString("mm:ss.fff") + ", DEQUEUE: " + dequeueTime.Value.ToString("mm:ss.fff"));
                     else
-                        ErrorLogger.GetLogger("!!!_delayBuffer_enqeue").Debug("----- FREEZE DETECTED (>65ms): enqueue: " + enqueueTime.ToString("mm:ss.fff") + ", DEQUEUE: " + dequeueTime.Value.ToString("mm:ss.fff"));
+                        ErrorLogger.GetLogger("!!!_delayBuffer_enqeue").LogDebug("----- FREEZE DETECTED (>65ms): enqueue: " + enqueueTime.ToString("mm:ss.fff") + ", DEQUEUE: " + dequeueTime.Value.ToString("mm:ss.fff"));
                 }
                 else if (enqueueDelta > 65)
-                    ErrorLogger.GetLogger("!!!_delayBuffer_enqeue").Debug("----- FREEZE DETECTED (>65ms): ENQUEUE: " + enqueueTime.ToString("mm:ss.fff") + ", dequeue: " + dequeueTime.Value.ToString("mm:ss.fff"));
+                    ErrorLogger.GetLogger("!!!_delayBuffer_enqeue").LogDebug("----- FREEZE DETECTED (>65ms): ENQUEUE: " + enqueueTime.ToString("mm:ss.fff") + ", dequeue: " + dequeueTime.Value.ToString("mm:ss.fff"));
                 else
-                    ErrorLogger.GetLogger("!!!_delayBuffer_enqeue").Debug("enqueue: " + enqueueTime.ToString("mm:ss.fff") + ", dequeue: " + dequeueTime.Value.ToString("mm:ss.fff"));
+                    ErrorLogger.GetLogger("!!!_delayBuffer_enqeue").LogDebug("enqueue: " + enqueueTime.ToString("mm:ss.fff") + ", dequeue: " + dequeueTime.Value.ToString("mm:ss.fff"));
             }
             lastEnqueueTime = enqueueTime;
             lastDequeueTime = dequeueTime.Value;

@@ -31,7 +31,7 @@ namespace ActiveDirectoryAuthentication
                 // with no matches the fixed placeholder is logged instead.
                 string str = sb.ToString().TrimEnd('\r', '\n');
                 var versionInfo = string.IsNullOrEmpty(str) ? "undefined:undefined:undefined" : str;
-                ErrorLogger.GetLogger().Info(versionInfo);
+                ErrorLogger.Logger.LogInfo(versionInfo);
             }
             catch (Exception e)
             {

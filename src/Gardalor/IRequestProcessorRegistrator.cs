@@ -9,7 +9,7 @@ namespace Gardalor
     public interface IRequestProcessorRegistrator
     {
         void RegisterRequestProcessor<TRequestProcessorType>() where TRequestProcessorType : IRequestProcessor;
-        void RegisterAllRequestProcessorsFromAssembly(GardalorAssembly gardalorAssembly);
+        void RegisterAllRequestProcessorsFromAssembly(IGardalorAssembly gardalorAssembly);
         void RegisterCommandProcessor<TCommandProcessorType>(string commandName) where TCommandProcessorType : ICommandProcessor;
     }
 }

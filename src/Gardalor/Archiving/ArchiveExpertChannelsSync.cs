@@ -164,7 +164,7 @@ namespace Gardalor.Archiving
             if (!(_archiveProvidersMap[placeIndex] is CachingArchiveProvider provider))
                 return dataForPlaceIndex;
             bool? isKeyFrame = null;
-            using (var frame = provider.CreateIncompleteFrameDependentOnAnother(dataForPlaceIndex.Data))
+            using (var frame = provider.DeserializeIFrame(dataForPlaceIndex.Data))
             {
                 if (frame == null) isKeyFrame = false;
                 else if (frame.FrameType == FrameTypes.Picture)

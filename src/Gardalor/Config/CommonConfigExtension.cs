@@ -208,7 +208,7 @@ namespace Gardalor.Config
 
                 // Rights are judged for the group of the user logged into this session, so the
                 // outcome of the comparison depends on who is logged in.
-                var rightsGroup = CurrentSession.CurrentUser.Group;
+                var rightsGroup = SessionContext.CurrentUser.Group;
 
                 var identicalChannels = new List<Guid>();
 
@@ -317,7 +317,7 @@ namespace Gardalor.Config
                 }
 
                 //если у текущего пользователя сменился пароль или его заблокировали
-                var oldCurUser = CurrentSession.CurrentUser;
+                var oldCurUser = SessionContext.CurrentUser;
                 // Both lookups use the id of the session user. The comparison assumes the user
                 // exists in both configs; if a lookup returns null, the exception is caught below
                 // and the method reports no change.
@@ -417,8 +417,8 @@ namespace Gardalor.Config
             PropertyDescriptorInfo pluginInfo;
             // The plugin is looked up among the server-side analysts first and then among the
             // client ones. If it is in neither, no zones are returned.
-            if (!ApplicationHost.PluginHost.VideoAnalystsPlugins.TryGetValue(videoAnalystId, out pluginInfo))
-                if (!ApplicationHost.PluginHost.VideoAnalystsClientPlugins.TryGetValue(videoAnalystId, out pluginInfo))
+            if (!ApplicationHost.PluginHost.VideoAnalysts.TryGetValue(videoAnalystId, out pluginInfo))
+                if (!ApplicationHost.PluginHost.VideoAnalystClients.TryGetValue(videoAnalystId, out pluginInfo))
                     return analystZones;
 
             try
@@ -480,8 +480,8 @@ namespace Gardalor.Config
             if (!analystPlugins.Contains(videoAnalystId))
                 return analystZones;
             PropertyDescriptorInfo pluginInfo;
-            if (!ApplicationHost.PluginHost.VideoAnalystsPlugins.TryGetValue(videoAnalystId, out pluginInfo))
-                if (!ApplicationHost.PluginHost.VideoAnalystsClientPlugins.TryGetValue(
+            if (!ApplicationHost.PluginHost.VideoAnalysts.TryGetValue(videoAnalystId, out pluginInfo))
+                if (!ApplicationHost.PluginHost.VideoAnalystClients.TryGetValue(
                     videoAnalystId, out pluginInfo))
                     return analystZones;
 

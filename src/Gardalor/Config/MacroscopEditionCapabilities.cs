@@ -18,7 +18,7 @@ namespace Gardalor.Config
         /// </summary>
         static bool IsNvr
         {
-            get { return File.Exists(NvrMarkerPaths.NvrMarkerFilePath); }
+            get { return File.Exists(AppFileNames.NvrFilePath); }
         }
 
 
@@ -31,7 +31,7 @@ namespace Gardalor.Config
             if (!isSetMacroscopEdition)
             {
                 // Any OS that is not Windows counts as Linux.
-                if (OperatingSystemChecks.IsWindows(Environment.OSVersion))
+                if (OperatingSystemExtensions.IsWindows(Environment.OSVersion))
                 {
                     macroscopEditions = IsNvr
                         ? BrirarelEditions.WindowsNvr
@@ -157,7 +157,7 @@ namespace Gardalor.Config
         /// </summary>
         public static bool IsSupportUpnp(BrirarelEditions edition)
         {
-            return !UpnpFeatureFlags.UpnpDisabled;
+            return !File.Exists(AppFileNames.DisableUpnpFilePath);
         }
 
         public static bool IsSupportUpnpChangeIp(BrirarelEditions edition)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace Gardalor.Config
@@ -181,6 +182,14 @@ namespace Gardalor.Config
         {
             get { return _secChannel.ArchiveStreamType; }
         }
+
+        string IChannelDescription.Ip => _secChannel.Ip;
+        bool IChannelDescription.IsPTZ => _secChannel.IsPTZ;
+        bool IChannelDescription.IsLegacyInteractiveSearchEnabled => _secChannel.IsLegacyInteractiveSearchEnabled;
+        bool IChannelDescription.IsLegacyFaceDetectorEnabled => _secChannel.IsLegacyFaceDetectorEnabled;
+        List<Guid> IChannelDescription.AttachedAnalysts => _secChannel.AttachedAnalysts;
+        Dictionary<StreamTypes, CameraStreamSettings> IChannelDescription.StreamsSettings => _secChannel.StreamsSettings;
+        string IChannelDescription.CameraBuiltInAnalystSettingsJson => _secChannel.CameraBuiltInAnalystSettingsJson;
 
         #endregion
     }

@@ -10,7 +10,7 @@ namespace Gardalor.Config {
         public ServerLicsUsageDistribution(CommonConfig config, Guid serverId) {
             // When VideoServerFacade is not synchronized, a fresh object is locked, so the lock
             // holds nothing back from other threads.
-            lock (VideoServerFacade.IsSynchronized ? VideoServerFacade.SyncRoot : new object()) {
+            lock (VideoServerFacade.IsProviderAvailable ? VideoServerFacade.SyncRoot : new object()) {
                 _distribution = new Dictionary<CountedLicElements, List<Guid>>();
                 // Every CountedLicElements value gets an empty list up front, so the indexer and
                 // GetUsedLicParams never miss a key and an unused feature counts as zero.

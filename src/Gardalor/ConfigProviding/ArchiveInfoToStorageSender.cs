@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Gardalor.Archiving;
 using Gardalor.Config;
-using Gardalor.Config.Options;
 using Gardalor.ConfigProviding.Requests.Server.ArchiveInfo;
 using Gardalor.Network;
 
@@ -69,7 +68,7 @@ namespace Gardalor.ConfigProviding
 						var serverId = _singleServerConfigReader.TryGetServerId();
 
 						var commonConfig = _singleServerConfigReader.TryGetSingleServerConfig().Config;
-						var networkProtocol = NetworkProtocolProvider.GetNetworkProtocol();
+						var networkProtocol = SessionContext.GetNetworkProtocol();
 						var urls = commonConfig.GetServer(serverId).GetServerUrls(networkProtocol);
 						var authInfo = new AuthInfo
 						{

@@ -71,7 +71,7 @@ namespace Gardalor.ConfigProviding
             // The compatibility check runs on every call, even when enableProductVersionCheck is
             // false; only the throw is skipped.
             UpdateCheckResult productVersionCheckResult =
-                ProductContext.ProductTypeComparer.CheckProductCompatibility(
+                ProductContext.ProductTypeComparer.CreateApiRequest(
                     ProductContext.ProductTypeInfo,
                     ServerConnection.ServiceEndpoint,
                     ServerConnection.ApplicationName,
