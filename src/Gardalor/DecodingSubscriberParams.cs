@@ -19,7 +19,7 @@ namespace Gardalor
         /// <summary>
         /// Отсутствие, регулярные или пассивные пропуски кадров
         /// </summary>
-        public VideoRequiredFramesSkippingModes VideoRequiredFramesSkippingMode = VideoRequiredFramesSkippingModes.None;
+        public VideoRequiredFramesSkippingModes VideoRequiredFramesSkippingMode = VideoRequiredFramesSkippingModes.Standart;
         /// <summary>
         /// FPS для декодирования
         /// </summary>
@@ -37,7 +37,7 @@ namespace Gardalor
         /// <summary>
         /// Нужно декодировать только те кадры, которые необходимы, чтобы задекодировать запрашиваемый
         /// </summary>
-        public AdditionalDecodingInfo AdditionalDecodingInfo = AdditionalDecodingInfo.None;
+        public AdditionalDecodingInfo AdditionalDecodingInfo = AdditionalDecodingInfo.Empty;
         /// <summary>
         /// Декодировать с ускорением с помощью видеокарты для Nvidia
         /// </summary>
