@@ -208,7 +208,7 @@ namespace Gardalor.Config
 
                 // Rights are judged for the group of the user logged into this session, so the
                 // outcome of the comparison depends on who is logged in.
-                var rightsGroup = SessionContext.CurrentUser.Group;
+                var rightsGroup = CommonConfigHelper.CurrentUser.Group;
 
                 var identicalChannels = new List<Guid>();
 
@@ -317,7 +317,7 @@ namespace Gardalor.Config
                 }
 
                 //если у текущего пользователя сменился пароль или его заблокировали
-                var oldCurUser = SessionContext.CurrentUser;
+                var oldCurUser = CommonConfigHelper.CurrentUser;
                 // Both lookups use the id of the session user. The comparison assumes the user
                 // exists in both configs; if a lookup returns null, the exception is caught below
                 // and the method reports no change.

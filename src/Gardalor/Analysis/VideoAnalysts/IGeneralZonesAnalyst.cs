@@ -2,11 +2,12 @@ using System.Collections.Generic;
 
 namespace Gardalor.Analysis.VideoAnalysts
 {
-    /// <summary>
-    /// A video analyst plugin whose zones are set in the config-wide plugin settings rather than per channel.
-    /// </summary>
-    public interface IGeneralZonesAnalyst
-    {
-        List<VideoAnalystZone> GetGeneralZones(object settings);
-    }
+	/// <summary>
+	/// An analyst plugin whose general settings (those not bound to one channel) carry zones of
+	/// their own (CommonConfigExtension reads them to list the zones of a channel's analysts).
+	/// </summary>
+	public interface IGeneralZonesAnalyst
+	{
+		List<VideoAnalystZone> GetGeneralZones(object settings);
+	}
 }
