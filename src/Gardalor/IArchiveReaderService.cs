@@ -14,14 +14,14 @@ namespace Gardalor
     /// </summary>
     public interface IArchiveReaderService : IStatusSnapshot
     {
-        IArchiveStatus Status { get; }
+        IArchiveFrameLoader Status { get; }
 
-        ArchiveInfo2 GetArchiveInfo();
+        ArchiveCatalog GetArchiveInfo();
 
         bool HasArchiveAt(Guid channelId, DateTime time);
-        IMediaReader<MediaFrame> CreateMediaReader(MediaFrame frame);
+        IMediaReader<ArchiveIdentity> CreateMediaReader(ArchiveIdentity frame);
 
-        SearchResult2 SearchArchive(SearchCriteria criteria, MediaFrame frame);
+        ArchiveRecordLocation SearchArchive(ArchiveChannelKey criteria, ArchiveIdentity frame);
         int FindFramePartLinks(List<Guid> channelIds, InteractiveSearchParams searchParams, ArchiveTypes archiveType, out List<FramePartLink> links);
         int FindFramePartLinksByChannel(List<Guid> channelIds, InteractiveSearchParams searchParams, ArchiveTypes archiveType, out List<FramePartLink> links);
         int FindFramePartLink(Guid serverId, Guid channelId, DateTime time, bool isVideo, bool forward, ArchiveTypes archiveType, out FramePartLink link);
@@ -48,6 +48,6 @@ namespace Gardalor
         bool? IsPaused { get; }
 
         ArchiveTypes GetArchiveType();
-        ArchiveCursor Cursor { get; }
+        ArchiveWriteStatistics Cursor { get; }
     }
 }
