@@ -253,6 +253,7 @@ public static class LogHost
         // Reads the disable marker after the write so the flag is cached before later checks.
         EnsureLoggingFlagLoaded();
     }
+    public static void LogException(Exception exception) => LogException(exception, string.Empty);
     private static void EnsureLoggingFlagLoaded() => _ = IsLoggingDisabled;
     public static void LogError(string message)
     {
