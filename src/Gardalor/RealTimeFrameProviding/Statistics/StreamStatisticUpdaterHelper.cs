@@ -3,7 +3,6 @@ using Gardalor.Frames;
 using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.RealTimeFrameProviding.Statistics;
-using Gardalor.Util.Diag;
 using Gardalor.Util;
 
 // ReSharper disable once CheckNamespace
@@ -39,7 +38,7 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
                     return true;
                 }
 
-                using (IFrameDecoder strategy = frameDecodingService.CreateBufferPool(false))
+                using (IFrameDecoder strategy = frameDecodingService.CreateFrameBuffer(false))
                 {
                     using (IDecodedFrame image = strategy.DecodeVideoFrame(frameRef, true))
                     {
