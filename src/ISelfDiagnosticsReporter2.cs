@@ -16,6 +16,6 @@ public interface ISelfDiagnosticsReporter2 : IService, IDisposable
     /// <summary>
     /// Reports an issue with a code, a message and a status.
     /// </summary>
-    void ReportIssue(IssueCode issueCode, string diagnosticsMessage,
+    void SetIssueStatus(IssueCode issueCode, string diagnosticsMessage,
         IssueStatus issueStatus);
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using Gardalor.Util;
+using Gardalor;
 
 /// <summary>
 /// Runs OnStartup, OnRun and OnShutdown on one dedicated thread; OnStartup is expected to set

@@ -95,7 +95,7 @@ public abstract class IssueRegistryBase : IService, IDisposable, ISelfDiagnostic
     /// <summary>
     /// Форс удаления проблем. 
     /// </summary>
-    public virtual void DelitingIssue(IssueCode issueCode, string issueReporter, IssueStatus issueStatus)
+    public virtual void SetIssueStatus(IssueCode issueCode, string issueReporter, IssueStatus issueStatus)
     {
         try
         {

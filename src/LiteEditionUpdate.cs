@@ -14,7 +14,7 @@ class LiteEditionUpdate : IConfigUpdater
     {
         // There is no null check here, unlike the other updaters. A null config fails inside the
         // upgrader instead.
-        ProductUpgrader.UpgradeToVersionWithoutJuniorAdmins(config);
+        ConfigUpgrader.UpgradeToVersionWithoutJuniorAdmins(config);
         
         config.ProductEdition = Gardalor.Config.ProductEditions.Lite;
     }

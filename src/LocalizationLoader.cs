@@ -21,7 +21,7 @@ public static class LocalizationLoader
 		try
 		{
 			var xmlLocalization = new XmlLocalizationProvider(
-				new CultureInfo(AppEnvironment.IsLornelioProcess ? "en-US" : "ru-RU"));
+				new CultureInfo(AppEnvironment.HasLornelioName ? "en-US" : "ru-RU"));
 			xmlLocalization.LoadLanguages(AppEnvironment.ExecutableDirectory);
 			var selectedCulture = Thread.CurrentThread.CurrentUICulture;
 			try

@@ -33,7 +33,7 @@ public class MessageReader : IDisposable
 			return null;
 		}
 
-		blob = m_transform.Decrypt(blob);
+		blob = m_transform.Dehash(blob);
 
 		int num = m_serializer.Deserialize(blob);
 
@@ -52,7 +52,7 @@ public class MessageReader : IDisposable
 				return null;
 			}
 
-			m_chunks.Add(m_transform.Decrypt(blob));
+			m_chunks.Add(m_transform.Dehash(blob));
 		}
 
 		// The same list instance is passed on every call and cleared by the next read, so messages

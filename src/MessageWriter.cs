@@ -25,7 +25,7 @@ public class MessageWriter : IDisposable
 		// nothing.
 		for (int i = 0; i < chunks.Count; ++i)
 		{
-			encryptedChunks.Add(m_transform.Encrypt(chunks[i]));
+			encryptedChunks.Add(m_transform.DoHash(chunks[i]));
 		}
 		for (int i = 0; i < encryptedChunks.Count; ++i)
 		{

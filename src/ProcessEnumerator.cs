@@ -8,13 +8,13 @@ public abstract class ProcessEnumerator : IProcessLauncher
     /// <summary>
     /// Never throws: any failure is logged and an empty array is returned.
     /// </summary>
-    public Process[] FindProcesses(ProcessQuery searchKey)
+    public Process[] FindProcesses(ProcessFilter searchKey)
     {
         try
         {
             // True when no user is given, which is passed as the third argument to QueryProcesses.
-            var mathUser = string.IsNullOrEmpty(searchKey.UserName);
-            return QueryProcesses(searchKey.UserName, searchKey.ProcessName, mathUser);
+            var mathUser = string.IsNullOrEmpty(searchKey.MachineName);
+            return QueryProcesses(searchKey.MachineName, searchKey.ProcessName, mathUser);
         }
         catch (Exception ex)
         {

@@ -6,5 +6,5 @@ public interface ProcessLauncher
 	/// <summary>
 	/// Returns the running processes that match the filter.
 	/// </summary>
-	Process[] GetRunningProcesses( ProcessNameFilter filter );
+	Process[] GetRunningProcesses( ProcessFilter filter );
 }

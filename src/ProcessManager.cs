@@ -10,14 +10,14 @@ public abstract class ProcessManager : IProcessLauncher
     protected abstract Process[] QueryProcesses(string machineName, string processName,
         bool useOrderBySessionId);
 
-    public Process[] FindProcesses(ProcessQuery processQuery)
+    public Process[] FindProcesses(ProcessFilter processQuery)
     {
         try
         {
             // Session-id ordering is requested only when no machine name is given, including an
             // empty string.
-            var useOrderBySessionId = string.IsNullOrEmpty(processQuery.UserName);
-            return QueryProcesses(processQuery.UserName, processQuery.ProcessName,
+            var useOrderBySessionId = string.IsNullOrEmpty(processQuery.MachineName);
+            return QueryProcesses(processQuery.MachineName, processQuery.ProcessName,
                 useOrderBySessionId);
         }
         catch (Exception ex)
