@@ -23,7 +23,7 @@ public class DispatcherDelay : IDisposable
 	/// <summary>
 	/// Перезапуск таймера.
 	/// </summary>
-	public void ReStartTimer()
+	public void Restart()
 	{
 		if (!_timer.IsEnabled)
 		{

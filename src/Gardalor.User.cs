@@ -8,7 +8,7 @@ public interface IArchiveQueueController
 {
     Gardalor.Analysis.ChangeArchiveQueueState GetQueueState();
     void SetQueueLimit(int value);
-    void ResetQueue();
+    void AskForChangeArchiveToAlternative();
 }
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using Gardalor.SelfDiagnostics;
 using Gardalor.SelfDiagnostics.Issues;
+using SelfDiagnosticsIssueCode = Gardalor.SelfDiagnostics.Issues.IssueCode;
 
 /// <summary>
 /// Расширения для обработки самодиагностических проблем.

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using Gardalor.ClientServer;
-using Gardalor.DTO;
 using Gardalor.Network;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;

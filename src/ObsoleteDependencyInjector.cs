@@ -1,7 +1,6 @@
 using System;
 using Gardalor.Analysis;
 using Gardalor.Config;
-using Gardalor.Frozen.ConfigStorage;
 
 /// <summary>
 /// Forwards dependencies to the plugin host factory.

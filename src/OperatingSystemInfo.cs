@@ -22,11 +22,11 @@ internal class OperatingSystemInfo : EventContext
     {
         // When both checks match, the later Unix check wins; when neither matches, the type keeps
         // its default value.
-        if (OsVersionChecker.IsWindows(Environment.OSVersion))
+        if (OperatingSystemExtensions.IsWindows(Environment.OSVersion))
         {
             _osType = OSType.Windows;
         }
-        if (OsVersionChecker.IsUnix(Environment.OSVersion))
+        if (OperatingSystemExtensions.IsUnix(Environment.OSVersion))
         {
             _osType = OSType.Linux;
         }

@@ -96,7 +96,7 @@ internal class ProductEditionService : IService, IProductEditionService
         // root folder, and the product file is looked up one level above that path.
         if (!File.Exists(TestingAppFullPath))
         {
-            return Path.Combine(ConfigPaths.RootFolder, ProductFileName);
+            return Path.Combine(AppEnvironment.ExecutableDirectory, ProductFileName);
         }
 
         // An empty TestingAppFullPath.txt makes the [0] index throw; the caller catches it and

@@ -32,14 +32,14 @@ public class ProxyArchiveController : IDeviceArchiveController
 			var authInfo = AuthInfo.GetCurrent();
 			using (var proxyRemoteLocator = new ServerConnection2(
 				new ProxyDeviceArchiveFragmentsRequest(
-					this._serverUrl,
+					new ServerUrls(this._serverUrl),
 					conParams.Id,
 					authInfo,
 					startTime,
 					endTime,
 					false)))
 			{
-				return (List<ArchiveFragment>)proxyRemoteLocator.ReadResponse();
+				return (List<ArchiveFragment>)proxyRemoteLocator.Execute();
 			}
 		}
 		catch (System.Threading.ThreadAbortException ex)

@@ -4,7 +4,6 @@ using System.Threading;
 
 using Gardalor.Frames.Sound;
 using Gardalor.Frames.Video;
-using Gardalor.FrameTrans;
 using Gardalor.RealTimeFrameProviding;
 using static Gardalor.RealTimeFrameProviding.RawFramesExtensions;
 
