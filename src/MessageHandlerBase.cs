@@ -33,7 +33,7 @@ public abstract class MessageHandlerBase
     {
     }
 
-    public virtual void Run(IMessageWriter host, EventContext context)
+    public virtual void Run(IRestResolverRegistry host, EventContext context)
     {
     }
 }
