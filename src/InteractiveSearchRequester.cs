@@ -35,7 +35,7 @@ public class InteractiveSearchRequester
             return null;
         }
 
-        var networkProtocol = NetworkProtocolProvider.GetCurrentProtocol();
+        var networkProtocol = UserCredentialsController.GetNetworkProtocol();
         var serverUrls = this._mediaServer.GetServerUrls(networkProtocol);
         if (serverUrls.IsUrlsNullOrEmpty())
         {
