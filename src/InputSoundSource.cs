@@ -23,7 +23,7 @@ public class InputSoundSource : SubStreamChannelBase
     {
         _needRestartConnection = false;
 
-        var authInfo = Auth ?? _authInfraProvider.CurrentUser.GetAuthInfo();
+        var authInfo = Auth ?? UserCredentialsController.CurrentUser.GetAuthInfo();
 
         // The server address is left empty, so the device is addressed by the channel id.
         var serverUrls = new ServerUrls(string.Empty);

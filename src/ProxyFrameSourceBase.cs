@@ -23,7 +23,7 @@ public abstract class ProxyFrameSourceBase : SubStreamChannelBase
         var useFastReserving = conParam != null && conParam.UseFastReserving;
         // Fast reserving picks a different connect timeout, so a dead server is given up on, and
         // the reserve reached, at a different pace.
-        timeoutMs = ServerConnection.GetTimeoutConnect(useFastReserving);
+        timeoutMs = ServerConnection2.GetFastReserving(useFastReserving);
         serverUrlSelector = new ReservingServerSelector(conParams);
     }
 
@@ -85,7 +85,7 @@ public abstract class ProxyFrameSourceBase : SubStreamChannelBase
             {
                 return null;
             }
-            var networkProtocol = _authInfraProvider.GetCurrentNetworkProtocol();
+            var networkProtocol = UserCredentialsController.GetNetworkProtocol();
             return secServer.GetServerUrls(networkProtocol);
         }
         catch (Exception e)

@@ -18,7 +18,7 @@ public class ProxyLiveFrameSource : ProxyFrameSourceBase
         var serverUrls = serverUrlSelector.GetActiveServerUrls();
         // A null Auth falls back to the current user's credentials at each connect, so a reconnect
         // picks up the user who is then signed in.
-        var authInfo = Auth ?? _authInfraProvider.CurrentUser.GetAuthInfo();
+        var authInfo = Auth ?? UserCredentialsController.CurrentUser.GetAuthInfo();
 
         // When the selector yields no addresses, the channel's own server from the multi-server
         // configuration is used instead.
@@ -47,7 +47,7 @@ public class ProxyLiveFrameSource : ProxyFrameSourceBase
 
     protected override RawFrameWrapper GetFrame()
     {
-        var frame = session.Receive() as RawFrameWrapper;
+        var frame = session.ReceiveObject() as RawFrameWrapper;
         // A null frame ends the receive loop and counts as a failure toward switching between main
         // and reserve servers.
         if (frame == null)
