@@ -96,7 +96,7 @@ public class NotifierFactory
     {
         var processProvider = new ProcessProvider();
  
-        var processes = processProvider.Processes;
+        var processes = processProvider.RunningProcesses;
         
         var processName = string.Empty;
 
