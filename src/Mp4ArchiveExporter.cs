@@ -57,7 +57,7 @@ internal class Mp4ArchiveExporter
 		TimeZoneInfo captureSourceTimeZone, bool isRecodingRequired = false)
 	{
 		// Correction applies only with a known format, a saved FPS stream and a rate below 1 fps.
-		NeedsFpsCorrection = frameFormat != FrameFormat.None && _needSaveFpsStream && fps < 1;
+		NeedsFpsCorrection = _needSaveFpsStream && fps < 1;
 
 		_videoExportation.Start(width, height, fps, frameFormat, compressionQuality,
 			firstCaptureTimeBySource, captureSourceTimeZone, _watermarkInfo, isRecodingRequired);
@@ -94,7 +94,7 @@ internal class Mp4ArchiveExporter
 		{
 			if (!IsSoundOn)
 			{
-				return _videoExportation.TemporaryVideoOutputFilePath;
+				return _videoExportation.VideoFilePath;
 			}
 
 			return _outputVideoFileName;
@@ -131,7 +131,7 @@ internal class Mp4ArchiveExporter
 		// Without sound the video writer's temporary file is the result.
 		if (!IsSoundOn)
 		{
-			return _videoExportation.TemporaryVideoOutputFilePath;
+			return _videoExportation.VideoFilePath;
 		}
 
 		return _outputVideoFileName;
@@ -140,13 +140,13 @@ internal class Mp4ArchiveExporter
 	private void MuxingAudioAndVideoIntoMp4Container()
 	{
 		// Both streams are copied into the container without re-encoding.
-		var arguments = $"-i \"{_videoExportation.TemporaryVideoOutputFilePath}\"" +
+		var arguments = $"-i \"{_videoExportation.VideoFilePath}\"" +
 		                $" -i \"{_audioExportation.AudioFilePath}\"" +
 		                " -vcodec copy" +
 		                " -acodec copy" +
 		                $" \"{_outputVideoFileName}\"";
 
-		using (var fFmpegProcess = FFmpegProcess.GetInstance(arguments, FFmpegAppType.StreamWrite, _outputVideoFileName))
+		using (var fFmpegProcess = FFmpegProcess.Create(arguments, FFmpegAppType.StreamWrite, _outputVideoFileName))
 		{
 			fFmpegProcess.WaitUntilExited();
 		}
