@@ -64,10 +64,10 @@ public static class ProcessShutdownHelper
 		{
 			try
 			{
-				// An interactive process that is not closing its main UI is killed outright,
+				// An interactive process that is not in debug mode is killed outright,
 				// because the code expects it to hang otherwise; in every other case
 				// Environment.Exit is used with the exit code.
-				if (Environment.UserInteractive && !ShutdownSettings.CloseMainUI) // if process was ran from debugging or otherwise or disposed for some reason
+				if (Environment.UserInteractive && !RuntimeFlags.IsDebugMode) // if process was ran from debugging or otherwise or disposed for some reason
 				{
 					Process.GetCurrentProcess().Kill(); // kill it or it will hang otherwise
 				}
