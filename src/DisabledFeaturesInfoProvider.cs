@@ -24,5 +24,7 @@ internal class DisabledFeaturesInfoProvider : Gardalor.IService, IDisabledFeatur
         return _disabledFeaturesInfos[ProductEdition];
     }
 
+    public DisabledFeaturesInfo DisabledFeaturesInfo => GetByEdition();
+
     Gardalor.Config.ProductEditions ProductEdition => _productEditionService.ProductEdition;
 }

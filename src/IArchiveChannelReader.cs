@@ -16,7 +16,7 @@ public interface IArchiveChannelReader : IDisposable
     /// <summary>
     /// Attaches time, consumer and source for the given channel.
     /// </summary>
-    void Subscribe(ITimeProvider timeProvider, IFrameConsumer frameConsumer, IFrameSource frameSource, Guid channelId);
+    void Subscribe(ITimeProvider timeProvider, IFrameArchiveWriter frameConsumer, IFrameSource frameSource, Guid channelId);
 
     void Synchronize();
 

@@ -10,6 +10,6 @@ public interface IArchiveFramesService : Gardalor.IService
     /// The null defaults are compiled into each call site, so implementations must accept a null
     /// user and null server URLs. Changing a default needs callers rebuilt.
     /// </summary>
-    IFramesReceiver GetFramesReceiver(Gardalor.Archiving.ArchiveFramesReceiverParams receiverParams, IFramesDistributor framesDistributor, int maxBufferedVideoFrames, Gardalor.Config.User user = null, Gardalor.ClientServer.ServerUrls forceServerUrls = null);
-    IVideoFragmentSource CreateFragmentsReceiver(AuthInfo authInfo);
+    ArchiveFramesReceiverBase GetFramesReceiver(Gardalor.Archiving.ArchiveFramesReceiverParams receiverParams, FrameDistributorBase framesDistributor, int maxBufferedVideoFrames, Gardalor.Config.User user = null, Gardalor.ClientServer.ServerUrls forceServerUrls = null);
+    IArchiveFragmentProvider CreateFragmentsReceiver(AuthInfo authInfo);
 }

@@ -6,8 +6,8 @@ public interface IArchiveReceiverFactory: IService  {
 	/// <summary>
 	/// User and forceServerUrl default to null when not supplied.
 	/// </summary>
-	FrameReceiver GetFramesReceiver(ArchiveFramesReceiverParams receiverParams, FrameDistributor framesDistributor, int maxBufferedVideoFrames, User user = null, string forceServerUrl = null);
-	IVideoFragmentSource CreateFragmentsReceiver(AuthInfo authInfo);
+	ArchiveFramesReceiverBase GetFramesReceiver(ArchiveFramesReceiverParams receiverParams, FrameDistributor framesDistributor, int maxBufferedVideoFrames, User user = null, string forceServerUrl = null);
+	IArchiveFragmentProvider CreateFragmentsReceiver(AuthInfo authInfo);
 	/// <summary>
 	/// Returns the earliest time the channel archive actually holds.
 	/// </summary>

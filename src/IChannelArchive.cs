@@ -16,7 +16,7 @@ public interface IChannelArchive : IDisposable
     /// <summary>
     /// Вызывается Аналайзером (на данный момент - всегда ServerEventReceiver), отвечающим за данный канал, при получении данных. Результат не определяем
     /// </summary>
-    void WriteArchiveEntry(IOptionalTimeSource archive, IArchiveFrameWriter sender, IRawFrameSource channelInfo, Guid sourceId);
+    void WriteArchiveEntry(INullableTimeProvider archive, IArchiveFrameWriter sender, IRawFrameSource channelInfo, Guid sourceId);
 
     /// <summary>
     /// Brings the archive in line with what has been written.

@@ -11,6 +11,6 @@ public interface IChannelHandle : IDisposable
     /// <summary>
     /// Returns whether the channel command was applied.
     /// </summary>
-    bool TryApply(ChannelCommand command);
+    bool TryApply(Gardalor.RealTimeFrameProviding.ChannelCommand command);
 }
 #pragma warning restore 1591

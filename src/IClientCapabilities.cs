@@ -3,7 +3,6 @@ using System;
 using Gardalor;
 using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.Remote;
 
 
 /// <summary>

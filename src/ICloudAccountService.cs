@@ -1,5 +1,4 @@
 using Gardalor;
-using Gardalor.Cloud.Client;
 using Gardalor.CloudIntegration;
 
 public interface ICloudAccountService : IService

@@ -4,7 +4,7 @@ using Gardalor.SelfDiagnostics;
 
 public interface IDiagnosticsReporter : IDisposable
 {
-    void Submit(ServerConnectionParameters parameters);
+    void Submit(ServerConnectionInfo parameters);
 
     /// <summary>
     /// The Task completes when the issue has been sent.

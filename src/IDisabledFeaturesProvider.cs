@@ -14,5 +14,5 @@ using Gardalor.RealTimeFrameProviding;
 
 public interface IDisabledFeaturesProvider : Gardalor.IService
 {
-	IDisabledFeatures GetDisabledFeaturesInfo();
+	DisabledFeaturesInfo DisabledFeaturesInfo { get; }
 }

@@ -4,5 +4,5 @@ public interface IEventBus
     /// Subscription is by step type only, with no handler argument.
     /// </summary>
     void Subscribe<TStep>() where TStep : SetupStep;
-    void Publish<TStep>(ComponentRegistration registration) where TStep : SetupStep;
+    void Publish<TStep>(IGardalorAssembly registration) where TStep : SetupStep;
 }

@@ -8,8 +8,8 @@ using Gardalor.Config;
 /// </summary>
 public interface IFramesReceiverProvider: IService
 {
-    IFramesReceiver GetFramesReceiver(ArchiveFramesReceiverParams receiverParams,
-        IFramesDistributor framesDistributor, int maxBufferedVideoFrames, User user = null,
+    ArchiveFramesReceiverBase GetFramesReceiver(ArchiveFramesReceiverParams receiverParams,
+        FrameDistributorBase framesDistributor, int maxBufferedVideoFrames, User user = null,
         string forceServerUrl = null);
 
     IFragmentsReceiver CreateFragmentsReceiver(AuthInfo authInfo);

@@ -8,12 +8,12 @@ using Gardalor.CloudIntegration.PeerToPeer;
 /// </summary>
 public interface IPeerConnection
 {
-    event EventHandler<PeerConnectedEventArgs> Connected;
+    event EventHandler<PeerMessageEventArgs> Connected;
 
     /// <summary>
     /// Уведомление о получении данных от удаленного пира
     /// </summary>
-    event EventHandler<PeerDataEventArgs> DataReceived;
+    event EventHandler<PeerMessageEventArgs> DataReceived;
 
     /// <summary>
     /// Closed is separate from CloseMessageReceived, which reports a close message arriving from

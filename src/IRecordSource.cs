@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-public interface IRecordSource
+internal interface IRecordSource
 {
     TrackedItem FindRecord(TrackedItem item);
 

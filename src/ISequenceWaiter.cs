@@ -1,4 +1,3 @@
-using Gardalor.CloudIntegration.Socket;
 using CommonTools;
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;

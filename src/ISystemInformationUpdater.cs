@@ -1,5 +1,4 @@
 using Gardalor;
-using Gardalor.Cloud;
 using Gardalor.CloudIntegration;
 using Gardalor.Config;
 using System.Threading;

@@ -6,7 +6,7 @@ using Gardalor.RealTimeFrameProviding;
 /// <summary>
 /// Интерфейс записи архива  экспорта
 /// </summary>
-public interface IVideoArchiveWriter : IDisposable, IConnectionHandle
+public interface IVideoArchiveWriter : IDisposable, Gardalor.IConnectionHandle
 {
     /// <summary>
     /// saveDependencies defaults to true and fishEyeSettings to null, so plain calls need only the

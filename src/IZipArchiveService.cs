@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Gardalor.Util.ZipHelper;
+using static Gardalor.Util.ZipHelper;
 
 /// <summary>
 /// Zip helpers working on file paths or in memory with byte arrays.

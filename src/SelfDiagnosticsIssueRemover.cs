@@ -12,9 +12,9 @@ using Gardalor.SelfDiagnostics;
 public sealed class SelfDiagnosticsIssueRemover: IDisposable, IDiagnosticsReporter
 {
 	private readonly IRequestHandler _serverRequestExecutor;
-	private ServerConnectionParameters _connectionParameters;
+	private ServerConnectionInfo _connectionParameters;
 
-	public SelfDiagnosticsIssueRemover(IRequestHandler serverRequestExecutor, ServerConnectionParameters connectionParameters)
+	public SelfDiagnosticsIssueRemover(IRequestHandler serverRequestExecutor, ServerConnectionInfo connectionParameters)
 	{
 		if (serverRequestExecutor == null)
 			throw new ArgumentNullException(nameof(serverRequestExecutor));
@@ -35,7 +35,7 @@ public sealed class SelfDiagnosticsIssueRemover: IDisposable, IDiagnosticsReport
 	/// <summary>
 	/// Later SendIssueAsync calls build their requests from the parameters set here.
 	/// </summary>
-	public void Submit(ServerConnectionParameters connectionParameters)
+	public void Submit(ServerConnectionInfo connectionParameters)
 	{
 		_connectionParameters = connectionParameters;
 	}
@@ -51,7 +51,7 @@ public sealed class SelfDiagnosticsIssueRemover: IDisposable, IDiagnosticsReport
 				{
 					try
 					{
-						var request = new SelfDiagnosticsForceRemoveIssueRequest(_connectionParameters.EditorSessionKey, issue, _connectionParameters.SalvationGenerationKey);
+						var request = new SelfDiagnosticsForceRemoveIssueRequest(_connectionParameters.ServerUrls, issue, _connectionParameters.AuthInfo);
 						_serverRequestExecutor.ExecuteDefaultNotAttachRequestWithTryConnect(request);
 					}
 					catch (Exception ex) when (ex is ServerNotAuthentificatedException || ex is ServerConnectionException)
