@@ -13,7 +13,7 @@ public interface IEventArchiveWriter
     /// </summary>
     void WriteEventAsync(CoreEvent coreEvent);
 
-    IArchive OpenArchive(ArchiveTypes archiveType, Guid channelId);
+    IFrameWriterQueue OpenArchive(ArchiveTypes archiveType, Guid channelId);
 
     ISelfComparable GetCurrentSession();
 }
