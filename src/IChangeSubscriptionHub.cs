@@ -6,6 +6,6 @@ using System;
 public interface IChangeSubscriptionHub : IDisposable
 {
     void Subscribe<T>() where T : IEventSubscriber;
-    void Unsubscribe<T>() where T : IEventPublisher;
+    void Unsubscribe<T>() where T : IWebApiController;
     void ProcessChange(PluginAssembly pluginAssembly);
 }
