@@ -5,7 +5,7 @@ using System;
 /// </summary>
 public interface IFrameSourceFactory
 {
-    IRtFrameProviderLikeByExactTime Create(bool isDvr, Guid channelId, bool enableArchiveCache);
+    IArchivePlayer Create(bool isDvr, Guid channelId, bool enableArchiveCache);
     /// <summary>
     /// Place index selects the position for the expert search provider.
     /// </summary>
