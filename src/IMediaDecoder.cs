@@ -6,6 +6,6 @@ public interface IMediaDecoder : IDisposable
     /// <summary>
     /// popData defaults to true; pass false to decode without consuming the frame's data.
     /// </summary>
-    IFrameImage DecodeVideoFrame(FrameRef fr, bool popData = true);
+    IDecodedVideoFrame DecodeVideoFrame(FrameRef fr, bool popData = true);
     AudioChunk DecodeSoundFrame(FrameRef fr);
 }
