@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// An archive navigator that also steps through frames and controls playback.
 /// </summary>
-internal interface IArchiveCursor : IDisposable, IArchiveNavigator
+public interface IArchiveCursor : IDisposable, IArchiveNavigator
 {
     /// <summary>
     /// Returns false at the end of the range instead of throwing.

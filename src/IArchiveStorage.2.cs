@@ -11,13 +11,13 @@ using Gardalor.RealTimeFrameProviding;
 public interface IArchiveStorage : IFrameTimeInfo
 {
 	IFrameLoader Status { get; }
-	ArchiveInfo2 GetArchiveSummary();
+	ArchiveCatalog GetArchiveSummary();
 	/// <summary>
 	/// Quick check for whether any footage exists for a channel at the given time.
 	/// </summary>
 	bool HasArchiveAt(Guid channelId, DateTime time);
-	IMediaReader<ArchiveId> OpenReader(ArchiveId archiveId);
-	IArchiveCursor OpenCursor(ArchiveQuery query, ArchiveId archiveId);
+	IMediaReader<ArchiveMediaKey> OpenReader(ArchiveMediaKey archiveId);
+	IArchiveCursor OpenCursor(ArchiveChannelKey query, ArchiveMediaKey archiveId);
 	/// <summary>
 	/// The returned int and the out list both describe the matching frame parts.
 	/// </summary>

@@ -12,9 +12,9 @@ public static class ServerGateway
     /// Every member below reads this host, so SetHost must run before any member that does not
     /// check for null.
     /// </summary>
-    private static IServerHost serverHost;
+    private static Gardalor.IServerHost serverHost;
 
-    public static void SetHost(IServerHost host) {
+    public static void SetHost(Gardalor.IServerHost host) {
         serverHost = host;
     }
 
