@@ -12,15 +12,15 @@ public interface IArchiveAccess : IArchiveTimeInfo
 {
     IFrameLoader CurrentCursor { get; }
 
-    ArchiveInfo GetArchiveDescriptor();
+    ArchiveCatalog GetArchiveDescriptor();
 
     bool HasRecordsAt(
         Guid channelId,
         DateTime dateTime);
 
-    IMediaReader<ArchiveRecordKey> OpenMediaReader(ArchiveRecordKey channelDivision);
+    IMediaReader<ArchiveMediaKey> OpenMediaReader(ArchiveMediaKey channelDivision);
     
-    ArchiveFrameHandle ResolveFrameHandle(ArchivePathKey simpleDateTime, ArchiveRecordKey channelDivision);
+    IArchiveCursor ResolveFrameHandle(ArchiveChannelKey simpleDateTime, ArchiveMediaKey channelDivision);
  
     /// <summary>
     /// Returns a count and fills links through the out parameter.

@@ -10,7 +10,7 @@ public interface IClientServices : IService
     IArchiveAccess GetArchiveService();
     ITimestampedSetter GetAlarmService();
     ISharedBufferProvider GetUserService();
-    IDispatcherDelayScheduler GetChannelService();
+    IDispatcherTimerScheduler GetChannelService();
     IIdentifiable GetLicenseService();
     /// <summary>
     /// Unlike the getters, this call takes credentials and returns an object bound to them.
@@ -21,14 +21,14 @@ public interface IClientServices : IService
     IDriveHardwareService GetDiagnosticsService();
     IPermissionChecker GetReportService();
     IResultProvider GetMapService();
-    IWindowsServiceManager GetWindowsServiceManager();
+    IServiceControlManager GetWindowsServiceManager();
     ProcessLauncher GetProcessLauncher();
-    IDriveManager GetStorageService();
+    INetworkDriveManager GetStorageService();
     IBufferProvider GetTimeService();
     IInitializable GetFrameService();
     IVersionStatus GetTrackingService();
     IVersionInfo GetScheduleService();
     IBitmapFactory GetMobileService();
-    IZipService GetExportService();
+    IFileArchiver GetExportService();
     IPlatformInfoProvider GetHealthService();
 }

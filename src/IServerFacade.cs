@@ -15,10 +15,10 @@ public interface IServerFacade : IService
 	/// <summary>
 	/// Returns utility functions tied to one Active Directory user.
 	/// </summary>
-	IUserUtility GetUserUtility(ActiveDirectoryUser user);
+	IDirectoryUserProvider GetUserUtility(ActiveDirectoryUser user);
 	INetworkAdapterService GetNetworkAdapters();
 	IStreamWrapperFactory GetStreamWrapperFactory();
-	ILogService GetLogService();
+	IDriveHardwareService GetLogService();
 	ILevelChecker GetLevelChecker();
 	IServiceLocator GetServiceLocator();
 	IServiceStatusProvider GetLicenseKeyService();

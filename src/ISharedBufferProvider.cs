@@ -10,6 +10,6 @@ using BotResult = BotResponseBase;
 
 public interface ISharedBufferProvider
 {
-    IUiSynchronizer GetSharedBuffer();
+    IUiSynchronizer GetUiSynchronizer();
     
 }
