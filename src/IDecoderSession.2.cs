@@ -9,6 +9,6 @@ public interface IDecoderSession : IDisposable
     /// <summary>
     /// Chooses decoded stream parameters for a requested video profile.
     /// </summary>
-    StreamProfile GetOptimalDecodedVideoParams(DecodeRequest requestedVideoParams);
+    StreamProfile GetOptimalDecodedVideoParams(OptimalVideoDecoderParams requestedVideoParams);
 }
 #pragma warning restore 1591

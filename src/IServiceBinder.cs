@@ -7,5 +7,5 @@ public interface IServiceBinder
 {
     void BindService<TService, TImplementation>() where TService : IService where TImplementation : TService;
     void RegisterService<TService>(TService service) where TService : IService;
-    void BindServiceWithFactory<TService, TImplementation>(IServiceFactory factory) where TService : IService where TImplementation : TService;
+    void BindServiceWithFactory<TService, TImplementation>(Gardalor.Logger.ServiceRequestContext factory) where TService : IService where TImplementation : TService;
 }

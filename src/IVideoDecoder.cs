@@ -9,5 +9,5 @@ public interface IVideoDecoder : IDisposable
     /// <summary>
     /// Takes the requested parameters and returns the configuration the decoder picks.
     /// </summary>
-    DecoderConfig GetOptimalDecodedVideoParams(SettingsUpdate requestedVideoParams);
+    DecoderConfig GetOptimalDecodedVideoParams(OptimalVideoDecoderParams requestedVideoParams);
 }

@@ -13,5 +13,5 @@ public interface IVideoDecoderSession : IDisposable
     /// <summary>
     /// Picks the decode parameters that fit the requested quality level.
     /// </summary>
-    DecodedVideoParams GetOptimalDecodedVideoParams(QualityLevel requestedVideoParams);
+    DecodedVideoParams GetOptimalDecodedVideoParams(OptimalVideoDecoderParams requestedVideoParams);
 }
