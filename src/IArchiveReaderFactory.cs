@@ -5,6 +5,6 @@ using Gardalor.NewArchive;
 /// </summary>
 public interface IArchiveReaderFactory
 {
-	IMediaReader<ArchiveId> CreateMediaReader(ArchiveId archiveId, bool isDvr);
-	ArchiveInfo2 GetArchiveInfo();
+	IMediaReader<ArchiveMediaKey> CreateMediaReader(ArchiveMediaKey archiveId, bool isDvr);
+	ArchiveCatalog GetArchiveInfo();
 }

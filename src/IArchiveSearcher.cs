@@ -10,11 +10,11 @@ public interface IArchiveSearcher : IDisposable
     /// </summary>
     void StopPlayback();
 
-    ReferencedFrame GetLastFrame();
+    FrameRequestDataWithLink GetLastFrame();
 
-    void SetLastFrame(ReferencedFrame frame);
+    void SetLastFrame(FrameRequestDataWithLink frame);
 
-    void NotifyFrame(ReferencedFrame frame);
+    void NotifyFrame(FrameRequestDataWithLink frame);
 
     void FindFrameAt(DateTime time);
 
@@ -24,7 +24,7 @@ public interface IArchiveSearcher : IDisposable
     /// Plays one step and returns a frame; search type defaults to Nearest, with an optional start
     /// time.
     /// </summary>
-    ReferencedFrame PlayAndGetFrame(
+    FrameRequestDataWithLink PlayAndGetFrame(
         bool isForward,
         double speed,
         bool isVideo,
