@@ -12,6 +12,6 @@ public interface ICommand
     /// ValidateArguments takes no input, so it can only check state the command already holds.
     /// </summary>
     bool ValidateArguments();
-    void InitCommandProcessor(User user, IEnumerable<ICommandParameter> parsedParams);
+    void InitCommandProcessor(User user, IEnumerable<NameValuePair> parsedParams);
     object Execute(ILoggerHolder executionContext);
 }

@@ -4,7 +4,7 @@
 public interface IModuleRegistry
 {
     void RegisterModule<T>() where T : IRequestProcessor;
-    void RegisterInstance(ComponentInstance instance);
+    void RegisterInstance(IGardalorAssembly instance);
     /// <summary>
     /// Looks a module up by name; returns nothing.
     /// </summary>
