@@ -10,7 +10,7 @@ public interface IRealtimeVideoSink : IDisposable
 
     IFrameBuffer Target { get; }
 
-    void AttachReceiver(IDateProvider dateProvider, IArchiveFrameSink frameSink, IFrameNotifier frameNotifier, Guid receiverId);
+    void AttachReceiver(IDateProvider dateProvider, IArchiveFrameWriter frameSink, IFrameNotifier frameNotifier, Guid receiverId);
 
     void Synchronize();
 
