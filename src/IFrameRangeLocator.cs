@@ -3,5 +3,5 @@
 /// </summary>
 public interface IFrameRangeLocator
 {
-	ClassificationState LocateRange(FrameTimeCode timeCode, double range);
+	ClassificationState LocateRange(Gardalor.Analysis.MotionObjectIndex timeCode, double range);
 }

@@ -6,5 +6,5 @@ public interface IIndexPatternResolver
     /// <summary>
     /// indexes is passed by ref, so the implementation can replace the list.
     /// </summary>
-    void FillPatterns(List<IndexatorPattern> patterns, ref List<ObjectSearchIndex> indexes);
+    void FillPatterns(List<IndexatorPattern> patterns, ref List<Gardalor.Analysis.MotionObjectIndex> indexes);
 }

@@ -1,6 +1,6 @@
 public interface IMeasurementHolder
 {
-    IAbstractIndex Unit { get; }
+    Gardalor.Analysis.MotionObjectIndex Unit { get; }
 
     double Value { get; }
 

@@ -8,6 +8,6 @@ public interface IObjectIndexSearcher
     /// <summary>
     /// Returns indexes of similar objects on the given channels for one frame time code.
     /// </summary>
-    List<int> FindSimilarObjectsIndexes(FrameTimeCode abstractIndex, List<Guid> searchChannels);
+    List<int> FindSimilarObjectsIndexes(Gardalor.Analysis.MotionObjectIndex abstractIndex, List<Guid> searchChannels);
 }
 #pragma warning restore 1591

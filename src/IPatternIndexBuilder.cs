@@ -10,5 +10,5 @@ public interface IPatternIndexBuilder
     /// <summary>
     /// objects is passed by ref, so the implementation may replace the list.
     /// </summary>
-    void BuildPatternIndex(List<IndexatorPattern> sample, ref List<CameraType> objects);
+    void BuildPatternIndex(List<IndexatorPattern> sample, ref List<Gardalor.Analysis.MotionObjectIndex> objects);
 }

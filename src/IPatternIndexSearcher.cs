@@ -8,6 +8,6 @@ public interface IPatternIndexSearcher
     /// <summary>
     /// Results are passed by ref, so the callee may replace the list.
     /// </summary>
-    void SearchIndex(List<IndexatorPattern> patterns, ref List<FrameTimeCode> results);
+    void SearchIndex(List<IndexatorPattern> patterns, ref List<Gardalor.Analysis.MotionObjectIndex> results);
 }
 #pragma warning restore 1591

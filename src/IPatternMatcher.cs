@@ -19,5 +19,5 @@ using Gardalor.Archiving.InteractiveSearch;
 
 public interface IPatternMatcher
 {
-    void MatchPatterns(List<IndexatorPattern> patterns, ref List<MatchResult> results);
+    void MatchPatterns(List<IndexatorPattern> patterns, ref List<Gardalor.Analysis.MotionObjectIndex> results);
 }

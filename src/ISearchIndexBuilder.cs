@@ -14,5 +14,5 @@ public interface ISearchIndexBuilder
     /// <summary>
     /// The index list is passed by ref, so the method may replace the list as well as fill it.
     /// </summary>
-    void CollectPatterns(List<IndexatorPattern> patterns, ref List<IAbstractIndex> indexes);
+    void CollectPatterns(List<IndexatorPattern> patterns, ref List<Gardalor.Analysis.MotionObjectIndex> indexes);
 }

@@ -5,5 +5,5 @@ public interface ISimilarObjectFinder {
 	/// <summary>
 	/// Returns indexes of matching objects across the given channels.
 	/// </summary>
-	List<int> FindSimilarObjectsIndexes(ObjectSearchIndex abstractIndex, List<Guid> searchChannels);
+	List<int> FindSimilarObjectsIndexes(Gardalor.Analysis.MotionObjectIndex abstractIndex, List<Guid> searchChannels);
 }

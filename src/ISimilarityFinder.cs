@@ -4,5 +4,5 @@ using System.Collections.Generic;
 public interface ISimilarityFinder
 {
     /// <summary> Нахождение похожих объектов. </summary>
-    List<int> FindSimilarObjectsIndexes(AbstractIndex abstractIndex, List<Guid> searchChannels);
+    List<int> FindSimilarObjectsIndexes(Gardalor.Analysis.MotionObjectIndex abstractIndex, List<Guid> searchChannels);
 }

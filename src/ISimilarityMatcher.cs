@@ -4,5 +4,5 @@ public interface ISimilarityMatcher {
 	/// <summary>
 	/// Score is returned through an out parameter alongside the match result.
 	/// </summary>
-	bool MatchWithScore(FeatureVector vector, List<FeatureVector> candidates, bool strict, out double score);
+	bool MatchWithScore(Gardalor.Analysis.MotionObjectIndex vector, List<Gardalor.Analysis.MotionObjectIndex> candidates, bool strict, out double score);
 }

@@ -2,7 +2,7 @@
 /// Threshold bounds which matches count as similar for the given index.
 /// </summary>
 public interface ISimilaritySearchCriteria {
-	ObjectSearchIndex SearchIndex { get; }
+	Gardalor.Analysis.MotionObjectIndex SearchIndex { get; }
 	double Threshold { get; }
 	string Label { get; }
 }

@@ -5,5 +5,5 @@ public interface ITrackMatcher
 	/// <summary>
 	/// Compares a track with candidate tracks; the match score is returned through score.
 	/// </summary>
-	bool Match(TrackedObject track, List<TrackedObject> candidates, bool strict, out double score);
+	bool Match(Gardalor.Analysis.MotionObjectIndex track, List<Gardalor.Analysis.MotionObjectIndex> candidates, bool strict, out double score);
 }

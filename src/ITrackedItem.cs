@@ -3,7 +3,7 @@
 /// </summary>
 public interface ITrackedItem
 {
-    AbstractIndex Source { get; }
+    Gardalor.Analysis.MotionObjectIndex Source { get; }
 
     double Weight { get; }
 

@@ -13,7 +13,7 @@ public interface ITrackingObject
 
     DateTime LastSeen { get; }
 
-    FrameImage Frame { get; }
+    IDecodedVideoFrame Frame { get; }
 
     Rect Position { get; }
 

@@ -2,5 +2,5 @@ public interface ITrackingStateProvider {
 	/// <summary>
 	/// The threshold decides which objects count as tracked matches.
 	/// </summary>
-	TrackingState GetTrackingState(ObjectSearchIndex index, double threshold);
+	TrackingState GetTrackingState(Gardalor.Analysis.MotionObjectIndex index, double threshold);
 }
