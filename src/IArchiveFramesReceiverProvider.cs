@@ -11,6 +11,6 @@ public interface IArchiveFramesReceiverProvider : IService
     /// <summary>
     /// User and forced server URLs are optional and default to null.
     /// </summary>
-    ArchiveFramesReceiver GetFramesReceiver(ArchiveFramesReceiverParams receiverParams, IFramesDistributor framesDistributor, int maxBufferedVideoFrames, User user = null, ServerUrls forceServerUrls = null);
+    ArchiveFramesReceiverBase GetFramesReceiver(ArchiveFramesReceiverParams receiverParams, FrameDistributorBase framesDistributor, int maxBufferedVideoFrames, User user = null, ServerUrls forceServerUrls = null);
     IFragmentArchive CreateFragmentsReceiver(AuthInfo authInfo);
 }

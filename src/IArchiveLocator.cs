@@ -6,6 +6,6 @@ public interface IArchiveLocator : Gardalor.IService
     /// <summary>
     /// Finds an archive from a frames provider locator; GetArchive takes no argument.
     /// </summary>
-    ArchiveInfo2 FindArchive(IRawFramesProviderLocator locator);
-    ArchiveInfo2 GetArchive();
+    ArchiveCatalog FindArchive(IRawFramesProviderLocator locator);
+    ArchiveCatalog GetArchive();
 }

@@ -6,6 +6,6 @@ public interface IMediaReaderSource
     /// <summary>
     /// lockMode sets how the reader locks the archive.
     /// </summary>
-    IMediaReader<ArchiveRecordKey> OpenReader(ArchiveRecordKey bypass, bool lockMode);
-    ArchiveInfo GetArchiveInfo();
+    IMediaReader<ArchiveMediaKey> OpenReader(ArchiveMediaKey bypass, bool lockMode);
+    ArchiveCatalog GetArchiveInfo();
 }
