@@ -185,6 +185,7 @@ public static class AppPaths
   public static readonly string ConfiguratorExeName = string.Format("{0}.exe", (object) ProductNames.Configurator);
   public static readonly string ClientExeName = string.Format("{0}.exe", (object) ProductNames.ClientProductName);
   public static readonly string InstallDirectory = AppEnvironment.ExecutableDirectory;
+  public static readonly string FilenameOfServerNotification = Path.Combine(AppPaths.InstallDirectory, AppPaths.ServerProblemFileName);
   public static readonly string AnalyticsIdFilePath = Path.Combine(AppPaths.ConfigDirectory, "analytics.id");
   /// <summary>
   /// These paths capture ServerConfigsDirectory once, when the type initializes, so they keep the

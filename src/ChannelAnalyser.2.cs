@@ -21,6 +21,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
     public static volatile bool SharedStateFlag; //пока статический
     public static int SharedCountA;
     public static int SharedCountB;
+    public static int ReinitCounter;
 
     public readonly Guid InstanceId = Guid.NewGuid();
     public readonly Guid SessionId = Guid.NewGuid();

@@ -21,7 +21,7 @@ public static class ServerFileLocations
                 return PlanImagesDirectoryPrivate;
             }
 
-            PlanImagesDirectoryPrivate = Path.Combine(AppPaths.BaseApplicationDirectory, "PlansImages", "Server");
+            PlanImagesDirectoryPrivate = Path.Combine(AppPaths.LocalBrirarelDirectory, "PlansImages", "Server");
             if (!Directory.Exists(PlanImagesDirectoryPrivate))
             {
                 Directory.CreateDirectory(PlanImagesDirectoryPrivate);
@@ -31,7 +31,7 @@ public static class ServerFileLocations
         }
     }
 
-    public static readonly string CommonConfigPath = Path.Combine(AppPaths.CommonAppDataLocalApplicationDirectory, CommonConfigFileName);
+    public static readonly string CommonConfigPath = Path.Combine(AppPaths.CommonBrirarelDirectory, CommonConfigFileName);
     /// <summary>
     /// Declared after CommonConfigPath; static initializers run in text order, which is harmless
     /// here.

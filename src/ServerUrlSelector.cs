@@ -10,7 +10,7 @@ public class ServerUrlSelector
 	{
 		var proxyConnectionParameters = connectionParameters as ProxyConnectionParameters;
 		if (proxyConnectionParameters != null)
-			_reservingServerUrl = proxyConnectionParameters.ReservingServerUrl ?? string.Empty;
+			_reservingServerUrl = proxyConnectionParameters.ReservingServerUrls?.LocalUrl ?? string.Empty;
 	}
 
 	private static readonly string _mainServerUrl = "";

@@ -6,7 +6,7 @@ public class SocketService : IService, ISocketFactory {
     /// <summary>
     /// Only literal IP addresses are accepted, never host names. The socket is IPv4 TCP only.
     /// </summary>
-    public Socket CreateConnectedSocket(string a, int b) {
+    public Socket CreateSocket(string a, int b) {
         if (!IPAddress.TryParse(a, out IPAddress _)) {
             throw new GardalorException("Не удалось получить корректный адрес. Возможно push система не проинициализирована.");
         }

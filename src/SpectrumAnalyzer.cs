@@ -1,5 +1,4 @@
 using System.Numerics;
-using Gardalor.Log4net.Helpers;
 using log4net;
 
 public static class SpectrumAnalyzer

@@ -1,6 +1,6 @@
 using System.IO;
 
-internal class StreamWriterAdapter : IAsyncWriter
+internal class StreamWriterAdapter : IAsyncStreamWriter
 {
     private readonly Stream _stream;
 

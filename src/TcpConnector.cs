@@ -24,7 +24,7 @@ public class TcpConnector : IService, ISocketFactory
     /// <summary>
     /// Accepts null and does nothing, so callers may pass a socket that was never created.
     /// </summary>
-    public void Disconnect(Socket socket)
+    public void CloseSocket(Socket socket)
     {
         if (socket != null)
             socket.Close();

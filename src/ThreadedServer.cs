@@ -175,7 +175,7 @@ public class ThreadedServer : ILogFormatter
 	{
 	}
 
-	IMcLogger ILogFormatter.Logger2
+	IMcLogger ILogFormatter.Logger
 	{
 		get { return logger; }
 	}

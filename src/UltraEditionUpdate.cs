@@ -16,7 +16,7 @@ class UltraEditionUpdate : IConfigUpdater
     {
         if (config == null) { throw new System.ArgumentNullException("config"); }
 
-        ProductUpgrader.UpgradeToVersionWithJuniorAdmins(config);
+        ConfigUpgrader.UpgradeToVersionWithJuniorAdmins(config);
 
         config.ProductEdition = Gardalor.Config.ProductEditions.Ultra;
     }

@@ -20,17 +20,17 @@ internal class VideoAnalyticsServerLocator : IService, IFeatureMarker
 	/// <summary>Возвращает IP-адрес VA-сервера</summary>
 	public async Task<ServerUrls> GetVideoAnalyticsServerUrlsAsync(SecChannel secChannel, AuthInfo authInfo)
 	{
-		var videoAnalyticsServerUrls = await GetServerUrlsForChannelAsync(secChannel.Id);
+		var videoAnalyticsServerUrls = await GetServerUrlsById(secChannel.Id);
 		return videoAnalyticsServerUrls;
 	}
 
 	/// <summary>Возвращает IP-адрес VA-сервера</summary>
-	public Task<ServerUrls> GetServerUrlsForChannelAsync(Guid channelId)
+	public Task<ServerUrls> GetServerUrlsById(Guid channelId)
 	{
 		return Task.FromResult(GetChannelVideoAnalyticsServerUrls(channelId));
 	}
 
-	public Task<bool> IsChannelAccessAllowedAsync(CameraAnalyticsConfig config, AuthInfo authInfo)
+	public Task<bool> CheckServerAccessAsync(CameraAnalyticsConfig config, AuthInfo authInfo)
 	{
 		return Task.FromResult(true);
 	}

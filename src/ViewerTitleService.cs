@@ -20,7 +20,7 @@ public partial class ViewerTitleService : Gardalor.IService, ICaptionSettingsPro
     {
         CaptionParameters = new Gardalor.Config.CaptionParameters();
         // New viewers show only the channel name until a different title info type is set.
-        ViewerTitleInfo = Gardalor.ViewerTitleInfoType.OnlyChannelName;
+        SetViewerTitleInfo(Gardalor.ViewerTitleInfoType.OnlyChannelName);
     }
 
 }
