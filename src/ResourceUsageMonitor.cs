@@ -50,7 +50,7 @@ abstract class ResourceUsageMonitor : IssueNotifierBase
             // Recovery resolves a raised issue and also cancels any pending overload window.
             if (!isCpuOverloaded && isRaised)
             {
-                UpdateIssue(new InternalIssue(_issueCode)
+                HandleIssue(new InternalIssue(_issueCode)
                 {
                     Data = currentUsage.ToString(System.Globalization.CultureInfo.InvariantCulture),
                     Status = IssueStatus.Resolved
@@ -78,7 +78,7 @@ abstract class ResourceUsageMonitor : IssueNotifierBase
                 {
                     Data = currentUsage.ToString(System.Globalization.CultureInfo.InvariantCulture)
                 };
-                AddIssue(issue);
+                RaiseIssue(issue);
                 // After raising, the window restarts, so continued overload needs another full
                 // interval before raising again.
                 _status = false;

@@ -1,5 +1,6 @@
 using Gardalor;
 using System;
+using RealTimeFrameProviding = Gardalor.RealTimeFrameProviding;
 
 /// <summary>
 /// Static hub over one client host; members are no-ops or null until SetServer is called.

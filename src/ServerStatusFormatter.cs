@@ -143,7 +143,7 @@ public static class ServerStatusFormatter
         }
 
         // NoKeyOrIncorrectKey is left out here, as is None.
-        if (a.ServerProblem != ServerProblems.None && a.ServerProblem != ServerProblems.NoKeyOrIncorrectKey)
+        if (a.ServerProblem != ServerProblems.NoProblem && a.ServerProblem != ServerProblems.NoKeyOrIncorrectKey)
         {
             message.AppendFormat("{0}\n", EnumLocalizationExtensions.GetLocalizedName(a.ServerProblem));
         }
@@ -222,7 +222,7 @@ public static class ServerStatusFormatter
             {
                 // Only statuses with a matching message are reported; any other incorrect status
                 // is skipped silently.
-                if (driveSettings.DriveStatus != ArchiveDriveStatus.Correct)
+                if (driveSettings.DriveStatus != ArchiveDriveStatus.Ok)
                 {
                     var strDriveStatus = "";
                     if (driveSettings.DriveStatus == ArchiveDriveStatus.DriveConfFilesBlockedOrCorrupted)
@@ -351,7 +351,7 @@ public static class ServerStatusFormatter
             return false;
 
         // A null drive list counts as no incorrect drives; an empty list also gives false.
-        return cachedLogicDrives.Any(d => d.DriveStatus != ArchiveDriveStatus.Correct);
+        return cachedLogicDrives.Any(d => d.DriveStatus != ArchiveDriveStatus.Ok);
     }
     private static bool HasSmartFailures(ServerInfo a)
     {

@@ -67,7 +67,7 @@ internal class VideoConcatenator
 		var arguments = $"-y -i \"{filePathInputOutputOverwrite}\" " +
 		                $"-c copy -bsf:v {bsfFormat} -f mpegts \"{filePathInputOutputOverwrite}.ts\"";
 
-		using (var fFmpegProcess = FFmpegProcess.GetInstance(arguments,
+		using (var fFmpegProcess = FFmpegProcess.Create(arguments,
 			FFmpegAppType.FilesConcatenation, filePathInputOutputOverwrite))
 		{
 			fFmpegProcess.WaitUntilExited();
@@ -101,7 +101,7 @@ internal class VideoConcatenator
 		// the list-file method.
 		if (arguments.Length < 2000)
 		{
-			using (var fFmpegProcess = FFmpegProcess.GetInstance(arguments,
+			using (var fFmpegProcess = FFmpegProcess.Create(arguments,
 				FFmpegAppType.FilesConcatenation, concatenatedFilePath))
 			{
 				fFmpegProcess.WaitUntilExited();
@@ -121,7 +121,7 @@ internal class VideoConcatenator
 		var playListFilePath = CreatePlayListFile(folderPathToOutput, sourceFilesPaths);
 		// -safe 0 lets the list contain absolute paths.
 		arguments = $"-y -f concat -safe 0 -i \"{playListFilePath}\" {outFormat} \"{concatenatedFilePath}\"";
-		using (var fFmpegProcess = FFmpegProcess.GetInstance(arguments,
+		using (var fFmpegProcess = FFmpegProcess.Create(arguments,
 			FFmpegAppType.FilesConcatenation, concatenatedFilePath))
 		{
 			fFmpegProcess.WaitUntilExited();

@@ -143,7 +143,7 @@ internal class VideoPipeWriter {
 
         // Default, MxPeg and raw YUV cannot be stream-copied into the output, so they are always
         // encoded.
-        var needEncoding = forceEncoding || format == FrameFormat.Default || format == FrameFormat.MxPeg || format == FrameFormat.Yuv12;
+        var needEncoding = forceEncoding || format == default(FrameFormat) || format == FrameFormat.MxPeg || format == FrameFormat.Yuv12;
 
         if ( needEncoding ) {
             var encoder = GetEncoder(format);
@@ -238,7 +238,7 @@ internal class VideoPipeWriter {
     private static FrameFormat GetOutputFormat(bool forceEncoding, FrameFormat format) {
         // Default input is always encoded with libx264, so it reports H264 even without
         // forceEncoding.
-        if ( format == FrameFormat.Default ) {
+        if ( format == default(FrameFormat) ) {
             return FrameFormat.H264;
         }
         if ( !forceEncoding ) {
@@ -283,14 +283,14 @@ internal class VideoPipeWriter {
         // A time stamp is drawn only when encoding is forced and the input frame rate is at least
         // 1. Without encoding a stream copy cannot carry filters, and the drawtext timecode needs
         // a frame rate.
-        if ( format == FrameFormat.Default || !forceEncoding || frameRate < 1 ) {
+        if ( format == default(FrameFormat) || !forceEncoding || frameRate < 1 ) {
             return string.Empty;
         }
 
         // Colons are escaped because they separate options inside the drawtext filter. For
         // example, 14:05:09.37 becomes 14\:05\:09\:37.
         var timecode = string.Format("{0:HH}\\:{1:mm}\\:{2:ss}\\:{3:ff}", startTime, startTime, startTime, startTime);
-        var offset = TimeZoneExtensions.GetUtcOffsetString(timeZone).Replace(":", "\\:");
+        var offset = TimeZoneExtensions.ToUtcOffsetString(timeZone).Replace(":", "\\:");
         var date = startTime.ToString("yyyy_MM_dd_");
 
         // The font path is relative and resolves against the FFmpeg working directory, which is

@@ -12,7 +12,7 @@ sealed class ProcessCpuMonitor : ResourceUsageMonitor
 
     protected override void ReadUsage()
     {
-        currentUsage = usageProvider.InterfaceInfo.CPUUsage;
+        currentUsage = usageProvider.InterfaceInfo.CpuLoad;
     }
 }
 
@@ -25,7 +25,7 @@ sealed class TotalCpuMonitor : ResourceUsageMonitor
 
     protected override void ReadUsage()
     {
-        currentUsage = usageProvider.Monitor.CPUUsage;
+        currentUsage = usageProvider.Monitor.Value;
     }
 }
 
@@ -40,7 +40,7 @@ sealed class TotalMemoryMonitor : ResourceUsageMonitor
     {
         // Value is compared directly with the limit of 75, so it is expected on the same
         // percentage scale.
-        double usagePercent = usageProvider.Monitor.MemoryPrecentageUsage();
+        double usagePercent = usageProvider.Monitor.GetUsedPercent();
         currentUsage = usagePercent;
     }
 }
