@@ -20,7 +20,7 @@ public class RawFrameSplitter : FrameSplitter
 				source = fr.FrameWrapper;
 
 			if (source is RawFrameWrapper)
-				serialized.Add(FrameSerializer.Serialize((RawFrameWrapper)source));
+				serialized.Add(RawFrameSerializer.Serialize((RawFrameWrapper)source));
 			else
 			{
 				using (MemoryStream mem = new MemoryStream())
@@ -50,8 +50,8 @@ public class RawFrameSplitter : FrameSplitter
 	}
 	public override int GetPieceCount(ReusableArray<byte> data)
 	{
-		if (FrameSerializer.HasValidHeader(data))
-			_constructor = FrameSerializer.Deserialize(data);
+		if (RawFrameSerializer.HasValidHeader(data))
+			_constructor = RawFrameSerializer.Deserialize(data);
 		else
 			using (MemoryStream mem = new MemoryStream(data.Data, data.Offset, data.Length))
 				_constructor = BinarySerializer.Deserialize<object>(mem);

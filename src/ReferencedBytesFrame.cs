@@ -34,9 +34,9 @@ public class ReferencedBytesFrame : ReadonlyImageData
     public override IReferencedData CreateReferencedCopy()
     {
         return new ReferencedBytesFrame(this.Timestamp,
-            this.ImageSize,
-            this.Width,
-            this.CodecSubtype,
+            this.Size,
+            this.Stride,
+            this.BitPerPixel,
             this._referencedBytes.CreateReferencedBytesCopy());
     }
 

@@ -54,7 +54,7 @@ public class ServerInfoReceiver : IDynamicDataReceiver<ArchiveServerInfo>
                 return null;
 
             // Falls back to the super user's credentials when no current auth info is set.
-            var authInfo = AuthInfo.GetCurrent() ?? CurrentSession.SuperUser.GetAuthInfo();
+            var authInfo = AuthInfo.GetCurrent() ?? UserCredentialsController.SuperUser.GetAuthInfo();
             // Throws if the id is no longer in the configuration; the general catch below logs it
             // and returns null.
             var serverToConnect = commonConfig.Servers.First(secServer => secServer.Id == sourceId);
@@ -84,7 +84,7 @@ public class ServerInfoReceiver : IDynamicDataReceiver<ArchiveServerInfo>
         if (serverToConnect.Id == observerId)
             return new ServerUrls(HttpHelper.BuildUrl("127.0.0.1", serverToConnect.ServerNetworkInfo.Port), serverToConnect.Id);
 
-        NetworkProtocol protocol = CurrentSession.GetNetworkProtocol();
-        return SecServerExtensions.GetServerUrls(serverToConnect, protocol);
+        NetworkProtocol protocol = UserCredentialsController.GetNetworkProtocol();
+        return serverToConnect.GetServerUrls(protocol);
     }
 }

@@ -49,7 +49,7 @@ public class RealTimeFrameSerializer : StubPiecer
                 entityData = reference.FrameWrapper;
 
             if (entityData is RawFrameWrapper rawFrame)
-                result.Add(FrameSerializer.Serialize(rawFrame));
+                result.Add(RawFrameSerializer.Serialize(rawFrame));
             else
             {
                 using (var stream = new MemoryStream())
@@ -69,8 +69,8 @@ public class RealTimeFrameSerializer : StubPiecer
         var raw = entityData as RawFrameWrapper;
         if (raw != null)
         {
-            var undecodedRefData = (BinaryPayload) raw.UndecodedRefData;
-            result.Add(undecodedRefData.GetDataArray());
+            var undecodedRefData = (ReusableReferencedBytes) raw.UndecodedRefData;
+            result.Add(undecodedRefData.GetReusableArray());
         }
 
         return result.Count > 0 ? result : null;
@@ -81,8 +81,8 @@ public class RealTimeFrameSerializer : StubPiecer
     /// </summary>
     public override int Deserialize(ReusableArray<byte> data)
     {
-        if (FrameSerializer.HasFrameHeader(data))
-            PiecesWrapper = FrameSerializer.Deserialize(data);  
+        if (RawFrameSerializer.HasValidHeader(data))
+            PiecesWrapper = RawFrameSerializer.Deserialize(data);  
         else
             using (var memoryStream = new MemoryStream(data.Data, data.Offset, data.Length))
                 PiecesWrapper = BinarySerializer.Deserialize<object>(memoryStream);
@@ -102,7 +102,7 @@ public class RealTimeFrameSerializer : StubPiecer
     public override object AttachFrameWrapper(List<ReusableArray<byte>> composedData)
     {
         if (PiecesWrapper is RawFrameWrapper raw)
-            raw.UndecodedRefData = new BinaryPayload(composedData[0]);
+            raw.UndecodedRefData = new ReusableReferencedBytes(composedData[0]);
         else if (PiecesWrapper is LargePayloadWrapper)
         {
             var temp = new byte[composedData.Sum(x => x.Length)];
