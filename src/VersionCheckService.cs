@@ -30,8 +30,8 @@ public class VersionCheckService : IService, IAuthTokenProvider
 		bool isProtocolVersionCorrect = !string.IsNullOrEmpty(version) && string.Compare(version, expectedVersion, stringComparison) == 0;
 		bool isServerVersionCorrect = string.Compare(productNameString, expectedName, stringComparison) == 0;
 
-		var serverProductInfo = ProductInfoFormatter.GetProductInfo(ProductTypeRegistry.CurrentProduct, productName);
-		var currentDistrVersion = ProductInfoFormatter.GetProductInfo(ProductTypeRegistry.CurrentProduct);
+		var serverProductInfo = ProductInfoFormatter.GetProductInfo(ProductTypeRegistry.ProductTypeProvider, productName);
+		var currentDistrVersion = ProductInfoFormatter.GetProductInfo(ProductTypeRegistry.ProductTypeProvider);
 
 		string warning = string.Empty;
 		// Warnings take priority in order: disconnected, then product mismatch, then protocol
