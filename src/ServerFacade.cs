@@ -47,7 +47,7 @@ public static class ServerFacade {
         _server.Version;
 
     public static IncorrectConfigProblem IncorrectConfigProblem =>
-        _server.IncorrectConfigProblem;
+        _server.ConfigProblem;
 
     public static SubSystemStates SubSystemStates =>
         _server.SubSystemState;

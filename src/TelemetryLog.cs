@@ -8,6 +8,7 @@ using Gardalor.ClientServer.Videowall;
 using Gardalor.Telemetry.Models;
 using Newtonsoft.Json;
 using Gardalor.Util.TaskUtility;
+using GridInfo = Gardalor.Telemetry.Models.GridInfo;
 
 public static class TelemetryLog
 {
@@ -147,7 +148,7 @@ public static class TelemetryLog
                 gridInfos.Add(gridInfo);
             }
 
-            var clientInfo = new ClientInfo(localConfig, computerId, serverId,
+            var clientInfo = new Gardalor.Telemetry.Models.ClientInfo(localConfig, computerId, serverId,
                 gridInfos, DateTime.UtcNow, platformEnvironmentService);
             LogInfo(clientInfo, _clientInfoLogger);
         }
@@ -343,7 +344,7 @@ public static class TelemetryLog
     {
         // Only the current file is checked; after a size roll the next write starts a fresh file
         // without a comma.
-        string fullLogName = LoggerFactory.GetPathToLog(loggerName);
+        string fullLogName = LoggerFactory.GetLogFilePath(loggerName);
         return File.Exists(fullLogName);
     }
 
