@@ -160,7 +160,7 @@ public sealed class RealTimeEventDistributor : IDisposable, IChannelEventsReceiv
                     {
                         ChannelId = coreEvent.ChannelId,
                         ChannelState = coreEvent.ChannelState,
-                        RawEventType = rawEventType,
+                        EventType = rawEventType,
                         RawEvent = coreEvent.RawEvent,
                         EventCategory = coreEvent.EventCategory
                     };

@@ -45,7 +45,7 @@ using Gardalor.Network;
 
             var guid = binding.VideoAnalyticsServerId;
             var secServer = servers.Servers.FirstOrDefault(server => server.Id == guid);
-            var proto = NetworkSettings.GetNetworkProtocol();
+            var proto = UserCredentialsController.GetNetworkProtocol();
             var secServerUrls = secServer.GetServerUrls(proto);
             return secServerUrls;
         }
