@@ -14,5 +14,8 @@ internal class CoreServicesModule : RegistrationModule
 		serviceRegistrator.RegisterService<Gardalor.IDisabledFeaturesSource, EditionDisabledFeaturesProvider>();
 		serviceRegistrator.RegisterService<ApplicationSettings, ProductTypeInfoProvider>();
 		serviceRegistrator.RegisterService<IServiceFactoryHub, ServiceFactoryHub>();
+		serviceRegistrator.RegisterService<IEnvironmentInfo, HostEnvironmentInfo>();
+		serviceRegistrator.RegisterService<IConfigProvider, RunnableServiceProvider>();
+		serviceRegistrator.RegisterService<IDispatcherTimerScheduler, DispatcherTimerScheduler>();
 	}
 }
