@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using Gardalor.Analysis.ActivityMonitoring;
 using Gardalor.Config;
@@ -8,6 +9,32 @@ namespace Gardalor.Tests
 {
 	public class AnalysisTests
 	{
+		[Fact]
+		public void MotionMapTravelsAsBytesWithItsCellsAndObjects()
+		{
+			var map = MotionMapUtils.CreateMapFromRects(10, 8, new System.Collections.Generic.List<Rect> { new Rect(0, 0, 0.5, 0.5), new Rect(0.5, 0.5, 0.2, 0.25) }, 1, 1);
+			Assert.Equal(2, map.motionObjectMap[5, 6]);
+			Assert.Equal(1, map.motionObjectMap[0, 0]);
+			Assert.Equal(0, map.motionObjectMap[7, 9]);
+
+			var read = MotionMapUtils.DeserializeMotionMap(MotionMapUtils.SerializeMotionMap(map));
+			Assert.Equal(map.motionObjectMap, read.motionObjectMap);
+			Assert.Equal(new[] { 20, 4 }, read.motionObjects.Select(o => o.ObjectPixelsCount));
+			Assert.Equal(map.motionObjects[1].motionX, read.motionObjects[1].motionX);
+			Assert.Null(MotionMapUtils.DeserializeMotionMap(new byte[16]));
+		}
+
+		[Fact]
+		public void MotionMapRectsAreScaledAboutTheirCentre()
+		{
+			var rects = new System.Collections.Generic.List<Rect> { new Rect(0.4, 0.4, 0.2, 0.2) };
+			var plain = MotionMapUtils.CreateMapFromRects(10, 10, rects, 1, 1);
+			var scaled = MotionMapUtils.CreateMapFromRects(10, 10, rects, 2, 2);
+			Assert.Equal(4, plain.motionObjects[0].ObjectPixelsCount);
+			Assert.True(scaled.motionObjects[0].ObjectPixelsCount > 4);
+			Assert.Equal(1, scaled.motionObjectMap[3, 3]);
+		}
+
 		[Fact]
 		public void MonitoringZoneMeasuresItsAreaAndEnvelopeOnTheFramePixels()
 		{
