@@ -69,6 +69,34 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void ScenarioThreadsOfAnEventAreCappedStoppingTheOldestFirst()
+		{
+			var limiter = new ScenarioTaskLimiter(Guid.NewGuid());
+			var threads = new System.Collections.Generic.List<Gardalor.Util.ThreadWrapper>();
+			for (int i = 0; i < ScenarioTaskLimiter.MaxThreadsCount + 2; i++)
+			{
+				var thread = Gardalor.Util.ThreadWrapper.Run(args => args.CancellationToken.WaitHandle.WaitOne(), "scenario");
+				threads.Add(thread);
+				limiter.AddThread(thread);
+			}
+			var finished = Gardalor.Util.ThreadWrapper.Run(args => { }, "done");
+			finished.Join(5000);
+			limiter.AddThread(finished);
+			try
+			{
+				limiter.CheckAndStopOldThreadsIfNeed();
+				Assert.Equal(ScenarioTaskLimiter.MaxThreadsCount, limiter.GetCountOfWorkingTask());
+				Assert.False(threads[0].IsAlive);
+				Assert.False(threads[1].IsAlive);
+				Assert.True(threads[2].IsAlive);
+			}
+			finally
+			{
+				threads.ForEach(t => t.InterruptAndStop());
+			}
+		}
+
+		[Fact]
 		public void ActionsOfChannelsOnThemselvesAreTheSameScenarioWhateverTheChannel()
 		{
 			ScenarioAction OnSelf(Guid channel) => new ScenarioAction { OwnerChannelId = channel, ChannelIdList = { channel }, Action = new PauseAction() };
