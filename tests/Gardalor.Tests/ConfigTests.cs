@@ -198,6 +198,44 @@ namespace Gardalor.Tests
 			Assert.Empty(channels.RootSecObject.childObjects);
 		}
 
+		static void WriteJournal(string path, byte[] first, byte[] second)
+		{
+			using (var writer = new System.IO.BinaryWriter(System.IO.File.Create(path + ".tr")))
+			{
+				writer.Write(new Guid(0x5ce032da, 0x6a50, 0x4b8e, 0xBC, 0xF2, 0xC8, 0x4C, 0xEE, 0x8C, 0xC5, 0x74).ToByteArray());
+				writer.Write(first.Length);
+				writer.Write(first);
+				writer.Write(second.Length);
+				writer.Write(second);
+			}
+		}
+
+		[Fact]
+		public void SavedFileIsReadBackAndAJournalLeftByAnInterruptedSaveIsReplayedOnlyWhenWhole()
+		{
+			var dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gardalor-tests-" + Guid.NewGuid().ToString("N"));
+			var path = System.IO.Path.Combine(dir, "config.bin");
+			try
+			{
+				Assert.True(AtomicFile.WriteFile(path, new byte[] { 1, 2, 3 }));
+				Assert.False(System.IO.File.Exists(path + ".tr"));
+				Assert.Equal(new byte[] { 1, 2, 3 }, AtomicFile.ReadFile(path));
+
+				WriteJournal(path, new byte[] { 9, 9 }, new byte[] { 9, 9 });
+				Assert.Equal(new byte[] { 9, 9 }, AtomicFile.ReadFile(path));
+				Assert.False(System.IO.File.Exists(path + ".tr"));
+
+				WriteJournal(path, new byte[] { 7, 7 }, new byte[] { 7, 0 });
+				Assert.Equal(new byte[] { 9, 9 }, AtomicFile.ReadFile(path));
+				Assert.False(System.IO.File.Exists(path + ".tr"));
+				Assert.Null(AtomicFile.ReadFile(System.IO.Path.Combine(dir, "missing.bin")));
+			}
+			finally
+			{
+				System.IO.Directory.Delete(dir, true);
+			}
+		}
+
 		[Fact]
 		public void IpDeviceUpgradeTurnsAnSdCardIntoDeviceArchive()
 		{
