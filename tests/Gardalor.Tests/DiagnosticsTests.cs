@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using Gardalor.Config;
 using Gardalor.SelfDiagnostics;
 using Gardalor.SelfDiagnostics.Issues;
 using Xunit;
@@ -25,6 +27,20 @@ namespace Gardalor.Tests
 			Assert.Equal(IssueCode.ArchiveHasBadStatus, read.SelfDiagnosticsIssueCode);
 			Assert.Equal(SelfDiagnosticsIssueStatus.Resolved, read.SelfDiagnosticsIssueStatus);
 			Assert.Equal(issue.DateTime, read.DateTime);
+		}
+
+		[Fact]
+		public void EditionNamesReadBackAndNvrEditionsAloneManageTheMachine()
+		{
+			foreach (BrirarelEditions edition in Enum.GetValues(typeof(BrirarelEditions)))
+				Assert.Equal(edition, MacroscopEditionCapabilities.GetEditionByDescriptionString(MacroscopEditionCapabilities.GetEditionDescription(edition)));
+			Assert.Throws<ArgumentOutOfRangeException>(() => MacroscopEditionCapabilities.GetEditionByDescriptionString("linux"));
+
+			Assert.True(MacroscopEditionCapabilities.IsSupportUpdate(BrirarelEditions.LinuxNvr));
+			Assert.False(MacroscopEditionCapabilities.IsSupportUpdate(BrirarelEditions.Windows));
+			Assert.False(MacroscopEditionCapabilities.IsSupportArchivePathChange(BrirarelEditions.WindowsNvr));
+			Assert.False(MacroscopEditionCapabilities.IsSupportAnalyze(BrirarelEditions.Linux));
+			Assert.True(MacroscopEditionCapabilities.IsSupportNetworkSharing(BrirarelEditions.WindowsNvr));
 		}
 
 		[Fact]
