@@ -44,6 +44,32 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void ServerIsHealthyOnlyWhenActiveWithoutSavingDriveOrSmartErrors()
+		{
+			Gardalor.ClientServer.ServerInfo Active() => new Gardalor.ClientServer.ServerInfo { ServerState = ServerStates.Active, LicenseParameters = new LicParams() };
+			Assert.True(ServerStatusFormatter.IsServerHealthy(Active()));
+			Assert.False(ServerStatusFormatter.IsServerHealthy(null));
+
+			var stopped = Active();
+			stopped.ServerState = ServerStates.Undefined;
+			Assert.False(ServerStatusFormatter.IsServerHealthy(stopped));
+
+			var dbFailing = Active();
+			dbFailing.IsErrorInDbSaving = true;
+			Assert.False(ServerStatusFormatter.IsServerHealthy(dbFailing));
+
+			var badDrive = Active();
+			badDrive.CachedLogicDrives = new System.Collections.Generic.List<ArchiveDriveSettings> { new ArchiveDriveSettings(), new ArchiveDriveSettings { DriveStatus = ArchiveDriveStatus.DublicateDriveName } };
+			Assert.False(ServerStatusFormatter.IsServerHealthy(badDrive));
+
+			var failingDisk = Active();
+			failingDisk.HardDrivesSMART = new System.Collections.Generic.List<DriveHardwareSmartInfo> { new DriveHardwareSmartInfo { IsSMARTAvaliable = true, IsSMARTEnabled = true, SMARTSelfTestResultPassed = false } };
+			Assert.False(ServerStatusFormatter.IsServerHealthy(failingDisk));
+			failingDisk.HardDrivesSMART[0].IsSMARTEnabled = false;
+			Assert.True(ServerStatusFormatter.IsServerHealthy(failingDisk));
+		}
+
+		[Fact]
 		public void BuildInfoNamesEachRepositoryWithItsBranchAndCommit()
 		{
 			var repositories = GitInfoReporter.GetRepositories().ToList();
