@@ -10,6 +10,32 @@ namespace Gardalor.Tests
 	public class DiagnosticsTests
 	{
 		[Fact]
+		public void RegistryReportsAnIssueOnceAndItsLaterResolveOrRemovalInOrder()
+		{
+			var registry = new DefaultConfigurator();
+			var events = new System.Collections.Generic.List<string>();
+			registry.IssueDetected += i => events.Add("detected " + i.Initiator);
+			registry.IssueResolved += i => events.Add("resolved " + i.Initiator);
+			registry.IssueRemoved += i => events.Add("removed " + i.Initiator);
+			var start = new DateTime(2026, 3, 1, 10, 0, 0, DateTimeKind.Utc);
+			InternalIssue Issue(string initiator, IssueStatus status, int minute) =>
+				new InternalIssue(IssueCode.ArchiveHasBadStatus) { Initiator = initiator, Status = status, DateTime = start.AddMinutes(minute) };
+
+			registry.AddIssue(Issue("disk C", IssueStatus.Actual, 0));
+			registry.AddIssue(Issue("disk C", IssueStatus.Actual, 1));
+			registry.ResolveIssue(Issue("disk C", IssueStatus.Resolved, -1));
+			registry.ResolveIssue(Issue("disk C", IssueStatus.Resolved, 2));
+			registry.AddIssue(Issue("disk D", IssueStatus.Actual, 0));
+			registry.SetIssueStatus(IssueCode.ArchiveHasBadStatus, "disk D", IssueStatus.Actual);
+			registry.DispatchQueuedEvents();
+
+			Assert.Equal(new[] { "detected disk C", "resolved disk C", "detected disk D", "removed disk D" }, events);
+			var left = Assert.Single(registry.GetIssues());
+			Assert.Equal(IssueStatus.Resolved, left.Status);
+			registry.Dispose();
+		}
+
+		[Fact]
 		public void IssueTravelsAsJsonWithItsCodeAsNumberAndNameAndItsStatusByName()
 		{
 			var issue = new SelfDiagnosticsIssue
