@@ -7,15 +7,15 @@ public class MessengerIntegrationModule : RegistrationModule
 
     public override void RegisterServices(IServiceContainer services, IEnvironment environment)
     {
-        if (environment.IsServer)
+        if (environment.IsFeatureEnabled())
         {
-            services.RegisterType<ISignatureService, CameraMessageFormatter>();
-            services.RegisterType<ISmtpServerSelector, ServerSmtpServerSelector>();
+            services.RegisterService<ISignatureService, CameraMessageFormatter>();
+            services.RegisterService<ISmtpServerSelector, CloudEmailSettingProvider>();
         }
         else
         {
-            services.RegisterType<ISignatureService, LocalizedMessageFormatter>();
-            services.RegisterType<ISmtpServerSelector, LocalSmtpServerSelector>();
+            services.RegisterService<ISignatureService, LocalizedMessageFormatter>();
+            services.RegisterService<ISmtpServerSelector, DefaultMailSettingProvider>();
         }
     }
 }

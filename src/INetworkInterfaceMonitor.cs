@@ -5,7 +5,7 @@ using System.Net.NetworkInformation;
 /// <summary>
 /// Status is keyed by NetworkInterface objects, so lookups depend on how that type compares keys.
 /// </summary>
-public interface INetworkInterfaceMonitor : IDisposable
+public interface INetworkInterfaceMonitor : Gardalor.IService, IDisposable
 {
 	PerformanceSnapshot InterfaceInfo { get; }
 	MemoryUsage Monitor { get; }

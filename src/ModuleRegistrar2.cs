@@ -97,9 +97,12 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
         // Each module is registered on its own; a registration error is logged and the loop moves
         // on to the next module, so one bad module does not stop the rest of the assembly.
         // The program's parts now build into one assembly, so a factory skips the modules that are
-        // registered already or being registered, and the generic ones that need type arguments.
+        // registered already or being registered, the generic ones that need type arguments, and
+        // the program's own modules: the root names each of them, and a scan of the program would
+        // also start the other roots (the test setups) and modules before the module naming them.
         foreach (Type type in gardalorAssembly.GetTypesMatching<TModule>().Where(type => !type.IsAbstract && !type.IsInterface
-                     && !type.ContainsGenericParameters && !_registeredModules.Contains(type)))
+                     && !type.ContainsGenericParameters && !_registeredModules.Contains(type)
+                     && type.Assembly != typeof(RegistrationModule).Assembly))
             try
             {
                 RegisterModule(type);

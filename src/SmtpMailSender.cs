@@ -20,7 +20,7 @@ public class SmtpMailSender: IEmailSender
 
     public async Task SendEmailAsync(MimeMessage message, SmtpServer server, CancellationToken cancellationToken)
     {
-        OAuthToken token;
+        TokenProviderRefreshResult token;
         try
         {
             token = await this._tokenProvider.HandleAsync(OAuthCredentials.FromServer(server),cancellationToken);

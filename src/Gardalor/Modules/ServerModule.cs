@@ -22,6 +22,7 @@ namespace Gardalor.Modules
 			moduleRegistrator.RegisterComponent<GuardedStateHandler>();
 			moduleRegistrator.RegisterComponent<SimpleStateHandler>();
 			moduleRegistrator.RegisterComponent<LocalStorageModule>();
+			moduleRegistrator.RegisterComponent<MessengerIntegrationModule>();
 		}
 
 		/// <summary>
