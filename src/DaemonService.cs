@@ -9,19 +9,19 @@ using Gardalor.PlatformDependent.Daemon.Exceptions;
 /// Hosts the application inside the service, forwarding worker events to the shared registrar and
 /// to its own Started and Stopped events.
 /// </summary>
-public class DaemonService : IModuleLifecycle
+public class DaemonService : IApplicationModule
 {
-    private readonly IModuleLifecycle _DependencyContainerExtender;
-    private IMessageDisplay _mTerminator;
+    private readonly IApplicationModule _DependencyContainerExtender;
+    private IMessageWriter _mTerminator;
     private IServiceLocator _mctx;
     private readonly ServiceSettings _serviceInfo;
-    private IRunnableTask _appFactory;
+    private Gardalor.ControllerStatusCollection.IRunnableTask _appFactory;
     public ServiceSettings Settings
     {
         get { return _serviceInfo; }
     }
 
-    public DaemonService(IModuleLifecycle aCommonDependencyRegistrar, ServiceSettings serviceInfo)
+    public DaemonService(IApplicationModule aCommonDependencyRegistrar, ServiceSettings serviceInfo)
     {
         _DependencyContainerExtender = aCommonDependencyRegistrar;
         _serviceInfo = serviceInfo;
@@ -55,12 +55,12 @@ public class DaemonService : IModuleLifecycle
     /// </summary>
     public void Construct(IServiceLocator serviceLocator)
     {
-        ServiceInstallerBase.Settings = Settings;
+        ServiceInstallerBase.ServiceParam = Settings;
         CheckInstaller();
 
         _mctx = serviceLocator;
-        IServiceStatusProvider iI = serviceLocator.GetService<IAppServiceHub>().GetEventJournal();
-        _appFactory = iI.GetAppWorkerFactory(Settings);
+        Gardalor.IServiceStatusProvider iI = serviceLocator.GetService<IServiceFactoryHub>().GetEventJournal();
+        _appFactory = iI.CreateStatusCollector(Settings);
         // Handler names do not match their events: ProgressChanged runs the registrar, Stopped
         // raises Started, Started shows the stopped message, and Failed raises Stopped.
         _appFactory.ProgressChanged += OnAppWorker_BeforeTaskStarted;
@@ -71,7 +71,7 @@ public class DaemonService : IModuleLifecycle
     /// <summary>
     /// Construct must run first, because _appFactory is created there.
     /// </summary>
-    public void Run(IMessageDisplay appTerminator)
+    public void Run(IMessageWriter appTerminator)
     {
         _mTerminator = appTerminator;
         _appFactory.Start();
@@ -97,7 +97,7 @@ public class DaemonService : IModuleLifecycle
 
     private void OnAppWorker_AfterTaskStoped(object sender, EventArgs e)
     {
-        _mTerminator.ShowMessage(0, "ApplicationDemonStopped");
+        _mTerminator.WriteMessage(0, "ApplicationDemonStopped");
     }
 
     public event EventHandler Started;

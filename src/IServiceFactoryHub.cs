@@ -34,6 +34,7 @@ public interface IServiceFactoryHub : Gardalor.IService
 	IDispatcherTimerScheduler GetTimerScheduler();
 	IDispatcherTimerScheduler GetDispatcherTimerScheduler();
 	INetworkInterfaceMonitor GetInterfaceMonitor();
+	Gardalor.IServiceStatusProvider GetEventJournal();
 	IVersionedComponent GetCommonConfigReader();
 	IBufferManagerProvider GetBufferManagerProvider();
 }

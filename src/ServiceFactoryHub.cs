@@ -42,6 +42,7 @@ internal class ServiceFactoryHub : IServiceFactoryHub
 	public IVersionedComponent GetCommonConfigReader() => Resolve<IVersionedComponent>();
 	public IBufferManagerProvider GetBufferManagerProvider() => Resolve<IBufferManagerProvider>();
 	public INetworkInterfaceMonitor GetInterfaceMonitor() => Resolve<INetworkInterfaceMonitor>();
+	public Gardalor.IServiceStatusProvider GetEventJournal() => Resolve<Gardalor.IServiceStatusProvider>();
 
 	private T Resolve<T>()
 	{
