@@ -6,6 +6,8 @@ using Gardalor.RealTimeFrameProviding;
 /// </summary>
 public interface ChannelEventArgs
 {
+    System.Guid ChannelId { get; set; }
+    System.Type EventType { get; set; }
     ChannelState ChannelState { get; set; }
     RawEvent RawEvent { get; set; }
     /// <summary>

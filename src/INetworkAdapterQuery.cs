@@ -8,6 +8,7 @@ public interface INetworkAdapterQuery
 {
     List<NetworkAdapterInfo> GetNetworkAdapters();
     IEnumerable<SystemDeviceEntry> GetNetworkRoutes();
+    List<NetworkInterfaceEntry> GetNetworkInterfaces();
     /// <summary>
     /// The rule is looked up by name; the port and address arrays set what the rule covers.
     /// </summary>

@@ -13,4 +13,14 @@ public class MotionSample
     public Guid ChannelId { get; set; }
 
     public int MotionLevel { get; set; }
+
+    /// <summary>
+    /// How likely the reading is real motion (0 means none); TagSelector picks the highest.
+    /// </summary>
+    public double RealDataProbability { get; set; }
+
+    /// <summary>
+    /// Id of the tracked object the reading belongs to.
+    /// </summary>
+    public Guid uid { get; set; }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Gardalor;
+using Gardalor.Media.Vfw.Image;
 
 /// <summary>
 /// Keeps at most one pending frame and processes it on a single background task; newer frames
@@ -63,7 +64,7 @@ internal abstract class QueuedAnalysisBase
     {
         // Throttle example: with a 200 ms interval, frames at 0, 150 and 210 ms keep 0 and 210
         // only.
-        DateTime dateTime = frame.GetData().Timestamp;
+        DateTime dateTime = frame.GetData().FrameTimeStamp;
         if (!this.IsIntervalElapsed(dateTime))
         {
             return;
@@ -102,19 +103,19 @@ internal abstract class QueuedAnalysisBase
         if (targetFormat.HasFlag(Gardalor.Analysis.VAPixelFormat.Rgb24))
         {
             // The buffer is allocated at 32 bits per pixel while the resulting image reports 24.
-            ConvertedBuffer colorBuffer = ImageBufferFactory.Create(width, height, 32);
-            converted = colorBuffer.Buffer;
+            var colorBuffer = ChartRenderer.CreateBuffer(width, height, 32);
+            converted = colorBuffer.Data;
             convertedStride = colorBuffer.Stride;
             bitsPerPixel = 24;
-            PixelConverter.ConvertTo32Bpp(data, converted, width, height, bytesPerPixel, stride, convertedStride);
+            PixelConverter.ConvertBGRAToRgb24(data, converted, width, height, bytesPerPixel, stride, convertedStride);
         }
         else if (targetFormat.HasFlag(Gardalor.Analysis.VAPixelFormat.Gray8))
         {
-            ConvertedBuffer grayBuffer = ImageBufferFactory.Create(width, height, 8);
-            converted = grayBuffer.Buffer;
+            var grayBuffer = ChartRenderer.CreateBuffer(width, height, 8);
+            converted = grayBuffer.Data;
             convertedStride = grayBuffer.Stride;
             bitsPerPixel = 8;
-            PixelConverter.ConvertToGray(data, converted, width, height, bytesPerPixel, stride, convertedStride);
+            PixelConverter.Convert8BGRAToY800(data, converted, width, height, bytesPerPixel, stride, convertedStride);
         }
         return new ImageData(image.Width, image.Height, converted, image.Timestamp, bitsPerPixel, convertedStride);
     }
@@ -132,7 +133,7 @@ internal abstract class QueuedAnalysisBase
         MotionAnalysisFrame data = dataReference.GetData();
         try
         {
-            Gardalor.Analysis.MotionMap motionMap = data.Motion;
+            Gardalor.Analysis.MotionMap motionMap = data.MotionMap;
             Gardalor.Analysis.BackgroundImage background = data.Background;
             ImageData imageData = null;
             if (this._useFrameImage)

@@ -5,21 +5,13 @@ using LicenseMng;
 using DirectShowLib;
 
 using Gardalor;
-using Gardalor.DecodeLib;
-using Gardalor.Media.Vfw.DecodeLib;
-using Gardalor.CudaRenderLib;
-using Gardalor.FrameworkShared;
 using Gardalor.Util;
 using Gardalor.Analysis;
-using Gardalor.ContrastEnhancementLib;
-using Gardalor.Media.Vfw.CUDA;
 using Gardalor.Media.Vfw.Image;
 
 using CudaDecodeLib;
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
-using Gardalor.CaptureDevice;
-using Gardalor.HardwareVideoDecoder;
 using Gardalor.RealTimeFrameProviding;
 
 /// <summary>

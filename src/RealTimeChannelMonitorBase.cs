@@ -9,7 +9,7 @@ using Gardalor.RealTimeFrameProviding;
 /// </summary>
 internal abstract class RealTimeChannelMonitorBase : IssueNotifierBase
 {
-    protected readonly RealTimeCameraChannelListener channelListener;
+    protected readonly IRealTimeCameraChannelListener channelListener;
     protected readonly IChannelsConfigReader ChannelsConfigReader;
     private readonly IRtChannelsProvider _rtChannelsProvider;
     private readonly List<Guid> _subscribedChannels = new List<Guid>();
@@ -18,7 +18,7 @@ internal abstract class RealTimeChannelMonitorBase : IssueNotifierBase
     protected RealTimeChannelMonitorBase(
         IChannelsConfigReader channelsConfigReader,
         IRtChannelsProvider rtChannelsProvider,
-        RealTimeCameraChannelListener realTimeCameraChannelListener)
+        IRealTimeCameraChannelListener realTimeCameraChannelListener)
     {
         if (channelsConfigReader == null)
         {

@@ -10,7 +10,7 @@ using Gardalor.Util;
 /// Gathers events from the subscribed real-time channels into one queue per channel. A background
 /// thread drains the queues and raises EventReceived on that thread.
 /// </summary>
-public sealed class RealTimeEventDistributor : IDisposable, IChannelEventsReceiver
+public sealed class RealTimeEventDistributor : IDisposable, IRealTimeCameraChannelListener
 {
     #region Private constants
     private const int ThreadSleepTimeMs = 100;

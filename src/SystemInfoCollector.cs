@@ -40,7 +40,7 @@ internal class SystemInfoCollector
     {
         try
         {
-            return serviceFactoryHub.GetDiskService().GetDiskDrives();
+            return serviceFactoryHub.GetDriveMonitor().GetDrives();
         }
         catch (Exception exc)
         {

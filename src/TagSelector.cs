@@ -75,7 +75,7 @@ public class TagSelector
             {
                 // The age is measured from the sample's own timestamp, not the current clock. Both
                 // must use the same time base.
-                if (((samples[lPositionWithMaxProbability].Timestamp - selectionStartTimes[lPositionWithMaxProbability]).TotalSeconds) > 7)
+                if (((samples[lPositionWithMaxProbability].Time - selectionStartTimes[lPositionWithMaxProbability]).TotalSeconds) > 7)
                 {
                     // Setting the probability to 0 writes into the caller's samples array, so the
                     // sample stays excluded until its probability is updated again.

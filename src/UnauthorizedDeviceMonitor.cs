@@ -26,13 +26,13 @@ internal sealed class UnauthorizedDeviceMonitor : RealTimeChannelMonitorBase
 
         // Subscribing to this event type is what makes the listener raise it; the handler below
         // ignores every other event type.
-        channelListener.ListenEvent<DeviceUnauthorizedErrorEvent>();
-        channelListener.CameraChannelEventHappened += HandleCameraChannelEventHappened;
+        channelListener.AddEventFilter<DeviceUnauthorizedErrorEvent>();
+        channelListener.EventReceived += HandleCameraChannelEventHappened;
     }
 
     public override void Dispose()
     {
-        channelListener.CameraChannelEventHappened -= HandleCameraChannelEventHappened;
+        channelListener.EventReceived -= HandleCameraChannelEventHappened;
         base.Dispose();
     }
 
@@ -83,6 +83,6 @@ internal sealed class UnauthorizedDeviceMonitor : RealTimeChannelMonitorBase
             Data = obj,
         };
 
-        Report(issue);
+        HandleIssue(issue);
     }
 }

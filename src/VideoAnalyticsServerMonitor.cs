@@ -18,7 +18,7 @@ internal class VideoAnalyticsServerMonitor : RealTimeChannelMonitorBase
     public VideoAnalyticsServerMonitor(
         IChannelsConfigReader channelsConfigReader,
         IRtChannelsProvider rtChannelsProvider,
-        RealTimeCameraChannelListener realTimeCameraChannelListener,
+        IRealTimeCameraChannelListener realTimeCameraChannelListener,
         IServersConfigReader serversConfigReader)
         : base(channelsConfigReader, rtChannelsProvider, realTimeCameraChannelListener)
     {
@@ -26,25 +26,25 @@ internal class VideoAnalyticsServerMonitor : RealTimeChannelMonitorBase
         _serversConfigReader = serversConfigReader;
         // Subscriptions are added before attaching the handler, after the base has already
         // subscribed channels.
-        channelListener.AddEventSubscribe<VideoAnalyticsServerConnectionLostEvent>();
-        channelListener.AddEventSubscribe<VideoAnalyticsServerConnectedEvent>();
-        channelListener.EventOccurred += OnEventOccurred;
+        channelListener.AddEventFilter<VideoAnalyticsServerConnectionLostEvent>();
+        channelListener.AddEventFilter<VideoAnalyticsServerConnectedEvent>();
+        channelListener.EventReceived += OnEventOccurred;
         _connectionTracker = new ChannelConnectionTracker(channelsConfigReader);
     }
 
     public override void Dispose()
     {
-        channelListener.EventOccurred -= OnEventOccurred;
+        channelListener.EventReceived -= OnEventOccurred;
         base.Dispose();
     }
 
     private void OnEventOccurred(object sender, ChannelEventArgs eventArgs)
     {
-        if (eventArgs.Key == typeof(VideoAnalyticsServerConnectionLostEvent))
+        if (eventArgs.EventType == typeof(VideoAnalyticsServerConnectionLostEvent))
         {
             HandleDeviceConnectionLostEvent(eventArgs);
         }
-        if (eventArgs.Key == typeof(VideoAnalyticsServerConnectedEvent))
+        if (eventArgs.EventType == typeof(VideoAnalyticsServerConnectedEvent))
         {
             HandleDeviceConnectedEvent(eventArgs);
         }
@@ -64,7 +64,7 @@ internal class VideoAnalyticsServerMonitor : RealTimeChannelMonitorBase
         }
 
         InternalIssue issue = CreateIssue(IssueStatus.Actual, secServer);
-        AddIssue(issue);
+        RaiseIssue(issue);
     }
 
     private void HandleDeviceConnectedEvent(ChannelEventArgs eventArgs)

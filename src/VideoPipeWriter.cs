@@ -163,7 +163,7 @@ internal class VideoPipeWriter {
         // parameters from the pipe.
         var probeSize = needEncoding ? string.Empty : " -probesize 6M";
 
-        var pipePath = ApplicationHost.EnvironmentPaths.GetCurrent().PipePrefix + pipeName;
+        var pipePath = @"\\.\pipe\" + pipeName;
 
         // Raw YUV has no header, so its frame size must be stated on the input.
         var inputSize = format == FrameFormat.Yuv12 ? string.Format(" -s {0}x{1} ", width, height) : string.Empty;

@@ -1,0 +1,16 @@
+using System;
+
+/// <summary>
+/// Listens to the events of real-time camera channels: a channel is subscribed by id, only the raw
+/// event types added as filters are passed on, through EventReceived.
+/// </summary>
+public interface IRealTimeCameraChannelListener : IDisposable
+{
+    event EventHandler<ChannelEventArgs> EventReceived;
+
+    void AddEventFilter<T1>();
+
+    void CancelById(Guid channelId);
+
+    void ReleaseById(Guid channelId);
+}
