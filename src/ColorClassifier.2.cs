@@ -325,6 +325,15 @@ public static class ColorClassifier
     }
 
     /// <summary>
+    /// A dark or mid grey, as ColorDistance tells them apart.
+    /// </summary>
+    public static bool IsGrey(byte r, byte g, byte b)
+    {
+        HsbColor hsb = HsbColor.FromColor(Color.FromArgb(r, g, b));
+        return (hsb.Saturation < 0.2 && hsb.Brightness <= 0.4) || (hsb.Saturation < 0.15 && hsb.Brightness > 0.4 && hsb.Brightness <= 0.7);
+    }
+
+    /// <summary>
     /// 計算兩個顏色的距離。
     /// </summary>
     public static double ColorDistance(byte r1, byte g1, byte b1, byte r2, byte g2, byte b2, ColorCluster cluster1, ColorCluster cluster2)
