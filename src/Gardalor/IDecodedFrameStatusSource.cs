@@ -8,6 +8,6 @@ namespace Gardalor
         /// Each notification carries the decoding status together with the header of the affected
         /// frame.
         /// </summary>
-        event Action<Gardalor.DecodingSystem.DecodedFrameStatus, IFrameHeader> FrameStatusChanged;
+        event Action<Gardalor.DecodingSystem.DecodedFrameStatus, IFrameMetadata> FrameStatusChanged;
     }
 }
