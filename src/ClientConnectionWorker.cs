@@ -252,20 +252,20 @@ public class ClientConnectionWorker : ILogFormatter
 
     }
 
-    private void DoClientConnection(IEndpointInfo request, ClientResponse response, NetworkType networkType, int ThreadId)
+    private void DoClientConnection(IEndpointInfo request, IResponseInfo response, NetworkType networkType, int ThreadId)
     {
 
         IChannelStatus channelStatus;
         IUserHolder userHolder;
         IErrorHandler requestHelpers;
 
-        var webRequestHandler = new ServerWebRequestHandler(_context, NetworkThreadsMonitor, ThreadId, _requestProcessorsFactory, _antiFlooder, () => CheckStopRequested())
-        { AppServerInfo = AppServerInfo };
+        var webRequestHandler = new ServerWorkCourse(_context, NetworkThreadsMonitor, ThreadId, _requestProcessorsFactory, _antiFlooder, () => CheckStopRequested())
+        { UserSessionIdentifier = AppServerInfo };
         IServerRequestInfo serverRequest;
 
         try
         {
-            serverRequest = webRequestHandler.DoCommunication(request, response, networkType, out channelStatus, out userHolder, out requestHelpers);
+            serverRequest = webRequestHandler.DeserializeRequest(request, response, networkType, out channelStatus, out userHolder, out requestHelpers);
         }
         catch (Exception e)
         {
@@ -316,7 +316,7 @@ public class ClientConnectionWorker : ILogFormatter
 
         // A licence error blocks only connected channels, while an incorrect configuration blocks
         // channels that are not ready; these checks apply only to licensed builds.
-        if (VideoServerFacade.IsLicenceVersion && VideoServerFacade.ServerState == ServerStates.LicenceError)
+        if (VideoServerFacade.IsProviderAvailable && VideoServerFacade.ServerState == ServerStates.LicenceError)
         {
             if (channelStatus.IsConnected)
             {
@@ -324,7 +324,7 @@ public class ClientConnectionWorker : ILogFormatter
                 return;
             }
         }
-        else if (VideoServerFacade.IsLicenceVersion && VideoServerFacade.ServerState == ServerStates.IncorrectConfig)
+        else if (VideoServerFacade.IsProviderAvailable && VideoServerFacade.ServerState == ServerStates.IncorrectConfig)
         {
             if (!channelStatus.IsReady)
             {
@@ -336,11 +336,11 @@ public class ClientConnectionWorker : ILogFormatter
         // авторизация
         try
         {
-            if (ServerWebRequestHandler.RequiresAuthentication(request, channelStatus))
+            if (ServerWorkCourse.RequiresAuthentication(request, channelStatus))
             {
                 // Accounts other than Computer or Cloud users are refused when Active Directory
                 // support is disabled, and the refusal is recorded in the anti-flooder.
-                if (serverRequest.Credentials.UserType != UserType.Computer && serverRequest.Credentials.UserType != UserType.Cloud && _multiServerDisabledFeaturesInfoProvider.GetDisabledFeaturesInfo().ActiveDirectorySupportDisabled)
+                if (serverRequest.Credentials.UserType != UserType.Internal && serverRequest.Credentials.UserType != UserType.Cloud && _multiServerDisabledFeaturesInfoProvider.GetDisabledFeaturesInfo().ActiveDirectoryAuthentication)
                 {
                     string message = "Active Directory authentication not supported";
 

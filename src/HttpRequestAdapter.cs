@@ -11,6 +11,16 @@ internal class HttpRequestAdapter : IEndpointInfo
         _request = request;
     }
 
+    public System.Collections.Specialized.NameValueCollection Headers { get { return GetHeaders(); } }
+    public System.Collections.Specialized.NameValueCollection QueryString { get { return GetQueryString(); } }
+    public CookieCollection Cookies { get { return GetCookies(); } }
+    public string UserAgent { get { return GetUserAgent(); } }
+    public string HttpMethod { get { return GetHttpMethod(); } }
+    public System.IO.Stream InputStream { get { return GetInputStream(); } }
+    public System.Uri Url { get { return GetUrl(); } }
+    public IPEndPoint RemoteEndPoint { get { return GetRemoteEndPoint(); } }
+    public bool IsWebSocketRequest { get { return _request.IsWebSocketRequest; } }
+
     public System.IO.Stream GetInputStream()
     {
         return _request.InputStream;

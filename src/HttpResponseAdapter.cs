@@ -9,6 +9,15 @@ internal class HttpResponseAdapter : IResponseInfo
         _response = response;
     }
 
+    public System.IO.Stream OutputStream { get { return GetOutputStream(); } }
+    public bool SendChunked { set { SetSendChunked(value); } }
+    public bool KeepAlive { set { SetKeepAlive(value); } }
+    public string ContentType { set { SetContentType(value); } }
+    public int StatusCode { set { SetStatusCode(value); } }
+    public System.Text.Encoding ContentEncoding { set { SetContentEncoding(value); } }
+    public long ContentLength64 { set { SetContentLength(value); } }
+    public System.Collections.Specialized.NameValueCollection Headers { get { return GetHeaders(); } }
+
     public System.IO.Stream GetOutputStream()
     {
         return _response.OutputStream;
@@ -52,6 +61,11 @@ internal class HttpResponseAdapter : IResponseInfo
     public void SaveCredentials(string name, string value)
     {
         _response.AddHeader(name, value);
+    }
+
+    public void AddHeader(string name, string value)
+    {
+        SaveCredentials(name, value);
     }
 
     public void Close()

@@ -42,6 +42,50 @@ public static class HttpResponseWriter
         SendAnswer(response, content, statusCode, "text/html");
     }
 
+    // The same replies written to a connection's IResponseInfo (the raw request processors answer
+    // through it).
+    public static void WriteResponse(IResponseInfo response, HttpStatusCode statusCode, string content)
+    {
+        SendAnswer(response, content, statusCode, "text/plain", true);
+    }
+
+    public static void WriteResponseWithContentType(IResponseInfo response, HttpStatusCode statusCode, string content, string contentType)
+    {
+        SendAnswer(response, content, statusCode, contentType, true);
+    }
+
+    public static void WriteHtmlResponse(IResponseInfo response, HttpStatusCode statusCode, string content)
+    {
+        SendAnswer(response, content, statusCode, "text/html", true);
+    }
+
+    /// <summary>
+    /// The text is written as it is; appendNewLine adds the line end the other replies always have.
+    /// </summary>
+    public static void WriteRawResponse(IResponseInfo response, HttpStatusCode statusCode, string content, bool appendNewLine)
+    {
+        SendAnswer(response, content, statusCode, "text/plain", appendNewLine);
+    }
+
+    /// <summary>
+    /// Sends the status and the message, then closes the response.
+    /// </summary>
+    public static void SendErrorAndCloseConnection(IResponseInfo response, HttpStatusCode statusCode, string message)
+    {
+        SendAnswer(response, message, statusCode, "text/plain", true);
+        response.Close();
+    }
+
+    private static void SendAnswer(IResponseInfo response, string content, HttpStatusCode statusCode, string contentType, bool appendNewLine)
+    {
+        var encoded = System.Text.Encoding.UTF8.GetBytes(appendNewLine ? content + Environment.NewLine : content);
+        response.ContentEncoding = System.Text.Encoding.UTF8;
+        response.ContentType = contentType;
+        response.StatusCode = (int)statusCode;
+        response.ContentLength64 = encoded.Length;
+        response.OutputStream.Write(encoded, 0, encoded.Length);
+    }
+
     /// <summary>
     /// A newline is always appended to content. The UTF-8 StreamWriter also puts a byte-order mark
     /// at the start of the body, and ContentLength64 counts it.

@@ -247,7 +247,7 @@ public static class LogHost
         // The process exits with code 1 here; nothing after this call is expected to run.
         ProcessHelper.CollectGarbageAndExit(1);
     }
-    public static void LogException(Exception exception, string message)
+    public static void LogException(Exception exception, string message = "")
     {
         _errorLogger.LogException(exception, message);
         // Reads the disable marker after the write so the flag is cached before later checks.

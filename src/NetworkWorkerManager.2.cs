@@ -68,7 +68,7 @@ public class NetworkWorkerManager
             multiServerDisabledFeaturesInfoProvider
         )
         {
-            ResponseHtmlTemplate = responseHtmlTemplate
+            AppServerInfo = responseHtmlTemplate
         };
 
         netEventsWorker.WorkerShutdown += OnWorkerShutdown;

@@ -24,6 +24,17 @@ public partial class PeerHttpRequest : IEndpointInfo
         _contentStream = contentStream;
     }
 
+    public NameValueCollection Headers { get { return GetHeaders(); } }
+    public NameValueCollection QueryString { get { return GetQueryString(); } }
+    public CookieCollection Cookies { get { return GetCookies(); } }
+    public string UserAgent { get { return GetUserAgent(); } }
+    public string HttpMethod { get { return GetMethod(); } }
+    public Stream InputStream { get { return GetInputStream(); } }
+    public Uri Url { get { return GetUrl(); } }
+    public IPEndPoint RemoteEndPoint { get { return GetRemoteEndPoint(); } }
+    // A peer request is relayed as a plain request, never as a web socket.
+    public bool IsWebSocketRequest { get { return false; } }
+
     public Stream GetInputStream()
     {
         return _contentStream;

@@ -39,7 +39,7 @@ public class ProxyRequestProcessor : IDisposable,
         private set;
     }
 
-    protected IHttpResponseContext Response
+    protected IResponseInfo Response
     {
         get;
         private set;
@@ -260,7 +260,7 @@ public class ProxyRequestProcessor : IDisposable,
             using (var zipStream = new System.IO.Compression.GZipStream(compressedStream, System.IO.Compression.CompressionMode.Compress, true))
                 zipStream.Write(bytes, 0, bytes.Length);
             compressedStream.Position = 0;
-            content = Base64Helper.Encode(compressedStream.ToArray());
+            content = Base64Helper.Base64Encode(compressedStream.ToArray());
         }
         HttpResponseWriter.WriteRawResponse(Response, statusCode, content, flag);
     }       
@@ -305,7 +305,7 @@ public class ProxyRequestProcessor : IDisposable,
 
     #region ILogFormatter implementation
 
-    public IMcLogger Logger2
+    public IMcLogger Logger
     {
         get
         {

@@ -71,7 +71,7 @@ public class ServerWorkCourse
 		if (result == UserType.ActiveDirectory)
 		{
 			result = UserType.ActiveDirectoryWithEncryptedPassword;
-      password = ActiveDirectoryUser.GetEncryptedPassword(Base64Helper.ConvertFromBase64String(password));
+      password = ActiveDirectoryUser.GetEncryptedPassword(Base64Helper.DecodePassword(password));
     }
     return new AuthInfo { UserName = login, Password = password, UserType = result };
 	}
@@ -87,7 +87,7 @@ public class ServerWorkCourse
 		return processorInfo.IsActive;
 	}
 
-	internal IServerRequestInfo DeserializeRequest(IEndpointInfo httpContext, ResponseContext response, NetworkType networkType, out IChannelStatus processorInfo, out IUserHolder requestContext, out IErrorHandler errorHandler)
+	internal IServerRequestInfo DeserializeRequest(IEndpointInfo httpContext, IResponseInfo response, NetworkType networkType, out IChannelStatus processorInfo, out IUserHolder requestContext, out IErrorHandler errorHandler)
 	{
 		// Only the exact native user agent string selects the binary protocol; anything else is
 		// treated as a plain web request.
@@ -98,7 +98,7 @@ public class ServerWorkCourse
 		return DeserializeRawRequest(httpContext, networkType, out processorInfo, out requestContext, out errorHandler);
 	}
 
-	private IServerRequestInfo DeserializeGardalorRequest(IEndpointInfo httpContext, ResponseContext response, NetworkType networkType, out IChannelStatus processorInfo, out IUserHolder requestContext, out IErrorHandler errorHandler)
+	private IServerRequestInfo DeserializeGardalorRequest(IEndpointInfo httpContext, IResponseInfo response, NetworkType networkType, out IChannelStatus processorInfo, out IUserHolder requestContext, out IErrorHandler errorHandler)
 	{
 		processorInfo = null;
 		_networkThreadsMonitor.UpdateStatusOfThreadById("Processing GardalorRequest", _networkServerMonitorThreadId);
@@ -133,7 +133,7 @@ public class ServerWorkCourse
 		int nClientHandle = httpContext.GetHashCode();
 		ClientConnectionInfo connectionInfo = new ClientConnectionInfo(clientContext, nClientHandle, computerId, clientType, monitorId);
 		// While archive files are reported corrupted, every native request is refused.
-		if (VideoServerFacade.HasNewExternalInformation && VideoServerFacade.ServerExternalState == ServerStates.ArchiveFilesCorrupted)
+		if (VideoServerFacade.IsProviderAvailable && VideoServerFacade.ServerState == ServerStates.ArchiveFilesCorrupted)
 		{
 			errorHandler.HandleError(new ServerArchiveFilesCorrupted(string.Empty));
 			requestContext = null;
@@ -188,7 +188,7 @@ public class ServerWorkCourse
 		else
 		{
 			string userTypeHeader = httpContext.Headers.Get("UserType");
-      authInfo = AuthInfoFactory.ParseAuthorizationHeader(value2, userTypeHeader);
+      authInfo = BasicAuthParser.ParseBasicAuth(value2);
     }
     requestContext = sessionContext;
 		// Only checks that credentials were offered at all; whether they are valid is checked

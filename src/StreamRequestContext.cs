@@ -24,6 +24,9 @@ public class StreamRequestContext : IUserHolder
     public string GetDisplayName() { return DisplayNames.DefaultName2; }
     public Gardalor.Config.User User { get; set; }
     public NetworkType GetNetworkType() { return _networkType; }
+    public ClientConnectionInfo ClientData { get { return _requestContext; } }
+    public string RemoteAddress { get { return _requestContext.RemoteAddress; } }
+    public NetworkType TransportType { get { return _networkType; } }
 
     /// <summary>
     /// server defaults to null, so Server can be null when the caller omits it.

@@ -57,7 +57,7 @@ internal class HttpErrorCallback
         // Sends the status and message, then closes the connection, so no header can be added
         // after this call.
         HttpResponseWriter.SendErrorAndCloseConnection(_context.Response,
-            connectionCheck.HttpErrorCode, connectionCheck.ErrorMessage);
+            connectionCheck.StatusCode, connectionCheck.ErrorMessage);
     }
 
     public void Recover()

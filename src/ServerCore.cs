@@ -1,0 +1,83 @@
+using System;
+using System.Linq;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ConfigProviding;
+
+/// <summary>
+/// The server's own core, as ServerApplicationModule runs it: Construct reads the server's id,
+/// settings and ports (the single-server config files, or the code's defaults when there are none),
+/// creates the ServerHost and sets it on ServerFacade and VideoServerFacade; Start starts the HTTP
+/// server (HttpNetworkServer) on the configured ports with the request processors of the
+/// container; Stop stops it.
+/// </summary>
+public class ServerCore
+{
+    private readonly IMcLogger _logger = LogHost.GetLogger2("ServerCore");
+    private ServerHost _host;
+    private HttpNetworkServer _networkServer;
+
+    public ServerHost Host
+    {
+        get { return _host; }
+    }
+
+    public HttpNetworkServer NetworkServer
+    {
+        get { return _networkServer; }
+    }
+
+    public void Construct(IServiceLocator serviceLocator)
+    {
+        var configReader = new SingleServerConfigReader();
+        var serverId = configReader.TryGetServerId();
+        var serverSettings = configReader.TryGetServerSettings() ?? new ServerSettings();
+        var ports = configReader.GetPortSettings();
+        var commonConfigReader = serviceLocator.GetServices<ICommonConfigReader>().FirstOrDefault();
+        var commonConfig = commonConfigReader == null ? null : commonConfigReader.GetCommonConfig();
+
+        _host = new ServerHost(serverId, serverSettings, commonConfig);
+        ServerFacade.SetServerInstance(_host);
+        VideoServerFacade.SetProvider(_host);
+        _host.Initialize();
+
+        // GetPortSettings gives the server's port first and its SSL port second.
+        var port = ports.ServerPort;
+        var sslPort = ports.ServerPriority;
+        _networkServer = new HttpNetworkServer(port, sslPort, "NetworkServer",
+            serviceLocator.GetService<IAuthorizator>(),
+            serviceLocator.GetServices<IQueryParameterMatcher>().FirstOrDefault(),
+            new MultiServerFeaturesInfoProvider(commonConfigReader, configReader))
+        {
+            HandlerFactory = new RequestHandlerFactory(serviceLocator.GetService<IClientSession>())
+        };
+        _logger.LogInfo(string.Format("Server core constructed: server {0}, port {1}, SSL port {2}, state {3}.",
+            serverId, port, sslPort, _host.State));
+    }
+
+    public void Start()
+    {
+        if (_networkServer.StartListener())
+        {
+            _logger.LogInfo("The network server is listening.");
+        }
+        else
+        {
+            _logger.LogError("The network server did not start listening.");
+        }
+    }
+
+    public void Stop()
+    {
+        if (_networkServer != null)
+        {
+            _networkServer.RequestStop();
+            _networkServer.WaitForShutdown(30 * 1000);
+        }
+        if (_host != null)
+        {
+            _host.Stop();
+        }
+        _logger.LogInfo("Server core stopped.");
+    }
+}
