@@ -74,7 +74,7 @@ public static class ComponentPaths
     private static readonly IGardalorAssembly ServerCoreHoAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "ServerCore.Ho.dll"));
     private static readonly IGardalorAssembly ServerCoreGuAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "ServerCore.Gu.dll"));
     private static readonly IGardalorAssembly ServerCoreEsAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "ServerCore.Es.dll"));
-    private static readonly IGardalorAssembly ServerLibAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "ServerLib.dll"));
+    private static readonly IGardalorAssembly ServerLibAssembly_ = new IGardalorAssembly(ProgramPath);
     private static readonly IGardalorAssembly DecodersAssembly_ = new IGardalorAssembly(ProgramPath);
     private static readonly IGardalorAssembly CodecsWrapperAssembly_ = new IGardalorAssembly(Path.Combine(AppEnvironment.ExecutableDirectory, "CodecsWrapper.dll"));
     private static readonly IGardalorAssembly ConfigStorageAssembly_ = new IGardalorAssembly(ProgramPath);

@@ -17,5 +17,6 @@ internal class CoreServicesModule : RegistrationModule
 		serviceRegistrator.RegisterService<IEnvironmentInfo, HostEnvironmentInfo>();
 		serviceRegistrator.RegisterService<IConfigProvider, RunnableServiceProvider>();
 		serviceRegistrator.RegisterService<IDispatcherTimerScheduler, DispatcherTimerScheduler>();
+		serviceRegistrator.RegisterService<IBufferManagerProvider, BufferManagerProvider>();
 	}
 }

@@ -20,6 +20,8 @@ internal class HttpRequestAdapter : IEndpointInfo
     public System.Uri Url { get { return GetUrl(); } }
     public IPEndPoint RemoteEndPoint { get { return GetRemoteEndPoint(); } }
     public bool IsWebSocketRequest { get { return _request.IsWebSocketRequest; } }
+    public string ContentType { get { return GetContentType(); } }
+    public string Path { get { return GetUrl().PathAndQuery; } }
 
     public System.IO.Stream GetInputStream()
     {

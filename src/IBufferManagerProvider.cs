@@ -1,7 +1,7 @@
 using System.ServiceModel.Channels;
 using System.ServiceModel;
 
-public interface IBufferManagerProvider
+public interface IBufferManagerProvider : Gardalor.IService
 {
     /// <summary>
     /// The arguments follow BufferManager.CreateBufferManager: total pool size in bytes, then the

@@ -19,4 +19,9 @@ public interface IEndpointInfo
     System.Uri Url { get; }
     IPEndPoint RemoteEndPoint { get; }
     bool IsWebSocketRequest { get; }
+    string ContentType { get; }
+    /// <summary>
+    /// The path with its query, as HttpProxySender forwards it to another server.
+    /// </summary>
+    string Path { get; }
 }

@@ -34,6 +34,8 @@ public partial class PeerHttpRequest : IEndpointInfo
     public IPEndPoint RemoteEndPoint { get { return GetRemoteEndPoint(); } }
     // A peer request is relayed as a plain request, never as a web socket.
     public bool IsWebSocketRequest { get { return false; } }
+    public string ContentType { get { return GetContentType(); } }
+    public string Path { get { return GetUrl().PathAndQuery; } }
 
     public Stream GetInputStream()
     {

@@ -47,7 +47,7 @@ public class ServerCore
         _networkServer = new HttpNetworkServer(port, sslPort, "NetworkServer",
             serviceLocator.GetService<IAuthorizator>(),
             serviceLocator.GetServices<IQueryParameterMatcher>().FirstOrDefault(),
-            new MultiServerFeaturesInfoProvider(commonConfigReader, configReader))
+            serviceLocator.GetServices<IFeatureStatusService>().FirstOrDefault())
         {
             HandlerFactory = new RequestHandlerFactory(serviceLocator.GetService<IClientSession>())
         };

@@ -12,7 +12,7 @@ public static class ServerProblemsStore
     {
         // Writes only when the server setting enables saving or the caller forces it with
         // saveToDisk; otherwise nothing is touched on disk.
-        if (!VideoServerFacade.SaveServerProblems && !saveToDisk)
+        if (!VideoServerFacade.IsProviderAvailable && !saveToDisk)
             return;
 
         // Any serialization or write failure is logged and swallowed, so callers never see an
@@ -23,7 +23,7 @@ public static class ServerProblemsStore
             {
                 BinarySerializer.Serialize(memoryStream, problems);
 
-                McResourcesHelper.WriteFile(MacroscopPaths.ServerProblemFilePath, memoryStream.ToArray());
+                AtomicFile.WriteFile(MacroscopPaths.ServerProblemFilePath, memoryStream.ToArray());
             }
         }
         catch (System.Exception ex)
@@ -52,9 +52,9 @@ public static class ServerProblemsStore
         try
         {
             // A missing file means nothing was recorded and yields NoProblem rather than null.
-            if (McResourcesHelper.FileExists(serverProblems))
+            if (AtomicFile.FileExists(serverProblems))
             {
-                using (var memoryStream = new MemoryStream(McResourcesHelper.ReadFile(serverProblems)))
+                using (var memoryStream = new MemoryStream(AtomicFile.ReadFile(serverProblems)))
                 {
                     return BinarySerializer.Deserialize<ServerProblems>(memoryStream);
                 }
@@ -74,7 +74,7 @@ public static class ServerProblemsStore
         string serverProblems = MacroscopPaths.ServerProblemFilePath;
         try
         {
-            McResourcesHelper.DeleteFile(serverProblems);
+            AtomicFile.DeleteFile(serverProblems);
         }
         catch (System.Exception ex)
         {

@@ -25,6 +25,15 @@ namespace Gardalor.Modules
 		}
 
 		/// <summary>
+		/// The server's own request processors (the server library's, built into the program) are
+		/// registered from their RequestProcessorRegInfo and RawRequestProcessorRegInfo attributes.
+		/// </summary>
+		public override void PrepareModuleRegistration(IMessageBus messageBus, IEnvironment environment)
+		{
+			messageBus.Dispatch(ComponentPaths.ServerLibAssembly);
+		}
+
+		/// <summary>
 		/// Left empty, since only the modules carry the registrations.
 		/// </summary>
 		protected override void RegisterServicesWithDep(

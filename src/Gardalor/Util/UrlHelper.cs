@@ -145,7 +145,7 @@ namespace Gardalor.Util
         }
 
         [Pure]
-        public static string CombineUrl(string baseUrl, params string[] relativePaths)
+        public static string CombineUrl(this string baseUrl, params string[] relativePaths)
         {
             // Folds left: CombineUrl("a/", "/b", "c") gives "a/b/c".
             string relativePathCombined = relativePaths.Aggregate(baseUrl, CombineUrl);
