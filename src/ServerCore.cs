@@ -7,7 +7,7 @@ using Gardalor.ConfigProviding;
 /// <summary>
 /// The server's own core, as ServerApplicationModule runs it: Construct reads the server's id,
 /// settings and ports (the single-server config files, or the code's defaults when there are none),
-/// creates the ServerHost and sets it on ServerFacade and VideoServerFacade; Start starts the HTTP
+/// creates the ServerHost and sets it on ServerFacade, ServerGateway and VideoServerFacade; Start starts the HTTP
 /// server (HttpNetworkServer) on the configured ports with the request processors of the
 /// container; Stop stops it.
 /// </summary>
@@ -38,12 +38,14 @@ public class ServerCore
 
         _host = new ServerHost(serverId, serverSettings, commonConfig);
         ServerFacade.SetServerInstance(_host);
+        ServerGateway.SetHost(_host);
         VideoServerFacade.SetProvider(_host);
         _host.Initialize();
 
         // GetPortSettings gives the server's port first and its SSL port second.
         var port = ports.ServerPort;
         var sslPort = ports.ServerPriority;
+        _host.ServerPort = port;
         _networkServer = new HttpNetworkServer(port, sslPort, "NetworkServer",
             serviceLocator.GetService<IAuthorizator>(),
             serviceLocator.GetServices<IQueryParameterMatcher>().FirstOrDefault(),

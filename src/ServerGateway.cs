@@ -27,7 +27,7 @@ public static class ServerGateway
     public static ServerSettings ServerSettings => serverHost.ServerSettings;
 
     [Obsolete("Используйте сервис IServerArchiveReaderProvider.GetArchiveReader()")]
-    public static IArchiveReaderService GetArchiveReader() {
+    public static Gardalor.IArchiveReaderService GetArchiveReader() {
         return serverHost.GetArchiveReader();
     }
 
@@ -98,14 +98,14 @@ public static class ServerGateway
     [Obsolete("Используйте сервис IServerArchiveReaderProvider.GetUsedLicParams()")]
     public static LicParams UsedLicenses => serverHost.UsedLicenses;
 
-    public static List<DriveHardwareSmartInfo> DriveSmartInfos => serverHost.DriveSmartInfos;
+    public static List<DriveHardwareSmartInfo> DriveSmartInfos => serverHost.DrivesSmartInfo;
 
     /// <summary>
     /// Returns the host's LocalState, while SessionData maps to the host's CustomData.
     /// </summary>
     public static object CustomData => serverHost.LocalState;
 
-    public static object AdditionalData => serverHost.AdditionalData;
+    public static object AdditionalData => serverHost.RemoteState;
 
     public static object SessionData {
         get => serverHost.CustomData;
@@ -149,7 +149,7 @@ public static class ServerGateway
         }
     }
 
-    public static IConfigProvider GetConfigProvider() {
+    public static Gardalor.IConfigProvider GetConfigProvider() {
         if(serverHost != null) {
             return serverHost.GetConfigProvider();
         } else {

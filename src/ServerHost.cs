@@ -8,11 +8,12 @@ using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 
 /// <summary>
-/// The server core that ServerFacade (IServerHost) and VideoServerFacade (IVideoServerProvider) read:
+/// The server core that ServerFacade (IServerHost), ServerGateway (Gardalor.IServerHost) and
+/// VideoServerFacade (IVideoServerProvider) read:
 /// the server's id, settings and common config, its state and problems, its licence, locks and the
-/// real-time channels it serves. NetworkServerService creates it and sets it on both facades.
+/// real-time channels it serves. ServerCore creates it and sets it on the facades.
 /// </summary>
-public class ServerHost : IServerHost, IVideoServerProvider
+public class ServerHost : IServerHost, Gardalor.IServerHost, IVideoServerProvider
 {
     private readonly IMcLogger _logger = LogHost.GetLogger2("ServerHost");
 
@@ -92,6 +93,19 @@ public class ServerHost : IServerHost, IVideoServerProvider
         }
     }
 
+    /// <summary>
+    /// The server can stop while no update of its config is under way.
+    /// </summary>
+    public bool CanStop()
+    {
+        return Interlocked.CompareExchange(ref _updateConfigLocked, 0, 0) == 0;
+    }
+
+    public void Shutdown()
+    {
+        Stop();
+    }
+
     public bool IsServerStopped()
     {
         lock (_stateLock)
@@ -131,6 +145,96 @@ public class ServerHost : IServerHost, IVideoServerProvider
     public ServerStates ServerState
     {
         get { return State; }
+    }
+
+    /// <summary>
+    /// The HTTP port the server listens on (ServerCore sets it from the config).
+    /// </summary>
+    public int ServerPort { get; set; }
+
+    public bool IsLicensed
+    {
+        get { return IsLicenseActive; }
+    }
+
+    public string ServerName
+    {
+        get { return Description; }
+    }
+
+    public string ServerVersion
+    {
+        get { return Version; }
+    }
+
+    public DateTime StartTime
+    {
+        get { return StartedAt; }
+    }
+
+    public bool IsMaintenanceMode { get; set; }
+
+    /// <summary>
+    /// The server's state saved for the channels, and what other servers reported of theirs.
+    /// </summary>
+    public object LocalState
+    {
+        get { return _serverState; }
+    }
+
+    public object RemoteState { get; set; }
+
+    public object CustomData { get; set; }
+
+    /// <summary>
+    /// The service handle the server runs under: none for a console start.
+    /// </summary>
+    public object ServiceHandle { get; set; }
+
+    /// <summary>
+    /// The licence key the server found: none, as no key ships.
+    /// </summary>
+    public object LicenseKey
+    {
+        get { return null; }
+    }
+
+    public Gardalor.IConfigProvider ConfigProvider { get; set; }
+
+    public Gardalor.IConfigProvider GetConfigProvider()
+    {
+        return ConfigProvider;
+    }
+
+    public bool IsChannelEnabled(Guid channelId)
+    {
+        return HasRealTimeChannel(channelId);
+    }
+
+    ServerStateSaveable Gardalor.IServerHost.LoadState(ServerStateAccess access)
+    {
+        return GetServerStateSaveable(access);
+    }
+
+    void Gardalor.IServerHost.SaveState()
+    {
+        SaveServerState();
+    }
+
+    Gardalor.IArchiveReaderService Gardalor.IServerHost.GetArchiveReader()
+    {
+        return null;
+    }
+
+    List<DriveHardwareSmartInfo> Gardalor.IServerHost.DrivesSmartInfo
+    {
+        get { return DriveSmartInfos; }
+        set { DriveSmartInfos = value; }
+    }
+
+    IEnumerable<RealTimeCameraChannel> Gardalor.IServerHost.GetServerRealtimeCameraChannels()
+    {
+        return GetServerRealtimeCameraChannels().Values;
     }
 
     public bool IsInitialized
