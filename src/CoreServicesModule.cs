@@ -18,5 +18,6 @@ internal class CoreServicesModule : RegistrationModule
 		serviceRegistrator.RegisterService<IConfigProvider, RunnableServiceProvider>();
 		serviceRegistrator.RegisterService<IDispatcherTimerScheduler, DispatcherTimerScheduler>();
 		serviceRegistrator.RegisterService<INetworkInterfaceMonitor, NetworkInterfaceMonitor>();
+		serviceRegistrator.RegisterService<IBufferManagerProvider, BufferManagerProvider>();
 	}
 }
