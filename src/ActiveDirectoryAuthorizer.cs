@@ -53,7 +53,7 @@ internal static class ActiveDirectoryAuthorizer
 
 			return authenticatedUser;
 		}
-		catch (ActiveDirectoryException ex)
+		catch (Gardalor.ActiveDirectory.Exceptions.ActiveDirectoryException ex)
 		{
 			// Wrong-credential failures are cached separately from other directory errors so both
 			// kinds short-circuit later attempts.

@@ -128,6 +128,7 @@ public sealed class SequenceArchiveMerger
                     if (current.EndDateTime.Date >= archiveDay.StartDateTime.Date)
                     {
                         combined.StartDateTime = current.StartDateTime;
+                        if (current.EndDateTime > combined.EndDateTime) combined.EndDateTime = current.EndDateTime;
                         replaced.Add(current);
                     }
                 }

@@ -216,9 +216,7 @@ namespace Gardalor.Tests
 			Assert.Equal(new DateTime(2026, 3, 8, 20, 0, 0), joined.EndDateTime);
 		}
 
-		// Fault in SequenceArchiveMerger.Merge (first commit, not mended): an existing range that starts before a newly
-		// added one keeps only its start, and its end is taken from the new range, so days after it are lost.
-		[Fact(Skip = "first-commit fault, reported: SequenceArchiveMerger shrinks a range when a shorter range inside it is added")]
+		[Fact]
 		public void AddingDaysInsideAKnownRangeKeepsTheWholeRange()
 		{
 			var gate = Guid.NewGuid();

@@ -56,10 +56,7 @@ namespace Gardalor.Tests
 			Assert.Equal(new DateTime(2026, 3, 6, 9, 0, 0), prev);
 		}
 
-		// Fault in ScheduledEveryWeekTask.GetPlannedRunDateTime (first commit, not mended): Sunday is placed one day
-		// before the week's Monday, so on a Sunday after the run time no later run is in the list and Find gives
-		// DateTime.MinValue as the next run.
-		[Fact(Skip = "first-commit fault, reported: ScheduledEveryWeekTask gives 0001-01-01 as the next run")]
+		[Fact]
 		public void WeeklyTaskOnSundaysIsNextDueTheFollowingSunday()
 		{
 			var task = new ScheduledEveryWeekTask(new DateTime(2026, 3, 2, 9, 0, 0));

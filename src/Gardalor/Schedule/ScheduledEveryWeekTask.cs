@@ -61,9 +61,9 @@ namespace Gardalor.Schedule
             DateTime firstDayOfCurrentWeek = currDt.AddDays(1 - (int)currDt.DayOfWeek);
             DateTime firstDayOfTaskWeek = LocalStartDateTime.AddDays(1 - (int)LocalStartDateTime.DayOfWeek);
 
-            // Number of whole week-interval periods since the task's first Monday; for example, 15
-            // days with weekInterval 2 gives 1.
-            int i = (currDt - firstDayOfTaskWeek).Days / DayInWeekCount / weekInterval;
+            // Number of whole week-interval periods since the Sunday that opens the task's first
+            // week; for example, 15 days with weekInterval 2 gives 1.
+            int i = (currDt - firstDayOfTaskWeek.AddDays(-1)).Days / DayInWeekCount / weekInterval;
             DateTime _firstDayOfTaskWeek;
             if (i >= 0)
                 _firstDayOfTaskWeek = firstDayOfTaskWeek.AddDays(i * weekInterval * DayInWeekCount);
