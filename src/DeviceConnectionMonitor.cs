@@ -18,7 +18,7 @@ sealed class DeviceConnectionMonitor : RealTimeChannelMonitorBase
     public DeviceConnectionMonitor(
         IChannelsConfigReader channelsConfigReader,
         IRtChannelsProvider rtChannelsProvider,
-        RealTimeCameraChannelListener realTimeCameraChannelListener,
+        IRealTimeCameraChannelListener realTimeCameraChannelListener,
         ITimeWindowChecker timeComparer)
             : base(channelsConfigReader, rtChannelsProvider, realTimeCameraChannelListener)
     {
@@ -32,17 +32,17 @@ sealed class DeviceConnectionMonitor : RealTimeChannelMonitorBase
         _timeComparer = timeComparer;
 
         // Same event type is subscribed twice here.
-        channelListener.AddEventSubscribe<DeviceContiniousNoConnectionEvent>();
-        channelListener.AddEventSubscribe<DeviceNoDataConnectionEvent>();
-        channelListener.AddEventSubscribe<DeviceConnectionAttemptEvent>();
-        channelListener.AddEventSubscribe<DeviceEstablishedDataConnectionEvent>();
-        channelListener.AddEventSubscribe<DeviceContiniousNoConnectionEvent>();
-        channelListener.EventOccurred += OnEventOccurred;
+        channelListener.AddEventFilter<DeviceContiniousNoConnectionEvent>();
+        channelListener.AddEventFilter<DeviceNoDataConnectionEvent>();
+        channelListener.AddEventFilter<DeviceConnectionAttemptEvent>();
+        channelListener.AddEventFilter<DeviceEstablishedDataConnectionEvent>();
+        channelListener.AddEventFilter<DeviceContiniousNoConnectionEvent>();
+        channelListener.EventReceived += OnEventOccurred;
     }
 
     public override void Dispose()
     {
-        channelListener.EventOccurred -= OnEventOccurred;
+        channelListener.EventReceived -= OnEventOccurred;
         base.Dispose();
     }
 
@@ -55,15 +55,15 @@ sealed class DeviceConnectionMonitor : RealTimeChannelMonitorBase
     {
         // These three event types feed ConnectionEstablished; the established-data event goes to
         // ConnectionLost. Routing is by the shown code, not by method names.
-        if (eventArgs.Key == typeof(DeviceNoDataConnectionEvent) ||
-            eventArgs.Key == typeof(DeviceContiniousNoConnectionEvent) ||
-            eventArgs.Key == typeof(DeviceConnectionAttemptEvent))
+        if (eventArgs.EventType == typeof(DeviceNoDataConnectionEvent) ||
+            eventArgs.EventType == typeof(DeviceContiniousNoConnectionEvent) ||
+            eventArgs.EventType == typeof(DeviceConnectionAttemptEvent))
         {
-            ConnectionEstablished(eventArgs.ChannelId, eventArgs.Key);
+            ConnectionEstablished(eventArgs.ChannelId, eventArgs.EventType);
             return;
         }
 
-        if (eventArgs.Key == typeof(DeviceEstablishedDataConnectionEvent))
+        if (eventArgs.EventType == typeof(DeviceEstablishedDataConnectionEvent))
         {
             ConnectionLost(eventArgs.ChannelId);
             return;
@@ -108,7 +108,7 @@ sealed class DeviceConnectionMonitor : RealTimeChannelMonitorBase
             newValue: DateTime.UtcNow,
             comparisonValue: time);
 
-        AddIssue(issue);
+        RaiseIssue(issue);
     }
 
     private void ConnectionLost(Guid channelId)
