@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Gardalor;
 using Localization;
-using Gardalor.Localization.Core;
 using Gardalor.SelfDiagnostics;
 using Gardalor.SelfDiagnostics.Issues;
 
@@ -16,7 +15,7 @@ using Gardalor.SelfDiagnostics.Issues;
 internal sealed class ApplicationCrashDetector : IssueNotifierBase
 {
 	private readonly IFileTransactionManager fileTransactionManager;
-	private readonly EventLogHelper eventLogHelper;
+	private readonly IEventLogsFactory eventLogHelper;
 
 	private const string StatusFileName = "ApplicationCrashStatus.txt";
 	private const string ApplicationLogName = "Application";
@@ -30,7 +29,7 @@ internal sealed class ApplicationCrashDetector : IssueNotifierBase
 	private bool isChecked;
 	private DateTime lastDetectionTime;
 
-	public ApplicationCrashDetector(IFileTransactionManager fileTransactionManager, EventLogHelper eventLogHelper)
+	public ApplicationCrashDetector(IFileTransactionManager fileTransactionManager, IEventLogsFactory eventLogHelper)
 	{
 		if (fileTransactionManager == null)
 		{
@@ -113,7 +112,7 @@ internal sealed class ApplicationCrashDetector : IssueNotifierBase
 
 			var logEntries = eventLogHelper.Authenticate(ApplicationLogName, machineName);
 
-			DebugWriter.WriteLine("[{0}] Возможных записей ошибок плагинов {1}", DateTime.Now, logEntries.Entries.Count);
+			Debug.WriteLine("[{0}] Возможных записей ошибок плагинов {1}", DateTime.Now, logEntries.Entries.Count);
 
 			InternalIssue issue = null;
 

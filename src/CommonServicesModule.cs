@@ -20,5 +20,7 @@ public class CommonServicesModule : RegistrationModule
 		// The time zone service gets its own new config holder rather than the one the container
 		// resolves.
 		serviceRegistrator.RegisterInstance<ITimeZoneService>(new TimeZoneService(new CommonConfigHolder()));
+		serviceRegistrator.RegisterService<ISelfDiagnosticsReporter2, DefaultConfigurator>();
+		serviceRegistrator.RegisterService<IServerLifecycle, SelfDiagnosticsLifecycle>();
 	}
 }

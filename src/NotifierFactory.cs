@@ -25,8 +25,7 @@ public class NotifierFactory
     {
         var networkInterfaceMonitor = 
             ApplicationHost.CoreServices
-                .GetMonitoringServices()
-                .GetNetworkInterfaceMonitor();
+                .GetInterfaceMonitor();
 
         var timeComparer = new TimeComparer();
 
@@ -80,8 +79,7 @@ public class NotifierFactory
     {
         var networkInterfaceMonitor = 
             ApplicationHost.CoreServices
-                .GetMonitoringServices()
-                .GetNetworkInterfaceMonitor();
+                .GetInterfaceMonitor();
 
         var timeComparer = new TimeComparer();
 
@@ -120,8 +118,7 @@ public class NotifierFactory
         }
 
         var networkInterfaceMonitor = ApplicationHost.CoreServices
-            .GetMonitoringServices()
-            .GetNetworkInterfaceMonitor();
+            .GetInterfaceMonitor();
 
         var timeComparer = new TimeComparer();
 
@@ -132,12 +129,11 @@ public class NotifierFactory
     {
         var networkInterfaceMonitor = 
             ApplicationHost.CoreServices
-                .GetMonitoringServices()
-                .GetNetworkInterfaceMonitor(); 
+                .GetInterfaceMonitor(); 
         
         var timeComparer = new TimeComparer();
 
-        return new TimedResourceNotifier(networkInterfaceMonitor, timeComparer);
+        return new TotalMemoryMonitor(networkInterfaceMonitor, timeComparer);
     }
     
     public static IReleasableResource CreateServerDeviceUnauthorizedIssueNotifier(IChannelsConfigReader channelsConfigReader, IRtChannelsProvider rtChannelsProvider)
@@ -157,7 +153,7 @@ public class NotifierFactory
     {
         var fileTransactionManager = new FileTransactionManager();
         
-        var crashReportStore = new CrashReportStore();
+        var crashReportStore = new EventLogsFactory();
         
         return new ApplicationCrashDetector(fileTransactionManager, crashReportStore);
     }
