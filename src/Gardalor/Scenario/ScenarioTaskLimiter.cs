@@ -41,16 +41,16 @@ namespace Gardalor.Scenario
 				RemoveNotLiveThreads();
 				if (_threads.Count <= MaxThreadsCount) return;
 					
-				LogHost.WriteLog(
+				LogHost.LogInfo(
 					$"Stop part of the running scenarios on the event - {EventId}" +
 					$"because the queue is overflowing ({MaxThreadsCount}) Events");
 				var firstThread = _threads.First();
 				firstThread.InterruptAndStop();
 				// Waits at most one second; a thread that does not stop is still removed from
 				// tracking and may keep running.
-				if (!firstThread.TryJoin(1000))
+				if (!firstThread.Join(1000))
 				{
-					LogHost.WriteLog($"Event script ={EventId} Unable to stop");
+					LogHost.LogInfo($"Event script ={EventId} Unable to stop");
 				}
 
 				_threads.Remove(firstThread);
