@@ -22,6 +22,16 @@ namespace Gardalor.Modules
 			moduleRegistrator.RegisterComponent<GuardedStateHandler>();
 			moduleRegistrator.RegisterComponent<SimpleStateHandler>();
 			moduleRegistrator.RegisterComponent<LocalStorageModule>();
+			moduleRegistrator.RegisterComponent<MessengerIntegrationModule>();
+		}
+
+		/// <summary>
+		/// The server's own request processors (the server library's, built into the program) are
+		/// registered from their RequestProcessorRegInfo and RawRequestProcessorRegInfo attributes.
+		/// </summary>
+		public override void PrepareModuleRegistration(IMessageBus messageBus, IEnvironment environment)
+		{
+			messageBus.Dispatch(ComponentPaths.ServerLibAssembly);
 		}
 
 		/// <summary>

@@ -41,7 +41,7 @@ namespace Gardalor.Scenario
 				RemoveNotLiveThreads();
 				if (_threads.Count <= MaxThreadsCount) return;
 					
-				LogHost.LogInfo(
+				LogHost.LogMessage(
 					$"Stop part of the running scenarios on the event - {EventId}" +
 					$"because the queue is overflowing ({MaxThreadsCount}) Events");
 				var firstThread = _threads.First();
@@ -50,7 +50,7 @@ namespace Gardalor.Scenario
 				// tracking and may keep running.
 				if (!firstThread.Join(1000))
 				{
-					LogHost.LogInfo($"Event script ={EventId} Unable to stop");
+					LogHost.LogMessage($"Event script ={EventId} Unable to stop");
 				}
 
 				_threads.Remove(firstThread);
