@@ -1,0 +1,115 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Gardalor.Tests
+{
+	public class StartTests
+	{
+		private readonly ITestOutputHelper _output;
+
+		public StartTests(ITestOutputHelper output)
+		{
+			_output = output;
+		}
+
+		[Fact]
+		public void ProgramStartedAsTheReadmeSaysRunsTheServerAndExitsWithTheCodeItIsGiven()
+		{
+			if (!OnPath("xvfb-run") || !OnPath("mono"))
+			{
+				_output.WriteLine("skipped: xvfb-run or mono is not installed");
+				return;
+			}
+			var root = Path.GetDirectoryName(typeof(StartTests).Assembly.Location);
+			while (!File.Exists(Path.Combine(root, "src", "Gardalor.csproj")))
+				root = Path.GetDirectoryName(root);
+			var exe = Path.Combine(root, "src", "bin", "Debug", "net48", "Gardalor.exe");
+
+			var started = DateTime.Now.AddSeconds(-1);
+			var program = Start(exe);
+			var log = WaitForSessionLog(exe, started, program);
+			if (log == null && program.HasExited && program.ExitCode == 1)
+			{
+				program = Start(exe); // xvfb-run -a can race with another run for the display number
+				log = WaitForSessionLog(exe, started, program);
+			}
+			try
+			{
+				Assert.NotNull(log);
+				var deadline = DateTime.Now.AddSeconds(60);
+				while (!ReadShared(Path.Combine(log, "Application.log")).Contains("Server is running") && DateTime.Now < deadline)
+				{
+					Assert.False(program.HasExited, "the program ended before the server ran");
+					Thread.Sleep(200);
+				}
+				Assert.Contains("Server is running", ReadShared(Path.Combine(log, "Application.log")));
+
+				program.StandardInput.WriteLine("-exit 3");
+				program.StandardInput.Flush();
+				Assert.True(program.WaitForExit(30000), "the program did not end after -exit 3");
+				Assert.Equal(3, program.ExitCode);
+			}
+			finally
+			{
+				if (!program.HasExited)
+					program.Kill();
+			}
+		}
+
+		private static bool OnPath(string name) =>
+			(Environment.GetEnvironmentVariable("PATH") ?? "").Split(':').Any(dir => File.Exists(Path.Combine(dir, name)));
+
+		private static Process Start(string exe)
+		{
+			var info = new ProcessStartInfo("xvfb-run", $"-a mono \"{exe}\"")
+			{
+				UseShellExecute = false,
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+				WorkingDirectory = Path.GetDirectoryName(exe),
+			};
+			var process = Process.Start(info);
+			process.OutputDataReceived += (s, e) => { };
+			process.ErrorDataReceived += (s, e) => { };
+			process.BeginOutputReadLine();
+			process.BeginErrorReadLine();
+			return process;
+		}
+
+		/// <summary>The log session folder the program opens (under the common application data
+		/// folder, Logs_Gardalor), told from other runs' by the program path its system log names.</summary>
+		private static string WaitForSessionLog(string exe, DateTime started, Process program)
+		{
+			var data = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+			var deadline = DateTime.Now.AddSeconds(60);
+			while (DateTime.Now < deadline)
+			{
+				var session = Directory.GetDirectories(data)
+					.Select(dir => Path.Combine(dir, "Logs_Gardalor"))
+					.Where(Directory.Exists)
+					.SelectMany(Directory.GetDirectories)
+					.Where(dir => Directory.GetCreationTime(dir) >= started)
+					.FirstOrDefault(dir => ReadShared(Path.Combine(dir, "!_System_!.log")).Contains(Path.GetDirectoryName(exe)));
+				if (session != null || program.HasExited)
+					return session;
+				Thread.Sleep(200);
+			}
+			return null;
+		}
+
+		private static string ReadShared(string path)
+		{
+			if (!File.Exists(path))
+				return "";
+			using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+			using (var reader = new StreamReader(stream))
+				return reader.ReadToEnd();
+		}
+	}
+}
