@@ -2,7 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
 using System.Threading;
+using Autofac;
+using Gardalor.ClientServer;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -18,7 +22,7 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
-		public void ProgramStartedAsTheReadmeSaysRunsTheServerAndExitsWithTheCodeItIsGiven()
+		public void ProgramStartedAsTheReadmeSaysServesItsLicenceRefusalOverHttpAndTheBinaryProtocolAndExitsWithTheCodeGiven()
 		{
 			if (!OnPath("xvfb-run") || !OnPath("mono"))
 			{
@@ -48,6 +52,23 @@ namespace Gardalor.Tests
 					Thread.Sleep(200);
 				}
 				Assert.Contains("Server is running", ReadShared(Path.Combine(log, "Application.log")));
+				var core = ReadShared(Path.Combine(log, "ServerCore.log"));
+				Assert.Contains("The network server is listening.", core);
+				var url = "http://127.0.0.1:" + Regex.Match(core, @"port (\d+),").Groups[1].Value + "/";
+
+				// With no licence key the code's own licence state refuses each request it knows, before any password check.
+				Assert.Equal(HttpStatusCode.InternalServerError, Get(url + "test", out var body));
+				Assert.Contains("Server licence error", body);
+				Assert.Equal(HttpStatusCode.BadRequest, Get(url + "status", out body));
+				Assert.Contains("Unknown request", body);
+				// The code's client, given the product context and buffer pool as CoreServicesModule registers them.
+				var edition = new ProductEditionProvider2();
+				ProductContext.Initialize(LogHost.GetLogger2("StartTests"), new ProductTypeInfoProvider(edition, new EditionDisabledFeaturesProvider(edition)), null);
+				var services = new ContainerBuilder();
+				services.RegisterType<BufferManagerProvider>().As<IBufferManagerProvider>();
+				ApplicationHost.CoreServices = new ServiceFactoryHub(new AutofacServiceResolver(services.Build()));
+				var closing = new ClosingQueryRequest(new ServerUrls(url), Guid.NewGuid(), new AuthInfo { UserName = "root", Password = "wrong" });
+				Assert.Throws<ServerLicenseException>(() => new HttpServerConnection(closing, null));
 
 				program.StandardInput.WriteLine("-exit 3");
 				program.StandardInput.Flush();
@@ -57,7 +78,26 @@ namespace Gardalor.Tests
 			finally
 			{
 				if (!program.HasExited)
-					program.Kill();
+				{
+					program.StandardInput.WriteLine("-exit 1"); // a failed assertion leaves no server behind
+					if (!program.WaitForExit(30000))
+						program.Kill();
+				}
+			}
+		}
+
+		private static HttpStatusCode Get(string url, out string body)
+		{
+			var request = WebRequest.CreateHttp(url);
+			request.Proxy = null;
+			HttpWebResponse response;
+			try { response = (HttpWebResponse)request.GetResponse(); }
+			catch (WebException e) when (e.Response != null) { response = (HttpWebResponse)e.Response; }
+			using (response)
+			using (var reader = new StreamReader(response.GetResponseStream()))
+			{
+				body = reader.ReadToEnd();
+				return response.StatusCode;
 			}
 		}
 
