@@ -39,6 +39,7 @@ namespace Gardalor.Tests
 			var log = WaitForSessionLog(exe, started, program);
 			if (log == null && program.HasExited && program.ExitCode == 1)
 			{
+				started = DateTime.Now.AddSeconds(-1);
 				program = Start(exe); // xvfb-run -a can race with another run for the display number
 				log = WaitForSessionLog(exe, started, program);
 			}
@@ -48,7 +49,7 @@ namespace Gardalor.Tests
 				var deadline = DateTime.Now.AddSeconds(60);
 				while (!ReadShared(Path.Combine(log, "Application.log")).Contains("Server is running") && DateTime.Now < deadline)
 				{
-					Assert.False(program.HasExited, "the program ended before the server ran");
+					Assert.False(program.HasExited, "the program ended before the server ran (a busy port ends it): see " + log);
 					Thread.Sleep(200);
 				}
 				Assert.Contains("Server is running", ReadShared(Path.Combine(log, "Application.log")));
