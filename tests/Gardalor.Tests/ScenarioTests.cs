@@ -75,7 +75,7 @@ namespace Gardalor.Tests
 			var threads = new System.Collections.Generic.List<Gardalor.Util.ThreadWrapper>();
 			for (int i = 0; i < ScenarioTaskLimiter.MaxThreadsCount + 2; i++)
 			{
-				var thread = Gardalor.Util.ThreadWrapper.Run(args => args.CancellationToken.WaitHandle.WaitOne(), "scenario");
+				var thread = Gardalor.Util.ThreadWrapper.Run(args => System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite), "scenario");
 				threads.Add(thread);
 				limiter.AddThread(thread);
 			}
