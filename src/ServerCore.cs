@@ -35,6 +35,14 @@ public class ServerCore
         var ports = configReader.GetPortSettings();
         var commonConfigReader = serviceLocator.GetServices<ICommonConfigReader>().FirstOrDefault();
         var commonConfig = commonConfigReader == null ? null : commonConfigReader.GetCommonConfig();
+        // The container's config reader holds the config file's common config, when there is one.
+        if (commonConfig != null && configReader.TryGetSingleServerConfig() != null)
+        {
+            var server = commonConfig.GetServer(serverId);
+            _logger.LogInfo(string.Format("Config loaded: users {0}; this server {1}.",
+                string.Join(", ", commonConfig.Users.Select(user => user.Name)),
+                server == null ? serverId + " (not in the config)" : server.Name + " (" + serverId + ")"));
+        }
 
         _host = new ServerHost(serverId, serverSettings, commonConfig);
         ServerFacade.SetServerInstance(_host);

@@ -1,4 +1,5 @@
 using Gardalor.Config;
+using Gardalor.ConfigProviding;
 using Gardalor.Core;
 
 namespace Gardalor.Modules
@@ -35,11 +36,16 @@ namespace Gardalor.Modules
 		}
 
 		/// <summary>
-		/// Left empty, since only the modules carry the registrations.
+		/// The config reader holds the common config of the single-server config file (an empty
+		/// config when there is none); the modules carry the other registrations.
 		/// </summary>
 		protected override void RegisterServicesWithDep(
 			IServiceContainer serviceRegistrator, IEnvironment environment)
 		{
+			var singleServerConfig = new SingleServerConfigReader().TryGetSingleServerConfig();
+			serviceRegistrator.RegisterInstance(singleServerConfig == null
+				? CommonConfigHolder.EmptyConfigHolder
+				: new CommonConfigHolder(singleServerConfig.Config));
 		}
 	}
 }
