@@ -23,6 +23,8 @@ namespace Gardalor.Tests
 
 		public readonly CommonConfig Config;
 		public readonly Guid ServerId = Guid.NewGuid();
+		public readonly int Port;
+		public readonly int SslPort;
 
 		/// <summary>Writes the config for this test process's own server instance.</summary>
 		public TestConfig(int port, int sslPort) : this(20000 + System.Diagnostics.Process.GetCurrentProcess().Id, port, sslPort) { }
@@ -31,9 +33,10 @@ namespace Gardalor.Tests
 		{
 			typeof(MacroscopPaths).GetField("_serverInstanceFolderName", BindingFlags.NonPublic | BindingFlags.Static)
 				.SetValue(null, "ServerInstance_" + instance);
+			Port = port;
+			SslPort = sslPort;
 			Config = new CommonConfig(MD5Helper.MD5Hash(AdminPassword));
 			var operators = new UserGroup { Name = "operators" };
-			operators.GrantDefaultPermissions();
 			Config.AddUserGroup(operators);
 			var user = new User { Name = "user", Group = operators };
 			user.ApplyPassword(UserPassword);
@@ -54,6 +57,34 @@ namespace Gardalor.Tests
 			var config = new TestConfig(instance, port, sslPort);
 			Console.WriteLine("config of server {0} written to {1}: users {2}", config.ServerId, MacroscopPaths.ServerConfigsRootPath,
 				string.Join(", ", config.Config.Users.Select(user => user.Name)));
+		}
+
+		/// <summary>
+		/// The program's container as Program builds it (the root ServerModule and the modules it names, through
+		/// ApplicationHost: the module registration needs an X display), built once per test process over a
+		/// TestConfig written before it (and removed after it).
+		/// </summary>
+		public static IServiceLocator ProgramServices => LazyServices.Value.Item2;
+
+		/// <summary>The config that ProgramServices was built over.</summary>
+		public static TestConfig ProgramConfig => LazyServices.Value.Item1;
+
+		private static readonly Lazy<Tuple<TestConfig, IServiceLocator>> LazyServices = new Lazy<Tuple<TestConfig, IServiceLocator>>(() =>
+		{
+			// Without one, the start's module registration fails and ApplicationHost ends the whole process.
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+				throw new InvalidOperationException("the program's container needs an X display: run the tests under xvfb-run -a");
+			using (var config = new TestConfig(FreePort(), FreePort()))
+				return Tuple.Create(config, (IServiceLocator)ApplicationHost.BuildServices<Gardalor.Modules.ServerModule>());
+		});
+
+		public static int FreePort()
+		{
+			var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			listener.Start();
+			var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
 		}
 
 		public void Dispose()
