@@ -95,7 +95,8 @@ public class ClientAuthorizer : IService, IAuthenticator, IAuthorizator
             return false;
         }
 
-        return this.Config.GetAuthorizedUser(authInfo).IsBlocked;
+        var user = this.Config.GetAuthorizedUser(authInfo);
+        return user != null && user.IsBlocked;
     }
 
     /// <summary>

@@ -12,6 +12,7 @@ internal class CoreServicesModule : RegistrationModule
 		// setup that includes the common services.
 		serviceRegistrator.RegisterService<IProductEditionProvider, ProductEditionProvider2>();
 		serviceRegistrator.RegisterService<Gardalor.IDisabledFeaturesSource, EditionDisabledFeaturesProvider>();
+		serviceRegistrator.RegisterService<IFeatureStatusService, EditionDisabledFeaturesProvider>();
 		serviceRegistrator.RegisterService<ApplicationSettings, ProductTypeInfoProvider>();
 		serviceRegistrator.RegisterService<IServiceFactoryHub, ServiceFactoryHub>();
 		serviceRegistrator.RegisterService<IEnvironmentInfo, HostEnvironmentInfo>();

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Gardalor;
 using Gardalor.Config;
-internal class EditionDisabledFeaturesProvider : IService, IDisabledFeaturesSource
+internal class EditionDisabledFeaturesProvider : IService, IDisabledFeaturesSource, IFeatureStatusService
 {
 	private readonly IProductEditionProvider _productEditionProvider;
 
@@ -28,6 +28,11 @@ internal class EditionDisabledFeaturesProvider : IService, IDisabledFeaturesSour
 	/// An edition missing from the table throws KeyNotFoundException.
 	/// </summary>
 	public DisabledFeatures2 DisabledFeaturesInfo => _disabledFeaturesInfos[ProductEdition];
+
+	/// <summary>
+	/// The features the server's workers check (Active Directory sign-in among them): those of the edition.
+	/// </summary>
+	public DisabledFeatures2 GetDisabledFeaturesInfo() => DisabledFeaturesInfo;
 
 	private ProductEditions ProductEdition => _productEditionProvider.ProductEdition;
 

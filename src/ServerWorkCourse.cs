@@ -146,7 +146,18 @@ public class ServerWorkCourse
 		response.Headers.Add(HttpHelper.ProtocolVersionHeader, "1.12");
 		response.Headers.Add(HttpHelper.VersionHeader, "3.6.84");
 		response.Headers.Add(HttpHelper.ProductTypeHeader, ProductContext.ProductTypeInfo.Name);
-		IRequestProcessor2 processor = _requestProcessorsFactory.ValidateRequest<IServerRequestInfo>(request);
+		IRequestProcessor2 processor;
+		try
+		{
+			processor = _requestProcessorsFactory.ValidateRequest<IServerRequestInfo>(request);
+		}
+		catch (Gardalor.Core.ServiceResolveException e)
+		{
+			// A request type with no processor is answered in the response begun above.
+			errorHandler.HandleError(new ServerRequestProcessorNotFoundException(e.Message));
+			requestContext = null;
+			return null;
+		}
 		processorInfo = TypeAttributeExtensions.GetAttribute(processor);
 		requestContext = new StreamRequestContext(connectionInfo, response.OutputStream, splitter, codec, _stopping, networkType, null);
 		return request;
@@ -189,6 +200,10 @@ public class ServerWorkCourse
 		{
 			string userTypeHeader = httpContext.Headers.Get("UserType");
       authInfo = BasicAuthParser.ParseBasicAuth(value2);
+			if (Enum.TryParse<UserType>(userTypeHeader, true, out UserType userType))
+			{
+				authInfo.UserType = userType;
+			}
     }
     requestContext = sessionContext;
 		// Only checks that credentials were offered at all; whether they are valid is checked

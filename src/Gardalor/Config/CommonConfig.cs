@@ -1306,7 +1306,7 @@ namespace Gardalor.Config
 			IList<User> usersList = users;
 			if (usersList == null)
 			{
-				usersList = users.ToList();
+				usersList = new List<User>();
 			}
 
 			switch (authInfo.UserType)
