@@ -7,7 +7,8 @@ using Gardalor.ConfigProviding;
 /// <summary>
 /// The server's own core, as ServerApplicationModule runs it: Construct reads the server's id,
 /// settings and ports (the single-server config files, or the code's defaults when there are none),
-/// creates the ServerHost and sets it on ServerFacade, ServerGateway and VideoServerFacade; Start starts the HTTP
+/// creates the ServerHost and sets it on ServerFacade, ServerGateway and VideoServerFacade and binds the SSL port's
+/// certificate (SslProtectionService); Start starts the HTTP
 /// server (HttpNetworkServer) on the configured ports with the request processors of the
 /// container; Stop stops it.
 /// </summary>
@@ -16,6 +17,7 @@ public class ServerCore
     private readonly IMcLogger _logger = LogHost.GetLogger2("ServerCore");
     private ServerHost _host;
     private HttpNetworkServer _networkServer;
+    private SslProtectionService _sslProtection;
 
     public ServerHost Host
     {
@@ -61,6 +63,9 @@ public class ServerCore
         {
             HandlerFactory = new RequestHandlerFactory(serviceLocator.GetService<IClientSession>())
         };
+        // The SSL port's certificate is bound before the listener opens it.
+        _sslProtection = new SslProtectionService(new HttpListenerCertificateBinder(), new SelfSignedCertificateProvider(), configReader);
+        _sslProtection.TryConfigureSslProtection(serverSettings, sslPort);
         _logger.LogInfo(string.Format("Server core constructed: server {0}, port {1}, SSL port {2}, state {3}.",
             serverId, port, sslPort, _host.State));
     }
@@ -87,6 +92,10 @@ public class ServerCore
         if (_host != null)
         {
             _host.Stop();
+        }
+        if (_sslProtection != null)
+        {
+            _sslProtection.Dispose();
         }
         _logger.LogInfo("Server core stopped.");
     }
