@@ -22,5 +22,7 @@ public class CommonServicesModule : RegistrationModule
 		serviceRegistrator.RegisterInstance<ITimeZoneService>(new TimeZoneService(new CommonConfigHolder()));
 		serviceRegistrator.RegisterService<ISelfDiagnosticsReporter2, DefaultConfigurator>();
 		serviceRegistrator.RegisterService<IServerLifecycle, SelfDiagnosticsLifecycle>();
+		serviceRegistrator.RegisterService<ICoreEventDistributor, CoreEventDistributor>();
+		serviceRegistrator.RegisterService<IServerLifecycle, Gardalor.Scenario.ScenarioRunner>();
 	}
 }

@@ -61,11 +61,11 @@ public class DaemonService : IApplicationModule
         _mctx = serviceLocator;
         Gardalor.IServiceStatusProvider iI = serviceLocator.GetService<IServiceFactoryHub>().GetEventJournal();
         _appFactory = iI.CreateStatusCollector(Settings);
-        // Handler names do not match their events: ProgressChanged runs the registrar, Stopped
-        // raises Started, Started shows the stopped message, and Failed raises Stopped.
+        // Handler names do not match their events: ProgressChanged runs the registrar, and Failed
+        // raises Stopped.
         _appFactory.ProgressChanged += OnAppWorker_BeforeTaskStarted;
-        _appFactory.Stopped += OnAppWorker_AfterTaskStarted;
-        _appFactory.Started += OnAppWorker_AfterTaskStoped;
+        _appFactory.Stopped += OnAppWorker_AfterTaskStoped;
+        _appFactory.Started += OnAppWorker_AfterTaskStarted;
         _appFactory.Failed += OnAppWorker_TaskStopTimeout;
     }
     /// <summary>
@@ -81,8 +81,8 @@ public class DaemonService : IApplicationModule
     public void Release()
     {
         _appFactory.ProgressChanged -= OnAppWorker_BeforeTaskStarted;
-        _appFactory.Stopped -= OnAppWorker_AfterTaskStarted;
-        _appFactory.Started -= OnAppWorker_AfterTaskStoped;
+        _appFactory.Stopped -= OnAppWorker_AfterTaskStoped;
+        _appFactory.Started -= OnAppWorker_AfterTaskStarted;
         _appFactory.Failed -= OnAppWorker_TaskStopTimeout;
         _appFactory.Stop();
         _DependencyContainerExtender.Release();

@@ -7,7 +7,8 @@ using Gardalor.ConfigProviding;
 /// <summary>
 /// The server's own core, as ServerApplicationModule runs it: Construct reads the server's id,
 /// settings and ports (the single-server config files, or the code's defaults when there are none),
-/// creates the ServerHost and sets it on ServerFacade, ServerGateway and VideoServerFacade; Start starts the HTTP
+/// creates the ServerHost and sets it on ServerFacade, ServerGateway and VideoServerFacade, and hands its
+/// channels to the event distributor; Start starts the HTTP
 /// server (HttpNetworkServer) on the configured ports with the request processors of the
 /// container; Stop stops it.
 /// </summary>
@@ -41,6 +42,15 @@ public class ServerCore
         ServerGateway.SetHost(_host);
         VideoServerFacade.SetProvider(_host);
         _host.Initialize();
+
+        // The server's events and its channels' events go out through the event distributor.
+        var eventDistributor = serviceLocator.GetServices<ICoreEventDistributor>().FirstOrDefault() as CoreEventDistributor;
+        if (eventDistributor != null)
+        {
+            _host.EventDistributor = eventDistributor;
+            eventDistributor.ListenChannels(_host);
+            ActionDependencyInjector.RtChannelsProvider = _host;
+        }
 
         // GetPortSettings gives the server's port first and its SSL port second.
         var port = ports.ServerPort;

@@ -11,9 +11,9 @@ using Gardalor.RealTimeFrameProviding;
 /// The server core that ServerFacade (IServerHost), ServerGateway (Gardalor.IServerHost) and
 /// VideoServerFacade (IVideoServerProvider) read:
 /// the server's id, settings and common config, its state and problems, its licence, locks and the
-/// real-time channels it serves. ServerCore creates it and sets it on the facades.
+/// real-time channels it serves (IRtChannelsProvider). ServerCore creates it and sets it on the facades.
 /// </summary>
-public class ServerHost : IServerHost, Gardalor.IServerHost, IVideoServerProvider
+public class ServerHost : IServerHost, Gardalor.IServerHost, IVideoServerProvider, IRtChannelsProvider
 {
     private readonly IMcLogger _logger = LogHost.GetLogger2("ServerHost");
 
@@ -463,11 +463,54 @@ public class ServerHost : IServerHost, Gardalor.IServerHost, IVideoServerProvide
     }
 
     /// <summary>
-    /// The core holds no event subscribers of its own: the event is logged for the server's log.
+    /// The server's event distributor, which ServerCore sets; the server's events go out through it.
     /// </summary>
+    public ICoreEventDistributor EventDistributor { get; set; }
+
     public void DistributeCoreEvent(CoreEvent coreEvent)
     {
         _logger.LogDebug("Core event: " + coreEvent);
+        EventDistributor?.DistributeCoreEvent(coreEvent);
+    }
+
+    public event Action<Guid> RtChannelAdded;
+
+    public event Action<Guid> RtChannelRemoving;
+
+    /// <summary>
+    /// What creates the server's live channels adds each here; the event distributor then listens to it.
+    /// </summary>
+    public void AddRealTimeCameraChannel(RealTimeCameraChannel channel)
+    {
+        lock (_channels)
+        {
+            _channels[channel.ChannelId] = channel;
+        }
+        RtChannelAdded?.Invoke(channel.ChannelId);
+    }
+
+    public void RemoveRealTimeCameraChannel(Guid channelId)
+    {
+        RtChannelRemoving?.Invoke(channelId);
+        lock (_channels)
+        {
+            _channels.Remove(channelId);
+        }
+    }
+
+    RealTimeCameraChannel IRtChannelsProvider.GetRealTimeCameraChannel(Guid channelId)
+    {
+        return GetServerRealTimeCameraChannel(channelId);
+    }
+
+    bool IRtChannelsProvider.IsRealTimeCameraChannelExist(Guid channelId)
+    {
+        return HasRealTimeChannel(channelId);
+    }
+
+    IEnumerable<RealTimeCameraChannel> IRtChannelsProvider.GetAllRealTimeCameraChannels()
+    {
+        return GetServerRealtimeCameraChannels().Values;
     }
 
     public IRealTimeSystemEventsChannel ServerRealTimeSystemEventsChannel { get; set; }
