@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.Serialization.Formatters.Binary;
 using Gardalor.Action_;
 using Gardalor.Archiving;
+using Gardalor.Config;
+using Gardalor.Email;
 using Gardalor.RealTimeFrameProviding;
+using Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions;
 using Gardalor.Scenario;
 using Xunit;
 
@@ -105,6 +111,109 @@ namespace Gardalor.Tests
 			var other = OnSelf(Guid.NewGuid());
 			other.Conditions.Add(new ScenarioCondition { FieldOrderNum = 1, Value = 3 });
 			Assert.NotEqual(OnSelf(Guid.NewGuid()), other);
+		}
+
+		static ScenarioAction When(string scenarioName, IAction action)
+		{
+			return new ScenarioAction { Action = action, Conditions = { new ScenarioCondition { FieldOrderNum = 8, Value = scenarioName } } };
+		}
+
+		[Fact]
+		public void ChannelEventRunsTheScenariosWhoseConditionsHoldOnceInTheirRepeatInterval()
+		{
+			var smtp = new TcpListener(IPAddress.Loopback, 0);
+			smtp.Start();
+			var port = ((IPEndPoint)smtp.LocalEndpoint).Port;
+			smtp.Stop();
+			var requests = new List<string>();
+			using (var http = new HttpListener())
+			{
+				http.Prefixes.Add($"http://127.0.0.1:{port}/");
+				http.Start();
+				System.Threading.Tasks.Task.Run(() =>
+				{
+					while (http.IsListening)
+					{
+						var context = http.GetContext();
+						lock (requests) requests.Add(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath);
+						context.Response.Close();
+					}
+				});
+				smtp = new TcpListener(IPAddress.Loopback, 0);
+				smtp.Start();
+				try
+				{
+					var mail = EmailTests.ReceiveOneMail(smtp);
+					var channel = new SecChannel { Id = Guid.NewGuid(), Name = "gate cam" };
+					var channels = new ChannelsConfig();
+					channels.AddChannel(null, channel);
+					var config = new CommonConfig("");
+					config.SetChannelsConfig(channels);
+					channel.EventHandlers = new Dictionary<Guid, List<ScenarioAction>>
+					{
+						[typeof(UserScenariosEvent).GUID] = new List<ScenarioAction>
+						{
+							When("open gate", new HttpRequestAction { Url = $"http://127.0.0.1:{port}/open", Method = HttpRequestMethod.Get }),
+							When("close gate", new HttpRequestAction { Url = $"http://127.0.0.1:{port}/close", Method = HttpRequestMethod.Get })
+						}
+					};
+					var email = new SendEmailAction
+					{
+						MailInfo = new MailInfo("cams@example.org", "guard@example.org", "Gate"),
+						SmtpServers = new List<SmtpServer> { new SmtpServer { ServerAdress = "127.0.0.1", Port = ((IPEndPoint)smtp.LocalEndpoint).Port } },
+						SelectedServerIndex = 0
+					};
+					channel.UserScenarios = new List<UserScenario> { new UserScenario { Id = Guid.NewGuid(), Name = "open gate", ScenarioActions = new List<ScenarioAction> { new ScenarioAction { Action = email } } } };
+
+					var distributor = new CoreEventDistributor();
+					var runner = new ScenarioRunner(distributor, new CommonConfigHolder(config), new PluginHost(null, null, null, null));
+					runner.StartServices();
+					ICoreEventDistributor events = distributor;
+					CoreEvent Raised(string name) => CoreEvent.CreateChannelEvent(channel.Id, new UserScenariosEvent { ScenarioName = name }, SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty), EventCategories.None);
+					events.DistributeCoreEvent(Raised("open gate"));
+					events.DistributeCoreEvent(Raised("open gate"));
+					events.DistributeCoreEvent(Raised("other"));
+
+					Assert.True(mail.Wait(10000));
+					Assert.Contains("RCPT TO:<guard@example.org>", mail.Result);
+					Assert.Contains("UserScenariosEvent " + channel.Id, mail.Result);
+					System.Threading.Thread.Sleep(1000);
+					runner.StopServices();
+					lock (requests) Assert.Equal(new[] { "GET /open" }, requests);
+				}
+				finally
+				{
+					smtp.Stop();
+				}
+			}
+		}
+
+		[Fact]
+		public void ConditionsCompareTheNamedEventFieldAndAllMustHold()
+		{
+			var host = new PluginHost(null, null, null, null);
+			var record = host.EventDescriptions[typeof(EnableRecordEvent).GUID];
+			var scenario = host.EventDescriptions[typeof(UserScenariosEvent).GUID];
+			bool Met(EventDescription description, RawEvent raw, params ScenarioCondition[] conditions)
+			{
+				var action = new ScenarioAction();
+				action.Conditions.AddRange(conditions);
+				return ScenarioRunner.AreConditionsMet(action, raw, description);
+			}
+			ScenarioCondition On(int field, ScenarioConditionComparison comparison, object value) => new ScenarioCondition { FieldOrderNum = field, Comparison = comparison, Value = value };
+
+			var fiveSeconds = new EnableRecordEvent(5000);
+			Assert.True(Met(record, fiveSeconds, On(8, ScenarioConditionComparison.Bigger, 4999L), On(8, ScenarioConditionComparison.SmallerOrEqual, "5000")));
+			Assert.False(Met(record, fiveSeconds, On(8, ScenarioConditionComparison.Bigger, 4999), On(8, ScenarioConditionComparison.NotEqual, 5000)));
+			Assert.True(Met(record, fiveSeconds, new ScenarioCondition { Value = 1 }, On(8, ScenarioConditionComparison.Equal, null)));
+			Assert.False(Met(record, fiveSeconds, On(9, ScenarioConditionComparison.Equal, 1)));
+			Assert.False(Met(null, fiveSeconds, On(8, ScenarioConditionComparison.Equal, 5000)));
+
+			var named = new UserScenariosEvent { ScenarioName = "Open Gate" };
+			Assert.True(Met(scenario, named, On(8, ScenarioConditionComparison.Like, "gate")));
+			Assert.False(Met(scenario, named, On(8, ScenarioConditionComparison.Equal, "open gate")));
+			Assert.True(Met(scenario, new UserScenariosEvent(), On(8, ScenarioConditionComparison.NotEqual, "x")));
+			Assert.False(Met(scenario, new UserScenariosEvent(), On(8, ScenarioConditionComparison.Like, "x")));
 		}
 	}
 }

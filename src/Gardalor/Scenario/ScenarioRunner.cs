@@ -23,13 +23,18 @@ namespace Gardalor.Scenario
 	{
 		private readonly CoreEventDistributor _distributor;
 		private readonly ICommonConfigReader _configReader;
+		private readonly PluginHost _pluginHost;
 		private readonly Dictionary<Guid, ScenarioTaskLimiter> _limiters = new Dictionary<Guid, ScenarioTaskLimiter>();
 		private readonly Dictionary<string, DateTime> _lastRuns = new Dictionary<string, DateTime>();
 
-		public ScenarioRunner(CoreEventDistributor distributor, ICommonConfigReader configReader)
+		/// <summary>
+		/// The plugin host's catalogue describes the fields of each event type that conditions name.
+		/// </summary>
+		public ScenarioRunner(CoreEventDistributor distributor, ICommonConfigReader configReader, PluginHost pluginHost)
 		{
 			_distributor = distributor;
 			_configReader = configReader;
+			_pluginHost = pluginHost;
 			LogHost.ApplicationLogger.LogInfo("Scenario runner created.");
 		}
 
@@ -64,9 +69,8 @@ namespace Gardalor.Scenario
 				var channel = config.ChannelsConfig.GetChannel(coreEvent.ChannelId);
 				if (channel == null)
 					return;
-				EventDescription description = null;
-				if (ApplicationHost.Host != null)
-					ApplicationHost.Host.EventDescriptions.TryGetValue(eventId, out description);
+				EventDescription description;
+				_pluginHost.EventDescriptions.TryGetValue(eventId, out description);
 				var runList = new List<ScenarioAction>();
 				List<ScenarioAction> handlers;
 				if (channel.EventHandlers != null && channel.EventHandlers.TryGetValue(eventId, out handlers))
