@@ -82,7 +82,7 @@ namespace Gardalor.Tests
 			}
 		}
 
-		static int FreePort()
+		internal static int FreePort()
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();

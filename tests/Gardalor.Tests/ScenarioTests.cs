@@ -118,73 +118,80 @@ namespace Gardalor.Tests
 			return new ScenarioAction { Action = action, Conditions = { new ScenarioCondition { FieldOrderNum = 8, Value = scenarioName } } };
 		}
 
+		/// <summary>
+		/// Records the method and path of each request to 127.0.0.1 on the port.
+		/// </summary>
+		static HttpListener RecordRequests(int port, List<string> requests)
+		{
+			var http = new HttpListener();
+			http.Prefixes.Add($"http://127.0.0.1:{port}/");
+			http.Start();
+			System.Threading.Tasks.Task.Run(() =>
+			{
+				while (http.IsListening)
+				{
+					var context = http.GetContext();
+					lock (requests) requests.Add(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath);
+					context.Response.Close();
+				}
+			});
+			return http;
+		}
+
 		[Fact]
 		public void ChannelEventRunsTheScenariosWhoseConditionsHoldOnceInTheirRepeatInterval()
 		{
+			var port = EmailTests.FreePort();
+			var requests = new List<string>();
 			var smtp = new TcpListener(IPAddress.Loopback, 0);
 			smtp.Start();
-			var port = ((IPEndPoint)smtp.LocalEndpoint).Port;
-			smtp.Stop();
-			var requests = new List<string>();
-			using (var http = new HttpListener())
+			using (RecordRequests(port, requests))
+			using (var written = new TestConfig(EmailTests.FreePort(), EmailTests.FreePort()))
+			try
 			{
-				http.Prefixes.Add($"http://127.0.0.1:{port}/");
-				http.Start();
-				System.Threading.Tasks.Task.Run(() =>
+				var mail = EmailTests.ReceiveOneMail(smtp);
+				var channel = new SecChannel { Id = Guid.NewGuid(), Name = "gate cam" };
+				var channels = new ChannelsConfig();
+				channels.AddChannel(null, channel);
+				written.Config.SetChannelsConfig(channels);
+				channel.EventHandlers = new Dictionary<Guid, List<ScenarioAction>>
 				{
-					while (http.IsListening)
+					[typeof(UserScenariosEvent).GUID] = new List<ScenarioAction>
 					{
-						var context = http.GetContext();
-						lock (requests) requests.Add(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath);
-						context.Response.Close();
+						When("open gate", new HttpRequestAction { Url = $"http://127.0.0.1:{port}/open", Method = HttpRequestMethod.Get }),
+						When("close gate", new HttpRequestAction { Url = $"http://127.0.0.1:{port}/close", Method = HttpRequestMethod.Get })
 					}
-				});
-				smtp = new TcpListener(IPAddress.Loopback, 0);
-				smtp.Start();
-				try
+				};
+				var email = new SendEmailAction
 				{
-					var mail = EmailTests.ReceiveOneMail(smtp);
-					var channel = new SecChannel { Id = Guid.NewGuid(), Name = "gate cam" };
-					var channels = new ChannelsConfig();
-					channels.AddChannel(null, channel);
-					var config = new CommonConfig("");
-					config.SetChannelsConfig(channels);
-					channel.EventHandlers = new Dictionary<Guid, List<ScenarioAction>>
-					{
-						[typeof(UserScenariosEvent).GUID] = new List<ScenarioAction>
-						{
-							When("open gate", new HttpRequestAction { Url = $"http://127.0.0.1:{port}/open", Method = HttpRequestMethod.Get }),
-							When("close gate", new HttpRequestAction { Url = $"http://127.0.0.1:{port}/close", Method = HttpRequestMethod.Get })
-						}
-					};
-					var email = new SendEmailAction
-					{
-						MailInfo = new MailInfo("cams@example.org", "guard@example.org", "Gate"),
-						SmtpServers = new List<SmtpServer> { new SmtpServer { ServerAdress = "127.0.0.1", Port = ((IPEndPoint)smtp.LocalEndpoint).Port } },
-						SelectedServerIndex = 0
-					};
-					channel.UserScenarios = new List<UserScenario> { new UserScenario { Id = Guid.NewGuid(), Name = "open gate", ScenarioActions = new List<ScenarioAction> { new ScenarioAction { Action = email } } } };
+					MailInfo = new MailInfo("cams@example.org", "guard@example.org", "Gate"),
+					SmtpServers = new List<SmtpServer> { new SmtpServer { ServerAdress = "127.0.0.1", Port = ((IPEndPoint)smtp.LocalEndpoint).Port } },
+					SelectedServerIndex = 0
+				};
+				channel.UserScenarios = new List<UserScenario> { new UserScenario { Id = Guid.NewGuid(), Name = "open gate", ScenarioActions = new List<ScenarioAction> { new ScenarioAction { Action = email } } } };
+				Assert.True(new Gardalor.ConfigProviding.CycledFileKeeper<CommonConfig>(MacroscopPaths.SingleServerConfFilePath, null, false, false).TrySaveData(written.Config));
+				// The container's config reader, as ServerModule makes it from the config file.
+				var reader = new CommonConfigHolder(new Gardalor.ConfigProviding.SingleServerConfigReader().TryGetSingleServerConfig().Config);
 
-					var distributor = new CoreEventDistributor();
-					var runner = new ScenarioRunner(distributor, new CommonConfigHolder(config), new PluginHost(null, null, null, null));
-					runner.StartServices();
-					ICoreEventDistributor events = distributor;
-					CoreEvent Raised(string name) => CoreEvent.CreateChannelEvent(channel.Id, new UserScenariosEvent { ScenarioName = name }, SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty), EventCategories.None);
-					events.DistributeCoreEvent(Raised("open gate"));
-					events.DistributeCoreEvent(Raised("open gate"));
-					events.DistributeCoreEvent(Raised("other"));
+				var distributor = new CoreEventDistributor();
+				var runner = new ScenarioRunner(distributor, reader, new PluginHost(null, null, null, null));
+				runner.StartServices();
+				ICoreEventDistributor events = distributor;
+				CoreEvent Raised(string name) => CoreEvent.CreateChannelEvent(channel.Id, new UserScenariosEvent { ScenarioName = name }, SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty), EventCategories.None);
+				events.DistributeCoreEvent(Raised("open gate"));
+				events.DistributeCoreEvent(Raised("open gate"));
+				events.DistributeCoreEvent(Raised("other"));
 
-					Assert.True(mail.Wait(10000));
-					Assert.Contains("RCPT TO:<guard@example.org>", mail.Result);
-					Assert.Contains("UserScenariosEvent " + channel.Id, mail.Result);
-					System.Threading.Thread.Sleep(1000);
-					runner.StopServices();
-					lock (requests) Assert.Equal(new[] { "GET /open" }, requests);
-				}
-				finally
-				{
-					smtp.Stop();
-				}
+				Assert.True(mail.Wait(10000));
+				Assert.Contains("RCPT TO:<guard@example.org>", mail.Result);
+				Assert.Contains("UserScenariosEvent " + channel.Id, mail.Result);
+				System.Threading.Thread.Sleep(1000);
+				runner.StopServices();
+				lock (requests) Assert.Equal(new[] { "GET /open" }, requests);
+			}
+			finally
+			{
+				smtp.Stop();
 			}
 		}
 
