@@ -18,7 +18,7 @@ public class CameraStreamService : ICameraServiceProvider
 	public event NewRawEventHandler NewRawEvent;
 
 	private readonly AsyncDataQueue<RawFrame> _dataQueue = new AsyncDataQueue<RawFrame>(50, false, false);
-	private readonly CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
+	private CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
 
 	public CameraStreamService(Guid cameraId, IRawFrameSink frameReceiver)
 	{
@@ -82,6 +82,7 @@ public class CameraStreamService : ICameraServiceProvider
 		}
 
 		_cancellationTokenSource.Cancel();
+		_cancellationTokenSource = new CancellationTokenSource();
 	}
 
 	private async void ReceiveFramesAsync(CancellationToken cancellationToken)

@@ -22,5 +22,8 @@ public class CommonServicesModule : RegistrationModule
 		serviceRegistrator.RegisterInstance<ITimeZoneService>(new TimeZoneService(new CommonConfigHolder()));
 		serviceRegistrator.RegisterService<ISelfDiagnosticsReporter2, DefaultConfigurator>();
 		serviceRegistrator.RegisterService<IServerLifecycle, SelfDiagnosticsLifecycle>();
+		serviceRegistrator.RegisterService<IServerLifecycle, CameraChannelsLifecycle>();
+		// No device driver pack ships; the virtual camera's plug-in registers the one device type.
+		(serviceRegistrator as IPluginRegistry)?.RegisterPlugin<VirtualCamera.VirtualCameraPlugin>();
 	}
 }

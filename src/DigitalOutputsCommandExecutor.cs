@@ -64,7 +64,7 @@ internal class DigitalOutputsCommandExecutor : IDisposable, IRawEventSource
 			var doCommand = (SetDigitalPulsesCommand)command;
 			// Capabilities are read again here rather than from the cache; if pulses are
 			// unsupported the command falls to the unknown-command error.
-			_controller.SetOutput(doCommand.PortId, doCommand.Pulses);
+			_controller.SetOutput(doCommand.PortId - 1, doCommand.Pulses);
 		}
 		else if (command is GetOutputsStatesCommand)
 		{

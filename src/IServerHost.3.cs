@@ -96,6 +96,8 @@ public interface IServerHost
 
     RealTimeCameraChannel GetServerRealTimeCameraChannel(Guid channelId);
 
+    void AddChannel(RealTimeCameraChannel channel);
+
     /// <summary>
     /// The overload with num selects among several channels for one id.
     /// </summary>

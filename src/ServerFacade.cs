@@ -176,6 +176,10 @@ public static class ServerFacade {
         return _server.GetServerRealTimeCameraChannel(channelId);
     }
 
+    public static void AddChannel(RealTimeCameraChannel channel) {
+        _server.AddChannel(channel);
+    }
+
     public static RealTimeCameraChannel GetServerRealTimeCameraChannel(Guid channelId, int num) {
         return _server.GetServerRealTimeCameraChannel(channelId, num);
     }

@@ -481,6 +481,17 @@ public class ServerHost : IServerHost, Gardalor.IServerHost, IVideoServerProvide
         }
     }
 
+    /// <summary>
+    /// A channel created at start (CameraChannelsLifecycle) joins the channels the server serves.
+    /// </summary>
+    public void AddChannel(RealTimeCameraChannel channel)
+    {
+        lock (_channels)
+        {
+            _channels[channel.ChannelId] = channel;
+        }
+    }
+
     public RealTimeCameraChannel GetServerRealTimeCameraChannel(Guid channelId, int num)
     {
         return GetServerRealTimeCameraChannel(channelId);

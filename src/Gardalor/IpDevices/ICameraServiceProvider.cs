@@ -15,5 +15,20 @@ namespace Gardalor.IpDevices
         void StopStream(ChannelStreamTypes channelStreamType);
 
         Storage.Archive.IDeviceArchiveController GetDeviceArchiveController();
+
+        /// <summary>
+        /// The device's PTZ (null if it has none).
+        /// </summary>
+        PTZ.IPtzController GetPtzController();
+
+        /// <summary>
+        /// The device's digital outputs (null if it has none).
+        /// </summary>
+        IO.IDigitalOutputsController GetDigitalOutputsController();
+
+        /// <summary>
+        /// Lets the device go when its channel stops.
+        /// </summary>
+        void Release();
     }
 }

@@ -15,10 +15,10 @@ namespace Gardalor.RealTimeFrameProviding
         public IServerCommandExecutor Executor { get; set; }
 
         /// <summary>
-        /// The queue that sends camera commands to the channel's device; null while the channel
-        /// has no device commands.
+        /// The channel's device PTZ and outputs, which take the camera commands; null while the
+        /// channel has no device commands.
         /// </summary>
-        public CameraCommandProcessor IpDeviceCommandsService { get; set; }
+        public CameraDeviceBridge IpDeviceCommandsService { get; set; }
 
         /// <summary>
         /// isLocal tells that the command is known to be meant for this server's own channel, so

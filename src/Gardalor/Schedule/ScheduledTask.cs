@@ -260,8 +260,8 @@ namespace Gardalor.Schedule
                 cmd.ChannelId = channelId;
                 /* Используем 'true',потому что мы точно знаем, что мы отправляем управляющие команды в локальный канал - не надо тратить время на другие проверки*/
                 var channel = VideoServerFacade.GetServerRealTimeCameraChannel(cmd.ChannelId);
-                // The channel lookup result is used without a null check.
-                channel.CommandProcessor.ExecCommand(cmd, true);
+                if (channel != null)
+                    channel.CommandProcessor.ExecCommand(cmd, true);
             }
         }
 

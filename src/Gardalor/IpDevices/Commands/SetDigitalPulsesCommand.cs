@@ -19,8 +19,6 @@ namespace Gardalor.IpDevices.Commands
         {
             // A pulse array of length 0 asks for the default pulse settings.
             PortId = portId;
-            // The port id is passed to the controller unchanged, unlike SetDigitalOutputCommand,
-            // which is shifted by 1.
             Pulses = pulses;
         }
 
