@@ -25,5 +25,10 @@ public class CommonServicesModule : RegistrationModule
 		serviceRegistrator.RegisterService<IServerLifecycle, CameraChannelsLifecycle>();
 		// No device driver pack ships; the virtual camera's plug-in registers the one device type.
 		(serviceRegistrator as IPluginRegistry)?.RegisterPlugin<VirtualCamera.VirtualCameraPlugin>();
+		serviceRegistrator.RegisterService<IServerLifecycle, ScheduledTasksLifecycle>();
+		// Mobile push actions take the push service from the action injector.
+		var mobilePush = new MobilePushService();
+		serviceRegistrator.RegisterInstance<IMobilePushService>(mobilePush);
+		ActionDependencyInjector.MobilePush = mobilePush;
 	}
 }

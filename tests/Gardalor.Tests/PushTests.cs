@@ -1,13 +1,22 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using Autofac;
+using Gardalor.Action_;
 using Gardalor.ClientServer.Push;
 using Gardalor.Config;
+using Gardalor.ConfigProviding;
+using Gardalor.MobilePush;
+using Gardalor.RealTimeFrameProviding;
 using Xunit;
 
 namespace Gardalor.Tests
 {
+	// The classes that write a TestConfig share its server instance folder, so they run one at a time.
+	[Collection(nameof(TestConfig))]
 	public class PushTests
 	{
 		[Fact]
@@ -52,6 +61,40 @@ namespace Gardalor.Tests
 			finally
 			{
 				listener.Stop();
+				AppEnvironment.IsSilentMode = false;
+			}
+		}
+
+		[Fact]
+		public void MobilePushActionHandsItsMessageToThePushServerThatTheSettingsName()
+		{
+			AppEnvironment.IsSilentMode = true;
+			using (var pushServer = new PushServer.PushServerStandIn())
+			using (var written = new TestConfig(pushServer.Port + 1, pushServer.Port + 2))
+			try
+			{
+				var settings = new ServerSettings { PushAgentEnabled = true, PushServerAddress = "127.0.0.1:" + pushServer.Port, PushServerLogin = "gate server", PushServerPassword = "secret" };
+				Assert.True(new CycledFileKeeper<ServerSettings>(MacroscopPaths.ServerConfFilePath, null, false, false).TrySaveData(settings));
+				// The program's module registers the push service where the actions take it from.
+				new CommonServicesModule().RegisterServices(new ServiceRegistrar(new ContainerBuilder(), LogHost.ApplicationLogger), null);
+				var guard = new User { Name = "guard" };
+				var action = new MobilePushServiceAction { Message = "Gate opened", Users = { new SelectorUser { UserForPush = guard, IsSelected = true } } };
+				ActionDependencyInjector.InjectDependencies(action);
+				var channelId = Guid.NewGuid();
+				action.Run(CoreEvent.CreateChannelEvent(channelId, new StateRefreshEvent(), SystemInitiatorTypes.Empty.GetInitiator(), EventCategories.Infrastructure));
+
+				for (var i = 0; i < 100 && pushServer.Messages.Count < 3; i++)
+					Thread.Sleep(100);
+				var messages = pushServer.Messages;
+				Assert.Equal("push", messages[0]);
+				Assert.Equal("gate server", ((User)messages[1]).Name);
+				var pushed = (MobilePushRunnableMessage)messages[2];
+				Assert.Equal("Gate opened", pushed.MessageToSend);
+				Assert.Equal(channelId.ToString(), pushed.ChannelId);
+				Assert.Equal("guard", pushed.UsersToSend.Single().Name);
+			}
+			finally
+			{
 				AppEnvironment.IsSilentMode = false;
 			}
 		}

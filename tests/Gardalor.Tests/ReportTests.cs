@@ -4,7 +4,11 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Gardalor.Action_;
+using Gardalor.Config;
 using Gardalor.Email;
+using Gardalor.Schedule;
+using Gardalor.ScheduledReports.Common;
 using Gardalor.ScheduledReports;
 using Gardalor.ScheduledReports.ReportResults;
 using MimeKit;
@@ -12,6 +16,8 @@ using Xunit;
 
 namespace Gardalor.Tests
 {
+	// The classes that write a TestConfig share its server instance folder, so they run one at a time.
+	[Collection(nameof(TestConfig))]
 	public class ReportTests
 	{
 		[Fact]
@@ -38,6 +44,44 @@ namespace Gardalor.Tests
 			finally
 			{
 				listener.Stop();
+			}
+		}
+
+		[Fact]
+		public void ChannelsScheduledReportIsMadeByItsAnalystAndMailed()
+		{
+			var smtp = new TcpListener(IPAddress.Loopback, 0);
+			smtp.Start();
+			using (var written = new TestConfig(((IPEndPoint)smtp.LocalEndpoint).Port + 1, ((IPEndPoint)smtp.LocalEndpoint).Port + 2))
+			{
+				var received = EmailTests.ReceiveOneMail(smtp);
+				written.Config.SmtpServers = new System.Collections.Generic.List<SmtpServer> { new SmtpServer { ServerAdress = "127.0.0.1", Port = ((IPEndPoint)smtp.LocalEndpoint).Port } };
+				var analystId = typeof(ReportAnalyst.ReportAnalyst).GUID;
+				var channel = new SecChannel { Id = Guid.NewGuid(), Name = "hall cam" };
+				channel.AttachedAnalysts.Add(analystId);
+				var task = new ScheduledByIntervalTask(DateTime.Now.AddSeconds(1), 1, ScheduledByIntervalTask.IntervalUnit.Hours) { TaskName = "daily visitors" };
+				var report = new MailSendScheduledReportAction
+				{
+					AnalystId = analystId,
+					MailInfo = new MailInfo("cams@example.org", "chief@example.org", "Hall visitors"),
+					ReportSettings = new ReportAnalyst.ReportAnalystSettings { Period = new ReportPeriod(DateTime.UtcNow, TimeSpan.FromHours(3)), ReportType = ScheduledReportType.CSV }
+				};
+				// As the client's editor of the action gives it its id and the config's SMTP servers.
+				report.Initialize(null, written.Config);
+				task.Actions.Add(report);
+				var lifecycle = ScheduleTests.StartSchedule(written, channel, task);
+				try
+				{
+					Assert.True(received.Wait(15000));
+					Assert.Contains("Subject: Hall visitors", received.Result);
+					Assert.Contains("Content-Type: text/csv", received.Result);
+					Assert.Contains("Detections from", received.Result);
+				}
+				finally
+				{
+					lifecycle.StopServices();
+					smtp.Stop();
+				}
 			}
 		}
 

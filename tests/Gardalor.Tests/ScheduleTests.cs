@@ -1,10 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using Autofac;
+using Gardalor.Action_;
+using Gardalor.Config;
+using Gardalor.ConfigProviding;
 using Gardalor.Schedule;
 using Xunit;
 
 namespace Gardalor.Tests
 {
+	// The classes that write a TestConfig share its server instance folder, so they run one at a time.
+	[Collection(nameof(TestConfig))]
 	public class ScheduleTests
 	{
 		static void Planned(ScheduledTask task, DateTime now, out DateTime? next, out DateTime? prev)
@@ -95,6 +103,60 @@ namespace Gardalor.Tests
 
 			var later = new ScheduledEveryDayTask(new DateTime(2026, 3, 1, 18, 0, 0));
 			Assert.True(later.IsNeedToRunToday(now, null));
+		}
+
+		/// <summary>
+		/// Saves the channel with its task in the config written as a user's would be, reads it back as
+		/// ServerModule reads the config file, and starts the program's schedule lifecycle on it; the channel,
+		/// which the server serves only under a licence, is handed to it directly.
+		/// </summary>
+		internal static ScheduledTasksLifecycle StartSchedule(TestConfig written, SecChannel channel, ScheduledTask task)
+		{
+			var channels = new ChannelsConfig();
+			channels.AddChannel(null, channel);
+			written.Config.SetChannelsConfig(channels);
+			channel.SheduledTasksList.Add(task);
+			Assert.True(new CycledFileKeeper<CommonConfig>(MacroscopPaths.SingleServerConfFilePath, null, false, false).TrySaveData(written.Config));
+			var reader = new CommonConfigHolder(new SingleServerConfigReader().TryGetSingleServerConfig().Config);
+			// The field injector over the container's config reader, as ApplicationHost sets it.
+			var container = new ContainerBuilder();
+			container.RegisterInstance<ICommonConfigReader>(reader);
+			FieldDependenciesInjectorProvider.Initialize(new AutofacFieldInjector(container.Build()));
+			var lifecycle = new ScheduledTasksLifecycle(reader);
+			lifecycle.StartServices();
+			lifecycle.StartChannel(reader.GetCommonConfig().ChannelsConfig.GetChannel(channel.Id));
+			return lifecycle;
+		}
+
+		[Fact]
+		public void ChannelsIntervalTaskRunsItsActionAtItsTime()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			using (var http = new HttpListener())
+			using (var written = new TestConfig(port + 1, port + 2))
+			{
+				http.Prefixes.Add($"http://127.0.0.1:{port}/");
+				http.Start();
+				var start = DateTime.Now.AddSeconds(3);
+				var task = new ScheduledByIntervalTask(start, 1, ScheduledByIntervalTask.IntervalUnit.Minutes) { TaskName = "open gate" };
+				task.Actions.Add(new HttpRequestAction { Url = $"http://127.0.0.1:{port}/open", Method = HttpRequestMethod.Get });
+				var lifecycle = StartSchedule(written, new SecChannel { Id = Guid.NewGuid(), Name = "gate cam" }, task);
+				try
+				{
+					var request = http.GetContextAsync();
+					Assert.False(request.Wait((int)Math.Max(0, (start - DateTime.Now).TotalMilliseconds - 300)));
+					Assert.True(request.Wait(10000));
+					Assert.Equal("/open", request.Result.Request.Url.AbsolutePath);
+					request.Result.Response.Close();
+				}
+				finally
+				{
+					lifecycle.StopServices();
+				}
+			}
 		}
 
 		[Fact]
