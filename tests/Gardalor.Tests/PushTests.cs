@@ -73,19 +73,25 @@ namespace Gardalor.Tests
 			using (var written = new TestConfig(pushServer.Port + 1, pushServer.Port + 2))
 			try
 			{
-				var settings = new ServerSettings { PushAgentEnabled = true, PushServerAddress = "127.0.0.1:" + pushServer.Port, PushServerLogin = "gate server", PushServerPassword = "secret" };
-				Assert.True(new CycledFileKeeper<ServerSettings>(MacroscopPaths.ServerConfFilePath, null, false, false).TrySaveData(settings));
 				// The program's module registers the push service where the actions take it from.
 				new CommonServicesModule().RegisterServices(new ServiceRegistrar(new ContainerBuilder(), LogHost.ApplicationLogger), null);
 				var guard = new User { Name = "guard" };
-				var action = new MobilePushServiceAction { Message = "Gate opened", Users = { new SelectorUser { UserForPush = guard, IsSelected = true } } };
+				var action = new MobilePushServiceAction { Message = "Gate closed", Users = { new SelectorUser { UserForPush = guard, IsSelected = true } } };
 				ActionDependencyInjector.InjectDependencies(action);
 				var channelId = Guid.NewGuid();
-				action.Run(CoreEvent.CreateChannelEvent(channelId, new StateRefreshEvent(), SystemInitiatorTypes.Empty.GetInitiator(), EventCategories.Infrastructure));
+				var evt = CoreEvent.CreateChannelEvent(channelId, new StateRefreshEvent(), SystemInitiatorTypes.Empty.GetInitiator(), EventCategories.Infrastructure);
+				// A new user's settings keep the push agent off: nothing is sent.
+				action.Run(evt);
+				var settings = new ServerSettings { PushAgentEnabled = true, PushServerAddress = "127.0.0.1:" + pushServer.Port, PushServerLogin = "gate server", PushServerPassword = "secret" };
+				Assert.True(new CycledFileKeeper<ServerSettings>(MacroscopPaths.ServerConfFilePath, null, false, false).TrySaveData(settings));
+				action.Message = "Gate opened";
+				action.Run(evt);
 
 				for (var i = 0; i < 100 && pushServer.Messages.Count < 3; i++)
 					Thread.Sleep(100);
+				Thread.Sleep(300);
 				var messages = pushServer.Messages;
+				Assert.Equal(3, messages.Count);
 				Assert.Equal("push", messages[0]);
 				Assert.Equal("gate server", ((User)messages[1]).Name);
 				var pushed = (MobilePushRunnableMessage)messages[2];

@@ -129,7 +129,7 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
-		public void ChannelsIntervalTaskRunsItsActionAtItsTime()
+		public void ChannelsIntervalTaskRunsItsActionAtItsTimeUntilTheServerStops()
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
@@ -141,7 +141,7 @@ namespace Gardalor.Tests
 				http.Prefixes.Add($"http://127.0.0.1:{port}/");
 				http.Start();
 				var start = DateTime.Now.AddSeconds(3);
-				var task = new ScheduledByIntervalTask(start, 1, ScheduledByIntervalTask.IntervalUnit.Minutes) { TaskName = "open gate" };
+				var task = new ScheduledByIntervalTask(start, 2, ScheduledByIntervalTask.IntervalUnit.Seconds) { TaskName = "open gate" };
 				task.Actions.Add(new HttpRequestAction { Url = $"http://127.0.0.1:{port}/open", Method = HttpRequestMethod.Get });
 				var lifecycle = StartSchedule(written, new SecChannel { Id = Guid.NewGuid(), Name = "gate cam" }, task);
 				try
@@ -151,6 +151,9 @@ namespace Gardalor.Tests
 					Assert.True(request.Wait(10000));
 					Assert.Equal("/open", request.Result.Request.Url.AbsolutePath);
 					request.Result.Response.Close();
+					// Stopped with the server, the task runs no more.
+					lifecycle.StopServices();
+					Assert.False(http.GetContextAsync().Wait(3000));
 				}
 				finally
 				{
