@@ -24,5 +24,13 @@ public class CommonServicesModule : RegistrationModule
 		serviceRegistrator.RegisterService<IServerLifecycle, SelfDiagnosticsLifecycle>();
 		serviceRegistrator.RegisterService<ICoreEventDistributor, CoreEventDistributor>();
 		serviceRegistrator.RegisterService<IServerLifecycle, Gardalor.Scenario.ScenarioRunner>();
+		serviceRegistrator.RegisterService<IServerLifecycle, CameraChannelsLifecycle>();
+		// No device driver pack ships; the virtual camera's plug-in registers the one device type.
+		(serviceRegistrator as IPluginRegistry)?.RegisterPlugin<VirtualCamera.VirtualCameraPlugin>();
+		serviceRegistrator.RegisterService<IServerLifecycle, ScheduledTasksLifecycle>();
+		// Mobile push actions take the push service from the action injector.
+		var mobilePush = new MobilePushService();
+		serviceRegistrator.RegisterInstance<IMobilePushService>(mobilePush);
+		ActionDependencyInjector.MobilePush = mobilePush;
 	}
 }
