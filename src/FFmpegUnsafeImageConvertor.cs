@@ -45,7 +45,7 @@ class FFmpegUnsafeImageConvertor : IDisposable
 
 		// The flags are computed only after the fields are set, because GetSwsFlags reads them.
 		SwsFlags quality = GetSwsFlags(requestHighQualityConvert);
-		NativeColorConvertor.CreateColorConvertor(
+		McLibav.CreateColorConvertor(
 			ref _colorConvertor,
 			_sourcePixelFormat.ToFfmpegPixelFormat(),
 			_sourceSize.Width,
@@ -73,7 +73,7 @@ class FFmpegUnsafeImageConvertor : IDisposable
 	{
 		// Both pointers must point to buffers laid out for the sizes and formats given at
 		// construction.
-		NativeColorConvertor.Convert(ref _colorConvertor, sourceBytes, 0u, destinationBytes, 0u);
+		McLibav.Convert(ref _colorConvertor, sourceBytes, 0u, destinationBytes, 0u);
 	}
 
 	private SwsFlags GetSwsFlags(bool requestHighQualityConvert)
@@ -121,7 +121,7 @@ class FFmpegUnsafeImageConvertor : IDisposable
 	private void ReleaseUnmanagedResources()
 	{
 		// Освобождение неуправляемых ресурсов
-		NativeColorConvertor.FreeColorConvertor(ref _colorConvertor);
+		McLibav.FreeColorConvertor(ref _colorConvertor);
 		_colorConvertor = IntPtr.Zero;
 	}
 

@@ -76,6 +76,17 @@ public class UdpFramePacker
             return new List<ReusableArray<Byte>>();
         }
 
+        //номер первого пакета каждого фрейма: от него пакет отсчитывает свою позицию во фрейме
+        Dictionary<Int32, Int32> firstPackets = new Dictionary<Int32, Int32>();
+        foreach (IReferencedBytes currentPacket in compounded)
+        {
+            ReadHeader(currentPacket, out Int32 mark, out Int32 totalPackets, out Int32 iPacket, out Int32 iFrame, out Int32 rebuiltLength);
+            if (!firstPackets.TryGetValue(iFrame, out Int32 first) || iPacket < first)
+            {
+                firstPackets[iFrame] = iPacket;
+            }
+        }
+
         //для каждого пакета
         foreach (IReferencedBytes currentPacket in compounded)
         {
@@ -95,13 +106,14 @@ public class UdpFramePacker
                 rebuiltBytes.Add(iFrame, 0);
             }
 
-            if (currentData.Length > rebuilt[iFrame].Data.Length - rebuiltBytes[iFrame])
+            Int64 position = (Int64)(iPacket - firstPackets[iFrame]) * this.PayloadSize;
+            if (currentData.Length > rebuilt[iFrame].Data.Length - position)
             {
                 throw new ArgumentException("Packet data exceeds frame length in packet header.", "compounded");
             }
 
             //записать данные пакета в свой фрейм или его часть на свои позиции
-            Buffer.BlockCopy(currentData, 0, rebuilt[iFrame].Data, rebuiltBytes[iFrame], currentData.Length);
+            Buffer.BlockCopy(currentData, 0, rebuilt[iFrame].Data, (Int32)position, currentData.Length);
             //увеличить количество записанных байт фрейма на размер записанных данных
             rebuiltBytes[iFrame] += currentData.Length;
         }

@@ -95,7 +95,7 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
                     int precision;
                     // A non-zero result means the header could not be read; no exception is thrown
                     // then, so nothing is logged.
-                    if (IppJpegNative.DecodeFrameFormat(buff, frameDataLength, &width_temp, &height_temp, &nChannels, &ippColor, &ippSampling, &ippMode, &precision) != 0)
+                    if (IppJpegDecoderLib.DecodeFrameFormat(buff, frameDataLength, &width_temp, &height_temp, &nChannels, &ippColor, &ippSampling, &ippMode, &precision) != 0)
                         return false;
                     // Unsupported chroma subsampling is reported as no resolution.
                     if (ippSampling == Ipp_JPEG_SAMPLING.JS_OTHER)
