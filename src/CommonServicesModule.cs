@@ -22,5 +22,6 @@ public class CommonServicesModule : RegistrationModule
 		serviceRegistrator.RegisterInstance<ITimeZoneService>(new TimeZoneService(new CommonConfigHolder()));
 		serviceRegistrator.RegisterService<ISelfDiagnosticsReporter2, DefaultConfigurator>();
 		serviceRegistrator.RegisterService<IServerLifecycle, SelfDiagnosticsLifecycle>();
+		serviceRegistrator.RegisterService<IStreamWriterFactory, StreamWriterFactory>();
 	}
 }

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Writes byte ranges to an underlying stream; dispose to release it.
 /// </summary>
-public interface IStreamWriter : IDisposable
+public partial interface IStreamWriter : IDisposable
 {
 	/// <summary>
 	/// Time since the last successful write, useful for idle detection.

@@ -1,6 +1,6 @@
 using System.IO;
 
-public interface IStreamWriterFactory
+public interface IStreamWriterFactory : Gardalor.IService
 {
 	/// <summary>
 	/// level defaults to 5 and options to 0.

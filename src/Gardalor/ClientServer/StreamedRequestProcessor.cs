@@ -118,7 +118,7 @@ namespace Gardalor.ClientServer
         {
             // The writer timeout is at least 15 s. For example, MaxSentObjects 1 gives max(1000,
             // 15000) = 15000 ms, and 20 gives 20000 ms.
-            using (var writer = ApplicationHost.CoreServices.GetStreamWriterFactory().GetWriter(OutputStream, MaxSentObjects, Math.Max(waitAllTimeout * MaxSentObjects, 15000)))
+            using (var writer = ApplicationHost.CoreServices.GetStreamWriterFactory().CreateWriter(OutputStream, MaxSentObjects, Math.Max(waitAllTimeout * MaxSentObjects, 15000)))
             {
                 // Пропуск данных за waitActivityMaxCnt обработок запроса считается признаком того, что выдача данных
                 // запросчу прекратилась, и надо освободить поток.
