@@ -26,7 +26,8 @@ namespace Gardalor.ClientServer
 
         protected override Exception _ValidateRequestSafe(GetFullZippedConfigRequest request)
         {
-            if (_authorizator.AuthenticateSuperUser(request.AuthInfo) || _authorizator.CanConfigure(request.AuthInfo))
+            // The signed-in user (none for the super user) is the config's, found by its password.
+            if (_authorizator.AuthenticateSuperUser(request.AuthInfo) || (User != null && User.Group.CanConfigure))
                 return null;
 
             CheckAntiFloodWhenIncorrectLoginOrPassword();

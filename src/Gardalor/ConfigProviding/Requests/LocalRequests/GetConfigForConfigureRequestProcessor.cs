@@ -27,7 +27,8 @@ namespace Gardalor.ConfigProviding.Requests.LocalRequests
 
         protected override Exception _ValidateRequestSafe(GetConfigForConfigureRequest request)
         {
-            if (_authorizator.AuthenticateSuperUser(request.AuthInfo) || _authorizator.CanConfigure(request.AuthInfo))
+            // The signed-in user (none for the super user) is the config's, found by its password.
+            if (_authorizator.AuthenticateSuperUser(request.AuthInfo) || (User != null && User.Group.CanConfigure))
                 return null;
 
             CheckAntiFloodWhenIncorrectLoginOrPassword();

@@ -1,0 +1,247 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Gardalor.ClientServer;
+using Gardalor.ClientServer.RemoteClientControl;
+using Gardalor.ClientServer.SelfDiagnostics;
+using Gardalor.Config;
+using Gardalor.ConfigProviding.Requests.LocalRequests;
+using Gardalor.Modules;
+using Gardalor.SelfDiagnostics;
+using Gardalor.SelfDiagnostics.Issues;
+using Xunit;
+
+namespace Gardalor.Tests
+{
+	/// <summary>
+	/// The program as Program builds it, once for the test process: a TestConfig of this server (on free ports), the
+	/// container that ApplicationHost builds from ServerModule over it, and the server core (ServerCore) listening.
+	/// Module registration pumps Windows Forms messages, which under Mono needs an X display: where the runner has
+	/// none, an Xvfb of its own is started, ending with the process (-terminate).
+	/// </summary>
+	public sealed class ProgramFixture : IDisposable
+	{
+		public readonly TestConfig Config;
+		public readonly IServiceLocator Services;
+		public readonly ServerCore Core = new ServerCore();
+		public readonly string Url;
+		public readonly ClientConnectionInfo Client = new ClientConnectionInfo(new IPEndPoint(IPAddress.Loopback, 5000), 1, Guid.NewGuid(), ClientType.Unknown, Guid.Empty);
+
+		public ProgramFixture()
+		{
+			EnsureDisplay();
+			int port = FreePort(), sslPort = FreePort();
+			Config = new TestConfig(port, sslPort);
+			// The ordinary user's group is given the default permissions, which let it configure: here it may not.
+			Config.Config.GetUserByName("user").Group.CanConfigure = false;
+			new Gardalor.ConfigProviding.CycledFileKeeper<CommonConfig>(MacroscopPaths.SingleServerConfFilePath, null, false, false).TrySaveData(Config.Config);
+			Services = (IServiceLocator)ApplicationHost.BuildServices<ServerModule>();
+			Core.Construct(Services);
+			Core.Start();
+			Url = "http://127.0.0.1:" + port + "/";
+		}
+
+		public static AuthInfo Admin => AuthInfo.CreateFromStrings("root", MD5Helper.MD5Hash(TestConfig.AdminPassword));
+		public static AuthInfo Operator => AuthInfo.CreateFromStrings("user", MD5Helper.MD5Hash(TestConfig.UserPassword));
+
+		public AuthorizationResult SignIn(AuthInfo login) => Services.GetService<IAuthorizator>().AuthorizeUser(login, Client);
+
+		/// <summary>
+		/// The request as ClientConnectionWorker runs it once the licence and the password are through: the processor
+		/// from RequestHandlerFactory over the container's IClientSession, given the signed-in user and the server's log,
+		/// validated (a refusal is thrown), run and disposed; the reply is left to the client's reader (FramePayloadReader).
+		/// </summary>
+		public FramePayloadReader Exchange(ServerRequest request)
+		{
+			var reply = new MemoryStream();
+			var context = new StreamRequestContext(Client, reply, new RawFrameSplitter(), new IdentityPayloadCodec(), () => false, NetworkType.Http) { User = SignIn(request.AuthInfo).User };
+			var processor = new RequestHandlerFactory(Services.GetService<global::IClientSession>()).ProcessRequest<IServerRequestInfo>(request, context);
+			processor.Logger3 = LogHost.GetLogger2("NetworkServer");
+			try
+			{
+				var refusal = processor.ValidateRequest(request);
+				if (refusal != null)
+					throw refusal;
+				processor.ProcessRequest(request);
+			}
+			finally
+			{
+				processor.Dispose();
+			}
+			return new FramePayloadReader(new MemoryStream(reply.ToArray()), new RawFrameSplitter(), new IdentityPayloadCodec());
+		}
+
+		public object Answer(ServerRequest request)
+		{
+			using (var reader = Exchange(request))
+				return reader.ReadPayload();
+		}
+
+		public void Dispose()
+		{
+			Core.Stop();
+			Config.Dispose();
+		}
+
+		private static int FreePort()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		private static void EnsureDisplay()
+		{
+			if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+				return;
+			for (var display = 100 + Process.GetCurrentProcess().Id % 400; ; display++)
+			{
+				if (File.Exists("/tmp/.X" + display + "-lock"))
+					continue;
+				var xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -nolisten tcp -terminate") { UseShellExecute = false, RedirectStandardError = true });
+				xvfb.ErrorDataReceived += (s, e) => { };
+				xvfb.BeginErrorReadLine();
+				for (var waited = 0; waited < 100 && !xvfb.HasExited && !File.Exists("/tmp/.X11-unix/X" + display); waited++)
+					System.Threading.Thread.Sleep(100);
+				if (xvfb.HasExited)
+					continue;
+				Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
+				return;
+			}
+		}
+	}
+
+	[CollectionDefinition("The program")]
+	public class ProgramCollection : ICollectionFixture<ProgramFixture>
+	{
+	}
+
+	[Collection("The program")]
+	public class RequestProcessorTests
+	{
+		private readonly ProgramFixture _program;
+
+		public RequestProcessorTests(ProgramFixture program)
+		{
+			_program = program;
+		}
+
+		[Fact]
+		public void TheReplyWriterWritesWhatTheClientReaderReadsAndReportsAGoneClient()
+		{
+			var writerFactory = ApplicationHost.CoreServices.GetStreamWriterFactory();
+			var splitter = new RawFrameSplitter();
+			var reply = new MemoryStream();
+			using (var writer = writerFactory.CreateWriter(reply, 5, 0))
+			{
+				foreach (var payload in new object[] { new ServerResponseOk(), new Box<Guid>(_program.Config.ServerId) })
+				{
+					var part = splitter.Split(payload)[0];
+					var header = HttpHelper.GetPartHeader(part);
+					Assert.True(writer.Write(header, 0, header.Length));
+					Assert.True(writer.Write(part));
+				}
+				var raw = new byte[] { 1, 2, 3 };
+				var rawHeader = HttpHelper.GetPartHeader(raw.Length);
+				Assert.True(writer.Write(rawHeader.Concat(raw).ToArray(), 0, rawHeader.Length + raw.Length));
+			}
+			using (var reader = new FramePayloadReader(new MemoryStream(reply.ToArray()), splitter, new IdentityPayloadCodec()))
+			{
+				Assert.IsType<ServerResponseOk>(reader.ReadPayload());
+				Assert.Equal(_program.Config.ServerId, ((Box<Guid>)reader.ReadPayload()).Value);
+				Assert.Equal(new byte[] { 1, 2, 3 }, reader.ReadBytes());
+				Assert.Null(reader.ReadPayload());
+			}
+
+			var gone = new MemoryStream();
+			var goneWriter = writerFactory.CreateWriter(gone, 1, 15000);
+			gone.Dispose();
+			Assert.False(goneWriter.Write(new byte[1], 0, 1));
+		}
+
+		[Fact]
+		public void OverHttpTheLicenceRefusesARequestBeforeItsLoginWhichTheAuthorizerChecks()
+		{
+			foreach (var login in new[] { ProgramFixture.Admin, AuthInfo.CreateFromStrings("root", "wrong"), AuthInfo.CreateFromStrings("nobody", "x") })
+				Assert.Throws<ServerLicenseException>(() => new HttpServerConnection(new GetConfigForConfigureRequest(new ServerUrls(_program.Url), login), null));
+			Assert.Throws<ServerLicenseException>(() => new HttpServerConnection(new ServerIsAvailableRequest(new ServerUrls(_program.Url)), null));
+
+			var admin = _program.SignIn(ProgramFixture.Admin);
+			Assert.Equal(AuthStatus.Success, admin.Status);
+			Assert.Equal("root", admin.User.Name);
+			Assert.Equal(AuthStatus.AuthorizationFailed, _program.SignIn(AuthInfo.CreateFromStrings("root", MD5Helper.MD5Hash("wrong"))).Status);
+			Assert.Equal(AuthStatus.AuthorizationFailed, _program.SignIn(AuthInfo.CreateFromStrings("nobody", MD5Helper.MD5Hash(TestConfig.UserPassword))).Status);
+		}
+
+		[Fact]
+		public void ConfigRequestsAnswerTheServersConfigAndTheWholeOneOnlyToWhoMayConfigure()
+		{
+			var urls = new ServerUrls(_program.Url);
+			var forConfigure = (CommonConfig)_program.Answer(new GetConfigForConfigureRequest(urls, ProgramFixture.Admin));
+			Assert.Equal(new[] { "root", "user" }, forConfigure.Users.Select(user => user.Name).OrderBy(name => name));
+			Assert.Throws<ServerAccessDeniedException>(() => _program.Answer(new GetConfigForConfigureRequest(urls, ProgramFixture.Operator)));
+			Assert.Throws<ServerAccessDeniedException>(() => _program.Answer(new GetFullZippedConfigRequest(urls, ProgramFixture.Operator)));
+
+			var zipped = ConfigZipper.GetUnzippedConfig((byte[])_program.Answer(new GetFullZippedConfigRequest(urls, ProgramFixture.Admin)));
+			Assert.NotNull(zipped.GetServer(_program.Config.ServerId));
+			var common = (CommonConfig)_program.Answer(new CommonConfigRequest(urls, ProgramFixture.Operator, ClientsConfigPriority.Low));
+			Assert.NotNull(common.GetServer(_program.Config.ServerId));
+			Assert.Equal(_program.Config.ServerId, ((Box<Guid>)_program.Answer(new GetStorageIdRequest(urls, ProgramFixture.Operator))).Value);
+			Assert.Equal(new Uri(_program.Url).Port, new Uri(((ServerUrls)_program.Answer(new GetStorageUrlRequest(urls, ProgramFixture.Operator))).LocalUrl).Port);
+		}
+
+		[Fact]
+		public void ServerSettingsAreSavedByWhoMayConfigureAndReadBackWithTheServersState()
+		{
+			var urls = new ServerUrls(_program.Url);
+			var settings = (ServerSettings)_program.Answer(new ServerSettingsRequest(urls, ProgramFixture.Operator));
+			settings.MaxArchiveSizeInDays = settings.MaxArchiveSizeInDays + 7;
+			Assert.Throws<ServerAccessDeniedException>(() => _program.Answer(new ApplyServerSettingsRequest(urls, settings, ProgramFixture.Operator)));
+			Assert.Throws<ServerAccessDeniedException>(() => _program.Answer(new CheckCanConfigureCommand(urls, ProgramFixture.Operator)));
+
+			Assert.Null(_program.Answer(new CheckCanConfigureCommand(urls, ProgramFixture.Admin)));
+			Assert.Null(_program.Answer(new ApplyServerSettingsRequest(urls, settings, ProgramFixture.Admin)));
+			Assert.Equal(settings.MaxArchiveSizeInDays, ((ServerSettings)_program.Answer(new ServerSettingsRequest(urls, ProgramFixture.Operator))).MaxArchiveSizeInDays);
+			Assert.Equal(settings.MaxArchiveSizeInDays, VideoServerFacade.ServerSettings.MaxArchiveSizeInDays);
+
+			var available = (ServerIsAvailableInfo)_program.Answer(new ServerIsAvailableRequest(urls));
+			Assert.Equal(_program.Config.ServerId, available.ServerId);
+			Assert.False(available.IsActive); // with no licence the server's state is LicenceError
+			var clients = (SystemRemoteClientsInfo)_program.Answer(new SystemRemoteClientsInfoRequest(urls, ProgramFixture.Operator));
+			Assert.Equal(_program.Config.ServerId, clients.AllServersRemoteClients.Single().ServerId);
+		}
+
+		[Fact]
+		public void SelfDiagnosticsIssuesOfTheServerAreListedAndForceRemoved()
+		{
+			var urls = new ServerUrls(_program.Url);
+			var registry = (IssueRegistryBase)_program.Services.GetService<ISelfDiagnosticsReporter2>();
+			registry.AddIssue(new InternalIssue(IssueCode.ArchiveThinning) { Initiator = "disk Z", Status = IssueStatus.Actual, DateTime = DateTime.UtcNow });
+			registry.AddIssue(new InternalIssue(IssueCode.ApplicationHasCrashed) { Initiator = "a client", Status = IssueStatus.Actual, DateTime = DateTime.UtcNow });
+
+			var listed = ((System.Collections.Generic.List<SelfDiagnosticsIssue>)_program.Answer(new SelfDiagnosticsGetIssuesRequest(urls, ProgramFixture.Operator)))
+				.Single(issue => issue.Initiator == "disk Z");
+			Assert.Equal(IssueCode.ArchiveThinning, listed.SelfDiagnosticsIssueCode);
+			Assert.Null(_program.Answer(new SelfDiagnosticsForceRemoveIssueRequest(urls, listed, ProgramFixture.Operator)));
+			Assert.DoesNotContain(registry.GetIssues().ToList(), issue => issue.Initiator == "disk Z");
+		}
+
+		[Fact]
+		public void TheTestRequestStreamsItsChunksAndTheTestCommandAnswersNothing()
+		{
+			var urls = new ServerUrls(_program.Url);
+			using (var reader = _program.Exchange(new TestRequest(urls, ProgramFixture.Operator) { chunkSize = 3, chunksCount = 4 }))
+			{
+				for (byte chunk = 0; chunk < 4; chunk++)
+					Assert.Equal(new[] { chunk, chunk, chunk }, reader.ReadBytes());
+				Assert.Null(reader.ReadBytes());
+			}
+			Assert.Null(_program.Answer(new TestCommand(urls, ProgramFixture.Operator)));
+		}
+	}
+}
