@@ -23,5 +23,8 @@ public class CommonServicesModule : RegistrationModule
 		serviceRegistrator.RegisterService<ISelfDiagnosticsReporter2, DefaultConfigurator>();
 		serviceRegistrator.RegisterService<IServerLifecycle, SelfDiagnosticsLifecycle>();
 		serviceRegistrator.RegisterService<IStreamWriterFactory, StreamWriterFactory>();
+		serviceRegistrator.RegisterService<IServerLifecycle, CameraChannelsLifecycle>();
+		// No device driver pack ships; the virtual camera's plug-in registers the one device type.
+		(serviceRegistrator as IPluginRegistry)?.RegisterPlugin<VirtualCamera.VirtualCameraPlugin>();
 	}
 }
