@@ -83,7 +83,8 @@ internal class CameraChannelsLifecycle : IService, IServerLifecycle
 		bridge.SetPtzController(cameraService.GetPtzController(), new List<PtzTour>(), chDef.StreamsSettings);
 		bridge.SetDigitalOutputsController(cameraService.GetDigitalOutputsController());
 		channel.CommandProcessor.IpDeviceCommandsService = bridge;
-		channel.CommandProcessor.Executor = new CameraCommandServerCommandExecutor(null, channel.CommandProcessor, channel);
+		channel.CommandProcessor.Executor = new GenerateEventCommandServerCommandExecutor(
+			new CameraCommandServerCommandExecutor(null, channel.CommandProcessor, channel), channel);
 		ServerFacade.AddChannel(channel);
 		channel.StartEventsProcessing();
 		_channels.Add(channel);

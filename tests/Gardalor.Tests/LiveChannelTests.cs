@@ -104,15 +104,25 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
-		public void AChannelCommandReachesTheChannelsDevice()
+		public void ChannelCommandsReachTheChannelsDeviceAndItsEventsBehindTheLicence()
 		{
 			var channel = NewChannel();
 			var camera = (VirtualCameraService)channel.CameraService;
-			_program.Exchange(new ChannelCommandRequest(new ServerUrls(_program.Url), channel.ChannelId, new SetDigitalOutputCommand(2, 1), ProgramFixture.Operator)).Dispose();
+			var command = new ChannelCommandRequest(new ServerUrls(_program.Url), channel.ChannelId, new SetDigitalOutputCommand(2, 1), ProgramFixture.Operator);
+			Assert.Throws<ServerLicenseException>(() => new HttpServerConnection(command, null));
+			_program.Exchange(command).Dispose();
 			var waited = Stopwatch.StartNew();
 			while (camera.Outputs[1] != 1 && waited.ElapsedMilliseconds < 5000)
 				System.Threading.Thread.Sleep(20);
 			Assert.Equal(new[] { 0, 1, 0, 0 }, camera.Outputs);
+
+			var events = new DataQueue<CoreEvent>(10);
+			channel.AttachEventQueue(Guid.NewGuid(), events);
+			_program.Exchange(new MultipleCommandsRequest(new ServerUrls(_program.Url),
+				new[] { new GenerateEventCommand(channel.ChannelId, new SwitchToMulticastEvent()) }, ProgramFixture.Operator)).Dispose();
+			var generated = events.Dequeue(5000);
+			Assert.Equal(channel.ChannelId, generated.ChannelId);
+			Assert.IsType<SwitchToMulticastEvent>(generated.RawEvent);
 		}
 
 		/// <summary>The packer takes its blocks from the buffer pool of the program's core services.</summary>
