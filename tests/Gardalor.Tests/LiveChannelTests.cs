@@ -49,6 +49,7 @@ namespace Gardalor.Tests
 			finally
 			{
 				channel.DetachFrameQueue(ChannelStreamTypes.MainStream, subscription);
+				channel.StopReceivingFrames(ChannelStreamTypes.MainStream);
 			}
 		}
 
@@ -91,6 +92,7 @@ namespace Gardalor.Tests
 			processor.Logger3 = LogHost.GetLogger2("NetworkServer");
 			processor.ProcessRequest(request);
 			processor.Dispose();
+			channel.StopReceivingFrames(ChannelStreamTypes.MainStream);
 
 			var frames = new List<RawFrameWrapper>();
 			using (var reader = new FramePayloadReader(new MemoryStream(reply.ToArray()), new RawFrameSplitter(), new IdentityPayloadCodec()))
