@@ -24,6 +24,7 @@ public class CommonServicesModule : RegistrationModule
 		serviceRegistrator.RegisterService<IServerLifecycle, SelfDiagnosticsLifecycle>();
 		serviceRegistrator.RegisterService<ICoreEventDistributor, CoreEventDistributor>();
 		serviceRegistrator.RegisterService<IServerLifecycle, Gardalor.Scenario.ScenarioRunner>();
+		serviceRegistrator.RegisterService<IStreamWriterFactory, StreamWriterFactory>();
 		serviceRegistrator.RegisterService<IServerLifecycle, CameraChannelsLifecycle>();
 		// No device driver pack ships; the virtual camera's plug-in registers the one device type.
 		(serviceRegistrator as IPluginRegistry)?.RegisterPlugin<VirtualCamera.VirtualCameraPlugin>();
