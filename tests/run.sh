@@ -6,10 +6,12 @@ export MONO_IOMAP=all
 dotnet build tests/Gardalor.Tests/Gardalor.Tests.csproj -nologo -v q -clp:NoSummary
 runner=$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48" -name xunit.console.exe | head -1)
 results=tests/Gardalor.Tests/bin/results.xml
+rm -f "$results"
 status=0
+# The tests share the program's static state (its facades, its config folder), so they run one at a time.
 # The program's container, which tests build as the start does, registers its modules with Windows Forms: an X display.
 xvfb=$(command -v xvfb-run >/dev/null && echo "xvfb-run -a" || true)
-$xvfb mono "$runner" tests/Gardalor.Tests/bin/Debug/net48/Gardalor.Tests.dll -noshadow -xml "$results" || status=$?
+$xvfb mono "$runner" tests/Gardalor.Tests/bin/Debug/net48/Gardalor.Tests.dll -noshadow -parallel none -xml "$results" || status=$?
 python3 - "$results" <<'PY'
 import sys, xml.etree.ElementTree as ET
 runs = ET.parse(sys.argv[1]).getroot().findall("assembly")
