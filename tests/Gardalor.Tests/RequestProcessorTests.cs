@@ -11,13 +11,16 @@ using Gardalor.SelfDiagnostics;
 using Gardalor.SelfDiagnostics.Issues;
 using Xunit;
 
+// The tests share the process's config folder (TestConfig) and the program's container and server state: one class
+// runs at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Gardalor.Tests
 {
 	/// <summary>
 	/// The program as Program builds it, for the test process: its container (TestConfig.ProgramServices), and a
 	/// TestConfig of this server written for the requests that read the config files (server id, settings) and for
-	/// the server core (ServerCore), listening on that config's ports. The config files and the server's state are
-	/// the process's own, so this collection runs alone.
+	/// the server core (ServerCore), listening on that config's ports.
 	/// </summary>
 	public sealed class ProgramFixture : IDisposable
 	{
@@ -77,7 +80,7 @@ namespace Gardalor.Tests
 		}
 	}
 
-	[CollectionDefinition("The program", DisableParallelization = true)]
+	[CollectionDefinition("The program")]
 	public class ProgramCollection : ICollectionFixture<ProgramFixture>
 	{
 	}
