@@ -1,47 +1,40 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using Gardalor.ClientServer;
 using Gardalor.ClientServer.RemoteClientControl;
 using Gardalor.ClientServer.SelfDiagnostics;
 using Gardalor.Config;
 using Gardalor.ConfigProviding.Requests.LocalRequests;
-using Gardalor.Modules;
 using Gardalor.SelfDiagnostics;
 using Gardalor.SelfDiagnostics.Issues;
 using Xunit;
 
+// The tests share the process's config folder (TestConfig) and the program's container and server state: one class
+// runs at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Gardalor.Tests
 {
 	/// <summary>
-	/// The program as Program builds it, once for the test process: a TestConfig of this server (on free ports), the
-	/// container that ApplicationHost builds from ServerModule over it, and the server core (ServerCore) listening.
-	/// Module registration pumps Windows Forms messages, which under Mono needs an X display: where the runner has
-	/// none, an Xvfb of its own is started, ending with the process (-terminate).
+	/// The program as Program builds it, for the test process: its container (TestConfig.ProgramServices), and a
+	/// TestConfig of this server written for the requests that read the config files (server id, settings) and for
+	/// the server core (ServerCore), listening on that config's ports.
 	/// </summary>
 	public sealed class ProgramFixture : IDisposable
 	{
-		public readonly TestConfig Config;
-		public readonly IServiceLocator Services;
+		public readonly IServiceLocator Services = TestConfig.ProgramServices;
+		public readonly TestConfig Config = new TestConfig(TestConfig.FreePort(), TestConfig.FreePort());
 		public readonly ServerCore Core = new ServerCore();
 		public readonly string Url;
 		public readonly ClientConnectionInfo Client = new ClientConnectionInfo(new IPEndPoint(IPAddress.Loopback, 5000), 1, Guid.NewGuid(), ClientType.Unknown, Guid.Empty);
 
 		public ProgramFixture()
 		{
-			EnsureDisplay();
-			int port = FreePort(), sslPort = FreePort();
-			Config = new TestConfig(port, sslPort);
-			// The ordinary user's group is given the default permissions, which let it configure: here it may not.
-			Config.Config.GetUserByName("user").Group.CanConfigure = false;
-			new Gardalor.ConfigProviding.CycledFileKeeper<CommonConfig>(MacroscopPaths.SingleServerConfFilePath, null, false, false).TrySaveData(Config.Config);
-			Services = (IServiceLocator)ApplicationHost.BuildServices<ServerModule>();
 			Core.Construct(Services);
 			Core.Start();
-			Url = "http://127.0.0.1:" + port + "/";
+			Url = "http://127.0.0.1:" + Config.Port + "/";
 		}
 
 		public static AuthInfo Admin => AuthInfo.CreateFromStrings("root", MD5Helper.MD5Hash(TestConfig.AdminPassword));
@@ -84,35 +77,6 @@ namespace Gardalor.Tests
 		{
 			Core.Stop();
 			Config.Dispose();
-		}
-
-		private static int FreePort()
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
-		}
-
-		private static void EnsureDisplay()
-		{
-			if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-				return;
-			for (var display = 100 + Process.GetCurrentProcess().Id % 400; ; display++)
-			{
-				if (File.Exists("/tmp/.X" + display + "-lock"))
-					continue;
-				var xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -nolisten tcp -terminate") { UseShellExecute = false, RedirectStandardError = true });
-				xvfb.ErrorDataReceived += (s, e) => { };
-				xvfb.BeginErrorReadLine();
-				for (var waited = 0; waited < 100 && !xvfb.HasExited && !File.Exists("/tmp/.X11-unix/X" + display); waited++)
-					System.Threading.Thread.Sleep(100);
-				if (xvfb.HasExited)
-					continue;
-				Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
-				return;
-			}
 		}
 	}
 
@@ -187,12 +151,13 @@ namespace Gardalor.Tests
 			Assert.Throws<ServerAccessDeniedException>(() => _program.Answer(new GetConfigForConfigureRequest(urls, ProgramFixture.Operator)));
 			Assert.Throws<ServerAccessDeniedException>(() => _program.Answer(new GetFullZippedConfigRequest(urls, ProgramFixture.Operator)));
 
+			var programConfig = TestConfig.ProgramConfig;
 			var zipped = ConfigZipper.GetUnzippedConfig((byte[])_program.Answer(new GetFullZippedConfigRequest(urls, ProgramFixture.Admin)));
-			Assert.NotNull(zipped.GetServer(_program.Config.ServerId));
+			Assert.Equal(programConfig.Config.Id, zipped.Id);
 			var common = (CommonConfig)_program.Answer(new CommonConfigRequest(urls, ProgramFixture.Operator, ClientsConfigPriority.Low));
-			Assert.NotNull(common.GetServer(_program.Config.ServerId));
-			Assert.Equal(_program.Config.ServerId, ((Box<Guid>)_program.Answer(new GetStorageIdRequest(urls, ProgramFixture.Operator))).Value);
-			Assert.Equal(new Uri(_program.Url).Port, new Uri(((ServerUrls)_program.Answer(new GetStorageUrlRequest(urls, ProgramFixture.Operator))).LocalUrl).Port);
+			Assert.NotNull(common.GetServer(programConfig.ServerId));
+			Assert.Equal(programConfig.ServerId, ((Box<Guid>)_program.Answer(new GetStorageIdRequest(urls, ProgramFixture.Operator))).Value);
+			Assert.Equal(programConfig.Port, new Uri(((ServerUrls)_program.Answer(new GetStorageUrlRequest(urls, ProgramFixture.Operator))).LocalUrl).Port);
 		}
 
 		[Fact]
