@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Gardalor.Action_;
+using Gardalor.Config;
+using Gardalor.ConfigProviding;
+using Gardalor.Frames.Video;
+using Gardalor.IpDevices;
+using Gardalor.IpDevices.Commands;
+using Gardalor.IpDevices.IO;
+using Gardalor.Modules;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Schedule;
+using Gardalor.Tour;
+using VirtualCamera;
+using Xunit;
+
+namespace Gardalor.Tests
+{
+	/// <summary>
+	/// The channels of a config as the program's own CameraChannelsLifecycle creates them, with the plug-ins and core
+	/// services of the container that Program builds (ServerModule) and the server core that ServerApplicationModule
+	/// constructs.
+	/// </summary>
+	public class CameraChannelTests : IDisposable
+	{
+		private readonly TestConfig _config = new TestConfig(29080, 29443);
+		private readonly SecChannel _camera;
+		private readonly CameraChannelsLifecycle _lifecycle;
+
+		public CameraChannelTests()
+		{
+			_camera = AddVirtualCamera(_config.Config);
+			var services = (IServiceLocator)ApplicationHost.BuildServices<ServerModule>();
+			new ServerCore().Construct(services);
+			_lifecycle = new CameraChannelsLifecycle(new CommonConfigHolder(_config.Config));
+		}
+
+		/// <summary>
+		/// Adds one virtual camera of this server to the config, as the configurator adds a channel, and writes the
+		/// config back; for a try of the start: csharp -r:src/bin/Debug/net48/Gardalor.exe
+		/// -r:tests/Gardalor.Tests/bin/Debug/net48/Gardalor.Tests.dll -e 'Gardalor.Tests.CameraChannelTests.Write(29, 29080, 29443);'
+		/// and start the program with "-serverinstance 29".
+		/// </summary>
+		private static SecChannel AddVirtualCamera(CommonConfig config)
+		{
+			var camera = new SecChannel { Name = "Camera 1", DevTypeId = VirtualCameraDevType.TypeId, IsPTZ = true, IsIOProcessingOn = true };
+			camera.StreamsSettings[StreamTypes.Main] = new CameraStreamSettings
+			{
+				IsEnabled = true,
+				Parameters = new SubStreamParameters(StreamTypes.Main) { StreamFormat = VideoStreamFormats.MJPEG }
+			};
+			config.ChannelsConfig.AddChannel(null, camera);
+			config.NotifyChannelsConfigChanged();
+			config.BindChannelToServer(camera.Id, config.Servers.Single().Id);
+			new CycledFileKeeper<CommonConfig>(MacroscopPaths.SingleServerConfFilePath, null, false, false).TrySaveData(config);
+			return camera;
+		}
+
+		public static void Write(int instance, int port, int sslPort)
+		{
+			TestConfig.Write(instance, port, sslPort);
+			Console.WriteLine("camera {0} added", AddVirtualCamera(new SingleServerConfigReader().TryGetSingleServerConfig().Config).Id);
+		}
+
+		public void Dispose()
+		{
+			_lifecycle.StopServices();
+			_config.Dispose();
+		}
+
+		private static RawFrameWrapper Next(DataQueue<FrameRef> queue)
+		{
+			var frame = queue.Dequeue(5000);
+			Assert.NotNull(frame);
+			return frame.FrameWrapper;
+		}
+
+		[Fact]
+		public void ConfigCameraIsRefusedWithoutALicenceAndOnceCreatedDeliversNumberedJpegFramesAgainAfterARestart()
+		{
+			_lifecycle.StartServices();
+			Assert.Empty(ServerFacade.GetServerRealtimeCameraChannels());
+
+			var channel = _lifecycle.CreateChannel(_camera);
+			Assert.Same(channel, ServerFacade.GetServerRealTimeCameraChannel(_camera.Id));
+			var queue = new DataQueue<FrameRef>(10);
+			channel.AttachFrameQueue(ChannelStreamTypes.MainStream, Guid.NewGuid(), queue);
+			channel.StartReceivingFrames(ChannelStreamTypes.MainStream);
+			var first = Next(queue);
+			var second = Next(queue);
+			Assert.IsType<RawMJPEGFrame>(first.Frame);
+			Assert.Equal(first.Id.NumInSeq + 1, second.Id.NumInSeq);
+			using (var picture = new Bitmap(new MemoryStream(first.Frame.UndecodedRefData.ToByteArray())))
+				Assert.Equal(new Size(VirtualCameraService.Width, VirtualCameraService.Height), picture.Size);
+
+			channel.StopReceivingFrames(ChannelStreamTypes.MainStream);
+			Thread.Sleep(300);
+			while (queue.Dequeue(0) != null) { }
+			channel.StartReceivingFrames(ChannelStreamTypes.MainStream);
+			Assert.Equal(second.Id.SeqId, Next(queue).Id.SeqId);
+		}
+
+		[Fact]
+		public void PtzMoveOutputPulseAndTourReachTheVirtualCameraThroughTheChannelsCommands()
+		{
+			var channel = _lifecycle.CreateChannel(_camera);
+			var camera = (VirtualCameraService)channel.CameraService;
+			Action<ChannelCommand> send = command => channel.CommandProcessor.ExecCommand(command, true);
+			Action<Func<bool>> until = done =>
+			{
+				for (var deadline = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < deadline; )
+					Thread.Sleep(20);
+				Assert.True(done(), string.Format("pan {0}, tilt {1}, outputs {2}", camera.Pan, camera.Tilt, string.Join("", camera.Outputs)));
+			};
+
+			send(new MovePtzCommand(StreamTypes.Main, 5, -3));
+			until(() => camera.Pan == 5 && camera.Tilt == -3);
+
+			send(new SetDigitalPulsesCommand(2, new[] { new DigitalImpulse { Value = 1, DurationMs = 10 } }));
+			until(() => camera.Outputs[1] == 1);
+			Assert.Equal(new[] { 0, 1, 0, 0 }, camera.Outputs);
+
+			// A new PTZ controller holds a tour back for its priority hold (15 s), and then the tour goes on.
+			var tour = new PtzTour("round") { ContinueAfterTime = 0 };
+			tour.AddState(new PtzTourState(3, 1));
+			tour.AddState(new PtzTourState(2, 1));
+			var bridge = channel.CommandProcessor.IpDeviceCommandsService;
+			bridge.SetPtzController(camera.GetPtzController(), new List<PtzTour> { tour }, _camera.StreamsSettings);
+			send(new StartTourPtzCommand(tour.Id));
+			until(() => camera.Pan == 90);
+			until(() => camera.Pan == 180);
+		}
+
+		/// <summary>
+		/// Sets output 2 of the channel it runs for, then marks that it went on.
+		/// </summary>
+		private class SetOutputTwo : InternalAction
+		{
+			public readonly ManualResetEventSlim Done = new ManualResetEventSlim();
+			public override bool IsConfigurated => true;
+			public override bool IsChannelIndependent => false;
+			public override string Description => "output 2";
+
+			public override void Run(CoreEvent chEvent)
+			{
+				ExecuteCommand(new SetDigitalOutputCommand(2, 1));
+				Done.Set();
+			}
+		}
+
+		[Fact]
+		public void ScheduledCommandReachesTheChannelsCameraAndPassesOverAChannelTheServerDoesNotServe()
+		{
+			var camera = (VirtualCameraService)_lifecycle.CreateChannel(_camera).CameraService;
+			var action = new SetOutputTwo();
+			var task = new ScheduledOnceOnlyTask(DateTime.Now) { Actions = { action } };
+			ActionHostFactory.Initialize(new CommonConfigHolder(_config.Config)); // as PluginHostFactory's InjectDependencies does
+
+			task.Run(Guid.NewGuid());
+			Assert.True(action.Done.Wait(5000));
+			action.Done.Reset();
+			task.Run(_camera.Id);
+			Assert.True(action.Done.Wait(5000));
+			for (var deadline = DateTime.Now.AddSeconds(10); camera.Outputs[1] != 1 && DateTime.Now < deadline; )
+				Thread.Sleep(20);
+			Assert.Equal(new[] { 0, 1, 0, 0 }, camera.Outputs);
+		}
+	}
+}
