@@ -11,7 +11,6 @@ using Gardalor.Frames.Video;
 using Gardalor.IpDevices;
 using Gardalor.IpDevices.Commands;
 using Gardalor.IpDevices.IO;
-using Gardalor.Modules;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Schedule;
 using Gardalor.Tour;
@@ -21,29 +20,24 @@ using Xunit;
 namespace Gardalor.Tests
 {
 	/// <summary>
-	/// The channels of a config as the program's own CameraChannelsLifecycle creates them, with the plug-ins and core
-	/// services of the container that Program builds (ServerModule) and the server core that ServerApplicationModule
-	/// constructs.
+	/// The channels of a config as the program's own CameraChannelsLifecycle creates them, in the program as Program
+	/// builds it (ProgramFixture): the config is the test config of this server with one virtual camera added.
 	/// </summary>
+	[Collection("The program")]
 	public class CameraChannelTests : IDisposable
 	{
-		private readonly TestConfig _config = new TestConfig(29080, 29443);
 		private readonly SecChannel _camera;
 		private readonly CameraChannelsLifecycle _lifecycle;
 
-		public CameraChannelTests()
+		public CameraChannelTests(ProgramFixture program)
 		{
-			_camera = AddVirtualCamera(_config.Config);
-			var services = (IServiceLocator)ApplicationHost.BuildServices<ServerModule>();
-			new ServerCore().Construct(services);
-			_lifecycle = new CameraChannelsLifecycle(new CommonConfigHolder(_config.Config));
+			var config = new SingleServerConfigReader().TryGetSingleServerConfig().Config;
+			_camera = AddVirtualCamera(config);
+			_lifecycle = new CameraChannelsLifecycle(new CommonConfigHolder(config));
 		}
 
 		/// <summary>
-		/// Adds one virtual camera of this server to the config, as the configurator adds a channel, and writes the
-		/// config back; for a try of the start: csharp -r:src/bin/Debug/net48/Gardalor.exe
-		/// -r:tests/Gardalor.Tests/bin/Debug/net48/Gardalor.Tests.dll -e 'Gardalor.Tests.CameraChannelTests.Write(29, 29080, 29443);'
-		/// and start the program with "-serverinstance 29".
+		/// Adds one virtual camera of this server to the config, as the configurator adds a channel.
 		/// </summary>
 		private static SecChannel AddVirtualCamera(CommonConfig config)
 		{
@@ -56,20 +50,25 @@ namespace Gardalor.Tests
 			config.ChannelsConfig.AddChannel(null, camera);
 			config.NotifyChannelsConfigChanged();
 			config.BindChannelToServer(camera.Id, config.Servers.Single().Id);
-			new CycledFileKeeper<CommonConfig>(MacroscopPaths.SingleServerConfFilePath, null, false, false).TrySaveData(config);
 			return camera;
 		}
 
+		/// <summary>
+		/// For a try of the start: csharp -r:src/bin/Debug/net48/Gardalor.exe -r:tests/Gardalor.Tests/bin/Debug/net48/Gardalor.Tests.dll
+		/// -e 'Gardalor.Tests.CameraChannelTests.Write(29, 29080, 29443);' and start the program with "-serverinstance 29".
+		/// </summary>
 		public static void Write(int instance, int port, int sslPort)
 		{
 			TestConfig.Write(instance, port, sslPort);
-			Console.WriteLine("camera {0} added", AddVirtualCamera(new SingleServerConfigReader().TryGetSingleServerConfig().Config).Id);
+			var config = new SingleServerConfigReader().TryGetSingleServerConfig().Config;
+			var camera = AddVirtualCamera(config);
+			new CycledFileKeeper<CommonConfig>(MacroscopPaths.SingleServerConfFilePath, null, false, false).TrySaveData(config);
+			Console.WriteLine("camera {0} added", camera.Id);
 		}
 
 		public void Dispose()
 		{
 			_lifecycle.StopServices();
-			_config.Dispose();
 		}
 
 		private static RawFrameWrapper Next(DataQueue<FrameRef> queue)
@@ -83,7 +82,7 @@ namespace Gardalor.Tests
 		public void ConfigCameraIsRefusedWithoutALicenceAndOnceCreatedDeliversNumberedJpegFramesAgainAfterARestart()
 		{
 			_lifecycle.StartServices();
-			Assert.Empty(ServerFacade.GetServerRealtimeCameraChannels());
+			Assert.Null(ServerFacade.GetServerRealTimeCameraChannel(_camera.Id));
 
 			var channel = _lifecycle.CreateChannel(_camera);
 			Assert.Same(channel, ServerFacade.GetServerRealTimeCameraChannel(_camera.Id));
@@ -158,7 +157,7 @@ namespace Gardalor.Tests
 			var camera = (VirtualCameraService)_lifecycle.CreateChannel(_camera).CameraService;
 			var action = new SetOutputTwo();
 			var task = new ScheduledOnceOnlyTask(DateTime.Now) { Actions = { action } };
-			ActionHostFactory.Initialize(new CommonConfigHolder(_config.Config)); // as PluginHostFactory's InjectDependencies does
+			ActionHostFactory.Initialize(new CommonConfigHolder(new CommonConfig(""))); // as PluginHostFactory's InjectDependencies does
 
 			task.Run(Guid.NewGuid());
 			Assert.True(action.Done.Wait(5000));
