@@ -525,14 +525,12 @@ public class ServerHost : IServerHost, Gardalor.IServerHost, IVideoServerProvide
     }
 
     /// <summary>
-    /// A channel created at start (CameraChannelsLifecycle) joins the channels the server serves.
+    /// A channel created at start (CameraChannelsLifecycle) joins the channels the server serves, and the
+    /// event distributor listens to it.
     /// </summary>
     public void AddChannel(RealTimeCameraChannel channel)
     {
-        lock (_channels)
-        {
-            _channels[channel.ChannelId] = channel;
-        }
+        AddRealTimeCameraChannel(channel);
     }
 
     public RealTimeCameraChannel GetServerRealTimeCameraChannel(Guid channelId, int num)
