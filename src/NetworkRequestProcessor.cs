@@ -12,7 +12,7 @@ internal class NetworkRequestProcessor
     private readonly HttpListenerContext _context;
     private readonly ThreadsMonitor _networkThreadsMonitor;
     private readonly int _networkServerMonitorThreadId;
-    private readonly IRequestProcessorsFactory _requestProcessorsFactory;
+    private readonly IRequestDispatcher _requestProcessorsFactory;
     private readonly IStringStore _antiFlooder;
     private readonly ConditionProvider _stopping;
 
@@ -22,7 +22,7 @@ internal class NetworkRequestProcessor
         set { _sessionToken = value; }
     }
 
-    public NetworkRequestProcessor(HttpListenerContext context, ThreadsMonitor networkThreadsMonitor, int networkServerMonitorThreadId, IRequestProcessorsFactory requestProcessorsFactory, IStringStore antiFlooder, ConditionProvider stopping)
+    public NetworkRequestProcessor(HttpListenerContext context, ThreadsMonitor networkThreadsMonitor, int networkServerMonitorThreadId, IRequestDispatcher requestProcessorsFactory, IStringStore antiFlooder, ConditionProvider stopping)
     {
         _context = context;
         _networkThreadsMonitor = networkThreadsMonitor;

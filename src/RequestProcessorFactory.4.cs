@@ -1,6 +1,6 @@
 using System;
 
-public class RequestProcessorFactory : IRequestProcessorsFactory
+public class RequestProcessorFactory : IRequestDispatcher
 {
     private readonly IRequestHandlerFactory _requestProcessorLocator;
     public RequestProcessorFactory(IRequestHandlerFactory requestProcessorLocator)
