@@ -29,7 +29,7 @@ public class PeerRequestWriter : Stream
         // Starts empty, so the first Read always waits for a message or close.
         _buffer = _memoryManager.CreateReferencedBytes(0);
         // Dispose removes this handler again.
-        _connection.ConnectedChanged += OnMessageReceived;
+        _connection.Connected += OnMessageReceived;
     }
 
     public override int ReadTimeout { get; set; }
@@ -47,7 +47,7 @@ public class PeerRequestWriter : Stream
     protected override void Dispose(bool disposing)
     {
         // Unsubscribe first so no message arrives after the buffer and event are disposed.
-        _connection.ConnectedChanged -= OnMessageReceived;
+        _connection.Connected -= OnMessageReceived;
         _buffer.Dispose();
         _messageReceived.Dispose();
     }
