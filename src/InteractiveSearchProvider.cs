@@ -43,7 +43,7 @@ public class InteractiveSearchProvider
     /// </summary>
     /// <param name="dt">Дата</param>
     /// <returns>Объект по интеракивному поиску</returns>
-    public ServerConnection2 CreateSearch(DateTime dt)
+    public ServerConnection CreateSearch(DateTime dt)
     {
         // A provider starts at most one search: once a path has been stored, every later call
         // returns null instead of a second connection.
@@ -67,7 +67,7 @@ public class InteractiveSearchProvider
         // leaves the provider able to try again.
         _connectPath = path;
 
-        return new ServerConnection2(req);
+        return new ServerConnection(req);
     }
 
     /// <summary>

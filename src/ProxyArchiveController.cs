@@ -30,7 +30,7 @@ public class ProxyArchiveController : IDeviceArchiveController
 		try
 		{
 			var authInfo = AuthInfo.GetCurrent();
-			using (var proxyRemoteLocator = new ServerConnection2(
+			using (var proxyRemoteLocator = new ServerConnection(
 				new ProxyDeviceArchiveFragmentsRequest(
 					new ServerUrls(this._serverUrl),
 					conParams.Id,
@@ -39,7 +39,7 @@ public class ProxyArchiveController : IDeviceArchiveController
 					endTime,
 					false)))
 			{
-				return (List<ArchiveFragment>)proxyRemoteLocator.Execute();
+				return (List<ArchiveFragment>)proxyRemoteLocator.ReceiveObject();
 			}
 		}
 		catch (System.Threading.ThreadAbortException ex)

@@ -84,9 +84,9 @@ public class ServerStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
             CameraStreamsInfoRequest request = new CameraStreamsInfoRequest(new ServerUrls(GetOptimizedServerUrl(foundedServer, _observerId)), authInfo); //значение из конфигурационного файла
             // 15000 ms per request, a quarter of the one-minute collect interval.
             request.TimeoutMs = 15000;
-            using (ServerConnection2 serverConnection = new ServerConnection2(request))
+            using (ServerConnection serverConnection = new ServerConnection(request))
             {
-                var response = serverConnection.Execute() as CameraStreamsInfoRequestResponse;
+                var response = serverConnection.ReceiveObject() as CameraStreamsInfoRequestResponse;
                 if (response == null)
                 {
                     return new List<CameraStreamsInfo>();
@@ -115,7 +115,7 @@ public class ServerStreamsReceiver : IDynamicDataReceiver<List<CameraStreamsInfo
             {
                 // A failed lookup stores null, which makes the next call retry rather than caching
                 // the failure.
-                serverInfo = ServerConnection2.SendInfoRequest(new ServerInfoRequest(new ServerUrls(GetOptimizedServerUrl(foundedServer, observerId))) { TimeoutMs = 15000 }) as ServerInfoEx;
+                serverInfo = ServerConnection.SendRequest(new ServerInfoRequest(new ServerUrls(GetOptimizedServerUrl(foundedServer, observerId))) { TimeoutMs = 15000 }) as ServerInfoEx;
                 ServerInfoCache[foundedServer.Id] = serverInfo;
             }
             
