@@ -36,12 +36,14 @@ public static class ActionDependencyInjector
         {
             saveFrameAction.FrameDecodingService = FrameDecodingService;
             saveFrameAction.ArchiveEventsReader = ArchiveEventsReader;
+            saveFrameAction.DecodingFrameProvider = new FrameRetrievalService(RtChannelsProvider, FrameDecodingService);
         }
 
         if (action is SendEmailAction sendEmailAction)
         {
             sendEmailAction.FrameDecodingService = FrameDecodingService;
             sendEmailAction.RtChannelsProvider = RtChannelsProvider;
+            sendEmailAction.DecodingFrameProvider = new FrameRetrievalService(RtChannelsProvider, FrameDecodingService);
         }
     }
 }

@@ -8,9 +8,10 @@ using Gardalor.RealTimeFrameProviding;
 /// <summary>
 /// A decoded picture: BGR, 3 bytes a pixel, rows packed without padding, with the id, time, source
 /// and encoding of the frame it was decoded from. The pixels are managed, so holders share them and
-/// Dispose has nothing to give back.
+/// Dispose has nothing to give back. It is also the decoded video frame that the frame lookup of
+/// the actions hands out (IDecodedVideoFrame): one whole picture, at no offset, of no known rate.
 /// </summary>
-public class DecodedFrame : IDecodedFrame2
+public class DecodedFrame : IDecodedFrame2, IDecodedVideoFrame
 {
     private readonly byte[] _pixels;
     private readonly byte[] _metadata;
@@ -90,6 +91,40 @@ public class DecodedFrame : IDecodedFrame2
     {
         return new DecodedFrame(_pixels, Width, Height, Id, SourceId, Timestamp, IsKeyFrame, EncodingFormat, _metadata);
     }
+
+    public int Stride => Width * 3;
+
+    public int BufferSize => _pixels.Length;
+
+    public int ChannelCount => 3;
+
+    public McPixelFormats Format => McPixelFormats.Bgr24;
+
+    public bool IsKeyFrame2 => IsKeyFrame;
+
+    public Guid ChannelId => SourceId;
+
+    public DateTime TimeStamp => Timestamp;
+
+    public bool IsValid => true;
+
+    public byte[] Data => _pixels;
+
+    public int OffsetX => 0;
+
+    public int OffsetY => 0;
+
+    double IVideoFrame.FrameRate => throw new NotSupportedException();
+
+    double IVideoFrame.DurationSeconds => throw new NotSupportedException();
+
+    VideoRequiredTypes IVideoFrame.OptionalTypes => VideoRequiredTypes.None;
+
+    byte[] IEncodedFrame.GetCompressedData() => throw new NotSupportedException();
+
+    IVideoFrame IVideoFrame.Copy() => (DecodedFrame)Clone();
+
+    IDecodedVideoFrame IDecodedVideoFrame.Clone() => (DecodedFrame)Clone();
 
     public void Dispose()
     {

@@ -59,6 +59,7 @@ public class ServerCore
             _host.EventDistributor = eventDistributor;
             eventDistributor.ListenChannels(_host);
             ActionDependencyInjector.RtChannelsProvider = _host;
+            ActionDependencyInjector.FrameDecodingService = serviceLocator.GetServices<IFrameFactory>().FirstOrDefault();
         }
 
         // GetPortSettings gives the server's port first and its SSL port second.

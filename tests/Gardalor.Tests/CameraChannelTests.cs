@@ -12,6 +12,7 @@ using Gardalor.IpDevices;
 using Gardalor.IpDevices.Commands;
 using Gardalor.IpDevices.IO;
 using Gardalor.RealTimeFrameProviding;
+using Gardalor.Scenario;
 using Gardalor.Schedule;
 using Gardalor.Tour;
 using VirtualCamera;
@@ -132,6 +133,49 @@ namespace Gardalor.Tests
 			send(new StartTourPtzCommand(tour.Id));
 			until(() => camera.Pan == 90);
 			until(() => camera.Pan == 180);
+		}
+
+		/// <summary>
+		/// The scenario of a channel of the program's config, run by the program's ScenarioRunner on an event that the
+		/// server distributes: the preset and output actions (counted from 0) reach the camera, the save-frame action
+		/// saves the channel's current frame (its lookup over the program's frame service). Archive recording has no
+		/// recorder in the program, so the record action is not tried.
+		/// </summary>
+		[Fact]
+		public void ScenarioActionsTurnTheCameraToItsPresetSetItsOutputAndSaveItsCurrentFrame()
+		{
+			var services = TestConfig.ProgramServices;
+			var camera = AddVirtualCamera(services.GetService<ICommonConfigReader>().GetCommonConfig());
+			var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+			camera.EventHandlers = new Dictionary<Guid, List<ScenarioAction>>
+			{
+				[typeof(ExternalEvent).GUID] = new List<ScenarioAction>
+				{
+					new ScenarioAction { Action = new SetCameraPresetInternalAction { PresetIndex = 2 } },
+					new ScenarioAction { Action = new SetCameraOutputAction { OutputId = 1 } },
+					new ScenarioAction { Action = new SaveFrameAction { FolderPath = folder } }
+				}
+			};
+			var device = (VirtualCameraService)_lifecycle.CreateChannel(camera).CameraService;
+			var runner = services.GetServices<IServerLifecycle>().OfType<Gardalor.Scenario.ScenarioRunner>().Single();
+			runner.StartServices();
+			try
+			{
+				ServerFacade.DistributeCoreEvent(CoreEvent.CreateChannelEvent(camera.Id, new ExternalEvent(), SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty), EventCategories.None));
+				Func<bool> saved = () => Directory.Exists(folder) && Directory.GetFiles(folder).Length > 0;
+				for (var deadline = DateTime.Now.AddSeconds(20); !(saved() && device.Pan == 180 && device.Outputs[1] == 1) && DateTime.Now < deadline; )
+					Thread.Sleep(20);
+				Assert.Equal(180, device.Pan);
+				Assert.Equal(new[] { 0, 1, 0, 0 }, device.Outputs);
+				using (var frame = new Bitmap(Directory.GetFiles(folder).Single()))
+					Assert.Equal(new Size(VirtualCameraService.Width, VirtualCameraService.Height), frame.Size);
+			}
+			finally
+			{
+				runner.StopServices();
+				if (Directory.Exists(folder))
+					Directory.Delete(folder, true);
+			}
 		}
 
 		/// <summary>

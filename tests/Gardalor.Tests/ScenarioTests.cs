@@ -239,7 +239,7 @@ namespace Gardalor.Tests
 			config.SetChannelsConfig(channels);
 			channel.EventHandlers = new Dictionary<Guid, List<ScenarioAction>>
 			{
-				[typeof(ExternalEvent).GUID] = new List<ScenarioAction> { new ScenarioAction { Action = new SetCameraOutputAction { OutputId = 2 } } }
+				[typeof(ExternalEvent).GUID] = new List<ScenarioAction> { new ScenarioAction { Action = new SetCameraOutputAction { OutputId = 1 } } }
 			};
 			var host = new ServerHost(Guid.NewGuid(), new ServerSettings(), config);
 			var distributor = new CoreEventDistributor();

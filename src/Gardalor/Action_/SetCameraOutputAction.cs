@@ -36,7 +36,8 @@ namespace Gardalor.Action_
 
         public override void Run(CoreEvent chEvent)
         {
-            ExecuteCommand.Invoke(new SetDigitalOutputCommand(outputId, outputValue));
+            // The action counts outputs from 0, as its description shows them from 1; the command from 1.
+            ExecuteCommand.Invoke(new SetDigitalOutputCommand(outputId + 1, outputValue));
         }
     }
 }

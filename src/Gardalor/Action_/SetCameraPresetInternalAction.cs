@@ -29,7 +29,8 @@ namespace Gardalor.Action_
 
         public override void Run(CoreEvent chEvent)
         {
-            ExecuteCommand.Invoke(new GoToPresetPtzCommand(presetIndex));
+            // The action counts presets from 0, as its description shows them from 1; the command from 1.
+            ExecuteCommand.Invoke(new GoToPresetPtzCommand(presetIndex + 1));
         }
     }
 }
