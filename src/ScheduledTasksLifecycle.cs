@@ -5,6 +5,7 @@ using System.Threading;
 using Gardalor;
 using Gardalor.Action_;
 using Gardalor.Config;
+using Gardalor.RealTimeFrameProviding;
 using Gardalor.Schedule;
 using Gardalor.ScheduledReports;
 
@@ -12,7 +13,8 @@ using Gardalor.ScheduledReports;
 /// Runs the scheduled tasks of the channels that the server serves, as each channel's recorder
 /// ran them: a SchedulePool per channel over its SheduledTasksList, asked each second to start what
 /// is due, and one ScheduledReportEngine that the pools' report actions feed (ReportGenerationDue)
-/// with the report-making analysts enabled on the channel as its generators. Stop terminates them.
+/// with the report-making analysts enabled on the channel as its generators; a live channel hands
+/// its events to those of them that take events (an event queue of the channel). Stop terminates them.
 /// </summary>
 internal class ScheduledTasksLifecycle : IServerLifecycle
 {
@@ -58,8 +60,12 @@ internal class ScheduledTasksLifecycle : IServerLifecycle
 		var tasks = channel.SheduledTasksList;
 		foreach (var action in tasks.SelectMany(task => task.Actions).OfType<ISendScheduledReportAction>())
 			FieldDependenciesInjectorProvider.GetDependenciesInjector().InjectDependencies(action);
-		_reportEngine.AddActionsByChannel(channel, ReportGeneratorTypes.Where(type => channel.IsAnalyticEnabled(type.GUID))
-			.Select(type => (IScheduledReportGenerator)Activator.CreateInstance(type)).ToList());
+		var generators = ReportGeneratorTypes.Where(type => channel.IsAnalyticEnabled(type.GUID))
+			.Select(type => (IScheduledReportGenerator)Activator.CreateInstance(type)).ToList();
+		var liveChannel = VideoServerFacade.IsProviderAvailable ? VideoServerFacade.GetServerRealTimeCameraChannel(channel.Id) : null;
+		foreach (var generator in generators.OfType<IQueueWriter<CoreEvent>>())
+			liveChannel?.AttachEventQueue(generator.GetType().GUID, generator);
+		_reportEngine.AddActionsByChannel(channel, generators);
 		var pool = new SchedulePool(channel.Id, tasks, "Schedule_" + channel.Name,
 			string.Format("Load all tasks in channel. Channel: {0}, id = {1}", channel.Name, channel.Id),
 			string.Format("Load list of last ran tasks. Channel: {0}, id = {1}", channel.Name, channel.Id));
@@ -77,6 +83,9 @@ internal class ScheduledTasksLifecycle : IServerLifecycle
 			foreach (var pool in _pools)
 			{
 				pool.Value.ReportGenerationDue -= GenerateReport;
+				var liveChannel = VideoServerFacade.IsProviderAvailable ? VideoServerFacade.GetServerRealTimeCameraChannel(pool.Key) : null;
+				foreach (var type in ReportGeneratorTypes)
+					liveChannel?.DetachEventQueue(type.GUID);
 				_reportEngine.RemoveActionsByChannelId(pool.Key);
 				pool.Value.Terminate();
 			}

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -7,6 +8,7 @@ using System.Threading;
 using Gardalor.Action_;
 using Gardalor.Config;
 using Gardalor.Email;
+using Gardalor.RealTimeFrameProviding;
 using Gardalor.Schedule;
 using Gardalor.ScheduledReports.Common;
 using Gardalor.ScheduledReports;
@@ -16,10 +18,17 @@ using Xunit;
 
 namespace Gardalor.Tests
 {
-	// The classes that write a TestConfig share its server instance folder, so they run one at a time.
-	[Collection(nameof(TestConfig))]
+	// A channel's report is made on a live channel of the program (ProgramFixture), in the config written for it.
+	[Collection("The program")]
 	public class ReportTests
 	{
+		private readonly ProgramFixture _program;
+
+		public ReportTests(ProgramFixture program)
+		{
+			_program = program;
+		}
+
 		[Fact]
 		public void CsvReportIsMailedWithItsSummaryAndTheTableAttached()
 		{
@@ -48,40 +57,50 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
-		public void ChannelsScheduledReportIsMadeByItsAnalystAndMailed()
+		public void ChannelsScheduledReportCountsTheEventsItsLiveChannelHandedItsAnalystHourByHourAndIsMailed()
 		{
 			var smtp = new TcpListener(IPAddress.Loopback, 0);
 			smtp.Start();
-			using (var written = new TestConfig(((IPEndPoint)smtp.LocalEndpoint).Port + 1, ((IPEndPoint)smtp.LocalEndpoint).Port + 2))
+			var written = _program.Config;
+			var received = EmailTests.ReceiveOneMail(smtp);
+			written.Config.SmtpServers = new System.Collections.Generic.List<SmtpServer> { new SmtpServer { ServerAdress = "127.0.0.1", Port = ((IPEndPoint)smtp.LocalEndpoint).Port } };
+			var analystId = typeof(ReportAnalyst.ReportAnalyst).GUID;
+			var channel = new SecChannel { Id = Guid.NewGuid(), Name = "hall cam", DevTypeId = VirtualCamera.VirtualCameraDevType.TypeId };
+			channel.AttachedAnalysts.Add(analystId);
+			var task = new ScheduledByIntervalTask(DateTime.Now.AddSeconds(2), 1, ScheduledByIntervalTask.IntervalUnit.Hours) { TaskName = "daily visitors" };
+			var report = new MailSendScheduledReportAction
 			{
-				var received = EmailTests.ReceiveOneMail(smtp);
-				written.Config.SmtpServers = new System.Collections.Generic.List<SmtpServer> { new SmtpServer { ServerAdress = "127.0.0.1", Port = ((IPEndPoint)smtp.LocalEndpoint).Port } };
-				var analystId = typeof(ReportAnalyst.ReportAnalyst).GUID;
-				var channel = new SecChannel { Id = Guid.NewGuid(), Name = "hall cam" };
-				channel.AttachedAnalysts.Add(analystId);
-				var task = new ScheduledByIntervalTask(DateTime.Now.AddSeconds(1), 1, ScheduledByIntervalTask.IntervalUnit.Hours) { TaskName = "daily visitors" };
-				var report = new MailSendScheduledReportAction
+				AnalystId = analystId,
+				MailInfo = new MailInfo("cams@example.org", "chief@example.org", "Hall visitors"),
+				ReportSettings = new ReportAnalyst.ReportAnalystSettings
 				{
-					AnalystId = analystId,
-					MailInfo = new MailInfo("cams@example.org", "chief@example.org", "Hall visitors"),
-					ReportSettings = new ReportAnalyst.ReportAnalystSettings { Period = new ReportPeriod(DateTime.UtcNow, TimeSpan.FromHours(3)), ReportType = ScheduledReportType.CSV }
-				};
-				// As the client's editor of the action gives it its id and the config's SMTP servers.
-				report.Initialize(null, written.Config);
-				task.Actions.Add(report);
-				var lifecycle = ScheduleTests.StartSchedule(written, channel, task);
-				try
-				{
-					Assert.True(received.Wait(15000));
-					Assert.Contains("Subject: Hall visitors", received.Result);
-					Assert.Contains("Content-Type: text/csv", received.Result);
-					Assert.Contains("Detections from", received.Result);
+					Period = new ReportPeriod(DateTime.UtcNow, TimeSpan.FromHours(3)), ReportType = ScheduledReportType.CSV, EventTypeId = typeof(ExternalEvent).GUID
 				}
-				finally
-				{
-					lifecycle.StopServices();
-					smtp.Stop();
-				}
+			};
+			// As the client's editor of the action gives it its id and the config's SMTP servers.
+			report.Initialize(null, written.Config);
+			task.Actions.Add(report);
+			var channels = new CameraChannelsLifecycle(new CommonConfigHolder(written.Config));
+			var live = channels.CreateChannel(channel);
+			var lifecycle = ScheduleTests.StartSchedule(written, channel, task);
+			try
+			{
+				foreach (var raised in new RawEvent[] { new ExternalEvent(), new SwitchToMulticastEvent(), new ExternalEvent() })
+					live.CommandProcessor.ExecCommand(new GenerateEventCommand(channel.Id, raised), true);
+
+				Assert.True(received.Wait(15000));
+				Assert.Contains("Subject: Hall visitors", received.Result);
+				Assert.Contains("Detections from", received.Result);
+				var message = MimeMessage.Load(new MemoryStream(Encoding.ASCII.GetBytes(received.Result.Substring(received.Result.IndexOf("DATA") + 5))));
+				var csv = new MemoryStream();
+				message.Attachments.OfType<MimePart>().Single(part => part.ContentType.MimeType == "text/csv").Content.DecodeTo(csv);
+				Assert.Equal(new[] { "0", "0", "2" }, Encoding.UTF8.GetString(csv.ToArray()).Split('\n').Skip(1).Where(line => line != "").Select(line => line.Split(';')[1]));
+			}
+			finally
+			{
+				lifecycle.StopServices();
+				channels.StopServices();
+				smtp.Stop();
 			}
 		}
 

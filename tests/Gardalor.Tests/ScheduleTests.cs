@@ -108,7 +108,7 @@ namespace Gardalor.Tests
 		/// <summary>
 		/// Saves the channel with its task in the config written as a user's would be, reads it back as
 		/// ServerModule reads the config file, and starts the program's schedule lifecycle on it; the channel,
-		/// which the server serves only under a licence, is handed to it directly.
+		/// which the server serves only under a licence, is handed to it directly unless it is live (the start takes it then).
 		/// </summary>
 		internal static ScheduledTasksLifecycle StartSchedule(TestConfig written, SecChannel channel, ScheduledTask task)
 		{
@@ -124,7 +124,8 @@ namespace Gardalor.Tests
 			FieldDependenciesInjectorProvider.Initialize(new AutofacFieldInjector(container.Build()));
 			var lifecycle = new ScheduledTasksLifecycle(reader);
 			lifecycle.StartServices();
-			lifecycle.StartChannel(reader.GetCommonConfig().ChannelsConfig.GetChannel(channel.Id));
+			if (!VideoServerFacade.IsProviderAvailable || VideoServerFacade.GetServerRealTimeCameraChannel(channel.Id) == null)
+				lifecycle.StartChannel(reader.GetCommonConfig().ChannelsConfig.GetChannel(channel.Id));
 			return lifecycle;
 		}
 
