@@ -21,49 +21,13 @@ public interface IAsyncProcessor {
     /// </summary>
     System.Threading.Tasks.Task<ProcessResult> ProcessAsync(AsyncRequest request, System.Threading.CancellationToken cancellationToken);
 }
-public interface IStateService : Gardalor.IService {
-    void Initialize();
-    void Shutdown();
-    /// <summary>
-    /// Follows the Try pattern. When this returns false, ignore processor.
-    /// </summary>
-    System.Boolean TryGetSession(System.Guid sessionId, out IAnalystCommandProcessor processor);
-}
 public interface IReportProvider : Gardalor.IService {
     System.Collections.Generic.IEnumerable<T> GetReports<T>() where T : Gardalor.GUI.Reports.IReport;
     T CreateReport<T>(System.Type reportType) where T : Gardalor.GUI.Reports.IReport;
 }
-/// <summary>
-/// A value type with public mutable fields. Assigning it, or reading it from a list or dictionary,
-/// gives a copy, so changing that copy leaves the stored registration as it was.
-/// </summary>
-public struct ServiceRegistration {
-    public System.Type ServiceType;
-    public System.String ServiceName;
-    public System.Boolean IsEnabled;
-    public System.Boolean IsSingleton;
-}
-internal interface IWindowState {
-    System.String Title { get; }
-    System.Boolean IsVisible { get; set; }
-    System.Boolean IsReadOnly { get; }
-    System.Boolean IsSelected { get; }
-    System.Boolean IsExpanded { get; }
-    System.Boolean IsLoaded { get; }
-    System.Boolean IsDirty { get; }
-}
 public interface IAccessChecker {
     bool CanAccess(System.Int32 userId, System.String resource);
     bool CanModify(System.Int32 userId, System.String resource);
-}
-public interface IPeerConnector2 : Gardalor.IService {
-    IEntityResolver Configuration { set; }
-    System.Threading.Tasks.Task<IPeerConnection> ConnectAsync(System.Net.IPEndPoint localEndPoint, System.Net.IPEndPoint remoteEndPoint, Gardalor.CloudIntegration.DataTransferObjects.EncryptionInfo encryptionInfo, Gardalor.CloudIntegration.DataTransferObjects.ServerConnectionDelayInfo delayInfo);
-    void Disconnect(Gardalor.CloudIntegration.PeerToPeer.PeerCloseStatusCode statusCode);
-}
-public interface IPluginLogger {
-    System.String Name { get; }
-    void LogInfo(System.Object data);
 }
 public interface IRequestProcessor : System.IDisposable {
     System.String RequestName { get; }
@@ -76,13 +40,6 @@ public interface IRequestProcessor : System.IDisposable {
     System.Exception ValidateRequest(IRequestContext request);
     void SetParameters(IUserContext parameters);
     void SetAntiFlooder(ICredentialStore antiFlooder);
-}
-/// <summary>
-/// default(StreamFlags) has both flags false.
-/// </summary>
-internal struct StreamFlags {
-    public System.Boolean IsActive;
-    public System.Boolean IsPaused;
 }
 /// <summary>
 /// Public const values are copied into every assembly that reads them at compile time. After
@@ -121,16 +78,6 @@ public interface IServiceLocator2 {
 public interface IDiagnosticsReporter : Gardalor.IService, System.IDisposable, IDiagnosticsSource {
     void ReportIssue(Gardalor.SelfDiagnostics.Issues.IssueCode issueCode);
 }
-public interface ISchedulePolicy {
-    System.Boolean IsScheduled(System.DateTime start, System.DateTime end, System.Double value);
-    System.Boolean IsScheduled(System.Int32 index, System.Double value);
-}
-public interface ICertificateStore : Gardalor.IService {
-    void InstallCertificate(System.Int32 port, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate);
-}
-public interface IMessageReceiver {
-    void HandleMessage(System.String message);
-}
 public interface ICoreEventDistributor : Gardalor.IService {
     void DistributeCoreEvent(Gardalor.RealTimeFrameProviding.CoreEvent coreEvent);
     /// <summary>
@@ -149,9 +96,6 @@ public interface ILoggerHolder : Gardalor.IService {
 public interface IFrameArchiveWriter {
     System.Boolean IsArchiveReady();
     System.Boolean WriteFramesToArchive(Gardalor.RealTimeFrameProviding.RawFrameWrapper[] frames);
-}
-public interface IVideoFragmentSource {
-    System.Collections.Generic.List<Gardalor.Archiving.VideoFragment> GetOriginalFragments(System.Guid srcId, System.DateTime fromTime, System.DateTime toTime, System.Int32 maxObjectsNum, Gardalor.AuthInfo authInfo);
 }
 public interface IRecordingScheduler {
     System.Boolean IsRecordingScheduled(System.DateTime utcTime, Gardalor.Config.SelectedStatus status);
@@ -178,9 +122,6 @@ public interface IServerNameProvider : Gardalor.IService {
 }
 public interface IFrameDecoder : System.IDisposable {
     event System.Action<Gardalor.DecodingSystem.DecodedFrameStatus, IFrameInfo> FrameDecoded;
-}
-public interface IFilePathResolver : Gardalor.IService {
-    System.String ResolveFilePath(System.String rootPath, System.String channelName, System.DateTime time, System.String extension);
 }
 internal interface IServerInfoChecker {
     System.Boolean IsCompatible(Gardalor.ClientServer.ServerInfo serverInfo);
@@ -214,9 +155,6 @@ public interface IPluginHost2 : Gardalor.IService {
     IVideoStorage GetStorage();
     IChannelTopology GetChannelTopology();
 }
-public interface IStartable : Gardalor.IService {
-    void Start();
-}
 public interface IVideoFrame2 : System.IDisposable, Gardalor.IReferencedData, IFrameInfo {
     System.Int32 FrameNumber { get; }
     System.Int32 SequenceNumber { get; }
@@ -245,46 +183,13 @@ public interface IConfigMigrator {
     System.Collections.Generic.List<ChannelMapping> ChannelMappings { get; }
     void ConvertToNewConfig();
 }
-public interface IChannelConfigTracker : Gardalor.IService {
-    /// <summary>
-    /// An event holds a reference to every handler, so a subscriber stays reachable until it
-    /// unsubscribes.
-    /// </summary>
-    event System.Action ConfigChanged;
-    event System.Action ConfigSaved;
-    System.Boolean IsSynchronized { get; }
-    System.Boolean IsMaintenanceMode { get; set; }
-    System.Collections.Generic.IList<Gardalor.Config.SecChannel> ChangedChannels { get; }
-    System.Collections.Generic.IList<Gardalor.Config.SecChannel> ChangedReplicationChannels { get; }
-    System.Collections.Generic.IList<Gardalor.Config.SecChannel> ChangedVideoAnalystChannels { get; }
-    /// <summary>
-    /// The channel lists are mutable IList instances, while the disabled list is read-only.
-    /// SyncRoot is the object for locking while the lists are read or changed across threads.
-    /// </summary>
-    System.Object SyncRoot { get; }
-    System.Collections.Generic.IList<Gardalor.Config.SecChannel> ChannelsAttachedToThisServer { get; }
-    System.Collections.Generic.IList<Gardalor.Config.SecChannel> ReplicationChannelsAttachedToThisServer { get; }
-    System.Collections.Generic.IReadOnlyList<Gardalor.Config.SecChannel> DisabledChannelsAttachedToThisServer { get; }
-    void LoadChannels();
-    void SaveChanges();
-    void ClearChanges();
-    void ResetChangeTracking();
-    void ValidateChannels();
-}
 public interface INotificationReceiver {
     void HandleNotification(Notification notification);
-}
-public interface ISessionProvider : Gardalor.IService, System.IDisposable, IDependencyResolver {
-    IDependencyResolver CreateSession();
-    System.Collections.Generic.IEnumerable<System.Type> GetImplementations(System.Type serviceType);
 }
 /// <summary>
 /// A null ResultCallback cannot be invoked, so check the delegate before calling it.
 /// </summary>
 public delegate void ResultCallback(ResultPayload result);
-public interface IActivatable {
-    void Activate();
-}
 /// <summary>
 /// default(Point3D) is the origin, with X, Y and Z all 0.
 /// </summary>
@@ -295,23 +200,6 @@ public struct Point3D {
 }
 public interface ISourceLocator : Gardalor.IService {
     SourceHandle FindSource(ICredentials credentials);
-}
-public static class RetryConstants {
-    /// <summary>
-    /// A public const, so callers hold a compiled-in copy of 9 and must be rebuilt after a change.
-    /// </summary>
-    public const System.Int32 MaxRetryCount = 9;
-}
-public interface IAliasProvider : Gardalor.IService {
-    System.String DisplayName { get; set; }
-    System.String Description { get; }
-    void Refresh();
-}
-public interface ICloudUserInfoProvider : Gardalor.IService {
-    System.Boolean IsConnected { get; }
-    System.Boolean IsAuthorized { get; }
-    Gardalor.CloudIntegration.DataTransferObjects.CloudUserConnectionInformation GetConnectionInfo();
-    System.Boolean HasPermission(System.String permission);
 }
 public interface IInstallationInfoProvider : Gardalor.IService {
     Gardalor.Server.InstallationTypes GetInstallationType();
@@ -355,18 +243,6 @@ public interface IVideoStorage {
     ArchiveCursor FindSession(System.DateTime time);
     StorageState GetStorageState();
 }
-public interface IStartupHook : Gardalor.IService {
-    void RunStartup();
-}
-public interface IDiagnosticsSink2 : System.IDisposable {
-    void Record(Gardalor.SelfDiagnostics.SelfDiagnosticsIssue issue);
-    void Flush();
-    void Clear();
-}
 public interface IAuthorizationProvider : Gardalor.IService {
     AuthorizationResult Authorize(AuthorizationRequest request, System.String login, System.String password, System.String clientAddress, System.String clientName);
-}
-public interface IFrameQueueRouter : Gardalor.IService {
-    void Enqueue(System.Guid channelId, Gardalor.Frames.RawFrame frame);
-    void RegisterWriter(System.Guid channelId, Gardalor.IQueueWriter<Gardalor.Frames.RawFrame> writer);
 }

@@ -33,37 +33,14 @@ public interface IConfigUpdater
 	void Update(CommonConfig config);
 }
 
-public interface IPeerToPeerSettingsUpdater : Gardalor.IService
-{
-	/// <summary>
-	/// Both methods return a Task. Await or observe it, or its exceptions go unseen.
-	/// </summary>
-	Task UpdatePeerToPeerSettingsAsync(CommonConfig config);
 
-	Task RestartPeerToPeerAsync();
-}
 
-public interface IChannelCommandExecutor : Gardalor.IService, ILoggerHolder
-{
-	void ExecuteChannelCommand(ChannelCommand channelCommand);
-
-	RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId);
-}
-
-public interface IMotionObjectMatcher
-{
-	AnalysisResult FindMotionObjects(MotionObjectIndex index, double threshold);
-}
 
 public interface IProductInfo : Gardalor.IService
 {
 	string ProductName { get; }
 }
 
-public interface IErrorMessageProvider : Gardalor.IService
-{
-	bool TryGetErrorMessage(out string message);
-}
 
 public interface IPayloadSender : IDisposable
 {
@@ -74,19 +51,7 @@ public interface IPayloadSender : IDisposable
 	bool Write(Gardalor.ReusableArray<byte> payload);
 }
 
-public interface IClientServiceHub : Gardalor.IService
-{
-	IPlanScheduler GetPlanScheduler();
 
-	IMotionObjectMatcher GetMotionMatcher();
-
-	IMotionIndexer GetSecondaryService();
-}
-
-public interface ICloudPeerConnector : Gardalor.IService
-{
-	Task<PeerServerConnectionInfoForClient> GetPeerServerConnectionInfoAsync(CloudAccountCredentials credentials, Guid serverId, PeerClientConnectionInfo clientConnectionInfo);
-}
 
 public interface IArchiveReader2 : ITimestampedItem
 {
@@ -233,36 +198,6 @@ public interface IClientSession
 	Guid SessionId { get; }
 }
 
-/// <summary>
-/// The argument is typed by the interface, so it may be another implementing type or null.
-/// Implementations must handle both.
-/// </summary>
-public interface IEquivalenceComparable
-{
-	bool IsEquivalentTo(IEquivalenceComparable other);
-}
 
-public interface IPatternLocator
-{
-	int FindPositionForPattern(FramePartLink newPattern, List<FramePartLink> patterns);
-}
 
-public interface ICloudConnection
-{
-	/// <summary>
-	/// Only ConnectAsync takes a CancellationToken. A status query through this interface cannot be
-	/// cancelled.
-	/// </summary>
-	Task<ConnectionStatus> ConnectAsync(CloudAccountCredentials cloudAccountCredentials, CancellationToken token);
 
-	Task<ConnectionStatus> GetConnectionStatusAsync(CloudAccountCredentials accountCredentials);
-
-	void Disconnect();
-}
-
-public interface IRecordingControl2
-{
-	void StartRecording();
-
-	void StopRecording();
-}

@@ -65,12 +65,6 @@ public interface ISocketConnector : Gardalor.IService
 	void Close(Socket socket);
 }
 
-public interface IConnectionOverloadMonitor
-{
-	double LoadFactor { get; }
-
-	ConnectionOverloadStatus OverloadStatus { get; }
-}
 
 public interface IVideoServer
 {
@@ -248,12 +242,6 @@ public interface IPlanScheduler
 	SortedList<Guid, TimeSpan> GetRemainingTimes(Guid planId, DateTime time);
 }
 
-public interface INetworkSpeedProvider
-{
-	double GetInboundSpeed(NetworkInterface networkInterface);
-
-	double GetOutboundSpeed(NetworkInterface networkInterface);
-}
 
 /// <summary>
 /// IFrameReference already brings in IDisposable, IReferencedData, IVideoFrame2 and IFrameInfo, so
@@ -278,48 +266,7 @@ internal interface IServiceResolver : IServiceLocator2
 	IEnumerable<T> ResolveServices<T>(Type serviceType);
 }
 
-public interface ISslCertificateManager : Gardalor.IService
-{
-	/// <summary>
-	/// The manager keeps a reference to every handler until it is removed, so short-lived
-	/// subscribers should unsubscribe.
-	/// </summary>
-	event Action CertificatesChanged;
 
-	IEnumerable<ServerSslCertificate> GetUntrustedSslCertificates();
-
-	ServerSslCertificate GetServerUntrustedSslCertificate(string serverUrl);
-
-	void RejectSslCertificate(ServerSslCertificate certificate);
-
-	void AcceptSslCertificate(ServerSslCertificate certificate);
-
-	/// <summary>
-	/// The parameters follow RemoteCertificateValidationCallback, with the server Uri in place of
-	/// the sender. That callback passes an X509Certificate, so adapting it to this method needs a
-	/// conversion to X509Certificate2.
-	/// </summary>
-	bool ValidateSslCertificate(Uri serverUri, X509Certificate2 x509Certificate2, X509Chain x509Chain, SslPolicyErrors sslPolicyErrors);
-}
-
-public interface IDriveManager
-{
-	DriveInfo GetDriveInfo(string path);
-
-	DriveInfo GetDefaultDrive();
-
-	IEnumerable<DriveInfo> GetDrives();
-
-	void RefreshDrives();
-
-	string GetDriveLabel(string path);
-
-	bool ShareOneNetworkFolder(NetworkDriveSettings ds, bool isServerRunNotAsSystem);
-
-	bool DetachNetworkDrive(NetworkDriveSettings networkDriveSettings);
-
-	void ReleaseDrive(string path);
-}
 
 public interface IExternalSystemRegistry : Gardalor.IService
 {

@@ -122,17 +122,6 @@ public interface IArchiveEventsProvider : IService
     IArchiveEventsReader GetEventsReader();
 }
 
-public interface IArchiveServerObserver : IService
-{
-    /// <summary>
-    /// The config comes in as a getter so each request reads the current configuration.
-    /// </summary>
-    void Start(Guid observerId, Func<CommonConfig> commonConfigGetter, IArchiveInfoRequestCreator archiveInfoRequestCreator);
-
-    void Stop();
-
-    Dictionary<Guid, ArchiveServerInfo> GetArchiveServers();
-}
 
 public interface IArchiveSynchronizerFactory
 {
@@ -145,10 +134,6 @@ public interface IArchiveSynchronizerFactory
     IRealtimeVideoSink CreateExternalReplicationArchiveSynchronizer(Guid chanelId, IFrameBuffer archiveFramesWriterStream, ArchiveTypes archiveType, ReplicationSheduler replicationSheduler);
 }
 
-public interface IArchiveChannelFactory
-{
-    IVideoPlayer Create(bool isDvr, Guid channelId);
-}
 
 public interface IFramesReceiverFactory : IService
 {

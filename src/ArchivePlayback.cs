@@ -45,13 +45,4 @@ public interface IFrameArchiveWriter : IDisposable, IClosableResource
     Archiving.ArchiveExport.SaveFrameStatus WriteFrame(bool isVideo, RealTimeFrameProviding.RawFrameWrapper[] frames, Config.RotationModes rotationModes, Guid srcId, string channelName, bool saveDependencies = true);
 }
 
-public interface IDetectedFramePart
-{
-    Guid Id { get; }
-    Guid ChannelId { get; }
-    DateTime Timestamp { get; }
-    IVideoFrame2 Image { get; }
-    Rect Position { get; }
-    Archiving.FramePartLink Link { get; }
-}
 

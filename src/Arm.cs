@@ -9,17 +9,6 @@ using System.Collections.Generic;
 using System.Net;
 using BotResult = BotResponseBase;
 
-public interface IPeerToPeerConnector : Gardalor.IService
-{
-    /// <summary>
-    /// The callback is set-only, so other code cannot read back which handler is installed.
-    /// </summary>
-    CallbackHandler Callback { set; }
-    System.Threading.Tasks.Task<IPeerConnection>
-     ConnectToPeerAsync(System.Net.IPEndPoint p0, System.Net.IPEndPoint p1, Gardalor.CloudIntegration.DataTransferObjects.EncryptionInfo p2, Gardalor.CloudIntegration.DataTransferObjects.ServerConnectionDelayInfo p3);
-    void ClosePeerConnection(Gardalor.CloudIntegration.PeerToPeer.PeerCloseStatusCode p0);
-    
-}
 public interface IFrameTransformer
 {
     IMutableVideoFrame TryTransformFrame(IPooledFrame sharedMemoryVideoFrame);
@@ -48,15 +37,6 @@ public interface IAsyncRequestClient
     
 }
 public delegate void IssueReportedHandler(DiagnosticsIssue issue);
-/// <summary>
-/// Start is the only lifecycle call declared. Stopping and releasing resources go through Dispose,
-/// which comes from IDisposable.
-/// </summary>
-public interface IServiceRunner : Gardalor.IService, System.IDisposable
-{
-    void Start();
-    
-}
 public interface IBotLicenseService : Gardalor.IService
 {
     System.Threading.Tasks.Task<BotResult>
@@ -95,12 +75,6 @@ public interface IPluginLicenseRegistry : Gardalor.IService
     bool TryGetController(System.Guid p0, out Gardalor.PluginsLicensing.IPluginLicenseController p1);
     
 }
-public interface IPeerConnectionInfoService : Gardalor.IService
-{
-    System.Threading.Tasks.Task<Gardalor.CloudIntegration.DataTransferObjects.PeerServerConnectionInfoForClient>
-     GetPeerServerConnectionInfoAsync(Gardalor.CloudIntegration.CloudAccountCredentials p0, System.Guid p1, Gardalor.CloudIntegration.DataTransferObjects.PeerClientConnectionInfo p2);
-    
-}
 public interface IRequestHandler : System.IDisposable
 {
     string HandlerName { get; }
@@ -136,24 +110,12 @@ public interface ICertificateProvider : Gardalor.IService
 /// are combined, only the last one's values reach the caller.
 /// </summary>
 public delegate void FramePartResultHandler(System.Guid reqId, out Gardalor.Archiving.FramePartLink link, out Gardalor.Archiving.ArchiveFramePartResultStatus operationStatus);
-public interface IArchiveMediaProvider
-{
-    Gardalor.NewArchive.IMediaReader<ArchiveMediaKey> OpenMediaReader(ArchiveMediaKey p0, bool p1);
-    ArchiveCatalog GetArchiveInfo();
-    
-}
 public interface IFrameImage : System.IDisposable, Gardalor.IReferencedData, IVideoFrame, IFrameMetadata
 {
     System.Drawing.Bitmap ToBitmap();
     Gardalor.ImageData ToImageData();
     IFrameImage Clone3();
     byte[] RawBytes { get; }
-    
-}
-public interface IPausableService : Gardalor.IService
-{
-    void Pause();
-    void Resume();
     
 }
 public interface IRecordingScheduler
@@ -185,13 +147,6 @@ public interface ICommandChannel : Gardalor.IService, System.IDisposable
     IActionCommand OpenChannel(string p0);
     ICommandProcessor
      SendCommand(Gardalor.ClientServer.WebSockets.CommandType p0, IAuthenticatedSession p1);
-    
-}
-public interface IConnectionEndpoint : Gardalor.IService
-{
-    string Address { get; set; }
-    string Label { get; }
-    void Reconnect();
     
 }
 public interface IRefreshable : Gardalor.IService
@@ -242,20 +197,6 @@ public interface IArchiveReader2 : IStatusTimestamp
     ChannelInfoData ChannelInfo { get; }
     
 }
-public interface IFilePathProvider : Gardalor.IService
-{
-    /// <summary>
-    /// When this returns false, p0 must still be assigned, as out parameters require. Its value
-    /// then carries no meaning.
-    /// </summary>
-    bool TryGetPath(out string p0);
-    
-}
-public interface IResettable : Gardalor.IService
-{
-    void ResetState();
-    
-}
 public interface IMessageReceiver
 {
     void ReceiveMessage(IRecordingEventSink p0);
@@ -293,12 +234,6 @@ public interface IChannelInfoProvider : Gardalor.IService
     IMotionIndexBuilder GetFrameSource();
     
 }
-public interface IPeerToPeerService : Gardalor.IService
-{
-    System.Threading.Tasks.Task UpdatePeerToPeerSettingsAsync(Gardalor.Config.CommonConfig config);
-    System.Threading.Tasks.Task RestartPeerToPeerAsync();
-    
-}
 public interface IByteCounters
 {
     long BytesSent { get; }
@@ -306,12 +241,6 @@ public interface IByteCounters
     
 }
 public delegate void IssuesReportedHandler(System.Collections.Generic.List<Gardalor.SelfDiagnostics.SelfDiagnosticsIssue> issues);
-public interface IRawFrameWriter
-{
-    bool TryWriteAsync(Gardalor.RealTimeFrameProviding.RawFrameWrapper frame);
-    bool TryWriteAsync(Gardalor.RealTimeFrameProviding.RawFrameWrapper frame, out int bytesForWriting);
-    
-}
 public interface IDriveManager
 {
     System.IO.DriveInfo GetDriveInfo(string p0);
@@ -328,18 +257,6 @@ public interface IArchiveLoader
 {
     void LoadArchive();
     void UnloadAchive();
-    
-}
-public interface IPluginController : Gardalor.IService
-{
-    /// <summary>
-    /// As above, the callback can be set but not read. IsPaused is also write-only through this
-    /// interface.
-    /// </summary>
-    CallbackHandler Callback { set; }
-    bool IsPaused { set; }
-    void Activate(ActivationContext p0);
-    void Deactivate();
     
 }
 public interface IMatchable

@@ -32,11 +32,6 @@ public interface IVersionInfo
 
 public delegate void ResultCallback(SearchResult2 result);
 
-public interface IResourceLocator : IService
-{
-    IRequestProcessor Resolve<T0>(T0 identity) where T0 : IServerIdentity;
-    ICommand FindResource(string name);
-}
 
 public interface ISessionHandle : IDisposable
 {
@@ -120,11 +115,6 @@ public interface IConsumerCounter
     void DelConsumers(int cnt);
 }
 
-public interface IStatusSource2
-{
-    bool IsActive { get; }
-    DateTime LastUpdated { get; }
-}
 
 internal interface IKeyStore
 {
@@ -135,10 +125,6 @@ internal interface IKeyStore
 
 #region ArchiveIteractivesearch
 
-public interface IArchiveControllerSource
-{
-    IWorkerControl GetArchiveController();
-}
 
 public interface IArchiveLoader
 {
@@ -153,11 +139,6 @@ public delegate void CoreEventCallback
     CoreEventModel coreEventModel
 );
 
-public interface IIntervalChecker
-{
-    bool IsWithinInterval(DateTime start, DateTime end, double interval);
-    bool IsWithinInterval(int tickCount, double interval);
-}
 
 public struct Vector3D
 {

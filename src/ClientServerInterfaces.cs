@@ -6,12 +6,6 @@ using Gardalor.ClientServer.Videowall;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 
-internal interface IServerValidator
-{
-    bool IsValidServer(ServerInfo serverInfo);
-
-    string GetServerLabel(ServerInfo serverInfo);
-}
 
 public interface IServerInfoProvider
 {

@@ -16,11 +16,6 @@ public interface ICredentialService : IService
     LoginResult LoginWithCredentials(AuthInfo authInfo, string password);
 }
 
-public interface ISessionLifecycle : IDisposable
-{
-    void Start();
-    void Resume();
-}
 
 public interface IServiceManager
 {
@@ -50,14 +45,6 @@ public interface ISelfDiagnosticsRunner : IDisposable
     Task<List<SelfDiagnostics.SelfDiagnosticsIssue>> GetIssuesAsync();
 }
 
-public interface IEntityAuthorizer
-{
-    /// <summary>
-    /// Authorizes on behalf of a given user context, unlike Authorize, which takes none.
-    /// </summary>
-    IRequestHandler AuthorizeFor<T>(T info, IUserContext context) where T : IServerConnectionInfo;
-    IRequestHandler Authorize<T>(T info) where T : IServerConnectionInfo;
-}
 
 public interface IVersionedService : IService
 {

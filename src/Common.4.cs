@@ -176,15 +176,6 @@ public interface IRequestValidator : IService
         IClientData clientData);
 }
 
-/// <summary>
-/// This is a mutable struct with public fields. Assigning to X or Y through a property getter or a
-/// list indexer changes a copy, not the stored value.
-/// </summary>
-public struct Vector2D
-{
-    public double X;
-    public double Y;
-}
 
 public interface ITimestamped
 {
@@ -193,20 +184,6 @@ public interface ITimestamped
     DateTime Timestamp { get; }
 }
 
-/// <summary>
-/// This is a mutable value type, so each copy is independent. Setting a field on an element taken
-/// from a collection leaves the stored element unchanged.
-/// </summary>
-public struct PropertyBinding
-{
-    public Type PropertyType;
-
-    public string PropertyName;
-
-    public bool IsReadOnly;
-
-    public bool IsRequired;
-}
 
 public interface IFrameTransformer
 {
@@ -223,13 +200,6 @@ public interface IArchiveReaderProvider
     IArchiveInfo GetArchiveInfo();
 }
 
-public interface IEventRecorder
-{
-    void RecordTime(
-        DateTime time);
-
-    void RecordMessage(string message);
-}
 
 public interface IConsumerCounter
 {
@@ -315,23 +285,6 @@ public interface ISelfDiagnosticsSink : System.IDisposable
     void Clear();
 }
 
-internal interface IAccessRights
-{
-    string UserName { get; }
-
-    bool IsEnabled { get; set; }
-
-    bool CanView { get; }
-
-    bool CanControl { get; }
-
-    bool CanConfigure { get; }
-
-    bool CanViewArchive { get; }
-
-    bool IsAdministrator { get; }
-
-}
 
 /// <summary>
 /// Keep the pool size and the maximum buffer size consistent with each other, and pass the same
@@ -491,22 +444,12 @@ public interface IChannelRegistry
         int streamNumber);
 }
 
-public interface IStringLogger
-{
-    void Log(string message);
-}
 
 public interface IConfigProvider
 {
     IValueRange GetValueRange();
 }
 
-public interface ILifecycle
-{
-    void Start();
-
-    void Stop();
-}
 
 /// <summary>
 /// Both out parameters must be assigned on every path before the handler returns. With several
@@ -557,21 +500,6 @@ public interface IArchiveLoader
     void UnloadAchive();
 }
 
-/// <summary>
-/// There are two overloads: one checks a time span and one checks a count, each against the same
-/// kind of threshold.
-/// </summary>
-public interface IThresholdChecker
-{
-    bool IsExceeded(
-        DateTime start,
-        DateTime end,
-        double threshold);
-
-    bool IsExceeded(
-        int count,
-        double threshold);
-}
 
 public delegate void CoreEventHandler(
     IChannelStateHolder coreEventModel);
@@ -624,21 +552,6 @@ public interface IBitmapFactory
     System.Drawing.Bitmap CreateBitmap(int width, int height, byte[] data, int stride);
 }
 
-/// <summary>
-/// The config getter is a Func and is called when needed, not once at Start. This lets it see
-/// configuration changes made after Start.
-/// </summary>
-public interface IArchiveServerInfoObserver : IService
-{
-    void Start(
-        Guid observerId,
-        Func<Config.CommonConfig> commonConfigGetter,
-        ConfigProviding.Requests.Server.ArchiveInfo.IArchiveInfoRequestCreator archiveInfoRequestCreator);
-
-    void Stop();
-
-    Dictionary<Guid, Archiving.ArchiveServerInfo> GetArchiveServerInfos();
-}
 
 /// <summary>
 /// By default popData is true. Pass false explicitly when the frame data must stay with the
@@ -714,10 +627,6 @@ public interface IServiceLocator : IService
     IBitmapFactory GetBitmapFactory();
 }
 
-public interface IResourceProvider2
-{
-    IDispatcherWorker GetDispatcherWorker();
-}
 
 /// <summary>
 /// Because the source list is passed by ref, an implementation may swap in a different list
@@ -746,11 +655,3 @@ public interface IArchiveFacade : IService
     ISimilarObjectSearcher GetSimilarObjectSearcher();
 }
 
-public static class ProtocolLimits
-{
-    /// <summary>
-    /// A const value is copied into every assembly that reads it at compile time, so changing it
-    /// here has no effect on those assemblies until they are rebuilt.
-    /// </summary>
-    public const int MaxLength = 12;
-}

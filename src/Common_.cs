@@ -12,85 +12,6 @@ using Gardalor.Util;
 using Localization;
 using Task = System.Threading.Tasks.Task;
 
-public class CommandUtils
-{
-    public static CommandTypes ParseCommandType(string command)
-    {
-        // The match is case-insensitive, so "GET_SYSTEMS" also maps to GetSystems. Anything
-        // unmatched gives Unknown. Null throws.
-        command = command.ToLower();
-        if (command == "get_systems") return CommandTypes.GetSystems;
-        else if (command == "get_servers") return CommandTypes.GetServers;
-        else if (command == "get_channels") return CommandTypes.GetChannels;
-        else return CommandTypes.Unknown;
-    }
-
-    /// <summary>
-    /// Two objects count as equal when their BinarySerializer output matches byte for byte. Both
-    /// must be serializable. A serialization error is logged and rethrown rather than treated as
-    /// "not equal".
-    /// </summary>
-    public static bool AreObjectsEqual(object first, object second)
-    {
-        try
-        {
-            byte[] firstBytes, secondBytes;
-            using (MemoryStream firstStream = new MemoryStream())
-            {
-                BinarySerializer.Serialize(firstStream, first);
-                firstBytes = firstStream.ToArray();
-            }
-            using (MemoryStream secondStream = new MemoryStream())
-            {
-                BinarySerializer.Serialize(secondStream, second);
-                secondBytes = secondStream.ToArray();
-            }
-            if (firstBytes.Length != secondBytes.Length)
-                return false;
-            for (int i = 0; i < firstBytes.Length; i++)
-            {
-                if (firstBytes[i] != secondBytes[i])
-                    return false;
-            }
-            return true;
-        }
-        catch (Exception ex)
-        {
-            LogHost.LogException(ex, "Ошибка при сравнении объектов. sdh42543lj");
-            throw;
-        }
-    }
-
-    /// <summary>
-    /// Keeps at most the first four space-separated words, each followed by a space. "a b c d e"
-    /// gives "a b c d ". Consecutive spaces produce empty words that still count toward the four.
-    /// Null text throws.
-    /// </summary>
-    public static string TakeFirstWords(string text)
-    {
-        string result = string.Empty;
-        string[] words = text.Split(new char[]{' '});
-        int count = 0;
-        foreach (var word in words)
-        {
-            if (count < 4)
-            {
-                result += word;
-                result += " ";
-                count += 1;
-            }
-        }
-        return result;
-    }
-
-    public enum CommandTypes
-    {
-        Unknown = 0,
-        GetSystems = 1,
-        GetServers = 2,
-        GetChannels = 3,
-    }
-}
 
 public class NetworkHardwareClient : INetworkAdapterProvider
 {
@@ -154,19 +75,6 @@ public class NetworkHardwareClient : INetworkAdapterProvider
     }
 }
 
-public static class AuthorizationHeaderBuilder
-{
-    /// <summary>
-    /// Builds "user:password", UTF-8 encodes it and Base64 encodes the result. "a" and "b" become
-    /// "Basic YTpi". A colon inside the user name makes the split ambiguous for the receiver.
-    /// </summary>
-    public static string BuildBasicAuthHeader(string userName, string password)
-    {
-        string credentials = string.Format("{0}:{1}", userName, password);
-        string encodedCredentials = Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials));
-        return string.Format("Basic {0}", encodedCredentials); 
-    }
-}
 
 internal static class EnumLocalizationExtensions
 {
@@ -177,46 +85,6 @@ internal static class EnumLocalizationExtensions
     }
 }
 
-public class ZipArchiveHelper
-{
-    public static void CreateZip(IEnumerable<String> files, String outputFileFullPath)
-    {
-        if (String.IsNullOrWhiteSpace(outputFileFullPath))
-        {
-            throw new ArgumentException("outputFileFullPath");
-        }
-        SaveZip(files, outputFileFullPath);
-    }
-
-    /// <summary>
-    /// The output path is not checked here, unlike CreateZip. LongRunning runs the blocking save on
-    /// a dedicated thread instead of the pool.
-    /// </summary>
-    public static async Task CreateZipAsync(IEnumerable<String> files, String outputFileFullPath)
-    {
-        await Task.Factory.StartNew(() => SaveZip(files, outputFileFullPath), TaskCreationOptions.LongRunning);
-    }
-
-    public static void ExtractZip(String zipFilePath, String outputDirectory)
-    {
-        using (var zip = new Ionic.Zip.ZipFile(zipFilePath))
-        {
-            // Existing files in the output directory are overwritten without prompting.
-            zip.ExtractAll(outputDirectory, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
-        }
-    }
-
-    private static void SaveZip(IEnumerable<String> files, String outputFileFullPath)
-    {
-        using (var zip = new Ionic.Zip.ZipFile())
-        {
-            // The second argument is false, so directory paths are not kept. Every file lands at
-            // the archive root, and two files with the same name collide.
-            zip.AddFiles(files, false, string.Empty);
-            zip.Save(outputFileFullPath);
-        }
-    }
-}
 
 public class ActionDispatchHandler : IModule
 {
@@ -231,17 +99,6 @@ public class ActionDispatchHandler : IModule
     }
 }
 
-public static class ModelDataAccessor
-{
-    internal static IChannelFilter Current { get; set; }
-
-    /// <summary>
-    /// Both values are null when no filter has been set.
-    /// </summary>
-    public static int[] PrimaryIndices => Current?.AllowedChannels;
-
-    public static int[] SecondaryIndices => Current?.BlockedChannels;
-}
 
 public class PluginAnalystToolSet : Gardalor.Analysis.IPluginAnalystToolSet
 {

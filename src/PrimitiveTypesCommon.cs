@@ -15,22 +15,7 @@ using Gardalor.SelfDiagnostics;
 using Gardalor.SelfDiagnostics.Issues;
 using Gardalor.Sound;
 
-public interface IClientContext
-{
-    CommandLineArgs CommandLine { get; }
-    void AfterClientCreated(ServerConnectionOptions credentials);
-    void BeforeClientClosed();
-    void SubscribeSystemEvent(Guid subscriberId, Type systemEventType, NewChannelEventEventHandler handler);
-    void GenerateCoreEventOnServer(CoreEvent coreEvent);
-    IRealTimeSystemEventsChannel RealTimeSystemEventsChannel { get; }
-}
 
-public interface ILoggable
-{
-    IMcLogger Logger { get; }
-
-    string GetFormattedLogStr(string info);
-}
 
 public interface IFrameDisplay
 {
@@ -158,19 +143,6 @@ public interface IDecodedVideoFrame : IDisposable, IReferencedData, IVideoFrame,
     byte[] Data { get; }
 }
 
-public interface IVideoFrameData : IDisposable, IReferencedData, IMediaFrame
-{
-    int Width { get; }
-    int Height { get; }
-
-    byte[] GetHeaderBytes();
-    byte[] GetDataBytes();
-    FrameId Id { get; }
-
-    ImageData GetImage();
-
-    VideoRequiredTypes RequiredTypes { get; }
-}
 
 public interface IArchivePlayer2 : IDisposable
 {
@@ -224,80 +196,14 @@ public interface IResultProvider2
     ResultConfig GetConfig();
 }
 
-public interface IFramePartLinker
-{
-    int LinkParts(FramePartLink link, List<FramePartLink> links);
-}
 
 public interface ILoggingService : IService
 {
     IMcLogger Logger { get; }
 }
 
-public interface IConfigUpdatable : IService
-{
-    bool NeedToUpdate(CommonConfig config);
-    void Update(CommonConfig config);
-}
 
-public interface INamedService2 : IService
-{
-    string ServiceName { get; }
-}
 
-public interface IServerInstance
-{
-    ServerSettings ServerSettings { get; }
-    IArchiveSession GetPersistence();
-    void SetNewServerSettings(ServerSettings settings);
-    Guid ServerId { get; }
-    Int32 ServerPort { get; }
-    ServerStates State { get; }
-    bool IsRunning { get; }
-    String ServerName { get; }
-    String Description { get; }
-    IncorrectConfigProblem ConfigProblem { get; }
-    SubSystemStates SubSystemState { get; }
-    ServerProblems Problems  { get; }
-    DateTime StartTime { get; }
-    void Start();
-    bool IsHealthy();
-    void Stop();
-    ServerStateSaveable GetStateSaveable(ServerStateAccess access);
-    void Restart();
-
-    /// <summary>
-    /// ServerLock, ServerCache and ServerContext are typed as object, so callers must cast them to
-    /// use them.
-    /// </summary>
-    object ServerLock { get; }
-    object ServerCache { get; }
-    object ServerContext { get; set; }
-
-    /// <summary>
-    /// LicenseParameters and UsedLicenses share the LicParams type and are both settable.
-    /// </summary>
-    LicParams LicenseParameters { get; set; }
-    LicParams UsedLicenses { get; set; }
-    List<DriveHardwareSmartInfo> DriveSmartInfos { get; set; }
-    bool IsReplicationServer { get; }
-    ReplicationInfo GetReplicationInfo();
-    bool IsMaster { get; set; }
-   IConfigConsumer GetOptions();
-
-    object ServerData { get; }
-    byte[] ConfigBlob { get; set; }
-    object ServerSnapshot { get; }
-    void DistributeCoreEvent(CoreEvent coreEvent);
-    IRealTimeSystemEventsChannel ServerRealTimeSystemEventsChannel { get; }
-    RealTimeCameraChannel GetServerRealTimeCameraChannel(Guid channelId);
-    /// <summary>
-    /// Overload that also takes an Int32 num on top of the channel id.
-    /// </summary>
-    RealTimeCameraChannel GetServerRealTimeCameraChannel(Guid channelId, Int32 num);
-    IEnumerable<RealTimeCameraChannel> GetServerRealtimeCameraChannels();
-    Boolean HasChannel(Guid channelId);
-}
 
 internal interface IValueSource
 {
@@ -310,11 +216,6 @@ public interface IUserHolder
     User User { get; set; }
 }        
 
-public interface IStatusSink
-{
-    void SetTime(DateTime time);
-    void SetName(string name);
-}
 
 /// <summary>
 /// This is a value type, so copies carry their own flags and a default instance has all three set
@@ -338,13 +239,6 @@ internal interface IFeatureFlags
     bool IsReadOnly { get; }
 }
 
-public static class StorageKeys
-{
-    /// <summary>
-    /// Constant key for the swap entry, so users share one string and a typo cannot split it.
-    /// </summary>
-    public const string SwapKey = "swap";
-}
 
 public interface IAuthenticator: IDisposable
 {
@@ -414,12 +308,6 @@ public interface IDiagnosticsReporter : IDisposable
 
 public delegate void NoArchiveHandler(bool noArchive);
 
-public interface IChangeArchiveQueue
-{
-    ChangeArchiveQueueState GetQueueState();
-    void SetQueueLimit(int limit);
-    void Reset();
-}
 
 public interface IVersionInfo
 {
@@ -468,20 +356,7 @@ public interface IStreamReader
     IDataSender AnalyzeStream(Stream stream, int attempts = 5, int offset = 0);
 }
 
-public interface IPositionSetter
-{
-    void SetLimit(int limit);
-}
 
-public interface INetworkInfo
-{
-    List<NetworkAdapterInfo> GetNetworkAdapters();
-    /// <summary>
-    /// IP addresses, subnet masks, gateways and DNS servers are passed as parallel string arrays
-    /// together with a DHCP flag.
-    /// </summary>
-    void Configure(string adapterId, string adapterName, bool isDhcp, string[] ipAddresses, string[] subnetMasks, string[] gateways, string[] dnsServers);
-}
 
 public interface IStringSink
 {
@@ -538,19 +413,4 @@ public interface ICameraStreamsProvider : IService, IDisposable
 {
     List<CameraStreamsInfo> GetCameraStreams();
     void Refresh();
-}
-public interface IArchiveLoadable
-{
-    void LoadArchive();
-    void UnloadAchive();
-}
-/// <summary>
-/// This is a value type; a default instance has a null ValueType and Name and both flags false.
-/// </summary>
-public struct RegistrationInfo
-{
-    public Type ValueType;
-    public string Name;
-    public bool IsReadOnly;
-    public bool IsRequired;
 }

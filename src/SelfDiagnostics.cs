@@ -9,10 +9,3 @@ using Gardalor.SelfDiagnostics.Issues;
 /// </summary>
 public delegate void SelfDiagnosticsIssuesHandler(List<SelfDiagnosticsIssue> issues);
 
-public interface ISelfDiagnosticsReporter3 : IService, IDisposable, IDiagnosticsService
-{
-    /// <summary>
-    /// Reports a single issue by its code.
-    /// </summary>
-    void ReportIssue(IssueCode code);
-}

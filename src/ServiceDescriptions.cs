@@ -5,10 +5,6 @@ public interface IDisplayNameProvider : IService
     string DisplayName { get; }
 }
 
-public interface IDescriptionProvider : IService
-{
-    string Description { get; }
-}
 
 /// <summary>
 /// Identity and listening port of a service.

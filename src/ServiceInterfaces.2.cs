@@ -19,20 +19,6 @@ public interface IServiceRegistry
     void RegisterWithOptions<TService, TImplementation>(HandlerRegistration registration) where TService : IService where TImplementation : TService;
 }
 
-/// <summary>
-/// Describes a single registration; Key picks one of several registrations of the same service
-/// type.
-/// </summary>
-public struct ServiceRegistrationInfo
-{
-    public Type ServiceType;
-
-    public string Key;
-
-    public bool IsSingleton;
-
-    public bool IsLazy;
-}
 
 /// <summary>
 /// Internal resolver; GetServices returns every registration of a type, not only one.
@@ -44,32 +30,8 @@ internal interface IServiceResolver : IServiceLocator
     IEnumerable<T> GetServices<T>(Type serviceType);
 }
 
-/// <summary>
-/// Module lifecycle: Construct with the locator, then Run, then Release.
-/// </summary>
-public interface IAppModule
-{
-    void Construct(IServiceLocator serviceLocator);
 
-    /// <summary>
-    /// The notifier passed to Run is the one named for terminating the app.
-    /// </summary>
-    void Run(IStatusNotifier appTerminator);
 
-    void Release();
-}
-
-public interface IStateResettable : IService
-{
-    void ResetState();
-}
-
-public interface IPlugin2 : IService, IDisposable
-{
-    void Initialize();
-
-    string Name { get; }
-}
 
 /// <summary>
 /// Components are restricted by type: processors implement IRequestProcessor and loaded handlers
@@ -159,13 +121,6 @@ public interface IIssueNotifier
     event IssueReportedHandler IssueResolved;
 }
 
-/// <summary>
-/// The pool size is a long, while a single buffer size is an int.
-/// </summary>
-public interface IBufferManagerFactory
-{
-    BufferManager CreateBufferManager(long maxBufferPoolSize, int maxBufferSize);
-}
 
 public interface IDriveProvider
 {
@@ -178,23 +133,7 @@ public interface IDriveProvider
     void RefreshDrives();
 }
 
-public interface INetworkConfigurator
-{
-    List<NetworkAdapterInfo> GetNetworkAdapters();
 
-    /// <summary>
-    /// The address, mask, gateway and DNS arrays are passed side by side for a single adapter.
-    /// </summary>
-    void ConfigureAdapters(string adapterId, string adapterName, bool useDhcp, string[] ipAddresses, string[] subnetMasks, string[] gateways, string[] dnsServers);
-}
-
-/// <summary>
-/// Shared constant so every user spells the swap key the same way.
-/// </summary>
-public static class SwapStrings
-{
-    public const string Swap = "swap";
-}
 
 /// <summary>
 /// Counts are given in batches; each AddConsumers should be balanced by a matching DelConsumers.
@@ -206,15 +145,7 @@ public interface IConsumerCounter
     void DelConsumers(int cnt);
 }
 
-public interface ICapacityConfigurable
-{
-    void SetCapacity(int capacity);
-}
 
-public interface IFrameStoreProvider
-{
-    IWorkerThread GetFrameStore();
-}
 
 public struct Point3D
 {
@@ -225,22 +156,7 @@ public struct Point3D
     public double Z;
 }
 
-public interface ITimeMatcher
-{
-    /// <summary>
-    /// Two overloads: one compares two timestamps, the other checks a single integer value.
-    /// </summary>
-    bool IsInTolerance(DateTime first, DateTime second, double tolerance);
 
-    bool IsInTolerance(int value, double tolerance);
-}
-
-public interface IRelationManager : IDisposable
-{
-    void Link(Guid firstId, Guid secondId);
-
-    void Unlink(Guid firstId, Guid secondId);
-}
 
 public interface IStreamWriter : IDisposable
 {

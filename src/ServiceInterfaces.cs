@@ -18,15 +18,6 @@ public interface ILoginService : IService
     ISessionToken GetSessionToken(AuthInfo authInfo, String name);
 }
 
-/// <summary>
-/// Mutable struct: copies taken from collections or properties change independently of the stored
-/// value.
-/// </summary>
-internal struct ActivityState
-{
-    public Boolean isEnabled;
-    public Boolean isActive;
-}
 
 public interface IServiceHub : IService
 {
@@ -90,14 +81,6 @@ public struct Point2D
     public Double Y;
 }
 
-public interface ITimestampRange
-{
-    /// <summary>
-    /// Both bounds are given as tick counts, not DateTime values.
-    /// </summary>
-    Int64 StartTicks { get; }
-    Int64 EndTicks { get; }
-}
 public interface IMobilePushService : IService
 {
     void SendMessage(Gardalor.MobilePush.MobilePushRunnableMessage message);
@@ -108,19 +91,7 @@ public interface IMobilePushService : IService
     void StopSendingNotifications();
 }
 
-public interface IEntityNameLookup
-{
-    String GetEntityName(Guid id);
-    Boolean HasEntity(Guid id);
-}
 
-public interface IStreamReader
-{
-    /// <summary>
-    /// Defaults read the stream with count 5 from offset 0 when a caller gives no values.
-    /// </summary>
-    IStreamWriter ParseStream(System.IO.Stream stream, Int32 count = 5, Int32 offset = 0);
-}
 
 public interface IRecordingController
 {
@@ -134,15 +105,6 @@ public interface IRecordingController
     void ResetRecording();
 }
 
-public interface INotifyingWorker
-{
-    void Start();
-    void Stop();
-    event EventHandler Started;
-    event EventHandler Stopped;
-    event EventHandler Failed;
-    event EventHandler Completed;
-}
 
 public interface ITypeMapper
 {
@@ -171,46 +133,17 @@ public interface ICrossCameraTracker
     void Reset();
 }
 
-public interface IDelayScheduler
-{
-    /// <summary>
-    /// Returns a configured awaitable, so callers await it directly rather than treating it as a
-    /// Task.
-    /// </summary>
-    System.Runtime.CompilerServices.ConfiguredTaskAwaitable DelayAsync(Int32 milliseconds);
-    void SetTimeout(Int32 milliseconds);
-}
 
 public interface IServerInfoReceiver : IService
 {
     System.Threading.Tasks.Task<Gardalor.ClientServer.ServerInfoEx> ReceiveServerInfoExAsync();
 }
 
-public interface IPeerComparer
-{
-    Boolean Matches(IPeerComparer other);
-}
-public static class ConfigDefaults
-{
-    /// <summary>
-    /// Default number of retries when configuration gives no value.
-    /// </summary>
-    public const Int32 DefaultRetryCount = 12;
-}
 
 public interface IServiceResolver
 {
     IEnumerable<T> GetServices<T>() where T : IService;
     T GetService<T>() where T : IService;
-}
-public interface IRequestRouter : IService
-{
-    /// <summary>
-    /// The processor is chosen from the request object; lookup by name returns a different
-    /// interface type.
-    /// </summary>
-    IRequestProcessor GetProcessor<T>(T request) where T : IServerConfig;
-    ICommandHandler FindProcessorByName(String name);
 }
 
 public delegate void SelfDiagnosticsIssuesHandler(List<Gardalor.SelfDiagnostics.SelfDiagnosticsIssue> issues);
@@ -220,11 +153,6 @@ public interface IHandlerRegistry
     void RegisterHandler<T>(HandlerRegistration registration) where T : IHandler;
 }
 
-public interface IArchiveFrameSink
-{
-    Boolean HasPendingFrames();
-    Boolean WriteFramesToArchive(Gardalor.RealTimeFrameProviding.RawFrameWrapper[] frames);
-}
 public interface IServerConnection
 {
     /// <summary>
@@ -292,10 +220,6 @@ public interface IVideoFrame : IDisposable, IReferencedData, IFrameMetadata
     VideoRequiredTypes OptionalTypes { get; }
 }
 
-public interface ITimeRangeProvider
-{
-    ITimestampRange GetTimeRange();
-}
 
 public interface ICommonConfigProvider
 {
@@ -311,11 +235,6 @@ public interface INamedService : IService
     String ServiceName { get; }
 }
 
-public interface IActivationControl
-{
-    void Activate();
-    void Deactivate();
-}
 
 public struct Vector3D
 {
@@ -324,12 +243,6 @@ public struct Vector3D
     public Double Z;
 }
 
-public interface IIssueLog : IDisposable
-{
-    void LogIssue(Gardalor.SelfDiagnostics.SelfDiagnosticsIssue issue);
-    void Flush();
-    void ClearLog();
-}
 
 public interface IMapProjector
 {
@@ -368,18 +281,6 @@ public interface IIssueReporter : IService
     void ReportIssue(IssueCode code, String message, IssueStatus status);
 }
 
-public interface IEditableVideoFrame : IDisposable, IReferencedData, IVideoFrame, IFrameMetadata
-{
-    Boolean IsWritable { get; }
-    IEditableVideoFrame Duplicate();
-    Boolean TryApply(IFrameDisplay display);
-    IEditableVideoFrame WithOverlay(IFrameTransformer transformer);
-}
-public interface IRangeBounds
-{
-    Int32 Minimum();
-    Int32 Maximum();
-}
 public interface IFramePartIndexer
 {
     Int32 FindPartIndex(Gardalor.Archiving.FramePartLink link, List<Gardalor.Archiving.FramePartLink> links);

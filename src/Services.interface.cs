@@ -118,30 +118,6 @@ using System.Threading.Tasks;
 
             AuthInfo Credentials { get; }
         }
-        public interface IValueCombiner {
-
-            IFramesReceiverFactory Combine(IItemStore store,
-                IFramesReceiverFactory factory);
-        }
-        /// <summary>
-        /// Combines pixel access, reference counting and metadata. Because both IDisposable and
-        /// IReferencedData are inherited, implementers must keep disposal and reference release
-        /// consistent.
-        /// </summary>
-        public interface IFrameImage : IDisposable, IReferencedData, IVideoFrame2,
-            IFrameMetadata {
-            Bitmap ToBitmap();
-
-            ImageData ToImageData();
-
-            /// <summary>
-            /// Separate from IVideoFrame2.Clone so the copy keeps the IFrameImage type without a
-            /// cast.
-            /// </summary>
-            IFrameImage Clone2();
-
-            byte[] Data { get; }
-        }
         public interface IRunnableService : IService {
             void Run();
         }
@@ -185,9 +161,6 @@ using System.Threading.Tasks;
 
             void Unbind(Guid sourceId, Guid targetId);
         }
-        public interface IConfigProvider2 {
-            CommonConfig GetCommonConfig(ICredentialStore auth);
-        }
         public interface IIssueNotifier {
 
             event IssueReportedHandler StatusChanged;
@@ -220,10 +193,6 @@ using System.Threading.Tasks;
         public interface ITransformer {
             AnalysisResult Transform(IMediaSource source, double factor);
         }
-        public interface IArchiveIntervalQuery : IService {
-
-            Task<List<ArchiveDateTimeInterval>> GetArchiveIntervalsAsync(List<Guid> channelIds, DateTime fromTime, DateTime toTime);
-        }
         public interface IArchiveSynchronizerFactory {
             /// <summary>
             /// Creates an archive session that writes one channel through the given writer. The
@@ -235,18 +204,6 @@ using System.Threading.Tasks;
             IArchiveSession CreateExternalReplicationArchiveSynchronizer(Guid chanelId,
                 IFrameWriter2 archiveFramesWriterStream, ArchiveTypes archiveType,
                 ReplicationSheduler replicationSheduler);
-        }
-        public interface IFrameSoundProvider : IDisposable {
-            IReferencedBytes GetSoundFragment(FrameRef soundFrameRef);
-
-            IReferencedBytes ConvertSoundFragment(FrameRef soundFrameRef, FrameEncodingFormats soundFormat);
-
-            IAudioStream AdjustTempo(IAudioStream stream, double tempo);
-        }
-        public interface IServerClient {
-            TResponse SendRequest<TResponse>(ServerRequest request);
-
-            void SendCommand(CommandRequest command);
         }
         /// <summary>
         /// Left, Top and the offsets place the frame within a larger image. Stride is bytes per row
@@ -305,19 +262,6 @@ using System.Threading.Tasks;
 
                 IEnumerable<TService> GetServices<TService>(Type serviceType);
             }
-        public interface IDiagnosticsMessage {
-            int Priority { get; }
-
-            string GetSummary();
-
-            string SummaryText { get; }
-
-            string DetailText { get; }
-
-            string HelpText { get; }
-
-            string SourceText { get; }
-        }
         public interface IRealTimeChannelHost : IService, ILoggedService {
             void ExecuteChannelCommand(ChannelCommand channelCommand);
 
@@ -333,17 +277,6 @@ using System.Threading.Tasks;
             bool IsArchiveOpen();
 
             bool WriteFramesToArchive(RawFrameWrapper[] frames);
-        }
-        public interface IDeviceCapabilities : IService {
-            bool SupportsVideo { get; }
-
-            bool SupportsPlayback { get; }
-
-            bool SupportsAudio { get; }
-
-            bool SupportsPtz { get; }
-
-            bool SupportsEvents { get; }
         }
         public interface IServiceLocator
             {
@@ -366,31 +299,4 @@ using System.Threading.Tasks;
             /// depth defaults to 5 and offset to 0 when omitted.
             /// </summary>
             IPayloadWriter Decode(Stream stream, int depth = 5, int offset = 0);
-        }
-        public interface IPushNotificationService : IService {
-            void SendMessage(MobilePushRunnableMessage message);
-
-            /// <summary>
-            /// Batch overload of SendMessage. Subscribe, Unsubscribe and IsDeviceSubscribed report
-            /// their outcome as a bool.
-            /// </summary>
-            void SendMessage(List<MobilePushRunnableMessage> messages);
-
-            bool SubscribeDevice(MobilePushDeviceInfo device);
-
-            bool UnsubscribeDevice(MobilePushDeviceInfo device);
-
-            bool IsDeviceSubscribed(MobilePushDeviceInfo device);
-
-            void StopSendingNotifications();
-        }
-        public interface IServerDirectory {
-
-            /// <summary>
-            /// Looks up a server by address string and returns extended details, whereas
-            /// GetLocalServerInfo returns only the basic form.
-            /// </summary>
-            ServerInfoEx FindServerDetails(string address);
-
-            ServerInfo GetLocalServerInfo();
         }

@@ -12,11 +12,3 @@ public class TrackingState
 	public List<FramePartLink> FramePartLinks;
 }
 
-/// <summary>
-/// Carries a fixed message; no inner exception or details.
-/// </summary>
-public class TrajectoryNotInitializedException : Exception {
-	public TrajectoryNotInitializedException() : base("Траектория не инициализирована") {
-
-	}
-}

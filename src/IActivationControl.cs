@@ -1,0 +1,5 @@
+public interface IActivationControl
+{
+    void Activate();
+    void Deactivate();
+}

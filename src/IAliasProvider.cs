@@ -1,0 +1,5 @@
+public interface IAliasProvider : Gardalor.IService {
+    System.String DisplayName { get; set; }
+    System.String Description { get; }
+    void Refresh();
+}

@@ -1,0 +1,6 @@
+using System;
+
+public interface IArchiveChannelFactory
+{
+    IVideoPlayer Create(bool isDvr, Guid channelId);
+}

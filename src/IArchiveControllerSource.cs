@@ -1,0 +1,4 @@
+public interface IArchiveControllerSource
+{
+    IWorkerControl GetArchiveController();
+}

@@ -1,0 +1,7 @@
+using System;
+
+public interface IArchiveFrameSink
+{
+    Boolean HasPendingFrames();
+    Boolean WriteFramesToArchive(Gardalor.RealTimeFrameProviding.RawFrameWrapper[] frames);
+}

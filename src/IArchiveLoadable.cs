@@ -1,0 +1,5 @@
+public interface IArchiveLoadable
+{
+    void LoadArchive();
+    void UnloadAchive();
+}

@@ -1,0 +1,4 @@
+public interface ICapacityConfigurable
+{
+    void SetCapacity(int capacity);
+}

@@ -1,0 +1,8 @@
+public interface IClientServiceHub : Gardalor.IService
+{
+	IPlanScheduler GetPlanScheduler();
+
+	IMotionObjectMatcher GetMotionMatcher();
+
+	IMotionIndexer GetSecondaryService();
+}

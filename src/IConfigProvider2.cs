@@ -1,0 +1,5 @@
+using Gardalor.Config;
+
+        public interface IConfigProvider2 {
+            CommonConfig GetCommonConfig(ICredentialStore auth);
+        }

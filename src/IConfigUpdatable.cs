@@ -1,0 +1,8 @@
+using Gardalor;
+using Gardalor.Config;
+
+public interface IConfigUpdatable : IService
+{
+    bool NeedToUpdate(CommonConfig config);
+    void Update(CommonConfig config);
+}

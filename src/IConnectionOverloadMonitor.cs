@@ -1,0 +1,8 @@
+using Gardalor.ClientServer.WebSockets;
+
+public interface IConnectionOverloadMonitor
+{
+	double LoadFactor { get; }
+
+	ConnectionOverloadStatus OverloadStatus { get; }
+}

@@ -1,0 +1,6 @@
+using Gardalor;
+
+public interface IDescriptionProvider : IService
+{
+    string Description { get; }
+}

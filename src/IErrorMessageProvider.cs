@@ -1,0 +1,4 @@
+public interface IErrorMessageProvider : Gardalor.IService
+{
+	bool TryGetErrorMessage(out string message);
+}

@@ -1,0 +1,4 @@
+public interface IFrameStoreProvider
+{
+    IWorkerThread GetFrameStore();
+}

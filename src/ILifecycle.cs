@@ -1,0 +1,6 @@
+public interface ILifecycle
+{
+    void Start();
+
+    void Stop();
+}

@@ -1,0 +1,8 @@
+using Gardalor;
+
+public interface ILoggable
+{
+    IMcLogger Logger { get; }
+
+    string GetFormattedLogStr(string info);
+}

@@ -1,0 +1,3 @@
+public interface IMessageReceiver {
+    void HandleMessage(System.String message);
+}

@@ -1,0 +1,6 @@
+using Gardalor.Analysis;
+
+public interface IMotionObjectMatcher
+{
+	AnalysisResult FindMotionObjects(MotionObjectIndex index, double threshold);
+}

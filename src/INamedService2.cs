@@ -1,0 +1,6 @@
+using Gardalor;
+
+public interface INamedService2 : IService
+{
+    string ServiceName { get; }
+}

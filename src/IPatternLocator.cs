@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using Gardalor.Archiving;
+
+public interface IPatternLocator
+{
+	int FindPositionForPattern(FramePartLink newPattern, List<FramePartLink> patterns);
+}

@@ -1,0 +1,6 @@
+public interface IPausableService : Gardalor.IService
+{
+    void Pause();
+    void Resume();
+    
+}

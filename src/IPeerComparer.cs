@@ -1,0 +1,6 @@
+using System;
+
+public interface IPeerComparer
+{
+    Boolean Matches(IPeerComparer other);
+}

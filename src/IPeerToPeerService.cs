@@ -1,0 +1,6 @@
+public interface IPeerToPeerService : Gardalor.IService
+{
+    System.Threading.Tasks.Task UpdatePeerToPeerSettingsAsync(Gardalor.Config.CommonConfig config);
+    System.Threading.Tasks.Task RestartPeerToPeerAsync();
+    
+}

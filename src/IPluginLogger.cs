@@ -1,0 +1,4 @@
+public interface IPluginLogger {
+    System.String Name { get; }
+    void LogInfo(System.Object data);
+}

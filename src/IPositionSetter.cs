@@ -1,0 +1,4 @@
+public interface IPositionSetter
+{
+    void SetLimit(int limit);
+}

@@ -1,0 +1,7 @@
+using System;
+
+public interface IRangeBounds
+{
+    Int32 Minimum();
+    Int32 Maximum();
+}

@@ -1,0 +1,6 @@
+public interface IRecordingControl2
+{
+	void StartRecording();
+
+	void StopRecording();
+}

@@ -1,0 +1,5 @@
+public interface IResettable : Gardalor.IService
+{
+    void ResetState();
+    
+}

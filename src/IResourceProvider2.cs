@@ -1,0 +1,4 @@
+public interface IResourceProvider2
+{
+    IDispatcherWorker GetDispatcherWorker();
+}

@@ -1,0 +1,7 @@
+using Gardalor.ClientServer;
+
+        public interface IServerClient {
+            TResponse SendRequest<TResponse>(ServerRequest request);
+
+            void SendCommand(CommandRequest command);
+        }

@@ -1,0 +1,7 @@
+using System;
+
+public interface ISessionLifecycle : IDisposable
+{
+    void Start();
+    void Resume();
+}

@@ -1,0 +1,3 @@
+public interface IStartable : Gardalor.IService {
+    void Start();
+}

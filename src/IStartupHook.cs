@@ -1,0 +1,3 @@
+public interface IStartupHook : Gardalor.IService {
+    void RunStartup();
+}

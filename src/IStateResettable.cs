@@ -1,0 +1,6 @@
+using Gardalor;
+
+public interface IStateResettable : IService
+{
+    void ResetState();
+}

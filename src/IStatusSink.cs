@@ -1,0 +1,7 @@
+using System;
+
+public interface IStatusSink
+{
+    void SetTime(DateTime time);
+    void SetName(string name);
+}

@@ -1,0 +1,7 @@
+using System;
+
+public interface IStatusSource2
+{
+    bool IsActive { get; }
+    DateTime LastUpdated { get; }
+}

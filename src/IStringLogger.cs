@@ -1,0 +1,4 @@
+public interface IStringLogger
+{
+    void Log(string message);
+}

@@ -1,0 +1,4 @@
+public interface ITimeRangeProvider
+{
+    ITimestampRange GetTimeRange();
+}

@@ -1,0 +1,5 @@
+        public interface IValueCombiner {
+
+            IFramesReceiverFactory Combine(IItemStore store,
+                IFramesReceiverFactory factory);
+        }
