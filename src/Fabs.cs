@@ -28,16 +28,6 @@ public interface IFrameTimeMapper
     IEnumerable<TrackedFrame> GetAllItems();
 }
 
-public interface IRealTimeClient
-{
-    CommandLineArgs StartupArgs { get; }
-    void AfterClientCreated(ClientCredentials credentials);
-    void BeforeClientClosed();
-    void SubscribeSystemEvent(Guid subscriberId, Type systemEventType, NewChannelEventEventHandler handler);
-    void GenerateCoreEventOnServer(CoreEvent coreEvent);
-
-    IRealTimeSystemEventsChannel RealTimeSystemEventsChannel { get; }
-}
 
 public interface IVideoPlayer : IDisposable
 {
@@ -60,39 +50,10 @@ public interface IVideoPlayer : IDisposable
     void FindFragments(DateTime fromTime, DateTime toTime);
 }
 
-public interface IRawFrameSourceLocator
-{
-    IRawFramesProvider FindRawFramesProvider(Guid channelId);
-}
 
-public interface IPathChecker
-{
-    void CreateFolder(string path);
-    bool FolderExists(string path);
-}
 
-public interface IFrameSyncSource : IDisposable
-{
-    /// <summary>
-    /// Waits for the first frame when waitForFrame is true; the overload below bounds that wait in
-    /// milliseconds instead.
-    /// </summary>
-    IReferencedFrame Start(bool waitForFrame = true);
-    IReferencedFrame Start(int timeoutMs);
-}
 
-public struct PlaybackPosition
-{
-    public DateTime Time;
-    public double Speed;
-    public bool Forward;
-    public Guid GroupId;
-}
 
-public interface IItemCounter
-{
-    int Priority { get; }
-}
 
 public interface IVersionInfo
 {
@@ -175,24 +136,12 @@ public interface IAuthService : IService
     IVideowallConfigSource Authenticate(AuthInfo authInfo, String password);
 }
 
-public interface IArchiveHistoryService : IService
-{
-    /// <summary>
-    /// Member name is spelled as it stands here; renaming it breaks every implementer.
-    /// </summary>
-    void FillChhanelsArchiveHistory(CommonConfig config);
-}
 
 public interface IBlockProcessor
 {
     void DetectMotion(int width, int height, int stride, int blockSize, int threshold, byte[] frame, List<int> blockRows, List<int> blockColumns);
 }
 
-public interface IProcessManager
-{
-    void StartProcess(ProcessStartInfo startInfo);
-    Process[] FindProcesses(ProcessQuery query);
-}
 
 public static class CommandNames
 {
@@ -235,10 +184,6 @@ public interface IFrameSource
     void ClearFrames();
 }
 
-public interface IClosable : IDisposable
-{
-    void Close();
-}
 
 public interface IEventSearchFactory
 {
@@ -246,13 +191,6 @@ public interface IEventSearchFactory
     SearchOutcome FromPacket<T>(T source) where T : ServiceDependency;
 }
 
-public interface IUiDispatcher
-{
-    void Start();
-    void Start(string name);
-    void Stop();
-    void Post(SendOrPostCallback callback, object state);
-}
 
 public interface ICrossCameraTracker
 {
@@ -295,26 +233,6 @@ public interface IPlanScheduler
     SortedList<Guid, TimeSpan> GetTimeOffsets(Guid channelId, DateTime time);
 }
 
-public interface IServerWatchDog
-{
-    void WriteToRestartTimer(int value);
-    void WriteAboutShutdown();
-    void WriteAboutReboot();
-    void WriteAboutOk();
-    void WriteAboutArchiveWritingError();
-    /// <summary>
-    /// Usage values are percentages, so 0 to 100 is the expected range.
-    /// </summary>
-    void WriteProcessorUsage(int cpuUsageInPercents);
-    void WriteMemoryUsage(int memoryUsageInPercents);
-    void WriteProcessorTemperature(int processorTemperature);
-    /// <summary>
-    /// Takes time in UTC, as the parameter name states; pass DateTime.UtcNow rather than local
-    /// time.
-    /// </summary>
-    void WriteCurrentSystemTime(DateTime currentTimeUtc);
-    void WriteToGrantAllRegister();
-}
 
 public interface ICaptionSettingsService : IService
 {
@@ -332,11 +250,6 @@ public interface IDriveMonitor
     DriveHardwareSmartInfo GetDriveSmartInfo(string driveName);
 }
 
-public interface IActiveDirectoryUser
-{
-    DirectoryEntry GetDirectoryEntry();
-    IEnumerable<string> GetCurrentUserGroups();
-}
 
 public struct DetectionRecord
 {
@@ -369,23 +282,6 @@ public interface IConfigSource
     IConfigSection GetSettings();
 }
 
-internal static class McLibavNative
-{
-    /// <summary>
-    /// Resolved by the loader at first call; every method here uses Cdecl, so the native exports
-    /// must match that convention or the stack is corrupted.
-    /// </summary>
-    private const string LibraryName = "McLibav";
-
-    [DllImport(LibraryName, EntryPoint = "CreateColorConvertor", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
-    public static extern Int32 CreateColorConvertor(ref IntPtr convertor, FFmpegPixelFormat sourceFormat, Int32 sourceWidth, Int32 sourceHeight, FFmpegPixelFormat destinationFormat, Int32 destinationWidth, Int32 destinationHeight, SwsFlags flags);
-
-    [DllImport(LibraryName, EntryPoint = "Convert", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
-    public static extern Int32 Convert(ref IntPtr convertor, IntPtr source, UInt32 sourceSize, IntPtr destination, UInt32 destinationSize);
-
-    [DllImport(LibraryName, EntryPoint = "FreeColorConvertor", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl)]
-    public static extern Int32 FreeColorConvertor(ref IntPtr convertor);
-}
 
 public interface ICameraInfo
 {
@@ -479,11 +375,3 @@ public interface IEventSearchService
     FindUnifiedLogEventsResult Search(FindUnifiedLogEventsResult result, UnifiedLogEventsSearchParams searchParams);
 }
 
-public interface IVideoFrameQueues : IDisposable
-{
-    Guid ChannelId { get; }
-    Guid ArchiveId { get; }
-
-    IQueueWriter<FrameRef> AltArchVideoFrameQueue { get; }
-    IQueueWriter<FrameRef> MainArchVideoFrameQueue { get; }
-}

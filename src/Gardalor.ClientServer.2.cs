@@ -5,15 +5,6 @@ using System.Threading;
 using System.Windows.Threading;
 using Gardalor;
 
-/// <summary>
-/// Delay abstraction so code that waits can swap the real timing in tests; DelayAsync returns a
-/// configured awaitable.
-/// </summary>
-public interface ITaskDelayer
-{
-    System.Runtime.CompilerServices.ConfiguredTaskAwaitable DelayAsync(int millisecondsTimeout);
-    void Sleep(int millisecondsTimeout);
-}
 
 internal interface IErrorObserver
 {
@@ -21,17 +12,6 @@ internal interface IErrorObserver
     void OnRecovered();
 }
 
-/// <summary>
-/// Marshals callbacks onto a UI synchronization context; Send follows SendOrPostCallback and
-/// SynchronizationContext.Send semantics.
-/// </summary>
-public interface IUiSynchronizer
-{
-    void Start();
-    void Start(string serverName);
-    void Shutdown();
-    void Send(SendOrPostCallback action, object state);
-}
 
 /// <summary>
 /// P/Invoke into the native library around an FFmpeg swscale context; every entry point uses the
@@ -66,36 +46,4 @@ internal static class NativeColorConvertor
     public static extern Int32 FreeColorConvertor(ref IntPtr ptrSwsContext);
 }
 
-/// <summary>
-/// Colour value together with a region rectangle and a stride; IsValid tells whether the sample
-/// holds data.
-/// </summary>
-public struct PixelSample
-{
-    public Byte Red;
-    public Byte Green;
-    public Byte Blue;
 
-    public Double X;
-    public Double Y;
-    public Double Width;
-    public Double Height;
-
-    public Int32 Stride;
-    public Boolean IsValid;
-}
-
-/// <summary>
-/// Server self-update: begins from a local package file, reports state and status text, and can
-/// cancel the update or restart afterwards.
-/// </summary>
-public interface IServerUpdateService2 : IService
-{
-    void BeginUpdate(string localFilePath);
-    Gardalor.ServerUpdate.ServerUpdateInfo GetUpdateInfo();
-    Gardalor.ServerUpdate.ServerUpdateStates ServerUpdateState { get; }
-    string StatusText { get; }
-    void SetUpdateState(Gardalor.ServerUpdate.ServerUpdateStates newState);
-    void CancelUpdate();
-    void RestartAfterUpdate();
-}

@@ -45,37 +45,7 @@ public interface IClientSessionFactory : IService
     Gardalor.ConfigProviding.ISingleUserConfigProvider CreateSingleUserConfigProvider(Gardalor.ClientServer.ServerUrls serverUrls, AuthInfo authInfo);
 }
 
-/// <summary>
-/// One channel stream's session, holding separate writers for the main and alternative archive
-/// frame queues; disposing it ends the session.
-/// </summary>
-public interface IVideoChannelSession : IDisposable
-{
-    Guid ChannelId { get; }
-    Guid StreamId { get; }
-    IQueueWriter<Gardalor.RealTimeFrameProviding.FrameRef> AltArchVideoFrameQueue { get; }
-    IQueueWriter<Gardalor.RealTimeFrameProviding.FrameRef> MainArchVideoFrameQueue { get; }
-}
 
-/// <summary>
-/// Startup step keys; the values are compared as plain strings, so changing one breaks any stored
-/// or remote match on the old text.
-/// </summary>
-public static class StartupStepNames
-{
-    public const string Reserving = "Reserving";
-    public const string ApplyConfigs = "ApplyConfigs";
-    public const string AutoUpdate = "AutoUpdate";
-    public const string ArchiveActions = "ArchiveActions";
-    public const string ArchiveServerSelects = "ArchiveServerSelects";
-    public const string LicenseInstall = "LicenseInstall";
-    public const string ServerUpdate = "ServerUpdate";
-    /// <summary>
-    /// Unlike the other keys, this value contains an underscore and differs from the constant's
-    /// name.
-    /// </summary>
-    public const string ConfigStorageServer = "ConfigStorage_Server";
-}
 
 public interface IStringSettingsStore
 {
@@ -90,12 +60,6 @@ public interface IChannelEventState
     Gardalor.RealTimeFrameProviding.EventCategories EventCategory { get; set; }
 }
 
-public interface IServerAddressProvider : IService
-{
-
-    string Address { get; set; }
-    string DisplayName { get; }
-}
 
 public interface ICameraController : IDisposable
 {
@@ -117,60 +81,7 @@ public interface ICountProvider
     int Count { get; }
 }
 
-/// <summary>
-/// Synchronous frame pull: autoLock picks the locking behaviour of the call, and the overload waits
-/// up to the given number of milliseconds.
-/// </summary>
-public interface ISyncFrameDistributor : IDisposable
-{
-    IFrameMetadata GetFrame(bool autoLock = true);
-    IFrameMetadata GetFrame(int millisecondsTimeout);
-}
 
-/// <summary>
-/// Remote control of a client's monitoring screen: mouse input, grid and view layout, per-cell
-/// viewers, messenger and guardian mode.
-/// </summary>
-public interface IRemoteClientController : IService, ILoggerService
-{
-    void SetMouse(int x, int y, bool isLeftMouseButtonPressed, bool isRightMouseButtonPressed);
-
-    void SetMessageOnMonitor(string message);
-
-    void ClearMonitoringGrid();
-
-    System.Collections.Generic.List<string> GetAvailableGrids();
-
-    Gardalor.ClientServer.RemoteClientControl.ViewInfo GetMonitoringViewInfo();
-
-    /// <summary>
-    /// Kept for existing callers; SetMonitoringViewInfo covers the layout.
-    /// </summary>
-    [System.Obsolete]
-    void SetMonitoringGridInfo(Gardalor.ClientServer.RemoteClientControl.GridInfo gridInfo);
-
-    void SetMonitoringViewInfo(Gardalor.ClientServer.RemoteClientControl.ViewInfo viewInfo);
-    Gardalor.ClientServer.RemoteClientControl.ClientMonitorInfo GetClientMonitorInfo();
-
-    void SetGrid(Gardalor.Config.GridTypes gridType);
-
-    void SetLocalView(Guid localViewId);
-
-    void SetRealtimeViewer(int cellNumber, Guid channelId);
-
-    /// <summary>
-    /// startTime is nullable, so a null value gives no start position; speed and autoStartPlaying
-    /// set the playback state.
-    /// </summary>
-    void SetArchiveViewer(int cellNumber, Guid channelId, DateTime? startTime, double speed, bool autoStartPlaying);
-
-    void RemoveViewer(int cellNumber);
-
-    void AddNewMessageToMessenger(Gardalor.ClientServer.Messenger.Message message);
-    void ConfirmMessageInMessenger(Guid messageId, Guid receiverId);
-
-    void SetGuardianMode(Guid channelId, bool isGuardianEnabled);
-}
 
 public interface IWindowsServiceManager
 {
@@ -178,25 +89,6 @@ public interface IWindowsServiceManager
     System.ServiceProcess.ServiceControllerStatus GetServiceStatus(string serviceName);
 }
 
-/// <summary>
-/// Holds the server state; writes are guarded through ServerStateAccess, and RunWithAccess runs the
-/// callback under the given access.
-/// </summary>
-public interface IServerStateHolder : IService
-{
-    ServerStates ServerState { get; set; }
-    Gardalor.ClientServer.ServerStateSaveable SavedState { get; }
-
-    void Reset();
-    void SetStateCode(int versionValue);
-    void Activate();
-
-    void SetAccess(ServerStateAccess writeBlock);
-
-    void Deactivate();
-
-    void RunWithAccess(ServerStateAccess writeBlock, Action newStateChanged);
-}
 
 public interface IConnectionHandle : IDisposable
 {

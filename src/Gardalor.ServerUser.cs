@@ -3,14 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Gardalor;
 
-/// <summary>
-/// Asynchronously checks whether a user has used up the allowed client connections for the given
-/// client id.
-/// </summary>
-public interface IClientLimitChecker : IService
-{
-    System.Threading.Tasks.Task<bool> IsClientConnectionsLimitReachedAsync(Gardalor.Config.User user, Guid clientId);
-}
 
 /// <summary>
 /// Tracks client connections; several client ids can share one IP, so lookups by IP return a list.
@@ -24,18 +16,6 @@ public interface IClientConnectionRegistry : IService
     void RemoveClientConnections(System.Collections.Generic.List<string> remoteHosts);
 }
 
-/// <summary>
-/// Authenticated WebSocket session; CloseAsync uses the standard WebSocket close status and
-/// description.
-/// </summary>
-public interface IAuthenticatedSession
-{
-    AuthInfo AuthInfo { get; }
-    Guid ServerId { get; }
-    AuthInfo ServerAuth { get; }
-    System.Threading.Tasks.Task SendAuthRequestAsync(CommandResult message);
-    System.Threading.Tasks.Task CloseAsync(System.Net.WebSockets.WebSocketCloseStatus closeStatus, string closeStatusDescription);
-}
 
 /// <summary>
 /// Drive hardware info and SMART data; Refresh reloads the drive list, and self-tests accept a
@@ -62,14 +42,6 @@ public interface INetworkAdapterService
     Exception GetAdapterError(NetworkAdapterInfo networkAdapterInfo);
 }
 
-/// <summary>
-/// Validates request parameters given either as a NameValueCollection or as a dictionary.
-/// </summary>
-public interface IRequestParameterValidator : IService
-{
-    bool Validate(System.Collections.Specialized.NameValueCollection parameters);
-    bool Validate(Dictionary<string, string> parameters);
-}
 
 /// <summary>
 /// Steps through ordered time points; FindPoint locates the point for a given time.

@@ -62,11 +62,6 @@ public interface IChannelDescriptorProvider
     ChannelDescriptor GetChannelDescriptor();
 }
 
-public interface IRestResourceRegistry : Gardalor.IService
-{
-    void RegisterResource<T>() where T : Gardalor.Rest.IRestResourcesResolver;
-    void RegisterResourceInstance<T>(T resolver) where T : Gardalor.Rest.IRestResourcesResolver;
-}
 
 public interface IDataSourceProvider
 {
@@ -91,27 +86,8 @@ public interface IMessengerBot : Gardalor.IService
     System.Threading.Tasks.Task NotifyConfigChangedAsync(Gardalor.Config.CommonConfig config);
 }
 
-public interface IProxyResolver : Gardalor.IService
-{
-    System.Net.IWebProxy CreateWebProxy(Gardalor.Proxy.ProxySettings settings);
-}
 
-public interface ISessionManager : IDisposable
-{
-    /// <summary>
-    /// Sessions are selected by the type argument, not by id. RemoveSession and ReleaseSession
-    /// below act on one session id each.
-    /// </summary>
-    void CloseSessions<T>();
-    void RemoveSession(Guid sessionId);
-    void ReleaseSession(Guid sessionId);
-    void ResetSessions();
-}
 
-public interface ICloudSystemUpdater : Gardalor.IService
-{
-    System.Threading.Tasks.Task UpdateSystemInformationAsync(CommonConfig singleServerConfig, CloudSettings previousCloudSettings, CancellationToken token);
-}
 
 interface IRecordingControl : IDisposable, IArchiveNavigator
 {
@@ -132,12 +108,6 @@ public interface IServerInfoProvider
     Gardalor.ClientServer.ServerInfo GetServerInfo();
 }
 
-public interface ISoundFragmentReader : IDisposable
-{
-    IReferencedBytes GetSoundFragment(FrameRef soundFrameRef);
-    IReferencedBytes ConvertSoundFragment(FrameRef soundFrameRef, FrameEncodingFormats soundFormat);
-    IAudioData ResampleSound(IAudioData sound, double rate);
-}
 
 public interface IBotRegistrationService : Gardalor.IService
 {
@@ -203,14 +173,6 @@ public interface IAudioData : IDisposable, IReferencedData, IFrameInfo
 
     double GetDuration();
 }
-public interface IBuildVersionInfo
-{
-    Version GetMinVersion();
-
-    Version GetMaxVersion();
-
-    string GetProductName();
-}
 
 public interface IRestClient
 {
@@ -232,14 +194,6 @@ public interface IFrameMetadata
     FramePartLink LinkInfo { get; }
 }
 
-public interface IClientConnectionService : Gardalor.IService
-{
-    List<Guid> GetClientIds(string clientName);
-    void AddOrUpdateClientConnection(ClientData clientData, Gardalor.Config.User user);
-    void SetClientName(Guid clientId, string clientName);
-    List<RemoteConnectionInfo> GetConnections();
-    void DisconnectClients(List<string> clients);
-}
 
 interface IPluginHost
 {
@@ -267,14 +221,6 @@ public interface IPeriodicTask
     void StopTask();
 }
 
-public static class DefaultLimits
-{
-    /// <summary>
-    /// A const is copied into every assembly that reads it at compile time. Changing 12 here only
-    /// takes effect in callers after they are rebuilt.
-    /// </summary>
-    public const int DefaultValue = 12;
-}
 
 public interface IPluginLicenseRegistry : Gardalor.IService
 {
@@ -321,12 +267,6 @@ public interface IRemoteClientControl : Gardalor.IService, ILoggerHolder
     void ConfirmMessageInMessenger(Guid messageId, Guid receiverId);
     void SetGuardianMode(Guid channelId, bool isGuardianEnabled);
     void SetAutoSwitchView(Guid autoSwitchViewId);
-}
-public interface IDeviceNameProvider
-{
-    string GetDeviceName(Guid deviceId);
-
-    bool IsDeviceAvailable(Guid deviceId);
 }
 
 public interface ICurrentUserService : Gardalor.IService
@@ -382,15 +322,7 @@ public interface IStateHolder
     void SetState(IStateItem state);
 }
 
-public interface IStunServerProvider : Gardalor.IService
-{
-    System.Threading.Tasks.Task<CloudResponse<Gardalor.CloudIntegration.DataTransferObjects.StunServerInformation>> GetStunServers();
-}
 
-public interface IFrameChunkConverter
-{
-    bool TryConvert(RawFrameWrapper frame, out AudioChunk chunk);
-}
 
 public interface IMessageSender : Gardalor.IService
 {
@@ -427,20 +359,6 @@ public interface INetworkAdapterProvider
     System.Exception GetAdapterError(Gardalor.NetworkAdapterInfo adapter);
 }
 
-public interface IRecordLookup : Gardalor.IService
-{
-    /// <summary>
-    /// These follow the Try shape: frame, and frameTime for TryFindRecord, should be read only when
-    /// the result is true.
-    /// </summary>
-    bool TryGetRecord(Guid id, out IImageFrame frame);
-    /// <summary>
-    /// frameTime is reported apart from the requested time. Callers that need the found frame's own
-    /// timestamp should use it rather than time.
-    /// </summary>
-    bool TryFindRecord(Guid channelId, System.DateTime time, out IImageFrame frame, out System.DateTime frameTime);
-    bool TryFindRecordAt(Guid channelId, System.DateTime time, out IImageFrame frame);
-}
 
 public interface IRequestValidator : Gardalor.IService
 {
@@ -466,16 +384,6 @@ public interface IRequestValidator : Gardalor.IService
     bool CanGetArchiveVideo(Gardalor.Config.UserGroup group, Guid channelId, ClientData clientData);
 }
 
-public interface IWorkerQueue
-{
-    /// <summary>
-    /// ConfiguredTaskAwaitable means ConfigureAwait has already been applied, so callers await the
-    /// result directly. That type has no ConfigureAwait of its own, so the context choice cannot be
-    /// changed at the call site.
-    /// </summary>
-    System.Runtime.CompilerServices.ConfiguredTaskAwaitable DelayAsync(int milliseconds);
-    void ProcessItem(int index);
-}
 
 public interface IFrameLoader
 {

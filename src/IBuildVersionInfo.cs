@@ -1,0 +1,10 @@
+using System;
+
+public interface IBuildVersionInfo
+{
+    Version GetMinVersion();
+
+    Version GetMaxVersion();
+
+    string GetProductName();
+}

@@ -1,0 +1,6 @@
+using System;
+
+public interface IClosable : IDisposable
+{
+    void Close();
+}

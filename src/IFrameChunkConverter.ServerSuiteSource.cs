@@ -1,0 +1,6 @@
+using Gardalor.RealTimeFrameProviding;
+
+public interface IFrameChunkConverter
+{
+    bool TryConvert(RawFrameWrapper frame, out AudioChunk chunk);
+}

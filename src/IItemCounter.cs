@@ -1,0 +1,4 @@
+public interface IItemCounter
+{
+    int Priority { get; }
+}

@@ -1,0 +1,5 @@
+public interface IPathChecker
+{
+    void CreateFolder(string path);
+    bool FolderExists(string path);
+}

@@ -1,0 +1,4 @@
+public interface IProxyResolver : Gardalor.IService
+{
+    System.Net.IWebProxy CreateWebProxy(Gardalor.Proxy.ProxySettings settings);
+}

@@ -1,0 +1,7 @@
+using Gardalor.RealTimeFrameProviding;
+using System;
+
+public interface IRawFrameSourceLocator
+{
+    IRawFramesProvider FindRawFramesProvider(Guid channelId);
+}

@@ -1,0 +1,6 @@
+using Gardalor.CloudIntegration;
+
+public interface IStunServerProvider : Gardalor.IService
+{
+    System.Threading.Tasks.Task<CloudResponse<Gardalor.CloudIntegration.DataTransferObjects.StunServerInformation>> GetStunServers();
+}

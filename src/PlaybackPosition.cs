@@ -1,0 +1,9 @@
+using System;
+
+public struct PlaybackPosition
+{
+    public DateTime Time;
+    public double Speed;
+    public bool Forward;
+    public Guid GroupId;
+}
