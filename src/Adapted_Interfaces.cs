@@ -123,10 +123,6 @@ public interface IServerNameProvider : Gardalor.IService {
 public interface IFrameDecoder : System.IDisposable {
     event System.Action<Gardalor.DecodingSystem.DecodedFrameStatus, IFrameInfo> FrameDecoded;
 }
-internal interface IServerInfoChecker {
-    System.Boolean IsCompatible(Gardalor.ClientServer.ServerInfo serverInfo);
-    System.String GetIncompatibilityReason(Gardalor.ClientServer.ServerInfo serverInfo);
-}
 public interface IBotUserService : Gardalor.IService {
     /// <summary>
     /// Reads return a BotServiceResponse wrapper. Writes return BotOperationResult, so check each

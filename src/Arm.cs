@@ -37,27 +37,12 @@ public interface IAsyncRequestClient
     
 }
 public delegate void IssueReportedHandler(DiagnosticsIssue issue);
-public interface IBotLicenseService : Gardalor.IService
-{
-    System.Threading.Tasks.Task<BotResult>
-     RegisterBotServiceLicenseAsync(Gardalor.MessengerBotIntegrationDTO.AccountCredential p0, string p1, Gardalor.MessengerBotIntegration.DataTransferObject.BotServiceLicenceParameters p2);
-    
-}
 public interface IReplicationSynchronizerFactory
 {
     IArchiveChannelSession
      CreateReplicationArchiveSynchronizer(System.Guid p0, IRawFrameWriter p1);
     IArchiveChannelSession
      CreateExternalReplicationArchiveSynchronizer(System.Guid chanelId, IRawFrameWriter archiveFramesWriterStream, Gardalor.NewArchive.ArchiveTypes archiveType, Gardalor.Config.ReplicationSheduler replicationSheduler);
-    
-}
-public interface IMotionIndexBuilder
-{
-    /// <summary>
-    /// p1 is passed by ref, so an implementation may replace the list instance. Callers must use
-    /// the variable after the call rather than a reference they held earlier.
-    /// </summary>
-    void BuildMotionIndex(System.Collections.Generic.List<Gardalor.Archiving.InteractiveSearch.IndexatorPattern> p0, ref System.Collections.Generic.List<Gardalor.Analysis.MotionObjectIndex> p1);
     
 }
 public interface IPluginLicenseRegistry : Gardalor.IService

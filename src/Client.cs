@@ -196,12 +196,6 @@ public interface ISettingsMerger
     MergedSettings Merge(SettingsSource source, MergedSettings settings);
 }
 
-public interface ISelfDiagnosticsCollector : IDisposable
-{
-    void ReportIssue(SelfDiagnosticsIssue issue);
-    void Reset();
-    void Flush();
-}
 
 public interface IArchiveSearch : IDisposable
 {

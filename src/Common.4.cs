@@ -275,15 +275,6 @@ public interface IArchiveEventsProvider : IService
     Archiving.IArchiveEventsReader GetArchiveEventsReader();
 }
 
-public interface ISelfDiagnosticsSink : System.IDisposable
-{
-    void AddIssue(
-        SelfDiagnostics.SelfDiagnosticsIssue issue);
-
-    void Flush();
-
-    void Clear();
-}
 
 
 /// <summary>
