@@ -323,6 +323,10 @@ public interface IStateHolder
 }
 
 
+public interface IFrameChunkConverter
+{
+    bool TryConvert(RawFrameWrapper frame, out AudioChunk chunk);
+}
 
 public interface IMessageSender : Gardalor.IService
 {

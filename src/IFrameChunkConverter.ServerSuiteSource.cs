@@ -1,6 +1,0 @@
-using Gardalor.RealTimeFrameProviding;
-
-public interface IFrameChunkConverter
-{
-    bool TryConvert(RawFrameWrapper frame, out AudioChunk chunk);
-}
