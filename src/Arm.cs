@@ -9,17 +9,6 @@ using System.Collections.Generic;
 using System.Net;
 using BotResult = BotResponseBase;
 
-public interface IPeerToPeerConnector : Gardalor.IService
-{
-    /// <summary>
-    /// The callback is set-only, so other code cannot read back which handler is installed.
-    /// </summary>
-    CallbackHandler Callback { set; }
-    System.Threading.Tasks.Task<IPeerConnection>
-     ConnectToPeerAsync(System.Net.IPEndPoint p0, System.Net.IPEndPoint p1, Gardalor.CloudIntegration.DataTransferObjects.EncryptionInfo p2, Gardalor.CloudIntegration.DataTransferObjects.ServerConnectionDelayInfo p3);
-    void ClosePeerConnection(Gardalor.CloudIntegration.PeerToPeer.PeerCloseStatusCode p0);
-    
-}
 public interface IFrameTransformer
 {
     IMutableVideoFrame TryTransformFrame(IPooledFrame sharedMemoryVideoFrame);
@@ -48,36 +37,12 @@ public interface IAsyncRequestClient
     
 }
 public delegate void IssueReportedHandler(DiagnosticsIssue issue);
-/// <summary>
-/// Start is the only lifecycle call declared. Stopping and releasing resources go through Dispose,
-/// which comes from IDisposable.
-/// </summary>
-public interface IServiceRunner : Gardalor.IService, System.IDisposable
-{
-    void Start();
-    
-}
-public interface IBotLicenseService : Gardalor.IService
-{
-    System.Threading.Tasks.Task<BotResult>
-     RegisterBotServiceLicenseAsync(Gardalor.MessengerBotIntegrationDTO.AccountCredential p0, string p1, Gardalor.MessengerBotIntegration.DataTransferObject.BotServiceLicenceParameters p2);
-    
-}
 public interface IReplicationSynchronizerFactory
 {
     IArchiveChannelSession
      CreateReplicationArchiveSynchronizer(System.Guid p0, IRawFrameWriter p1);
     IArchiveChannelSession
      CreateExternalReplicationArchiveSynchronizer(System.Guid chanelId, IRawFrameWriter archiveFramesWriterStream, Gardalor.NewArchive.ArchiveTypes archiveType, Gardalor.Config.ReplicationSheduler replicationSheduler);
-    
-}
-public interface IMotionIndexBuilder
-{
-    /// <summary>
-    /// p1 is passed by ref, so an implementation may replace the list instance. Callers must use
-    /// the variable after the call rather than a reference they held earlier.
-    /// </summary>
-    void BuildMotionIndex(System.Collections.Generic.List<Gardalor.Archiving.InteractiveSearch.IndexatorPattern> p0, ref System.Collections.Generic.List<Gardalor.Analysis.MotionObjectIndex> p1);
     
 }
 public interface IPluginLicenseRegistry : Gardalor.IService
@@ -93,12 +58,6 @@ public interface IPluginLicenseRegistry : Gardalor.IService
     /// Callers should read p1 only when the call returns true.
     /// </summary>
     bool TryGetController(System.Guid p0, out Gardalor.PluginsLicensing.IPluginLicenseController p1);
-    
-}
-public interface IPeerConnectionInfoService : Gardalor.IService
-{
-    System.Threading.Tasks.Task<Gardalor.CloudIntegration.DataTransferObjects.PeerServerConnectionInfoForClient>
-     GetPeerServerConnectionInfoAsync(Gardalor.CloudIntegration.CloudAccountCredentials p0, System.Guid p1, Gardalor.CloudIntegration.DataTransferObjects.PeerClientConnectionInfo p2);
     
 }
 public interface IRequestHandler : System.IDisposable
@@ -136,24 +95,12 @@ public interface ICertificateProvider : Gardalor.IService
 /// are combined, only the last one's values reach the caller.
 /// </summary>
 public delegate void FramePartResultHandler(System.Guid reqId, out Gardalor.Archiving.FramePartLink link, out Gardalor.Archiving.ArchiveFramePartResultStatus operationStatus);
-public interface IArchiveMediaProvider
-{
-    Gardalor.NewArchive.IMediaReader<ArchiveMediaKey> OpenMediaReader(ArchiveMediaKey p0, bool p1);
-    ArchiveCatalog GetArchiveInfo();
-    
-}
 public interface IFrameImage : System.IDisposable, Gardalor.IReferencedData, IVideoFrame, IFrameMetadata
 {
     System.Drawing.Bitmap ToBitmap();
     Gardalor.ImageData ToImageData();
     IFrameImage Clone3();
     byte[] RawBytes { get; }
-    
-}
-public interface IPausableService : Gardalor.IService
-{
-    void Pause();
-    void Resume();
     
 }
 public interface IRecordingScheduler
@@ -185,13 +132,6 @@ public interface ICommandChannel : Gardalor.IService, System.IDisposable
     IActionCommand OpenChannel(string p0);
     ICommandProcessor
      SendCommand(Gardalor.ClientServer.WebSockets.CommandType p0, IAuthenticatedSession p1);
-    
-}
-public interface IConnectionEndpoint : Gardalor.IService
-{
-    string Address { get; set; }
-    string Label { get; }
-    void Reconnect();
     
 }
 public interface IRefreshable : Gardalor.IService
@@ -242,20 +182,6 @@ public interface IArchiveReader2 : IStatusTimestamp
     ChannelInfoData ChannelInfo { get; }
     
 }
-public interface IFilePathProvider : Gardalor.IService
-{
-    /// <summary>
-    /// When this returns false, p0 must still be assigned, as out parameters require. Its value
-    /// then carries no meaning.
-    /// </summary>
-    bool TryGetPath(out string p0);
-    
-}
-public interface IResettable : Gardalor.IService
-{
-    void ResetState();
-    
-}
 public interface IMessageReceiver
 {
     void ReceiveMessage(IRecordingEventSink p0);
@@ -293,12 +219,6 @@ public interface IChannelInfoProvider : Gardalor.IService
     IMotionIndexBuilder GetFrameSource();
     
 }
-public interface IPeerToPeerService : Gardalor.IService
-{
-    System.Threading.Tasks.Task UpdatePeerToPeerSettingsAsync(Gardalor.Config.CommonConfig config);
-    System.Threading.Tasks.Task RestartPeerToPeerAsync();
-    
-}
 public interface IByteCounters
 {
     long BytesSent { get; }
@@ -306,12 +226,6 @@ public interface IByteCounters
     
 }
 public delegate void IssuesReportedHandler(System.Collections.Generic.List<Gardalor.SelfDiagnostics.SelfDiagnosticsIssue> issues);
-public interface IRawFrameWriter
-{
-    bool TryWriteAsync(Gardalor.RealTimeFrameProviding.RawFrameWrapper frame);
-    bool TryWriteAsync(Gardalor.RealTimeFrameProviding.RawFrameWrapper frame, out int bytesForWriting);
-    
-}
 public interface IDriveManager
 {
     System.IO.DriveInfo GetDriveInfo(string p0);
@@ -328,18 +242,6 @@ public interface IArchiveLoader
 {
     void LoadArchive();
     void UnloadAchive();
-    
-}
-public interface IPluginController : Gardalor.IService
-{
-    /// <summary>
-    /// As above, the callback can be set but not read. IsPaused is also write-only through this
-    /// interface.
-    /// </summary>
-    CallbackHandler Callback { set; }
-    bool IsPaused { set; }
-    void Activate(ActivationContext p0);
-    void Deactivate();
     
 }
 public interface IMatchable
