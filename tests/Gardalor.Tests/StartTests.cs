@@ -62,12 +62,8 @@ namespace Gardalor.Tests
 				Assert.Contains("Server licence error", body);
 				Assert.Equal(HttpStatusCode.BadRequest, Get(url + "status", out body));
 				Assert.Contains("Unknown request", body);
-				// The code's client, given the product context and buffer pool as CoreServicesModule registers them.
-				var edition = new ProductEditionProvider2();
-				ProductContext.Initialize(LogHost.GetLogger2("StartTests"), new ProductTypeInfoProvider(edition, new EditionDisabledFeaturesProvider(edition)), null);
-				var services = new ContainerBuilder();
-				services.RegisterType<BufferManagerProvider>().As<IBufferManagerProvider>();
-				ApplicationHost.CoreServices = new ServiceFactoryHub(new AutofacServiceResolver(services.Build()));
+				// The code's client, given the product context and buffer pool of the program's own container.
+				Assert.NotNull(TestConfig.ProgramServices);
 				var closing = new ClosingQueryRequest(new ServerUrls(url), Guid.NewGuid(), new AuthInfo { UserName = "root", Password = "wrong" });
 				Assert.Throws<ServerLicenseException>(() => new HttpServerConnection(closing, null));
 
