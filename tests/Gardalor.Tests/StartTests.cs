@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Autofac;
 using Gardalor.ClientServer;
 using Xunit;
 using Xunit.Abstractions;
