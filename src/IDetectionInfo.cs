@@ -1,3 +1,4 @@
+using Gardalor;
 public interface IDetectionInfo {
     IDetectedObject Object { get; }
 
