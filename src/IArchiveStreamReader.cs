@@ -1,7 +1,6 @@
 using System.IO;
 using Gardalor.ClientServer;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.SharedMemory;
 using JetBrains.Annotations;
 using Gardalor;
 using System.Drawing.Imaging;

@@ -1,6 +1,5 @@
 using Gardalor;
 using Gardalor.CloudIntegration.DataTransferObjects;
-using Gardalor.CloudIntegration.Socket;
 using System.Net;
 using System.Threading.Tasks;
 

@@ -1,5 +1,4 @@
 using Gardalor.NewArchive;
-using Gardalor.Persistance;
 using System;
 
 /// <summary>
