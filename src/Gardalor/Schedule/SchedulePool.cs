@@ -97,14 +97,13 @@ namespace Gardalor.Schedule
                 paramStr += lastPlannedStart.HasValue ? $";Previous planned: {lastPlannedStart.Value}" : "";
                 paramStr += nextPlannedStart.HasValue ? $";Next scheduled: {nextPlannedStart.Value}" : "";
                 _logger?.LogInfo(paramStr);
-                firstTask.Run(_channelId);
-
-                // Each report action on the task raises ReportGenerationDue once. The event is
-                // raised after Run returns and before the run time is saved.
-                foreach (var action in firstTask.Actions.Where(a => a is ISendScheduledReportAction).ToList())
+                // Each report action on the task raises ReportGenerationDue once, on the task's run
+                // thread after the action has run, so the report takes the period its Run set.
+                firstTask.Run(_channelId, action =>
                 {
-                    ReportGenerationDue?.Invoke(action as ISendScheduledReportAction);
-                }
+                    if (action is ISendScheduledReportAction)
+                        ReportGenerationDue?.Invoke(action as ISendScheduledReportAction);
+                });
                 // The save runs on the thread pool. A check made right after this may still see
                 // the old run time.
                 SaveTime(firstTask);

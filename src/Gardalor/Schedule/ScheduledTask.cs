@@ -138,14 +138,14 @@ namespace Gardalor.Schedule
 
         /// <summary>
         /// Any run still in progress is interrupted before a new background thread starts for this
-        /// channel.
+        /// channel. actionRan, when given, is called on that thread after each action has run.
         /// </summary>
-        public void Run(Guid channelId)
+        public void Run(Guid channelId, Action<IAction> actionRan = null)
         {
             if (_runThread != null)
                 _runThread.InterruptAndStop();
             
-            _runThread = ThreadWrapper.RunWithParameter(channelId, RunFunc, "ScheduledTaskExecutor", ThreadUtils.ThreadMaxStackSize);
+            _runThread = ThreadWrapper.RunWithParameter(channelId, threadArgs => RunFunc(threadArgs, actionRan), "ScheduledTaskExecutor", ThreadUtils.ThreadMaxStackSize);
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace Gardalor.Schedule
 
         #region Running
 
-        private void RunFunc(ThreadArgs threadArgs)
+        private void RunFunc(ThreadArgs threadArgs, Action<IAction> actionRan)
         {
             try
             {
@@ -232,6 +232,7 @@ namespace Gardalor.Schedule
                             ((ExternalAction)action).Initialize(actionHost);
                             ((ExternalAction)action).Run(cEvent.RawEvent);
                         }
+                        actionRan?.Invoke(action);
                     }
                     catch (ThreadInterruptedException)
                     {
