@@ -143,6 +143,34 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void ABasicAuthWebRequestKeepsTheUserTypeItsHeaderNames()
+		{
+			var port = TestConfig.FreePort();
+			using (var listener = new HttpListener())
+			{
+				listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+				listener.Start();
+				var request = WebRequest.CreateHttp($"http://127.0.0.1:{port}/test");
+				request.Proxy = null;
+				request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("root:pw"));
+				request.Headers["UserType"] = "cloud";
+				var answer = request.GetResponseAsync();
+				// As HttpNetworkServer hands the context on and ClientConnectionWorker reads the request.
+				var context = listener.GetContext();
+				var session = new NetworkContext(new HttpRequestAdapter(context.Request), new HttpResponseAdapter(context.Response), NetworkType.Http);
+				var course = new ServerWorkCourse(session, ClientConnectionWorker.NetworkThreadsMonitor, 0,
+					new RequestHandlerFactory(_program.Services.GetService<global::IClientSession>()), new FloodGuard(), () => false);
+				var parsed = course.DeserializeRequest(session.Request, session.Response, NetworkType.Http, out var processorInfo, out _, out _);
+				context.Response.Close();
+				answer.Wait(5000);
+
+				Assert.NotNull(processorInfo);
+				Assert.Equal("root", parsed.Credentials.UserName);
+				Assert.Equal(UserType.Cloud, parsed.Credentials.UserType);
+			}
+		}
+
+		[Fact]
 		public void ConfigRequestsAnswerTheServersConfigAndTheWholeOneOnlyToWhoMayConfigure()
 		{
 			var urls = new ServerUrls(_program.Url);
