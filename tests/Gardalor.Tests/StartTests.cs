@@ -21,7 +21,7 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
-		public void ProgramStartedAsTheReadmeSaysServesItsLicenceRefusalOverHttpAndTheBinaryProtocolAndExitsWithTheCodeGiven()
+		public void ProgramStartedAsTheReadmeSaysServesItsLicenceRefusalOverHttpAndHttpsAndTheBinaryProtocolAndExitsWithTheCodeGiven()
 		{
 			if (!OnPath("xvfb-run") || !OnPath("mono"))
 			{
@@ -65,6 +65,14 @@ namespace Gardalor.Tests
 				Assert.NotNull(TestConfig.ProgramServices);
 				var closing = new ClosingQueryRequest(new ServerUrls(url), Guid.NewGuid(), new AuthInfo { UserName = "root", Password = "wrong" });
 				Assert.Throws<ServerLicenseException>(() => new HttpServerConnection(closing, null));
+				// A request type that no processor serves is answered so.
+				var logs = new GetLogsRequest(new ServerUrls(url), AuthInfo.GetDefault(), 1);
+				Assert.Throws<ServerRequestProcessorNotFoundException>(() => new HttpServerConnection(logs, null));
+				// The SSL port answers as the plain one, under the certificate the start binds to it.
+				var ssl = WebRequest.CreateHttp("https://127.0.0.1:" + Regex.Match(core, @"SSL port (\d+),").Groups[1].Value + "/test");
+				ssl.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => true;
+				Assert.Equal(HttpStatusCode.InternalServerError, Get(ssl, out body));
+				Assert.Contains("Server licence error", body);
 
 				program.StandardInput.WriteLine("-exit 3");
 				program.StandardInput.Flush();
@@ -82,9 +90,10 @@ namespace Gardalor.Tests
 			}
 		}
 
-		private static HttpStatusCode Get(string url, out string body)
+		private static HttpStatusCode Get(string url, out string body) => Get(WebRequest.CreateHttp(url), out body);
+
+		private static HttpStatusCode Get(HttpWebRequest request, out string body)
 		{
-			var request = WebRequest.CreateHttp(url);
 			request.Proxy = null;
 			HttpWebResponse response;
 			try { response = (HttpWebResponse)request.GetResponse(); }
