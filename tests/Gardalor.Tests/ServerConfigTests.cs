@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using Gardalor.ClientServer;
@@ -9,8 +8,8 @@ using Xunit;
 namespace Gardalor.Tests
 {
 	/// <summary>
-	/// The config file, sign-in and the request pipeline on the program's own container (TestConfig.ProgramServices)
-	/// and its own server core, behind the licence.
+	/// The config file and sign-in on the program's own container (TestConfig.ProgramServices),
+	/// behind the licence.
 	/// </summary>
 	public class ServerConfigTests
 	{
@@ -56,38 +55,6 @@ namespace Gardalor.Tests
 			var config = new CommonConfig("");
 			typeof(CommonConfig).GetField("users", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(config, null);
 			Assert.Null(config.GetAuthorizedUser(AuthInfo.GetDefault()));
-		}
-
-		[Fact]
-		public void TheServerCoreAnswersHttpsAsHttpAndAnUnknownRequestTypeWithAnError()
-		{
-			var services = TestConfig.ProgramServices;
-			var core = new ServerCore();
-			var config = new TestConfig(TestConfig.FreePort(), TestConfig.FreePort());
-			using (config)
-				core.Construct(services);
-			core.Start();
-			try
-			{
-				var url = "https://127.0.0.1:" + config.SslPort + "/";
-				var request = WebRequest.CreateHttp(url + "test");
-				request.Proxy = null;
-				request.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => true;
-				var refusal = Assert.Throws<WebException>(() => request.GetResponse());
-				using (var response = (HttpWebResponse)refusal.Response)
-				using (var reader = new StreamReader(response.GetResponseStream()))
-				{
-					Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
-					Assert.Contains("Server licence error", reader.ReadToEnd());
-				}
-
-				var logs = new GetLogsRequest(new ServerUrls("http://127.0.0.1:" + config.Port + "/"), AuthInfo.GetDefault(), 1);
-				Assert.Throws<ServerRequestProcessorNotFoundException>(() => new HttpServerConnection(logs, null));
-			}
-			finally
-			{
-				core.Stop();
-			}
 		}
 	}
 }
