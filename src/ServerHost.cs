@@ -477,27 +477,6 @@ public class ServerHost : IServerHost, Gardalor.IServerHost, IVideoServerProvide
 
     public event Action<Guid> RtChannelRemoving;
 
-    /// <summary>
-    /// What creates the server's live channels adds each here; the event distributor then listens to it.
-    /// </summary>
-    public void AddRealTimeCameraChannel(RealTimeCameraChannel channel)
-    {
-        lock (_channels)
-        {
-            _channels[channel.ChannelId] = channel;
-        }
-        RtChannelAdded?.Invoke(channel.ChannelId);
-    }
-
-    public void RemoveRealTimeCameraChannel(Guid channelId)
-    {
-        RtChannelRemoving?.Invoke(channelId);
-        lock (_channels)
-        {
-            _channels.Remove(channelId);
-        }
-    }
-
     RealTimeCameraChannel IRtChannelsProvider.GetRealTimeCameraChannel(Guid channelId)
     {
         return GetServerRealTimeCameraChannel(channelId);
@@ -530,7 +509,11 @@ public class ServerHost : IServerHost, Gardalor.IServerHost, IVideoServerProvide
     /// </summary>
     public void AddChannel(RealTimeCameraChannel channel)
     {
-        AddRealTimeCameraChannel(channel);
+        lock (_channels)
+        {
+            _channels[channel.ChannelId] = channel;
+        }
+        RtChannelAdded?.Invoke(channel.ChannelId);
     }
 
     public RealTimeCameraChannel GetServerRealTimeCameraChannel(Guid channelId, int num)

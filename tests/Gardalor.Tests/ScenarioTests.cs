@@ -250,7 +250,7 @@ namespace Gardalor.Tests
 			var commands = new ChannelCommands();
 			live.CommandProcessor.Executor = commands;
 			live.StartEventsProcessing();
-			host.AddRealTimeCameraChannel(live);
+			host.AddChannel(live);
 			var runner = new ScenarioRunner(distributor, new CommonConfigHolder(config), new PluginHost(null, null, null, null));
 			runner.StartServices();
 			try
