@@ -1,5 +1,3 @@
-using System;
-
 namespace Gardalor.ClientServer.SelfDiagnostics
 {
     /// <summary>
