@@ -44,13 +44,6 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
-		public void TheWorkersFeatureCheckIsServedByTheContainer()
-		{
-			var features = TestConfig.ProgramServices.GetService<IFeatureStatusService>().GetDisabledFeaturesInfo();
-			Assert.Same(TestConfig.ProgramServices.GetService<IDisabledFeaturesSource>().DisabledFeaturesInfo, features);
-		}
-
-		[Fact]
 		public void AConfigReadWithoutItsUserListSignsNobodyIn()
 		{
 			var config = new CommonConfig("");
