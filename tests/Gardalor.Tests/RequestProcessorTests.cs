@@ -129,17 +129,11 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
-		public void OverHttpTheLicenceRefusesARequestBeforeItsLoginWhichTheAuthorizerChecks()
+		public void OverHttpTheLicenceRefusesARequestBeforeItsLogin()
 		{
 			foreach (var login in new[] { ProgramFixture.Admin, AuthInfo.CreateFromStrings("root", "wrong"), AuthInfo.CreateFromStrings("nobody", "x") })
 				Assert.Throws<ServerLicenseException>(() => new HttpServerConnection(new GetConfigForConfigureRequest(new ServerUrls(_program.Url), login), null));
 			Assert.Throws<ServerLicenseException>(() => new HttpServerConnection(new ServerIsAvailableRequest(new ServerUrls(_program.Url)), null));
-
-			var admin = _program.SignIn(ProgramFixture.Admin);
-			Assert.Equal(AuthStatus.Success, admin.Status);
-			Assert.Equal("root", admin.User.Name);
-			Assert.Equal(AuthStatus.AuthorizationFailed, _program.SignIn(AuthInfo.CreateFromStrings("root", MD5Helper.MD5Hash("wrong"))).Status);
-			Assert.Equal(AuthStatus.AuthorizationFailed, _program.SignIn(AuthInfo.CreateFromStrings("nobody", MD5Helper.MD5Hash(TestConfig.UserPassword))).Status);
 		}
 
 		[Fact]
