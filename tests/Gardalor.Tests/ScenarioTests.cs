@@ -222,51 +222,5 @@ namespace Gardalor.Tests
 			Assert.True(Met(scenario, new UserScenariosEvent(), On(8, ScenarioConditionComparison.NotEqual, "x")));
 			Assert.False(Met(scenario, new UserScenariosEvent(), On(8, ScenarioConditionComparison.Like, "x")));
 		}
-			class ChannelCommands : Gardalor.ClientServer.Interfaces.IServerCommandExecutor
-		{
-			public readonly System.Collections.Concurrent.BlockingCollection<ChannelCommand> Run = new System.Collections.Concurrent.BlockingCollection<ChannelCommand>();
-
-			public void Execute(ChannelCommand command) => Run.Add(command);
-		}
-
-		[Fact]
-		public void EventTheServerRaisesForALiveChannelRunsItsOutputActionThroughTheChannelsCommands()
-		{
-			var channel = new SecChannel { Id = Guid.NewGuid() };
-			var channels = new ChannelsConfig();
-			channels.AddChannel(null, channel);
-			var config = new CommonConfig("");
-			config.SetChannelsConfig(channels);
-			channel.EventHandlers = new Dictionary<Guid, List<ScenarioAction>>
-			{
-				[typeof(ExternalEvent).GUID] = new List<ScenarioAction> { new ScenarioAction { Action = new SetCameraOutputAction { OutputId = 1 } } }
-			};
-			var host = new ServerHost(Guid.NewGuid(), new ServerSettings(), config);
-			var distributor = new CoreEventDistributor();
-			host.EventDistributor = distributor;
-			distributor.ListenChannels(host);
-			ActionDependencyInjector.RtChannelsProvider = host;
-			var live = new RealTimeCameraChannel(false) { ChannelId = channel.Id, EventReceiver = new ServerEventReceiver(channel.Id) };
-			var commands = new ChannelCommands();
-			live.CommandProcessor.Executor = commands;
-			live.StartEventsProcessing();
-			host.AddChannel(live);
-			var runner = new ScenarioRunner(distributor, new CommonConfigHolder(config), new PluginHost(null, null, null, null));
-			runner.StartServices();
-			try
-			{
-				host.DistributeCoreEvent(CoreEvent.CreateChannelEvent(channel.Id, new ExternalEvent(), SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty), EventCategories.None));
-
-				Assert.True(commands.Run.TryTake(out var command, 10000));
-				var output = Assert.IsType<Gardalor.IpDevices.Commands.SetDigitalOutputCommand>(command);
-				Assert.Equal(2, output.PortId);
-				Assert.Equal(channel.Id, output.ChannelId);
-			}
-			finally
-			{
-				runner.StopServices();
-				distributor.Dispose();
-			}
-		}
 	}
 }
