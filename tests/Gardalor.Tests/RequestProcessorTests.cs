@@ -77,6 +77,10 @@ namespace Gardalor.Tests
 		{
 			Core.Stop();
 			Config.Dispose();
+			// The certificate that the server core bound to the SSL port, where Mono's HttpListener reads it.
+			var bound = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener", Config.SslPort.ToString());
+			File.Delete(bound + ".cer");
+			File.Delete(bound + ".pvk");
 		}
 	}
 
