@@ -16,6 +16,7 @@ public static class ActionDependencyInjector
     public static ICommonConfigReader CommonConfigReader { private get; set; }
     public static IArchiveEventsReader ArchiveEventsReader { private get; set; }
     public static IRtChannelsProvider RtChannelsProvider { get; set; }
+    public static Gardalor.IMessengerBotService BotService { private get; set; }
  
     public static void InjectDependencies(InternalAction action)
     {
@@ -44,6 +45,13 @@ public static class ActionDependencyInjector
             sendEmailAction.FrameDecodingService = FrameDecodingService;
             sendEmailAction.RtChannelsProvider = RtChannelsProvider;
             sendEmailAction.DecodingFrameProvider = new FrameRetrievalService(RtChannelsProvider, FrameDecodingService);
+        }
+
+        if (action is SendToMessengerAction sendToMessengerAction)
+        {
+            sendToMessengerAction.BotService = BotService;
+            sendToMessengerAction.CommonConfigReader = CommonConfigReader;
+            sendToMessengerAction.DecodingFrameProvider = new FrameRetrievalService(RtChannelsProvider, FrameDecodingService);
         }
     }
 }

@@ -60,6 +60,7 @@ public class ServerCore
             eventDistributor.ListenChannels(_host);
             ActionDependencyInjector.RtChannelsProvider = _host;
             ActionDependencyInjector.FrameDecodingService = serviceLocator.GetServices<IFrameFactory>().FirstOrDefault();
+            ActionDependencyInjector.BotService = serviceLocator.GetServices<Gardalor.IMessengerBotService>().FirstOrDefault();
         }
 
         // GetPortSettings gives the server's port first and its SSL port second.
