@@ -17,5 +17,9 @@ public class MessengerIntegrationModule : RegistrationModule
             services.RegisterService<ISignatureService, LocalizedMessageFormatter>();
             services.RegisterService<ISmtpServerSelector, DefaultMailSettingProvider>();
         }
+        // The factory above skips the program's own modules, so the bot integration's stand-in is registered
+        // here, with the lifecycle that starts it with the server.
+        services.RegisterService<Gardalor.IMessengerBotService, MessengerBot.MessengerBotService>();
+        services.RegisterService<IServerLifecycle, MessengerBotLifecycle>();
     }
 }
