@@ -179,6 +179,58 @@ namespace Gardalor.Tests
 		}
 
 		/// <summary>
+		/// The messenger action of a channel's scenario, with the services that ActionDependencyInjector hands it: while
+		/// the config disables the bot integration (a new user's config) the bot's lifecycle leaves the program's bot
+		/// stand-in unconnected and the action, as the runner runs it, sends nothing; once enabled, the program's
+		/// ScenarioRunner runs it on a channel event and the bot gets a notice for each bot user with the channel's
+		/// name, the message and the channel's current frame as JPEG.
+		/// </summary>
+		[Fact]
+		public void MessengerActionSendsEachBotUserTheChannelsNameMessageAndFrameOnlyWhileTheIntegrationIsOn()
+		{
+			var services = TestConfig.ProgramServices;
+			var config = services.GetService<ICommonConfigReader>().GetCommonConfig();
+			var camera = AddVirtualCamera(config);
+			var action = new SendToMessengerAction { Message = "Gate opened", AttachFrame = true, BotUserTokens = { Guid.NewGuid(), Guid.NewGuid() } };
+			camera.EventHandlers = new Dictionary<Guid, List<ScenarioAction>> { [typeof(ExternalEvent).GUID] = new List<ScenarioAction> { new ScenarioAction { Action = action } } };
+			_lifecycle.CreateChannel(camera);
+			var bot = (MessengerBot.MessengerBotService)services.GetService<IMessengerBotService>();
+			var botLifecycle = services.GetServices<IServerLifecycle>().OfType<MessengerBotLifecycle>().Single();
+			var runner = services.GetServices<IServerLifecycle>().OfType<Gardalor.Scenario.ScenarioRunner>().Single();
+			Func<CoreEvent> channelEvent = () => CoreEvent.CreateChannelEvent(camera.Id, new ExternalEvent(), SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty), EventCategories.None);
+			botLifecycle.StartServices();
+			runner.StartServices();
+			try
+			{
+				ActionDependencyInjector.InjectDependencies(action); // as the runner does before it runs an action
+				action.Run(channelEvent());
+				Assert.Empty(bot.Notifications);
+
+				config.BotServiceSettings.IsBotServiceIntegrationDisabled = false;
+				botLifecycle.StartServices();
+				ServerFacade.DistributeCoreEvent(channelEvent());
+				for (var deadline = DateTime.Now.AddSeconds(40); bot.Notifications.Count < 2 && DateTime.Now < deadline; )
+					Thread.Sleep(20);
+				var sent = bot.Notifications;
+				Assert.Equal(action.BotUserTokens, sent.Select(notice => notice.BotUserToken));
+				foreach (var notice in sent)
+				{
+					Assert.Equal(new[] { camera.Name, "Gate opened" }, new[] { notice.ChannelName, notice.Message });
+					var jpeg = Convert.FromBase64String(notice.Attachment);
+					Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpeg.Take(2));
+					using (var frame = new Bitmap(new MemoryStream(jpeg)))
+						Assert.Equal(new Size(VirtualCameraService.Width, VirtualCameraService.Height), frame.Size);
+				}
+			}
+			finally
+			{
+				runner.StopServices();
+				botLifecycle.StopServices();
+				config.BotServiceSettings.IsBotServiceIntegrationDisabled = true;
+			}
+		}
+
+		/// <summary>
 		/// Sets output 2 of the channel it runs for, then marks that it went on.
 		/// </summary>
 		private class SetOutputTwo : InternalAction
