@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Gardalor.ClientServer;
@@ -28,18 +29,15 @@ namespace Gardalor.Tests
 				_output.WriteLine("skipped: xvfb-run or mono is not installed");
 				return;
 			}
-			var root = Path.GetDirectoryName(typeof(StartTests).Assembly.Location);
-			while (!File.Exists(Path.Combine(root, "src", "Gardalor.csproj")))
-				root = Path.GetDirectoryName(root);
-			var exe = Path.Combine(root, "src", "bin", "Debug", "net48", "Gardalor.exe");
+			var exe = Exe();
 
 			var started = DateTime.Now.AddSeconds(-1);
-			var program = Start(exe);
+			var program = Start(exe, "xvfb-run", $"-a mono \"{exe}\"");
 			var log = WaitForSessionLog(exe, started, program);
 			if (log == null && program.HasExited && program.ExitCode == 1)
 			{
 				started = DateTime.Now.AddSeconds(-1);
-				program = Start(exe); // xvfb-run -a can race with another run for the display number
+				program = Start(exe, "xvfb-run", $"-a mono \"{exe}\""); // xvfb-run -a can race with another run for the display number
 				log = WaitForSessionLog(exe, started, program);
 			}
 			try
@@ -90,6 +88,61 @@ namespace Gardalor.Tests
 			}
 		}
 
+		[Fact]
+		public void ProgramStartedAsAServiceUnderMonoServiceAsTheReadmeSaysServesItsLicenceRefusalAndEndsThroughDaemonServiceOnSigterm()
+		{
+			if (!OnPath("mono-service") || string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+			{
+				_output.WriteLine("skipped: mono-service or an X display is missing");
+				return;
+			}
+			var exe = Exe();
+			int port = TestConfig.FreePort(), sslPort = TestConfig.FreePort();
+			var instance = typeof(MacroscopPaths).GetField("_serverInstanceFolderName", BindingFlags.NonPublic | BindingFlags.Static);
+			var ownInstance = instance.GetValue(null);
+			TestConfig.Write(26, port, sslPort);
+			var configs = MacroscopPaths.ServerConfigsRootPath;
+			instance.SetValue(null, ownInstance); // the other tests' config stays this test process's own
+			var lockFile = Path.Combine(Path.GetTempPath(), "Gardalor-" + Guid.NewGuid() + ".lock");
+
+			var started = DateTime.Now.AddSeconds(-1);
+			var service = Start(exe, "mono-service", $"--no-daemon -l:{lockFile} -d:{Path.GetDirectoryName(exe)} Gardalor.exe -service -serverinstance 26");
+			try
+			{
+				var log = WaitForSessionLog(exe, started, service);
+				Assert.NotNull(log);
+				var deadline = DateTime.Now.AddSeconds(60);
+				while (!ReadShared(Path.Combine(log, "Application.log")).Contains("Server is running") && DateTime.Now < deadline)
+				{
+					Assert.False(service.HasExited, "the service ended before the server ran: see " + log);
+					Thread.Sleep(200);
+				}
+				Assert.Equal(HttpStatusCode.InternalServerError, Get("http://127.0.0.1:" + port + "/test", out var body));
+				Assert.Contains("Server licence error", body);
+
+				Process.Start("kill", "-TERM " + File.ReadAllText(lockFile).Trim()).WaitForExit();
+				Assert.True(service.WaitForExit(30000), "the service did not end on SIGTERM");
+				var application = ReadShared(Path.Combine(log, "Application.log"));
+				Assert.Contains("message = ApplicationDemonStopped", application);
+				Assert.Contains("Server released.", application);
+			}
+			finally
+			{
+				if (!service.HasExited)
+					service.Kill(); // a failed assertion leaves no server behind
+				File.Delete(lockFile);
+				Directory.Delete(configs, true);
+			}
+		}
+
+		private static string Exe()
+		{
+			var root = Path.GetDirectoryName(typeof(StartTests).Assembly.Location);
+			while (!File.Exists(Path.Combine(root, "src", "Gardalor.csproj")))
+				root = Path.GetDirectoryName(root);
+			return Path.Combine(root, "src", "bin", "Debug", "net48", "Gardalor.exe");
+		}
+
 		private static HttpStatusCode Get(string url, out string body) => Get(WebRequest.CreateHttp(url), out body);
 
 		private static HttpStatusCode Get(HttpWebRequest request, out string body)
@@ -109,9 +162,9 @@ namespace Gardalor.Tests
 		private static bool OnPath(string name) =>
 			(Environment.GetEnvironmentVariable("PATH") ?? "").Split(':').Any(dir => File.Exists(Path.Combine(dir, name)));
 
-		private static Process Start(string exe)
+		private static Process Start(string exe, string command, string arguments)
 		{
-			var info = new ProcessStartInfo("xvfb-run", $"-a mono \"{exe}\"")
+			var info = new ProcessStartInfo(command, arguments)
 			{
 				UseShellExecute = false,
 				RedirectStandardInput = true,
