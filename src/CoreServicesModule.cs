@@ -15,6 +15,7 @@ internal class CoreServicesModule : RegistrationModule
 		serviceRegistrator.RegisterService<IFeatureStatusService, EditionDisabledFeaturesProvider>();
 		serviceRegistrator.RegisterService<ApplicationSettings, ProductTypeInfoProvider>();
 		serviceRegistrator.RegisterService<IServiceFactoryHub, ServiceFactoryHub>();
+		serviceRegistrator.RegisterService<Gardalor.IServiceStatusProvider, Gardalor.ServiceStatusProvider>();
 		serviceRegistrator.RegisterService<IEnvironmentInfo, HostEnvironmentInfo>();
 		serviceRegistrator.RegisterService<IConfigProvider, RunnableServiceProvider>();
 		serviceRegistrator.RegisterService<IDispatcherTimerScheduler, DispatcherTimerScheduler>();

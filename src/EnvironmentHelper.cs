@@ -20,7 +20,8 @@ public static class EnvironmentHelper
 
     public static string GetExecutablePath()
     {
-        return System.Windows.Forms.Application.ExecutablePath;
+        // Under a service host (mono-service) the process's exe is the host's, not this program's.
+        return System.Reflection.Assembly.GetEntryAssembly()?.Location ?? System.Windows.Forms.Application.ExecutablePath;
     }
 
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading;
 using Gardalor.Modules;
 
@@ -7,11 +8,15 @@ namespace Gardalor
 	{
 		/// <summary>
 		/// Starts the server under ApplicationHost and listens on the console; "-exit [code]" ends
-		/// the process with that code, so the main thread only waits.
+		/// the process with that code, so the main thread only waits. With "-service" the server runs
+		/// as the service DaemonService hosts (under mono-service here).
 		/// </summary>
 		private static int Main(string[] args)
 		{
-			ApplicationHost.CreateStartup<ServerModule>(new ServerApplicationModule(), new StartupOptions(args)).Start();
+			IApplicationModule module = new ServerApplicationModule();
+			if (args.Contains("-service"))
+				module = new DaemonService(module, new ServiceSettings(ProductNames.ServerName));
+			ApplicationHost.CreateStartup<ServerModule>(module, new StartupOptions(args)).Start();
 			ApplicationHost.ConsoleListener.Start();
 			Thread.Sleep(Timeout.Infinite);
 			return 0;

@@ -6,7 +6,7 @@ namespace Gardalor
     /// <summary>
     /// Creates status collectors and reads the state of Windows services.
     /// </summary>
-    public interface IServiceStatusProvider
+    public interface IServiceStatusProvider : IService
     {
         IRunnableTask CreateStatusCollector(ServiceSettings settings);
 
