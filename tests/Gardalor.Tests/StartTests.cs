@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -117,6 +118,7 @@ namespace Gardalor.Tests
 					Assert.False(service.HasExited, "the service ended before the server ran: see " + log);
 					Thread.Sleep(200);
 				}
+				Assert.Contains("Server is running", ReadShared(Path.Combine(log, "Application.log")));
 				Assert.Equal(HttpStatusCode.InternalServerError, Get("http://127.0.0.1:" + port + "/test", out var body));
 				Assert.Contains("Server licence error", body);
 
@@ -181,7 +183,8 @@ namespace Gardalor.Tests
 		}
 
 		/// <summary>The log session folder the program opens (under the common application data
-		/// folder, Logs_Gardalor), told from other runs' by the program path its system log names.</summary>
+		/// folder, Logs_Gardalor), told from other runs' by the program path its system log names and
+		/// the time of its first entry (under Mono a folder's creation time moves as files are added).</summary>
 		private static string WaitForSessionLog(string exe, DateTime started, Process program)
 		{
 			var data = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
@@ -192,8 +195,12 @@ namespace Gardalor.Tests
 					.Select(dir => Path.Combine(dir, "Logs_Gardalor"))
 					.Where(Directory.Exists)
 					.SelectMany(Directory.GetDirectories)
-					.Where(dir => Directory.GetCreationTime(dir) >= started)
-					.FirstOrDefault(dir => ReadShared(Path.Combine(dir, "!_System_!.log")).Contains(Path.GetDirectoryName(exe)));
+					.Select(dir => new { dir, system = ReadShared(Path.Combine(dir, "!_System_!.log")) })
+					.Where(log => log.system.Contains(Path.GetDirectoryName(exe)))
+					.Where(log => DateTime.TryParseExact(Regex.Match(log.system, @"^\[(.{23}) Thread=").Groups[1].Value, "yyyy-MM-dd HH:mm:ss,fff",
+						CultureInfo.InvariantCulture, DateTimeStyles.None, out var first) && first >= started)
+					.Select(log => log.dir)
+					.FirstOrDefault();
 				if (session != null || program.HasExited)
 					return session;
 				Thread.Sleep(200);
