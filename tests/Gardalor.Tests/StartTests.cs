@@ -43,14 +43,7 @@ namespace Gardalor.Tests
 			}
 			try
 			{
-				Assert.NotNull(log);
-				var deadline = DateTime.Now.AddSeconds(60);
-				while (!ReadShared(Path.Combine(log, "Application.log")).Contains("Server is running") && DateTime.Now < deadline)
-				{
-					Assert.False(program.HasExited, "the program ended before the server ran (a busy port ends it): see " + log);
-					Thread.Sleep(200);
-				}
-				Assert.Contains("Server is running", ReadShared(Path.Combine(log, "Application.log")));
+				WaitUntilServerRuns(log, program, "the program ended before the server ran (a busy port ends it)");
 				var core = ReadShared(Path.Combine(log, "ServerCore.log"));
 				Assert.Contains("The network server is listening.", core);
 				var url = "http://127.0.0.1:" + Regex.Match(core, @"port (\d+),").Groups[1].Value + "/";
@@ -111,14 +104,7 @@ namespace Gardalor.Tests
 			try
 			{
 				var log = WaitForSessionLog(exe, started, service);
-				Assert.NotNull(log);
-				var deadline = DateTime.Now.AddSeconds(60);
-				while (!ReadShared(Path.Combine(log, "Application.log")).Contains("Server is running") && DateTime.Now < deadline)
-				{
-					Assert.False(service.HasExited, "the service ended before the server ran: see " + log);
-					Thread.Sleep(200);
-				}
-				Assert.Contains("Server is running", ReadShared(Path.Combine(log, "Application.log")));
+				WaitUntilServerRuns(log, service, "the service ended before the server ran");
 				Assert.Equal(HttpStatusCode.InternalServerError, Get("http://127.0.0.1:" + port + "/test", out var body));
 				Assert.Contains("Server licence error", body);
 
@@ -135,6 +121,19 @@ namespace Gardalor.Tests
 				File.Delete(lockFile);
 				Directory.Delete(configs, true);
 			}
+		}
+
+		/// <summary>Waits for the started program's Application.log to say that its server runs.</summary>
+		private static void WaitUntilServerRuns(string log, Process program, string ended)
+		{
+			Assert.NotNull(log);
+			var deadline = DateTime.Now.AddSeconds(60);
+			while (!ReadShared(Path.Combine(log, "Application.log")).Contains("Server is running") && DateTime.Now < deadline)
+			{
+				Assert.False(program.HasExited, ended + ": see " + log);
+				Thread.Sleep(200);
+			}
+			Assert.Contains("Server is running", ReadShared(Path.Combine(log, "Application.log")));
 		}
 
 		private static string Exe()
