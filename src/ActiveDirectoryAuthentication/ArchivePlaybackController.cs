@@ -37,6 +37,8 @@ namespace ActiveDirectoryAuthentication
 
         private readonly object streamLock = new object();
 
+        private readonly object playbackLock = new object();
+
         /// <summary>
         /// Replaced on every timestamped frame, so only the most recently scheduled resume can
         /// still be cancelled.
@@ -216,42 +218,45 @@ namespace ActiveDirectoryAuthentication
         /// </summary>
         public void SeekTo(DateTime time)
         {
-            SetReceiverAction(ArchiveFrameReceiverAction.Find);
-
-            PlaybackRequest p = new PlaybackRequest(
-               true,
-               1,
-               true,
-               false,
-               1,
-               time,
-               false,
-               false,
-               true,
-               SearchTypes.Nearest,
-               Guid.Empty);
-
-            // The current stream is stopped before the request changes, so it delivers no frames
-            // for the old request.
-            StopStream();
-
-            // A seek always resets position reporting, because the new position is unrelated to
-            // the previous one.
-            positionNotifier.Reset();
-
-            bool r =
-                searcher.NeedsRestart(p, true);
-
-            // Set before RestartReader, which reads the request back from the searcher.
-            searcher.SetRequest(p, true);
-
-
-            if (r)
+            lock (playbackLock)
             {
-                RestartReader();
-            }
+                SetReceiverAction(ArchiveFrameReceiverAction.Find);
 
-            StartStreamSeek(p.Forward, p.Speed);
+                PlaybackRequest p = new PlaybackRequest(
+                   true,
+                   1,
+                   true,
+                   false,
+                   1,
+                   time,
+                   false,
+                   false,
+                   true,
+                   SearchTypes.Nearest,
+                   Guid.Empty);
+
+                // The current stream is stopped before the request changes, so it delivers no frames
+                // for the old request.
+                StopStream();
+
+                // A seek always resets position reporting, because the new position is unrelated to
+                // the previous one.
+                positionNotifier.Reset();
+
+                bool r =
+                    searcher.NeedsRestart(p, true);
+
+                // Set before RestartReader, which reads the request back from the searcher.
+                searcher.SetRequest(p, true);
+
+
+                if (r)
+                {
+                    RestartReader();
+                }
+
+                StartStreamSeek(p.Forward, p.Speed);
+            }
         }
 
         public void Play(
@@ -266,54 +271,57 @@ namespace ActiveDirectoryAuthentication
                bool oneVideoFrameOnly = false,
                SearchTypes searchType = SearchTypes.Nearest)
         {
-            // Tells the stream whether playback starts from a halt (after a seek or stop) rather
-            // than from running playback.
-            bool pre =
-                GetReceiverAction() == ArchiveFrameReceiverAction.Find ||
-                GetReceiverAction() == ArchiveFrameReceiverAction.Stop;
-
-
-            SetReceiverAction(
-                forward ? ArchiveFrameReceiverAction.Play : ArchiveFrameReceiverAction.Rewind);
-
-
-            PlaybackRequest p = new PlaybackRequest(
-                forward,
-                speed,
-                canSkipFrames,
-                loadSound,
-                maxBufferedFrames,
-                startTime,
-                forceOnlyIFrames,
-                forceOnlyIFromDb,
-                oneVideoFrameOnly,
-                searchType,
-                Guid.Empty);
-
-            StopStream();
-
-            bool m;
-            // An explicit start time always forces a reader restart, since the reader has to
-            // reposition.
-            if (startTime != null)
+            lock (playbackLock)
             {
-                positionNotifier.Reset();
+                // Tells the stream whether playback starts from a halt (after a seek or stop) rather
+                // than from running playback.
+                bool pre =
+                    GetReceiverAction() == ArchiveFrameReceiverAction.Find ||
+                    GetReceiverAction() == ArchiveFrameReceiverAction.Stop;
 
-                m = true;
+
+                SetReceiverAction(
+                    forward ? ArchiveFrameReceiverAction.Play : ArchiveFrameReceiverAction.Rewind);
+
+
+                PlaybackRequest p = new PlaybackRequest(
+                    forward,
+                    speed,
+                    canSkipFrames,
+                    loadSound,
+                    maxBufferedFrames,
+                    startTime,
+                    forceOnlyIFrames,
+                    forceOnlyIFromDb,
+                    oneVideoFrameOnly,
+                    searchType,
+                    Guid.Empty);
+
+                StopStream();
+
+                bool m;
+                // An explicit start time always forces a reader restart, since the reader has to
+                // reposition.
+                if (startTime != null)
+                {
+                    positionNotifier.Reset();
+
+                    m = true;
+                }
+                else
+                {
+                    m = searcher.NeedsRestart(p, false);
+                }
+
+                searcher.SetRequest(p, true);
+
+                if (m)
+                {
+                    RestartReader();
+                }
+
+                StartStreamPlay(p.Forward, p.Speed, pre);
             }
-            else
-            {
-                m = searcher.NeedsRestart(p, false);
-            }
-
-            searcher.SetRequest(p, true);
-
-            if (m)
-            {
-                RestartReader();
-            }
-
-            StartStreamPlay(p.Forward, p.Speed, pre);
         }
 
         public void PlayFast(
@@ -329,52 +337,58 @@ namespace ActiveDirectoryAuthentication
             bool forceOnlyIFromDb = false,
             bool oneVideoFrameOnly = false)
         {
-            bool pre =
-                GetReceiverAction() == ArchiveFrameReceiverAction.Find ||
-                GetReceiverAction() == ArchiveFrameReceiverAction.Stop;
-
-
-            SetReceiverAction(
-                forward ? ArchiveFrameReceiverAction.PlayAndWait : ArchiveFrameReceiverAction.RewindAndWait);
-
-
-            // timeoutMs is passed where Play passes maxBufferedFrames, so RestartReader sizes the
-            // new stream's buffer from it.
-            PlaybackRequest p = new PlaybackRequest(
-               forward,
-               speed,
-               canSkipFrames,
-               loadSound,
-               timeoutMs,
-               startTime,
-               forceOnlyIFrames,
-               forceOnlyIFromDb,
-               oneVideoFrameOnly,
-               searchType,
-               Guid.Empty);
-
-            StopStream();
-
-
-            bool m =
-                searcher.NeedsRestart(p, false);
-
-            searcher.SetRequest(p, true);
-
-
-            if (m)
+            lock (playbackLock)
             {
-                RestartReader();
-            }
+                bool pre =
+                    GetReceiverAction() == ArchiveFrameReceiverAction.Find ||
+                    GetReceiverAction() == ArchiveFrameReceiverAction.Stop;
 
-            StartStreamFast(forward, speed, pre);
+
+                SetReceiverAction(
+                    forward ? ArchiveFrameReceiverAction.PlayAndWait : ArchiveFrameReceiverAction.RewindAndWait);
+
+
+                // timeoutMs is passed where Play passes maxBufferedFrames, so RestartReader sizes the
+                // new stream's buffer from it.
+                PlaybackRequest p = new PlaybackRequest(
+                   forward,
+                   speed,
+                   canSkipFrames,
+                   loadSound,
+                   timeoutMs,
+                   startTime,
+                   forceOnlyIFrames,
+                   forceOnlyIFromDb,
+                   oneVideoFrameOnly,
+                   searchType,
+                   Guid.Empty);
+
+                StopStream();
+
+
+                bool m =
+                    searcher.NeedsRestart(p, false);
+
+                searcher.SetRequest(p, true);
+
+
+                if (m)
+                {
+                    RestartReader();
+                }
+
+                StartStreamFast(forward, speed, pre);
+            }
         }
 
         public void Stop()
         {
-            SetReceiverAction(ArchiveFrameReceiverAction.Stop);
+            lock (playbackLock)
+            {
+                SetReceiverAction(ArchiveFrameReceiverAction.Stop);
 
-            StopStream();
+                StopStream();
+            }
         }
 
         public void FindFragments(DateTime fromTime, DateTime toTime)
@@ -601,7 +615,10 @@ namespace ActiveDirectoryAuthentication
 
         private void ResumeTask()
         {
-            ResumePlayback();
+            lock (playbackLock)
+            {
+                ResumePlayback();
+            }
         }
     }
 }
