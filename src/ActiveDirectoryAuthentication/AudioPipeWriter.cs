@@ -150,7 +150,7 @@ namespace ActiveDirectoryAuthentication
 		private static string CreateSoundWriteArguments(int audioSamplingRate, int audioChannels,
 			int kiloBitRate, string pipeName, string outputWavFile)
 		{
-			string audioBitRate = string.Format(" -b:a {0}", kiloBitRate);
+			string audioBitRate = string.Format(" -b:a {0}k", kiloBitRate);
 			string inputPipeTcpLink = string.Format(" -f " + "s16le" + " -ar {0} -ac {1} -i \\\\.\\pipe\\{2}",
 				audioSamplingRate, audioChannels, pipeName);
 			string outputFileArg = " " + $"\"{outputWavFile}\"";
