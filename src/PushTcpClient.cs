@@ -96,8 +96,8 @@ public class PushTcpClient : IDisposable, ITcpClient
     }
 
     /// <summary>
-    /// The fields stay at zero until set. The factory sets all of them before Connect, so
-    /// SetSettings never writes zeros.
+    /// The buffer sizes start at the TcpClient's defaults, since the factory only raises them and
+    /// may leave them unset; the other fields stay at zero until set.
     /// </summary>
     public PushTcpClient(IPushSubsystem pushSubsystem)
     {
@@ -107,6 +107,8 @@ public class PushTcpClient : IDisposable, ITcpClient
         }
         m_pushSubsystem = pushSubsystem;
         tcpClient = new TcpClient();
+        receiveBufferSize = tcpClient.ReceiveBufferSize;
+        sendBufferSize = tcpClient.SendBufferSize;
     }
 
     /// <summary>

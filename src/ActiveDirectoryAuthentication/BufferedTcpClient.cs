@@ -10,8 +10,8 @@ namespace ActiveDirectoryAuthentication {
         private readonly TcpClient tcpClient;
         private readonly PushSubsystem pushSubsystem;
         /// <summary>
-        /// Each cached option starts at zero or false until its setter runs, and ApplySettings
-        /// writes these values onto the new socket.
+        /// Each cached option starts at zero or false, or at the inner client's default for buffer
+        /// sizes, until its setter runs, and ApplySettings writes these values onto the new socket.
         /// </summary>
         private bool noDelay;
         private int sendTimeout;
@@ -88,6 +88,8 @@ namespace ActiveDirectoryAuthentication {
                 throw new ArgumentNullException("pushSubsystem");
             this.pushSubsystem = pushSubsystem;
             this.tcpClient = new TcpClient();
+            this.receiveBufferSize = this.tcpClient.ReceiveBufferSize;
+            this.sendBufferSize = this.tcpClient.SendBufferSize;
         }
 
         /// <summary>
