@@ -210,8 +210,8 @@ public sealed class RealTimeEventDistributor : IDisposable, ILinkManager
     {
         while (!_isDisposed)
         {
-            // Stays false when no event was handled in a pass, including after an exception, so
-            // the loop sleeps instead of spinning.
+            // Stays false when no event was taken from the queues in a pass, including after an
+            // exception, so the loop sleeps instead of spinning.
             var isSleepRequired = false;
             try
             {
@@ -224,6 +224,7 @@ public sealed class RealTimeEventDistributor : IDisposable, ILinkManager
                         var coreEvent = eventQueue.Dequeue();
                         if(coreEvent == null)
                             continue;
+                        isSleepRequired = true;
                         var rawEventType = coreEvent.RawEvent.GetType();
                         if (!_rawEventTypes.Contains(rawEventType))
                             continue;

@@ -153,6 +153,7 @@ public sealed class RealTimeEventDistributor : IDisposable, IRealTimeCameraChann
                     if (coreEvent == null)
                         continue;
 
+                    workDone = true;
                     var rawEventType = coreEvent.RawEvent.GetType();
                     var isAccepted = _coreEventRawEventFilter.Contains(rawEventType);
                     if (_isEvenstFilteringEnabled && !isAccepted) continue;
@@ -176,8 +177,8 @@ public sealed class RealTimeEventDistributor : IDisposable, IRealTimeCameraChann
             }
             finally
             {
-                // The thread sleeps only when a pass delivered nothing, so events that keep
-                // arriving are handled without delay.
+                // The thread sleeps only when a pass took nothing from the queues, so events that
+                // keep arriving are handled without delay.
                 if (!workDone)
                 {
                     Thread.Sleep(ThreadSleepTimeMs);

@@ -202,6 +202,7 @@ namespace ActiveDirectoryAuthentication
                             continue;
                         }
 
+                        eventWasProcessed = true;
                         Type messageType = coreEvent.RawEvent.GetType();
                         // Matching is by exact runtime type; derived event types must be
                         // registered on their own.
