@@ -17,7 +17,12 @@ internal class DelayBufferTimingLogger
             double dequeTimeDelta = (dequeueTime.Value - _lastDequeueTime).TotalMilliseconds;
             double enqTimeDelta = (enqueuTime - _lastEnqueueTime).TotalMilliseconds;
 
-            System.IO.File.AppendAllText(@"c:\1.txt", "DateTime.ParseExact('" + enqueuTime.ToString("yyyy.MM.dd HH:mm:ss.fff") + "', 'yyyy/MM/dd HH:mm:ss.fff', CultureInfo.InvariantCulture),\n");
+            try
+            {
+                System.IO.File.AppendAllText(@"c:\1.txt", "DateTime.ParseExact('" + enqueuTime.ToString("yyyy.MM.dd HH:mm:ss.fff") + "', 'yyyy/MM/dd HH:mm:ss.fff', CultureInfo.InvariantCulture),\n");
+            }
+            catch (System.IO.IOException) { }
+            catch (UnauthorizedAccessException) { }
             // Uppercase ENQUEUE or DEQUEUE in the message marks which side had the gap over 65 ms;
             // for example 80 ms between dequeues gives DEQUEUE.
             if (dequeTimeDelta > 65)

@@ -25,8 +25,13 @@ internal class DelayBufferTracer
                 // final assignment); null throws InvalidOperationException.
                 double timeToDequeue = (dequeueTimePoint.Value - PreviousEnqueueTime).TotalMilliseconds;
                 double timeToEnqueue = (enqueueTimePoint - VisitStartTime).TotalMilliseconds;
-                System.IO.File.AppendAllText(@"c:\1.txt", 
-                    string.Format("DateTime.ParseExact('{0}', 'yyyy/MM/dd HH:mm:ss.fff', CultureInfo.InvariantCulture),\n", enqueueTimePoint.ToString("yyyy.MM.dd HH:mm:ss.fff")));
+                try
+                {
+                    System.IO.File.AppendAllText(@"c:\1.txt", 
+                        string.Format("DateTime.ParseExact('{0}', 'yyyy/MM/dd HH:mm:ss.fff', CultureInfo.InvariantCulture),\n", enqueueTimePoint.ToString("yyyy.MM.dd HH:mm:ss.fff")));
+                }
+                catch (System.IO.IOException) { }
+                catch (UnauthorizedAccessException) { }
                 // Upper-case ENQUEUE or DEQUEUE marks which interval exceeded 65 ms; e.g. 80 ms to
                 // dequeue and 20 ms to enqueue logs "enqueue: …, DEQUEUE: …".
                 if (timeToDequeue > 65)

@@ -18,7 +18,11 @@ namespace ActiveDirectoryAuthentication {
                 // on the last line.
                 double dequeueDelta = ((TimeSpan)(dequeueTime.Value - lastDequeueTime)).TotalMilliseconds;
                 double enqueueDelta = ((TimeSpan)(enqueueTime - lastEnqueueTime)).TotalMilliseconds;
-                File.AppendAllText(@"c:\1.txt", "DateTime.ParseExact('" + enqueueTime.ToString("yyyy.MM.dd HH:mm:ss.fff") + "', 'yyyy/MM/dd HH:mm:ss.fff', CultureInfo.InvariantCulture),\n");
+                try {
+                    File.AppendAllText(@"c:\1.txt", "DateTime.ParseExact('" + enqueueTime.ToString("yyyy.MM.dd HH:mm:ss.fff") + "', 'yyyy/MM/dd HH:mm:ss.fff', CultureInfo.InvariantCulture),\n");
+                }
+                catch (IOException) { }
+                catch (UnauthorizedAccessException) { }
                 // A gap over 65 ms marks a freeze; the side that froze is printed in capitals.
                 // Example: dequeues at 10.000 and 10.080 give 80 ms, a freeze.
                 if (dequeueDelta > 65) {
