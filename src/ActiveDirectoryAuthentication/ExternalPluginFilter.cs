@@ -84,7 +84,7 @@ namespace ActiveDirectoryAuthentication
             var dir = System.IO.Path.GetDirectoryName(path);
             var file = System.IO.Path.GetFileName(path);
 
-            return System.IO.Directory.GetFiles(dir, file).Length > 0;
+            return System.IO.Directory.Exists(dir) && System.IO.Directory.GetFiles(dir, file).Length > 0;
         }
 
         private bool IsDependencyInstalled(PluginDependency preeventCond)
