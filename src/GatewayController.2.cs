@@ -195,6 +195,6 @@ public class GatewayController : IDisposable, IConfigWatcher
 
     private bool IsGatewayRunning()
     {
-        return _appContext.IsGatewayRunning(_settings.Port);
+        return _appContext.IsGatewayRunning(_settings.Port != 0 ? _settings.Port : DefaultPort);
     }
 }

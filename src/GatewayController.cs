@@ -190,6 +190,6 @@ public class GatewayController : IDisposable, IConfigChangeTracker
 
 	private bool IsGatewayAvailable()
 	{
-		return _environmentInfo.IsPortAvailable(_settings.Port);
+		return _environmentInfo.IsPortAvailable((_settings.Port != 0) ? _settings.Port : DefaultPort);
 	}
 }

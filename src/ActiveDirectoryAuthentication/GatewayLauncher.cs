@@ -239,8 +239,8 @@ namespace ActiveDirectoryAuthentication
 
     private bool IsGatewayWasRun()
     {
-      // Uses the raw Port value without the 8089 fallback used elsewhere.
-      var gatewayPort = gatewaySettings.Port;
+      // Port 0 means not set and selects 8089, as elsewhere.
+      var gatewayPort = gatewaySettings.Port != 0 ? gatewaySettings.Port : DefaultGatewayPort;
 
       return portChecker.fYh5pyhttQ8(gatewayPort);
     }
