@@ -123,9 +123,10 @@ internal class Mp4ArchiveExporter
 		}
 		catch (Exception ex)
 		{
-			// Errors are logged rather than thrown, so the returned path may not exist.
+			// Errors are logged rather than thrown, and the video writer's file is then the result.
 			_mcLogger.LogException(ex,
 				"Error occurred. Close audio and video streams. Muxing audio and video in to mp4 container.");
+			IsSoundOn = false;
 		}
 
 		// Without sound the video writer's temporary file is the result.

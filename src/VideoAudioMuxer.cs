@@ -125,6 +125,7 @@ class VideoAudioMuxer
 		catch (Exception ex)
 		{
             _logger.LogException(ex, "Error occurred. Close audio and video streams. Muxing audio and video in to mp4 container.");
+            _needToAddAudio = false;
 		}
 
 	    // Without audio the video pipe file itself is the result; the final path is never written.

@@ -162,6 +162,7 @@ namespace ActiveDirectoryAuthentication
             catch (Exception error)
             {
                 logger.Error(error, "Error occurred. Close audio and video streams. Muxing audio and video in to mp4 container.");
+                SetRecording(false);
             }
 
             return IsRecording() ? outputFilePath : videoWriter.FilePath;
