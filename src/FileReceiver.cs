@@ -34,6 +34,7 @@ internal class FileReceiver : IDisposable
   {
     _filePath = filePath;
     _timer = new Timer();
+    _timer.AutoReset = false;
     _timer.Elapsed += TimerElapsed;
   }
 

@@ -34,6 +34,7 @@ namespace ActiveDirectoryAuthentication
             // Timer events run on a thread-pool thread, so Completed may be raised concurrently
             // with ReceivePacket.
             this.timer = new System.Timers.Timer();
+            this.timer.AutoReset = false;
             this.timer.Elapsed += this.OnTimerElapsed;
         }
 
@@ -145,8 +146,7 @@ namespace ActiveDirectoryAuthentication
         /// <summary> Called when the waiting time for the next packet expires. </summary>
         private void OnTimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // Raised when no packet arrived within Interval; the timer keeps its default AutoReset
-            // behaviour.
+            // Raised when no packet arrived within Interval; the timer fires once per restart.
             var handler_clear_temp_files_queue = this.Completed;
             if (handler_clear_temp_files_queue != null)
             {
