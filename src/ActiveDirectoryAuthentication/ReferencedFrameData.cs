@@ -29,7 +29,7 @@ namespace ActiveDirectoryAuthentication
         public override Gardalor.IReferencedData CreateReferencedCopy()
         {
             // The copy holds an independent reference, so either copy can be disposed first.
-            return new ReferencedFrameData(GetTimeStamp(), FrameSize, GetStreamIndex(), GetFrameIndex(), _rawData.CreateReference());
+            return new ReferencedFrameData(GetTimeStamp(), FrameSize, GetStreamIndex(), GetFrameIndex(), _rawData);
         }
 
         public override void Dispose()
