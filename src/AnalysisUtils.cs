@@ -173,7 +173,8 @@ public class MotionMapDifiner
                 }
             }
             
-            mdp_SetCurrent(max);
+            if (max != mdp_current)
+                mdp_SetCurrent(max);
           
             return mdp[max].SourceId;
 	    }
@@ -303,14 +304,15 @@ public static class MotionMapUtils
 		List<MotionObject> MotionObjectsList = new List<MotionObject>();
 		MotionObject motionobject = null;
 		short objectId = 0;
-		foreach (Rect rect in rects)
+		foreach (Rect sourceRect in rects)
 		{
+			Rect rect = sourceRect;
 			objectId += 1;
 			List<short> X = new List<short>();
 			List<short> Y = new List<short>();
-			// Rect is a struct and the foreach variable is a copy, so this Inflate changes only
-			// the local copy.
-			rect.Inflate(rect.Width * (scaleWidth - 1), rect.Height * (scaleHeight - 1));
+			// Rect is a struct, so this Inflate changes only the local copy; Inflate adds the
+			// amount on each side, so half the growth goes to each side.
+			rect.Inflate(rect.Width * (scaleWidth - 1) / 2, rect.Height * (scaleHeight - 1) / 2);
 			short left = (short)(Math.Max(rect.Left, 0) * width);
 			short top = (short)(Math.Max(rect.Top, 0) * height);
 			short right = (short)(Math.Min(rect.Right, 1) * width);

@@ -69,8 +69,9 @@ public class TrackIdSelector
                     return this.regions[camFollowed].TrackId;
                 }
             }
-            // Follow restarts the start time, even when the same region is chosen again.
-            this.Follow(index);
+            // Follow restarts the start time, so it runs only when another region is chosen.
+            if (index != camFollowed)
+                this.Follow(index);
             return this.regions[index].TrackId;
         }
         else if (camFollowed == -1)
