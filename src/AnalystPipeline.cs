@@ -14,7 +14,7 @@ internal class AnalystPipeline : FrameProcessorBase
     private readonly IReadOnlyList<DependentVideoAnalyst> _dependentAnalystsList;
 
     public AnalystPipeline(BaseVideoAnalyst analyst, IReadOnlyList<DependentVideoAnalyst> dependentAnalystsList, int requestedFrameQueueLength)
-        : base(requestedFrameQueueLength, needFullColorFrame: analyst.SupportsPartlyDecodedFrames, requestedPixelFormat: analyst.PixelFormat)
+        : base(requestedFrameQueueLength, needFullColorFrame: !analyst.SupportsPartlyDecodedFrames, requestedPixelFormat: analyst.PixelFormat)
     {
         _analyst = analyst;
         _dependentAnalystsList = dependentAnalystsList;
