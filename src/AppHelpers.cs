@@ -490,6 +490,9 @@ public static class AppHelpers
 				if ( !waitForExit )
 					return true;
 
+				process.BeginOutputReadLine();
+				process.BeginErrorReadLine();
+
 				if ( !process.WaitForExit( timeout ) )
 				{
 					process.Kill();
@@ -528,6 +531,9 @@ public static class AppHelpers
 
 				process.Start();
 
+				var output = process.StandardOutput.ReadToEndAsync();
+				process.BeginErrorReadLine();
+
 				if ( !process.WaitForExit( timeout ) )
 				{
 					process.Kill();
@@ -535,7 +541,7 @@ public static class AppHelpers
 				}
 				else
 				{
-					result = process.StandardOutput.ReadToEnd();
+					result = output.Result;
 					return true;
 				}
 
@@ -606,9 +612,9 @@ public static class AppHelpers
 
 		if ( rect.Top < min_y ) { new_y = min_y; }
 
-		if ( new_x + new_width > max_x ) { new_width = max_x - new_x; }
+		if ( new_x + new_width > max_x ) { new_width = Math.Max( 0.0, max_x - new_x ); }
 
-		if ( new_y + new_height > max_y ) { new_height = max_y - new_y; }
+		if ( new_y + new_height > max_y ) { new_height = Math.Max( 0.0, max_y - new_y ); }
 
 		return new Rect( new_x, new_y, new_width, new_height );
 	}
@@ -1145,8 +1151,8 @@ public static class AppHelpers
 
 	public static void WriteFileSegment( string directory, int fileNumb, string ext, byte[] buffer, int index, int count )
 	{
-		if ( !Directory.Exists( Path.GetDirectoryName( directory ) ) )
-			Directory.CreateDirectory( Path.GetDirectoryName( directory ) );
+		if ( !Directory.Exists( directory ) )
+			Directory.CreateDirectory( directory );
 
 		using ( var fs = new FileStream( Path.Combine( directory, fileNumb.ToString() ) + ext, FileMode.Create ) )
 		{
