@@ -71,9 +71,9 @@ public class ArchiveBackupJob : IDisposable
                         // assumed to arrive in time order, so nothing later is wanted.
                         if (rdBase.Data.frame != null && rdBase.Data.frame.FrameWrapper.TimeStamp > _finishTill)
                             break;
-                        // Data with a null frame would throw here and end the job through the
-                        // catch below.
-                        _frameDistribute(rdBase.Data.frame.SrcId, rdBase.Data);
+                        // Data with a null frame is not handed on.
+                        if (rdBase.Data.frame != null)
+                            _frameDistribute(rdBase.Data.frame.SrcId, rdBase.Data);
                         // Each frame is disposed right after the consumer returns, so the consumer
                         // must copy anything it keeps.
                         rdBase.Data.Dispose();

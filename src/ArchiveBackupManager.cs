@@ -94,7 +94,10 @@ public class ArchiveBackupManager : IDisposable
 						}
 						// The callback must copy anything it keeps, since the data is disposed
 						// right after it returns.
-						frameDistribute(archiveChannelsSyncResult.Data.frame.SrcId, archiveChannelsSyncResult.Data);
+						if (archiveChannelsSyncResult.Data.frame != null)
+						{
+							frameDistribute(archiveChannelsSyncResult.Data.frame.SrcId, archiveChannelsSyncResult.Data);
+						}
 
 						archiveChannelsSyncResult.Data.Dispose();
 					}

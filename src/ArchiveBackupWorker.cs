@@ -108,7 +108,10 @@ public class ArchiveBackupWorker : IDisposable
 
 						// The callback must copy anything it keeps, because the item is disposed
 						// straight after it returns.
-						frameDistribute(data.Data.frame.SrcId, data.Data);
+						if (data.Data.frame != null)
+						{
+							frameDistribute(data.Data.frame.SrcId, data.Data);
+						}
 						data.Data.Dispose();
 					}
 
