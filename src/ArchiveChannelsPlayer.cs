@@ -376,9 +376,9 @@ public class ArchiveChannelsPlayer : IDisposable
 					&& nextSyncResult.Data != null
 					&& nextSyncResult.Data.frame != null
 					&& ((inBackward.Value == false
-						&& nextSyncResult.Data.frame.FrameWrapper.TimeStamp > SyncPosition.Value)
+						&& nextSyncResult.Data.frame.FrameWrapper.TimeStamp < SyncPosition.Value)
 						|| (inBackward.Value == true
-						&& nextSyncResult.Data.frame.FrameWrapper.TimeStamp < SyncPosition.Value)))
+						&& nextSyncResult.Data.frame.FrameWrapper.TimeStamp > SyncPosition.Value)))
 				{
 					if (loopCheckReqCount >= loopCheckMaxReqCount)
 						throw new Exception("Play Forward/Backward exception 1 sdfkdflfydfdfg dl");
