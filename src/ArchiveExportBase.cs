@@ -170,6 +170,7 @@ public abstract class ArchiveExportBase : IDisposable
         bool hasFrames = false;
 
         _exportSucceeded = true;
+        _writeDeferred = false;
 
         try
         {
