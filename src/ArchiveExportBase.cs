@@ -263,7 +263,7 @@ public abstract class ArchiveExportBase : IDisposable
 
             using (saver)
             {
-                ExportChannel(cancellationToken, options, entry.Id, saver, framesOffset, ref errorCount);
+                ExportChannel(cancellationToken, entryOptions, entry.Id, saver, framesOffset, ref errorCount);
 
                 // The running offset makes frame numbering continue across cameras. For example,
                 // if camera A saves 120 frames, camera B starts at offset 120.
@@ -378,7 +378,7 @@ public abstract class ArchiveExportBase : IDisposable
         // After the first video frame past TimeTo, the loop keeps going only while frames are
         // queued. This drains what was already buffered and takes no new data.
         while (!cancellationToken.IsCancellationRequested
-               && !noMoreFrames
+               && (!noMoreFrames || SaveFramesQueue.Count > 0)
                && !stopRequested
                && (!pastEnd || SaveFramesQueue.Count > 0))
         {

@@ -252,7 +252,7 @@ public abstract class ArchiveExportWorkerBase : IDisposable
 
             using (frameSaver)
             {
-                SaveChannelFrames(archiveExportArgs, anExportedChannel.Id, frameSaver, lastExportedTime, ref errorCount);
+                SaveChannelFrames(anArchiveExportArgs, anExportedChannel.Id, frameSaver, lastExportedTime, ref errorCount);
                 // Running offset: for example, channels of 5000 ms and 3000 ms give the third
                 // channel an offset of 8000.
                 lastExportedTime += frameSaver.ExportedVideoFramesInMilliSecond;
@@ -336,7 +336,7 @@ public abstract class ArchiveExportWorkerBase : IDisposable
 
         // After the first video frame past EndTime, the loop stops requesting frames and drains
         // what is already queued. A null dequeue after the 500 ms wait only repeats the loop.
-        while (!StreamEnded && (!StopRequested && (!wasStartFramesSkip || SaveFramesQueue.Count > 0)))
+        while ((!StreamEnded || SaveFramesQueue.Count > 0) && (!StopRequested && (!wasStartFramesSkip || SaveFramesQueue.Count > 0)))
         {
             using (var frameRefWrapper = SaveFramesQueue.Dequeue(500))
             {

@@ -367,7 +367,7 @@ public abstract class ArchiveExportWorkerBase : IDisposable
 
             using (arcExpFrmSvr)
             {
-                ExportChannel(cancellationToken, args, exportManagementInfo.Id, arcExpFrmSvr, resultFrameNumber,
+                ExportChannel(cancellationToken, archiveArgsCopy, exportManagementInfo.Id, arcExpFrmSvr, resultFrameNumber,
                                              ref countFramesAddToExportCh);
 
                 resultFrameNumber += arcExpFrmSvr.VideoFramesSaved;
@@ -489,7 +489,7 @@ public abstract class ArchiveExportWorkerBase : IDisposable
         // After a video frame past toDate appears, the loop keeps draining what is already queued
         // and stops once the queue is empty.
         while (!cancellationToken.IsCancellationRequested &&
-               !NoMoreFrames && !StopRequested &&
+               (!NoMoreFrames || SaveFramesQueue.Count > 0) && !StopRequested &&
                (!receivedFrameAfterEnd || SaveFramesQueue.Count > 0))
         {
 

@@ -236,7 +236,7 @@ public abstract class ArchiveExporterBase : IDisposable {
         var rangeFinished = false;
         // After the end time is passed, the loop runs only until the frames already queued are
         // drained.
-        while (!FrameStreamEnded && !CancelRequested && (!rangeFinished || SaveFramesQueue.Count > 0)) {
+        while ((!FrameStreamEnded || SaveFramesQueue.Count > 0) && !CancelRequested && (!rangeFinished || SaveFramesQueue.Count > 0)) {
             // Waits at most 500 ms, so cancel and end of stream are checked even when no frames
             // arrive.
             using (FrameRef frameRef = SaveFramesQueue.Dequeue(500)) {

@@ -334,7 +334,7 @@ public abstract class ArchiveExporterBase : IDisposable
         var anyFrameWithError = false;
         // Once a video frame past toDate is seen, the loop keeps draining frames already queued
         // and ends when the queue is empty.
-        while (!frameStreamEnded && 
+        while ((!frameStreamEnded || SaveFramesQueue.Count > 0) && 
                !isStopRequested && 
                (!anyFrameWithError || SaveFramesQueue.Count > 0))
         {
