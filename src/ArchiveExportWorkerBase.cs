@@ -251,6 +251,7 @@ public abstract class ArchiveExportWorkerBase : IDisposable
         bool onePacketCreatedSuccessfully = false;
 
         _isSuccess = true;
+        _isFileLocked = false;
         try
         {
             if (args.keepTimestamps)
