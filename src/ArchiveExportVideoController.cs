@@ -30,6 +30,8 @@ public class ArchiveExportVideoController : ArchiveExportWorkerBase
         // Stops the previous channel's provider first, so its frames can no longer reach the queue
         // once the next channel starts.
         ClearPreviousDataPart();
+        // Later batch requests in RequestMoreVideoFrames use this channel's arguments.
+        ExportRequest = archiveExportArgs;
 
         var anIsFace = archiveExportArgs.ExportChannelsData.Find(p => p.Id == key).IsVideoOn;
         // The channel entry must exist in ExportChannelsData; if it does not, Find returns null

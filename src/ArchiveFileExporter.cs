@@ -279,7 +279,7 @@ public abstract class ArchiveExporterBase : IDisposable
             {
                 // currentFrameIndex carries the running frame total across channels, e.g. 120
                 // frames from the first channel make the second start at 120.
-                DoExportFrames(wrapper, c.Id, exporter, currentFrameIndex, ref errorCount);
+                DoExportFrames(wrapperForChannel, c.Id, exporter, currentFrameIndex, ref errorCount);
                 currentFrameIndex += exporter.FramesSaved;
                 TryDisposeFrameFromQueue();
                 if (!isStopRequested)
@@ -418,6 +418,8 @@ public class PlaybackArchiveExporter : ArchiveExporterBase
     {
         // The previous channel's player is stopped before a new one is created for this channel.
         StopPlayer();
+        // Later batch requests in OnVideoFrame use this channel's task.
+        CurrentTask = wrapper;
         // Find returns null if channelId is not among ExportingChannels, which throws here.
         var isFastArchive = ExportingChannels.Find(channel => channel.Id == channelId).IsFastArchive;
         _player = _providerCreator.Create(isFastArchive, channelId);

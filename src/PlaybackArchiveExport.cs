@@ -30,6 +30,8 @@ public class PlaybackArchiveExport : ArchiveExportWorkerBase
         // Stops the previous channel's provider before a new one is made, so frames from an
         // earlier channel do not keep arriving in the queue that is about to be reused.
         StopProvider();
+        // Later batch requests in RequestNextVideoFrames use this channel's arguments.
+        CurrentTask = args;
 
         // Find returns null when the channel id is not in sourceItems, and the next line would
         // then throw.

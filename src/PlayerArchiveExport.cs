@@ -29,6 +29,8 @@ public class PlayerArchiveExport : ArchiveExportBase
         // Only one player is active at a time. The previous channel's player is stopped before a
         // new one is created.
         StopPlayer();
+        // Later batch requests in RequestMoreFrames use this channel's options.
+        request = options;
 
         bool isDvr = options.Entries.Find(entry => entry.Id == channelId).IsDvr;
 
