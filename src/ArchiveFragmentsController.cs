@@ -98,6 +98,10 @@ public class ArchiveFragmentsController : IDeviceArchiveController
         {
             if (cancellationTokenSource.IsCancellationRequested)
             {
+                lock (_cancellationTokenSources)
+                {
+                    _cancellationTokenSources.Remove(cancellationTokenSource);
+                }
                 resultCallback(startTime, endTime, new List<ArchiveFragment>(0));
                 return;
             }
@@ -129,16 +133,16 @@ public class ArchiveFragmentsController : IDeviceArchiveController
                     }
                     _cancellationTokenSources.Clear();
                 }
+                _cancellationTokenSources.Add(cancellationTokenSource);
             }
-            // Waits up to 60 seconds for the current task only; the new request is still chained
+            // Waits up to 60 seconds for the last queued task; the new request is still chained
             // after it even when nothing was cancelled.
             if (needCancel && !_taskGetFragments.Wait(60000))
             {
                 throw new TimeoutException("Failed to wait for the completion of previous tasks for fragments");
             }
-            // The continuation is chained on the first task, not on the previous request, and its
-            // source is never added to the tracking list.
-            _taskGetFragments.ContinueWith(requestDone);
+            // The continuation is chained on the previous request, and its source is tracked above.
+            _taskGetFragments = _taskGetFragments.ContinueWith(requestDone);
         }
 
         return cancellationTokenSource;

@@ -93,12 +93,16 @@ public class ProxyArchiveController : IDeviceArchiveController
 				}
 			}
 		});
-		// Continuations chain on the first task: a cancelled request still gets its callback with
-		// an empty list.
+		// Continuations chain on the previous request: a cancelled request still gets its callback
+		// with an empty list.
 		var onTaskCanceled = new Action<Task>(a =>
 		{
 			if (tokenSource.IsCancellationRequested)
 			{
+				lock (this._tokenSources)
+				{
+					this._tokenSources.Remove(tokenSource);
+				}
 				resultCallback(startTime, endTime, new List<ArchiveFragment>(0));
 				return;
 			}
@@ -118,7 +122,7 @@ public class ProxyArchiveController : IDeviceArchiveController
 			lock (this._tokenSources)
 			{
 				// With more than three pending requests, all are cancelled and cleared, and the
-				// caller waits up to one minute (60000 ms) for the first task before throwing.
+				// caller waits up to one minute (60000 ms) for the last queued task before throwing.
 				if (this._tokenSources.Count > 3)
 				{
 					cancel = true;
@@ -128,12 +132,13 @@ public class ProxyArchiveController : IDeviceArchiveController
 					}
 					this._tokenSources.Clear();
 				}
+				this._tokenSources.Add(tokenSource);
 			}
 			if (cancel && !this._fragmentsTask.Wait((int)TimeSpan.FromMinutes(1.0).TotalMilliseconds))
 			{
 				throw new TimeoutException("Не удалось дождаться завершения предыдущих задач на получение фрагментов");
 			}
-			this._fragmentsTask.ContinueWith(onTaskCanceled);
+			this._fragmentsTask = this._fragmentsTask.ContinueWith(onTaskCanceled);
 		}
 		return tokenSource;
 	}
