@@ -84,7 +84,9 @@ public class ArchiveFrameBackup : IDisposable {
             if (data.Data.frame != null && data.Data.frame.FrameWrapper.TimeStamp > _end) {
               break;
             }
-            _frameDistribute(data.Data.frame.SrcId, data.Data);
+            if (data.Data.frame != null) {
+              _frameDistribute(data.Data.frame.SrcId, data.Data);
+            }
             // Each frame is disposed once the handler returns, so the handler must not keep it.
             data.Data.Dispose();
           }
