@@ -98,7 +98,7 @@ class ArchiveFrameReader
                 {
                     if (headersBuffer > 0)
                     { //считывали уже заголовки - значит, надо делать рабочей ссылкой переход по ссылке из предыдущего заголовка
-                        link2 = lastHeader.PrimaryPos;
+                        link2 = originalDirection ? lastHeader.PrimaryPos : lastHeader.SecondaryPos;
                     }
                     lastHeader = TryReadArchiveDataHeader(readStream, link2);
                     headersBuffer++;
