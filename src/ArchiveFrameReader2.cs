@@ -97,6 +97,13 @@ using Gardalor.RealTimeFrameProviding;
                     _readMainStream = false;
                     NextPos = AdditionalPos;
                 }
+                else
+                {
+                    CurrentPos = readFile.FindPositionRelative(channel.ChannelId,
+                        true, CurrentPos, true);
+
+                    NextPos = CurrentPos;
+                }
 
                 return frame.GetCopy();
             }

@@ -162,7 +162,7 @@ public class ArchiveFrameReader2
             this._ReadForward = true;
             // Reads go forward unless a backward position exists and the forward position has
             // reached or passed it. In that case the next read steps backward from BackwardPos.
-            // When FindArchivePos returns null, NextPos keeps its old value and later reads go
+            // When FindArchivePos returns null, the forward position moves on and later reads go
             // forward again.
             if (this.BackwardPos == null || this.BackwardPos.FilePos > this.CurrentPos.FilePos)
             {
@@ -173,6 +173,11 @@ public class ArchiveFrameReader2
             {
                 this._ReadForward = false;
                 this.NextPos = this.BackwardPos;
+            }
+            else
+            {
+                this.CurrentPos = this.Source.FindArchivePos(this.StreamInfo.SrcIndex, true, this.CurrentPos, true, false);
+                this.NextPos = this.CurrentPos;
             }
             return frameRef.GetCopy();
         }
