@@ -358,6 +358,7 @@ public class ArchiveFrameSearcher
     {
         lock (_syncRoot)
         {
+            ResetRequester(searchParams);
             // The old buffer is terminated before the new one is created so its pending reads stop
             // feeding the previous request.
             _partsBuffer.Terminated = true;
@@ -365,7 +366,6 @@ public class ArchiveFrameSearcher
             // The new id is set first, so every in-flight worker of the old request discards its
             // result.
             _currentRequestId = requestId;
-            ResetRequester(searchParams);
             _partsBuffer = new FramePartsForwardProcessBufferHelper(Guid.Empty, priority, 8192, requestId,
                 new ArchiveFramePartHandler(ReceiveNextPart));
         }
@@ -440,6 +440,7 @@ public class ArchiveFrameSearcher
                     // as finished.
                     if (resultStatus.SearchFinished)
                     {
+                        connection.Dispose();
                         lock (_syncRoot)
                         {
                             connection = _requester.CreateOperation();
