@@ -315,7 +315,7 @@ internal class ArchiveFramesStorage : IDisposable
             if(storage[idx].FrameType == FrameTypes.Picture)
             {
                 if (FrameExtensions.IsCompleteOrNoFrame(storage[idx]))
-                    return _fromIdx2LastIFrIdx(idx - 1);
+                    return potentialIdx >= 0 ? potentialIdx : _fromIdx2LastIFrIdx(idx - 1);
 
                 TimeSpan curr = (storage[idx].Link.timestmp - timestmp).Duration();
                 if(curr <= prev)
