@@ -135,6 +135,11 @@ internal class ArchiveServerInfoCollector : IService, IArchiveObserver
             lock (_lockRequestSupport)
                 _archiveServerInfo = archiveServerInfo;
         }
+        else
+        {
+            lock (_lockRequestSupport)
+                _archiveServerInfo = null;
+        }
     }
 
     /// <summary>
