@@ -42,13 +42,12 @@ internal class AssemblyResolver : IDisposable
         }
 
         // The fallback compares only the simple name (the part before the first comma), so a
-        // different version or key still matches, as does any assembly whose full name merely
-        // contains that text.
+        // different version or key still matches.
         var stringIndex = args.Name.IndexOf(',');
         if (stringIndex != -1)
         {
             var name = args.Name.Substring(0, stringIndex);
-            return this._preRegistratedAssemblies.FirstOrDefault(a => a.FullName.Contains(name));
+            return this._preRegistratedAssemblies.FirstOrDefault(a => string.Equals(a.GetName().Name, name, StringComparison.OrdinalIgnoreCase));
         }
 
         return null;
