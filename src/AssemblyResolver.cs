@@ -47,7 +47,7 @@ internal class AssemblyResolver : IDisposable
 
     /// <summary>
     /// An exact full-name match wins; otherwise the simple name before the first comma is matched
-    /// by substring, so any version or culture of that assembly is accepted.
+    /// against each assembly's simple name, so any version or culture of that assembly is accepted.
     /// </summary>
     private Assembly OnAssemblyResolve(object sender, ResolveEventArgs args)
     {
@@ -59,9 +59,8 @@ internal class AssemblyResolver : IDisposable
         if (symbol != -1)
         {
             string assemblyName = args.Name.Substring(0, symbol);
-            // Contains is a substring test, so a request for "Core" can also match an assembly
-            // whose full name holds "Gardalor.Core"; the first registered candidate is returned.
-            return _assemblies.FirstOrDefault(candidate => candidate.FullName.Contains(assemblyName));
+            // The simple names must be equal; the first registered candidate is returned.
+            return _assemblies.FirstOrDefault(candidate => string.Equals(candidate.GetName().Name, assemblyName.Trim(), StringComparison.OrdinalIgnoreCase));
         }
         // Null lets the runtime go on with its normal failure for this load.
         return null;
