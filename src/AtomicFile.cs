@@ -53,7 +53,7 @@ public class AtomicFile
 						try
 						{
 							var trFileName = fileName + ".tr";
-							if (!Directory.Exists(Path.GetDirectoryName(trFileName)))
+							if (!string.IsNullOrEmpty(Path.GetDirectoryName(trFileName)) && !Directory.Exists(Path.GetDirectoryName(trFileName)))
 								Directory.CreateDirectory(Path.GetDirectoryName(trFileName));
 
 							// Journal layout: 16-byte marker Guid, then length and data twice.
@@ -75,7 +75,7 @@ public class AtomicFile
 								trFile.Flush(true);
 							}
 
-							if (!Directory.Exists(Path.GetDirectoryName(fileName)))
+							if (!string.IsNullOrEmpty(Path.GetDirectoryName(fileName)) && !Directory.Exists(Path.GetDirectoryName(fileName)))
 								Directory.CreateDirectory(Path.GetDirectoryName(fileName));
 
 							using (FileStream file = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
@@ -213,10 +213,11 @@ public class AtomicFile
 							catch (Exception e)
 							{
 								LogHost.LogException(e, "Error reading from a file with a transaction " + fileName);
+								return null;
 							}
 
-							// The journal is deleted whether or not it was replayed, so a bad
-							// journal is not examined on every later read.
+							// Unless replay threw, the journal is deleted whether or not it was
+							// replayed, so a bad journal is not examined on every later read.
 							try
 							{
 								if (File.Exists(trFileName))
@@ -558,6 +559,7 @@ public class AtomicFile
 							catch (Exception e)
 							{
 								LogHost.LogException(e, "Error reading from a file with a transaction " + fileName);
+								return false;
 							}
 
 							try
@@ -607,7 +609,7 @@ public class AtomicFile
 
 	/// <summary>
 	/// Mutex names cannot contain backslashes, so path separators become '/'. On supported systems
-	/// the "Global/" prefix makes the lock visible across sessions; elsewhere every '/' becomes
+	/// the "Global\" prefix makes the lock visible across sessions; elsewhere every '/' becomes
 	/// '_'.
 	/// </summary>
 	private static string GetMutexName(string path)
@@ -615,7 +617,7 @@ public class AtomicFile
 		var res = path.Replace(":", "_");
 		res = res.Replace("\\", "/");
 		if (EnvironmentHelper.IsSupportedOs())
-			res = @"Global/" + res;
+			res = @"Global\" + res;
 		else
 			res = res.Replace("/", @"_");
 		return res;

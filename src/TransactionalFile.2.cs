@@ -59,7 +59,7 @@ public class TransactionalFile
                         {
                             var trFileName = fileName + ".tr";
 
-                            if (!Directory.Exists(Path.GetDirectoryName(trFileName)))
+                            if (!string.IsNullOrEmpty(Path.GetDirectoryName(trFileName)) && !Directory.Exists(Path.GetDirectoryName(trFileName)))
                             {
                                 Directory.CreateDirectory(Path.GetDirectoryName(trFileName));
                             }
@@ -85,7 +85,7 @@ public class TransactionalFile
                                 }
                             }
 
-                            if (!Directory.Exists(Path.GetDirectoryName(fileName)))
+                            if (!string.IsNullOrEmpty(Path.GetDirectoryName(fileName)) && !Directory.Exists(Path.GetDirectoryName(fileName)))
                             {
                                 Directory.CreateDirectory(Path.GetDirectoryName(fileName));
                             }
@@ -226,12 +226,13 @@ public class TransactionalFile
                             catch (Exception ex2)
                             {
                                 LogHelper.Error(ex2, "Ошибка при чтении из файла с транзакцией " + fileName);
+                                return null;
                             }
                             try
                             {
-                                // The shadow is deleted whether or not it was valid. A torn shadow
-                                // means the target was never touched, so the old content is still
-                                // the latest complete state.
+                                // Unless replay threw, the shadow is deleted whether or not it was
+                                // valid. A torn shadow means the target was never touched, so the
+                                // old content is still the latest complete state.
                                 if(File.Exists(trFileName))
                                 {
                                     File.Delete(trFileName);
@@ -583,6 +584,7 @@ public class TransactionalFile
                             catch (Exception ex2)
                             {
                                 LogHelper.Error(ex2, "Ошибка при чтении из файла с транзакцией " + fileName);
+                                return false;
                             }
                             try
                             {

@@ -47,7 +47,7 @@ public class TransactionalFile
                         try
                         {
                             var transactionPath = path + ".tr";
-                            if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(transactionPath)))
+                            if (!string.IsNullOrEmpty(System.IO.Path.GetDirectoryName(transactionPath)) && !System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(transactionPath)))
                             {
                                 System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(transactionPath));
                             }
@@ -72,7 +72,7 @@ public class TransactionalFile
                                     transactionStream.Flush(true);
                                 }
                             }
-                            if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(path)))
+                            if (!string.IsNullOrEmpty(System.IO.Path.GetDirectoryName(path)) && !System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(path)))
                             {
                                 System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
                             }
@@ -211,9 +211,10 @@ public class TransactionalFile
                             catch (System.Exception recoverException)
                             {
                                 ErrorLogger.Error(recoverException, "Ошибка при чтении из файла с транзакцией " + path);
+                                return null;
                             }
-                            // The journal is deleted whether or not it was replayed, so an invalid
-                            // one cannot block later reads.
+                            // Unless replay threw, the journal is deleted whether or not it was
+                            // replayed, so an invalid one cannot block later reads.
                             try
                             {
                                 if (System.IO.File.Exists(transactionPath))
@@ -567,6 +568,7 @@ public class TransactionalFile
                             catch (System.Exception recoverException)
                             {
                                 ErrorLogger.Error(recoverException, "Ошибка при чтении из файла с транзакцией " + path);
+                                return false;
                             }
                             try
                             {
@@ -611,7 +613,7 @@ public class TransactionalFile
     }
 
     /// <summary>
-    /// Named mutexes cannot contain backslashes. On Windows the "Global/" prefix shares the mutex
+    /// Named mutexes cannot contain backslashes. On Windows the "Global\" prefix shares the mutex
     /// across sessions. Elsewhere all separators become underscores, so "C:\a\b" becomes "C__a_b".
     /// </summary>
     private static string GetMutexName(string path)
@@ -620,7 +622,7 @@ public class TransactionalFile
         name = name.Replace("\\", "/");
         if (PlatformDetector.IsWindows())
         {
-            name = "Global/" + name;
+            name = "Global\\" + name;
         }
         else
         {

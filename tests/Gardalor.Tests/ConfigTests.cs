@@ -237,6 +237,24 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void FileNamedWithoutAFolderIsSavedInTheCurrentFolder()
+		{
+			var dir = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gardalor-tests-" + Guid.NewGuid().ToString("N"))).FullName;
+			var current = Environment.CurrentDirectory;
+			try
+			{
+				Environment.CurrentDirectory = dir;
+				Assert.True(AtomicFile.WriteFile("config.bin", new byte[] { 4, 5 }));
+				Assert.Equal(new byte[] { 4, 5 }, System.IO.File.ReadAllBytes(System.IO.Path.Combine(dir, "config.bin")));
+			}
+			finally
+			{
+				Environment.CurrentDirectory = current;
+				System.IO.Directory.Delete(dir, true);
+			}
+		}
+
+		[Fact]
 		public void IpDeviceUpgradeTurnsAnSdCardIntoDeviceArchive()
 		{
 			var sd = new SecChannel { SDCardEnabled = true };
