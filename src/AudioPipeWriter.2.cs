@@ -114,7 +114,14 @@ class AudioPipeWriter
         {
             // Buffered bytes must reach the pipe before it closes, because closing signals end of
             // input to FFmpeg.
-            FlushPendingBytes();
+            try
+            {
+                FlushPendingBytes();
+            }
+            catch (Exception e)
+            {
+                _logger.LogException(e, "Error occurred. Write pending sound bytes in to pipe.");
+            }
 
             _pipe?.Close();
             _pipe?.Dispose();

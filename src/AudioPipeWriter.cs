@@ -88,7 +88,11 @@ internal class AudioPipeWriter {
         // Pending bytes go out before the pipe closes. Closing the pipe gives FFmpeg end of input,
         // so it can finish and exit.
         try {
-            FlushPendingBytes();
+            try {
+                FlushPendingBytes();
+            } catch ( Exception ex ) {
+                _logger.LogException(ex, "Error occurred. Write pending sound bytes in to pipe.");
+            }
             _pipe?.Close();
             _pipe?.Dispose();
             _ffmpegProcess?.WaitUntilExited();
