@@ -51,12 +51,9 @@ internal class AutofacHandlerResolver : IService, IExtensionHost
 
         try
         {
-            // The scope is disposed on return, so any disposable instance it created is disposed
-            // before the caller can use it.
-            using (var lifetimeScope = this._container.BeginLifetimeScope())
-            {
-                return lifetimeScope.ResolveNamed<IServerCommand>(name);
-            }
+            // The child scope is not disposed here, which would dispose the handler before use;
+            // resolving from the container would keep every handler until shutdown.
+            return this._container.BeginLifetimeScope().ResolveNamed<IServerCommand>(name);
         }
         catch (System.Exception)
         {
@@ -70,10 +67,7 @@ internal class AutofacHandlerResolver : IService, IExtensionHost
     {
         try
         {
-            using (var lifetimeScope = this._container.BeginLifetimeScope())
-            {
-                return (IRequestProcessor)lifetimeScope.Resolve(requestProcessorType);
-            }
+            return (IRequestProcessor)this._container.BeginLifetimeScope().Resolve(requestProcessorType);
         }
         catch (System.Exception excep)
         {
@@ -91,10 +85,7 @@ internal class AutofacHandlerResolver : IService, IExtensionHost
     {
         try
         {
-            using (var lifetimeScope = this._container.BeginLifetimeScope())
-            {
-                return (IRequestProcessor)lifetimeScope.ResolveNamed(name, httpRequestProcessorType);
-            }
+            return (IRequestProcessor)this._container.BeginLifetimeScope().ResolveNamed(name, httpRequestProcessorType);
         }
         catch (System.Exception)
         {

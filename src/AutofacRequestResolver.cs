@@ -70,12 +70,10 @@ internal class AutofacRequestResolver : IService, IDisposable, IContainerService
         }
         try
         {
-            // The scope is disposed on return, so any disposable dependency of the returned
-            // handler is already disposed when the caller uses it.
-            using (var scope = _scope.BeginLifetimeScope())
-            {
-                return scope.ResolveNamed<IActionCommand>(name);
-            }
+            // The child scope is not disposed here, which would dispose the handler before use;
+            // resolving from _scope would keep every handler until this resolver is disposed. The
+            // scope is collected with the handler.
+            return _scope.BeginLifetimeScope().ResolveNamed<IActionCommand>(name);
         }
         catch (Exception)
         {
@@ -89,10 +87,7 @@ internal class AutofacRequestResolver : IService, IDisposable, IContainerService
     {
         try
         {
-            using (var scope = _scope.BeginLifetimeScope())
-            {
-                return (IRequestHandler)scope.Resolve(requestType);
-            }
+            return (IRequestHandler)_scope.BeginLifetimeScope().Resolve(requestType);
         }
         catch (Exception ex)
         {
@@ -108,10 +103,7 @@ internal class AutofacRequestResolver : IService, IDisposable, IContainerService
     {
         try
         {
-            using (var scope = _scope.BeginLifetimeScope())
-            {
-                return (IRequestHandler)scope.ResolveNamed(name, requestType);
-            }
+            return (IRequestHandler)_scope.BeginLifetimeScope().ResolveNamed(name, requestType);
         }
         catch (Exception)
         {
