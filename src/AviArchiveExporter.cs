@@ -12,6 +12,8 @@ internal class AviArchiveExporter : SynchronizedFrameExporter
 {
     private byte[] _encodedVideoData;
     private byte[] _decodedBitmapData;
+    private int _streamWidth;
+    private int _streamHeight;
     private readonly FishEyeExporter _archiveExportAviFishEye;
     private readonly LocalTimeConverter _localTimeConverter;
 
@@ -57,11 +59,13 @@ internal class AviArchiveExporter : SynchronizedFrameExporter
                 var frameWithTimeZone = _localTimeConverter.ConvertFromUtc(frame.FrameWrapper.TimeStamp);
 
                 // The video stream is opened only once, on the first written frame, using that
-                // frame's size and local time; later frames are scaled to each decoder frame's
-                // size by SetSize.
+                // frame's size and local time; later frames are scaled to that stream size by
+                // SetSize.
                 if (_isFirstWrittedFrame)
                 {
                     _isFirstWrittedFrame = false;
+                    _streamWidth = decodedFrame.Width;
+                    _streamHeight = decodedFrame.Height;
 
                     Writer.HasAudio = IsSoundReady;
                     Writer.AddVideoStream(decodedFrame.Width, decodedFrame.Height,
@@ -69,7 +73,7 @@ internal class AviArchiveExporter : SynchronizedFrameExporter
                         frameWithTimeZone, bitmapFromSrcId.TimeZone, false);
                 }
 
-                resultBitmap = SetSize(resultBitmap, decodedFrame.Width, decodedFrame.Height);
+                resultBitmap = SetSize(resultBitmap, _streamWidth, _streamHeight);
                 RotateBitmapIfNeed(resultBitmap,
                     exportParameters.Entries.First().RotationMode);
                 AddTextOverlay(resultBitmap, bitmapFromSrcId.Name, frameWithTimeZone,
