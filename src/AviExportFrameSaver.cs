@@ -393,11 +393,11 @@ internal class AviExportFrameSaver : ArchiveExportFrameSaver
 			_fillFrameInterval = 120;
 		}
 
-		// Assignments cross fields as written: sample rate, channel count and bits per sample go
-		// to differently named members, and the stream is opened from these values.
-		_aviSoundFormat.bitsPerSample = soundFrame.SampleRate;
+		// Sample rate, channel count and bits per sample go to the matching format members, and
+		// the stream is opened from these values.
+		_aviSoundFormat.samplesRate = soundFrame.SampleRate;
 		_aviSoundFormat.channels = soundFrame.Channels;
-		_aviSoundFormat.samplesRate = soundFrame.BitsPerSample;
+		_aviSoundFormat.bitsPerSample = soundFrame.BitsPerSample;
 		_soundCodec = new SoundStreamInfo(archiveExportParameters.AviSoundCodecBase, _aviSoundFormat);
 		_aviSoundStream = _aviWriter.AddSoundStream(_soundCodec.Codec, _soundCodec.Format);
 	}

@@ -320,11 +320,10 @@ internal class AviExportFrameSaver : ArchiveExportFrameSaver
         if (_fillerSoundDuration <= 0)
             _fillerSoundDuration = 120;
 
-        // The audio buffer's values are copied into these fields as shown. Check the crossing of
-        // names before changing it.
-        _aviSoundFormat.bitsPerSample = soundFrame.SampleRate;
+        // Sample rate, channel count and bits per sample go to the matching format members.
+        _aviSoundFormat.samplesRate = soundFrame.SampleRate;
         _aviSoundFormat.channels = soundFrame.Channels;
-        _aviSoundFormat.samplesRate = soundFrame.SampleCount;
+        _aviSoundFormat.bitsPerSample = soundFrame.BitsPerSample;
 
         _soundCodecSettings = new AviSoundCodecSettings(_exportParameters.AviSoundCodecBase, _aviSoundFormat);
         _aviSoundStream = _aviWriter.AddSoundStream(_soundCodecSettings.Codec, _soundCodecSettings.Format);
