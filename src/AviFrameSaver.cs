@@ -311,10 +311,10 @@ internal class AviExportFrameSaver : ArchiveExportFrameSaver
     private void InitializeSoundStream(IAudioBuffer soundFrame)
     {
         //##################################################  первичная инициализация
-        _soundFrameDuration = soundFrame.GetDurationSeconds();
+        _soundFrameDuration = soundFrame.GetDurationSeconds() * 1000.0;
         // Filler is resampled from the first real frame so it matches the stream's format.
-        _fillerSound = _soundFragmentProvider.ResampleSound(soundFrame, _soundFrameDuration);
-        _fillerSoundDuration = _fillerSound.GetDurationSeconds();
+        _fillerSound = _soundFragmentProvider.ResampleSound(soundFrame, soundFrame.GetDurationSeconds());
+        _fillerSoundDuration = _fillerSound.GetDurationSeconds() * 1000.0;
         // A non-positive filler duration would make the padding loops never finish, so 120 is used
         // instead.
         if (_fillerSoundDuration <= 0)
@@ -333,11 +333,11 @@ internal class AviExportFrameSaver : ArchiveExportFrameSaver
     {
         // Filler is rebuilt only when the frame duration shifts by more than 0.01, which avoids
         // resampling on every frame.
-        if (Math.Abs(soundFrame.GetDurationSeconds() - _soundFrameDuration) > 0.01)
+        if (Math.Abs(soundFrame.GetDurationSeconds() - _soundFrameDuration / 1000.0) > 0.01)
         {
-            _soundFrameDuration = soundFrame.GetDurationSeconds();
-            _fillerSound = _soundFragmentProvider.ResampleSound(soundFrame, _soundFrameDuration);
-            _fillerSoundDuration = _fillerSound.GetDurationSeconds();
+            _soundFrameDuration = soundFrame.GetDurationSeconds() * 1000.0;
+            _fillerSound = _soundFragmentProvider.ResampleSound(soundFrame, soundFrame.GetDurationSeconds());
+            _fillerSoundDuration = _fillerSound.GetDurationSeconds() * 1000.0;
             if (_fillerSoundDuration <= 0)
                 _fillerSoundDuration = 120;
         }

@@ -636,9 +636,9 @@ internal abstract class SynchronizedFrameExporter : ArchiveExportFrameSaver
     private void InitSoundParameters(IAudioBuffer soundFrame)
     {
         // Sound statistics
-        soundFrameDuration = soundFrame.GetDurationSeconds();
-        fillSoundFragment = soundFragmentProvider.CreateSilentFragment(soundFrame, soundFrameDuration);
-        fillFragmentDuration = fillSoundFragment.GetDurationSeconds();
+        soundFrameDuration = soundFrame.GetDurationSeconds() * 1000.0;
+        fillSoundFragment = soundFragmentProvider.CreateSilentFragment(soundFrame, soundFrame.GetDurationSeconds());
+        fillFragmentDuration = fillSoundFragment.GetDurationSeconds() * 1000.0;
         // A fragment of zero or negative length would make the fill loops never end, so it is
         // replaced with a fixed 120.
         if (fillFragmentDuration <= 0)
@@ -701,11 +701,11 @@ internal abstract class SynchronizedFrameExporter : ArchiveExportFrameSaver
     {
         // The silent fill fragment is rebuilt only when the frame duration changes by more than
         // 0.01. This avoids recreating it for every sound frame.
-        if (Math.Abs(soundFrame.GetDurationSeconds() - soundFrameDuration) > 0.01)
+        if (Math.Abs(soundFrame.GetDurationSeconds() - soundFrameDuration / 1000.0) > 0.01)
         {
-            soundFrameDuration = soundFrame.GetDurationSeconds();
-            fillSoundFragment = soundFragmentProvider.CreateSilentFragment(soundFrame, soundFrameDuration);
-            fillFragmentDuration = fillSoundFragment.GetDurationSeconds();
+            soundFrameDuration = soundFrame.GetDurationSeconds() * 1000.0;
+            fillSoundFragment = soundFragmentProvider.CreateSilentFragment(soundFrame, soundFrame.GetDurationSeconds());
+            fillFragmentDuration = fillSoundFragment.GetDurationSeconds() * 1000.0;
             if (fillFragmentDuration <= 0)
                 fillFragmentDuration = 120;
         }
