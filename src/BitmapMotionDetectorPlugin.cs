@@ -48,9 +48,8 @@ public class BitmapMotionDetectorPlugin : NativeMotionDetectorPlugin, IPlugin {
     public unsafe void SetBitmapForDetection(Bitmap bmp) {
         var bmpData = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
 
-        // Buffers are reallocated only when the pixel count changes; a new width with the same
-        // area keeps the old frame array.
-        if (frameSize != bmp.Width * bmp.Height) {
+        // Buffers are reallocated when the pixel count or the padded frame size changes.
+        if (frameSize != bmp.Width * bmp.Height || frame.Length != bmp.Height * bmpData.Stride) {
             frameSize = bmp.Width * bmp.Height;
             frame = new byte[bmp.Height * bmpData.Stride];
             detectedArr = new int[frameSize];
