@@ -37,7 +37,7 @@ using Gardalor;
             }
         }
 
-        public byte[] Data
+        public byte[] Buffer
         {
             get
             {
@@ -60,7 +60,7 @@ using Gardalor;
                 }
 
                 // Offset is added here, so callers pass indexes relative to the view.
-                return this.Data[this.Offset + relativeIndex];
+                return this.Buffer[this.Offset + relativeIndex];
             }
             set
             {
@@ -69,7 +69,7 @@ using Gardalor;
                     throw new ObjectDisposedException("_bytesReusable == null");
                 }
 
-                this.Data[this.Offset + relativeIndex] = value;
+                this.Buffer[this.Offset + relativeIndex] = value;
             }
         }
 
