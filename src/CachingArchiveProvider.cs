@@ -126,7 +126,7 @@ internal class CachingArchiveProvider : IDisposable, IArchiveCursor, IArchiveNav
 
     public FrameRequestDataWithLink GetLastFrame()
     {
-        return _GetOrCreateArchivePictureStreamer().GetFrame();
+        return _GetOrCreateArchivePictureStreamer()?.GetFrame();
     }
 
     public void SeekTo(FrameRequestDataWithLink frame)
@@ -157,6 +157,14 @@ internal class CachingArchiveProvider : IDisposable, IArchiveCursor, IArchiveNav
 
         _videoSourceRecorder.Stop();
         _videoSourceRecorder.Dispose();
+        var pictureStreamer = _GetOrCreateArchivePictureStreamer();
+        if (pictureStreamer != null)
+        {
+            pictureStreamer.StopThread();
+            pictureStreamer.LoopFrameRaised -= _NewPictureOnNewPictureForInternalGetFiles;
+            pictureStreamer.Dispose();
+        }
+
         _frameReorderer.Dispose();
         lock (_downloadedFramesLocker)
         {
