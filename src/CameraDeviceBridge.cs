@@ -69,10 +69,11 @@ public class CameraDeviceBridge:IDisposable
         if (ptzController != null)
         {
             // The old controller is unsubscribed so it can no longer raise events through this
-            // bridge; it is not disposed here.
+            // bridge, and then disposed.
             if (_ptzTourController != null)
             {
                 _ptzTourController.NewEvent -= OnNewEvent;
+                _ptzTourController.Dispose();
             }
 
             _ptzTourController = new PtzTourController(ptzController, tours, streamsSettings);
@@ -80,7 +81,12 @@ public class CameraDeviceBridge:IDisposable
         }
         else
         {
-            // Clearing leaves the old handler attached to the old controller.
+            // Clearing unsubscribes and disposes the old controller.
+            if (_ptzTourController != null)
+            {
+                _ptzTourController.NewEvent -= OnNewEvent;
+                _ptzTourController.Dispose();
+            }
             _ptzTourController = null;
         }
     }
@@ -92,6 +98,7 @@ public class CameraDeviceBridge:IDisposable
             if (_digitalOutputsQueue != null)
             {
                 _digitalOutputsQueue.NewEvent -= OnNewEvent;
+                _digitalOutputsQueue.Dispose();
             }
 
             _digitalOutputsQueue = new DigitalOutputsCommandQueue(newDioController);
@@ -99,6 +106,11 @@ public class CameraDeviceBridge:IDisposable
         }
         else
         {
+            if (_digitalOutputsQueue != null)
+            {
+                _digitalOutputsQueue.NewEvent -= OnNewEvent;
+                _digitalOutputsQueue.Dispose();
+            }
             _digitalOutputsQueue = null;
         }
     }
