@@ -37,7 +37,7 @@ public static class CameraSettingsReader
                     new JsonSerializerSettings
                     {
                         TypeNameHandling = TypeNameHandling.Auto
-                    });
+                    }) ?? builtInAnalystSettingsHolder;
 
             if (builtInAnalystSettingsHolder.CameraBuiltInAnalystsSettings == null)
             {

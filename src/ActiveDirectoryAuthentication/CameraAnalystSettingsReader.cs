@@ -30,7 +30,7 @@ namespace ActiveDirectoryAuthentication
                         new JsonSerializerSettings()
                         {
                             TypeNameHandling = TypeNameHandling.Auto
-                        });
+                        }) ?? cameraBuiltInAnalystSettingsHolder;
 
                 if (cameraBuiltInAnalystSettingsHolder.CameraBuiltInAnalystsSettings == null)
                     cameraBuiltInAnalystSettingsHolder.CameraBuiltInAnalystsSettings = 
