@@ -325,10 +325,10 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
                     if (f != null)
                     {
                         _idleFrameCount = 0;
-                        // A frame dated at or before SafeMinDate returns from the loop and ends
-                        // the thread without FinishAnalysis or the queue reset.
+                        // A frame dated at or before SafeMinDate is skipped after being disposed
+                        // in the finally block.
                         if (f.Timestamp <= TimeUtils.SafeMinDate)//игнорируем кадры, если фрейм слишком старый
-                            return;
+                            continue;
                         var yuvFrame = f as IEncodedFrame;
 
                         // A frame that is not an encoded frame is skipped after being disposed in
@@ -469,6 +469,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
                 {
                    // An abort is turned into a stop, so the loop exits and the normal cleanup
                    // after it runs.
+                   Thread.ResetAbort();
                    _stopRequested = true;
                 }
                 catch (Exception ex)

@@ -443,7 +443,7 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
                     AppHelpers.LogProblem(ServerProblems.OutOfMemory);
                     AppHelpers.CollectAndExit(1);
                 }
-                catch (ThreadAbortException){ needDispose = true; } // Поток был прерван. Нормальная ситуация.
+                catch (ThreadAbortException){ Thread.ResetAbort(); needDispose = true; } // Поток был прерван. Нормальная ситуация.
                 catch (Exception ex) { LogHost.LogException(ex, "Ошибка в системе анализа"); }
                 finally
                 {

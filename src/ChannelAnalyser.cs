@@ -605,9 +605,9 @@ public class ChannelAnalyser : IRecordingScheduler
                 }
                 catch (ThreadAbortException)
                 {
-                    // The runtime rethrows ThreadAbortException at the end of this handler, so the
-                    // outer catch ends the thread. Setting the flag makes any later start see a
-                    // shutdown.
+                    // The abort is reset, so the loop exits on the flag and the cleanup after it
+                    // runs. Setting the flag also makes any later start see a shutdown.
+                    Thread.ResetAbort();
                     _DoShutdown = true;
                 }
                 catch (Exception ex)
