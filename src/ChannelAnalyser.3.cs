@@ -295,13 +295,11 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
                         // The counter resets on any received frame, even one that turns out not to
                         // be a video frame.
                         missedFramesCount = 0;
-                        // A frame with a timestamp at or before MinValidDate ends the whole
-                        // analysis thread, not just this frame. The finally block still disposes
-                        // the frame. The code after the loop, which stops recording and saves, is
-                        // skipped.
+                        // A frame with a timestamp at or before MinValidDate is skipped. The
+                        // finally block still disposes the frame.
                         if (analysedFrame.TimeStamp <= AppHelpers.MinValidDate)
                         {
-                            return;
+                            continue;
                         }
                         IRawFrame videoFrame = analysedFrame as IRawFrame;
                         // The continue still runs the finally block, so a non-video frame is
@@ -761,9 +759,9 @@ public partial class ChannelAnalyser : IDisposable, IScheduleChecker
                     // the software tracker.
                     if (!va.SupportsPartlyDecodedFrames) needFullDecoding = true;
 
-                    // This is assigned on every loop pass, so the last analyst processed decides
-                    // IsFaceTrack.
-                    ca.settings.IsFaceTrack = analystId == Guid.Parse("3FD6A594-8795-44F9-B1E1-8D53112E518C");
+                    // IsFaceTrack is set when any attached analyst is the face-tracking one.
+                    if (analystId == Guid.Parse("3FD6A594-8795-44F9-B1E1-8D53112E518C"))
+                        ca.settings.IsFaceTrack = true;
 
                     if (analystId == Guid.Parse("A20F7DEA-F95E-4259-854D-85A2CC3D63D2"))
                         ca.settings.IsSaveFaceImage = true;
