@@ -208,8 +208,10 @@ internal class ChannelArchiveRecorder : IRecordingController {
             Gardalor.RealTimeFrameProviding.FrameRef pending = _archiveVideoFrame;
             if (pending != null && pending.FrameWrapper.TimeStamp < firstTime)
                 SaveVideoFrameWithDependsToArchive(pending);
-            // The pending frame is cleared whether or not it was saved; when it is not saved here
-            // its reference is dropped without being disposed.
+            else if (pending != null)
+                pending.Dispose();
+            // The pending frame is cleared whether or not it was saved; a frame at or after the
+            // cut-off is disposed, so the archive stays in time order.
             _archiveVideoFrame = null;
             SaveFramesBefore(_dependentFrames, firstTime);
             SaveFramesBefore(newQueue, firstTime);
@@ -583,14 +585,12 @@ internal class ChannelArchiveRecorder : IRecordingController {
         }
     }
     /// <summary>
-    /// The first frame at or after the cut-off is disposed and lost, not put back into the queue.
+    /// Frames at or after the cut-off stay in the queue.
     /// </summary>
     void SaveFramesBefore(Gardalor.DependentFrameQueue queue, System.DateTime time) {
         Gardalor.RealTimeFrameProviding.FrameRef frameRef;
-        for (frameRef = queue.Dequeue(); frameRef != null && frameRef.FrameWrapper.TimeStamp < time; frameRef = queue.Dequeue())
-            SaveVideoFrameWithDependsToArchive(frameRef);
-        if (frameRef != null)
-            frameRef.Dispose();
+        for (frameRef = queue.Peek(); frameRef != null && frameRef.FrameWrapper.TimeStamp < time; frameRef = queue.Peek())
+            SaveVideoFrameWithDependsToArchive(queue.Dequeue());
     }
     private void UpdateRecordInitiatorsState() {
         try {
