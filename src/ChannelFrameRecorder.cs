@@ -387,6 +387,10 @@ internal class ChannelFrameRecorder : IChannelProcessor
                 {
                     SaveVideoFrameWithDependsToArchive(archivedFrame);
                 }
+                else
+                {
+                    archivedFrame.Dispose();
+                }
             }
             // Cleared whether or not it was saved, so the next pass starts fresh from the router's
             // queue. Without this, a held frame older than the realtime queue head would be
@@ -929,15 +933,13 @@ internal class ChannelFrameRecorder : IChannelProcessor
 
     private void SaveQueuedFramesBefore(DependentFrameQueue queue, DateTime ts)
     {
-        FrameRef queueFrame = queue.Dequeue();
+        FrameRef queueFrame = queue.Peek();
         while (queueFrame != null && queueFrame.FrameWrapper.TimeStamp < ts)
         {
-            SaveVideoFrameWithDependsToArchive(queueFrame);
-            queueFrame = queue.Dequeue();
+            SaveVideoFrameWithDependsToArchive(queue.Dequeue());
+            queueFrame = queue.Peek();
         }
-        // The first frame at or after ts has already been taken off the queue. It is disposed here
-        // and not written, so it is dropped.
-        queueFrame?.Dispose();
+        // The first frame at or after ts stays on the queue and is not written here.
     }
 
     private void SaveRecordInitiatorsState()
