@@ -164,6 +164,8 @@ public class ChannelStreamManager
 
     public IQueueWriter<FrameRef> GetInput(Guid channelId, ChannelStreamTypes streamType, Boolean createIfNotExist)
     {
+        lock (syncRoot)
+        {
         if (!this.streamQueues.ContainsKey(channelId))
         {
             if (createIfNotExist)
@@ -189,5 +191,6 @@ public class ChannelStreamManager
         }
 
         return this.streamQueues[channelId][streamType];
+        }
     }
 }
