@@ -506,7 +506,7 @@ public partial class DvrArchiveProvider : ArchiveProviderBase
                         // After this long with no frames, an empty picture is sent and the worker
                         // ends, so a stalled recorder shows up as an empty result instead of an
                         // endless wait.
-                        if (_intervalChecker.IsWithinInterval(
+                        if (!_intervalChecker.IsWithinInterval(
                             leaveWorkFuncTimeStamp, 120000))
                         {
                             var timeoutAction = CurrentAction;
