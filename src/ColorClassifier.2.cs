@@ -708,10 +708,10 @@ public static class ColorClassifier
                     nearestSeed[i4, i5, i6, 1] = seedG;
                     nearestSeed[i4, i5, i6, 2] = seedB;
                     nearestSeed[i4, i5, i6, 3] = nearestSeed[seedR, seedG, seedB, 3];
-                    // The label is taken from the voxel being expanded, so it follows the group
-                    // that was stored there.
+                    // The label is taken from the seed carried by this entry, so it matches the
+                    // nearest seed stored for the neighbour.
                     LabelCube[i4, i5, i6] =
-                    nearestSeed[i1, i2, i3, 3];
+                    nearestSeed[i4, i5, i6, 3];
 
                     i11 = Color.FromArgb(i4, i5, i6);
                     i13 = new KeyValuePair<Color, Color>(i11, i10);
