@@ -63,7 +63,7 @@ public static class ColorHarmony
 						}
 					}
 					sw.Flush();
-					fileStream.Close();
+					sw.Close();
 				}
 			}
 		}
@@ -91,7 +91,7 @@ public static class ColorHarmony
 	}
 	public static bool HasNeutralBin(int h, int s, int v)
 	{
-		foreach (int color_id in BinColorIds[h / 10, s / 10, v / 10])
+		foreach (int color_id in BinColorIds[h / 10, s / 10, v / 10] ?? new List<int>())
 		{
 			// Ids 0, 1, 8 and 14 are the neutral entries; every neutral and chromatic test in this
 			// class uses the same set.
@@ -154,7 +154,7 @@ public static class ColorHarmony
 	}
 	public static bool HasChromaticBin(int h, int s, int v)
 	{
-		foreach (int color_id in BinColorIds[h / 10, s / 10, v / 10])
+		foreach (int color_id in BinColorIds[h / 10, s / 10, v / 10] ?? new List<int>())
 		{
 			if ((color_id > 1) && (color_id != 8) && (color_id != 14))
 			{
@@ -474,7 +474,7 @@ public static class ColorHarmony
 	{
 		h /= 10; s /= 10; v /= 10;
 		bool[] ret = new bool[EntryCount + 1];
-		foreach (int id in BinColorIds[h, s, v])
+		foreach (int id in BinColorIds[h, s, v] ?? new List<int>())
 			ret[id] = true;
 		return ret;
 	}
@@ -553,14 +553,14 @@ public static class ColorHarmony
 		h /= 10; s /= 10; v /= 10; hh /= 10; ss /= 10; vv /= 10;
 		int[] ids = new int[EntryCount + 1];
 		bool w = false, gray = false;
-		foreach (int id in BinColorIds[h, s, v])
+		foreach (int id in BinColorIds[h, s, v] ?? new List<int>())
 		{
 			if ((id <= 1) || (id == 8) || (id == 14))
 				w = true;
 			else
 				ids[id]++;
 		}
-		foreach (int id in BinColorIds[hh, ss, vv])
+		foreach (int id in BinColorIds[hh, ss, vv] ?? new List<int>())
 		{
 			if ((id <= 1) || (id == 8) || (id == 14))
 				gray = true;
@@ -585,9 +585,9 @@ public static class ColorHarmony
 	{
 		h /= 10; s /= 10; v /= 10; hh /= 10; ss /= 10; vv /= 10;
 		int[] ids = new int[EntryCount + 1];
-		foreach (int id in BinColorIds[h, s, v])
+		foreach (int id in BinColorIds[h, s, v] ?? new List<int>())
 			ids[id]++;
-		foreach (int id in BinColorIds[hh, ss, vv])
+		foreach (int id in BinColorIds[hh, ss, vv] ?? new List<int>())
 			ids[id]++;
 		for (int i = 0; i <= EntryCount; i++)
 			if (ids[i] == 2) return true;
