@@ -10,7 +10,7 @@ using System.Threading;
 internal class CommandInterpreter
 {
     // Fields
-    private readonly Thread _processThread;
+    private Thread _processThread;
     private readonly TextReader _readerStream;
     private readonly TextWriter _writerStream;
     private readonly ICommandExecutor _commandExcecutor;
@@ -58,6 +58,13 @@ internal class CommandInterpreter
         // Set before starting the thread so the loop condition holds on its first check; Start on
         // an already started Thread would throw, which the flag guards against.
         this._workFlag = true;
+        if (this._processThread.ThreadState != ThreadState.Unstarted)
+        {
+            this._processThread = new Thread(ProcessThreadFuncAsync)
+            {
+                IsBackground = true
+            };
+        }
         this._processThread.Start();
     }
 
