@@ -175,7 +175,7 @@ public static class ShapeGeometry {
 			i = 0;
 			int curpixLine = 0;
 			while(i<widthSize - fullAreaSize + 1) {
-				if(enableActivityMatrix==null || enableActivityMatrix[i,j]!=0) {
+				if(enableActivityMatrix==null || enableActivityMatrix[i + diffSize,j + diffSize]!=0) {
 					int pos = curpix + curpixLine + diffSize * (imageWidth + 3);
 					byte curR = bitmapData[pos + 2];
 					byte curG = bitmapData[pos + 1];
@@ -285,9 +285,9 @@ public static class ShapeGeometry {
 			max = Math.Max(max,val);
 		}
 		width = max-min;
-		// The swap makes width the horizontal-ish extent when the line lies within 45° of
+		// The swap makes width the horizontal-ish extent when the line lies more than 45° from
 		// horizontal.
-		if(InfiniteLine.IsNearHorizontal(lineOls,45)) {
+		if(!InfiniteLine.IsNearHorizontal(lineOls,45)) {
 			double temp = width;
 			width = height;
 			height = temp;
