@@ -15,6 +15,8 @@ class MultiFormatDateTimeConverter : Newtonsoft.Json.JsonConverter
 
     public override object ReadJson(Newtonsoft.Json.JsonReader reader, System.Type objectType, object existingValue, Newtonsoft.Json.JsonSerializer serializer)
     {
+        if (reader.Value is System.DateTime)
+            return reader.Value;
         string text = (string) reader.Value;
         System.DateTime result;
         foreach (string format in DateFormats)
@@ -29,7 +31,7 @@ class MultiFormatDateTimeConverter : Newtonsoft.Json.JsonConverter
 
     public override bool CanRead
     {
-        get { return false; }
+        get { return true; }
     }
 
     public override void WriteJson(Newtonsoft.Json.JsonWriter writer, object value, Newtonsoft.Json.JsonSerializer serializer)
