@@ -212,7 +212,7 @@ public class ConfigNameConverter : IToStringConverter
             {
                 // generalZones is replaced on each pass, not accumulated, so only the last lookup
                 // survives into the zone search.
-                generalZones = CommonConfigExtension.GetVideoAnalystGeneralZones(serverConfig, ownerChannelId, analystId);
+                generalZones = CommonConfigExtension.GetVideoAnalystGeneralZones(serverConfig, ownerChannelId, generalAnalystId);
                 if (generalZones.Count <= 0) continue;
 
                 analystId = generalAnalystId;
