@@ -26,12 +26,11 @@ public static class ConfigXmlBuilder
         var gtwSettings = srvSettings == null ? null : srvSettings.GatewaySettings;
 
         var rootSecObject = new XmlSecObjectInfo();
-        // A request without a user gets a fresh UserGroup.
-        var userGroup = user != null ? user.Group : new UserGroup();
+        // A request without a user, or with authorization disabled, gets a fresh UserGroup.
+        var userGroup = user != null && !Globals.AuthorizationDisabled ? user.Group : new UserGroup();
         if (Globals.AuthorizationDisabled)
         {
-            // GrantAll changes the group object itself. With a user, that is the user's own Group
-            // instance.
+            // GrantAll changes the group object itself. Here that is always a fresh instance.
             userGroup.GrantAll();
         }
         // XmlProtocolVersion is fixed at 2, matching the layout this builder produces.
