@@ -348,11 +348,14 @@ public class ConfigNameConverter : IToStringConverter
     }
     public bool TryConvertToArchiveMarkName(Guid archiveMarkCategoryId, out string result)
     {
-        // Unlike the other lookups, this one skips the ConfigExists check and always returns true.
-        // An unknown category maps to the no-category name. Single throws if the id appears more
-        // than once.
-        var markCategories = _commonConfigReader.GetCommonConfig().ArchiveMarkCategories;
-        result = markCategories.Any(f => f.Id == archiveMarkCategoryId) ? markCategories.Single(f => f.Id == archiveMarkCategoryId).Name : DefaultArchiveMarkCategories.NoCategory.Name;
+        result = string.Empty;
+        var config = _commonConfigReader.GetCommonConfig();
+        if (!_commonConfigReader.ConfigExists)
+            return false;
+
+        // An unknown category maps to the no-category name; the first category with the id wins.
+        var markCategories = config.ArchiveMarkCategories;
+        result = markCategories.Any(f => f.Id == archiveMarkCategoryId) ? markCategories.First(f => f.Id == archiveMarkCategoryId).Name : DefaultArchiveMarkCategories.NoCategory.Name;
         return true;
     }
 }

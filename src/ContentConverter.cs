@@ -302,13 +302,19 @@ public class ContentConverter : IContentConverter
 
     public bool TryConvertToArchiveMarkName(Guid archiveMarkCategoryId, out string result)
     {
-        // Unlike the other methods, this one does not check config for null.
-        var allMarks = ClientFacade.Config.ArchiveMarkCategories;
-        // Any is checked before Single because Single throws when nothing matches. Single still
-        // throws if two categories share the id. An unknown id falls back to the default category
-        // name, so the method always returns true.
+        result = string.Empty;
+        var config = ClientFacade.Config;
+        if (config == null)
+        {
+            return false;
+        }
+
+        var allMarks = config.ArchiveMarkCategories;
+        // Any is checked before First because First throws when nothing matches, and the first
+        // category with the id wins. An unknown id falls back to the default category
+        // name, so the method returns true once a config is loaded.
         result = allMarks.Any(x => x.Id == archiveMarkCategoryId)
-            ? allMarks.Single(x => x.Id == archiveMarkCategoryId).Name
+            ? allMarks.First(x => x.Id == archiveMarkCategoryId).Name
             : DefaultCategoryHost.UnknownMarkCategory.Name;
 
         return true;
