@@ -251,7 +251,7 @@ namespace CrowdCounter
 			{
 				this.Mode = CrowdCounterMode.Crowd;
 			}
-			if (this.HumanRect == System.Windows.Rect.Empty)
+			if (this.HumanRect == System.Windows.Rect.Empty || this.HumanRect == new System.Windows.Rect())
 			{
 				this.HumanRect = new System.Windows.Rect(0.45, 0.45, 0.1, 0.1);
 			}

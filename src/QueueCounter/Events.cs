@@ -316,8 +316,8 @@ namespace QueueCounter
 		internal void OnDeserializedMethod(System.Runtime.Serialization.StreamingContext context)
 		{
 			// HumanRect is missing from older data and comes back as a default Rect, not
-			// Rect.Empty, so this check may not fire for such data.
-			if (this.HumanRect == System.Windows.Rect.Empty)
+			// Rect.Empty, so both are replaced.
+			if (this.HumanRect == System.Windows.Rect.Empty || this.HumanRect == new System.Windows.Rect())
 			{
 				this.HumanRect = new System.Windows.Rect(0.45, 0.45, 0.1, 0.1);
 			}
