@@ -95,7 +95,7 @@ public static class KMedoidsClustering
 
 			// Clusters are cleared only when another pass follows, so after the loop they still
 			// hold the final assignment used when dropping spares.
-			if (!changed)
+			if (!changed || iteration == maxIterations - 1)
 				break;
 
 			var k2 = 0;
@@ -206,7 +206,7 @@ public static class KMedoidsClustering
 			medoids = new Int32[clusterCount];
 			var index = 0;
 
-			while (index < pointCount)
+			while (index < pointCount && index < clusterCount)
 			{
 				medoids[index] = index;
 				index++;

@@ -61,9 +61,9 @@ public static class KMedoidsClustering {
                     clusterChanged = true;
                 }
             }
-            // Stop once no centre moved; clusterPoints is not cleared on this path, so the size
-            // pass below sees the final membership.
-            if (!clusterChanged) {
+            // Stop once no centre moved or on the last iteration; clusterPoints is not cleared on
+            // this path, so the size pass below sees the final membership.
+            if (!clusterChanged || iter == iterations - 1) {
                 break;
             }
             // Memberships are rebuilt from scratch every iteration.
