@@ -1,6 +1,6 @@
 using System;
 
-public static class DateTimeExtensions
+public static partial class DateTimeExtensions
 {
     /// <summary>
     /// Adds timeSpan and returns MaxValue or MinValue instead of throwing when the sum would fall
@@ -13,9 +13,9 @@ public static class DateTimeExtensions
 
         if (totalTicks > 0)
         {
-            // The limit is shifted by the span rather than adding it to dateTime, so the range
-            // check itself cannot overflow.
-            if (DateTime.MaxValue.AddTicks(-(totalTicks)) < dateTime)
+            // The span is compared with the remaining room in ticks rather than adding it to
+            // dateTime, so the range check itself cannot overflow.
+            if (totalTicks > DateTime.MaxValue.Ticks - dateTime.Ticks)
             {
                 return DateTime.MaxValue;
             }
@@ -23,9 +23,9 @@ public static class DateTimeExtensions
         }
         else
         {
-            // A zero span lands here. Then MinValue is never greater than dateTime, and the plain
+            // A zero span lands here. Then the check never holds, and the plain
             // Add runs.
-            if (DateTime.MinValue.AddTicks(-(totalTicks)) > dateTime)
+            if (totalTicks < DateTime.MinValue.Ticks - dateTime.Ticks)
             {
                 return DateTime.MinValue;
             }
