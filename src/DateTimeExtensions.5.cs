@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-public static class DateTimeExtensions
+public static partial class DateTimeExtensions
 {
     // This implementation returns MaxValue/MinValue if the actual result is
     // greater/lesser than the max/min.
