@@ -12,14 +12,14 @@ public static partial class DateTimeExtensions
         var ticks = timeSpan.Ticks;
         if (ticks > 0)
         {
-            if (DateTime.MaxValue.AddTicks(-ticks) < date)
+            if (DateTime.MaxValue.Ticks - date.Ticks < ticks)
             {
                 return DateTime.MaxValue;
             }
         }
         else
         {
-            if (DateTime.MinValue.AddTicks(-ticks) > date)
+            if (date.Ticks + ticks < DateTime.MinValue.Ticks)
             {
                 return DateTime.MinValue;
             }
