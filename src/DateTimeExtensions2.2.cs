@@ -10,9 +10,9 @@ public static class DateTimeExtensions2 {
         // The bound is tested before adding, so a + b can never overflow. For example, MaxValue
         // minus one day, plus two days, returns MaxValue.
         if (c > 0) {
-            if (DateTime.MaxValue.AddTicks(-c) < a) return DateTime.MaxValue;
+            if (DateTime.MaxValue.Ticks - a.Ticks < c) return DateTime.MaxValue;
         }
-        else if (DateTime.MinValue.AddTicks(-c) > a) return DateTime.MinValue;
+        else if (DateTime.MinValue.Ticks - a.Ticks > c) return DateTime.MinValue;
 
         return a + b;
     }
