@@ -88,10 +88,10 @@ internal class DecodeParamsSelector {
     }
 
     /// <summary>
-    /// Disposal keeps the session reference, so Recalc queries it again.
+    /// Disposal detaches the session, so Recalc no longer queries it.
     /// </summary>
     private void OnSessionDisposed() {
-        Recalc();
+        ClearSession();
     }
 
     private DecodeRequest m_request = DecodeRequest.Empty;
