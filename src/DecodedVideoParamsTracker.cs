@@ -65,7 +65,7 @@ internal class DecodedVideoParamsTracker
         {
             // Equal parameters return early, so repeated calls with the same values raise no
             // event.
-            if (_decoderParams.Equals(optimalVideoDecoderParams))
+            if (Equals(_decoderParams, optimalVideoDecoderParams))
                 return;
             _decoderParams = optimalVideoDecoderParams;
         }
