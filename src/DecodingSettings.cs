@@ -86,6 +86,11 @@ public class DecodingSettings : IEquatable<DecodingSettings>
         return Equals(other);
     }
 
+    public override bool Equals(object obj)
+    {
+        return Equals2(obj);
+    }
+
     /// <summary>
     /// Rotation mode and scale quality are left out of the hash; equal settings still hash alike
     /// because equality also compares these three values.
