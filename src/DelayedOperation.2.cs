@@ -50,6 +50,10 @@ public class DelayedOperation
 
             lock (this)
             {
+                if (_workThread == null || _workThread.ManagedThreadId != Thread.CurrentThread.ManagedThreadId)
+                {
+                    return;
+                }
                 _state = DelayedOperationState.Running;
             }
 
@@ -57,7 +61,10 @@ public class DelayedOperation
             _action();
             lock (this)
             {
-                _state = DelayedOperationState.NotStarted;
+                if (_workThread != null && _workThread.ManagedThreadId == Thread.CurrentThread.ManagedThreadId)
+                {
+                    _state = DelayedOperationState.NotStarted;
+                }
             }
         }
         catch (ThreadInterruptedException)

@@ -66,6 +66,11 @@ public class DelayedOperation
         {
             lock (this)
             {
+                if (_thread != Thread.CurrentThread)
+                {
+                    return;
+                }
+
                 _state = DelayedOperationState.Waiting;
             }
 
@@ -75,6 +80,11 @@ public class DelayedOperation
 
             lock (this)
             {
+                if (_thread != Thread.CurrentThread)
+                {
+                    return;
+                }
+
                 _state = DelayedOperationState.Running;
             }
 
@@ -84,7 +94,10 @@ public class DelayedOperation
 
             lock (this)
             {
-                _state = DelayedOperationState.NotStarted;
+                if (_thread == Thread.CurrentThread)
+                {
+                    _state = DelayedOperationState.NotStarted;
+                }
             }
                        
         }

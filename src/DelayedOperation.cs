@@ -57,12 +57,19 @@ public class DelayedOperation
 			}
 			lock (this)
 			{
+				if (_workThread == null || _workThread.ManagedThreadId != Thread.CurrentThread.ManagedThreadId)
+				{
+					return;
+				}
 				_state = DelayedOperationState.Running;
 			}
 			_action();
 			lock (this)
 			{
-				_state = DelayedOperationState.NotStarted;
+				if (_workThread != null && _workThread.ManagedThreadId == Thread.CurrentThread.ManagedThreadId)
+				{
+					_state = DelayedOperationState.NotStarted;
+				}
 			}
 		}
 		catch (ThreadInterruptedException)
