@@ -32,6 +32,10 @@ public class DelayedOperation
             CancellationToken cancellationToken = threadArgs.CancellationToken;
             lock (this)
             {
+                if (_workThread == null || _workThread.ManagedThreadId != Thread.CurrentThread.ManagedThreadId)
+                {
+                    return;
+                }
                 _state = DelayedOperationState.Waiting;
             }
 

@@ -44,6 +44,10 @@ public class DelayedOperation
 			CancellationToken token = threadArgs.CancellationToken;
 			lock (this)
 			{
+				if (_workThread == null || _workThread.ManagedThreadId != Thread.CurrentThread.ManagedThreadId)
+				{
+					return;
+				}
 				_state = DelayedOperationState.Waiting;
 			}
 			if (token.IsCancellationRequested)
