@@ -52,8 +52,8 @@ internal class DependentVideoArchive : IDisposable, IArchiveFrameQueues
 		// The switch check runs on every call, and a consumed request is always acted on here.
 		if (CheckChangeArchive())
 		{
-			// Arguments are passed as (new, old) into OnQueueChanged(oldQueue, newQueue).
-			OnQueueChanged(_currentQueue, queue);
+			// Arguments are passed as (old, new) into OnQueueChanged(oldQueue, newQueue).
+			OnQueueChanged(queue, _currentQueue);
 			return _currentQueue;
 		}
 
