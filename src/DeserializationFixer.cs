@@ -110,7 +110,7 @@ public static class DeserializationFixer
         }
 
         var lstElement = genericArguments.LastOrDefault();
-        if (IsEnumerable(lstElement))
+        if (lstElement != null && !lstElement.IsPrimitive)
         {
             var valuesProp = fieldType.GetProperty("Values");
 
@@ -132,14 +132,6 @@ public static class DeserializationFixer
         if (elemType == null || elemType.IsPrimitive)
         {
             return;
-        }
-
-        if (IsDeserializationCallback(elemType))
-        {
-            foreach (IDeserializationCallback element in (IEnumerable<IDeserializationCallback>)deserializingFieldValue)
-            {
-                InvokeDeserializationCallback(element, deserializingFieldValue);
-            }
         }
 
         foreach (object element in (System.Collections.IEnumerable)deserializingFieldValue)
