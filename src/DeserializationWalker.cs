@@ -66,6 +66,11 @@ public static class DeserializationWalker
     /// </summary>
     static void WalkChild(object child, object sender)
     {
+        WalkChild(child, sender, true);
+    }
+
+    static void WalkChild(object child, object sender, bool invokeCallback)
+    {
         var cType = child.GetType();
         if (cType.IsPrimitive)
         {
@@ -74,7 +79,7 @@ public static class DeserializationWalker
         }
 
         // If this is a deserialized object we recall deserialization
-        if (IsDeserializationCallback(cType))
+        if (invokeCallback && IsDeserializationCallback(cType))
         {
             InvokeOnDeserialization(child, sender);
         }
@@ -153,7 +158,7 @@ public static class DeserializationWalker
         }
 
         // Scan each value of the dictionary
-        if (IsEnumerable(valueType))
+        if (valueType != null && !valueType.IsPrimitive)
         {
             foreach (var childObject in (IEnumerable)dictionary.GetType().GetProperty("Values").GetValue(dictionary, null))
             {
@@ -189,7 +194,7 @@ public static class DeserializationWalker
         {
             if (o != null)
             {
-                WalkChild(o, collection);
+                WalkChild(o, collection, !IsDeserializationCallback(itemType));
             }
         }
     }
