@@ -170,9 +170,9 @@ public partial class DvrArchiveProvider : ArchiveProviderBase {
                 ush.thread.Join(AllocatedTime);
             }
 
-            ArchiveTraverserSetParams(ush);
             var swNeedPlay = Environment.TickCount;
             try {
+                ArchiveTraverserSetParams(ush);
 
                 while (!ush.abort) {
 

@@ -237,11 +237,11 @@ public partial class DvrArchiveProvider : ArchiveProviderBase
 				ThreadUtils.SleepInterruptAndAbort(request.PreviousThread);
 				request.PreviousThread.Join(_threadJoinTimeout);
 			}
-			AttachQueues(request);
 			// Time of the last frame received; the idle timeout is measured from it.
 			int tickCount = Environment.TickCount;
 			try
 			{
+				AttachQueues(request);
 				while (!request.IsCancelled)
 				{
 					try

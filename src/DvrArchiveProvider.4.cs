@@ -236,10 +236,10 @@ public partial class DvrArchiveProvider : ArchiveProviderBase
 			{ThreadUtils.SleepInterruptAndAbort(saved.PreviousThread);
 				saved.PreviousThread.Join(ThreadJoinTimeout);
 			}
-			AttachQueues(saved);
 			int tickCount = Environment.TickCount;
 			try
 			{
+				AttachQueues(saved);
 				while (!saved.Cancelled)
 				{
 					try

@@ -354,11 +354,12 @@ public class DvrArchiveProvider : ArchiveProviderBase
                 data.PreviousThread.Join(_FR9QbVbRx1VcWctUt0ccvIBdEzK);
             }
 
-            StartReceiving(data);
-
-            int readTick = Environment.TickCount;
+            int readTick;
             try
             {
+                StartReceiving(data);
+                readTick = Environment.TickCount;
+
                 while (!data.Stopped)
                 {
                     try

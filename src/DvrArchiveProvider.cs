@@ -262,14 +262,13 @@ public partial class DvrArchiveProvider : ArchivePlayerBase
                 arParam.PreviousWorkThread.Join(WaitForStopThreadTimeoutMs);
             }
 
-            SetCurrentPlayIfIsModeOfArchive(arParam);
-
             // Tick count of the last dequeued frame; if nothing arrives for 120000 ms (two
             // minutes) the loop sends one empty picture frame and ends playback.
             var lastTimestamp = Environment.TickCount;
 
             try
             {
+                SetCurrentPlayIfIsModeOfArchive(arParam);
                 while (!cancellationToken.IsCancellationRequested && !arParam.IsStopped)
                     try
                     {
