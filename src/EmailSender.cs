@@ -283,8 +283,8 @@ internal class EmailSender
 
         // The form body uses the OAuth2 refresh_token grant, with the client credentials sent in
         // the body.
-        string stmp = "client_id=" + clientID + "&client_secret=" + clientSecret;
-        stmp += "&refresh_token=" + refreshToken;
+        string stmp = "client_id=" + WebUtility.UrlEncode(clientID) + "&client_secret=" + WebUtility.UrlEncode(clientSecret);
+        stmp += "&refresh_token=" + WebUtility.UrlEncode(refreshToken);
         stmp += "&grant_type=refresh_token";
         return stmp;
     }

@@ -45,8 +45,8 @@ internal class OAuthTokenClient
         }
         httpWebRequest.Method = "POST";
         httpWebRequest.ContentType = "application/x-www-form-urlencoded";
-        string s_request = string.Format("client_id={0}&client_secret={1}", provider.ClientId, provider._nFMxMebbboP8V3hFpN6QyyJkvmQ) +
-            string.Format("&refresh_token={0}&grant_type=refresh_token", provider._d05PxzNEJtUO3ps2sfROAN9od7i);
+        string s_request = string.Format("client_id={0}&client_secret={1}", WebUtility.UrlEncode(provider.ClientId), WebUtility.UrlEncode(provider._nFMxMebbboP8V3hFpN6QyyJkvmQ)) +
+            string.Format("&refresh_token={0}&grant_type=refresh_token", WebUtility.UrlEncode(provider._d05PxzNEJtUO3ps2sfROAN9od7i));
         Stream stream = await httpWebRequest.GetRequestStreamAsync();
         byte[] bytes = Encoding.UTF8.GetBytes(s_request);
         stream.Write(bytes, 0, bytes.Length);

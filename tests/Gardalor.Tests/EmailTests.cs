@@ -135,6 +135,17 @@ namespace Gardalor.Tests
 			RefreshThroughTokenServer(server, "{\"error\":\"invalid_grant\"}", out error);
 			Assert.Equal("oauth token refresh error", error.Message);
 			Assert.Equal("new", server.AccessToken);
+
+			// A secret and a refresh token with plus, slash and equals signs reach the token server as they are.
+			server.ClientSecret = "s+1/2=";
+			server.RefreshToken = "1//r+t=";
+			server.ExpireTimeUtc = DateTime.MinValue;
+			form = RefreshThroughTokenServer(server, "{\"access_token\":\"new\",\"expires_in\":\"3600\"}", out error);
+			var values = new Dictionary<string, string>();
+			foreach (var pair in form.Split('&'))
+				values[pair.Substring(0, pair.IndexOf('='))] = WebUtility.UrlDecode(pair.Substring(pair.IndexOf('=') + 1));
+			Assert.Equal("s+1/2=", values["client_secret"]);
+			Assert.Equal("1//r+t=", values["refresh_token"]);
 		}
 
 		[Fact]
