@@ -65,11 +65,11 @@ public class EventExportWorker
                 if (results == null || results.Count <= 0)
                     break;
 
-                // The skip count is rebuilt from this page alone: it ends as the number of
-                // trailing events with the last timestamp, e.g. times 10,11,11 give startDate 11
+                // The skip count ends as the number of exported events with the last timestamp,
+                // earlier pages included, e.g. times 10,11,11 give startDate 11
                 // and skip 2.
                 var previousEventDate = results[0].TimeUtc;
-                totalSkipCount = 0;
+                totalSkipCount = previousEventDate == startDate ? totalSkipCount : 0;
 
                 foreach (var result in results)
                 {

@@ -52,11 +52,11 @@ public class SpecialEventExporter
 				List<AutoVPRSExportResult> results = LoadPage(archiveReader, channelId, cursorTime, endTime, skipCount, pageSize);
 				if (results == null || results.Count == 0)
 					break;
-				// skipCount counts the trailing events with the same time as the last one.
+				// skipCount counts the events delivered at the last time, earlier pages included.
 				// Example: times 5,6,6 leave cursor 6 and skip 2, so the next query starting at 6
 				// skips those two.
 				DateTime lastTime = results[0].TimeUtc;
-				skipCount = 0;
+				skipCount = lastTime == cursorTime ? skipCount : 0;
 				foreach (AutoVPRSExportResult result in results)
 				{
 					if (result.TimeUtc == lastTime)
