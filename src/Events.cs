@@ -157,8 +157,9 @@ public class RecordReader : IDisposable, IItemProvider
                          TimeSpan.FromMinutes(BitConverter.ToUInt16(tzoff, 0));
             
             
-            // The cast uses the DateTimeKind of r to pick the offset.
-            eventData = new FrameRecord((DateTimeOffset)r, data);
+            // r is the header's local time, so the header's offset (in whole minutes) is attached to it.
+            TimeSpan offs = TimeSpan.FromMinutes(Math.Round((header.LocalTime - header.UtcTime).TotalMinutes));
+            eventData = new FrameRecord(new DateTimeOffset(DateTime.SpecifyKind(r, DateTimeKind.Unspecified), offs), data);
 
             return true;
         }
