@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Расширения для исключений
 /// </summary>
-public static class ExceptionExtensions
+public static partial class ExceptionExtensions
 {
 	/// <summary>
 	/// Возвращает true, если исключение или одно из вложенных в него исключений имеет указанный тип
