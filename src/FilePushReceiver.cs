@@ -32,6 +32,7 @@ class FilePushReceiver : IDisposable
     {
         _filePath = path;
         _timer = new System.Timers.Timer();
+        _timer.AutoReset = false;
         _timer.Elapsed += OnTimerElapsed;
     }
 
