@@ -25,6 +25,7 @@ internal class FishEyeExporter : IDisposable
 
     private readonly LocalTimeConverter _localTimeConverter;
     private IBytesMemoryManager _outerMemoryManager;
+    private readonly List<IBytesMemoryManager> _retiredMemoryManagers = new List<IBytesMemoryManager>();
     private int _maxOuterBufferLength;
 
     // ReSharper disable once ParameterTypeCanBeEnumerable.Local
@@ -118,6 +119,8 @@ internal class FishEyeExporter : IDisposable
     public void Dispose()
     {
         _outerMemoryManager?.Dispose();
+        foreach (var retired in _retiredMemoryManagers)
+            retired.Dispose();
         foreach (var transformer in _transformers)
             transformer.Value.Dispose();
     }
@@ -145,7 +148,7 @@ internal class FishEyeExporter : IDisposable
         int newBitsPerPixel = PixelFormatExtensions.GetBitsPerPixel(decodedFrame.Format);
         var newSize = new Size(decodedFrame.Width, decodedFrame.Height);
         if (decodedFrame.Format != McPixelFormats.Bgr24)
-            return new ReadonlyImageDataFromBytes(decodedFrame.TimeStamp, newSize, decodedFrame.ChannelCount, newBitsPerPixel, rentedBytes);
+            return new ReadonlyImageDataFromBytes(decodedFrame.TimeStamp, newSize, ImageBufferFactory.GetStride(decodedFrame.Width, newBitsPerPixel), newBitsPerPixel, rentedBytes);
 
         newFormat = McPixelFormats.Yuv12;
         int newBitsPerPixel2 = PixelFormatExtensions.GetBitsPerPixel(newFormat);
@@ -178,7 +181,7 @@ internal class FishEyeExporter : IDisposable
     }
 
     /// <summary>
-    /// Reuses a pool made for one buffer length and recreates it whenever a different length is
+    /// Reuses a pool made for one buffer length and recreates it whenever a greater length is
     /// asked for, sized for three buffers of that length.
     /// </summary>
     private IReferencedBytes Allocate(int length)
@@ -186,13 +189,14 @@ internal class FishEyeExporter : IDisposable
         IBytesMemoryManager memoryManager = _outerMemoryManager;
         int length2 = _maxOuterBufferLength;
 
-        if (length2 != length || memoryManager == null)
+        if (length2 < length || memoryManager == null)
         {
             lock (_locker)
             {
-                // Buffers handed out earlier by the old manager may still be in use when it is
-                // disposed here.
-                _outerMemoryManager?.Dispose();
+                // Buffers handed out earlier by the old manager may still be in use, so it is
+                // kept until this exporter is disposed.
+                if (_outerMemoryManager != null)
+                    _retiredMemoryManagers.Add(_outerMemoryManager);
                 memoryManager = BytesMemoryManager.Create(length*3, length);
                 length2 = length;
                 _outerMemoryManager = memoryManager;
