@@ -8,7 +8,7 @@ using Gardalor.Util;
     public class FollowerCameraServiceProvider : ICameraServiceProvider
     {
         private readonly AsyncDataQueue<RawFrame> _frameQueue = new AsyncDataQueue<RawFrame>(50);
-        private readonly System.Threading.CancellationTokenSource _cancellationTokenSource =  new System.Threading.CancellationTokenSource();
+        private System.Threading.CancellationTokenSource _cancellationTokenSource =  new System.Threading.CancellationTokenSource();
 
         public FollowerCameraServiceProvider(Guid cameraGuid, IFrameRouter frameRouter)
         {
@@ -58,6 +58,9 @@ using Gardalor.Util;
         public void StartStream(ChannelStreamTypes channelStreamType)
         {
             if (channelStreamType != ChannelStreamTypes.Video) return;
+
+            if (_cancellationTokenSource.IsCancellationRequested)
+                _cancellationTokenSource = new System.Threading.CancellationTokenSource();
 
             var ct = _cancellationTokenSource.Token;
             Gardalor.Util.TaskUtility.TaskLauncher.RunLongRunningTaskAsync(
