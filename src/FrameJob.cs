@@ -27,10 +27,7 @@ internal class FrameJob : IDisposable
             _frame = (IDecodedFrame)decodedFrame.CreateReferencedCopy();
             _timeStamp = _frame.Timestamp;
 
-            if (videoFrame != null)
-            {
-                _realTimeFrame = videoFrame.Clone();
-            }
+            _realTimeFrame = videoFrame != null ? videoFrame.Clone() : null;
 
             // Without a motion map the background buffers keep whatever the previous load wrote
             // into them.
