@@ -215,7 +215,7 @@ public static class FrameSerializer
             else
             {
                 rawFrame.DependenciesCount = DependenciesCount;
-                for (int i = 1; i < DependenciesCount - 1; i++)
+                for (int i = 1; i < DependenciesCount; i++)
                 {
                     seqId = ReadGuid(br);
                     numInSeq = ReadInt64(br);
