@@ -294,9 +294,9 @@ public static class RawFrameSerializer
                 // count.
                 rawFrame.DependenciesCount = count; // Взываем к стародавним временам
                 // Reads the remaining entries so the stream ends up past the list. With count 3:
-                // the first entry is already read, this loop reads one more, and the stream is
-                // left before the last entry.
-                for (int i = 1; i < count - 1; i++)
+                // the first entry is already read, this loop reads the other two, and the stream
+                // is left past the last entry.
+                for (int i = 1; i < count; i++)
                 {
                     previd = ReadGuid(br);
                     num = ReadInt64(br);

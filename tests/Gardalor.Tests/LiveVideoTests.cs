@@ -98,6 +98,23 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void OldLayoutFrameListingTwoDependenciesTakesTheLastAsPrevious()
+		{
+			var previous = new FrameId { SeqId = Guid.NewGuid(), NumInSeq = 40 };
+			var bytes = RawFrameSerializer.Serialize(Frame(new RawH264PFrame(), new byte[1], previous, 2)).Data;
+			// An old message has no marker: its two entries are the older dependency, then the previous frame.
+			var marker = BitConverter.ToString(RawFrameWrapper.MarkerOfNewFormat.ToByteArray());
+			int at = 0;
+			while (BitConverter.ToString(bytes, at, 16) != marker)
+				at++;
+			Guid.NewGuid().ToByteArray().CopyTo(bytes, at);
+
+			var copy = (RawFrameWrapper)RawFrameSerializer.Deserialize(new ReusableArray<byte>(bytes));
+			Assert.Equal(previous, copy.PrevFrameId);
+			Assert.Equal(2, copy.DependenciesCount);
+		}
+
+		[Fact]
 		public void MessagesWithoutTheHeaderOrWithAnUnknownTagAreRejected()
 		{
 			Assert.Null(RawFrameSerializer.Deserialize(new ReusableArray<byte>(new byte[] { 2, 2, 2, 2 })));
