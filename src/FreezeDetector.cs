@@ -18,7 +18,7 @@ internal class FreezeDetector
 			var dequeueTs = (dequeueTime.Value - _previousDequeueTime).TotalMilliseconds;
 			var enqueueTs = (enqueueTime - _previousEnqueueTime).TotalMilliseconds;
 
-			System.IO.File.AppendAllText(@"c:\1.txt", $"DateTime.ParseExact('{enqueueTime:yyyy.MM.dd HH:mm:ss.fff}', 'yyyy/MM/dd HH:mm:ss.fff', CultureInfo.InvariantCulture),\n");
+			ErrorLogger.For("!!!_delayBuffer_enqeue").LogInfo($"DateTime.ParseExact('{enqueueTime:yyyy.MM.dd HH:mm:ss.fff}', 'yyyy/MM/dd HH:mm:ss.fff', CultureInfo.InvariantCulture),");
 
 			// Upper-case ENQUEUE or DEQUEUE in the log marks which side exceeded 65 ms, e.g. 80 ms
 			// between dequeues gives "DEQUEUE".
