@@ -208,8 +208,47 @@ namespace Gardalor.Action_
             {
                 Formatting = Newtonsoft.Json.Formatting.Indented,
                 TypeNameHandling = TypeNameHandling.All,
-                TypeNameAssemblyFormat = FormatterAssemblyStyle.Full
+                TypeNameAssemblyFormat = FormatterAssemblyStyle.Full,
+                Binder = new ReportSettingsBinder()
             };
+        }
+
+        private sealed class ReportSettingsBinder : Newtonsoft.Json.Serialization.DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = base.BindToType(assemblyName, typeName);
+                if (!IsAllowedType(type))
+                {
+                    throw new JsonSerializationException("Type is not allowed: " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsAllowedType(Type type)
+            {
+                if (type == null)
+                {
+                    return false;
+                }
+                if (type.IsArray)
+                {
+                    return IsAllowedType(type.GetElementType());
+                }
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) ||
+                    type == typeof(DateTime) || type == typeof(DateTimeOffset) || type == typeof(TimeSpan) || type == typeof(Guid))
+                {
+                    return true;
+                }
+                var ns = type.Namespace ?? string.Empty;
+                var isOwnType = ns == "Gardalor" || ns.StartsWith("Gardalor.", StringComparison.Ordinal) || typeof(IScheduledReportSettings).IsAssignableFrom(type);
+                if (type.IsGenericType)
+                {
+                    var allowedDefinition = isOwnType || ns == "System.Collections.Generic" || type.GetGenericTypeDefinition() == typeof(Nullable<>);
+                    return allowedDefinition && type.GetGenericArguments().All(IsAllowedType);
+                }
+                return isOwnType;
+            }
         }
     }
 }
