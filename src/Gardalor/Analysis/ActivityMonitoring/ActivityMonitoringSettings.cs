@@ -37,7 +37,7 @@ namespace Gardalor.Analysis.ActivityMonitoring
                 oldSettings = DefaultSettings();
 
             _monitoringZones = new List<MonitoringZone>();
-            foreach (var zone in oldSettings.MonitoringZones)
+            foreach (var zone in oldSettings.MonitoringZones ?? new List<MonitoringZone>())
             {
                 // Only the map, name, inactive time and Id are copied; activity levels, alpha and
                 // the zone rectangle are reset to their defaults.
