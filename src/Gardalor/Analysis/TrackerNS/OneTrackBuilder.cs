@@ -23,13 +23,14 @@ namespace Gardalor.Analysis.TrackerNS
 
         
         [NonSerialized()]private bool _isProcessedByAlertGenerator;
-        [NonSerialized()]private readonly List<object> _alertsList;
+        [NonSerialized()]private List<object> _alertsList;
 
         public AlertContext AlertProcessorContext;
 
         [OnDeserialized]private void OnDeserializedMethod(StreamingContext context)
         {
             _isProcessedByAlertGenerator = false;
+            _alertsList = new List<object>();
         }
 
         public bool IsProcessedByAlertGenerator
