@@ -90,7 +90,7 @@ namespace Gardalor.Analysis
             if (dist < 30)
                 return true; 
 
-            return IsInside(hue1, hue2, 25, 75) || IsInside(hue1, hue2, 75, 155) || IsInside(hue1, hue2, 155, 280) || IsInside(hue1, hue2, 280, 25);
+            return IsInside(hue1, hue2, 25, 75) || IsInside(hue1, hue2, 75, 155) || IsInside(hue1, hue2, 155, 280) || ((hue1 >= 280 || hue1 <= 25) && (hue2 >= 280 || hue2 <= 25));
         }
 
         protected static double GetHueDist(double hue1, double hue2, double hueThreshold1, double hueThreshold2)
