@@ -305,9 +305,9 @@ namespace Gardalor.Archiving
                 }
                 else
                 {
-                    objectsResult = new VideoFragment[iii - 1 + objectsFromHash.Length];
-                    Array.Copy(objectsFromDb, 0, objectsResult, 0, iii - 1);
-                    Array.Copy(objectsFromHash, 0, objectsResult, iii - 1, objectsFromHash.Length);
+                    objectsResult = new VideoFragment[iii + objectsFromHash.Length];
+                    Array.Copy(objectsFromDb, 0, objectsResult, 0, iii);
+                    Array.Copy(objectsFromHash, 0, objectsResult, iii, objectsFromHash.Length);
                 }
             }
             else
@@ -334,9 +334,9 @@ namespace Gardalor.Archiving
                 }
                 else
                 {
-                    objectsResult = new VideoFragment[iii - 1 + objectsFromDb.Length];
-                    Array.Copy(objectsFromHash, 0, objectsResult, 0, iii - 1);
-                    Array.Copy(objectsFromDb, 0, objectsResult, iii - 1, objectsFromDb.Length);
+                    objectsResult = new VideoFragment[iii + objectsFromDb.Length];
+                    Array.Copy(objectsFromHash, 0, objectsResult, 0, iii);
+                    Array.Copy(objectsFromDb, 0, objectsResult, iii, objectsFromDb.Length);
                 }
             }
 
