@@ -229,7 +229,11 @@ namespace Gardalor.Avi
 
         public override bool Free()
         {
-            return encoder_finalize(handle) == 0;
+            if (handle == IntPtr.Zero)
+                return true;
+            bool retVal = encoder_finalize(handle) == 0;
+            handle = IntPtr.Zero;
+            return retVal;
         }
 
         public override int CodecSignature
