@@ -117,7 +117,11 @@ namespace Gardalor.Avi
 
         public override bool Free()
         {
-            return encoder_finalize(_handle) == 0;
+            if (_handle == IntPtr.Zero)
+                return true;
+            var result = encoder_finalize(_handle) == 0;
+            _handle = IntPtr.Zero;
+            return result;
         }
 
         public override WaveFormat Format => _format;
