@@ -178,15 +178,23 @@ namespace Gardalor.Avi
 		public void AddFrame( Bitmap bitmap )
 		{
             // The rectangle uses the stream's size, not the bitmap's, so the bitmap must be at
-            // least that large; pixels are always delivered as 24-bit.
+            // least that large; pixels are delivered at the stream's depth, in unpadded rows.
+            PixelFormat pf = format.frameBitCount == 32 ? PixelFormat.Format32bppRgb :
+                format.frameBitCount == 16 ? PixelFormat.Format16bppRgb555 : PixelFormat.Format24bppRgb;
             BitmapData bd = bitmap.LockBits(
                 new Rectangle(0, 0, format.frameWidth, format.frameHeight),
                 System.Drawing.Imaging.ImageLockMode.ReadOnly,
-                System.Drawing.Imaging.PixelFormat.Format24bppRgb
+                pf
                 );
 			try 
 			{
-				this.AddFrame(bd.Scan0);
+				int stride = format.frameWidth * Image.GetPixelFormatSize( pf ) / 8;
+				byte[] packed = new byte[ stride * format.frameHeight ];
+				for( int row = 0; row < format.frameHeight; row++ )
+				{
+					Marshal.Copy( new IntPtr( bd.Scan0.ToInt64() + (long) row * bd.Stride ), packed, row * stride, stride );
+				}
+				this.AddFrame(packed);
 			}
 			finally
 			{
