@@ -10,6 +10,7 @@ namespace Gardalor.Avi
 
 		private readonly IntPtr	_aviFile = new IntPtr(0);
         private readonly ArrayList _streams = new ArrayList();
+        private bool _closed;
 
 		public AviWriter(string fileName)
 		{
@@ -75,6 +76,9 @@ namespace Gardalor.Avi
 		/// </summary>
 		public void Close()
 		{
+			if( _closed ) return;
+			_closed = true;
+
 			// Streams are closed before the file is released so that their pending data is written
 			// first.
 			foreach( AviStream s in _streams ) {
@@ -83,8 +87,8 @@ namespace Gardalor.Avi
 
             _streams.Clear();
 
-			// Close has no guard, so a second call, including Dispose after Close, releases the
-			// file and exits AVIFile again.
+			// Only the first call releases the file and exits AVIFile; a second call, including
+			// Dispose after Close, returns above.
 			Marshal.Release( _aviFile );
 			
 			Avi.AVIFileExit();
