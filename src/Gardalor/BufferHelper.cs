@@ -132,6 +132,11 @@ namespace Gardalor
             catch (Exception ex)
             {
                 LogHost.LogException(ex, "");
+                lock (objLocker)
+                {
+                    dataQueue.Enqueue(default(T));
+                    terminated = true;
+                }
             }
         }
     }
