@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Gardalor.Config;
 using Gardalor.Util;
 
@@ -21,6 +22,11 @@ namespace Gardalor.ClientServer
     /// handled by a new processor instance.
     /// </summary>
     private static readonly ConcurrentDictionary<Guid, FileReceiver> ReceivedDataWriters = new ConcurrentDictionary<Guid, FileReceiver>();
+
+    /// <summary>
+    /// The processor instance whose handler is subscribed to each writer's timeout.
+    /// </summary>
+    private static readonly ConditionalWeakTable<FileReceiver, PushFileRequestProcessor<TRequestType>> TimeoutOwners = new ConditionalWeakTable<FileReceiver, PushFileRequestProcessor<TRequestType>>();
 
     private FileReceiver _receivedDataWriter;
 
@@ -134,6 +140,7 @@ namespace Gardalor.ClientServer
       };
 
       writer.Timeout += HandlerOnTimeoutBetweenWritesExceeded;
+      TimeoutOwners.Add(writer, this);
       return writer;
     }
 
@@ -223,7 +230,9 @@ namespace Gardalor.ClientServer
       if (!ReceivedDataWriters.TryGetValue(_currentReceivedDataWriterId, out dataWriter))
         return;
 
-      dataWriter.Timeout -= HandlerOnTimeoutBetweenWritesExceeded;
+      PushFileRequestProcessor<TRequestType> owner;
+      if (TimeoutOwners.TryGetValue(dataWriter, out owner))
+        dataWriter.Timeout -= owner.HandlerOnTimeoutBetweenWritesExceeded;
     }
 
     /// <summary>
