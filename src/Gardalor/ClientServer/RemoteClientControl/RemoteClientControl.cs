@@ -376,6 +376,10 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
             {
                 return false;
             }
+            if (_commonConfigReader == null)
+            {
+                throw new NotResolvedDependencyException<SetAutoSwitchViewProcessor, Gardalor.Config.ICommonConfigReader>(() => _commonConfigReader);
+            }
             // The id must match one of the configured auto-switch entries in SecMapsSwitchers. The
             // base check on the monitor target runs only after that match succeeds.
             return _commonConfigReader.GetCommonConfig().SecMapsSwitchers.Any(map => AutoSwitchViewId == map.Id) && base.ValidateArguments();
@@ -756,6 +760,10 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
             if (!IsGuardianModeEnabled.HasValue || ChannelId == Guid.Empty)
             {
                 return false;
+            }
+            if (_channelsConfigReader == null)
+            {
+                throw new NotResolvedDependencyException<SetGuardianModeProcessor, Gardalor.Config.IChannelsConfigReader>(() => _channelsConfigReader);
             }
             var channelConfig = _channelsConfigReader.FindChannelConfig(ChannelId);
             // A channel that is unknown, or present but disabled in its definition, is rejected
