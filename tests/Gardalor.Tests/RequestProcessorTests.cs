@@ -234,5 +234,16 @@ namespace Gardalor.Tests
 			}
 			Assert.Null(_program.Answer(new TestCommand(urls, ProgramFixture.Operator)));
 		}
+
+		[Fact]
+		public void ARequestThatCameThroughAProxyIsRunOnItselfWhenNoProxyRequestWasSet()
+		{
+			var urls = new ServerUrls(_program.Url);
+			using (var reader = _program.Exchange(new TestRequest(urls, ProgramFixture.Operator) { chunkSize = 2, chunksCount = 1, IsProxy = true }))
+			{
+				Assert.Equal(new byte[] { 0, 0 }, reader.ReadBytes());
+				Assert.Null(reader.ReadBytes());
+			}
+		}
 	}
 }

@@ -134,14 +134,14 @@ namespace Gardalor.ClientServer
         void IRequestProcessor2.ProcessRequest(IServerRequestInfo request)
         {
             // Inactive requests are cast to TRequestType and processed directly; active ones are
-            // replaced by the stored proxy request, which may be null if none was set.
+            // replaced by the stored proxy request when one was set.
             if (!request.IsActive)
             {
                 ProcessRequest((TRequestType) request);
             }
             else
             {
-                ProcessRequest(_proxyRequest);
+                ProcessRequest(_proxyRequest ?? (TRequestType) request);
             }
         }
 
@@ -158,7 +158,7 @@ namespace Gardalor.ClientServer
             {
                 return ValidateRequest((TRequestType) request);
             }
-            return ValidateRequest(_proxyRequest);
+            return ValidateRequest(_proxyRequest ?? (TRequestType) request);
         }
 
         /// <summary>
