@@ -51,6 +51,7 @@ namespace Gardalor.Config
         public ChannelsConfig(SecObject rootSecObject)
         {
             this.rootSecObject = rootSecObject;
+            TraverseTree(this.rootSecObject, out secObjects, out secChannels);
             secObjects.Add(this.rootSecObject.Id, this.rootSecObject);
         }
 
