@@ -56,10 +56,12 @@ namespace Gardalor.Config
 
         public IEnumerable<ChannelFullConfig> GetAllConfigs()
         {
-            // Unlike FindChannelConfig, the indexer throws KeyNotFoundException for any channel
-            // that has no bindings. The query is lazy, so this happens during enumeration.
+            // Like FindChannelConfig, a channel that has no bindings gets null bindings. The query
+            // is lazy, so bindings are looked up during enumeration.
             return Config.ChannelsConfig.SecChannels.Select(
-                channel => new ChannelFullConfig(channel, Config.ChannelsBindings[channel.Id]));
+                channel => new ChannelFullConfig(channel, Config.ChannelsBindings.ContainsKey(channel.Id)
+                    ? Config.ChannelsBindings[channel.Id]
+                    : null));
         }
 
         public IEnumerable<SecChannel> SecChannels
