@@ -143,7 +143,7 @@ namespace Gardalor.Config
             // a config user.
             var user = Config.GetAuthorizedUser(authInfo);
 
-            return user.IsBlocked;
+            return user != null && user.IsBlocked;
         }
 
         #endregion IAuthorizator Members
