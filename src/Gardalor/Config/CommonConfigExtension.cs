@@ -320,7 +320,7 @@ namespace Gardalor.Config
                 var oldCurUser = CommonConfigHelper.CurrentUser;
                 // Both lookups use the id of the session user. The comparison assumes the user
                 // exists in both configs; if a lookup returns null, the exception is caught below
-                // and the method reports no change.
+                // and the method reports a change.
                 var newCurUser = newConfig.GetUserById(oldCurUser.Id);
                 var oldCurUser2 = oldConfig.GetUserById(oldCurUser.Id);
                 if (oldCurUser2.PassHash != newCurUser.PassHash)
@@ -352,7 +352,7 @@ namespace Gardalor.Config
             catch (Exception e)
             {
                 LogHost.LogException(e, "Error when comparing configurations.");
-                return false;
+                return true;
             }
 
             return false;
