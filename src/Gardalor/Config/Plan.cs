@@ -290,6 +290,7 @@ namespace Gardalor.Config
                 if (cameras[i].channel_id.Equals(id))
                 {
                     cameras.RemoveAt(i);
+                    i--;
                 }
             }
         }
