@@ -25,7 +25,7 @@ namespace Gardalor.Config
 
         public object Clone()
         {
-            return new PlansCoordLink(abscissa, ordinata, id, target_plan, id2, distance);
+            return MemberwiseClone();
         }
     }
 }
