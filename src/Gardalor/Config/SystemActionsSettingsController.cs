@@ -23,8 +23,11 @@ namespace Gardalor.Config
         /// </summary>
         public List<SystemInternalAction> GetActionsCopy(Guid systemEventId)
         {
-            List<SystemInternalAction> systemInternalActions = GetActionsInternal(systemEventId);
-            return ObjectCloner.DeepCopy(systemInternalActions);
+            lock (_syncObject)
+            {
+                List<SystemInternalAction> systemInternalActions = GetActionsInternal(systemEventId);
+                return ObjectCloner.DeepCopy(systemInternalActions);
+            }
         }
 
         /// <summary>
