@@ -352,9 +352,7 @@ namespace Gardalor.Config.XmlSerialization
 			return string.IsNullOrEmpty(str)
 				? string.Empty
 				: Convert.ToBase64String(
-					System.Text.Encoding.Convert(System.Text.Encoding.Default,
-						System.Text.Encoding.UTF8,
-						System.Text.Encoding.Default.GetBytes(str)));
+					System.Text.Encoding.UTF8.GetBytes(str));
 		}
 
 		private static bool IsFaceAnalystEnabled(SecChannel channel)
