@@ -19,10 +19,10 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
         public GetArchiveInfoRequest CreateRequest()
         {
             var serverUrls = new ServerUrls(HttpHelper.BuildHttpUrl(_singleServerConfigReader.GetPortSettings().ServerPort));
-            // Assumes TryGetSingleServerConfig returns a result with a non-null Config; otherwise
-            // this line throws NullReferenceException.
-            CommonConfig conf = _singleServerConfigReader.TryGetSingleServerConfig().Config;
-            var authInfo = AuthInfo.CreateFromStrings(conf.SuperUser, conf.SuperPass);
+            // TryGetSingleServerConfig may return null when the config cannot be read; in that case
+            // the request is built without super user credentials.
+            CommonConfig conf = _singleServerConfigReader.TryGetSingleServerConfig()?.Config;
+            var authInfo = AuthInfo.CreateFromStrings(conf?.SuperUser, conf?.SuperPass);
 
             var request = new GetArchiveInfoRequest(serverUrls, authInfo);
             return request;
