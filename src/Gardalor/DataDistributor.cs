@@ -27,14 +27,14 @@ namespace Gardalor
 		{
 			lock (_locker)
 			{
-				// _isUsed is never set to true here, so TryFill always succeeds and refills the
-				// same instance.
+				// _isUsed is set once filled, so the slot is refused until it is disposed.
 				if (_isUsed)
 				{
 					return false;
 				}
 
 				_data.Fill(filledData);
+				_isUsed = true;
 				return true;
 			}
 		}
@@ -140,7 +140,7 @@ namespace Gardalor
 	public class FilledDataReference<T, TInfo> : IReusable<T, TInfo>, IDataReference<T>, IDisposable
 			where T : class, IFillable<TInfo>, IDisposable, new()
 	{
-		private readonly DataReference<FilledData<T, TInfo>> _dataReference;
+		private DataReference<FilledData<T, TInfo>> _dataReference;
 
 		private FilledDataReference(DataReference<FilledData<T, TInfo>> dataReference)
 		{
@@ -149,7 +149,11 @@ namespace Gardalor
 
 		public bool TryFill(TInfo filledData)
 		{
-			return _dataReference.GetData().TryFill(filledData);
+			// A refilled slot starts a new count: the last Dispose of its previous use took the old one to zero.
+			if (!_dataReference.GetData().TryFill(filledData))
+				return false;
+			_dataReference = new DataReference<FilledData<T, TInfo>>(_dataReference.GetData());
+			return true;
 		}
 
 		public FilledDataReference()
@@ -160,9 +164,10 @@ namespace Gardalor
 
 		public IDataReference<T> CreateReferencedCopy()
 		{
-			// The count is not raised here, unlike DataReference.CreateReferencedCopy, so every
-			// copy shares one reference.
-			return new FilledDataReference<T, TInfo>(_dataReference);
+			// The count is raised through DataReference.CreateReferencedCopy, so each copy holds
+			// its own reference.
+			return new FilledDataReference<T, TInfo>(
+					(DataReference<FilledData<T, TInfo>>)_dataReference.CreateReferencedCopy());
 		}
 
 		public T GetData()
