@@ -439,6 +439,9 @@ namespace Gardalor
 
             lock (SyncObj)
             {
+                if (_isDisposed)
+                    return result;
+
                 if (_Count > 0)
                     result = new List<T>();
                 else
