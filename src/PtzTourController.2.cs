@@ -190,9 +190,9 @@ public class PtzTourController : CameraCommandDispatcherBase
             OnNewEvent(new PtzTourStateEvent(tour != null ? tour.Id : Guid.Empty));
             return;
         }
-        if (command is StopTourPtzCommand)
+        if (command is StopTourPtzCommand stopCommand)
         {
-            if (_currentTour != null)
+            if (_currentTour != null && (stopCommand.TourId == Guid.Empty || stopCommand.TourId == _currentTour.Id))
             {
                 _currentTour = null;
                 _pauseTimer.IsEnabled = false;

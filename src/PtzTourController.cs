@@ -274,7 +274,7 @@ public class PtzTourController : CameraCommandExecutorBase
 		private void ExecutePtzTourPlayerCommand(PtzCommand ptzCommand)
 			{
 				// Если пришел StopTour, то выполняем команду вне очереди
-				if (ptzCommand is StopTourPtzCommand)
+				if (ptzCommand is StopTourPtzCommand stopTourCommand && (stopTourCommand.TourId == Guid.Empty || stopTourCommand.TourId == _ptzToursManagerServices.CurrentTourId))
 				{
                     // Stop halts the scheduler's timers at once rather than going through the
                     // command queue.

@@ -355,7 +355,7 @@ namespace ActiveDirectoryAuthentication
         /// <param name="command">Команда выполнения тура</param>
         private void HandleTourCommand(PtzCommand command)
         {
-            if (command is StopTourPtzCommand)
+            if (command is StopTourPtzCommand stopCommand && (stopCommand.TourId == Guid.Empty || stopCommand.TourId == _tourController.CurrentTourId))
             {
                 _tourRunner.bbmwl0OAcf();
             }

@@ -16,6 +16,14 @@ namespace Gardalor.IpDevices.Commands
 		{
 		}
 
+        /// <summary>
+        /// Команда остановки обхода с указанным идентификатором
+        /// </summary>
+		public StopTourPtzCommand(Guid tourId)
+		{
+			TourId = tourId;
+		}
+
 
         /// <summary>
         /// Идентификатор тура. Возможные значения:
