@@ -66,12 +66,6 @@ namespace Gardalor.Log.LogService
             if(fileInfo.Length < _fileSize)
                 return;
 
-            ushort offset;
-            // A full file is rotated only once its header time is more than 65535 minutes old;
-            // until then writes keep appending.
-            if(TryGetTimeOffset(out offset))
-                return;
-
             RotateLog();
 
             CreateNewLogFile();
