@@ -39,9 +39,9 @@ namespace Gardalor.Log.LogService
 
             fixed (byte* pBuffer = &buffer[offset])
             {
-                // fDeleteOld is true, so any old contents at the target are treated as a
-                // marshalled structure and freed first. For blittable structs this frees nothing.
-                Marshal.StructureToPtr(structure, (IntPtr)pBuffer, true);
+                // fDeleteOld is false, so any old contents at the target are overwritten without
+                // being treated as a marshalled structure.
+                Marshal.StructureToPtr(structure, (IntPtr)pBuffer, false);
             }
 
             return _unmanagedSize;
