@@ -220,9 +220,9 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
             spsHelper.Width = (spsHelper.pic_width_in_mbs_minus1 + 1) * 16 - spsHelper.frame_crop_left_offset * 2 - spsHelper.frame_crop_right_offset * 2;
             // With frame_mbs_only_flag 0 a map unit is a field pair, so the height doubles: 1080p
             // typically has 68 map units in frame mode, 68 * 16 = 1088, and a bottom crop of 4
-            // gives 1088 - 8 = 1080. Crop offsets are multiplied by 2 on both axes, which matches
-            // 4:2:0 chroma in progressive streams.
-            spsHelper.Height = (2 - spsHelper.frame_mbs_only_flag) * (spsHelper.pic_height_in_map_units_minus1 + 1) * 16 - spsHelper.frame_crop_top_offset * 2 - spsHelper.frame_crop_bottom_offset * 2;
+            // gives 1088 - 8 = 1080. Crop offsets are multiplied by 2 on both axes for 4:2:0 chroma,
+            // and vertical ones by a further (2 - frame_mbs_only_flag) for field coding.
+            spsHelper.Height = (2 - spsHelper.frame_mbs_only_flag) * (spsHelper.pic_height_in_map_units_minus1 + 1) * 16 - (spsHelper.frame_crop_top_offset * 2 + spsHelper.frame_crop_bottom_offset * 2) * (2 - spsHelper.frame_mbs_only_flag);
         }
 
         /// <summary>
