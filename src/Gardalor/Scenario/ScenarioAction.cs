@@ -63,9 +63,9 @@ namespace Gardalor.Scenario
 
 			bool isSameChannelIdLists = EqualityHelper.AreObjectsTheSame(ChannelIdList, scenarioAction.ChannelIdList);
 
-			// Outside the self case, a matching broadcast flag or identical channel lists is
+			// Outside the self case, two broadcast actions or identical channel lists are
 			// enough. Conditions and action must match in both cases.
-			return (isSameBroadcastType || isSameChannelIdLists) && EqualityHelper.AreObjectsTheSame(Conditions, scenarioAction.Conditions) 
+			return (isSameBroadcastType && UseBroadcast || isSameChannelIdLists) && EqualityHelper.AreObjectsTheSame(Conditions, scenarioAction.Conditions) 
 						&& EqualityHelper.AreObjectsTheSame(Action, scenarioAction.Action);
 		}
 
