@@ -206,7 +206,10 @@ namespace Gardalor.Schedule
             }
             else
             {
-                ReplaceFromAddedTasksToDayTaskPool(DateTime.Now);
+                lock (_lockObj)
+                {
+                    ReplaceFromAddedTasksToDayTaskPool(DateTime.Now);
+                }
             }
             return;
         }
@@ -243,9 +246,13 @@ namespace Gardalor.Schedule
                             {
                                 continue;
                             }
-                            var timesForChannels = _lastTimePoolUpdated.ContainsKey(_channelId)
-                                                       ? _lastTimePoolUpdated[_channelId].TaskLastDateTimes
+                            Dictionary<ScheduledTask, DateTime> timesForChannels;
+                            lock (LastTimePoolUpdatedLock)
+                            {
+                                timesForChannels = _lastTimePoolUpdated != null && _lastTimePoolUpdated.ContainsKey(_channelId)
+                                                       ? new Dictionary<ScheduledTask, DateTime>(_lastTimePoolUpdated[_channelId].TaskLastDateTimes)
                                                        : new Dictionary<ScheduledTask, DateTime>();
+                            }
 
                             // After one task runs the scan restarts from the beginning, so the
                             // pool is re-read in its new order.
@@ -458,16 +465,15 @@ namespace Gardalor.Schedule
         private void ReplaceFromAddedTasksToDayTaskPool(DateTime nowDt)
         {
             var addedTasks = new List<ScheduledTask>();
-            if (_lastTimePoolUpdated == null)
+            Dictionary<ScheduledTask, DateTime> timesForChannels;
+            lock (LastTimePoolUpdatedLock)
             {
-                _lastTimePoolUpdated = new Dictionary<Guid, SchedulePoolLastTime>();
+                timesForChannels = _lastTimePoolUpdated != null && _lastTimePoolUpdated.ContainsKey(_channelId)
+                                  ? new Dictionary<ScheduledTask, DateTime>(_lastTimePoolUpdated[_channelId].TaskLastDateTimes)
+                                  : new Dictionary<ScheduledTask, DateTime>();
             }
             foreach (var task in _addedTasks)
             {
-                var timesForChannels = _lastTimePoolUpdated.ContainsKey(_channelId)
-                                  ? _lastTimePoolUpdated[_channelId].TaskLastDateTimes
-                                  : new Dictionary<ScheduledTask, DateTime>();
-
                 var lastTimeStarted = GetLastTimeStarted(timesForChannels, task);
 
                 // Tasks not due today stay in the added list and are checked again on the next
