@@ -90,6 +90,23 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void MonthlyTaskWithDaysAndMonthsPickedOutOfOrderRunsOnTheNearestOfThem()
+		{
+			var task = new ScheduledEveryMonthTask(new DateTime(2022, 1, 1, 7, 30, 0));
+			task.AddMonth(4);
+			task.AddMonth(2);
+			task.AddDay(20);
+			task.AddDay(5);
+			Planned(task, new DateTime(2023, 3, 10), out var next, out var prev);
+			Assert.Equal(new DateTime(2023, 4, 5, 7, 30, 0), next);
+			Assert.Equal(new DateTime(2023, 2, 20, 7, 30, 0), prev);
+
+			Planned(task, new DateTime(2023, 1, 10), out next, out prev);
+			Assert.Equal(new DateTime(2023, 2, 5, 7, 30, 0), next);
+			Assert.Equal(new DateTime(2022, 4, 20, 7, 30, 0), prev);
+		}
+
+		[Fact]
 		public void MissedRunIsCaughtUpOnlyWhenAskedAndNotAlreadyDone()
 		{
 			var task = new ScheduledEveryDayTask(new DateTime(2026, 3, 1, 8, 0, 0));

@@ -137,7 +137,10 @@ namespace Gardalor.Schedule
         public void AddDay(int day)
         {
             if (daysList.IndexOf(day) == -1)
+            {
                 daysList.Add(day);
+                daysList.Sort();
+            }
         }
 
         public void RemoveDay(int day)
@@ -147,9 +150,10 @@ namespace Gardalor.Schedule
 
         public void AddMonth(int month)
         {
-            // Unlike AddDay this allows duplicates and keeps no order; the border search expects
-            // ascending values.
+            // Unlike AddDay this allows duplicates; the list is kept ascending for the border
+            // search.
             monthList.Add(month);
+            monthList.Sort();
         }
 
         public void RemoveMonth(int month)
