@@ -75,6 +75,17 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void WeeklyTaskWithDaysPickedOutOfOrderRunsOnTheNextOfThem()
+		{
+			var task = new ScheduledEveryWeekTask(new DateTime(2026, 3, 2, 9, 0, 0));
+			task.AddDay(DayOfWeek.Friday);
+			task.AddDay(DayOfWeek.Monday);
+			Planned(task, new DateTime(2026, 3, 7, 12, 0, 0), out var next, out var prev);
+			Assert.Equal(new DateTime(2026, 3, 9, 9, 0, 0), next);
+			Assert.Equal(new DateTime(2026, 3, 6, 9, 0, 0), prev);
+		}
+
+		[Fact]
 		public void MonthlyTaskClampsDaysToTheMonthAndWrapsAroundTheYear()
 		{
 			var task = new ScheduledEveryMonthTask(new DateTime(2022, 1, 1, 7, 30, 0));

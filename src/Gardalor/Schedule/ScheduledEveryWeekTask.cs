@@ -117,7 +117,10 @@ namespace Gardalor.Schedule
         public void AddDay(DayOfWeek day)
         {
             if (daysList.IndexOf(day) == -1)
+            {
                 daysList.Add(day);
+                daysList.Sort();
+            }
         }
 
         public void RemoveDay(DayOfWeek day)
