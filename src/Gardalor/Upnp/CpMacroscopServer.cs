@@ -23,9 +23,9 @@ namespace Gardalor.Upnp
         {
             get
             {
-                // Parsed with the current culture, so a version such as "1.0" depends on the
-                // thread's decimal separator.
-                return (Double.Parse(Service.Version));
+                // Parsed with the invariant culture, so a version such as "1.0" reads the same
+                // whatever the thread's decimal separator.
+                return (Double.Parse(Service.Version, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         public delegate void SubscribeHandler(CpMacroscopServer sender, bool Success);
