@@ -207,7 +207,8 @@ namespace Gardalor.Upnp
             // addresses.
             var hostWithoutUrlCommas = upnpServerModel.Location.Host.Replace("[", string.Empty).Replace("]", string.Empty);
 
-            if (_localAddresses.Any(a => a.Contains(hostWithoutUrlCommas)))
+            if (_localAddresses.Any(a => string.Equals(a, hostWithoutUrlCommas, StringComparison.OrdinalIgnoreCase)
+                                         || a.StartsWith(hostWithoutUrlCommas + "%", StringComparison.OrdinalIgnoreCase)))
                 serverAddress = "127.0.0.1";
             else
             {
