@@ -145,9 +145,11 @@ public class FlowPerSecondStatistics
             {
                 _flowPerSecond = null;
                 ClearTempVariables( value, curTicks );
+                absoluteDeltaMs = 0;
             }
             else
                 ProcessNewValue( value, smallDeltaMs );
+            _prevTicks = curTicks;
             // Once the window is reached, the rate is published and a new sample starts at this
             // call.
             if ( absoluteDeltaMs >= _averageIntervalMs )
