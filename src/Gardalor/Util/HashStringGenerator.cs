@@ -10,6 +10,8 @@ namespace Gardalor.Util
 {
     public static class HashStringGenerator
     {
+        [ThreadStatic]
+        private static List<object> _inProgress;
 
         [Pure]
         public static string GetHashString<T>(T obj, List<string> ignore)
@@ -18,6 +20,12 @@ namespace Gardalor.Util
             // Builds a string for comparing objects by property values; an empty string means
             // nothing was readable or an error occurred.
             StringBuilder builder = new StringBuilder();
+
+            if (_inProgress == null)
+                _inProgress = new List<object>();
+            if (_inProgress.Any(o => ReferenceEquals(o, obj)))
+                return string.Empty;
+            _inProgress.Add(obj);
 
             try
             {
@@ -69,6 +77,10 @@ namespace Gardalor.Util
                 // Any failure discards partial output so callers never compare half-built strings.
                 builder.Clear();
             }
+            finally
+            {
+                _inProgress.RemoveAt(_inProgress.Count - 1);
+            }
 
             return builder.ToString();
         }
@@ -90,6 +102,12 @@ namespace Gardalor.Util
                     // string.
                     if (objEnumerator.Current == null)
                         continue;
+
+                    if (objEnumerator.Current.GetType().IsSimpleType())
+                    {
+                        builder.Append(objEnumerator.Current);
+                        continue;
+                    }
 
                     string appendData = GetHashString(objEnumerator.Current, ignore);
                     builder.Append(appendData);
