@@ -121,6 +121,7 @@ public class DriveSmartReader
                 Proc.StartInfo.CreateNoWindow = true;
 
                 Proc.Start();
+                Proc.BeginErrorReadLine();
 
                 // Stdout is read to the end before waiting, otherwise a full pipe buffer could
                 // stall the child and the wait would time out.

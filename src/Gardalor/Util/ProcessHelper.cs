@@ -31,8 +31,10 @@ namespace Gardalor.Util
 
                     if (waitExit)
                     {
-                        // Redirected output is never read here, so a program writing more than the
-                        // pipe buffer can block and hit the timeout.
+                        // Redirected output is drained in the background so a program writing more
+                        // than the pipe buffer does not block.
+                        process.BeginOutputReadLine();
+                        process.BeginErrorReadLine();
                         bool result = process.WaitForExit(waitTimeoutMs);
                         if (!result)
                         {
@@ -88,8 +90,10 @@ namespace Gardalor.Util
                 
                     process.Start();
 
-                        // Output is read only after exit; a child that fills the pipe buffer
-                        // blocks and ends up killed by the timeout.
+                        // Output and error are read while the child runs, so a full pipe buffer
+                        // does not block it.
+                        var outputTask = process.StandardOutput.ReadToEndAsync();
+                        process.BeginErrorReadLine();
                         bool result = process.WaitForExit(waitTimeoutMs);
                         if (!result)
                         {
@@ -98,7 +102,7 @@ namespace Gardalor.Util
                         }
                         else
                         {
-                            outputString = process.StandardOutput.ReadToEnd();
+                            outputString = outputTask.Result;
                             return true;
 
                         }
