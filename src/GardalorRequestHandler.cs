@@ -223,9 +223,9 @@ public class RawRequestDispatcher
         }
 
         userHolder = xmlRequest;
-        // Auth presence is checked in the form keys and the header, while credentials were parsed
-        // from the query string, so the two sources can differ.
-        var isHaveAuthInfo = rawRequest.Form.AllKeys.Contains("login") || rawRequest.Headers["Authorization"] != null;
+        // Auth presence is checked in the form keys, the header and the query string parameters
+        // that credentials were parsed from.
+        var isHaveAuthInfo = rawRequest.Form.AllKeys.Contains("login") || rawRequest.Headers["Authorization"] != null || xmlRequest.Headers.ContainsKey("login");
 
         var ret = new AuthenticatedRequest(xmlRequestType, info)
         {
