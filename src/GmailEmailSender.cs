@@ -63,11 +63,12 @@ public class GmailEmailSender : IEmailSender
 
 		using (HttpResponseMessage response = await SendEmailRequestAsync(url, accessTokenResponse, encodedMessage, cancellationToken))
 		{
-			// Any status other than 200 is only logged, so the caller sees success and gets no
-			// exception for a rejected send.
+			// Any status other than 200 is logged and raised as an exception, so the caller does
+			// not see a rejected send as success.
 			if (response.StatusCode != HttpStatusCode.OK)
 			{
 				_logger.LogError(string.Format("Failed to send email (Google) Status Code = {0}", response.StatusCode));
+				throw new HttpRequestException(string.Format("Failed to send email (Google) Status Code = {0}", response.StatusCode));
 			}
 		}
 	}
