@@ -155,6 +155,7 @@ public sealed class GroupModel : ObjectModel2, IObjectModelVisitor
         // Remove takes out the returned model, which the child hands back; if that model is not a
         // direct child, nothing leaves this list but the count is still lowered.
         this.ObjectsModels.Remove(removed);
+        ((GroupingObject)(Object)base.BaseObject).Objects.Remove(removed.BaseObject);
         // Owners listen to GroupEmptied to take the empty group off the map; it is raised only
         // when a removal leaves no children.
         if (!Enumerable.Any<ObjectModel2>((IEnumerable<ObjectModel2>)this.ObjectsModels))
@@ -224,8 +225,8 @@ public sealed class GroupModel : ObjectModel2, IObjectModelVisitor
         }
         if (applied)
         {
-            // The group flag is overwritten by the last applied state, so one camera's alarm
-            // clearing clears the group flag even if another child is still alarmed.
+            // The group flag follows the applied state but stays raised while another child is
+            // still alarmed.
             this.UpdateGroupState(alarmState);
         }
         return applied;
@@ -265,7 +266,10 @@ public sealed class GroupModel : ObjectModel2, IObjectModelVisitor
 
     private void UpdateGroupState(ChannelAlarmState alarmState)
     {
-        this.GroupInfoState.IsAlarmed = alarmState.IsAlarmed;
+        this.GroupInfoState.IsAlarmed = alarmState.IsAlarmed || Enumerable.Any<ObjectModel2>((IEnumerable<ObjectModel2>)this.ObjectsModels, (ObjectModel2 c) =>
+        {
+            return (c is CameraModel && ((CameraModel)c).AlarmState.IsAlarmed) || (c is GroupModel && ((GroupModel)c).GroupInfoState.IsAlarmed);
+        });
     }
 
     private void AddObjectModel(ObjectModel2 objectModel)
