@@ -285,7 +285,18 @@ public class HttpNetworkServer : ILogFormatter
 
                                 Guid newRequestId = Guid.NewGuid();
                                 if (!string.IsNullOrEmpty(requestId))
-                                    newRequestId = XmlConvert.ToGuid(requestId);
+                                {
+                                    try
+                                    {
+                                        newRequestId = XmlConvert.ToGuid(requestId);
+                                    }
+                                    catch (FormatException ex)
+                                    {
+                                        LoggerExtensions.LogException(this, ex, "Ошибка в NetworkServer.");
+                                        ctx.Response.Abort();
+                                        continue;
+                                    }
+                                }
 
                                 if(RequestHandlerFactory == null)
                                     throw new GardalorException("Фабрика обработчиков запросов не был задан до начала работы network сервера.");
