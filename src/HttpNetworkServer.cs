@@ -368,10 +368,15 @@ public class HttpNetworkServer : ILogFormatter
     /// </summary>
     public bool StartListener()
     {
-        // A stopping thread may still be alive here. The new thread and the new listener replace
-        // the references to it.
+        // A stopping thread may still be alive here. It is joined first, then the new thread and
+        // the new listener replace the references to it.
         if (_thread == null || !_thread.IsAlive || _abort)
         {
+            if (_thread != null && _thread.IsAlive)
+            {
+                _thread.Join();
+            }
+
             _httpListener = new HttpListener();
 
             _firstRun = false;
