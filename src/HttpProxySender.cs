@@ -142,9 +142,10 @@ public class HttpProxySender
 		string contentTypeValue = request.ContentType;
 		string headerKey = HeaderNames.GetHeaderName(HttpRequestHeader.ContentType);
 
-		// Add throws if the request has no usable content type, which ProxyAsync logs and turns
-		// into false.
-		content.Headers.Add(headerKey, contentTypeValue);
+		// A missing content type is skipped; Add throws if the value is unusable, which ProxyAsync
+		// logs and turns into false.
+		if (!string.IsNullOrEmpty(contentTypeValue))
+			content.Headers.Add(headerKey, contentTypeValue);
 
 		return content;
 	}
