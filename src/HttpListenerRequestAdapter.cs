@@ -115,7 +115,8 @@ internal partial class HttpListenerRequestAdapter : IEndpointProvider
         }).FirstOrDefault<string>();
         string hostFromUrl = UrlHelper.GetHostFromUrl(text);
         int portFromUrl = UrlHelper.GetPortFromUrl(text, 8080);
-        return new IPEndPoint(IPAddress.Parse(hostFromUrl), portFromUrl);
+        IPAddress address;
+        return IPAddress.TryParse(hostFromUrl, out address) ? new IPEndPoint(address, portFromUrl) : this._request.RemoteEndPoint;
     }
 
     public string GetHostName()

@@ -127,7 +127,12 @@ internal class HttpRequestAdapter : IEndpointInfo
 
         var ip = UrlHelper.GetHostFromUrl(xForwardedFor);
         var port = UrlHelper.GetPortFromUrl(xForwardedFor, 8080);
-        return new System.Net.IPEndPoint(System.Net.IPAddress.Parse(ip), port);
+        System.Net.IPAddress address;
+        if (!System.Net.IPAddress.TryParse(ip, out address))
+        {
+            return _request.RemoteEndPoint;
+        }
+        return new System.Net.IPEndPoint(address, port);
     }
 
     public string GetDisplayName()

@@ -49,6 +49,31 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void AClientWhoseProxyNamesItByHostKeepsItsOwnAddress()
+		{
+			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			using (var listener = new HttpListener())
+			{
+				listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+				listener.Start();
+				var request = WebRequest.CreateHttp($"http://127.0.0.1:{port}/");
+				request.Proxy = null;
+				request.Headers["X-Forwarded-For"] = "office-pc, 127.0.0.1";
+				var answer = request.GetResponseAsync();
+				// As HttpNetworkServer reads the client's address of each accepted context.
+				var context = listener.GetContext();
+				var endPoint = new HttpRequestAdapter(context.Request).GetEndPoint();
+				context.Response.Close();
+				answer.Wait(5000);
+
+				Assert.Equal(context.Request.RemoteEndPoint, endPoint);
+			}
+		}
+
+		[Fact]
 		public void QueryParametersAreDecodedWithLowercasedNamesAndTheFirstDuplicateWins()
 		{
 			var query = HttpRequestParamsParser.ParseQuery("/site?Login=Ivan+Petrov&login=other&pass=a%3Db=c&flag&channel=%22x%22");
