@@ -151,6 +151,7 @@ public static class HttpResponseWriter
                 {
                     // Content length has to be set before GetRequestStream is called.
                     hRequest.ContentLength = request.ContentLength64;
+                    hRequest.ContentType = request.ContentType;
                     var buffer = new byte[4096];
 
 
@@ -167,8 +168,6 @@ public static class HttpResponseWriter
                             dataStream.Write(buffer, 0, count);
                         }
                     }
-
-                    hRequest.ContentType = request.ContentType;
                 }
 
                 request.InputStream.Close();
@@ -197,14 +196,14 @@ public static class HttpResponseWriter
                         response.ContentLength64 = hResponse.ContentLength;
                     }
 
-                    if (!string.IsNullOrEmpty(hResponse.ContentEncoding))
+                    if (!string.IsNullOrEmpty(hResponse.CharacterSet))
                     {
-                        response.ContentEncoding = System.Text.Encoding.GetEncoding(hResponse.ContentEncoding);
+                        response.ContentEncoding = System.Text.Encoding.GetEncoding(hResponse.CharacterSet);
                     }
 
                     foreach (string key in hResponse.Headers.AllKeys)
                     {
-                        if (!response.Headers.AllKeys.Contains(key))
+                        if (!response.Headers.AllKeys.Contains(key) && !WebHeaderCollection.IsRestricted(key, true))
                         {
                             response.AddHeader(key, hResponse.Headers[key]);
                         }
