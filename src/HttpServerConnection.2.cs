@@ -66,9 +66,9 @@ public class HttpServerConnection : IDisposable, IPayloadReader
                 _selectedUrl = requestIn.ServerUrls.LocalUrl;
 
                 // A local URL already in the registry skips the local attempt and goes straight to
-                // the external address. With no registry, every request tries the local address
-                // first.
-                if ((_sharedState?.IsRegistered(_selectedUrl)) ?? false)
+                // the external address, when there is one. With no registry, every request tries the
+                // local address first.
+                if (((_sharedState?.IsRegistered(_selectedUrl)) ?? false) && !string.IsNullOrEmpty(requestIn.ServerUrls.ExternalUrl))
                 {
                     SetupConnectionUsingExternalAddress(requestIn);
                     return;

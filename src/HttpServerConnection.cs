@@ -30,11 +30,11 @@ public class HttpServerConnection : IDisposable, IPayloadHolder
             {
                 _serverUrl = serverRequest.ServerUrls.LocalUrl;
                 // Если мы знаем что по адресу ServerUrls.LocalUrl находится пир, перенаправляем запрос ему!
-                if (_peerRouter?.IsKeyRegistered(_serverUrl) == true)
+                if (_peerRouter?.IsKeyRegistered(_serverUrl) == true &&
+                    !string.IsNullOrEmpty(serverRequest.ServerUrls.ExternalUrl))
                 {
-                    // A registered local URL skips the local attempt entirely; if ExternalUrl is
-                    // empty nothing is sent and the reader stays null, so GetPayload would then
-                    // fail.
+                    // A registered local URL skips the local attempt entirely when an ExternalUrl
+                    // is available; otherwise the local attempt below is made.
                     SendRequestToExternalUrl(serverRequest);
                     return;
                 }

@@ -141,6 +141,14 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void ALocalUrlKnownToHaveAPeerStillGetsTheRequestWhenThereIsNoExternalUrl()
+		{
+			var peers = new ExpiringKeyService();
+			peers.RegisterKey(_program.Url);
+			Assert.Throws<ServerLicenseException>(() => new HttpServerConnection(new ServerIsAvailableRequest(new ServerUrls(_program.Url)), peers));
+		}
+
+		[Fact]
 		public void ABasicAuthWebRequestKeepsTheUserTypeItsHeaderNames()
 		{
 			var port = TestConfig.FreePort();
