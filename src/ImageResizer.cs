@@ -41,9 +41,7 @@ public static class ImageResizer
         return new Bitmap(bitmap, fittedSize);
     }
 
-    private static Size FitToOrientation(Size source, Size target) => FitToAspectRatio(source.Width > source.Height
-        ? new Size(target.Width, target.Height)
-        : new Size(target.Height, target.Width), source);
+    private static Size FitToOrientation(Size source, Size target) => FitToAspectRatio(target, source);
 
     /// <summary>
     /// Keeps the aspect ratio: uses the full width if the derived height fits the bounds, otherwise
