@@ -31,8 +31,7 @@ public abstract class IndependentExecContext : IAsyncWorkQueue
         };
         _worker.Start();
 
-        // Blocks until the worker finishes OnStart; if OnStart throws the handle is never set and
-        // this call waits forever.
+        // Blocks until the worker finishes OnStart; the handle is set even if OnStart throws.
         _startWaitHandle.WaitOne();
 
         IsStarted = true;
@@ -72,11 +71,16 @@ public abstract class IndependentExecContext : IAsyncWorkQueue
     {
         try
         {
-            OnStart();
-
-            // Signals Enqueue only after OnStart, so the derived class can set syncContext there
-            // before callers use it.
-            _startWaitHandle.Set();
+            try
+            {
+                OnStart();
+            }
+            finally
+            {
+                // Signals Enqueue only after OnStart, so the derived class can set syncContext there
+                // before callers use it.
+                _startWaitHandle.Set();
+            }
 
             OnRun();
         }
