@@ -52,8 +52,8 @@ public abstract class IndependentExecutionContext : IDispatcherContext
     }
 
     /// <summary>
-    /// Blocks until OnStartup has finished on the new thread. If OnStartup throws, the event is
-    /// never set and this call waits forever.
+    /// Blocks until OnStartup has finished on the new thread. If OnStartup throws, the error is
+    /// logged on that thread and this call still returns.
     /// </summary>
     public void Initialize(string aName)
     {
@@ -104,9 +104,15 @@ public abstract class IndependentExecutionContext : IDispatcherContext
     {
         try
         {
-            OnStartup();
-            // Signalled before OnRun because OnRun may block for the thread's lifetime.
-            _OnProgramShownEvent.Set(); //OnRun может залочиться
+            try
+            {
+                OnStartup();
+            }
+            finally
+            {
+                // Signalled before OnRun because OnRun may block for the thread's lifetime.
+                _OnProgramShownEvent.Set(); //OnRun может залочиться
+            }
             OnRun();
         }
         catch (Exception ex)
