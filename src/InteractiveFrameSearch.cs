@@ -150,6 +150,8 @@ public class InteractiveFrameSearch
             {
                 lock (_sync)
                 {
+                    if (_reqId != reqId)
+                        return;
                     _iss = _session.StartSearch(_findChanSelectedPrev);
                     iss = _iss;
                 }
@@ -171,6 +173,8 @@ public class InteractiveFrameSearch
                     {
                         lock (_sync)
                         {
+                            if (_reqId != reqId)
+                                return;
                             iss = _session.StartSearch(_findChanSelectedPrev);
                             _iss = iss;
                         }
@@ -194,22 +198,27 @@ public class InteractiveFrameSearch
                 {                           
                     //Собиратель I и P фреймов
                     RawFrameWrapper rfw;
-                    if ((rfw = resp as RawFrameWrapper) != null)
+                    lock (_sync)
                     {
-                        // A non-P frame starts a new dependency chain, so the collected frames are
-                        // released and cleared before it is added.
-                        if (!RawFramesExtensions.IsPFrame(rfw))
+                        if (_reqId != reqId)
+                            return;
+                        if ((rfw = resp as RawFrameWrapper) != null)
                         {
-                            _iframesPrev.DelConsumersForIEnumerable();
-                            _iframesPrev.Clear();
+                            // A non-P frame starts a new dependency chain, so the collected frames are
+                            // released and cleared before it is added.
+                            if (!RawFramesExtensions.IsPFrame(rfw))
+                            {
+                                _iframesPrev.DelConsumersForIEnumerable();
+                                _iframesPrev.Clear();
+                            }
+                            _isFramePrevParsed = true;
+                            _iframesPrev.Add((RawFrameWrapper)resp);
                         }
-                        _isFramePrevParsed = true;
-                        _iframesPrev.Add((RawFrameWrapper)resp);
-                    }
-                    else if (resp is FramePartLink)
-                    {
-                        ProcessFramePartLink((FramePartLink)resp, ref frameRef, ref link);
-                        return;
+                        else if (resp is FramePartLink)
+                        {
+                            ProcessFramePartLink((FramePartLink)resp, ref frameRef, ref link);
+                            return;
+                        }
                     }
                 }
             }
