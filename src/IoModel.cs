@@ -45,6 +45,7 @@ public sealed class IoModel : ObjectModel2, IChangeNotifier
             }
             this._ioState = value;
             this.OnPropertyChanged("IoState");
+            this.OnIoStateChanged();
         }
     }
 
