@@ -30,9 +30,9 @@ public sealed class IssueMonitor : IssueHandlerBase
 
 
 		// (необходимо для синхронизации состояния)
-		( (IIssueMessenger)_reporter ).IssueOpened += OnIssueResolved;
-		( (IIssueMessenger)_reporter ).IssueUpdated += OnIssueDetected;
-		( (IIssueMessenger)_reporter ).IssueClosed += OnIssueStateChanged;
+		( (IIssueMessenger)_reporter ).IssueOpened += OnIssueDetected;
+		( (IIssueMessenger)_reporter ).IssueUpdated += OnIssueStateChanged;
+		( (IIssueMessenger)_reporter ).IssueClosed += OnIssueResolved;
 	}
 
 
@@ -40,9 +40,9 @@ public sealed class IssueMonitor : IssueHandlerBase
 
 	public override void Dispose2()
 	{
-		( (IIssueMessenger)_reporter ).IssueOpened -= OnIssueResolved;
-		( (IIssueMessenger)_reporter ).IssueUpdated -= OnIssueDetected;
-		( (IIssueMessenger)_reporter ).IssueClosed -= OnIssueStateChanged;
+		( (IIssueMessenger)_reporter ).IssueOpened -= OnIssueDetected;
+		( (IIssueMessenger)_reporter ).IssueUpdated -= OnIssueStateChanged;
+		( (IIssueMessenger)_reporter ).IssueClosed -= OnIssueResolved;
 		// The monitor owns the reporter and disposes it, but only after detaching all three
 		// handlers, so no event reaches a half-disposed object.
 		_reporter.Dispose();
