@@ -48,13 +48,13 @@ public abstract class IssueRegistryBase : IService, IDisposable, ISelfDiagnostic
     public event IssueReportedHandler IssueRemoved;
 
     /// <summary>
-    /// The wrapper is a view over the live list, not a copy. Enumerating it after the lock is
-    /// released can race with later adds and removals.
+    /// The wrapper is over a copy of the list taken under the lock, so later adds and removals
+    /// do not affect its enumeration.
     /// </summary>
     public IReadOnlyCollection<InternalIssue> GetIssues()
     {
         lock (_locker)
-            return _diagnosedIssues.AsReadOnly();
+            return _diagnosedIssues.ToList().AsReadOnly();
     }
 
     /// <summary>

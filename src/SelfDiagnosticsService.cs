@@ -35,10 +35,10 @@ public abstract class IssueEventDispatcher : IService, IDiagnosticsBase
     /// </summary>
     public IReadOnlyCollection<IssueEventArgs> GetIssues()
     {
-        // The returned wrapper is a view of the list itself, not a copy.
+        // The returned wrapper is over a copy taken under the lock.
         lock (_myLock)
         {
-            return new ReadOnlyCollection<IssueEventArgs>(_issuesHolders);
+            return new ReadOnlyCollection<IssueEventArgs>(_issuesHolders.ToList());
         }
     }
 
