@@ -240,13 +240,14 @@ internal abstract class ChannelWatcherBase : IssueNotifierBase
     }
 
     /// <summary>
-    /// The handler detaches itself before re-subscribing, so only the first server config change
-    /// triggers a re-setup.
+    /// The handler detaches itself while re-subscribing and attaches again afterwards, so every
+    /// server config change triggers a re-setup.
     /// </summary>
     private void CommonConfigReaderOnConfigOnServerChanged()
     {
         _commonConfigReader.ConfigOnServerChanged -= CommonConfigReaderOnConfigOnServerChanged;
         SetupChannels();
+        _commonConfigReader.ConfigOnServerChanged += CommonConfigReaderOnConfigOnServerChanged;
     }
 
     /// <summary>
@@ -473,12 +474,13 @@ internal sealed class AuthorizationErrorWatcher : ChannelWatcherBase
         var channelConfig = ChannelsConfigReader
             .GetAllConfigs()
             .Single(channel => channel.ChDef.Id == channelId);
-        var description = $"{channelConfig.ChDef.Name}, {channelConfig.ChDef.AddressPoint}";
+        string addressPoint = IAddressFormatter.GetAddressPointWithExtractedPassword(channelConfig.ChDef.AddressPoint);
+        var description = $"{channelConfig.ChDef.Name}, {addressPoint}";
         var diagnosticsInformation = new ReportedIssue(IssueCode.DeviceHasAuthorizationError)
         {
             AddInformation = description,
             Description =
-            $"{channelConfig.ChDef.Name}, {channelConfig.ChDef.AddressPoint}"
+            $"{channelConfig.ChDef.Name}, {addressPoint}"
         };
         RaiseIssue(diagnosticsInformation);
 

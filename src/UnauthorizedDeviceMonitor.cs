@@ -75,11 +75,11 @@ internal sealed class UnauthorizedDeviceMonitor : RealTimeChannelMonitorBase
     {
         // Single throws if no channel config, or more than one, has this id.
         var conf = ChannelsConfigReader.GetAllConfigs().Single(channel => channel.ChDef.Id == channelId);
-        var obj = conf.ChDef.Name + ", " + conf.ChDef.AddressPoint;
+        var obj = conf.ChDef.Name + ", " + AddressHelper.FormatAddress(conf.ChDef.AddressPoint);
 
         var issue = new InternalIssue(IssueCode.DeviceHasAuthorizationError)
         {
-            Initiator = $"{conf.ChDef.Name}, {conf.ChDef.AddressPoint}",
+            Initiator = obj,
             Data = obj,
         };
 
