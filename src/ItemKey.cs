@@ -27,4 +27,9 @@ public class ItemKey
     {
         return Value == otherObject.Value;
     }
+
+    public override int GetHashCode()
+    {
+        return Value.GetHashCode();
+    }
 }
