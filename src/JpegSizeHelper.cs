@@ -42,9 +42,7 @@ public static class JpegSizeHelper
 
     static Size CalculateResizeRatio(Size origSize, Size maxSize)
     {
-        return (origSize.Width > origSize.Height)
-            ? CalculateResizeSides(new Size(maxSize.Width, maxSize.Height), origSize)
-            : CalculateResizeSides(new Size(maxSize.Height, maxSize.Width), origSize);
+        return CalculateResizeSides(maxSize, origSize);
     }
 
     /// <summary>
