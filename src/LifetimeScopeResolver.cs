@@ -64,10 +64,10 @@ internal class LifetimeScopeResolver : IService, IDisposable, IClientSession
 
 		try
 		{
-			// The temporary scope is disposed on return, so a handler that is disposable or has
-			// disposable dependencies is handed back already disposed.
-			using (var scope = _scope.BeginLifetimeScope())
-				return scope.ResolveNamed<ICommandHandler>(commandName);
+			// The temporary scope is not disposed here, which would dispose the handler before use;
+			// resolving from _scope would keep every handler until this resolver is disposed. The
+			// scope is collected with the handler.
+			return _scope.BeginLifetimeScope().ResolveNamed<ICommandHandler>(commandName);
 		}
 		catch (System.Exception e)
 		{
@@ -83,8 +83,7 @@ internal class LifetimeScopeResolver : IService, IDisposable, IClientSession
 	{
 		try
 		{
-			using (var scope = _scope.BeginLifetimeScope())
-				return (IRequestProcessor2) scope.Resolve(requestType);
+			return (IRequestProcessor2) _scope.BeginLifetimeScope().Resolve(requestType);
 		}
 		catch (System.Exception e)
 		{
@@ -98,8 +97,7 @@ internal class LifetimeScopeResolver : IService, IDisposable, IClientSession
 	{
 		try
 		{
-			using (var scope = _scope.BeginLifetimeScope())
-				return (IRequestProcessor2) scope.ResolveNamed(key, requestType);
+			return (IRequestProcessor2) _scope.BeginLifetimeScope().ResolveNamed(key, requestType);
 		}
 		catch (System.Exception)
 		{
