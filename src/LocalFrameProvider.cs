@@ -21,6 +21,7 @@ internal partial class LocalFrameProvider : IDisposable, IArchivePlayer, IFrameP
     private readonly object _lockLastFrame = new object();
     private FrameStreamer _currentArchiveFramesReceiver;
     private readonly object _lockCurrentArchiveFramesReceiver = new object();
+    private readonly object _lockRestart = new object();
     private readonly FrameSourceSwitcher _archiveFramesReceiverProperties;
     private readonly FrameReorderer _frameReorderer;
     /// <summary>
@@ -86,7 +87,19 @@ internal partial class LocalFrameProvider : IDisposable, IArchivePlayer, IFrameP
         if (disposed) return;
 
         disposed = true;
+        _timeChangeTokenSource?.Cancel();
         _archiveVideoFragmentsReceiver.Dispose();
+
+        lock (_lockRestart)
+        {
+            var receiver = GetCurrentReceiver();
+            if (receiver != null)
+            {
+                receiver.LoopFrameRaised -= HandleLoopFrame;
+                receiver.TimedFrameRaised -= HandleTimedFrame;
+                receiver.Dispose();
+            }
+        }
 
         // Cleared under the same lock the keeper was built with.
         lock (_lockLastFrame)
@@ -110,21 +123,24 @@ internal partial class LocalFrameProvider : IDisposable, IArchivePlayer, IFrameP
             , true
             , SearchTypes.Nearest
             , Guid.Empty);
-        // The current streamer is halted before the stored criteria change, so it never runs with
-        // criteria that are being replaced.
-        StopThread();
+        lock (_lockRestart)
+        {
+            // The current streamer is halted before the stored criteria change, so it never runs with
+            // criteria that are being replaced.
+            StopThread();
 
-        _frameReorderer.ClearStores();
+            _frameReorderer.ClearStores();
 
-        // Compared before SetProvider, since once the new criteria are stored they would always
-        // match.
-        var isDifferent = _archiveFramesReceiverProperties.IsDifferentFrom(properties, true);
+            // Compared before SetProvider, since once the new criteria are stored they would always
+            // match.
+            var isDifferent = _archiveFramesReceiverProperties.IsDifferentFrom(properties, true);
 
-        _archiveFramesReceiverProperties.SetProvider(properties, true);
+            _archiveFramesReceiverProperties.SetProvider(properties, true);
 
-        if (isDifferent) RestartArchiveReceiver();
+            if (isDifferent) RestartArchiveReceiver();
 
-        StartLoop(properties.IsActive, properties.FramesPerSecond);
+            StartLoop(properties.IsActive, properties.FramesPerSecond);
+        }
     }
 
     public void Play(
@@ -157,29 +173,32 @@ internal partial class LocalFrameProvider : IDisposable, IArchivePlayer, IFrameP
             searchResult,
             Guid.Empty);
 
-        StopThread();
-
-        bool restart;
-
-        // An explicit start time always clears the reorderer and restarts the receiver, even if
-        // the other criteria are unchanged.
-        if (startTime.HasValue)
+        lock (_lockRestart)
         {
-            _frameReorderer.ClearStores();
-            restart = true;
+            StopThread();
+
+            bool restart;
+
+            // An explicit start time always clears the reorderer and restarts the receiver, even if
+            // the other criteria are unchanged.
+            if (startTime.HasValue)
+            {
+                _frameReorderer.ClearStores();
+                restart = true;
+            }
+            else
+            {
+                // Without a start time, the receiver restarts only when the criteria differ from those
+                // stored.
+                restart = _archiveFramesReceiverProperties.IsDifferentFrom(properties, false);
+            }
+
+            _archiveFramesReceiverProperties.SetProvider(properties, true);
+
+            if (restart) RestartArchiveReceiver();
+
+            StartTimed(properties.IsActive, properties.FramesPerSecond, playing);
         }
-        else
-        {
-            // Without a start time, the receiver restarts only when the criteria differ from those
-            // stored.
-            restart = _archiveFramesReceiverProperties.IsDifferentFrom(properties, false);
-        }
-
-        _archiveFramesReceiverProperties.SetProvider(properties, true);
-
-        if (restart) RestartArchiveReceiver();
-
-        StartTimed(properties.IsActive, properties.FramesPerSecond, playing);
     }
 
     /// <summary>
@@ -218,16 +237,19 @@ internal partial class LocalFrameProvider : IDisposable, IArchivePlayer, IFrameP
             isPictureOrFound,
             searchResult,
             Guid.Empty);
-        StopThread();
+        lock (_lockRestart)
+        {
+            StopThread();
 
-        var restart = _archiveFramesReceiverProperties.IsDifferentFrom(properties, false);
-        _archiveFramesReceiverProperties.SetProvider(properties, true);
+            var restart = _archiveFramesReceiverProperties.IsDifferentFrom(properties, false);
+            _archiveFramesReceiverProperties.SetProvider(properties, true);
 
-        if (restart) RestartArchiveReceiver();
+            if (restart) RestartArchiveReceiver();
 
-        // The sound flag and rate come straight from the arguments here, not from the stored
-        // criteria.
-        StartTimedLoop(loadSound, framesPerSecond, playing);
+            // The sound flag and rate come straight from the arguments here, not from the stored
+            // criteria.
+            StartTimedLoop(loadSound, framesPerSecond, playing);
+        }
     }
 
     public void Stop()
@@ -353,26 +375,31 @@ internal partial class LocalFrameProvider : IDisposable, IArchivePlayer, IFrameP
     /// </summary>
     private void RestartAtCurrentTime()
     {
-        var properties = _archiveFramesReceiverProperties.GetProvider();
+        lock (_lockRestart)
+        {
+            if (disposed) return;
 
-        var newProperties = new ArchiveSearchCriteria(
-            true,
-            1d,
-            true,
-            true,
-            ArchiveCacheSettings.MaxDistributorQueueSize,
-            properties.TimeStamp,
-            false,
-            false,
-            false,
-            SearchTypes.Nearest,
-            Guid.Empty);
-        StopThread();
+            var properties = _archiveFramesReceiverProperties.GetProvider();
 
-        var isDifferent = _archiveFramesReceiverProperties.IsDifferentFrom(newProperties, true);
-        _archiveFramesReceiverProperties.SetProvider(newProperties, true);
+            var newProperties = new ArchiveSearchCriteria(
+                true,
+                1d,
+                true,
+                true,
+                ArchiveCacheSettings.MaxDistributorQueueSize,
+                properties.TimeStamp,
+                false,
+                false,
+                false,
+                SearchTypes.Nearest,
+                Guid.Empty);
+            StopThread();
 
-        if (isDifferent) RestartArchiveReceiver();
+            var isDifferent = _archiveFramesReceiverProperties.IsDifferentFrom(newProperties, true);
+            _archiveFramesReceiverProperties.SetProvider(newProperties, true);
+
+            if (isDifferent) RestartArchiveReceiver();
+        }
     }
 
     private void RestartArchiveReceiver()
