@@ -44,8 +44,8 @@ public static class LogFilesCleaner
                 if (!dir.Exists)
                     continue;
 
-                // Files named in AllLogFiles are kept; only the other files are deleted.
-                foreach (var file in dir.GetFiles().Where(fileInfo => !AllLogFiles.Contains(fileInfo.Name)))
+                // Only files named in AllLogFiles are deleted; the other files are kept.
+                foreach (var file in dir.GetFiles().Where(fileInfo => AllLogFiles.Contains(fileInfo.Name)))
                 {
                     try
                     {
