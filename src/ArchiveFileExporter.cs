@@ -279,7 +279,7 @@ public abstract class ArchiveExporterBase : IDisposable
             {
                 // currentFrameIndex carries the running frame total across channels, e.g. 120
                 // frames from the first channel make the second start at 120.
-                DoExportFrames(wrapper, c.Id, exporter, currentFrameIndex, ref errorCount);
+                DoExportFrames(wrapperForChannel, c.Id, exporter, currentFrameIndex, ref errorCount);
                 currentFrameIndex += exporter.FramesSaved;
                 TryDisposeFrameFromQueue();
                 if (!isStopRequested)
@@ -334,7 +334,7 @@ public abstract class ArchiveExporterBase : IDisposable
         var anyFrameWithError = false;
         // Once a video frame past toDate is seen, the loop keeps draining frames already queued
         // and ends when the queue is empty.
-        while (!frameStreamEnded && 
+        while ((!frameStreamEnded || SaveFramesQueue.Count > 0) && 
                !isStopRequested && 
                (!anyFrameWithError || SaveFramesQueue.Count > 0))
         {
@@ -418,6 +418,8 @@ public class PlaybackArchiveExporter : ArchiveExporterBase
     {
         // The previous channel's player is stopped before a new one is created for this channel.
         StopPlayer();
+        // Later batch requests in OnVideoFrame use this channel's task.
+        CurrentTask = wrapper;
         // Find returns null if channelId is not among ExportingChannels, which throws here.
         var isFastArchive = ExportingChannels.Find(channel => channel.Id == channelId).IsFastArchive;
         _player = _providerCreator.Create(isFastArchive, channelId);

@@ -311,20 +311,19 @@ internal class AviExportFrameSaver : ArchiveExportFrameSaver
     private void InitializeSoundStream(IAudioBuffer soundFrame)
     {
         //##################################################  первичная инициализация
-        _soundFrameDuration = soundFrame.GetDurationSeconds();
+        _soundFrameDuration = soundFrame.GetDurationSeconds() * 1000.0;
         // Filler is resampled from the first real frame so it matches the stream's format.
-        _fillerSound = _soundFragmentProvider.ResampleSound(soundFrame, _soundFrameDuration);
-        _fillerSoundDuration = _fillerSound.GetDurationSeconds();
+        _fillerSound = _soundFragmentProvider.ResampleSound(soundFrame, soundFrame.GetDurationSeconds());
+        _fillerSoundDuration = _fillerSound.GetDurationSeconds() * 1000.0;
         // A non-positive filler duration would make the padding loops never finish, so 120 is used
         // instead.
         if (_fillerSoundDuration <= 0)
             _fillerSoundDuration = 120;
 
-        // The audio buffer's values are copied into these fields as shown. Check the crossing of
-        // names before changing it.
-        _aviSoundFormat.bitsPerSample = soundFrame.SampleRate;
+        // Sample rate, channel count and bits per sample go to the matching format members.
+        _aviSoundFormat.samplesRate = soundFrame.SampleRate;
         _aviSoundFormat.channels = soundFrame.Channels;
-        _aviSoundFormat.samplesRate = soundFrame.SampleCount;
+        _aviSoundFormat.bitsPerSample = soundFrame.BitsPerSample;
 
         _soundCodecSettings = new AviSoundCodecSettings(_exportParameters.AviSoundCodecBase, _aviSoundFormat);
         _aviSoundStream = _aviWriter.AddSoundStream(_soundCodecSettings.Codec, _soundCodecSettings.Format);
@@ -334,11 +333,11 @@ internal class AviExportFrameSaver : ArchiveExportFrameSaver
     {
         // Filler is rebuilt only when the frame duration shifts by more than 0.01, which avoids
         // resampling on every frame.
-        if (Math.Abs(soundFrame.GetDurationSeconds() - _soundFrameDuration) > 0.01)
+        if (Math.Abs(soundFrame.GetDurationSeconds() - _soundFrameDuration / 1000.0) > 0.01)
         {
-            _soundFrameDuration = soundFrame.GetDurationSeconds();
-            _fillerSound = _soundFragmentProvider.ResampleSound(soundFrame, _soundFrameDuration);
-            _fillerSoundDuration = _fillerSound.GetDurationSeconds();
+            _soundFrameDuration = soundFrame.GetDurationSeconds() * 1000.0;
+            _fillerSound = _soundFragmentProvider.ResampleSound(soundFrame, soundFrame.GetDurationSeconds());
+            _fillerSoundDuration = _fillerSound.GetDurationSeconds() * 1000.0;
             if (_fillerSoundDuration <= 0)
                 _fillerSoundDuration = 120;
         }

@@ -141,6 +141,14 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void ALocalUrlKnownToHaveAPeerStillGetsTheRequestWhenThereIsNoExternalUrl()
+		{
+			var peers = new ExpiringKeyService();
+			peers.RegisterKey(_program.Url);
+			Assert.Throws<ServerLicenseException>(() => new HttpServerConnection(new ServerIsAvailableRequest(new ServerUrls(_program.Url)), peers));
+		}
+
+		[Fact]
 		public void ABasicAuthWebRequestKeepsTheUserTypeItsHeaderNames()
 		{
 			var port = TestConfig.FreePort();
@@ -233,6 +241,17 @@ namespace Gardalor.Tests
 				Assert.Null(reader.ReadBytes());
 			}
 			Assert.Null(_program.Answer(new TestCommand(urls, ProgramFixture.Operator)));
+		}
+
+		[Fact]
+		public void ARequestThatCameThroughAProxyIsRunOnItselfWhenNoProxyRequestWasSet()
+		{
+			var urls = new ServerUrls(_program.Url);
+			using (var reader = _program.Exchange(new TestRequest(urls, ProgramFixture.Operator) { chunkSize = 2, chunksCount = 1, IsProxy = true }))
+			{
+				Assert.Equal(new byte[] { 0, 0 }, reader.ReadBytes());
+				Assert.Null(reader.ReadBytes());
+			}
 		}
 	}
 }

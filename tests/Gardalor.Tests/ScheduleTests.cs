@@ -75,6 +75,17 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void WeeklyTaskWithDaysPickedOutOfOrderRunsOnTheNextOfThem()
+		{
+			var task = new ScheduledEveryWeekTask(new DateTime(2026, 3, 2, 9, 0, 0));
+			task.AddDay(DayOfWeek.Friday);
+			task.AddDay(DayOfWeek.Monday);
+			Planned(task, new DateTime(2026, 3, 7, 12, 0, 0), out var next, out var prev);
+			Assert.Equal(new DateTime(2026, 3, 9, 9, 0, 0), next);
+			Assert.Equal(new DateTime(2026, 3, 6, 9, 0, 0), prev);
+		}
+
+		[Fact]
 		public void MonthlyTaskClampsDaysToTheMonthAndWrapsAroundTheYear()
 		{
 			var task = new ScheduledEveryMonthTask(new DateTime(2022, 1, 1, 7, 30, 0));
@@ -87,6 +98,23 @@ namespace Gardalor.Tests
 
 			Planned(task, new DateTime(2023, 5, 1), out next, out _);
 			Assert.Equal(new DateTime(2024, 2, 29, 7, 30, 0), next);
+		}
+
+		[Fact]
+		public void MonthlyTaskWithDaysAndMonthsPickedOutOfOrderRunsOnTheNearestOfThem()
+		{
+			var task = new ScheduledEveryMonthTask(new DateTime(2022, 1, 1, 7, 30, 0));
+			task.AddMonth(4);
+			task.AddMonth(2);
+			task.AddDay(20);
+			task.AddDay(5);
+			Planned(task, new DateTime(2023, 3, 10), out var next, out var prev);
+			Assert.Equal(new DateTime(2023, 4, 5, 7, 30, 0), next);
+			Assert.Equal(new DateTime(2023, 2, 20, 7, 30, 0), prev);
+
+			Planned(task, new DateTime(2023, 1, 10), out next, out prev);
+			Assert.Equal(new DateTime(2023, 2, 5, 7, 30, 0), next);
+			Assert.Equal(new DateTime(2022, 4, 20, 7, 30, 0), prev);
 		}
 
 		[Fact]
