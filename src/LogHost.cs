@@ -95,11 +95,11 @@ public static class LogHost
     {
         // Old files are removed first; whole session folders go only when the size that call
         // returns still exceeds the limit.
-        if (LogFolderCleaner.RemoveOldFiles(currentSize, maxSize, _logsFolder) <= maxSize)
+        var remainingSize = LogFolderCleaner.RemoveOldFiles(currentSize, maxSize, _logsFolder);
+        if (remainingSize <= maxSize)
             return;
-        // The size passed on is the size measured before file removal, so more folders may be
-        // deleted than strictly needed.
-        DeleteOldestSessions(currentSize, maxSize);
+        // The size passed on is the size left after file removal.
+        DeleteOldestSessions(remainingSize, maxSize);
     }
     private static void DeleteOldestSessions(long currentSize, long maxSize)
     {

@@ -163,7 +163,8 @@ public static class Logger2 {
     private static void TrimLogFolder(long curSize, long maxSize) {
         // First tries removing old files; whole folders are deleted only if the size still exceeds
         // the limit.
-        if (LogFolderCleaner.RemoveOldFiles(curSize, maxSize, logFolderPath) <= maxSize) {
+        curSize = LogFolderCleaner.RemoveOldFiles(curSize, maxSize, logFolderPath);
+        if (curSize <= maxSize) {
             return;
         }
         DeleteOldLogFolders(curSize, maxSize);
