@@ -264,7 +264,7 @@ public class McmFileWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, 
             LogHost.LogException(obj, "MCM->SaveFragmentsAndLinks");
         }
 
-        return 0L;
+        return a;
     }
     /// <summary>
     /// Обновляет списки ссылок аудио и видео при записи кадра в архив.
@@ -296,12 +296,25 @@ public class McmFileWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, 
 
     /// <summary>
     /// Ведение списка фрагментов для информирования о позициях начала и конца записей данных в файл по всем каналам по времени.
-    /// Если за последние 5 секунд в файл с каких-либо каналов записывались кадры, то фрагмент будет расширяться, т.е. его время конца будет сдвигаться. 
+    /// Если за последние 5 секунд в файл с этого канала записывались кадры, то его фрагмент будет расширяться, т.е. его время конца будет сдвигаться. 
     ///Метод пытается расширить фрагмент и должен сам сделать начало/конец фрагмента, если нет, 
     ///т.е. это может быть только начало формирования фрагмента или окончание с закрытием старого и созданием нового.
     /// </summary>
     private void UpdateFragmentsAfterWriteFrame(Guid srcId, RawFrameWrapper writtenFrame) {
         if (PendingFrames.ContainsKey(srcId)) { // в этот файл от данного источника пишутся кадры
+            if (fragmentSrcId != srcId) {
+                if (currentFragment != null) {
+                    PendingFrames[fragmentSrcId].Add(currentFragment);
+                }
+                // The source's own last fragment goes on when this frame is within 5 seconds of its end.
+                var fragments = PendingFrames[srcId];
+                currentFragment = fragments.LastOrDefault();
+                if (currentFragment != null && Math.Abs((writtenFrame.TimeStamp - currentFragment.EndTime.Value).TotalSeconds) < 5.0) {
+                    fragments.RemoveAt(fragments.Count - 1);
+                } else {
+                    currentFragment = null;
+                }
+            }
             fragmentSrcId = srcId;
             if (currentFragment == null) {
                 currentFragment = new IndexedRecord();

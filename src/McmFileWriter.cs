@@ -217,7 +217,7 @@ public class McmFileWriter : MCMHeaderBase, IDisposable, IConnectionHandle, IArc
         {
             // A missing or unreadable watermark file is logged and skipped, and the position is
             // returned unchanged.
-            using (var watermarkStream = new FileStream(watermarkParameters.WatermarkFileName, FileMode.Open, FileAccess.ReadWrite,
+            using (var watermarkStream = new FileStream(watermarkParameters.WatermarkFileName, FileMode.Open, FileAccess.Read,
                 FileShare.Read))
             {
                 using (var watermarkMemStream = new MemoryStream())
@@ -355,7 +355,7 @@ public class McmFileWriter : MCMHeaderBase, IDisposable, IConnectionHandle, IArc
         catch (Exception ex)
         {
             ErrorLogger.LogException(ex, string.Format("MCM->SaveFragmentsAndLinks"));
-            return 0;
+            return filePos;
         }
     }
 
@@ -392,6 +392,25 @@ public class McmFileWriter : MCMHeaderBase, IDisposable, IConnectionHandle, IArc
     {
         if (ArchivingFragments.ContainsKey(srcId))
         {
+            if (currentSourceId != srcId)
+            {
+                if (currentFragment != null)
+                {
+                    ArchivingFragments[currentSourceId].Add(currentFragment);
+                }
+                // The source's own last fragment goes on when this frame is within 5 seconds of
+                // its end.
+                var fragments = ArchivingFragments[srcId];
+                currentFragment = fragments.LastOrDefault();
+                if (currentFragment != null && Math.Abs((writtenFrame.TimeStamp - currentFragment.EndMomentCorrected.Value).TotalSeconds) < 5.0)
+                {
+                    fragments.RemoveAt(fragments.Count - 1);
+                }
+                else
+                {
+                    currentFragment = null;
+                }
+            }
             currentSourceId = srcId;
             if (currentFragment == null)
             {

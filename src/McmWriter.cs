@@ -234,7 +234,7 @@ public class McmWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, IArc
         }
         try
         {
-            using (FileStream fs = new FileStream(comSet.WatermarkText, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+            using (FileStream fs = new FileStream(comSet.WatermarkText, FileMode.Open, FileAccess.Read, FileShare.Read))
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 fs.CopyTo(memoryStream);
