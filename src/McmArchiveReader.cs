@@ -345,6 +345,7 @@ public class McmArchiveReader : ArchiveReaderBase, IDisposable, IArchiveReader, 
                 // gives unusable bytes, not an exception.
                 var res = _cipher.Compress(watermarkBytes);
                 wm.Write(res, 0, res.Length);
+                wm.Position = 0;
             }
         }
         catch (Exception e)

@@ -272,6 +272,7 @@ public class McmReader : McmReaderBase, IDisposable, IArchiveReader, IConnection
 
 				var watermarkData = _cipher.Decrypt(watermarkBytes);
 				watermark.Write(watermarkData, 0, watermarkData.Length);
+				watermark.Position = 0;
 			}
 		}
 		catch (Exception exception)
