@@ -400,9 +400,8 @@ public class McmWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, IArc
         catch (Exception ex)
         {
             LogHost.LogException(ex, "MCM->SaveFragmentsAndLinks");
-            // Returns 0 on failure, so callers that store the result would put later data at
-            // offset 0.
-            return 0;
+            // Returns the start position on failure, so callers keep writing at the data end.
+            return flushPos;
         }
     }
 
@@ -436,6 +435,25 @@ public class McmWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, IArc
     {
         if (_videoFragments.ContainsKey(srcId) == true)
         {
+            if (_lastCameraId != srcId)
+            {
+                if (_fragment != null)
+                {
+                    _videoFragments[_lastCameraId].Add(_fragment);
+                }
+                // The channel's own last fragment goes on when this frame is within 5 seconds of
+                // its end.
+                var fragments = _videoFragments[srcId];
+                _fragment = fragments.LastOrDefault();
+                if (_fragment != null && Math.Abs((writtenFrame.TimeStamp - _fragment.LastTimestamp.Value).TotalSeconds) < 5.0)
+                {
+                    fragments.RemoveAt(fragments.Count - 1);
+                }
+                else
+                {
+                    _fragment = null;
+                }
+            }
             _lastCameraId = srcId;
             if (_fragment == null)
             {
