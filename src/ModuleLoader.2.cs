@@ -62,6 +62,9 @@ internal class ModuleLoader : IDisposable, ILocalServiceRegistry
 
         this._registratedAssemblies = new Stack<AssemblyReference>();
         this._registratedTypes = new Stack<Type>();
+
+        // Default implementation; any module may replace it with its own registration.
+        this._serviceRegistrator.RegisterService<IAuthTokenProvider, VersionCheckService>();
     }
 
     public void Dispose()
@@ -153,6 +156,7 @@ internal class ModuleLoader : IDisposable, ILocalServiceRegistry
         }
         catch (Exception excep)
         {
+            this._registratedTypes.Pop();
             throw new ServicesRegistrationException(
                     string.Format("Произошла ошибка во время создания экземпляра Модуля типа '{0}'.", moduleType.FullName) + " Возможно тип имеет конструктор не по умолчанию: ",
                     excep);
@@ -187,8 +191,6 @@ internal class ModuleLoader : IDisposable, ILocalServiceRegistry
         try
         {
             module.RegisterDependencies(this._serviceRegistrator, this._environmentContext);
-            // Runs once per module, right after that module's own registrations.
-            this._serviceRegistrator.RegisterService<IAuthTokenProvider, VersionCheckService>();
         }
         catch (Exception excep)
         {
@@ -216,7 +218,7 @@ internal class ModuleLoader : IDisposable, ILocalServiceRegistry
             LogHost.LogException(excep, string.Format("Ошибка во время регистрации обработчиков событий в модуле {0}{1}.", moduleType.FullName, result));
         }
 
-        // Reached on every path after the push, because the phases above never throw.
+        // Reached on every path after the push that gets past module creation, because the phases above never throw.
         this._registratedTypes.Pop();
         this._logger.LogDebug(string.Format("Конец регистрации модуля {0}", moduleType.FullName));
     }

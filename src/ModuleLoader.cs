@@ -73,6 +73,9 @@ class ModuleLoader : IDisposable, IPluginRegistrar
         _environmentContext = environmentContext;
         _loadingAssemblyStack = new Stack<PluginAssembly>();
         _loadingModulesStack = new Stack<Type>();
+
+        // Default implementation; any module may replace it with its own registration.
+        _serviceRegistrator.RegisterService<IRequestFactory, AutoUpdateVersionChecker>();
     }
 
     public void Dispose()
@@ -164,13 +167,13 @@ class ModuleLoader : IDisposable, IPluginRegistrar
         MessageHandlerBase gardalorModule;
         try
         {
-            // Needs a public parameterless constructor; any failure is wrapped, and it is thrown
-            // before the type is pushed onto the stack... correction: after the push, so such a
-            // failure leaves the type on the stack.
+            // Needs a public parameterless constructor; any failure is wrapped, and the type is
+            // taken off the stack first.
             gardalorModule = (MessageHandlerBase)Activator.CreateInstance(moduleType);
         }
         catch (Exception ex)
         {
+            _loadingModulesStack.Pop();
             throw new ServicesRegistrationException(string.Format("Произошла ошибка во время создания экземпляра Модуля типа '{0}'.", moduleType.FullName)
                 + " Возможно тип имеет конструктор не по умолчанию: ", ex);
         }
@@ -201,9 +204,6 @@ class ModuleLoader : IDisposable, IPluginRegistrar
         try
         {
             gardalorModule.Register(_serviceRegistrator, _environmentContext);
-            // Registered again on each module, so the last registration decides the resolved
-            // implementation.
-            _serviceRegistrator.RegisterService<IRequestFactory, AutoUpdateVersionChecker>();
         }
         catch (Exception ex)
         {

@@ -57,6 +57,9 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
 
         _assemblyStack = new Stack<IGardalorAssembly>();
         _moduleStack = new Stack<System.Type>();
+
+        // Default implementation; any module may replace it with its own registration.
+        _serviceRegistrator.RegisterService<IRequestBuilderService, ProtocolVersionChecker>();
     }
 
     #endregion
@@ -139,8 +142,8 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
         // Lets the Windows Forms message loop run between modules, so a UI on the same thread
         // keeps responding during a long start-up.
         System.Windows.Forms.Application.DoEvents();
-        // Pushed only after the checks, so the throws above leave the stack unchanged. The throw
-        // from CreateInstance below happens after the push, so the type stays on the stack.
+        // Pushed only after the checks, so the throws above leave the stack unchanged. A throw
+        // from CreateInstance below takes the type off the stack again.
         _moduleStack.Push(moduleType);
         _registeredModules.Add(moduleType);
 
@@ -153,6 +156,7 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
         }
         catch (System.Exception e)
         {
+            _moduleStack.Pop();
             throw new ServicesRegistrationException("An error occurred while creating an instance of the type module" +
                                               moduleType.FullName + "'. It is possible that the type has a designer not by default: ", e);
         }
@@ -185,9 +189,6 @@ internal class ModuleRegistrar2 : IDisposable, IComponentRegistry
         try
         {
             module.RegisterServices(_serviceRegistrator, _environmentContext);
-            // Added again after each module's services, so this mapping is registered once for
-            // every module.
-            _serviceRegistrator.RegisterService<IRequestBuilderService, ProtocolVersionChecker>();
         }
         catch (System.Exception e)
         {
