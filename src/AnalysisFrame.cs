@@ -41,6 +41,8 @@ internal class AnalysisFrame : IDisposable
             Timestamp = _image.Timestamp;
             if (rgbImage != null)
                 _rgbImage = rgbImage.Clone();
+            else
+                _rgbImage = null;
 
             // With no motion map the background and mask are left untouched from the previous
             // frame.

@@ -77,6 +77,10 @@ internal class MotionAnalysisFrame : IDisposable
             {
                 _frameDataStorage = frameDataStorage.CloneFrame();
             }
+            else
+            {
+                _frameDataStorage = null;
+            }
 
             // With no motion map, the background buffers are left untouched and only the frame is
             // stored.
