@@ -85,10 +85,10 @@ public abstract class MotionDetectorBase : MotionDetector
     {
         IEncodedFrame frame = 
             encodedFrame as IEncodedFrame;
-        // The frame's Stride is used as the map width and its Flags as the map height, so each
+        // The frame's Width is used as the map width and its Height as the map height, so each
         // zone pixel map is sized from these two values.
-        Size size = new Size(frame.Stride,
-            frame.Flags);
+        Size size = new Size(frame.Width,
+            frame.Height);
         if (ZonesCount == 0)
         {
             return null;
