@@ -23,6 +23,7 @@ internal class Mp4FrameSaver : ArchiveExportBase
     private readonly FrameTransformExporter _fishEyeExport;
     private readonly List<FrameRef> _frameBuffer = new List<FrameRef>();
     private readonly List<byte[]> _undecodedFrames = new List<byte[]> ();
+    private Task _closeTask = Task.FromResult(0);
 
     public Mp4FrameSaver(IMediaDecoder syncDecoder, ISoundFragmentProvider soundFrameConverter, Dictionary<Guid, string> channelToName, ArchiveExportRequest archiveExportParameters, Action<RawFrameWrapper, Guid, int, bool> onRepresentVideoFrame)
         : base(syncDecoder, soundFrameConverter, channelToName, archiveExportParameters, onRepresentVideoFrame, ExportType.Mp4)
@@ -53,6 +54,7 @@ internal class Mp4FrameSaver : ArchiveExportBase
     protected override void FinalizeOutput(string exportPath)
     {
         BufferizeRecordedFramesInternal();
+        _closeTask.Wait();
         FinalizeFileBuilder(_FileBuilder);
 
         var segmentsList = new List<string>();
@@ -158,6 +160,7 @@ internal class Mp4FrameSaver : ArchiveExportBase
         if (!_fpsMonitor.IsFpsValid)
         {
             _fpsMonitor.UpdateFps();
+            _mediaFPS = _fpsMonitor.Fps;
         }
 
         // Iterates over a copy because the routines called here may add to the buffer.
@@ -174,6 +177,9 @@ internal class Mp4FrameSaver : ArchiveExportBase
         }
 
         // Clear out buffered frames
+        foreach (var frame in _frameBuffer)
+            if (frame != _currentVideoFrame)
+                frame.Dispose();
         _frameBuffer.Clear();
     }
 
@@ -263,12 +269,14 @@ internal class Mp4FrameSaver : ArchiveExportBase
             }
             catch (Exception ex)
             {
+                IsOutputPending = true;
                 _logger.LogException(ex,
                     $"Error occurred. Video segments concatenation. " + $"Move file. Source file: ({tempFilePath}) Destination file:({exportPath})");
             }
         }
         catch (Exception ex)
         {
+            IsOutputPending = true;
             _logger.LogException(ex, $"Error occurred. Video segments concatenation. " + $"Destination file: ({exportPath}).");
         }
     }
@@ -301,7 +309,7 @@ internal class Mp4FrameSaver : ArchiveExportBase
 
         // The old builder is finalized on a worker thread while frames continue into the recreated
         // builder.
-        Task.Factory.StartNew(BackgroundCloseFile, fileBuilder);
+        _closeTask = _closeTask.ContinueWith((t, s) => BackgroundCloseFile(s), fileBuilder);
 
         _firstFrame = true;
         _IsNewFile = true;

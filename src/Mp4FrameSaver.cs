@@ -229,6 +229,7 @@ internal class Mp4FrameSaver : SynchronizedFrameExporter
         if (!_frameRateMonitor.IsFpsReady)
         {
             _frameRateMonitor.RecalculateFps();
+            FrameRate = _frameRateMonitor.Fps;
         }
 
         foreach (var bufferedFrame in _frameBuffer)
@@ -312,12 +313,14 @@ internal class Mp4FrameSaver : SynchronizedFrameExporter
             }
             catch (Exception ex)
             {
+                IsWriteDeferred = true;
                 _logger.LogException(ex, "Error occurred. Video segments concatenation. Move file. Source file: (" +
                                            concatResultFilePath + ") Destination file:(" + destinationFile + ")");
             }
         }
         catch (Exception ex)
         {
+            IsWriteDeferred = true;
             _logger.LogException(
                 ex, "Error occurred. Video segments concatenation. Destination file: (" + destinationFile + ").");
         }
