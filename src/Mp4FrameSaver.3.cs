@@ -32,6 +32,8 @@ class Mp4FrameSaver : ArchiveExportBase
 
 	private readonly List<byte[]> _pendingRefData = new List<byte[]>();
 
+	private Task _closeTask;
+
 	public Mp4FrameSaver(PolicySyncArchiveDecoder syncDecoder, ISoundFrameProvider soundFrameConverter, Dictionary<Guid, string> channelToName, ArchiveExportParameters archiveExportParameters, Action<RawFrameWrapper, Guid, int, bool> onRepresentVideoFrame)
 		:
 			base(syncDecoder, soundFrameConverter, channelToName, archiveExportParameters, onRepresentVideoFrame, ExportType.Mp4)
@@ -62,6 +64,11 @@ class Mp4FrameSaver : ArchiveExportBase
 		// Frames still waiting for frame-rate detection are written first. Then the current writer
 		// is closed so its segment is added to the list before concatenation.
 		FlushFrameBuffer();
+		Task closeTask = _closeTask;
+		if (closeTask != null)
+		{
+			closeTask.Wait();
+		}
 		CloseWriter(Mp4Writer);
 
 		List<string> segments = new List<string>();
@@ -155,6 +162,8 @@ class Mp4FrameSaver : ArchiveExportBase
 		if (!_fpsDetector.IsFpsDetected)
 		{
 			_fpsDetector.CompleteDetection();
+			Fps = _fpsDetector.Fps;
+			_fpsApplied = true;
 		}
 
 		foreach (FrameRef bufferedFrame in _frameBuffer)
@@ -166,6 +175,11 @@ class Mp4FrameSaver : ArchiveExportBase
 			else
 			{
 				ExportVideoFrameRoutine(bufferedFrame);
+			}
+
+			if (!ReferenceEquals(bufferedFrame, _currentVideoFrame))
+			{
+				bufferedFrame.Dispose();
 			}
 		}
 
@@ -274,7 +288,10 @@ class Mp4FrameSaver : ArchiveExportBase
 		// The old writer is closed on a worker thread while a fresh writer is created at once. The
 		// new writer is opened only by the next frame that decodes.
 		Mp4FileWriter writer = Mp4Writer;
-		Task.Factory.StartNew(CloseWriterInBackground, writer);
+		Task previousClose = _closeTask;
+		_closeTask = previousClose == null
+			? Task.Factory.StartNew(CloseWriterInBackground, writer)
+			: previousClose.ContinueWith(t => CloseWriterInBackground(writer));
 		NeedsWriterInit = true;
 		WriterRestarted = true;
 		CreateMp4Writer();
