@@ -218,7 +218,8 @@ internal class Mp4FrameSaver : ArchiveExportBase
             }
         }
 
-        _currentVideoFrame = frame;
+        _currentVideoFrame?.Dispose();
+        _currentVideoFrame = frame.GetCopy();
         ProcessVideoFrameInternal(frame);
 
         // Repeats requested through IncrementRepeatCount are only written on a key or MJPEG frame,
@@ -236,7 +237,8 @@ internal class Mp4FrameSaver : ArchiveExportBase
 
     private SaveFrameStatus SaveFishEyeFrame(FrameRef frame)
     {
-        _currentVideoFrame = frame;
+        _currentVideoFrame?.Dispose();
+        _currentVideoFrame = frame.GetCopy();
         var result = ProcessVideoFrameInternal(frame);
         return result;
     }

@@ -215,7 +215,8 @@ class Mp4FrameSaver : ArchiveExportBase
 		}
 
 		// Kept for WriteJpegBytes, which writes this frame again.
-		_currentVideoFrame = frame;
+		_currentVideoFrame?.Dispose();
+		_currentVideoFrame = frame.GetCopy();
 		ProcessVideoFrameInternal(frame);
 
 		if (frame.FrameWrapper.IsMjpeg() || frame.FrameWrapper.IsIFrame())

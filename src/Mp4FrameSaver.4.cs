@@ -24,6 +24,7 @@ internal class Mp4FrameSaver : ArchiveExportWriter
     private readonly IMcLogger _logger;
     private readonly List<FrameRef> _frameBuffer = new List<FrameRef>();
     private readonly List<byte[]> _pendingStreamData = new List<byte[]>();
+    private readonly List<Task> _backgroundCloses = new List<Task>();
 
     public Mp4FrameSaver(IFrameDecoder syncDecoder, ISoundFragmentSource soundFrameConverter, Dictionary<Guid, string> channelToName, ArchiveExportParameters archiveExportParameters, Action<RawFrameWrapper, Guid, int, bool> onRepresentVideoFrame)
         : base(syncDecoder, soundFrameConverter, channelToName, archiveExportParameters, onRepresentVideoFrame, ExportType.Mp4)
@@ -56,6 +57,8 @@ internal class Mp4FrameSaver : ArchiveExportWriter
         // Buffered frames go out before the writer closes; otherwise frames held for the rate
         // measurement would be lost from the last segment.
         FlushFrameBuffer();
+        Task.WaitAll(_backgroundCloses.ToArray());
+        _backgroundCloses.Clear();
         CloseWriter(_writer);
         List<string> segments = new List<string>();
         // The segment list is shared with background closes started by StartNewFile, so it is
@@ -157,6 +160,8 @@ internal class Mp4FrameSaver : ArchiveExportWriter
             // Buffered frames are flushed even if the rate never settled, e.g. when the stream
             // ends early, using whatever CalculateFps produces.
             _exportState.CalculateFps();
+            _fps = _exportState.Fps;
+            _fpsApplied = true;
         }
         foreach (FrameRef bufferedFrame in _frameBuffer)
         {
@@ -168,6 +173,10 @@ internal class Mp4FrameSaver : ArchiveExportWriter
             {
                 ExportVideoFrameRoutine(bufferedFrame);
             }
+        }
+        foreach (FrameRef bufferedFrame in _frameBuffer)
+        {
+            bufferedFrame.Dispose();
         }
         _frameBuffer.Clear();
     }
@@ -198,7 +207,8 @@ internal class Mp4FrameSaver : ArchiveExportWriter
                 _pendingStreamData.Clear();
             }
         }
-        _currentVideoFrame = frame;
+        _currentVideoFrame?.Dispose();
+        _currentVideoFrame = frame.GetCopy();
         ProcessVideoFrameInternal(frame);
         // Pending repeats are written only on frames that decode alone (MJPEG or I-frame), never
         // on P-frames that depend on earlier data.
@@ -271,7 +281,7 @@ internal class Mp4FrameSaver : ArchiveExportWriter
         Mp4Writer previousWriter = _writer;
         // The old writer is closed on a pool thread so export need not wait for it; the lock keeps
         // segment order.
-        Task.Factory.StartNew(new Action<object>(CloseWriterInBackground), previousWriter);
+        _backgroundCloses.Add(Task.Factory.StartNew(new Action<object>(CloseWriterInBackground), previousWriter));
         needsNewFile = true;
         closeRequested = true;
         CreateWriter();

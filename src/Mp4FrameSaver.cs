@@ -282,7 +282,8 @@ internal class Mp4FrameSaver : SynchronizedFrameExporter
 
     private SaveFrameStatus SaveFishEyeFrame(FrameRef frame)
     {
-        _currentVideoFrame = frame;
+        _currentVideoFrame?.Dispose();
+        _currentVideoFrame = frame.GetCopy();
         return ProcessVideoFrameInternal(frame);
     }
 
@@ -392,7 +393,8 @@ internal class Mp4FrameSaver : SynchronizedFrameExporter
             }
         }
 
-        _currentVideoFrame = frame;
+        _currentVideoFrame?.Dispose();
+        _currentVideoFrame = frame.GetCopy();
         ProcessVideoFrameInternal(frame);
 
         // Pending duplicates are written only on a key or MJPEG frame, since it can be shown on
