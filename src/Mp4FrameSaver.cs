@@ -33,6 +33,8 @@ internal class Mp4FrameSaver : SynchronizedFrameExporter
     [CanBeNull]
     private FrameRef _currentVideoFrame;
     private bool _clipTimeRestrictionsLogged;
+    [CanBeNull]
+    private Task _backgroundClose;
 
     #endregion
 
@@ -72,6 +74,7 @@ internal class Mp4FrameSaver : SynchronizedFrameExporter
     protected override void StartNewPart(String videoFilePath)
     {
         FlushFrameBuffer();
+        _backgroundClose?.Wait();
         CloseWriter(Writer);
         var segments = new List<string>(); 
         lock (_tempFiles)
@@ -242,6 +245,8 @@ internal class Mp4FrameSaver : SynchronizedFrameExporter
             {
                 ExportVideoFrameRoutine(bufferedFrame);
             }
+
+            bufferedFrame.Dispose();
         }
 
         _frameBuffer.Clear();
@@ -252,7 +257,10 @@ internal class Mp4FrameSaver : SynchronizedFrameExporter
         Mp4ArchiveExporter writer = Writer;
         // The old writer is passed as state and finished on a pool thread, while ResetWriter
         // creates a new one at once so export does not wait for the file to close.
-        Task.Factory.StartNew(CloseWriterInBackground, writer);
+        var previousClose = _backgroundClose;
+        _backgroundClose = previousClose == null
+            ? Task.Factory.StartNew(CloseWriterInBackground, writer)
+            : previousClose.ContinueWith((t, s) => CloseWriterInBackground(s), writer);
         // The next video frame must configure the new writer, and sound handling starts over as
         // for a first frame.
         needsWriterConfiguration = true;
