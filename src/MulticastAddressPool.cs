@@ -30,6 +30,11 @@ public class MulticastAddressPool
 	{
 		result = String.Empty;
 
+		if (m_currentRange >= m_rangesRes.Count)
+		{
+			return false;
+		}
+
 		while (!IsAvailable(m_curentAddress))
 		{
 			// When the step leaves the range or leaves 224.x.x.x, the walk moves to the start of
