@@ -43,6 +43,7 @@ public class MulticastAddressPool
 			// Moves to the next interval only when stepping within the current one fails.
 			if (!MoveToNextAddress() && !MoveToNextInterval())
 			{
+				_currentAddress = string.Empty;
 				return false;
 			}
 		}
