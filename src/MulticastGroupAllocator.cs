@@ -29,6 +29,8 @@ public class MulticastGroupAllocator
 	public bool TryGetNextAddress(out string address)
 	{
 		address = string.Empty;
+		if (_rangeIndex >= _ranges.Count)
+			return false;
 		// Skips used addresses by walking forward through the current range and then on to the
 		// next range. The method returns false once every range is exhausted.
 		while (!IsAvailable(_currentAddress))
