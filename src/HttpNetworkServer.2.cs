@@ -68,8 +68,15 @@ public class HttpNetworkServer : ILogFormatter
     {
         if(_listenerThread == null || !_listenerThread.IsAlive || _stopRequested)
         {
+            if(_listenerThread != null && _listenerThread.IsAlive)
+                _listenerThread.Join();
+
             _listener = new HttpListener();
             _started = false;
+            lock (_syncRoot)
+            {
+                _stopped = false;
+            }
             _listenerThread = new Thread(ListenLoop) { IsBackground = true, Name = "ListenerThread" };
             _listenerThread.Start();
 

@@ -380,6 +380,10 @@ public class HttpNetworkServer : ILogFormatter
             _httpListener = new HttpListener();
 
             _firstRun = false;
+            lock (_streamedRequestProcessorsByIdLock)
+            {
+                _done = false;
+            }
 
             _thread = new Thread(ListenerThreadProc) { IsBackground = true, Name = "ListenerThread" };
             _thread.Start();

@@ -52,13 +52,21 @@ public class NetworkServer : ILogFormatter
     {
         // A second start is refused only while the previous listener thread is alive and not asked
         // to stop.
-        if (_listenerThread != null && _listenerThread.IsAlive && !_stopRequested)
-            return false;
+        if (_listenerThread != null && _listenerThread.IsAlive)
+        {
+            if (!_stopRequested)
+                return false;
+            // The previous listener thread has been asked to stop; wait for it to finish
+            // before starting a new one.
+            _listenerThread.Join();
+        }
 
         _listener = new HttpListener();
         // Reset before the thread starts so that a flag left over from an earlier run does not end
         // the wait at once.
         _isStarted = false;
+        lock (_syncRoot)
+            _stopped = false;
 
         _listenerThread = new Thread(NetworkServerBody) { IsBackground = true, Name = "ListenerThread" };
         _listenerThread.Start();
