@@ -496,8 +496,8 @@ public class OptimalDecodedVideoReceiver : IDisposable
         {
             // The frame size is updated before subscribers are notified, so handlers read the size
             // of this frame.
-            FrameSize = new Int32Size(frame.OffsetX
-                , frame.OffsetY);
+            FrameSize = new Int32Size(frame.Width
+                , frame.Height);
         }
         DecodedFrameReceived?.Invoke(status, frame);
     }
