@@ -16,7 +16,7 @@ internal class DecodeParamsSelector {
 
     public void SetRequest(DecodeRequest request) {
         lock(m_lock) {
-            if(m_request.Equals(request)) {
+            if(object.Equals(m_request, request)) {
                 return;
             }
 

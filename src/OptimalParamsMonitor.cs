@@ -20,7 +20,7 @@ internal class OptimalParamsMonitor
     {
         lock (_sync)
         {
-            if (_request.Equals(a))
+            if (object.Equals(_request, a))
                 return;
             _request = a;
         }
