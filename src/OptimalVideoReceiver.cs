@@ -394,10 +394,10 @@ public class OptimalVideoReceiver : IDisposable
 
   private void RaiseDecodingFinish(DecodedFrameStatus status, IFrameReference frame)
   {
-    // FrameSize is updated on every non-null frame from the frame's Stride and BufferSize; it
+    // FrameSize is updated on every non-null frame from the frame's Width and Height; it
     // stays Int32Size.Empty until the first frame.
     if (frame != null)
-      FrameSize = new Int32Size(((IVideoFrame) frame).Stride, ((IVideoFrame) frame).BufferSize);
+      FrameSize = new Int32Size(((IVideoFrame) frame).Width, ((IVideoFrame) frame).Height);
     FrameDecoded?.Invoke(status, frame);
   }
 }
