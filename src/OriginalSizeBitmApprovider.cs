@@ -20,6 +20,7 @@ internal class OriginalSizeBitmapProvider : IDisposable
         lock (_cameraStreamDescriptionLocker)
         {
             DisposeTransofrmer();
+            _frameBitmTaskWaiter.Reset();
             _transformer = _oneAtATimeTransformerFactory(_cameraStreamDescription);
             _transformer.FrameDecoded += GetNextCompletedFrame;
         }
