@@ -100,11 +100,12 @@ internal class OriginalSizeBitmapProvider : IDisposable
 			// Drops any earlier distributor and result so each call waits for a frame from its own
 			// distributor.
 			ReleaseDistributor();
+			_frameReceived.Reset();
 			_currentVideoDistributor = _decodedVideoDistributorFactoryable(_info);
 			_currentVideoDistributor.FrameDecoded += OnFrameDecoded;
 		}
-		// The event is never reset, so after the first frame later calls return immediately,
-		// possibly before their own frame is set.
+		// The event is reset before each new distributor is subscribed, so every call waits for
+		// its own frame.
 		var ok = await _frameReceived.WaitOneAsync(15000, _cancellation.Token);
 		if (!ok)
 			throw new TimeoutException("GetBitmapWithTimeAsync");
