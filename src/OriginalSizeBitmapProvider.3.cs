@@ -52,6 +52,7 @@ internal class OriginalSizeBitmapProvider : IDisposable
             // Any receiver and result left from an earlier call are dropped before a new receiver
             // is subscribed.
             ReleaseReceiver();
+            _frameReceivedEvent.Reset();
 
             _receiver = _receiverFactory(_renderOptions);
             _receiver.FrameDecoded += OnFrameDecoded;
