@@ -46,6 +46,7 @@ public class PeerListenerContext : Stream
         _isClosed = true;
         var message = new CloseStreamPeerMessage(_channelId, _requestId);
         _connection.Send(message);
+        base.Close();
     }
 
     public void SendRedirectRequest(string url)
