@@ -44,7 +44,17 @@ internal partial class PeerServerConnection : IDisposable, IPayloadReader
     this.peerConnection.Connected += new EventHandler<PeerMessageEventArgs>(this.OnPeerMessageReceived);
     // Zero or negative request timeouts fall back to 60000 ms, one minute.
     this.timeoutMs = request.TimeoutMs > 0 ? request.TimeoutMs : 60000;
-    this.Initialize(request);
+    try
+    {
+      this.Initialize(request);
+    }
+    catch
+    {
+      this.peerConnection.Connected -= new EventHandler<PeerMessageEventArgs>(this.OnPeerMessageReceived);
+      this.responseReceivedEvent.Dispose();
+      this.peerConnection.PeerInfo.ReleaseChannelId(this.channelId);
+      throw;
+    }
   }
 
   public bool IsCompleted
@@ -114,15 +124,23 @@ internal partial class PeerServerConnection : IDisposable, IPayloadReader
     // handled.
     PeerRequestWriter stream = new PeerRequestWriter(this.memoryManager, this.peerConnection, this.channelId, this.requestId);
     stream.ReadTimeout = this.timeoutMs;
-    PeerResponseData responseData = this.WaitForResponse();
-    this.ProcessResponseHeaders(responseData);
-    this.frameReader = new FrameReader(stream, serializer, compressor);
-    object obj = this.frameReader.ReadMessage();
-    if (obj is ServerResponseOk)
-      return;
-    if (obj is ServerResponseError serverResponseError)
-      throw serverResponseError.Exception;
-    throw new ServerConnectionException(Localization.Strings.ClientLib.UnknownErrorWhileReadingData);
+    try
+    {
+      PeerResponseData responseData = this.WaitForResponse();
+      this.ProcessResponseHeaders(responseData);
+      this.frameReader = new FrameReader(stream, serializer, compressor);
+      object obj = this.frameReader.ReadMessage();
+      if (obj is ServerResponseOk)
+        return;
+      if (obj is ServerResponseError serverResponseError)
+        throw serverResponseError.Exception;
+      throw new ServerConnectionException(Localization.Strings.ClientLib.UnknownErrorWhileReadingData);
+    }
+    catch
+    {
+      stream.Dispose();
+      throw;
+    }
   }
 
   private PeerRequestData CreateRequestData()

@@ -128,8 +128,16 @@ internal class PeerServerConnection : IDisposable, IPayloadHolder
 
         var requestWriter = new PeerRequestWriter(_bytesMemoryManager, _preCloud, _channelId, _requestId);
         requestWriter.ReadTimeout = _readTimeoutMs;
-        PeerResponseData peerResponse = this.WaitPeerResponse();
-        this.CheckPeerResponse(peerResponse);
+        try
+        {
+            PeerResponseData peerResponse = this.WaitPeerResponse();
+            this.CheckPeerResponse(peerResponse);
+        }
+        catch
+        {
+            requestWriter.Dispose();
+            throw;
+        }
 
         _payloadReader = new FramePayloadReader(requestWriter, splitter, codec);
         object response = _payloadReader.ReadPayload();
