@@ -47,7 +47,15 @@ internal class PeerServerConnection : IDisposable, IPayloadHolder
         // A zero or negative request timeout falls back to 60000 ms, so the handshake wait always
         // has a finite limit.
         _readTimeoutMs = serverRequest.TimeoutMs > 0 ? serverRequest.TimeoutMs : 60000;
-        this.SendUnanonymousPreRequest(serverRequest);
+        try
+        {
+            this.SendUnanonymousPreRequest(serverRequest);
+        }
+        catch
+        {
+            this.Dispose();
+            throw;
+        }
     }
 
     public bool IsCancelled
@@ -75,14 +83,17 @@ internal class PeerServerConnection : IDisposable, IPayloadHolder
     }
 
     /// <summary>
-    /// If the constructor threw before the reader was created, _payloadReader is null here, and the
-    /// next line throws before the channel id is returned.
+    /// If the constructor threw before the reader was created, _payloadReader is null here and is
+    /// skipped, so the channel id is still returned.
     /// </summary>
     public void Dispose()
     {
         _preCloud.ConnectedChanged -= PreCloudOnMessageReceived;
 
-        _payloadReader.Dispose();
+        if (_payloadReader != null)
+        {
+            _payloadReader.Dispose();
+        }
 
         _responseReceived.Dispose();
 
