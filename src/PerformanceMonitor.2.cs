@@ -257,10 +257,9 @@ public class PerformanceMonitor
                                                                 if (ni.Id == null || counterSpeed.InstanceName == null ||
                                                                     ni.Id.ToUpperInvariant() != counterSpeed.InstanceName.ToUpperInvariant())
                                                                     continue;
-                                                                // NetworkInterface.Speed is in bits per second; this
-                                                                // result is 800 times that value, not the plain
-                                                                // speed.
-                                                                speed = ni.Speed*100*8;
+                                                                // NetworkInterface.Speed is in bits per second, the
+                                                                // same unit as the bandwidth counter.
+                                                                speed = ni.Speed;
                                                                 break;
                                                             }
                                                             // Only reached when Windows and NetworkInterface
@@ -337,7 +336,7 @@ public class PerformanceMonitor
                                     // After the fifth sample, sums and count are cleared, so
                                     // averages cover at most five samples and the next cycle
                                     // starts from one.
-                                    if (_sampleCount == 4)
+                                    if (_sampleCount == 5)
                                     {
                                         ResetAverages();
                                     }
