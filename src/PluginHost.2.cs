@@ -1215,12 +1215,15 @@ public class PluginHost : IService
         {
             var descriptor = new ObjectDescriptor { ObjectType = searchProviderType };
 
-            // The provider is keyed by each required plugin id, not by its own GUID. The
-            // ContainsKey guard checks the type GUID, so a repeated plugin id makes Add throw. An
-            // empty list registers nothing.
+            // The provider is keyed by each required plugin id, not by its own GUID. A plugin id
+            // that is already registered keeps its first provider. An empty list registers
+            // nothing.
             foreach (Guid req in reqPlugins)
             {
-                SearchProviderRegistrations.Add(req, descriptor);
+                if (!SearchProviderRegistrations.ContainsKey(req))
+                {
+                    SearchProviderRegistrations.Add(req, descriptor);
+                }
             }
         }
     }
