@@ -1248,7 +1248,7 @@ public class PluginHost : IService, IPluginHost
     public void RegisterSearchProvider(Type searchProviderType, List<Guid> reqPlugins)
     {
         // The check uses the provider type GUID, but the entries are keyed by each required plugin
-        // GUID. An empty list adds nothing, and a plugin GUID already present makes Add throw.
+        // GUID. An empty list adds nothing, and a plugin GUID already present keeps its first provider.
         if (!SearchProviderInfos.ContainsKey(searchProviderType.GUID))
         {
             var pluginGUIRegInfo = new FieldBinding {
@@ -1256,7 +1256,10 @@ public class PluginHost : IService, IPluginHost
             };
             foreach (var guid in reqPlugins)
             {
-                SearchProviderInfos.Add(guid, pluginGUIRegInfo);
+                if (!SearchProviderInfos.ContainsKey(guid))
+                {
+                    SearchProviderInfos.Add(guid, pluginGUIRegInfo);
+                }
             }
         }
     }
