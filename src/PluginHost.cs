@@ -1149,11 +1149,12 @@ public class PluginHost : IService, IPluginHost
         {
             var descriptor = new PropertyDescriptorInfo { ValueType = searchProviderType };
             // The descriptor is keyed by each required plugin id, not by the provider's own Guid.
-            // So the ContainsKey check above never stops a second provider, and Add throws when
-            // two providers share a required id. An empty list registers nothing.
+            // So the ContainsKey check above never stops a second provider, and a required id
+            // already taken keeps its first provider. An empty list registers nothing.
             foreach (var guid in reqPlugins)
             {
-                SearchProviders.Add(guid, descriptor);
+                if (!SearchProviders.ContainsKey(guid))
+                    SearchProviders.Add(guid, descriptor);
             }
         }
     }
