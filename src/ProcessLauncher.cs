@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 
 public class ProcessLauncher
 {
@@ -125,9 +126,9 @@ public class ProcessLauncher
                     res += " ";
                 }
 
-                // Arguments are joined by spaces without quoting, so any argument that contains
-                // spaces splits apart in the restarted process.
-                res += environmentCommandLineArgs[i];
+                // An argument holding spaces, tabs or quotes is quoted, so it reaches the restarted
+                // process whole.
+                res += QuoteArgument(environmentCommandLineArgs[i]);
                 isFirst = false;
             }
         }
@@ -136,5 +137,32 @@ public class ProcessLauncher
         LogHost.ApplicationLogger.LogInfo(res);
 
         return res;
+    }
+
+    static string QuoteArgument(string arg)
+    {
+        if (arg.Length > 0 && arg.IndexOfAny(new[] { ' ', '\t', '"' }) < 0)
+        {
+            return arg;
+        }
+
+        var sb = new StringBuilder("\"");
+        var backslashes = 0;
+        foreach (var c in arg)
+        {
+            if (c == '\\')
+            {
+                backslashes++;
+                continue;
+            }
+
+            sb.Append('\\', c == '"' ? backslashes * 2 + 1 : backslashes);
+            backslashes = 0;
+            sb.Append(c);
+        }
+
+        sb.Append('\\', backslashes * 2);
+        sb.Append('"');
+        return sb.ToString();
     }
 }

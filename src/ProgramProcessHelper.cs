@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 
 /// <summary>
 /// Управление запуском серверного процесса и ActionGuardian
@@ -155,12 +156,39 @@ public class ProgramProcessHelper
                     arguments += " ";
                 }
 
-                arguments += environmentCommandLineArgs[i];
+                arguments += QuoteArgument(environmentCommandLineArgs[i]);
                 isFirst = false;
             }
         }
 
         LogHost.ApplicationLogger.LogInfo(arguments);
         return arguments;
+    }
+
+    private static string QuoteArgument(string arg)
+    {
+        if (arg.Length > 0 && arg.IndexOfAny(new[] { ' ', '\t', '"' }) < 0)
+        {
+            return arg;
+        }
+
+        var sb = new StringBuilder("\"");
+        var backslashes = 0;
+        foreach (var c in arg)
+        {
+            if (c == '\\')
+            {
+                backslashes++;
+                continue;
+            }
+
+            sb.Append('\\', c == '"' ? backslashes * 2 + 1 : backslashes);
+            backslashes = 0;
+            sb.Append(c);
+        }
+
+        sb.Append('\\', backslashes * 2);
+        sb.Append('"');
+        return sb.ToString();
     }
 }
