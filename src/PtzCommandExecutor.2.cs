@@ -213,8 +213,8 @@ class PtzCommandExecutor : IDisposable, ICameraController
 
     /// <summary>
     /// Rotates a clicked point about the frame centre so it matches the camera's unrotated image.
-    /// The frame size stays as given, so for 90 degree modes the point is mapped within the same
-    /// width and height.
+    /// For 90 degree modes the point is moved back about the centre of the camera's frame, whose
+    /// width and height are the clicked frame's swapped.
     /// </summary>
     private Point ApplyRotationForMoveTo(RotationModes videoStreamRotation, Point point, Size frameSize)
     {
@@ -241,8 +241,18 @@ class PtzCommandExecutor : IDisposable, ICameraController
         }
 
         matrix.Rotate(angle);
-        matrix.Translate(frameSize.Width / 2.0, frameSize.Height / 2.0);
+        Size cameraFrameSize = CameraFrameSize(videoStreamRotation, frameSize);
+        matrix.Translate(cameraFrameSize.Width / 2.0, cameraFrameSize.Height / 2.0);
         return matrix.Transform(point);
+    }
+
+    /// <summary>
+    /// The camera's own frame: for 90 degree modes it has the clicked frame's width and height swapped.
+    /// </summary>
+    private static Size CameraFrameSize(RotationModes videoStreamRotation, Size frameSize)
+    {
+        bool swapSides = videoStreamRotation == RotationModes.DegreesOn90 || videoStreamRotation == RotationModes.DegreesMinus90;
+        return swapSides ? new Size(frameSize.Height, frameSize.Width) : frameSize;
     }
 
     /// <summary>
@@ -271,7 +281,8 @@ class PtzCommandExecutor : IDisposable, ICameraController
         }
 
         matrix.Rotate(angle);
-        matrix.Translate(frameSize.Width / 2.0, frameSize.Height / 2.0);
+        Size cameraFrameSize = CameraFrameSize(videoStreamRotation, frameSize);
+        matrix.Translate(cameraFrameSize.Width / 2.0, cameraFrameSize.Height / 2.0);
         System.Windows.Point[] array = new Point[2] { rectangle.TopLeft, rectangle.BottomRight };
         matrix.Transform(array);
         // Rect built from two points normalises them, so corners that swap sides after rotation
@@ -419,9 +430,10 @@ class PtzCommandExecutor : IDisposable, ICameraController
                 }
                 MoveToPtzCommand moveToPtzCommand = command as MoveToPtzCommand;
                 Point point = ApplyRotationForMoveTo(RotationModeFromStreamType(moveToPtzCommand.StreamType), moveToPtzCommand.Point, moveToPtzCommand.FrameSize);
+                Size frameSize = CameraFrameSize(RotationModeFromStreamType(moveToPtzCommand.StreamType), moveToPtzCommand.FrameSize);
                 // Fractional coordinates are truncated toward zero when converted to integer
                 // pixels.
-                _ptzController.MoveTo(new System.Drawing.Point((int)point.X, (int)point.Y), new System.Drawing.Size((int)moveToPtzCommand.FrameSize.Width, (int)moveToPtzCommand.FrameSize.Height));
+                _ptzController.MoveTo(new System.Drawing.Point((int)point.X, (int)point.Y), new System.Drawing.Size((int)frameSize.Width, (int)frameSize.Height));
             }
             else if (command is ShowRectPtzCommand)
             {
@@ -431,7 +443,8 @@ class PtzCommandExecutor : IDisposable, ICameraController
                 }
                 ShowRectPtzCommand showRectPtzCommand = command as ShowRectPtzCommand;
                 System.Windows.Rect rectangle = ApplyRotationForAreaZoom(RotationModeFromStreamType(showRectPtzCommand.StreamType), showRectPtzCommand.Rect, showRectPtzCommand.FrameSize);
-                _ptzController.ShowRect(new Rectangle((int)rectangle.Left, (int)rectangle.Top, (int)rectangle.Width, (int)rectangle.Height), new System.Drawing.Size((int)showRectPtzCommand.FrameSize.Width, (int)showRectPtzCommand.FrameSize.Height));
+                Size frameSize = CameraFrameSize(RotationModeFromStreamType(showRectPtzCommand.StreamType), showRectPtzCommand.FrameSize);
+                _ptzController.ShowRect(new Rectangle((int)rectangle.Left, (int)rectangle.Top, (int)rectangle.Width, (int)rectangle.Height), new System.Drawing.Size((int)frameSize.Width, (int)frameSize.Height));
             }
             else if (command is SetAutoFoucsPtzCommand)
             {

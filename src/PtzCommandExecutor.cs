@@ -219,8 +219,8 @@ internal class PtzCommandExecutor : IDisposable, IRawEventSource
 
     /// <summary>
     /// Rotates the clicked point about the frame centre. Example: in a 200x100 frame, Rotated180
-    /// maps (50,20) to (150,80). For 90 and -90 the result is rotated within the same frame size,
-    /// so it is not swapped into a transposed frame.
+    /// maps (50,20) to (150,80). For 90 and -90 the point is moved back about the centre of the
+    /// camera's frame, whose width and height are the clicked frame's swapped.
     /// </summary>
     private System.Windows.Point ApplyRotationForMoveTo(RotationModes videoStreamRotation,
                                                         System.Windows.Point point,
@@ -247,9 +247,20 @@ internal class PtzCommandExecutor : IDisposable, IRawEventSource
                 break;
         }
         matrix.Rotate(angle);
-        matrix.Translate(frameSize.Width / 2, frameSize.Height / 2);
+        var cameraFrameSize = CameraFrameSize(videoStreamRotation, frameSize);
+        matrix.Translate(cameraFrameSize.Width / 2, cameraFrameSize.Height / 2);
 
         return matrix.Transform(point);
+    }
+
+    /// <summary>
+    /// The camera's own frame: for 90 and -90 it has the clicked frame's width and height swapped.
+    /// </summary>
+    private static System.Windows.Size CameraFrameSize(RotationModes videoStreamRotation,
+                                                       System.Windows.Size frameSize)
+    {
+        bool swapSides = videoStreamRotation == RotationModes.Rotated90 || videoStreamRotation == RotationModes.Rotated270;
+        return swapSides ? new System.Windows.Size(frameSize.Height, frameSize.Width) : frameSize;
     }
 
     /// <summary>
@@ -282,7 +293,8 @@ internal class PtzCommandExecutor : IDisposable, IRawEventSource
                 break;
         }
         matrix.Rotate(angle);
-        matrix.Translate(frameSize.Width / 2, frameSize.Height / 2);
+        var cameraFrameSize = CameraFrameSize(videoStreamRotation, frameSize);
+        matrix.Translate(cameraFrameSize.Width / 2, cameraFrameSize.Height / 2);
 
         var points = new[] { rectangle.TopLeft, rectangle.BottomRight };
         // Matrix.Transform(Point[]) rewrites the array in place, so points holds the rotated
@@ -439,10 +451,11 @@ internal class PtzCommandExecutor : IDisposable, IRawEventSource
                 var cmd = command as MoveToPtzCommand;
                 var point = ApplyRotationForMoveTo(RotationModeFromStreamType(cmd.StreamType), 
                                                     cmd.Point, cmd.FrameSize);
+                var frameSize = CameraFrameSize(RotationModeFromStreamType(cmd.StreamType), cmd.FrameSize);
                 // Frame size is also truncated to int. The point is sent in the frame's pixel
                 // space, not normalized.
                 _ptzController.MoveTo(new System.Drawing.Point((int)point.X, (int)point.Y), 
-                                    new System.Drawing.Size((int)cmd.FrameSize.Width, (int)cmd.FrameSize.Height));
+                                    new System.Drawing.Size((int)frameSize.Width, (int)frameSize.Height));
             }
             else if (command is ShowRectPtzCommand)
             {
@@ -453,9 +466,10 @@ internal class PtzCommandExecutor : IDisposable, IRawEventSource
                 var cmd = command as ShowRectPtzCommand;
                 var rect = ApplyRotationForAreaZoom(RotationModeFromStreamType(cmd.StreamType),
                                                     cmd.Rect, cmd.FrameSize);
+                var frameSize = CameraFrameSize(RotationModeFromStreamType(cmd.StreamType), cmd.FrameSize);
                 _ptzController.ShowRect(new System.Drawing.Rectangle((int)rect.Left, (int)rect.Top, 
                                                                         (int)rect.Width, (int)rect.Height),
-                                            new System.Drawing.Size((int)cmd.FrameSize.Width, (int)cmd.FrameSize.Height));
+                                            new System.Drawing.Size((int)frameSize.Width, (int)frameSize.Height));
             }
             else if (command is SetAutoFoucsPtzCommand)
             {
