@@ -173,6 +173,7 @@ public class PtzTourController : CameraCommandDispatcherBase
 
         // A 1 ms interval makes the first preset move happen almost at once after the start.
         _getStatusTimer.Interval = TimeSpan.FromMilliseconds(1);
+        _currentTourCommand = null;
         _currentTourStateNum = startFromPreset;
         _currentTour = tour;
 
@@ -247,6 +248,7 @@ public class PtzTourController : CameraCommandDispatcherBase
         {
             // Pending moves are discarded so the camera does not carry on after the stop.
             _ptzCommandQueue.Clear();
+            _currentTourCommand = null;
             // A stop is sent only if a stoppable command was queued since the last stop; otherwise
             // there is no movement to stop.
             if (_lastMainThreadCommandTimeWasRecorded)

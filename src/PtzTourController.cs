@@ -176,6 +176,7 @@ public class PtzTourController : CameraCommandExecutorBase
 						// Stop discards any queued moves so the camera does not keep acting on
 						// stale commands.
 						_commandQueue.Clear();
+						_ptzGoToPresetCommandIsAdding = false;
 
 						// A Stop with no preceding stoppable command only clears the queue and is
 						// not sent.

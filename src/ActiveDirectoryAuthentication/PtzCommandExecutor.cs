@@ -252,6 +252,7 @@ namespace ActiveDirectoryAuthentication
                 // дает команду на немедленную остановку камеры (т.е. не ждет выполнения предыдущей команды, что бы
                 // остановить камеру как можно быстрее
                 _ptzQueue.Clear();
+                _returningToPreset = false;
 
                 // команду останова отправляем, только если было ручное управление
                 if (!_manualControlActive)
