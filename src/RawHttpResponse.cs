@@ -32,20 +32,26 @@ public class RawHttpResponse : IWebResponse
 	}
 
 	/// <summary>
-	/// Reads in 1 KB chunks until a read returns less than a full buffer. A response whose size is
-	/// an exact multiple of 1024 blocks on one more read until data or the receive timeout arrives.
+	/// Reads in 1 KB chunks until the body holds the bytes its Content-Length names or a chunked body
+	/// has its last chunk; a response with neither ends at a read that returns less than a full
+	/// buffer. The stream's end stops reading too.
 	/// </summary>
 	public void ReadResponse()
 	{
 		byte[] myreadbuffer = new byte[1024];
 		StringBuilder myCompleteMessage = new StringBuilder();
+		Decoder decoder = Encoding.UTF8.GetDecoder();
+		char[] mycharbuffer = new char[Encoding.UTF8.GetMaxCharCount(myreadbuffer.Length)];
 		int bytesRead;
+		int totalBytes = 0;
 		do
 		{
 			bytesRead = m_ns.Read(myreadbuffer, 0, myreadbuffer.Length);
-			myCompleteMessage.Append(Encoding.UTF8.GetString(myreadbuffer, 0, bytesRead));
+			totalBytes += bytesRead;
+			int charCount = decoder.GetChars(myreadbuffer, 0, bytesRead, mycharbuffer, 0, bytesRead == 0);
+			myCompleteMessage.Append(mycharbuffer, 0, charCount);
 		}
-		while (bytesRead >= 1024);
+		while (bytesRead > 0 && !IsResponseComplete(myCompleteMessage.ToString(), totalBytes, bytesRead < myreadbuffer.Length));
 
 		string responseString = myCompleteMessage.ToString();
 
@@ -55,6 +61,20 @@ public class RawHttpResponse : IWebResponse
 		m_Header = responseString.Substring(0, headerEnd);
 		m_responseBody = responseString.Substring(headerEnd);
 		ParseStatusCode();
+	}
+
+	static bool IsResponseComplete(string received, int receivedBytes, bool shortRead)
+	{
+		int headerEnd = received.IndexOf("\r\n\r\n");
+		if (headerEnd < 0)
+			return false;
+		string header = received.Substring(0, headerEnd);
+		Match contentLength = Regex.Match(header, @"(?im)^Content-Length:\s*(\d+)");
+		if (contentLength.Success)
+			return receivedBytes - Encoding.UTF8.GetByteCount(header) - 4 >= long.Parse(contentLength.Groups[1].Value);
+		if (Regex.IsMatch(header, @"(?im)^Transfer-Encoding:.*chunked"))
+			return received.EndsWith("\r\n0\r\n\r\n");
+		return shortRead;
 	}
 
 	void ParseStatusCode()

@@ -3,7 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Autofac;
 using Gardalor.Action_;
 using Gardalor.ClientServer.Push;
@@ -113,6 +115,34 @@ namespace Gardalor.Tests
 			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
 			Assert.False(new PushClient().Connect("127.0.0.1", port));
+		}
+
+		[Fact]
+		public void AnAnswerThroughThePushTunnelThatArrivesInTwoPiecesIsReadWhole()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				using (var client = new TcpClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port) { ReceiveTimeout = 5000 })
+				using (var device = listener.AcceptSocket())
+				{
+					byte[] body = Encoding.UTF8.GetBytes("камера");
+					device.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\n\r\n"));
+					device.Send(body, 0, 3, SocketFlags.None);
+					var response = new RawHttpResponse(client.GetStream());
+					var reading = Task.Run(() => response.ReadResponse());
+					Thread.Sleep(300);
+					device.Send(body, 3, body.Length - 3, SocketFlags.None);
+					Assert.True(reading.Wait(5000));
+					Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+					Assert.Equal("камера", response.GetBody());
+				}
+			}
+			finally
+			{
+				listener.Stop();
+			}
 		}
 	}
 }
