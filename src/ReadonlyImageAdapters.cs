@@ -134,9 +134,8 @@ public class BytesImageData : ReadonlyImageData
 
     public override IReferencedData CreateReferencedCopy()
     {
-        // The constructor takes a further copy, so the copy made here is never disposed and stays
-        // referenced.
-        return new BytesImageData(Timestamp, Size, Width, Height, _referencedBytes.CreateReferencedBytesCopy());
+        // The constructor takes its own copy, so this instance's reference is passed as it is.
+        return new BytesImageData(Timestamp, Size, Width, Height, _referencedBytes);
     }
 
     public override void Dispose()
@@ -173,7 +172,7 @@ public class ProviderImageData : ReadonlyImageData
 
     public override IReferencedData CreateReferencedCopy()
     {
-        return new ProviderImageData(Timestamp, Size, Width, Height, _sharedMemoryFrame.Clone2());
+        return new ProviderImageData(Timestamp, Size, Width, Height, _sharedMemoryFrame);
     }
 
     /// <summary>
