@@ -28,7 +28,7 @@ public class ReadonlyImageDataFromBytes : ReadonlyImageData
 
 	public override IReferencedData CreateReferencedCopy()
 	{
-		return new ReadonlyImageDataFromBytes(Timestamp, Size, Stride, BitPerPixel, _imageData.CreateReferencedBytesCopy());
+		return new ReadonlyImageDataFromBytes(Timestamp, Size, Stride, BitPerPixel, _imageData);
 	}
 
 	public override void Dispose()

@@ -26,8 +26,8 @@ public class ReadonlyImageDataFromFrame : ReadonlyImageData
 
 	public override IReferencedData CreateReferencedCopy()
 	{
-		// The Clone2 result passed here is cloned again by the constructor.
-		return new ReadonlyImageDataFromFrame(Timestamp, Size, Stride, Channels, _frame.Clone2());
+		// The frame passed here is cloned by the constructor.
+		return new ReadonlyImageDataFromFrame(Timestamp, Size, Stride, Channels, _frame);
 	}
 
 	public override void Dispose()
