@@ -229,13 +229,12 @@ internal abstract class ChannelWatcherBase : IssueNotifierBase
     }
 
     /// <summary>
-    /// Cancels every channel currently in the config, not only the subscribed ones, and then
-    /// disposes the listener. Derived classes detach their handler before calling this.
+    /// Cancels the channels subscribed by the last setup and then disposes the listener. Derived
+    /// classes detach their handler before calling this.
     /// </summary>
     public override void Dispose()
     {
-        foreach (var channel in ChannelsConfigReader.GetAllConfigs())
-            ChannelListener.CancelDeviceConnection(channel.ChDef.Id);
+        RemoveAttachedHandlers();
         ChannelListener.Dispose();
     }
 

@@ -53,12 +53,8 @@ internal abstract class RealTimeCameraChannelBinder : IssueReporterBase
     public override void Dispose()
     {
         _commonConfigReader.ConfigOnServerChanged -= CommonConfigReaderOnConfigOnServerChanged;
-        // Unlinks every configured channel, including disabled ones never linked, from the current
-        // config rather than _currentIds.
-        foreach (var chConfig in ChannelsConfigReader.GetAllConfigs())
-        {
-            cameraListener.Unlink(_subscriberName, chConfig.ChDef.Id);
-        }
+        // Unlinks exactly the channels recorded in _currentIds by the last update.
+        UnSubscribeIds();
     }
 
     private void CommonConfigReaderOnConfigOnServerChanged()
