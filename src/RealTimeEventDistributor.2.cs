@@ -191,9 +191,9 @@ public sealed class RealTimeEventDistributor : IDisposable, ILinkManager
             if (channelIdList.ContainsChannel(cameraId))
                 channelIdList.RemoveEventQueue(cameraId);
 
-        // Detaching only goes ahead when the provider reports that the channel does not exist;
-        // when it exists, only the local queue is removed.
-        if(_rtChannelsProvider.IsRealTimeCameraChannelExist(cameraId))
+        // Detaching only goes ahead when the provider reports that the channel exists;
+        // when it does not, only the local queue is removed.
+        if(!_rtChannelsProvider.IsRealTimeCameraChannelExist(cameraId))
             return;
 
         var rtChannel = _rtChannelsProvider.GetRealTimeCameraChannel(cameraId);
