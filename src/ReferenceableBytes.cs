@@ -33,7 +33,7 @@ public class ReusableBytesFrame : ReadonlyImageData
             this.ImageSize,
             this.Width,
             this.CodecSubtype,
-            this._pooledFrame.Clone2());
+            this._pooledFrame);
     }
 
     public override void Dispose()
