@@ -37,7 +37,7 @@ public class ReferencedBytesFrame : ReadonlyImageData
             this.Size,
             this.Stride,
             this.BitPerPixel,
-            this._referencedBytes.CreateReferencedBytesCopy());
+            this._referencedBytes);
     }
 
     public override void Dispose()
