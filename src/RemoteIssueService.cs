@@ -122,12 +122,13 @@ public sealed class RemoteIssueService : IService, IDisposable, ISelfDiagnostics
             lock (_issuesLock)
             {
                 // Skips an update that is no newer than one already held for the same code and
-                // initiator; older entries stay in the list alongside the new one.
+                // initiator; a newer one replaces the older entries for them.
                 if (_issues.Any(existing => existing.IssueCode == issue.IssueCode && existing.Initiator.Equals(issue.Initiator) && existing.DateTime >= issue.DateTime))
                 {
                     return;
                 }
 
+                _issues.RemoveAll(existing => existing.IssueCode == issue.IssueCode && existing.Initiator.Equals(issue.Initiator));
                 _issues.Add(issue);
             }
 
