@@ -79,9 +79,14 @@ public sealed class RemoteIssuesChecker : IDisposable, IServiceHost {
     /// Null results (failed queries) are dropped, so subscribers only see successful poll results.
     /// </summary>
     public async void QueryIssues() {
-        var remoteIssues = await remoteIssuesReceiver.CollectIssuesAsync();
-        if ( remoteIssues != null ) {
-            IssuesReceived?.Invoke(remoteIssues);
+        try {
+            var remoteIssues = await remoteIssuesReceiver.CollectIssuesAsync();
+            if ( remoteIssues != null ) {
+                IssuesReceived?.Invoke(remoteIssues);
+            }
+        }
+        catch (Exception err) {
+            SelfDiagnosticsLog.Logger.LogInfoException(err, "Ошибка при получении результатов с сервера");
         }
     }
 }
