@@ -44,7 +44,8 @@ public sealed class RemoteIssuesChecker : IDisposable, IRecordingSession
     {
         _cancellationTokenSource.Cancel();
         _cancellationTokenSource = new CancellationTokenSource();
-        ThreadWrapper.Run(CheckForRemoteIssues,
+        CancellationToken cancellationToken = _cancellationTokenSource.Token;
+        ThreadWrapper.Run(threadArgs => CheckForRemoteIssues(threadArgs, cancellationToken),
             "RemoteIssuesChecker Thread", ThreadPriority.BelowNormal);
     }
 
@@ -54,8 +55,8 @@ public sealed class RemoteIssuesChecker : IDisposable, IRecordingSession
     }
 
     /// <summary>
-    /// async void: the loop does not wait for the request, and errors after the await never reach
-    /// its catch.
+    /// async void: callers cannot wait for the request, and errors after the await never reach
+    /// their catch.
     /// </summary>
     public async void CheckForRemoteIssuesAsync()
     {
@@ -64,15 +65,17 @@ public sealed class RemoteIssuesChecker : IDisposable, IRecordingSession
             IssuesReceivedEvent?.Invoke(remoteIssues);
     }
 
-    private void CheckForRemoteIssues(ThreadArgs threadArgs)
+    private void CheckForRemoteIssues(ThreadArgs threadArgs, CancellationToken cancellationToken)
     {
-        // Stops when either the thread wrapper cancels or Rewind/Dispose cancels the current
-        // token.
-        while (threadArgs.IsNotCanceled && !_cancellationTokenSource.IsCancellationRequested)
+        // Stops when either the thread wrapper cancels or Rewind/Dispose/Flush cancels the token
+        // that Flush made for this loop.
+        while (threadArgs.IsNotCanceled && !cancellationToken.IsCancellationRequested)
         {
             try
             {
-                CheckForRemoteIssuesAsync();
+                List<SelfDiagnosticsIssue> remoteIssues = _remoteIssuesProvider.GetIssuesAsync().GetAwaiter().GetResult();
+                if (remoteIssues != null)
+                    IssuesReceivedEvent?.Invoke(remoteIssues);
             }
             catch (Exception ex)
             {
