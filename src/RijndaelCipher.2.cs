@@ -113,7 +113,12 @@ public static class RijndaelCipher
             using (var cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
             {
                 plainTextBytes = new byte[base64String.Length];
-                decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                decryptedByteCount = 0;
+                int read;
+                while ((read = cryptoStream.Read(plainTextBytes, decryptedByteCount, plainTextBytes.Length - decryptedByteCount)) > 0)
+                {
+                    decryptedByteCount += read;
+                }
                 cryptoStream.Close();
             }
 

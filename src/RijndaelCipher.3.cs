@@ -149,7 +149,12 @@ public static class RijndaelCipher
                     {
                         plainTextBytes = new byte[cipherText.Length];
 
-                        decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                        decryptedByteCount = 0;
+                        int read;
+                        while ((read = cryptoStream.Read(plainTextBytes, decryptedByteCount, plainTextBytes.Length - decryptedByteCount)) > 0)
+                        {
+                            decryptedByteCount += read;
+                        }
 
                         cryptoStream.Close();
                     }
