@@ -21,7 +21,11 @@ internal static class ServerAvailabilityChecker
 
         try
         {
-            return await request.GetResponseAsync() != null;
+            var responseTask = request.GetResponseAsync();
+            if (await Task.WhenAny(responseTask, Task.Delay(request.Timeout)) != responseTask)
+                request.Abort();
+            using (var response = await responseTask)
+                return response != null;
         }
         catch (Exception exception)
         {
