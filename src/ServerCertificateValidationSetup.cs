@@ -9,7 +9,7 @@ public static class ServerCertificateValidationSetup
         {
             if (!(sender is HttpWebRequest request))
             {
-                return true;
+                return sslPolicyErrors == SslPolicyErrors.None;
             }
 
             var uri = request.Address;
