@@ -18,8 +18,15 @@ internal static class ServerChecker
         {
             // Timeouts, refused connections and error status codes all arrive here as exceptions,
             // are logged and give false.
-            var res = await req.GetResponseAsync();
-            return res != null;
+            var responseTask = req.GetResponseAsync();
+            if (await Task.WhenAny(responseTask, Task.Delay(req.Timeout)) != responseTask)
+            {
+                req.Abort();
+            }
+            using (var res = await responseTask)
+            {
+                return res != null;
+            }
         }
         catch (Exception ex)
         {
