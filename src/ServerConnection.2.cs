@@ -432,9 +432,11 @@ public class ServerConnection : IDisposable {
             return;
         }
 
-        // Throws KeyNotFoundException when no URLs were registered for the destination, and the
-        // constructor turns that into ServerConnectionException.
-        ServerUrls proxyServerUrls = GetServerUrls(destinationServerId);
+        // When no URLs were registered for the destination, the request goes direct.
+        ServerUrls proxyServerUrls;
+        if (!serverUrlsByServerId.TryGetValue(destinationServerId, out proxyServerUrls)) {
+            return;
+        }
         // The registered entry for the destination names the server that relays for it; when that
         // entry points back to the destination itself, the request goes direct.
         if (destinationServerId == proxyServerUrls.DestinationServerId) {

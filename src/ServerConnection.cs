@@ -537,10 +537,12 @@ public partial class ServerConnection : IDisposable
             return;
         }
 
-        // Throws KeyNotFoundException when no URLs were recorded for this server through
-        // SetServerLastUsedNetworkProtocol; the constructor wraps that as a
-        // ServerConnectionException.
-        var serverUrls = GetServerLastUsedNetworkProtocol(destinationServerId);
+        // When no URLs were recorded for this server through SetServerLastUsedNetworkProtocol,
+        // the request connects directly without a redirect.
+        if (!_lastUsedNetworkProtocolServerGuids.TryGetValue(destinationServerId, out var serverUrls))
+        {
+            return;
+        }
 
         // Recorded URLs pointing at the same server mean a direct connection, so no redirect is
         // needed.
