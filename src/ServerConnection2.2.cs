@@ -298,27 +298,35 @@ public class ServerConnection2 : IDisposable
 				LastServerProductType = null;
 			}
 
-			var sr = response.GetResponseStream();
-			// объект по загрузке данных из потока
-			_serverResponse = new MessageReader(sr, frameSerializer, bufferTransform);
-
-			// The first message is only a status. Anything other than ServerResponseOk is thrown,
-			// using the server's own exception if it sent one, and any payload comes later through
-			// Execute.
-			var responseObj = _serverResponse.ReadMessage();
-			if (!(responseObj is ServerResponseOk))
+			try
 			{
-				Exception serverException = null;
-				var errorResponse = responseObj as ServerResponseError;
-				if (errorResponse != null)
+				var sr = response.GetResponseStream();
+				// объект по загрузке данных из потока
+				_serverResponse = new MessageReader(sr, frameSerializer, bufferTransform);
+
+				// The first message is only a status. Anything other than ServerResponseOk is thrown,
+				// using the server's own exception if it sent one, and any payload comes later through
+				// Execute.
+				var responseObj = _serverResponse.ReadMessage();
+				if (!(responseObj is ServerResponseOk))
 				{
-					serverException = errorResponse.Exception;
+					Exception serverException = null;
+					var errorResponse = responseObj as ServerResponseError;
+					if (errorResponse != null)
+					{
+						serverException = errorResponse.Exception;
+					}
+					if (serverException == null)
+					{
+						serverException = new ServerConnectionException(Localization.Strings.ClientLib.UnknownErrorWhileReadingData);
+					}
+					throw serverException;
 				}
-				if (serverException == null)
-				{
-					serverException = new ServerConnectionException(Localization.Strings.ClientLib.UnknownErrorWhileReadingData);
-				}
-				throw serverException;
+			}
+			catch
+			{
+				response.Close();
+				throw;
 			}
 			// это списковые объекты
 			_sourceListObjects = serverRequest is MultipleObjectsRequest;
