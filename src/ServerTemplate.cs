@@ -144,7 +144,8 @@ public class ServerTemplate : ILogFormatter
         {
             // Start does nothing once Stop has been called or while the loop runs, and nothing
             // here resets the stop flag, so a stopped instance is not restarted.
-            if (!_isStopRequested && !_isRunning)
+            if (!_isStopRequested && !_isRunning && !_isStarting
+                && (_workerThread.ThreadState & ThreadState.Unstarted) != 0)
             {
                 _isStarting = true;
                 _workerThread.Start();
@@ -190,7 +191,7 @@ public class ServerTemplate : ILogFormatter
         }
         catch (Exception exp)
         {
-            if (!LogErrors)
+            if (LogErrors)
                 LoggerExtensions.LogException(this, exp, "Ошибка при обработке основного цикла сервера.");
 
             // OnStopped raises Stopped and then Stopping; a throwing handler is logged here, so
