@@ -74,6 +74,7 @@ internal class ServiceLocator : IDisposable, IServiceLocator
             _serviceRegistrar.Dispose();
             _moduleLoader.Dispose();
             _extensionRegistrar.Dispose();
+            _container.Dispose();
         }
 
         public void RegisterRootModule(Type rootModuleType, IMessageDisplay messageDisplay)

@@ -106,6 +106,7 @@ internal class ServiceLocator : IDisposable, IServiceLocator
         _registration.Dispose();
         _moduleExecutor.Dispose();
         _pluginRegistrar.Dispose();
+        _container.Dispose();
     }
 
     /// <inheritdoc />

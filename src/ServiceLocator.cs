@@ -98,6 +98,7 @@ internal class ServiceLocator : IDisposable, IServiceLocator, IServiceResolver
         _handlerRegistrar.Dispose();
         _controllerRegistrar.Dispose();
         ((IDisposable)_scopeFactory).Dispose();
+        _container.Dispose();
     }
 
     public void RegisterModule(Type rootModuleType, IMessageWriter messageWriter)
