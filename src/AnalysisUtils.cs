@@ -78,9 +78,8 @@ public static class ExtensionClass
 
 	public static bool IsSkinRgb(byte r, byte g, byte b)
 	{
-		// Color.FromArgb with three arguments takes (r, g, b), so passing (b, g, r) swaps red and
-		// blue. Callers pass channels in BGR order.
-		return SkinCompareRoute2(Color.FromArgb(b, g, r));
+		// Color.FromArgb with three arguments takes (r, g, b).
+		return SkinCompareRoute2(Color.FromArgb(r, g, b));
 	}
 }
 

@@ -56,8 +56,7 @@ public static class SkinColorClassifier
 
     public static bool IsSkinRgb(byte red, byte green, byte blue)
     {
-        // The FromArgb call is given blue first and red last, so the red and blue channels are
-        // swapped compared with the parameter names.
-        return IsNormalizedSkin(Color.FromArgb((int)blue, (int)green, (int)red));
+        // The FromArgb call is given red first and blue last, matching the parameter names.
+        return IsNormalizedSkin(Color.FromArgb((int)red, (int)green, (int)blue));
     }
 }
