@@ -105,9 +105,8 @@ public static class SmokeTest {
          try {
             _isEnabled = true;
 
-            // The file name comes from the executable name and sits next to the executable, not in
-            // folderForLog.
-            _smokeFilePath = Path.Combine(AppEnvironment.ExecutableDirectory, NormalizedSmokeLogFileName);
+            // The file name comes from the executable name and sits in folderForLog.
+            _smokeFilePath = Path.Combine(folderForLog, NormalizedSmokeLogFileName);
             // Any file from a previous run is deleted and an empty one created, so the log holds
             // only this run's markers.
             if(File.Exists(_smokeFilePath)) {

@@ -94,7 +94,7 @@ public static class SmokeTests
             try {
                 // Enabled before the file exists; the catch turns it off again if creation fails.
                 _isEnabled = true;
-                _logFilePath = System.IO.Path.Combine(AppEnvironment.ExecutableDirectory, _logFileName);
+                _logFilePath = System.IO.Path.Combine(folderForLog, _logFileName);
 
                 // Any file from a previous run is removed so only this run's markers appear.
                 if (System.IO.File.Exists(_logFilePath)) {
