@@ -94,9 +94,9 @@ public class SoundDetector2
 
             dtAmplitude[i / 2] = amplitude;
         }
-        // Divides by twice the byte length, not by the sample count. For 4 bytes with samples 100
-        // and 300, the mean is 400 / 4 / 2 = 50.
-        am = am / buffer.Data.Length / 2;
+        // Divides by the sample count. For 4 bytes with samples 100
+        // and 300, the mean is 400 / 2 = 200.
+        am = am / n;
 
         for (int i = 0; i < n; i++)
         {
@@ -104,7 +104,7 @@ public class SoundDetector2
             value = value + Math.Abs(am - amplitude);
         }
 
-        // The result is the mean absolute deviation, scaled by the same divisor as the mean above.
+        // The result is the absolute deviation sum, divided by twice the byte length.
         // An empty buffer gives NaN.
         return value / buffer.Data.Length / 2;
     }
