@@ -85,9 +85,9 @@ public class SoundLevelDetector
             avg += (double)val;
             tmpl[i / 2] = val;
         }
-        // Divides by the byte count and then by 2, so with 4 samples (8 bytes) summing to 400 the
-        // result is 400 / 8 / 2 = 25, not 100.
-        avg = avg / (double)sFrame.AudioData.Length / 2;
+        // Divides by the sample count (half the byte count), so with 4 samples (8 bytes) summing
+        // to 400 the result is 400 / (8 / 2) = 100.
+        avg = avg / ((double)sFrame.AudioData.Length / 2);
 
         for (cNum = 0; cNum < count; cNum++)
         {
