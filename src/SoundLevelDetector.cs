@@ -64,15 +64,14 @@ public class SoundLevelDetector
 			mean += value;
 			samples[i / 2] = value;
 		}
-		// Divides by byte count then by 2, i.e. by four times the sample count. Example: 4 samples
-		// of 100 give mean 400/8/2 = 25, not 100.
-		mean = mean / sFrame.Data.Length / 2d;
+		// Divides by the sample count. Example: 4 samples of 100 give mean 400/4 = 100.
+		mean = mean / sampleCount;
 		for (i = 0; i < sampleCount; i++)
 		{
 			var value = samples[i];
 			deviationSum += Math.Abs(mean - value);
 		}
-		// The same divisor applies here, so results are a quarter of the mean absolute deviation.
+		// Divides by byte count then by 2, so results are a quarter of the mean absolute deviation.
 		return deviationSum / sFrame.Data.Length / 2d;
 	}
 
