@@ -198,7 +198,11 @@ public abstract class CameraServiceBase : ICameraServiceProvider
 			if ((channelStreamType & (ChannelStreamTypes.RelayVideo | ChannelStreamTypes.RelayAudio)) != 0)
 			{
 				// Relay streams take their play parameters from the archive connection, which is
-				// only assigned by GetDeviceArchiveController, so that call must come first.
+				// created here through GetDeviceArchiveController if it does not exist yet.
+				if (this._deviceArchiveConnection == null)
+				{
+					GetDeviceArchiveController();
+				}
 				realTimeFrameProviderBase = (SubStreamBase)Activator.CreateInstance(constructorInfo,
 					this._conParams,
 					this._deviceArchiveConnection.GetPlayParameters());

@@ -217,6 +217,10 @@ public abstract class StreamProviderBase : ICameraServiceProvider
             // GetDeviceArchiveController, not from the sub-stream settings.
             if ((channelStreamType & (ChannelStreamTypes.ArchiveVideo | ChannelStreamTypes.ArchiveAudio)) != 0)
             {
+                if (_archiveController == null)
+                {
+                    GetDeviceArchiveController();
+                }
                 handler = (ChannelStream)Activator.CreateInstance(uc, _conParams, _archiveController.GetPlayParameters());
             }
             else if (!uc.GetConstructors().Any(ctor => ctor.GetParameters().Any(param => param.ParameterType == typeof(SubStreamParameters[]))))

@@ -144,11 +144,14 @@ public abstract partial class StreamProviderBase : ICameraServiceProvider
             }
 
             SubStreamChannelBase subStream;
-            // Video streams take play parameters from the archive controller, so
-            // GetDeviceArchiveController must have run first or this line fails on a null
-            // reference.
+            // Video streams take play parameters from the archive controller, which is created
+            // here through GetDeviceArchiveController if it does not exist yet.
             if ((channelStreamType & (ChannelStreamTypes.VideoMain | ChannelStreamTypes.VideoSub)) != 0)
             {
+                if (_archiveController == null)
+                {
+                    GetDeviceArchiveController();
+                }
                 subStream = (SubStreamChannelBase)Activator.CreateInstance(runnerType, _conParams, _archiveController.GetPlayParameters());
             }
             else if (runnerType.GetConstructors().Any(x => x.GetParameters().Any(y => y.ParameterType == typeof(SubStreamParameters[]))))
