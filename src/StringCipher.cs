@@ -175,7 +175,10 @@ public static class StringCipher
             using (var cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
             {
               buffer = new byte[cipherText.Length];
-              num = cryptoStream.Read(buffer, 0, buffer.Length);
+              num = 0;
+              int read;
+              while ((read = cryptoStream.Read(buffer, num, buffer.Length - num)) > 0)
+                num += read;
               cryptoStream.Close();
             }
           }
