@@ -243,7 +243,12 @@ public abstract class SubStreamBase
     public void StartReceiving()
     {
         // Stops any running worker first, so at most one receive thread exists for each instance.
+        System.Threading.Thread previousWorker = WorkerThread;
         StopReceiving();
+        if (previousWorker != null && previousWorker.IsAlive)
+        {
+            previousWorker.Join(60000);
+        }
 
         WorkerThread =
             Gardalor.Util.ThreadUtils.CreateThread(RunConnectionLoop

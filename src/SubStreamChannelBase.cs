@@ -201,7 +201,12 @@ public abstract class SubStreamChannelBase
     {
         // Any running worker is stopped first, so repeated Start calls never leave two workers on
         // the same channel.
+        ThreadWrapper previousWorker = WorkerThread;
         Stop();
+        if (previousWorker != null && previousWorker.IsAlive)
+        {
+            previousWorker.Join(60000);
+        }
         WorkerThread = ThreadWrapper.Run(DoWork, string.Format(" {0}, SubStream Id = {1}", Name, ChannelId), ThreadUtils.ThreadMaxStackSize);
     }
 

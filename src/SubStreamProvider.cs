@@ -165,7 +165,12 @@ public abstract class SubStreamProvider
 	/// </summary>
 	public void Start()
 	{
+		ThreadWrapper previousWorker = WorkerThread;
 		Stop();
+		if (previousWorker != null && previousWorker.IsAlive)
+		{
+			previousWorker.Join(60000);
+		}
 		WorkerThread = ThreadWrapper.Run(DoWork, $" {Name}, SubStream Id = {ChannelId}", ThreadUtils.ThreadMaxStackSize);
 	}
 
