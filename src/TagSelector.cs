@@ -92,8 +92,6 @@ public class TagSelector
                 }
                 else
                 {
-                    SelectPosition(lPositionWithMaxProbability);
-
                     return samples[lPositionWithMaxProbability].uid;
                 }
             }
