@@ -123,19 +123,9 @@ public class DriveSmartReader
                 Proc.Start();
                 Proc.BeginErrorReadLine();
 
-                // Stdout is read to the end before waiting, otherwise a full pipe buffer could
-                // stall the child and the wait would time out.
-                using (StreamReader sr = Proc.StandardOutput)
-                {
-                    while (!sr.EndOfStream)
-                    {
-                        var text = sr.ReadLine();
-                        if (text != string.Empty)
-                        {
-                            strResult.Add(text);
-                        }
-                    }
-                }
+                // Stdout is read in the background while waiting, so a full pipe buffer cannot
+                // stall the child and a silent child cannot block past the timeout.
+                var outputTask = Proc.StandardOutput.ReadToEndAsync();
 
                 // 30 s limit; on timeout the process is killed and given up to another 30 s to
                 // exit.
@@ -143,6 +133,17 @@ public class DriveSmartReader
                 {
                     Proc.Kill();
                     Proc.WaitForExit(execTimeOut);
+                }
+
+                if (outputTask.Wait(execTimeOut))
+                {
+                    foreach (var text in outputTask.Result.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None))
+                    {
+                        if (text != string.Empty)
+                        {
+                            strResult.Add(text);
+                        }
+                    }
                 }
             }
         }
