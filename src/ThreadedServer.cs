@@ -111,7 +111,7 @@ public class ThreadedServer : ILogFormatter
 		{
 			// Once Stop has been called the flag is never reset, so this instance cannot be
 			// started again.
-			if (!_serverStopRequested && !_mainLoopIsActive)
+			if (!_serverStopRequested && !_mainLoopIsActive && !_serverStarted)
 			{
 				// Marks the start as pending until the thread reaches MainLoop and switches to the
 				// running state.
@@ -147,7 +147,7 @@ public class ThreadedServer : ILogFormatter
 		}
 		catch (Exception ex)
 		{
-			if (!ReportErrors)
+			if (ReportErrors)
 			{
 				LoggerExtensions.LogException(this, ex, "Error processing the main server cycle.");
 			}
