@@ -1,6 +1,6 @@
 /// <summary>
-/// Equality is by tick count, but GetHashCode is not overridden, so equal values can hash
-/// differently in dictionaries.
+/// Equality and hashing are by tick count, so equal values hash
+/// alike in dictionaries.
 /// </summary>
 public class TickValue
 {
@@ -15,5 +15,9 @@ public class TickValue
 
     protected bool Equals(TickValue other) {
         return Ticks == other.Ticks;
+    }
+
+    public override int GetHashCode() {
+        return Ticks.GetHashCode();
     }
 };
