@@ -442,6 +442,8 @@ public class AtomicFile
 			if (string.IsNullOrEmpty(from) || string.IsNullOrEmpty(to))
 				return false;
 
+			if (string.Equals(Path.GetFullPath(from), Path.GetFullPath(to), EnvironmentHelper.IsSupportedOs() ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal))
+				return ReadFile(from) != null;
 
 			// A null result (missing source or lock timeout) stops the move before anything is
 			// written.

@@ -461,6 +461,11 @@ public class TransactionalFile
                 return false;
             }
 
+            if (String.Equals(Path.GetFullPath(srcFileName), Path.GetFullPath(destFileName), PlatformDetector.IsWindows() ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal))
+            {
+                return ReadFile(srcFileName) != null;
+            }
+
             var fileBytes = ReadFile(srcFileName);
             if (fileBytes != null)
             {

@@ -453,6 +453,10 @@ public class TransactionalFile
             {
                 return false;
             }
+            if (string.Equals(System.IO.Path.GetFullPath(sourcePath), System.IO.Path.GetFullPath(targetPath), PlatformDetector.IsWindows() ? System.StringComparison.OrdinalIgnoreCase : System.StringComparison.Ordinal))
+            {
+                return Read(sourcePath) != null;
+            }
             var content = Read(sourcePath);
             // A missing or unreadable source gives null, so nothing is written or deleted.
             if (content != null && Write(targetPath, content))
