@@ -12,13 +12,21 @@ public static class UserInitiatorContext
     /// Starts as a user initiator with an empty id, empty strings and type 0, so reads never see
     /// null.
     /// </summary>
+    [ThreadStatic]
     private static EventInitiator currentInitiator = new UserInitiator(Guid.Empty, string.Empty, string.Empty, 0);
 
     private static object syncRoot = new object();
 
+    private static EventInitiator Current() {
+        if (currentInitiator == null) {
+            currentInitiator = new UserInitiator(Guid.Empty, string.Empty, string.Empty, 0);
+        }
+        return currentInitiator;
+    }
+
     public static EventInitiator GetInitiator() {
         lock(syncRoot) {
-            return currentInitiator;
+            return Current();
         }
     }
 
@@ -38,7 +46,7 @@ public static class UserInitiatorContext
     /// </summary>
     public static void SetUserType(int encryptionMethod) {
         lock(syncRoot) {
-            UserInitiator userInititator = (UserInitiator)currentInitiator;
+            UserInitiator userInititator = (UserInitiator)Current();
 
             currentInitiator = new UserInitiator(userInititator.EventInitiatorId, userInititator.Ip, userInititator.HostName, encryptionMethod);
         }
