@@ -136,6 +136,7 @@ public class AnalysisDispatcher
         }
         catch (Exception e)
         {
+            _isRunning = false;
             ErrorLogger.Error(e, "Произошла ошибка в потоке AnalisysExecution");
         }
     }

@@ -132,6 +132,7 @@ public class AnalystScheduler
         }
         catch (Exception ex)
         {
+            _isRunning = false;
             LogHost.LogException(ex, "Произошла ошибка в потоке AnalisysExecution");
         }
     }

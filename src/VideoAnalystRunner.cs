@@ -193,8 +193,8 @@ public class VideoAnalystRunner
         }
         catch (Exception ex)
         {
-            // Any exception ends the loop; it is logged and the thread exits while _isRunning may
-            // still be true.
+            // Any exception ends the loop; it is logged, _isRunning is cleared and the thread exits.
+            _isRunning = false;
             LogHost.LogException(ex, "An error occurred in the AnalisySexecution stream");
         }
     }
