@@ -6,7 +6,7 @@ using System.Linq;
 using System;
 
 /// <summary>
-/// Joins clips through FFmpeg and deletes the source clips whether or not joining succeeds.
+/// Joins clips through FFmpeg and deletes the source clips once the joined file exists.
 /// </summary>
 class VideoConcatenator
 {
@@ -31,15 +31,15 @@ class VideoConcatenator
 
          string newVideoFilePath = _CommandLineToConcatVideoFiles(folderPathToOutput, filesToConcatenate);
 
-        // Sources are deleted before the result is checked, so a failed join leaves neither.
-        foreach (string file in filesToConcatenate)
-        {
-            _TryToDeleteFile(file);
-        }
-
         if (!File.Exists(newVideoFilePath))
         {
             throw new GardalorException("Error occurred. When concatenate video file. Reason not determined.");
+        }
+
+        // Sources are deleted once the result is known to exist.
+        foreach (string file in filesToConcatenate)
+        {
+            _TryToDeleteFile(file);
         }
 
         return newVideoFilePath;
@@ -63,7 +63,10 @@ class VideoConcatenator
             {
                 process.WaitForExit2();
             }
-            _TryToDeleteFile(newVideoFilePath);
+            if (File.Exists(string.Format("{0}.ts", newVideoFilePath)))
+            {
+                _TryToDeleteFile(newVideoFilePath);
+            }
         }
      }
 

@@ -36,16 +36,16 @@ internal class VideoConcatenator
 
 		var fileName = Concatenate(folderPathToOutput, sourceFilesPaths);
 
-		// Sources are deleted before the result is checked, whatever the outcome.
-		foreach (var name in sourceFilesPaths)
-		{
-			DeleteFile(name);
-		}
-
 		if (!File.Exists(fileName))
 		{
 			throw new GardalorException(
 				"Error occurred. When concatenate video file. Reason not determined.");
+		}
+
+		// Sources are deleted once the result is known to exist.
+		foreach (var name in sourceFilesPaths)
+		{
+			DeleteFile(name);
 		}
 
 		return fileName;
@@ -73,7 +73,10 @@ internal class VideoConcatenator
 			fFmpegProcess.WaitUntilExited();
 		}
 
-		DeleteFile(filePathInputOutputOverwrite);
+		if (File.Exists(filePathInputOutputOverwrite + ".ts"))
+		{
+			DeleteFile(filePathInputOutputOverwrite);
+		}
 	}
 
 	private static void DeleteFile(string filePath)
