@@ -69,6 +69,8 @@ public class NativeH264Encoder:VideoEncoderBase // CVideoEncoderH264
 
     public override bool Close()
     {
-        return EncoderFinalize(encoderHandle) == 0;
+        var handle = encoderHandle;
+        encoderHandle = IntPtr.Zero;
+        return handle == IntPtr.Zero || EncoderFinalize(handle) == 0;
     }
 }

@@ -16,7 +16,9 @@ namespace ActiveDirectoryAuthentication
     public override bool Finish()
     {
       // Only a native result of 0 counts as success.
-      return EncoderFinalize(_encoderHandle) == 0;
+      var handle = _encoderHandle;
+      _encoderHandle = IntPtr.Zero;
+      return handle == IntPtr.Zero || EncoderFinalize(handle) == 0;
     }
 
     /// <summary>
