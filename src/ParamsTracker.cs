@@ -38,7 +38,7 @@ internal class ParamsTracker
     {
         lock (_syncRoot)
         {
-            if (_quality.Equals(quality))
+            if (object.Equals(_quality, quality))
             {
                 return;
             }

@@ -15,7 +15,7 @@ internal class VideoParamsTracker
         lock (_sync)
         {
             // An unchanged request skips recomputation and notification.
-            if (_request.Equals(request))
+            if (object.Equals(_request, request))
             {
                 return;
             }
