@@ -183,7 +183,7 @@ internal class VideoPipeWriter
 		}
 		string outputArgs = string.Format(" -s {0}x{1} -r {2} \"{3}\"", width, height, outputFrameRate.ToString(CultureInfo.InvariantCulture), outputPath);
 		// Whenever output is H264, the returned format matches the codec chosen above.
-		outputFormat = ((reencode || format == default(FrameFormat)) ? FrameFormat.H264 : format);
+		outputFormat = (encoding ? FrameFormat.H264 : format);
 		// Colons are escaped for the drawtext filter, e.g. 13:05:09.42 gives 13\:05\:09\:42.
 		string timecode = string.Format("{0}\\:{1}\\:{2}\\:{3}", startTime.ToString("HH"), startTime.ToString("mm"), startTime.ToString("ss"), startTime.ToString("ff"));
 		string datePrefix = $"{startTime.ToString("yyyy")}_{startTime.ToString("MM")}_{startTime.ToString("dd")}_";
