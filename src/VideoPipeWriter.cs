@@ -241,7 +241,7 @@ internal class VideoPipeWriter {
         if ( format == default(FrameFormat) ) {
             return FrameFormat.H264;
         }
-        if ( !forceEncoding ) {
+        if ( !forceEncoding && format != FrameFormat.MxPeg && format != FrameFormat.Yuv12 ) {
             return format;
         }
         switch ( format ) {
