@@ -178,7 +178,7 @@ using Gardalor.Util;
 			// MinValue means no archive write has been reported yet, which counts as correct.
 			if (time != System.DateTime.MinValue)
 			{
-				return (System.DateTime.UtcNow - time).TotalSeconds > 10.0;
+				return (System.DateTime.UtcNow - time).TotalSeconds <= 10.0;
 			}
 			return true;
 		}
