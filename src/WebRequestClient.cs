@@ -256,12 +256,14 @@ public class WebRequestClient
 
     private static void ApplyContentType(WebRequest request, HttpContent content)
     {
-        // Only the media type is applied; parameters such as charset or boundary on the content's
-        // header are dropped.
+        // For StringContent only the media type is applied, since its body is re-encoded as UTF-8;
+        // other content keeps its header parameters such as boundary.
         var contentTypeHeaderMediaType = content.Headers.ContentType;
         if (contentTypeHeaderMediaType != null)
         {
-            var contentType = contentTypeHeaderMediaType.MediaType;
+            var contentType = content is StringContent
+                ? contentTypeHeaderMediaType.MediaType
+                : contentTypeHeaderMediaType.ToString();
             request.ContentType = contentType;
         }
     }

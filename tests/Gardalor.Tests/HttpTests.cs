@@ -74,6 +74,29 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void AFormPostedThroughTheWebClientKeepsItsBoundary()
+		{
+			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			using (var listener = new HttpListener())
+			{
+				listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+				listener.Start();
+				var form = new System.Net.Http.MultipartFormDataContent("GardalorForm");
+				form.Add(new System.Net.Http.ByteArrayContent(new byte[] { 1, 2, 3 }), "snapshot", "cam1.jpg");
+				var answer = new WebRequestClient().PostAsync($"http://127.0.0.1:{port}/upload", form);
+				var context = listener.GetContext();
+				var contentType = context.Request.ContentType;
+				context.Response.Close();
+				answer.Wait(5000);
+
+				Assert.Equal("multipart/form-data; boundary=\"GardalorForm\"", contentType);
+			}
+		}
+
+		[Fact]
 		public void QueryParametersAreDecodedWithLowercasedNamesAndTheFirstDuplicateWins()
 		{
 			var query = HttpRequestParamsParser.ParseQuery("/site?Login=Ivan+Petrov&login=other&pass=a%3Db=c&flag&channel=%22x%22");
