@@ -178,7 +178,7 @@ public class MotionMapDifiner
             return mdp[max].SourceId;
 	    }
 	    
-        if (mdp_current == -1)
+        if (mdp_current == -1 || mdp_current >= mdp.Length)
             return Guid.Empty;
         
         return mdp[mdp_current].SourceId;

@@ -74,7 +74,7 @@ public class TrackIdSelector
                 this.Follow(index);
             return this.regions[index].TrackId;
         }
-        else if (camFollowed == -1)
+        else if (camFollowed == -1 || camFollowed >= regions.Length)
             return Guid.Empty;
         else
             return this.regions[camFollowed].TrackId;
