@@ -14,17 +14,24 @@ namespace Gardalor.Tests
 {
 	public class HttpTests
 	{
-		[Fact]
-		public void TextAnswerIsSentAsUtf8WithItsStatusAndContentType()
+		// An HttpListener started on a free loopback port; address is its base URL.
+		static HttpListener ListenOnFreePort(out string address)
 		{
 			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
-			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			address = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
 			probe.Stop();
-			using (var listener = new HttpListener())
+			var listener = new HttpListener();
+			listener.Prefixes.Add(address);
+			listener.Start();
+			return listener;
+		}
+
+		[Fact]
+		public void TextAnswerIsSentAsUtf8WithItsStatusAndContentType()
+		{
+			using (var listener = ListenOnFreePort(out var address))
 			{
-				listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-				listener.Start();
 				var serve = Task.Run(() =>
 				{
 					var context = listener.GetContext();
@@ -32,7 +39,7 @@ namespace Gardalor.Tests
 					context.Response.Close();
 				});
 
-				var request = WebRequest.CreateHttp($"http://127.0.0.1:{port}/configex?login=root");
+				var request = WebRequest.CreateHttp(address + "configex?login=root");
 				request.Proxy = null;
 				var error = Assert.Throws<WebException>(() => request.GetResponse());
 				using (var response = (HttpWebResponse)error.Response)
@@ -51,15 +58,9 @@ namespace Gardalor.Tests
 		[Fact]
 		public void AClientWhoseProxyNamesItByHostKeepsItsOwnAddress()
 		{
-			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			using (var listener = new HttpListener())
+			using (var listener = ListenOnFreePort(out var address))
 			{
-				listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-				listener.Start();
-				var request = WebRequest.CreateHttp($"http://127.0.0.1:{port}/");
+				var request = WebRequest.CreateHttp(address);
 				request.Proxy = null;
 				request.Headers["X-Forwarded-For"] = "office-pc, 127.0.0.1";
 				var answer = request.GetResponseAsync();
@@ -76,17 +77,11 @@ namespace Gardalor.Tests
 		[Fact]
 		public void AFormPostedThroughTheWebClientKeepsItsBoundary()
 		{
-			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			using (var listener = new HttpListener())
+			using (var listener = ListenOnFreePort(out var address))
 			{
-				listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-				listener.Start();
 				var form = new System.Net.Http.MultipartFormDataContent("GardalorForm");
 				form.Add(new System.Net.Http.ByteArrayContent(new byte[] { 1, 2, 3 }), "snapshot", "cam1.jpg");
-				var answer = new WebRequestClient().PostAsync($"http://127.0.0.1:{port}/upload", form);
+				var answer = new WebRequestClient().PostAsync(address + "upload", form);
 				var context = listener.GetContext();
 				var contentType = context.Request.ContentType;
 				context.Response.Close();
