@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
 
 public class ProcessLauncher
 {
@@ -104,7 +103,7 @@ public class ProcessLauncher
 			for (int i = 1; i < environmentCommandLineArgs.Length; i++)
 			{
 				if (!isFirst) res += " ";
-				res += QuoteArgument(environmentCommandLineArgs[i]);
+				res += ProgramProcessHelper.QuoteArgument(environmentCommandLineArgs[i]);
 				isFirst = false;
 			}
 		}
@@ -112,24 +111,5 @@ public class ProcessLauncher
 		ErrorLogger.Instance.LogInfo(res);
 
 		return res;
-	}
-
-	private static string QuoteArgument(string arg)
-	{
-		if (arg.Length > 0 && arg.IndexOfAny(new[] { ' ', '\t', '"' }) < 0)
-			return arg;
-		var sb = new StringBuilder("\"");
-		var backslashes = 0;
-		foreach (var c in arg)
-		{
-			if (c == '\\') { backslashes++; continue; }
-			if (c == '"') sb.Append('\\', backslashes * 2 + 1);
-			else sb.Append('\\', backslashes);
-			backslashes = 0;
-			sb.Append(c);
-		}
-		sb.Append('\\', backslashes * 2);
-		sb.Append('"');
-		return sb.ToString();
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
 
 public class ProcessLauncher
 {
@@ -128,7 +127,7 @@ public class ProcessLauncher
 
                 // An argument holding spaces, tabs or quotes is quoted, so it reaches the restarted
                 // process whole.
-                res += QuoteArgument(environmentCommandLineArgs[i]);
+                res += ProgramProcessHelper.QuoteArgument(environmentCommandLineArgs[i]);
                 isFirst = false;
             }
         }
@@ -137,32 +136,5 @@ public class ProcessLauncher
         LogHost.ApplicationLogger.LogInfo(res);
 
         return res;
-    }
-
-    static string QuoteArgument(string arg)
-    {
-        if (arg.Length > 0 && arg.IndexOfAny(new[] { ' ', '\t', '"' }) < 0)
-        {
-            return arg;
-        }
-
-        var sb = new StringBuilder("\"");
-        var backslashes = 0;
-        foreach (var c in arg)
-        {
-            if (c == '\\')
-            {
-                backslashes++;
-                continue;
-            }
-
-            sb.Append('\\', c == '"' ? backslashes * 2 + 1 : backslashes);
-            backslashes = 0;
-            sb.Append(c);
-        }
-
-        sb.Append('\\', backslashes * 2);
-        sb.Append('"');
-        return sb.ToString();
     }
 }

@@ -165,7 +165,7 @@ public class ProgramProcessHelper
         return arguments;
     }
 
-    private static string QuoteArgument(string arg)
+    internal static string QuoteArgument(string arg)
     {
         if (arg.Length > 0 && arg.IndexOfAny(new[] { ' ', '\t', '"' }) < 0)
         {
