@@ -88,9 +88,9 @@ public static class ExtensionClass
 /// </summary>
 public class MotionMapDifiner
 {
-    private TimestampedReading[] mdp;
-    private DateTime[] mdp_lastDetect;
-    private DateTime[] mdp_start;
+    private TimestampedReading[] zoneScores;
+    private DateTime[] zoneLastDetect;
+    private DateTime[] zoneStart;
     
     /// <summary>
     /// The timestamp arrays are sized only on the first call. Later calls must pass arrays of the
@@ -98,45 +98,45 @@ public class MotionMapDifiner
     /// </summary>
     public void Initialize(TimestampedReading[] decHumData)
     {
-        if (mdp_lastDetect == null)
-            mdp_lastDetect = new DateTime[decHumData.Length];
+        if (zoneLastDetect == null)
+            zoneLastDetect = new DateTime[decHumData.Length];
         
-        if (mdp_start == null)
-            mdp_start = new DateTime[decHumData.Length];
+        if (zoneStart == null)
+            zoneStart = new DateTime[decHumData.Length];
         
-        mdp = decHumData;
+        zoneScores = decHumData;
     }
     
     /// <summary>
     /// Returns -1 when no score is strictly positive; on ties the first zone wins.
     /// </summary>
-    private int mdp_FindMax()
+    private int FindMaxZone()
     {
-        double maxRadlength = 0.0;
+        double maxScore = 0.0;
         int max = -1;
         
-        for (int i = 0; i < mdp.Length; ++i)
-            if (mdp[i].Score > maxRadlength)
+        for (int i = 0; i < zoneScores.Length; ++i)
+            if (zoneScores[i].Score > maxScore)
             {
-                maxRadlength = mdp[i].Score;
+                maxScore = zoneScores[i].Score;
                 max = i;
             }
         
         return max;
     }
-    private int mdp_current = -1;
+    private int currentZone = -1;
     
     /// <summary>
     /// Stamps the outgoing zone's start time and the incoming zone's detection time.
     /// </summary>
-    private void mdp_SetCurrent(int max)
+    private void SetCurrentZone(int max)
     {
-        if (mdp_current >= 0)
-            mdp_start[mdp_current] = DateTime.Now;//когда запомнилось видимое
+        if (currentZone >= 0)
+            zoneStart[currentZone] = DateTime.Now;//когда запомнилось видимое
         
-        mdp_current = max;
+        currentZone = max;
         
-        mdp_lastDetect[mdp_current] = DateTime.Now;
+        zoneLastDetect[currentZone] = DateTime.Now;
     }
     
     /// <summary>
@@ -144,44 +144,44 @@ public class MotionMapDifiner
     /// s since it was selected, its score is zeroed so another zone can take over. If nothing
     /// scores, the last current zone is kept; if there never was one, Guid.Empty is returned.
     /// </summary>
-    public Guid mdp_GetCurrent()
+    public Guid GetCurrentZone()
     {
-        int max = mdp_FindMax();
+        int max = FindMaxZone();
         
         if (max >= 0)
         {
-            if (max == mdp_current)
+            if (max == currentZone)
             {
-                // mdp_lastDetect is refreshed only when a zone becomes current, so this measures
+                // zoneLastDetect is refreshed only when a zone becomes current, so this measures
                 // time since the zone was selected.
-                if ((mdp[max].CapturedAt - mdp_lastDetect[max]).TotalSeconds > 7)
+                if ((zoneScores[max].CapturedAt - zoneLastDetect[max]).TotalSeconds > 7)
                 {
-                    // Zeroing the score writes into the caller's array, because mdp holds that
+                    // Zeroing the score writes into the caller's array, because zoneScores holds that
                     // reference.
-                    mdp[max].Score = 0.0;
+                    zoneScores[max].Score = 0.0;
                     
-                    max = mdp_FindMax();
+                    max = FindMaxZone();
                     
                     if (max >= 0)
                     {
-                        mdp_SetCurrent(max);
-                        return mdp[max].SourceId;
+                        SetCurrentZone(max);
+                        return zoneScores[max].SourceId;
                     }
                     
-                    return mdp[mdp_current].SourceId;
+                    return zoneScores[currentZone].SourceId;
                 }
             }
             
-            if (max != mdp_current)
-                mdp_SetCurrent(max);
+            if (max != currentZone)
+                SetCurrentZone(max);
           
-            return mdp[max].SourceId;
+            return zoneScores[max].SourceId;
 	    }
 	    
-        if (mdp_current == -1 || mdp_current >= mdp.Length)
+        if (currentZone == -1 || currentZone >= zoneScores.Length)
             return Guid.Empty;
         
-        return mdp[mdp_current].SourceId;
+        return zoneScores[currentZone].SourceId;
     }
 }
 
