@@ -342,72 +342,72 @@ public static class ColorClassifier
         Color color2 = Color.FromArgb(r2, g2, b2);
         HsbColor hsb1 = HsbColor.FromColor(color1);
         HsbColor hsb2 = HsbColor.FromColor(color2);
-        double i1 = hsb1.Brightness;
-        double i2 = hsb2.Brightness;
-        double i3 = hsb1.Saturation;
-        double i4 = hsb2.Saturation;
-        // Hue is scaled by 360, so HsbColor.Hue is taken to lie in 0..1 and i5 and i6 are in
+        double brightness1 = hsb1.Brightness;
+        double brightness2 = hsb2.Brightness;
+        double saturation1 = hsb1.Saturation;
+        double saturation2 = hsb2.Saturation;
+        // Hue is scaled by 360, so HsbColor.Hue is taken to lie in 0..1 and hue1 and hue2 are in
         // degrees.
-        double i5 = hsb1.Hue * 360;
-        double i6 = hsb2.Hue * 360;
+        double hue1 = hsb1.Hue * 360;
+        double hue2 = hsb2.Hue * 360;
         // Hue wraps around the circle. Hues of 350 and 10 are 20 degrees apart, not 340.
-        double i7 = Math.Min(Math.Abs(i5 - i6), 360 - (Math.Abs(i5 - i6)));
-        double i9 = Math.Abs(i3 - i4);
-        double i10 = Math.Abs(i1 - i2);
+        double hueGap = Math.Min(Math.Abs(hue1 - hue2), 360 - (Math.Abs(hue1 - hue2)));
+        double saturationGap = Math.Abs(saturation1 - saturation2);
+        double brightnessGap = Math.Abs(brightness1 - brightness2);
         // Close means the saturation gap plus the brightness gap is below 0.5. Both gaps lie in
         // 0..1.
-        bool i11 =
-            (i9 + i10 < 0.5);
+        bool close =
+            (saturationGap + brightnessGap < 0.5);
         // 如果其中一個是黑色
-        bool i11a = (i1 <= 0.15 || (i1 <= (0.2) && i3 <= (0.5)));
-        bool i11b = (i2 <= 0.15 || (i2 <= (0.2) && i4 <= (0.5)));
-        if ((i11a && i11b && i11))
+        bool isBlack1 = (brightness1 <= 0.15 || (brightness1 <= (0.2) && saturation1 <= (0.5)));
+        bool isBlack2 = (brightness2 <= 0.15 || (brightness2 <= (0.2) && saturation2 <= (0.5)));
+        if ((isBlack1 && isBlack2 && close))
             return ((0));
         // When exactly one colour is black and the two are close, the result is 0.5. The ternary
-        // always gives 0.5 here because i11 is already true.
-        if (((i11a && !i11b) || (!i11a && i11b)) && i11)
-            return (((i11) ? (0.5) : 1));
+        // always gives 0.5 here because close is already true.
+        if (((isBlack1 && !isBlack2) || (!isBlack1 && isBlack2)) && close)
+            return (((close) ? (0.5) : 1));
         // 如果其中一個是白色
-        bool i17 =
-            (i9 + i10 < 0.4);
+        bool closeForWhite =
+            (saturationGap + brightnessGap < 0.4);
         // White means brightness above 0.95 with saturation below 0.1.
-        bool i17a = (i1 > (0.95) && i3 < (0.1));
-        bool i17b = (i2 > (0.95) && i4 < (0.1));
-        if (i17a && i17b)
+        bool isWhite1 = (brightness1 > (0.95) && saturation1 < (0.1));
+        bool isWhite2 = (brightness2 > (0.95) && saturation2 < (0.1));
+        if (isWhite1 && isWhite2)
             return ((0));
-        if ((i17a || i17b) && !i17)
+        if ((isWhite1 || isWhite2) && !closeForWhite)
             return 1;
-        if ((i17a || i17b) && i17)
+        if ((isWhite1 || isWhite2) && closeForWhite)
             return ((0.5));
         // Brightness is in 0..1, so it adds at most 1 to the 144 budget. Hue must therefore be
         // within about 12 degrees, and the 40 degree limit never decides the result. For example,
         // 11.9² + 1² = 142.6 passes, while 12.1² = 146.4 fails.
-        bool i15 =
-            (i7 <= (40) && (i7 * i7 + i10 * i10 <= (12 * 12)));
-        // i13 and i14 test for a dark grey: saturation below 0.2 and brightness up to 0.4. i13b
-        // and i14b test for a mid grey: saturation below 0.15 and brightness from 0.4 up to 0.7.
-        bool i13 =
-            (i3 < (0.2) && i1 <= (0.4));
-        bool i14 =
-            (i4 < (0.2) && i2 <= (0.4));
-        bool i13b =
-            (i3 < (0.15) && (i1 > (0.4)) && (i1 <= (0.7)));
-        bool i14b =
-            (i4 < (0.15) && (i2 > (0.4)) && (i2 <= (0.7)));
-        if ((i13 && i14 && i15))
+        bool hueClose =
+            (hueGap <= (40) && (hueGap * hueGap + brightnessGap * brightnessGap <= (12 * 12)));
+        // isDarkGrey1 and isDarkGrey2 test for a dark grey: saturation below 0.2 and brightness up to 0.4. isMidGrey1
+        // and isMidGrey2 test for a mid grey: saturation below 0.15 and brightness from 0.4 up to 0.7.
+        bool isDarkGrey1 =
+            (saturation1 < (0.2) && brightness1 <= (0.4));
+        bool isDarkGrey2 =
+            (saturation2 < (0.2) && brightness2 <= (0.4));
+        bool isMidGrey1 =
+            (saturation1 < (0.15) && (brightness1 > (0.4)) && (brightness1 <= (0.7)));
+        bool isMidGrey2 =
+            (saturation2 < (0.15) && (brightness2 > (0.4)) && (brightness2 <= (0.7)));
+        if ((isDarkGrey1 && isDarkGrey2 && hueClose))
             return ((0));
-        if ((i13b && i14b && i15))
+        if ((isMidGrey1 && isMidGrey2 && hueClose))
             return ((0));
-        if (((i13b && i14)
-            || (i13 && i14b)) && (i15))
+        if (((isMidGrey1 && isDarkGrey2)
+            || (isDarkGrey1 && isMidGrey2)) && (hueClose))
             return ((0.5));
-        if (((i13 && !i14)
-            || (!i13 && i14)) &&
-            !i15)
+        if (((isDarkGrey1 && !isDarkGrey2)
+            || (!isDarkGrey1 && isDarkGrey2)) &&
+            !hueClose)
             return 1;
-        if (((i13b && !i14b)
-            || (!i13b && i14b)) &&
-            !i15)
+        if (((isMidGrey1 && !isMidGrey2)
+            || (!isMidGrey1 && isMidGrey2)) &&
+            !hueClose)
             return 1;
         // If no rule matched, the result is HsbColor.ColorDifference, plus 1 when the redmean
         // distance is above 110. Callers can therefore get values above 1 from this path.
@@ -421,29 +421,29 @@ public static class ColorClassifier
     /// </summary>
     public static double HueAwareDistance(byte r1, byte g1, byte b1, byte r2, byte g2, byte b2)
     {
-        Color i14 = Color.FromArgb(r1, g1, b1);
-        Color i15 = Color.FromArgb(r2, g2, b2);
+        Color color1 = Color.FromArgb(r1, g1, b1);
+        Color color2 = Color.FromArgb(r2, g2, b2);
 
-        double i27 = i14.GetBrightness();
-        double i28 = i15.GetBrightness();
-        double i17 = i14.GetSaturation();
-        double i18 = i15.GetSaturation();
-        double i21 = i14.GetHue();
-        double i22 = i15.GetHue();
+        double brightness1 = color1.GetBrightness();
+        double brightness2 = color2.GetBrightness();
+        double saturation1 = color1.GetSaturation();
+        double saturation2 = color2.GetSaturation();
+        double hue1 = color1.GetHue();
+        double hue2 = color2.GetHue();
 
-        // i3 and i4 are the strict and loose hue limits in degrees. i23 and i24 are the strict and
+        // strictHueLimit and looseHueLimit are the strict and loose hue limits in degrees. strictGapLimit and looseGapLimit are the strict and
         // loose saturation-gap limits. The tier checks below overwrite these defaults.
-        double? i3 = 15.0;
-        double? i4 = 20.0;
-        double i23 = 0.7;
-        double i24 = 1;
+        double? strictHueLimit = 15.0;
+        double? looseHueLimit = 20.0;
+        double strictGapLimit = 0.7;
+        double looseGapLimit = 1;
 
-        double i19
-            = Math.Min(Math.Abs(i21 - i22), 360 - Math.Abs(i21 - i22));
-        double i20 
-            = Math.Abs(i17 - i18);
-        double i29
-            = Math.Abs(i27 - i28);
+        double hueGap
+            = Math.Min(Math.Abs(hue1 - hue2), 360 - Math.Abs(hue1 - hue2));
+        double saturationGap 
+            = Math.Abs(saturation1 - saturation2);
+        double brightnessGap
+            = Math.Abs(brightness1 - brightness2);
 
         // A squared RGB gap below 40 counts as identical. For example, (3, 3, 3) apart gives 27
         // and returns 0, while (4, 4, 0) gives 32 and also returns 0.
@@ -455,10 +455,10 @@ public static class ColorClassifier
         // If either colour is fairly vivid, with saturation and brightness both at least 0.2 and
         // summing to at least 0.6, a hue gap over 35 degrees makes the colours different, before
         // any grey or black rule is tried.
-        if ((i17 >= 0.2 && i27 >= 0.2 && i17 + i27 >= 0.6)
-            || (i18 >= 0.2 && i28 >= 0.2 && i18 + i28 >= 0.6))
+        if ((saturation1 >= 0.2 && brightness1 >= 0.2 && saturation1 + brightness1 >= 0.6)
+            || (saturation2 >= 0.2 && brightness2 >= 0.2 && saturation2 + brightness2 >= 0.6))
         {
-            if (i19 > 35)
+            if (hueGap > 35)
             {
                 return 1;
             }
@@ -466,106 +466,106 @@ public static class ColorClassifier
 
         // The stricter vivid test, with both at least 0.3 and a sum of at least 0.8, lowers the
         // cut-off to 25 degrees.
-        if ((i17 >= 0.3 && i27 >= 0.3 && i17 + i27 >= 0.8)
-            || (i18 >= 0.3 && i28 >= 0.3 && i18 + i28 >= 0.8))
+        if ((saturation1 >= 0.3 && brightness1 >= 0.3 && saturation1 + brightness1 >= 0.8)
+            || (saturation2 >= 0.3 && brightness2 >= 0.3 && saturation2 + brightness2 >= 0.8))
         {
-            if (i19 >= 25)
+            if (hueGap >= 25)
             {
                 return 1;
             }
         }
 
-        bool bl = (i20 + i29 < 0.5);
-        bool blp = (i27 <= 0.15 || (i27 <= (0.2) && i17 <= (0.5)));
-        bool blq = (i28 <= 0.15 || (i28 <= (0.2) && i18 <= (0.5)));
-        if ((blp && blq && bl))
+        bool close = (saturationGap + brightnessGap < 0.5);
+        bool isBlack1 = (brightness1 <= 0.15 || (brightness1 <= (0.2) && saturation1 <= (0.5)));
+        bool isBlack2 = (brightness2 <= 0.15 || (brightness2 <= (0.2) && saturation2 <= (0.5)));
+        if ((isBlack1 && isBlack2 && close))
             return ((0));
-        // The ternary always yields 0.5 because bl is already true inside this branch.
-        if (((blp && !blq) || (!blp && blq)) && bl)
-            return (((bl) ? (0.5) : 1));
+        // The ternary always yields 0.5 because close is already true inside this branch.
+        if (((isBlack1 && !isBlack2) || (!isBlack1 && isBlack2)) && close)
+            return (((close) ? (0.5) : 1));
 
-        bool bl2 = (i20 + i29 < 0.4);
-        bool bl2u = (i27 > (0.95) && i17 < (0.1));
-        bool bl2w = (i28 > (0.95) && i18 < (0.1));
-        if (bl2u && bl2w)
+        bool closeForWhite = (saturationGap + brightnessGap < 0.4);
+        bool isWhite1 = (brightness1 > (0.95) && saturation1 < (0.1));
+        bool isWhite2 = (brightness2 > (0.95) && saturation2 < (0.1));
+        if (isWhite1 && isWhite2)
             return ((0));
-        if ((bl2u || bl2w) && !bl2)
+        if ((isWhite1 || isWhite2) && !closeForWhite)
             return 1;
-        if ((bl2u || bl2w) && bl2)
+        if ((isWhite1 || isWhite2) && closeForWhite)
             return ((0.5));
 
-        bool bl3 = (i19 <= (40) && (i19 * i19 + i29 * i29 <= (12 * 12)));
-        bool bl5 = (i17 < (0.2) && i27 <= (0.4));
-        bool bl6 = (i18 < (0.2) && i28 <= (0.4));
-        bool bl5u =
-            (i17 < (0.15) && (i27 > (0.4)) && (i27 <= (0.7)));
-        bool bl6t =
-            (i18 < (0.15) && (i28 > (0.4)) && (i28 <= (0.7)));
-        if ((bl5 && bl6 && bl3))
+        bool hueClose = (hueGap <= (40) && (hueGap * hueGap + brightnessGap * brightnessGap <= (12 * 12)));
+        bool isDarkGrey1 = (saturation1 < (0.2) && brightness1 <= (0.4));
+        bool isDarkGrey2 = (saturation2 < (0.2) && brightness2 <= (0.4));
+        bool isMidGrey1 =
+            (saturation1 < (0.15) && (brightness1 > (0.4)) && (brightness1 <= (0.7)));
+        bool isMidGrey2 =
+            (saturation2 < (0.15) && (brightness2 > (0.4)) && (brightness2 <= (0.7)));
+        if ((isDarkGrey1 && isDarkGrey2 && hueClose))
             return ((0));
-        if ((bl5u && bl6t && bl3))
+        if ((isMidGrey1 && isMidGrey2 && hueClose))
             return ((0));
-        if (((bl5u && bl6)
-            || (bl5 && bl6t)) && (bl3))
+        if (((isMidGrey1 && isDarkGrey2)
+            || (isDarkGrey1 && isMidGrey2)) && (hueClose))
             return ((0.5));
-        if (((bl5 && !bl6)
-            || (!bl5 && bl6)) && 
-            !bl3)
+        if (((isDarkGrey1 && !isDarkGrey2)
+            || (!isDarkGrey1 && isDarkGrey2)) && 
+            !hueClose)
             return 1;
-        if (((bl5u && !bl6t)
-            || (!bl5u && bl6t)) &&
-            !bl3)
+        if (((isMidGrey1 && !isMidGrey2)
+            || (!isMidGrey1 && isMidGrey2)) &&
+            !hueClose)
             return 1;
 
 
         // These checks run in order, and each later match overwrites the limits set by an earlier
         // one. The last matching tier wins. A colour that is both near-grey and bright therefore
         // ends up with the bright-tier limits.
-        if (i17 + i27 < 0.2 || i18 + i28 < 0.2)
+        if (saturation1 + brightness1 < 0.2 || saturation2 + brightness2 < 0.2)
         {
-            i3 = 360;
-            i4 = 360;
-            i23 = 0.4;
-            i24 = 0.7;
+            strictHueLimit = 360;
+            looseHueLimit = 360;
+            strictGapLimit = 0.4;
+            looseGapLimit = 0.7;
         }
 
-        if ((i17 > 0.05 && i27 > 0.05 && i17 + i27 > 0.4)
-            || (i18 > 0.05 && i28 > 0.05 && i18 + i28 > 0.4))
+        if ((saturation1 > 0.05 && brightness1 > 0.05 && saturation1 + brightness1 > 0.4)
+            || (saturation2 > 0.05 && brightness2 > 0.05 && saturation2 + brightness2 > 0.4))
         {
-            i3 = 120;
-            i4 = 360;
-            i23 =  0.6;
-            i24 = 0.85;
+            strictHueLimit = 120;
+            looseHueLimit = 360;
+            strictGapLimit =  0.6;
+            looseGapLimit = 0.85;
         }
-        if ((i27 > 0.3 && i17 + i27 > 0.6)
-            || (i28 > 0.3 && i18 + i28 > 0.6))
+        if ((brightness1 > 0.3 && saturation1 + brightness1 > 0.6)
+            || (brightness2 > 0.3 && saturation2 + brightness2 > 0.6))
         {
-            i3 = 35;
-            i4 = 45;
+            strictHueLimit = 35;
+            looseHueLimit = 45;
         }
-        if ((i27 > 0.5 && i17 + i27 > 1)
-            || (i28 > 0.5 && i18 + i28 > 1))
+        if ((brightness1 > 0.5 && saturation1 + brightness1 > 1)
+            || (brightness2 > 0.5 && saturation2 + brightness2 > 1))
         {
-            i3 = 25;
-            i4 = 30;
+            strictHueLimit = 25;
+            looseHueLimit = 30;
         }
-        if ((i27 > 0.7 && i17 + i27 > 1.4)
-            || (i28 > 0.7 && i18 + i28 > 1.4))
+        if ((brightness1 > 0.7 && saturation1 + brightness1 > 1.4)
+            || (brightness2 > 0.7 && saturation2 + brightness2 > 1.4))
         {
-            i3 = 20;
-            i4 = 25;
-            i23 = 0.6;
-            i24 = 0.85;
+            strictHueLimit = 20;
+            looseHueLimit = 25;
+            strictGapLimit = 0.6;
+            looseGapLimit = 0.85;
         }
 
         // With the default limits, a hue gap of 18 degrees and a saturation gap of 0.5 fail the
         // strict hue limit of 15. They pass the loose hue limit of 20 and the strict gap limit of
         // 0.7, so the result is 0.5.
-        if (i19 < i3 && i20 < i23)
+        if (hueGap < strictHueLimit && saturationGap < strictGapLimit)
             return 0;
-        else if ((i19 < i4 && i20 < i23) || (i19 < i3 && i20 < i24))
+        else if ((hueGap < looseHueLimit && saturationGap < strictGapLimit) || (hueGap < strictHueLimit && saturationGap < looseGapLimit))
             return 0.5;
-        else if (i19 < i4 && i20 < i24)
+        else if (hueGap < looseHueLimit && saturationGap < looseGapLimit)
             return 0.8;
         else
             return 1;
