@@ -43,14 +43,14 @@ public class ColorLookup
         // Hue comes back in degrees 0..360, and saturation and value in 0..1. For example, hue
         // 123, S 0.47 and V 0.8 give cell [12, 5, 8]. Math.Round uses banker's rounding, so a
         // value of exactly 25 becomes index 2.
-        double a2, b2, c2;
-        ColorConverter.RgbToHsv(a, b, c, out a2, out b2, out c2);
-        a2 = Math.Round(a2 / 10.0);
-        b2 *= 100.0;
-        c2 *= 100.0;
-        b2 = Math.Round(b2 / 10.0);
-        c2 = Math.Round(c2 / 10.0);
-        return FineGrid[(int)a2, (int)b2, (int)c2];
+        double hue, saturation, value;
+        ColorConverter.RgbToHsv(a, b, c, out hue, out saturation, out value);
+        hue = Math.Round(hue / 10.0);
+        saturation *= 100.0;
+        value *= 100.0;
+        saturation = Math.Round(saturation / 10.0);
+        value = Math.Round(value / 10.0);
+        return FineGrid[(int)hue, (int)saturation, (int)value];
     }
 
     /// <summary>
@@ -64,13 +64,13 @@ public class ColorLookup
     {
         // For example, S 0.47 and V 0.8 give 9.4 → 9 and 16, so the cell is [9, 16]. Hue is read
         // but not used.
-        double hue, num2, num3;
-        ColorConverter.RgbToHsv(a, b, c, out hue, out num2, out num3);
-        num2 *= 100.0;
-        num3 *= 100.0;
-        num2 = Math.Round(num2 / 5.0);
-        num3 = Math.Round(num3 / 5.0);
-        return CoarseGrid[(int)num2, (int)num3];
+        double hue, saturation, value;
+        ColorConverter.RgbToHsv(a, b, c, out hue, out saturation, out value);
+        saturation *= 100.0;
+        value *= 100.0;
+        saturation = Math.Round(saturation / 5.0);
+        value = Math.Round(value / 5.0);
+        return CoarseGrid[(int)saturation, (int)value];
     }
 
 
@@ -169,8 +169,8 @@ public class ColorLookup
         aH = Math.Round(aH / 10.0) * 10.0;
         bH = Math.Round(bH / 10.0) * 10.0;
 
-        double num = Math.Abs(aS - bS);
-        double num2 = Math.Abs(aV - bV);
+        double saturationGap = Math.Abs(aS - bS);
+        double valueGap = Math.Abs(aV - bV);
 
         // Hues count as near when they are within 15 degrees either way round the circle. For
         // example, 350 and 0 differ by 360 − 350 = 10. The RGB part requires a straight-line
@@ -242,9 +242,9 @@ public class ColorLookup
         {
             return 1.0;
         }
-        // This uses the plain hue difference without wrap-around. num + num2 is the summed
+        // This uses the plain hue difference without wrap-around. saturationGap + valueGap is the summed
         // saturation and value gap on the 0..100 scale.
-        if (Math.Abs(aH - bH) < 20.0 && num + num2 < 90.0)
+        if (Math.Abs(aH - bH) < 20.0 && saturationGap + valueGap < 90.0)
         {
             return 0.0;
         }
@@ -376,10 +376,10 @@ public class ColorLookup
             {
                 // The stored LStar, AStar and BStar hold hue, S·100 and V·100. For example, the
                 // sample (123, 47, 80) goes to cell [12, 5, 8].
-                var num = (int)Math.Round(item.LStar / 10.0);
+                var hueIndex = (int)Math.Round(item.LStar / 10.0);
                 var saturationIndex = (int)Math.Round(item.AStar / 10.0);
                 var valueIndex = (int)Math.Round(item.BStar / 10.0);
-                FineGrid[num, saturationIndex, valueIndex] = item;
+                FineGrid[hueIndex, saturationIndex, valueIndex] = item;
             }
             CoarseSamples = ColorClassification.LoadFromFile(Path.Combine(AppEnvironment.ExecutableDirectory, ColorClassifier.AnalysisFolder, "newcolorsmapBWG.bin"));
             CoarseGrid = new ColorClassification[21, 21];
@@ -533,10 +533,10 @@ public class ColorLookup
                 }
             default:
                 {
-                    double num12 = 1.0;
-                    zn = num12;
-                    yn = num12;
-                    xn = num12;
+                    double unitWhite = 1.0;
+                    zn = unitWhite;
+                    yn = unitWhite;
+                    xn = unitWhite;
                     break;
                 }
         }
@@ -577,80 +577,80 @@ public class ColorLookup
     /// <param name="f">Цвет 2  B</param>
     public static double CalculateDeltaE2000(double a, double b, double c, double d, double e, double f)
     {
-        double num = (a + d) / 2.0;
-        double num2 = Math.Sqrt(b * b + c * c);
-        double num3 = Math.Sqrt(e * e + f * f);
+        double meanL = (a + d) / 2.0;
+        double c1 = Math.Sqrt(b * b + c * c);
+        double c2 = Math.Sqrt(e * e + f * f);
         // 6.103515625E+09 is 25 to the power 7. This factor stretches the a axis for low-chroma
         // colours by up to 1.5.
-        double num4 = Math.Pow((num2 + num3) / 2.0, 7.0);
-        double num5 = 1.0 + (1.0 - Math.Sqrt(num4 / (num4 + 6.103515625E+09))) / 2.0;
-        double num6 = b * num5;
-        double num7 = e * num5;
-        double num8 = Math.Sqrt(num6 * num6 + c * c);
-        double num9 = Math.Sqrt(num7 * num7 + f * f);
-        double num10 = (num8 + num9) / 2.0;
+        double meanC7 = Math.Pow((c1 + c2) / 2.0, 7.0);
+        double gFactor = 1.0 + (1.0 - Math.Sqrt(meanC7 / (meanC7 + 6.103515625E+09))) / 2.0;
+        double a1Prime = b * gFactor;
+        double a2Prime = e * gFactor;
+        double c1Prime = Math.Sqrt(a1Prime * a1Prime + c * c);
+        double c2Prime = Math.Sqrt(a2Prime * a2Prime + f * f);
+        double meanCPrime = (c1Prime + c2Prime) / 2.0;
         // Hue angles are kept in radians within 0..2π. For example, a negative Atan2 result of
         // −π/2 becomes 3π/2.
-        double num11 = Math.Atan2(c, num6);
-        if (num11 < 0.0)
+        double h1Prime = Math.Atan2(c, a1Prime);
+        if (h1Prime < 0.0)
         {
-            num11 += Math.PI * 2.0;
+            h1Prime += Math.PI * 2.0;
         }
-        double num12 = Math.Atan2(f, num7);
-        if (num12 < 0.0)
+        double h2Prime = Math.Atan2(f, a2Prime);
+        if (h2Prime < 0.0)
         {
-            num12 += Math.PI * 2.0;
+            h2Prime += Math.PI * 2.0;
         }
-        double num15;
+        double meanHPrime;
         // When the two hues lie more than π apart, their mean is taken the short way round the
         // circle.
-        if (Math.Abs(num11 - num12) > Math.PI)
+        if (Math.Abs(h1Prime - h2Prime) > Math.PI)
         {
-            num15 = (num11 + num12 + Math.PI * 2.0) / 2.0;
+            meanHPrime = (h1Prime + h2Prime + Math.PI * 2.0) / 2.0;
         }
         else
         {
-            num15 = (num11 + num12) / 2.0;
+            meanHPrime = (h1Prime + h2Prime) / 2.0;
         }
-        double num16 = 1.0 - 0.17 * Math.Cos(num15 - Math.PI / 6.0) + 0.24 * Math.Cos(2.0 * num15) + 0.32 * Math.Cos(3.0 * num15 + Math.PI / 30.0) - 0.2 * Math.Cos(4.0 * num15 - 63.0 * Math.PI / 180.0);
-        double num17;
+        double t = 1.0 - 0.17 * Math.Cos(meanHPrime - Math.PI / 6.0) + 0.24 * Math.Cos(2.0 * meanHPrime) + 0.32 * Math.Cos(3.0 * meanHPrime + Math.PI / 30.0) - 0.2 * Math.Cos(4.0 * meanHPrime - 63.0 * Math.PI / 180.0);
+        double deltaHueAngle;
         // The hue difference is wrapped into −π..π, so that 350 degrees and 10 degrees differ by
         // 20 degrees rather than 340.
-        if (Math.Abs(num12 - num11) <= Math.PI)
+        if (Math.Abs(h2Prime - h1Prime) <= Math.PI)
         {
-            num17 = num12 - num11;
+            deltaHueAngle = h2Prime - h1Prime;
         }
-        else if (num12 <= num11)
+        else if (h2Prime <= h1Prime)
         {
-            num17 = num12 - num11 + Math.PI * 2.0;
+            deltaHueAngle = h2Prime - h1Prime + Math.PI * 2.0;
         }
         else
         {
-            num17 = num12 - num11 - Math.PI * 2.0;
+            deltaHueAngle = h2Prime - h1Prime - Math.PI * 2.0;
         }
-        double num18 = d - a;
-        double num19 = num9 - num8;
-        double num20 = 2.0 * Math.Sqrt(num8 * num9) * Math.Sin(num17 / 2.0);
-        double num21 = (num - 50.0) * (num - 50.0);
-        double num22 = 1.0 + 0.015 * num21 / Math.Sqrt(20.0 + num21);
-        double num23 = 1.0 + 0.045 * num10;
-        double num24 = 1.0 + 0.015 * num10 * num16;
-        // 275 and 25 degrees are converted to radians so they match num15. num25 is the rotation
+        double deltaLPrime = d - a;
+        double deltaCPrime = c2Prime - c1Prime;
+        double deltaHPrime = 2.0 * Math.Sqrt(c1Prime * c2Prime) * Math.Sin(deltaHueAngle / 2.0);
+        double term = (meanL - 50.0) * (meanL - 50.0);
+        double sL = 1.0 + 0.015 * term / Math.Sqrt(20.0 + term);
+        double sC = 1.0 + 0.045 * meanCPrime;
+        double sH = 1.0 + 0.015 * meanCPrime * t;
+        // 275 and 25 degrees are converted to radians so they match meanHPrime. deltaTheta is the rotation
         // angle, which peaks at 30 degrees near the blue hues.
-        num21 = (num15 - 275.0 * Math.PI / 180.0) / (25.0 * Math.PI / 180.0);
-        double num25 = Math.Exp((0.0 - num21) * num21) * Math.PI / 6.0;
-        double num26 = Math.Pow(num10, 7.0);
-        double num27 = 2.0 * Math.Sqrt(num26 / (num26 + 6.103515625E+09));
-        double num28 = (0.0 - num27) * Math.Sin(2.0 * num25);
+        term = (meanHPrime - 275.0 * Math.PI / 180.0) / (25.0 * Math.PI / 180.0);
+        double deltaTheta = Math.Exp((0.0 - term) * term) * Math.PI / 6.0;
+        double meanCPrime7 = Math.Pow(meanCPrime, 7.0);
+        double rC = 2.0 * Math.Sqrt(meanCPrime7 / (meanCPrime7 + 6.103515625E+09));
+        double rT = (0.0 - rC) * Math.Sin(2.0 * deltaTheta);
         // These are the lightness, chroma and hue weights, all fixed at 1.
-        double num29 = 1.0;
-        double num30 = 1.0;
-        double num31 = 1.0;
-        num29 = num18 / (num29 * num22);
-        num30 = num19 / (num30 * num23);
-        num31 = num20 / (num31 * num24);
+        double lightnessTerm = 1.0;
+        double chromaTerm = 1.0;
+        double hueTerm = 1.0;
+        lightnessTerm = deltaLPrime / (lightnessTerm * sL);
+        chromaTerm = deltaCPrime / (chromaTerm * sC);
+        hueTerm = deltaHPrime / (hueTerm * sH);
         // Identical inputs give 0. The result grows with perceived difference.
-        return Math.Sqrt(num29 * num29 + num30 * num30 + num31 * num31 + num28 * num30 * num31);
+        return Math.Sqrt(lightnessTerm * lightnessTerm + chromaTerm * chromaTerm + hueTerm * hueTerm + rT * chromaTerm * hueTerm);
     }
 
     /// <summary>
