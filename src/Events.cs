@@ -202,19 +202,19 @@ public class ChannelMetrics
     public JoystickState TakeSnapshot()
     {
         // A null tracker or counter reports zeros instead of failing the snapshot.
-        int a1 = tracker?.GetVideoFrameCount(ChannelStreamTypes.Main) ?? 0;
-        int a2 = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Main) ?? 0;
-        int a3 = tracker?.GetVideoFrameCount(ChannelStreamTypes.Sub) ?? 0;
-        int a4 = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Sub) ?? 0;
-        int a5 = tracker?.GetVideoFrameCount(ChannelStreamTypes.Video) ?? 0;
-        int a6 = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Video) ?? 0;
-        int a7 = tracker?.GetVideoFrameCount(ChannelStreamTypes.VideoAnalitics) ?? 0;
-        int a8 = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.VideoAnalitics) ?? 0;
-        int a9 = counter?.GetSecondCount() ?? 0;
-        int a10 = counter?.GetFirstCount() ?? 0;
-        // The order of the first and second counts is swapped relative to a9 and a10 as declared;
+        int mainFrames = tracker?.GetVideoFrameCount(ChannelStreamTypes.Main) ?? 0;
+        int mainSeconds = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Main) ?? 0;
+        int subFrames = tracker?.GetVideoFrameCount(ChannelStreamTypes.Sub) ?? 0;
+        int subSeconds = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Sub) ?? 0;
+        int videoFrames = tracker?.GetVideoFrameCount(ChannelStreamTypes.Video) ?? 0;
+        int videoSeconds = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Video) ?? 0;
+        int analyticsFrames = tracker?.GetVideoFrameCount(ChannelStreamTypes.VideoAnalitics) ?? 0;
+        int analyticsSeconds = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.VideoAnalitics) ?? 0;
+        int secondCount = counter?.GetSecondCount() ?? 0;
+        int firstCount = counter?.GetFirstCount() ?? 0;
+        // The order of the first and second counts is swapped relative to secondCount and firstCount as declared;
         // the order must match what JoystickState's constructor expects.
-        var stats = new JoystickState(streamId, ClampToShort(a1), ClampToShort(a2), ClampToShort(a3), ClampToShort(a4), ClampToShort(a5), ClampToShort(a6), ClampToShort(a7), ClampToShort(a8), ClampToShort(a10), ClampToShort(a9));
+        var stats = new JoystickState(streamId, ClampToShort(mainFrames), ClampToShort(mainSeconds), ClampToShort(subFrames), ClampToShort(subSeconds), ClampToShort(videoFrames), ClampToShort(videoSeconds), ClampToShort(analyticsFrames), ClampToShort(analyticsSeconds), ClampToShort(firstCount), ClampToShort(secondCount));
         return stats;
     }
 
