@@ -11,28 +11,28 @@ public class PayloadWriter : IDisposable
 
 	private readonly Stream _stream;
 
-	public PayloadWriter(Stream a, FrameSplitter b, ByteArrayTransformer c)
+	public PayloadWriter(Stream stream, FrameSplitter codec, ByteArrayTransformer frameHandler)
 	{
-		_stream = a;
-		_codec = b;
-		_frameHandler = c;
+		_stream = stream;
+		_codec = codec;
+		_frameHandler = frameHandler;
 	}
 
-	public void Write(object a)
+	public void Write(object payload)
 	{
-		List<ReusableArray<byte>> list = _codec.Split(a);
-		List<ReusableArray<byte>> list2 = new List<ReusableArray<byte>>();
-		for (int i = 0; i < list.Count; i++)
+		List<ReusableArray<byte>> pieces = _codec.Split(payload);
+		List<ReusableArray<byte>> encodedParts = new List<ReusableArray<byte>>();
+		for (int i = 0; i < pieces.Count; i++)
 		{
-			list2.Add(_frameHandler.Encode(list[i]));
+			encodedParts.Add(_frameHandler.Encode(pieces[i]));
 		}
-		for (int j = 0; j < list2.Count; j++)
+		for (int j = 0; j < encodedParts.Count; j++)
 		{
-			byte[] array = WebUtilities.GetPartHeader(list2[j]);
-			byte[] array2 = new byte[array.Length + list2[j].Length];
-			Buffer.BlockCopy(array, 0, array2, 0, array.Length);
-			Buffer.BlockCopy(list2[j].Data, list2[j].Offset, array2, array.Length, list2[j].Length);
-			_stream.Write(array2, 0, array2.Length);
+			byte[] header = WebUtilities.GetPartHeader(encodedParts[j]);
+			byte[] part = new byte[header.Length + encodedParts[j].Length];
+			Buffer.BlockCopy(header, 0, part, 0, header.Length);
+			Buffer.BlockCopy(encodedParts[j].Data, encodedParts[j].Offset, part, header.Length, encodedParts[j].Length);
+			_stream.Write(part, 0, part.Length);
 		}
 	}
 
