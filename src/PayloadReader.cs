@@ -15,12 +15,12 @@ public class PayloadReader : IDisposable
 
 	private readonly List<ReusableArray<byte>> _pieces = new List<ReusableArray<byte>>();
 
-	public PayloadReader(Stream a, FrameSplitter b, ByteArrayTransformer c)
+	public PayloadReader(Stream stream, FrameSplitter codec, ByteArrayTransformer frameHandler)
 	{
-		_stream = a;
-		_codec = b;
-		_frameHandler = c;
-		_pieceReader = new FrameStreamReader(a);
+		_stream = stream;
+		_codec = codec;
+		_frameHandler = frameHandler;
+		_pieceReader = new FrameStreamReader(stream);
 	}
 
 	public object Read()
@@ -31,10 +31,10 @@ public class PayloadReader : IDisposable
 			return null;
 		}
 		reusableArray = _frameHandler.Decode(reusableArray);
-		int num = _codec.GetPieceCount(reusableArray);
+		int pieceCount = _codec.GetPieceCount(reusableArray);
 		_pieces.Clear();
 		reusableArray.DelConsumers(1);
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < pieceCount; i++)
 		{
 			reusableArray = _pieceReader.ReadFrame();
 			if (reusableArray == null)
