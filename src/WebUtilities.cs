@@ -107,74 +107,74 @@ public static class WebUtilities
 		return ClientFacade.Config?.GetReservingServerByChannel(channelId);
 	}
 
-	public static byte[] GetPartHeader(ReusableArray<byte> a)
+	public static byte[] GetPartHeader(ReusableArray<byte> part)
 	{
-		return GetPartHeader(a.Length);
+		return GetPartHeader(part.Length);
 	}
 
-	public static byte[] GetPartHeader(int a)
+	public static byte[] GetPartHeader(int contentLength)
 	{
-		return Encoding.Default.GetBytes($"\r\n{"GardalorBoundary"}\r\nContent-Length: {a}\r\n\r\n");
+		return Encoding.Default.GetBytes($"\r\n{"GardalorBoundary"}\r\nContent-Length: {contentLength}\r\n\r\n");
 	}
 
-	public static int ClampValue(int a)
+	public static int ClampValue(int value)
 	{
-		if (a > 7)
+		if (value > 7)
 		{
 			return 7;
 		}
-		if (a < 1)
+		if (value < 1)
 		{
 			return 1;
 		}
-		return a;
+		return value;
 	}
 
-	public static string BuildLoopbackUrl(int a)
+	public static string BuildLoopbackUrl(int port)
 	{
-		return $"http://{"127.0.0.1"}:{a}";
+		return $"http://{"127.0.0.1"}:{port}";
 	}
 
-	public static string EnsureHttpScheme(string a)
+	public static string EnsureHttpScheme(string address)
 	{
-		if (a.Contains("http://") || a.Contains("https://"))
+		if (address.Contains("http://") || address.Contains("https://"))
 		{
-			return a;
+			return address;
 		}
-		return $"http://{a}";
+		return $"http://{address}";
 	}
 
-	public static bool IsLoopbackHost(string a)
+	public static bool IsLoopbackHost(string host)
 	{
-		if (!a.Contains("127.0.0."))
+		if (!host.Contains("127.0.0."))
 		{
-			return IsLocalIPv6Address(a);
+			return IsLocalIPv6Address(host);
 		}
 		return true;
 	}
 
-	public static bool IsIPv6Address(string a)
+	public static bool IsIPv6Address(string host)
 	{
-		if (!IPAddress.TryParse(a, out var address))
+		if (!IPAddress.TryParse(host, out var address))
 		{
 			return false;
 		}
 		return address.AddressFamily == AddressFamily.InterNetworkV6;
 	}
 
-	public static string BuildServerUrl(string a, int b)
+	public static string BuildServerUrl(string host, int port)
 	{
-		a = a.Replace(" ", "");
-		if (b == HttpsPort)
+		host = host.Replace(" ", "");
+		if (port == HttpsPort)
 		{
-			return $"https://{a}:{b}";
+			return $"https://{host}:{port}";
 		}
-		return $"http://{a}:{b}";
+		return $"http://{host}:{port}";
 	}
 
-	private static bool IsLocalIPv6Address(string a)
+	private static bool IsLocalIPv6Address(string host)
 	{
-		if (!IPAddress.TryParse(AppHelpers.GetHost(a), out var address))
+		if (!IPAddress.TryParse(AppHelpers.GetHost(host), out var address))
 		{
 			return false;
 		}
@@ -210,10 +210,10 @@ public static class WebUtilities
 		return false;
 	}
 
-	public static string BuildQueryString(NameValueCollection a)
+	public static string BuildQueryString(NameValueCollection parameters)
 	{
 		QueryStringEncoder queryStringEncoder = new QueryStringEncoder();
-		queryStringEncoder.Parameters = a;
+		queryStringEncoder.Parameters = parameters;
 		if (queryStringEncoder.Parameters.Count > 0)
 		{
 			return "?" + string.Join("&", Array.ConvertAll<string, string>(queryStringEncoder.Parameters.AllKeys, queryStringEncoder.EncodeParameter));
@@ -240,9 +240,9 @@ public static class WebUtilities
 	{
 		public NameValueCollection Parameters;
 
-		internal string EncodeParameter(string a)
+		internal string EncodeParameter(string key)
 		{
-			return string.Format("{0}={1}", HttpUtility.UrlEncode(a), HttpUtility.UrlEncode(Parameters[a]));
+			return string.Format("{0}={1}", HttpUtility.UrlEncode(key), HttpUtility.UrlEncode(Parameters[key]));
 		}
 	}
 }
