@@ -17,15 +17,15 @@ public static class ServerStatusFormatter
     /// Healthy means non-null, in the Active state and free of every error HasErrors checks; any
     /// other state is unhealthy regardless of errors.
     /// </summary>
-    public static bool IsServerHealthy(ServerInfo a)
+    public static bool IsServerHealthy(ServerInfo info)
     {
-        if (a == null)
+        if (info == null)
             return false;
 
-        if (a.ServerState != ServerStates.Active)
+        if (info.ServerState != ServerStates.Active)
             return false;
 
-        if (HasErrors(a))
+        if (HasErrors(info))
             return false;
 
         return true;
@@ -34,30 +34,30 @@ public static class ServerStatusFormatter
     /// Expects a non-null ServerInfo with non-null LicenseParameters; unlike IsServerHealthy it
     /// does not guard against null.
     /// </summary>
-    public static bool HasErrors(ServerInfo a)
+    public static bool HasErrors(ServerInfo info)
     {
         // A video analyst server license short-circuits every error check, so such a server counts
         // as error-free even with corrupted drives or failed SMART checks.
-        if (a.LicenseParameters.VideoAnalystServerLicense)
+        if (info.LicenseParameters.VideoAnalystServerLicense)
             return false;
 
-        var incorrectSomeArchiveDrives = HasIncorrectArchiveDrives(a);
-        var incorrectSomeSmart = HasSmartFailures(a);
+        var incorrectSomeArchiveDrives = HasIncorrectArchiveDrives(info);
+        var incorrectSomeSmart = HasSmartFailures(info);
         // The archive error flags are nullable; a null flag counts as no error, same as false.
-        var isErrorInAllDrivesCorrupted = (a.IsErrorInAllDrivesCorrupted ?? false) == true;
-        var isIsErrorInRecordingFrames = (a.IsErrorInFramesSaving ?? false) == true;
-        var isErrorInDatabaseSaving = (a.IsErrorInDbSaving ?? false) == true;
+        var isErrorInAllDrivesCorrupted = (info.IsErrorInAllDrivesCorrupted ?? false) == true;
+        var isIsErrorInRecordingFrames = (info.IsErrorInFramesSaving ?? false) == true;
+        var isErrorInDatabaseSaving = (info.IsErrorInDbSaving ?? false) == true;
         // ArchiveFilesCorrupted is a server state, not a flag, so it is checked here as well as in
         // IsServerHealthy's state test.
-        var archiveFilesCorrupted = a.ServerState == ServerStates.ArchiveFilesCorrupted;
+        var archiveFilesCorrupted = info.ServerState == ServerStates.ArchiveFilesCorrupted;
 
         return isErrorInAllDrivesCorrupted || isIsErrorInRecordingFrames || isErrorInDatabaseSaving || incorrectSomeArchiveDrives || incorrectSomeSmart || archiveFilesCorrupted;
     }
-    public static string GetStatusTitle(ServerInfo a)
+    public static string GetStatusTitle(ServerInfo info)
     {
         // Undefined and ArchiveFilesCorrupted give an empty title, and any state not listed here
         // throws, so a new ServerStates value needs a case.
-        switch (a.ServerState)
+        switch (info.ServerState)
         {
             case ServerStates.IncorrectConfig:
                 return Localization.Strings.GardalorStatusInfo.MainWindow.ServerBlocked;
@@ -78,15 +78,15 @@ public static class ServerStatusFormatter
     /// Lines are added in a fixed order, each ending in "\n"; most of the detail is written only
     /// for an Active server.
     /// </summary>
-    public static string BuildStatusReport(ServerInfo a)
+    public static string BuildStatusReport(ServerInfo info)
     {
         var message = new System.Text.StringBuilder();
-        if (a.ServerState == ServerStates.Active)
+        if (info.ServerState == ServerStates.Active)
         {
-            if (a.IsReplicationServer)
+            if (info.IsReplicationServer)
             {
                 message.Append(Localization.Strings.GardalorStatusInfo.MainWindow.ReplicationServer);
-                if (a.IsEnableManualReplication)
+                if (info.IsEnableManualReplication)
                     message.AppendFormat(" ({0})", Localization.Strings.GardalorStatusInfo.MainWindow.ConstantReplicationEnabled);
                 message.Append(".\n");
             }
@@ -95,73 +95,73 @@ public static class ServerStatusFormatter
 
         // A port conflict returns early, so sync, version and init-time lines are never shown
         // alongside it.
-        if (a.ServerProblem == ServerProblems.PortAlreadyUsed)
+        if (info.ServerProblem == ServerProblems.PortAlreadyUsed)
         {
-            var actualPort = a.ServerPort;
+            var actualPort = info.ServerPort;
 
             var messageText = string.Format(Localization.Strings.Common.MsgPortAlreadyUsed, actualPort, "Macroscop");
             message.AppendFormat("{0}\n", messageText);
             return message.ToString();
         }
 
-        if (a.UnavailableConfigSynchronization)
+        if (info.UnavailableConfigSynchronization)
         {
             message.AppendFormat("{0}\n", Localization.Strings.Common.MsgConfigSyncProblemDetected);
         }
 
-        if (!string.IsNullOrEmpty(a.ServerStateDescription))
+        if (!string.IsNullOrEmpty(info.ServerStateDescription))
         {
-            message.AppendFormat("{0}\n", a.ServerStateDescription);
+            message.AppendFormat("{0}\n", info.ServerStateDescription);
         }
 
-        if (a.ServerState == ServerStates.Active)
+        if (info.ServerState == ServerStates.Active)
         {
-            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ConfigurationName, a.ConfigName);
-            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.LastTimeConfigurationApplied, a.ConfigTimeStamp.ToLocalTime());
+            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ConfigurationName, info.ConfigName);
+            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.LastTimeConfigurationApplied, info.ConfigTimeStamp.ToLocalTime());
             // Megabytes are integer-divided to gigabytes; for example 5000 MB shows as 4, and
             // anything under 1024 MB shows as 0.
-            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ArchiveSize, a.TotalArchiveSizeInMb / 1024);
+            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ArchiveSize, info.TotalArchiveSizeInMb / 1024);
             // Bytes per second become megabytes per second with two decimals; for example 3145728
             // gives 3.00.
-            message.AppendFormat("{0} {1:0.00}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ArchiveWriteSpeed, a.ArchiveWriteBytesPerSecond / (1024.0 * 1024.0));
-            message.Append(BuildRecordingDriveTypesReport(a));
-            message.Append(BuildSmartGoodReport(a));
+            message.AppendFormat("{0} {1:0.00}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ArchiveWriteSpeed, info.ArchiveWriteBytesPerSecond / (1024.0 * 1024.0));
+            message.Append(BuildRecordingDriveTypesReport(info));
+            message.Append(BuildSmartGoodReport(info));
 
             // A minimum-value record time means nothing has been recorded, so depth stays 0
             // instead of a span of thousands of years.
             var depth = 0.0;
-            if (a.ServerLatestRecordTime != DateTime.MinValue)
-                depth = (DateTime.UtcNow - a.ServerLatestRecordTime).TotalDays;
+            if (info.ServerLatestRecordTime != DateTime.MinValue)
+                depth = (DateTime.UtcNow - info.ServerLatestRecordTime).TotalDays;
 
             message.AppendFormat("{0} {1:0.0}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ArchiveDepth, depth);
-            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ServerPort, a.ServerPort);
+            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ServerPort, info.ServerPort);
         }
 
-        if (a.ServerState != ServerStates.LicenceError && a.ServerState != ServerStates.ArchiveFilesCorrupted)
+        if (info.ServerState != ServerStates.LicenceError && info.ServerState != ServerStates.ArchiveFilesCorrupted)
         {
-            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ServerInitTime, a.ServerInitTime.ToLocalTime());
+            message.AppendFormat("{0} {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ServerInitTime, info.ServerInitTime.ToLocalTime());
         }
 
         // NoKeyOrIncorrectKey is left out here, as is None.
-        if (a.ServerProblem != ServerProblems.NoProblem && a.ServerProblem != ServerProblems.NoKeyOrIncorrectKey)
+        if (info.ServerProblem != ServerProblems.NoProblem && info.ServerProblem != ServerProblems.NoKeyOrIncorrectKey)
         {
-            message.AppendFormat("{0}\n", EnumLocalizationExtensions.GetLocalizedName(a.ServerProblem));
+            message.AppendFormat("{0}\n", EnumLocalizationExtensions.GetLocalizedName(info.ServerProblem));
         }
 
-        if (!string.IsNullOrEmpty(a.ServerVersion))
+        if (!string.IsNullOrEmpty(info.ServerVersion))
         {
-            var serverVersion = VersionInfoHelper.GetServerVersionLabel(a);
+            var serverVersion = VersionInfoHelper.GetServerVersionLabel(info);
             // Format arguments are reordered so the edition is shown in parentheses before the
             // version label.
-            message.AppendFormat("{0} ({2}): {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ServerVersion, serverVersion, MacroscopEditionCapabilities.GetEditionDescription(a.MacroscopEdition));
+            message.AppendFormat("{0} ({2}): {1}.\n", Localization.Strings.GardalorStatusInfo.MainWindow.ServerVersion, serverVersion, MacroscopEditionCapabilities.GetEditionDescription(info.MacroscopEdition));
         }
 
-        if (!string.IsNullOrEmpty(a.IpDevicePackVersion))
+        if (!string.IsNullOrEmpty(info.IpDevicePackVersion))
         {
-            message.AppendFormat("{0} {1}\n", Localization.Strings.Common.IpDevicePackVersion, a.IpDevicePackVersion);
+            message.AppendFormat("{0} {1}\n", Localization.Strings.Common.IpDevicePackVersion, info.IpDevicePackVersion);
         }
 
-        if (a.ServerState == ServerStates.Active && a.IsReservedModeActivated)
+        if (info.ServerState == ServerStates.Active && info.IsReservedModeActivated)
         {
             message.Append(Localization.Strings.GardalorStatusInfo.MainWindow.ReservedModeActivated);
         }
@@ -172,20 +172,20 @@ public static class ServerStatusFormatter
     /// Each archive error flag adds its own line, with stray CR/LF trimmed from the localized text
     /// so lines are not doubled.
     /// </summary>
-    public static string BuildArchiveErrorsReport(ServerInfo a)
+    public static string BuildArchiveErrorsReport(ServerInfo info)
     {
         var message = new System.Text.StringBuilder();
 
 
         try
         {
-            if ((a.IsErrorInAllDrivesCorrupted ?? false) == true)
+            if ((info.IsErrorInAllDrivesCorrupted ?? false) == true)
                 message.AppendFormat("{0}\n", Localization.Strings.GardalorServer.ArchiveErrorInAllDrivesCorrupted.Trim(new char[] { '\r', '\n' }));
 
-            if ((a.IsErrorInFramesSaving ?? false) == true)
+            if ((info.IsErrorInFramesSaving ?? false) == true)
                 message.AppendFormat("{0}\n", Localization.Strings.GardalorServer.ArchiveErrorInFramesSaving.Trim(new char[] { '\r', '\n' }));
 
-            if ((a.IsErrorInDbSaving ?? false) == true)
+            if ((info.IsErrorInDbSaving ?? false) == true)
                 message.AppendFormat("{0}\n", Localization.Strings.GardalorServer.ArchiveErrorInDbSaving.Trim(new char[] { '\r', '\n' }));
         }
         catch (Exception ex)
@@ -195,30 +195,30 @@ public static class ServerStatusFormatter
             LogHost.LogException(ex, "sdsdogfenxncn");
         }
 
-        if (!string.IsNullOrEmpty(a.ServerArchiveProblemsDescription))
+        if (!string.IsNullOrEmpty(info.ServerArchiveProblemsDescription))
         {
-            message.AppendFormat("{0}\n", a.ServerArchiveProblemsDescription);
+            message.AppendFormat("{0}\n", info.ServerArchiveProblemsDescription);
         }
 
-        if (a.ServerState == ServerStates.ArchiveFilesCorrupted)
+        if (info.ServerState == ServerStates.ArchiveFilesCorrupted)
         {
             message.AppendFormat("{0}\n", Localization.Strings.GardalorServerG.StatusWindow.ArchiveCorrupted);
         }
 
         // This always adds a trailing "\n", even when no drive is incorrect, so the report can end
         // with an empty line.
-        message.AppendFormat("{0}\n", BuildIncorrectDrivesReport(a));
-        message.Append(BuildSmartFailuresReport(a));
+        message.AppendFormat("{0}\n", BuildIncorrectDrivesReport(info));
+        message.Append(BuildSmartFailuresReport(info));
 
         return message.ToString();
     }
-    private static string BuildIncorrectDrivesReport(ServerInfo a)
+    private static string BuildIncorrectDrivesReport(ServerInfo info)
     {
         var message = new System.Text.StringBuilder();
 
-        if (a.CachedLogicDrives != null && a.CachedLogicDrives.Count > 0)
+        if (info.CachedLogicDrives != null && info.CachedLogicDrives.Count > 0)
         {
-            foreach (var driveSettings in a.CachedLogicDrives)
+            foreach (var driveSettings in info.CachedLogicDrives)
             {
                 // Only statuses with a matching message are reported; any other incorrect status
                 // is skipped silently.
@@ -252,10 +252,10 @@ public static class ServerStatusFormatter
 
         return message.ToString();
     }
-    private static string BuildSmartFailuresReport(ServerInfo a)
+    private static string BuildSmartFailuresReport(ServerInfo info)
     {
         var message = new System.Text.StringBuilder();
-        var hardDrivesSmart = a.HardDrivesSMART;
+        var hardDrivesSmart = info.HardDrivesSMART;
 
         // Capacity is the list's allocated size, not its item count, so an empty list with
         // reserved space still passes this check; the Where filter then yields nothing.
@@ -273,10 +273,10 @@ public static class ServerStatusFormatter
 
         return message.ToString();
     }
-    private static string BuildSmartGoodReport(ServerInfo a)
+    private static string BuildSmartGoodReport(ServerInfo info)
     {
         var message = new System.Text.StringBuilder();
-        var hardDrivesSmart = a.HardDrivesSMART;
+        var hardDrivesSmart = info.HardDrivesSMART;
         if (hardDrivesSmart != null && hardDrivesSmart.Capacity > 0)
         {
             var listDrivesSmartStatus = new List<Gardalor.DriveHardwareSmartInfo>();
@@ -315,10 +315,10 @@ public static class ServerStatusFormatter
 
         return message.ToString();
     }
-    private static string BuildRecordingDriveTypesReport(ServerInfo a)
+    private static string BuildRecordingDriveTypesReport(ServerInfo info)
     {
         var message = new System.Text.StringBuilder();
-        var archiveWritingDriveTypes = a.ArchiveWritingDriveTypes;
+        var archiveWritingDriveTypes = info.ArchiveWritingDriveTypes;
         // Flags are gathered in the order main, duplicate, reserved, each with a ", " prefix;
         // Substring(2) removes the leading separator, so Main|Reserved gives "main, reserved" with
         // the localized names.
@@ -344,18 +344,18 @@ public static class ServerStatusFormatter
 
         return message.ToString();
     }
-    private static bool HasIncorrectArchiveDrives(ServerInfo a)
+    private static bool HasIncorrectArchiveDrives(ServerInfo info)
     {
-        var cachedLogicDrives = a.CachedLogicDrives;
+        var cachedLogicDrives = info.CachedLogicDrives;
         if (cachedLogicDrives == null)
             return false;
 
         // A null drive list counts as no incorrect drives; an empty list also gives false.
         return cachedLogicDrives.Any(d => d.DriveStatus != ArchiveDriveStatus.Ok);
     }
-    private static bool HasSmartFailures(ServerInfo a)
+    private static bool HasSmartFailures(ServerInfo info)
     {
-        var hardDrivesSmart = a.HardDrivesSMART;
+        var hardDrivesSmart = info.HardDrivesSMART;
         if (hardDrivesSmart == null)
             return false;
 
