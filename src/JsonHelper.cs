@@ -10,14 +10,14 @@ using Gardalor;
 public class JsonHelper
     : IJsonConverter
 {
-    public static T DeserializeJson<T>(string a)
+    public static T DeserializeJson<T>(string json)
     {
-        return JsonConvert.DeserializeObject<T>(a);
+        return JsonConvert.DeserializeObject<T>(json);
     }
 
-    public static string SerializeJson(object a)
+    public static string SerializeJson(object obj)
     {
-        return JsonConvert.SerializeObject(a);
+        return JsonConvert.SerializeObject(obj);
     }
 
     public T DeserializeObj<T>(string json)
@@ -34,49 +34,49 @@ public class JsonHelper
     /// The bool only sets output formatting, which has no effect on deserializing. Dates are parsed
     /// by MultiFormatDateTimeConverter against the listed formats and enums are read as strings.
     /// </summary>
-    public static T DeserializeJsonFormatted<T>(string a, bool b)
+    public static T DeserializeJsonFormatted<T>(string json, bool indented)
     {
         List<string> dateFormats = new List<string> { DateTimeFormats.DateTimeMillisFormat, DateTimeFormats.FullDateTimeFormat, DateTimeFormats.DateTimeMillisZoneFormat };
         List<JsonConverter> converters = new List<JsonConverter> { new StringEnumConverter(), new MultiFormatDateTimeConverter { DateFormats = dateFormats } };
-        var format = b ? Formatting.Indented : Formatting.None;
+        var format = indented ? Formatting.Indented : Formatting.None;
         var serializerSettings = new JsonSerializerSettings
         {
             Formatting = format,
             Converters = converters
         };
 
-        return JsonConvert.DeserializeObject<T>(a, serializerSettings);
+        return JsonConvert.DeserializeObject<T>(json, serializerSettings);
     }
 
     /// <summary>
     /// Enums are written as names, not numbers, so the output reads back through
     /// DeserializeJsonFormatted.
     /// </summary>
-    public static string SerializeJsonFormatted(object a, bool b)
+    public static string SerializeJsonFormatted(object obj, bool indented)
     {
         List<JsonConverter> converters = new List<JsonConverter> { new StringEnumConverter() };
-        var format = b ? Formatting.Indented : Formatting.None;
+        var format = indented ? Formatting.Indented : Formatting.None;
         var serializerSettings = new JsonSerializerSettings
         {
             Formatting = format,
             Converters = converters
         };
 
-        return JsonConvert.SerializeObject(a, serializerSettings);
+        return JsonConvert.SerializeObject(obj, serializerSettings);
     }
 
     /// <summary>
     /// Nulls and default values (0, false) are left out, so the reader must accept missing members
     /// as defaults.
     /// </summary>
-    public static string SerializeJsonIgnoringDefaults(object a)
+    public static string SerializeJsonIgnoringDefaults(object obj)
     {
-        return JsonConvert.SerializeObject(a, Formatting.None, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, DefaultValueHandling = DefaultValueHandling.Ignore });
+        return JsonConvert.SerializeObject(obj, Formatting.None, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, DefaultValueHandling = DefaultValueHandling.Ignore });
     }
 
-    public static T DeserializeJsonIgnoringDefaults<T>(string a)
+    public static T DeserializeJsonIgnoringDefaults<T>(string json)
     {
-        return JsonConvert.DeserializeObject<T>(a, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, DefaultValueHandling = DefaultValueHandling.Ignore }) ;
+        return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, DefaultValueHandling = DefaultValueHandling.Ignore }) ;
     }
 
     /// <summary>
