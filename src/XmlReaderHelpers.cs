@@ -8,33 +8,33 @@ public static class XmlReaderHelpers {
     /// Each reader moves onto the text node, takes its value, then moves one node further. The
     /// caller must be positioned on the start element.
     /// </summary>
-    public static string ReadString(XmlReader a) {
-        a.Read();
-        string b = a.Value;
-        a.Read();
-        return b;
+    public static string ReadString(XmlReader reader) {
+        reader.Read();
+        string value = reader.Value;
+        reader.Read();
+        return value;
     }
 
-    public static int ReadInt(XmlReader a) {
-        a.Read();
-        int b = int.Parse(a.Value);
-        a.Read();
-        return b;
+    public static int ReadInt(XmlReader reader) {
+        reader.Read();
+        int value = int.Parse(reader.Value);
+        reader.Read();
+        return value;
     }
 
-    public static double ReadDouble(XmlReader a) {
-        a.Read();
+    public static double ReadDouble(XmlReader reader) {
+        reader.Read();
         // Invariant culture so that "1.5" parses the same under every locale.
-        double b = double.Parse(a.Value, CultureInfo.InvariantCulture);
-        a.Read();
-        return b;
+        double value = double.Parse(reader.Value, CultureInfo.InvariantCulture);
+        reader.Read();
+        return value;
     }
 
-    public static int[] ReadIntArray(XmlReader a) {
-        a.Read();
-        int[] b = ParseIntArray(a.Value);
-        a.Read();
-        return b;
+    public static int[] ReadIntArray(XmlReader reader) {
+        reader.Read();
+        int[] value = ParseIntArray(reader.Value);
+        reader.Read();
+        return value;
     }
 
     static readonly char[] Separators = {' '};
@@ -43,25 +43,25 @@ public static class XmlReaderHelpers {
     /// Splits on single spaces only, so a double or trailing space yields an empty item and
     /// int.Parse throws.
     /// </summary>
-    static int[] ParseIntArray(string a) {
-        string[] b = a.Split(Separators);
-        int c = b.Length;
-        var d = new int[c];
-        for (int e = 0; e < c; e++) d[e] = int.Parse(b[e]);
+    static int[] ParseIntArray(string text) {
+        string[] parts = text.Split(Separators);
+        int count = parts.Length;
+        var values = new int[count];
+        for (int i = 0; i < count; i++) values[i] = int.Parse(parts[i]);
 
-        return d;
+        return values;
     }
 
     /// <summary>
-    /// Throws XmlException unless the reader is on an element named b.
+    /// Throws XmlException unless the reader is on an element named tagName.
     /// </summary>
-    public static void ExpectElement(XmlReader a, string b) {
-        if (a.NodeType != XmlNodeType.Element) {
+    public static void ExpectElement(XmlReader reader, string tagName) {
+        if (reader.NodeType != XmlNodeType.Element) {
             ThrowInvalidStructure();
         }
 
-        if (a.Name != b) {
-            ValidateTag(a.Name, b);
+        if (reader.Name != tagName) {
+            ValidateTag(reader.Name, tagName);
         }
     }
 
@@ -69,29 +69,29 @@ public static class XmlReaderHelpers {
     /// Trailing separator is removed so ParseIntArray can read the output back. An empty array
     /// gives an empty string.
     /// </summary>
-    public static string FormatIntArray(int[] a) {
-        var b = new StringBuilder();
-        foreach (int e in a) {
-            b.Append(e);
-            b.Append(' ');
+    public static string FormatIntArray(int[] values) {
+        var builder = new StringBuilder();
+        foreach (int value in values) {
+            builder.Append(value);
+            builder.Append(' ');
         }
 
-        if (b.Length > 0) {
-            b.Remove(b.Length - 1, 1);
+        if (builder.Length > 0) {
+            builder.Remove(builder.Length - 1, 1);
         }
-        return b.ToString();
+        return builder.ToString();
     }
 
     /// <summary>
     /// An empty expected tag always throws, even when the names match.
     /// </summary>
-    public static void ValidateTag(string a, string b) {
-        if (string.IsNullOrEmpty(b)) {
-            throw new XmlException("Неверный тэг: " + a);
+    public static void ValidateTag(string actual, string expected) {
+        if (string.IsNullOrEmpty(expected)) {
+            throw new XmlException("Неверный тэг: " + actual);
         }
 
-        if (a != b) {
-            throw new XmlException("Неверный тэг: " + a + " вместо " + b);
+        if (actual != expected) {
+            throw new XmlException("Неверный тэг: " + actual + " вместо " + expected);
         }
     }
 
