@@ -64,8 +64,8 @@ public static class XmlPrimitiveSerializer
 		int[] array2 = array;
 		for (int i = 0; i < array2.Length; i++)
 		{
-			int i2 = array2[i];
-			stringBuilder.Append(i2);
+			int value = array2[i];
+			stringBuilder.Append(value);
 			stringBuilder.Append(' ');
 		}
 		if (stringBuilder.Length > 0)
