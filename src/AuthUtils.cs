@@ -50,15 +50,15 @@ internal static class AuthorizedUserFinder {
 }
 
 internal static class PasswordExtensions {
-    public static string GetEffectivePassword(this AuthInfo a) {
-        string b = a.Password;
+    public static string GetEffectivePassword(this AuthInfo authInfo) {
+        string password = authInfo.Password;
         // Other user types pass the password through unchanged.
-        if (a.UserType == UserType.ActiveDirectoryWithEncodedPassword) {
-            b = Base64Helper.DecodePassword(b);
+        if (authInfo.UserType == UserType.ActiveDirectoryWithEncodedPassword) {
+            password = Base64Helper.DecodePassword(password);
         }
-        else if (a.UserType == UserType.ActiveDirectoryWithEncryptedPassword) {
-            b = ActiveDirectoryUser.GetDecryptedPassword(b);
+        else if (authInfo.UserType == UserType.ActiveDirectoryWithEncryptedPassword) {
+            password = ActiveDirectoryUser.GetDecryptedPassword(password);
         }
-        return b;
+        return password;
     }
 }
