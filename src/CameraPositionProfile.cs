@@ -25,12 +25,12 @@ public class CameraPositionProfile
 
   public bool IsLargeScene;
 
-  public CameraPositionProfile(CamerasPositions a)
+  public CameraPositionProfile(CamerasPositions position)
   {
-    CamPos = a;
+    CamPos = position;
     // A value not covered here leaves DisplayName null and all four flags false, since there is no
     // default branch.
-    switch (a)
+    switch (position)
     {
       case CamerasPositions.StreetHorizontal:
         DisplayName = Strings.Common.Analysis.CamPosStreetHorizontal;
