@@ -13,8 +13,8 @@ public static class ClientFacade {
 
     public static Gardalor.IClientSession Client => _client;
 
-    public static void SetClient(Gardalor.IClientSession a) {
-        _client = a;
+    public static void SetClient(Gardalor.IClientSession client) {
+        _client = client;
     }
 
     public static bool HasClient => _client != null;
