@@ -45,12 +45,12 @@ public class DefaultClientService : IService, IClientCapabilities {
     /// <summary>
     /// Both names are returned unchanged.
     /// </summary>
-    public string NormalizeChannelName(string a) {
-        return a;
+    public string NormalizeChannelName(string channelName) {
+        return channelName;
     }
 
-    public string NormalizeHostName(string a) {
-        return a;
+    public string NormalizeHostName(string hostName) {
+        return hostName;
     }
 
     public bool IsReadOnly => false;
