@@ -16,7 +16,7 @@ public class DirectFrameDistributor : FrameDistributorBase
 		frameHandler = handler;
 	}
 
-	public override void Enqueue(FrameRequestDataWithLink a)
+	public override void Enqueue(FrameRequestDataWithLink frameWithReqIdEx)
 	{
 		// Frames arriving while draining are ignored, not queued.
 		if (IsDraining)
@@ -26,7 +26,7 @@ public class DirectFrameDistributor : FrameDistributorBase
 		{
 			// The handler runs on the caller's thread with the caller's object; nothing is copied
 			// or disposed here.
-			evtQueueFrameReceived(a);
+			evtQueueFrameReceived(frameWithReqIdEx);
 		}
 	}
 	public override bool CanAcceptFrame
