@@ -228,11 +228,11 @@ public class ChannelMetrics
     /// Values above short.MaxValue are capped at 32767 instead of overflowing; negative values pass
     /// through unchanged.
     /// </summary>
-    private static short ClampToShort(int a)
+    private static short ClampToShort(int value)
     {
-        if (a <= short.MaxValue)
+        if (value <= short.MaxValue)
         {
-            return Convert.ToInt16(a);
+            return Convert.ToInt16(value);
         }
         return short.MaxValue;
     }
