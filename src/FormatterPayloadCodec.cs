@@ -13,17 +13,17 @@ public class FormatterPayloadCodec : FrameSplitter
 
 	private readonly BinaryFormatter _formatter = new BinaryFormatter();
 
-	public override List<ReusableArray<byte>> Split(object a)
+	public override List<ReusableArray<byte>> Split(object payload)
 	{
 		List<ReusableArray<byte>> list = new List<ReusableArray<byte>>();
 		try
 		{
-			FrameRef frameRef = a as FrameRef;
+			FrameRef frameRef = payload as FrameRef;
 			if (frameRef != null)
 			{
-				a = frameRef.FrameWrapper;
+				payload = frameRef.FrameWrapper;
 			}
-			RawFrameWrapper rawFrameWrapper = a as RawFrameWrapper;
+			RawFrameWrapper rawFrameWrapper = payload as RawFrameWrapper;
 			if (rawFrameWrapper != null)
 			{
 				list.Add(RawFrameSerializer.Serialize(rawFrameWrapper));
@@ -32,7 +32,7 @@ public class FormatterPayloadCodec : FrameSplitter
 			{
 				using (MemoryStream memoryStream = new MemoryStream())
 				{
-					_formatter.Serialize(memoryStream, a);
+					_formatter.Serialize(memoryStream, payload);
 					list.Add(new ReusableArray<byte>(memoryStream.ToArray()));
 				}
 			}
@@ -45,7 +45,7 @@ public class FormatterPayloadCodec : FrameSplitter
 			LogHost.LogException(ex, "");
 			throw;
 		}
-		RawFrameWrapper rawFrameWrapper2 = a as RawFrameWrapper;
+		RawFrameWrapper rawFrameWrapper2 = payload as RawFrameWrapper;
 		if (rawFrameWrapper2 != null)
 		{
 			list.Add(((ReusableReferencedBytes)rawFrameWrapper2.UndecodedRefData).GetReusableArray());
@@ -57,15 +57,15 @@ public class FormatterPayloadCodec : FrameSplitter
 		return list;
 	}
 
-	public override int GetPieceCount(ReusableArray<byte> a)
+	public override int GetPieceCount(ReusableArray<byte> piece)
 	{
-		if (RawFrameSerializer.HasValidHeader(a))
+		if (RawFrameSerializer.HasValidHeader(piece))
 		{
-			_currentObject = RawFrameSerializer.Deserialize(a);
+			_currentObject = RawFrameSerializer.Deserialize(piece);
 		}
 		else
 		{
-			using (MemoryStream serializationStream = new MemoryStream(a.Data, a.Offset, a.Length))
+			using (MemoryStream serializationStream = new MemoryStream(piece.Data, piece.Offset, piece.Length))
 			{
 				_currentObject = _formatter.Deserialize(serializationStream);
 			}
@@ -82,23 +82,23 @@ public class FormatterPayloadCodec : FrameSplitter
 		return 0;
 	}
 
-	public override object Assemble(List<ReusableArray<byte>> a)
+	public override object Assemble(List<ReusableArray<byte>> pieces)
 	{
 		RawFrameWrapper rawFrameWrapper = _currentObject as RawFrameWrapper;
 		if (rawFrameWrapper != null)
 		{
-			rawFrameWrapper.UndecodedRefData = new ReusableReferencedBytes(a[0]);
+			rawFrameWrapper.UndecodedRefData = new ReusableReferencedBytes(pieces[0]);
 		}
 		else if (_currentObject is LargePayloadWrapper)
 		{
-			byte[] array = new byte[a.Sum((ReusableArray<byte> x) => x.Length)];
-			int num = 0;
-			foreach (ReusableArray<byte> item in a)
+			byte[] bytes = new byte[pieces.Sum((ReusableArray<byte> x) => x.Length)];
+			int offset = 0;
+			foreach (ReusableArray<byte> item in pieces)
 			{
-				Buffer.BlockCopy(item.Data, item.Offset, array, num, item.Length);
-				num += item.Length;
+				Buffer.BlockCopy(item.Data, item.Offset, bytes, offset, item.Length);
+				offset += item.Length;
 			}
-			return AppHelpers.DeserializeFromBytes(array);
+			return AppHelpers.DeserializeFromBytes(bytes);
 		}
 		return _currentObject;
 	}
