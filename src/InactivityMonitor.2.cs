@@ -19,7 +19,7 @@ public class InactivityMonitor
     /// A nonzero activity value, anything above 1e-8 in absolute terms, resets the timer and clears
     /// the timeout.
     /// </summary>
-    public void Update(double a) {
+    public void Update(double activity) {
         // Times out only when 15 minutes have passed with no activity while Update kept being
         // called; a gap of 15 minutes or more between calls does not set the flag.
         if ((DateTime.UtcNow - _lastActivityTime >= TimeSpan.FromMinutes(15)) &&
@@ -27,7 +27,7 @@ public class InactivityMonitor
             _isTimedOut = true;
         }
         _lastUpdateTime = DateTime.UtcNow;
-        if (Math.Abs(a - (0.0D)) > 1E-08) {
+        if (Math.Abs(activity - (0.0D)) > 1E-08) {
             _lastActivityTime = DateTime.UtcNow;
             _isTimedOut = false;
         }
