@@ -91,11 +91,11 @@ public abstract class IndependentExecutionContext : IDispatcherContext
     /// <summary>
     /// Work posted before startup or after shutdown is silently dropped.
     /// </summary>
-    public void Post(SendOrPostCallback a, Object state)
+    public void Post(SendOrPostCallback callback, Object state)
     {
         if (_syncContext != null)
         {
-            _syncContext.Post(a, state);
+            _syncContext.Post(callback, state);
         }
     }
 
