@@ -4,32 +4,32 @@ public static class ProductInfoFormatter
     /// Picks the display form by which of the plugin name and product name are non-empty; the
     /// version is always appended, e.g. "{appName} Foo Bar v1.2".
     /// </summary>
-    public static string FormatFullName(this IPluginDescriptor a, string productName)
+    public static string FormatFullName(this IPluginDescriptor plugin, string productName)
     {
         var appName = Localization.Strings.GUI.AutoUpdate.ProgramInfo;
-        if (!string.IsNullOrEmpty(a.Name) && !string.IsNullOrEmpty(productName))
+        if (!string.IsNullOrEmpty(plugin.Name) && !string.IsNullOrEmpty(productName))
         {
-            return $"{appName} {a.Name} {productName} v{a.Version}";
+            return $"{appName} {plugin.Name} {productName} v{plugin.Version}";
         }
-        if (!string.IsNullOrEmpty(a.Name))
+        if (!string.IsNullOrEmpty(plugin.Name))
         {
-            return $"{appName} {a.Name} v{a.Version}";
+            return $"{appName} {plugin.Name} v{plugin.Version}";
         }
         if (!string.IsNullOrEmpty(productName))
         {
-            return $"{appName} {productName} v{a.Version}";
+            return $"{appName} {productName} v{plugin.Version}";
         }
-        return $"{appName} v{a.Version}";
+        return $"{appName} v{plugin.Version}";
     }
-    public static string GetProductInfo(this IPluginDescriptor a)
+    public static string GetProductInfo(this IPluginDescriptor plugin)
     {
-        var name = a.Name;
-        return a.GetProductInfo(name);
+        var name = plugin.Name;
+        return plugin.GetProductInfo(name);
     }
     /// <summary>
     /// Unlike FormatFullName, this never includes the version.
     /// </summary>
-    public static string GetProductInfo(this IPluginDescriptor a, string name)
+    public static string GetProductInfo(this IPluginDescriptor plugin, string name)
     {
         var appName = Localization.Strings.GUI.AutoUpdate.ProgramInfo;
         if (!string.IsNullOrEmpty(name))
