@@ -34,12 +34,12 @@ public abstract class QueuedFrameDistributorBase : FrameDistributorBase
 		backoff = new AdaptiveBackoff(frameRate, maxCapacity);
 	}
 
-	public override void Enqueue(FrameRequestDataWithLink a)
+	public override void Enqueue(FrameRequestDataWithLink frameWithReqIdEx)
 	{
-		if (a == null)
+		if (frameWithReqIdEx == null)
 			throw new ArgumentNullException("frameWithReqIdEx");
 		// A typed copy is queued so the caller keeps ownership of its own object; the queue owns
 		// and disposes the copy.
-		frameQueue.Enqueue(a.CreateTypedCopy());
+		frameQueue.Enqueue(frameWithReqIdEx.CreateTypedCopy());
 	}
 }
