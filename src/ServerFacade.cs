@@ -13,8 +13,8 @@ using Gardalor.RealTimeFrameProviding;
 public static class ServerFacade {
     static IServerHost _server;
 
-    public static void SetServerInstance(IServerHost a) {
-        _server = a;
+    public static void SetServerInstance(IServerHost server) {
+        _server = server;
     }
 
     /// <summary>
@@ -62,8 +62,8 @@ public static class ServerFacade {
         _server.ResetInitCounter();
     }
 
-    public static void ReinitChannelsForClient(List<Guid> a, List<Guid> b, List<Guid> c) {
-        _server.Cloud_ReInitChannelsForClient(a, b, c);
+    public static void ReinitChannelsForClient(List<Guid> addedChannels, List<Guid> removedChannels, List<Guid> changedChannels) {
+        _server.Cloud_ReInitChannelsForClient(addedChannels, removedChannels, changedChannels);
     }
 
     /// <summary>
@@ -80,8 +80,8 @@ public static class ServerFacade {
     /// <summary>
     /// Pair every successful call with UnlockServerState.
     /// </summary>
-    public static ServerStateSaveable TryLockServerState(ServerStateAccess a) {
-        return _server.TryLockServerState(a);
+    public static ServerStateSaveable TryLockServerState(ServerStateAccess access) {
+        return _server.TryLockServerState(access);
     }
 
     public static void UnlockServerState() {
@@ -188,20 +188,20 @@ public static class ServerFacade {
         return _server.GetServerRealtimeCameraChannels();
     }
 
-    public static bool IsMyChannel(Guid a) {
-        return _server.IsMyChannel(a);
+    public static bool IsMyChannel(Guid channelId) {
+        return _server.IsMyChannel(channelId);
     }
 
-    public static bool IsReservingChannel(Guid a) {
-        return _server.IsReservingChannel(a);
+    public static bool IsReservingChannel(Guid channelId) {
+        return _server.IsReservingChannel(channelId);
     }
 
     #endregion
 
     #region PluginRealtime
 
-    public static object ProcessPluginCommand(Guid a, int b, Guid c, object d) {
-        return _server.ProcessPluginCommand(a, b, c, d);
+    public static object ProcessPluginCommand(Guid channelId, int clientId, Guid pluginId, object cmdObj) {
+        return _server.ProcessPluginCommand(channelId, clientId, pluginId, cmdObj);
     }
 
     #endregion
