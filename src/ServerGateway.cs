@@ -84,8 +84,8 @@ public static class ServerGateway
         serverHost.Shutdown();
     }
 
-    public static ServerStateSaveable GetSaveableState(ServerStateAccess a) {
-        return serverHost.LoadState(a);
+    public static ServerStateSaveable GetSaveableState(ServerStateAccess access) {
+        return serverHost.LoadState(access);
     }
 
     public static void Save() {
