@@ -23,8 +23,8 @@ public static class TimeUtils {
     }
 
     /// <summary> Сколько миллисекунд назад было время (относительно DateTime.UtcNow) </summary>
-    public static double MillisecondsSinceUtc(DateTime a) {
-        return MillisecondsBetween(a, DateTime.UtcNow);
+    public static double MillisecondsSinceUtc(DateTime time) {
+        return MillisecondsBetween(time, DateTime.UtcNow);
     }
 
     /// <summary> Возвращает, истек ли интервал timeoutMs, отсчитанный от startTime, относительно текущего времени Environment.TickCount </summary>
