@@ -5,7 +5,7 @@ using Gardalor.RealTimeFrameProviding;
 
 public class ArchiveFrameReceiver : SubStreamBase
 {
-	private ServerConnection2 _rl;
+	private ServerConnection2 _connection;
 	private volatile bool _stopped;
 	private FrameId _prevFrameId;
 	private readonly ArchiveSubStreamParameters _archiveSubParams;
@@ -28,7 +28,7 @@ public class ArchiveFrameReceiver : SubStreamBase
 		_archiveSubParams.DvrSearchMode,
 		false,
 		false);
-		this._rl = new ServerConnection2(proxyRequest)
+		this._connection = new ServerConnection2(proxyRequest)
 		{
 			IsStreaming = true
 		};
@@ -37,15 +37,15 @@ public class ArchiveFrameReceiver : SubStreamBase
 
 	protected override void DoPostCreateConnectionStaff()
 	{
-		if (this._rl != null)
+		if (this._connection != null)
 		{
-			this._rl.Open();
+			this._connection.Open();
 		}
 	}
 
 	private object GetFrameFromRemoteProcedure()
 	{
-		var o = this._rl.ReadResponse();
+		var o = this._connection.ReadResponse();
 		if (o == null)
 		{
 			// A null response ends the read loop, but the null is still returned and ignored.
