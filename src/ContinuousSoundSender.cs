@@ -5,13 +5,13 @@ using Gardalor.RealTimeFrameProviding;
 
 public class ContinuousSoundSender : SubStreamBase
 {
-	private ServerConnection2 _rl;
+	private ServerConnection2 _connection;
 	private ProxyContiniousInputSoundRequest _proxyRequest;
 	/// <summary>
 	/// Microphone frames are buffered in a queue of capacity 8 between ProcessSoundFrame and the
 	/// send loop.
 	/// </summary>
-	private readonly DataQueue<RawSoundFrame> _dq = new DataQueue<RawSoundFrame>(8, false, false);
+	private readonly DataQueue<RawSoundFrame> _frameQueue = new DataQueue<RawSoundFrame>(8, false, false);
 	private bool _stopped;
 
 	public ContinuousSoundSender(ConnectionParameters conParams, SubStreamParameters subParams) : base(conParams, subParams)
@@ -28,14 +28,14 @@ public class ContinuousSoundSender : SubStreamBase
 
 	protected override void ProcessSoundFrame(RawSoundFrame rawFrame)
 	{
-		this._dq.Enqueue(rawFrame);
+		this._frameQueue.Enqueue(rawFrame);
 	}
 
 	protected override void DoPostCreateConnectionStaff()
 	{
-		if (this._rl != null)
+		if (this._connection != null)
 		{
-			this._rl.Open();
+			this._connection.Open();
 		}
 	}
 
@@ -44,11 +44,11 @@ public class ContinuousSoundSender : SubStreamBase
 		while (!this._stopped)
 		{
 			// A 100 ms timeout lets the loop recheck the stop flag when no sound arrives.
-			var o = this._dq.Dequeue(100);
+			var o = this._frameQueue.Dequeue(100);
 			if (o == null) continue;
 			this._proxyRequest.Frame = o;
 			// Each frame is sent over its own connection, created and disposed at once.
-			using (this._rl = new ServerConnection2(this._proxyRequest))
+			using (this._connection = new ServerConnection2(this._proxyRequest))
 			{
 			}
 		}
