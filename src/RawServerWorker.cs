@@ -18,7 +18,7 @@ public class RawServerWorker : ILogFormatter
 
     private volatile bool _isStopped;
 
-    private readonly Thread _th;
+    private readonly Thread _workerThread;
 
     private readonly Guid _id;
 
@@ -68,7 +68,7 @@ public class RawServerWorker : ILogFormatter
 
     public void StartWorker()
     {
-        _th.Start();
+        _workerThread.Start();
     }
 
     /// <summary>
@@ -165,7 +165,7 @@ public class RawServerWorker : ILogFormatter
         _context = context;
         // Background thread, so a worker still running does not keep the process alive at
         // shutdown.
-        _th = new Thread(_WorkerEntryPoint)
+        _workerThread = new Thread(_WorkerEntryPoint)
         {
             IsBackground = true,
             Name = string.Format("Server Worker: {0:X}", context.Request.GetHashCode())
@@ -474,6 +474,6 @@ public class RawServerWorker : ILogFormatter
 
     internal bool JoinThread(int timeout)
     {
-        return _th.Join(timeout);
+        return _workerThread.Join(timeout);
     }
 }
