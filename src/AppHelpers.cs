@@ -683,9 +683,9 @@ public static class AppHelpers
 		return obj;
 	}
 
-	public static T0 Clone<T0>( T0 source )
+	public static T Clone<T>( T source )
 	{
-		return (T0)CloneBySerialization( source );
+		return (T)CloneBySerialization( source );
 	}
 
 	public static bool AreEqualBySerializedBytes( object o1, object o2 )
@@ -1232,7 +1232,7 @@ public static class AppHelpers
 		}
 	}
 
-	public static void Shuffle<T0>( IList<T0> list )
+	public static void Shuffle<T>( IList<T> list )
 	{
 		var rnd = new Random();
 		int n = list.Count;
@@ -1240,7 +1240,7 @@ public static class AppHelpers
 		{
 			n--;
 			int k = rnd.Next( n + 1 );
-			T0 value = list[ k ];
+			T value = list[ k ];
 			list[ k ] = list[ n ];
 			list[ n ] = value;
 		}

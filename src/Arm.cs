@@ -125,10 +125,10 @@ public interface ICommandChannel : Gardalor.IService, System.IDisposable
 {
     ICommandChannel Clone();
     /// <summary>
-    /// The constraint restricts T0 to IRequest types, so a value type argument would be boxed when
+    /// The constraint restricts T to IRequest types, so a value type argument would be boxed when
     /// used through the interface.
     /// </summary>
-    IRequestHandler CreateRequestHandler<T0>(T0 p0) where T0 : IRequest;
+    IRequestHandler CreateRequestHandler<T>(T p0) where T : IRequest;
     IActionCommand OpenChannel(string p0);
     ICommandProcessor
      SendCommand(Gardalor.ClientServer.WebSockets.CommandType p0, IAuthenticatedSession p1);
@@ -293,8 +293,8 @@ public interface IServiceLocator
     /// The constraint limits both lookups to IService types, so other types cannot be resolved
     /// through this locator.
     /// </summary>
-    System.Collections.Generic.IEnumerable<T0> GetAllServices<T0>() where T0 : Gardalor.IService;
-    T0 GetService<T0>() where T0 : Gardalor.IService;
+    System.Collections.Generic.IEnumerable<T> GetAllServices<T>() where T : Gardalor.IService;
+    T GetService<T>() where T : Gardalor.IService;
     
 }
 public interface ISnapshotManager

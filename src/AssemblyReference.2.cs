@@ -49,9 +49,9 @@ public class AssemblyReference
 
 
 
-  public System.Type[] GetTypes<T0>()
+  public System.Type[] GetTypes<T>()
 	{
-    return AssemblyTypeLoader.GetTypes<T0>(Assembly);
+    return AssemblyTypeLoader.GetTypes<T>(Assembly);
   }
 
 

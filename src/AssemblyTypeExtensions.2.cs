@@ -4,7 +4,7 @@ using System.Reflection;
 
 internal static class AssemblyTypeExtensions
 {
-	internal static Type[] GetDerivedTypes<T0>(this Assembly assembly)
+	internal static Type[] GetDerivedTypes<T>(this Assembly assembly)
 	{
 		if (assembly == null)
 			throw new ArgumentNullException("assembly");
@@ -14,7 +14,7 @@ internal static class AssemblyTypeExtensions
 			// GetTypes throws ReflectionTypeLoadException when any type fails to load, so one bad
 			// dependency fails the whole lookup.
 			return assembly.GetTypes()
-										 .Where(type => TypeHelper.IsDispatchableType<T0>(type)).ToArray();
+										 .Where(type => TypeHelper.IsDispatchableType<T>(type)).ToArray();
 		}
 		catch (Exception e)
 		{
@@ -29,7 +29,7 @@ internal static class AssemblyTypeExtensions
 			}
 
 			throw new Gardalor.Core.ServicesRegistrationException(
-				string.Format("Ошибка при получении типов {0} из сборки {1}. Скорее всего сборка устарела. Подробности: {2}.", typeof(T0).FullName, assembly.FullName, loader));
+				string.Format("Ошибка при получении типов {0} из сборки {1}. Скорее всего сборка устарела. Подробности: {2}.", typeof(T).FullName, assembly.FullName, loader));
 		}
 	}
 }

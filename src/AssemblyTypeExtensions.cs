@@ -6,9 +6,9 @@ using Gardalor.Core;
 internal static class AssemblyTypeExtensions
 {
 	/// <summary>
-	/// Получает типы, реализующие интерфейс T0 из сборки
+	/// Получает типы, реализующие интерфейс T из сборки
 	/// </summary>
-	internal static Type[] GetTypesMatching<T0>(this Assembly assembly)
+	internal static Type[] GetTypesMatching<T>(this Assembly assembly)
 	{
 		if (assembly == null)
 		{
@@ -17,8 +17,8 @@ internal static class AssemblyTypeExtensions
 
 		try
 		{
-			// IsSubtypeOf decides the match; it may include T0 itself.
-			return (from type in assembly.GetTypes() where TypeExtensions2.IsSubtypeOf<T0>(type) select type).ToArray();
+			// IsSubtypeOf decides the match; it may include T itself.
+			return (from type in assembly.GetTypes() where TypeExtensions2.IsSubtypeOf<T>(type) select type).ToArray();
 		}
 		catch (Exception e)
 		{
@@ -32,7 +32,7 @@ internal static class AssemblyTypeExtensions
 					loaderExStr += l + "\n";
 			}
 			// The inner exception is not attached; the message text is the only diagnostic kept.
-			throw new ServicesRegistrationException("Error receiving types " + typeof(T0).FullName + " From the assembly " + assembly.FullName + ".Most likely the assembly is outdated.Details: " + loaderExStr + ".");
+			throw new ServicesRegistrationException("Error receiving types " + typeof(T).FullName + " From the assembly " + assembly.FullName + ".Most likely the assembly is outdated.Details: " + loaderExStr + ".");
 		}
 	}
 }

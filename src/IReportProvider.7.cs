@@ -8,12 +8,12 @@ using Gardalor.GUI.Reports;
 /// </summary>
 public interface IReportProvider : IService
 {
-    IEnumerable<T0> GetReports<T0>()
-        where T0 : IReport;
+    IEnumerable<T> GetReports<T>()
+        where T : IReport;
 
     /// <summary>
-    /// The created report is returned as T0, so reportType must be compatible with T0.
+    /// The created report is returned as T, so reportType must be compatible with T.
     /// </summary>
-    T0 CreateReport<T0>(Type reportType)
-        where T0 : IReport;
+    T CreateReport<T>(Type reportType)
+        where T : IReport;
 }

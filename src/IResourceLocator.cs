@@ -2,6 +2,6 @@ using Gardalor;
 
 public interface IResourceLocator : IService
 {
-    IRequestProcessor Resolve<T0>(T0 identity) where T0 : IServerIdentity;
+    IRequestProcessor Resolve<T>(T identity) where T : IServerIdentity;
     ICommand FindResource(string name);
 }

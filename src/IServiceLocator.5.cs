@@ -2,19 +2,19 @@ using System.Collections.Generic;
 using Gardalor;
 
 /// <summary>
-/// Resolves registered services by type; T0 is always constrained to IService.
+/// Resolves registered services by type; T is always constrained to IService.
 /// </summary>
 public interface IServiceLocator
 {
     /// <summary>
     /// Returns every registered service of the type, while GetService returns only the first.
     /// </summary>
-    IEnumerable<T0> GetServices<T0>()
-        where T0 : IService;
+    IEnumerable<T> GetServices<T>()
+        where T : IService;
 
     /// <summary> Получить первый зарегистрированный сервис запрошенного типа. </summary>
-    /// <typeparam name="T0"> Тип сервиса. </typeparam>
+    /// <typeparam name="T"> Тип сервиса. </typeparam>
     /// <returns> Сервис указанного типа. </returns>
-    T0 GetService<T0>()
-        where T0 : IService;
+    T GetService<T>()
+        where T : IService;
 }

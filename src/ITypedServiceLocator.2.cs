@@ -6,10 +6,10 @@ using System.Collections.Generic;
 internal interface ITypedServiceLocator : IServiceLocator
 {
     /// <inheritdoc cref="IServiceLocator.GetService"/>
-    T0 GetServiceByType<T0>(System.Type serviceType);
+    T GetServiceByType<T>(System.Type serviceType);
 
     /// <summary>
     /// Returns every matching service, while GetServiceByType returns only the first.
     /// </summary>
-    IEnumerable<T0> GetServicesByType<T0>(System.Type serviceType);
+    IEnumerable<T> GetServicesByType<T>(System.Type serviceType);
 }

@@ -363,8 +363,8 @@ public abstract class IssueHandlerBase : IService, IDisposable, IDiagnosticsHub
     /// Регистрация установщика оповещений
     /// </summary>
     /// <param name="source">Установщик оповещений</param>
-    public void AttachEventSource<T0>(T0 source)
-        where T0 : ISourceEvents
+    public void AttachEventSource<T>(T source)
+        where T : ISourceEvents
     {
         // Если уже зарегистрировано
         if (_sources
@@ -373,7 +373,7 @@ public abstract class IssueHandlerBase : IService, IDisposable, IDiagnosticsHub
             // Генерация исключения 
             throw new
                 InvalidOperationException(
-                    $@"{"notifier"} + {(object) typeof(T0)} уже зарегистрирован");
+                    $@"{"notifier"} + {(object) typeof(T)} уже зарегистрирован");
         }
 
         // Сохранение подписчика
@@ -391,8 +391,8 @@ public abstract class IssueHandlerBase : IService, IDisposable, IDiagnosticsHub
     /// Регистрация установщика оповещений, основанного на ожидании
     /// </summary>
     /// <param name="scope">Установщик оповещений</param>
-    public void DetachEventSource<T0>(T0 scope)
-        where T0 : IEventSourceScope
+    public void DetachEventSource<T>(T scope)
+        where T : IEventSourceScope
     {
         // Если уже зарегистрировано
         if (_scopes
@@ -401,7 +401,7 @@ public abstract class IssueHandlerBase : IService, IDisposable, IDiagnosticsHub
             // Генерация исключения 
             throw new
                 InvalidOperationException(
-                    $@"{"notifier"} + {(object) typeof(T0)} уже зарегистрирован");
+                    $@"{"notifier"} + {(object) typeof(T)} уже зарегистрирован");
         }
 
         // Сохранение подписчика

@@ -57,9 +57,9 @@ public class PluginAssembly
         this._relativePath = PathUtils.MakeRelativePath(AppEnvironment.ExecutableDirectory, fullPath);
     }
 
-    public Type[] FindTypes<T0>()
+    public Type[] FindTypes<T>()
     {
-        return AssemblyExtensions.GetDerivedTypes<T0>(this.LoadedAssembly);
+        return AssemblyExtensions.GetDerivedTypes<T>(this.LoadedAssembly);
     }
 
     public override string ToString()

@@ -2,8 +2,8 @@
 /// Exchanges two variables through their references.
 /// </summary>
 public static class SwapUtility {
-    public static void Swap<T0>(ref T0 a, ref T0 b) {
-        T0 c = a;
+    public static void Swap<T>(ref T a, ref T b) {
+        T c = a;
         a = b;
         b = c;
     }

@@ -4,13 +4,13 @@ using System.Linq;
 internal static class TypeExtensions
 {
   /// <summary>
-  /// True for T0 itself as well as for subclasses and implemented interfaces.
+  /// True for T itself as well as for subclasses and implemented interfaces.
   /// </summary>
-  public static Boolean InheritsFrom<T0>(this System.Type a) {
+  public static Boolean InheritsFrom<T>(this System.Type a) {
     if (a == null)
        throw new System.ArgumentNullException("type");
 
-    return typeof (T0).IsAssignableFrom(a);
+    return typeof (T).IsAssignableFrom(a);
   }
 
   public static Boolean HasCustomAttribute(this System.Type a, System.Type b) {

@@ -4,14 +4,14 @@ using System.Linq;
 internal static class TypeExtensions
 {
     /// <summary>
-    /// Also true when type is T0 itself, or when T0 is an interface it implements.
+    /// Also true when type is T itself, or when T is an interface it implements.
     /// </summary>
-    public static bool IsDerivedFrom<T0>(this Type type)
+    public static bool IsDerivedFrom<T>(this Type type)
     {
         if (type == null) {
             throw new ArgumentNullException("type");
         }
-        return typeof(T0).IsAssignableFrom(type);
+        return typeof(T).IsAssignableFrom(type);
     }
 
     /// <summary>

@@ -4,10 +4,10 @@ using System.Xml.Serialization;
 
 public class XmlSerializationHelper
 {
-    public static string SerializeToXml<T0>(T0 instance)
+    public static string SerializeToXml<T>(T instance)
     {
 #pragma warning disable CA1305
-        var serializer = new XmlSerializer(typeof(T0));
+        var serializer = new XmlSerializer(typeof(T));
         using (var stringWriter = new StringWriter())
         {
             using (var xmlWriter = XmlWriter.Create(stringWriter, new XmlWriterSettings { Indent = true }))
@@ -18,12 +18,12 @@ public class XmlSerializationHelper
         }
     }
 
-    public static T0 DeserializeFromXml<T0>(string xml)
+    public static T DeserializeFromXml<T>(string xml)
     {
         using (var stringReader = new StringReader(xml))
         {
-            var serializer = new XmlSerializer(typeof(T0));
-            return (T0)serializer.Deserialize(stringReader);
+            var serializer = new XmlSerializer(typeof(T));
+            return (T)serializer.Deserialize(stringReader);
         }
     }
 }
