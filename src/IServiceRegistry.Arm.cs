@@ -11,15 +11,15 @@ using BotResult = BotResponseBase;
 public interface IServiceRegistry
 {
     /// <summary>
-    /// T1 : T0 makes the compiler reject an implementation type that cannot be assigned to the
+    /// TImplementation : TService makes the compiler reject an implementation type that cannot be assigned to the
     /// service type it is registered under.
     /// </summary>
-    void RegisterService<T0, T1>() where T0 : Gardalor.IService where T1 : T0;
-    void RegisterInstance<T0>(T0 p0) where T0 : Gardalor.IService;
+    void RegisterService<TService, TImplementation>() where TService : Gardalor.IService where TImplementation : TService;
+    void RegisterInstance<TService>(TService implementationInstance) where TService : Gardalor.IService;
     /// <summary>
     /// This registration has the same constraints as RegisterService, and adds the plugin assembly
     /// as a parameter.
     /// </summary>
-    void RegisterWithConfig<T0, T1>(PluginAssembly p0) where T0 : Gardalor.IService where T1 : T0;
+    void RegisterWithConfig<TService, TImplementation>(PluginAssembly gardalorAssembly) where TService : Gardalor.IService where TImplementation : TService;
     
 }
