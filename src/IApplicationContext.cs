@@ -23,11 +23,11 @@ public interface IApplicationContext
     /// The out bool reports separately whether the named mutex was created by this call or already
     /// existed. The returned Mutex is IDisposable either way.
     /// </summary>
-    System.Threading.Mutex CreateNamedMutex(string p0, out bool p1);
-    System.Threading.Mutex OpenNamedMutex(string p0);
-    System.Threading.EventWaitHandle CreateEventWaitHandle(string p0, bool p1);
-    System.IO.MemoryMappedFiles.MemoryMappedFile CreateSharedMemory(string p0, int p1);
-    System.Diagnostics.ProcessStartInfo CreateProcessStartInfo(string p0, string p1);
+    System.Threading.Mutex CreateNamedMutex(string name, out bool createdNew);
+    System.Threading.Mutex OpenNamedMutex(string name);
+    System.Threading.EventWaitHandle CreateEventWaitHandle(string name, bool initialState);
+    System.IO.MemoryMappedFiles.MemoryMappedFile CreateSharedMemory(string name, int capacity);
+    System.Diagnostics.ProcessStartInfo CreateProcessStartInfo(string fileName, string arguments);
     void RestartApplication();
     System.Collections.Generic.IEnumerable<double[]> GetFeatureVectors();
     

@@ -15,7 +15,7 @@ public interface IFrameStreamFactory
     /// these defaults does not affect callers that are not rebuilt.
     /// </summary>
     IPayloadWriter
-     CreateFrameWriter(System.IO.Stream p0, int p1 = 5, int p2 = 0);
+     CreateFrameWriter(System.IO.Stream stream, int p1 = 5, int p2 = 0);
     bool IsReady();
     
 }

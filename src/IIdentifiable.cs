@@ -10,6 +10,6 @@ using BotResult = BotResponseBase;
 
 public interface IIdentifiable
 {
-    void SetIdentifier(string p0);
+    void SetIdentifier(string identifier);
     
 }

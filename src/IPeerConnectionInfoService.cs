@@ -1,6 +1,6 @@
 public interface IPeerConnectionInfoService : Gardalor.IService
 {
     System.Threading.Tasks.Task<Gardalor.CloudIntegration.DataTransferObjects.PeerServerConnectionInfoForClient>
-     GetPeerServerConnectionInfoAsync(Gardalor.CloudIntegration.CloudAccountCredentials p0, System.Guid p1, Gardalor.CloudIntegration.DataTransferObjects.PeerClientConnectionInfo p2);
+     GetPeerServerConnectionInfoAsync(Gardalor.CloudIntegration.CloudAccountCredentials credentials, System.Guid serverId, Gardalor.CloudIntegration.DataTransferObjects.PeerClientConnectionInfo clientConnectionInfo);
     
 }

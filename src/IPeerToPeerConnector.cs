@@ -5,7 +5,7 @@ public interface IPeerToPeerConnector : Gardalor.IService
     /// </summary>
     CallbackHandler Callback { set; }
     System.Threading.Tasks.Task<IPeerConnection>
-     ConnectToPeerAsync(System.Net.IPEndPoint p0, System.Net.IPEndPoint p1, Gardalor.CloudIntegration.DataTransferObjects.EncryptionInfo p2, Gardalor.CloudIntegration.DataTransferObjects.ServerConnectionDelayInfo p3);
-    void ClosePeerConnection(Gardalor.CloudIntegration.PeerToPeer.PeerCloseStatusCode p0);
+     ConnectToPeerAsync(System.Net.IPEndPoint localEndPoint, System.Net.IPEndPoint remoteEndPoint, Gardalor.CloudIntegration.DataTransferObjects.EncryptionInfo encryptionInfo, Gardalor.CloudIntegration.DataTransferObjects.ServerConnectionDelayInfo delayInfo);
+    void ClosePeerConnection(Gardalor.CloudIntegration.PeerToPeer.PeerCloseStatusCode statusCode);
     
 }

@@ -8,7 +8,7 @@ public interface IPluginController : Gardalor.IService
     /// </summary>
     CallbackHandler Callback { set; }
     bool IsPaused { set; }
-    void Activate(ActivationContext p0);
+    void Activate(ActivationContext context);
     void Deactivate();
     
 }

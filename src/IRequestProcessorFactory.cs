@@ -11,6 +11,6 @@ using BotResult = BotResponseBase;
 public interface IRequestProcessorFactory : Gardalor.IService
 {
     CloudConfigReceiveResult
-     GetProcessor(ServerConnection p0);
+     GetProcessor(ServerConnection connection);
     
 }

@@ -10,6 +10,6 @@ using BotResult = BotResponseBase;
 
 public interface ISignatureProvider : Gardalor.IService
 {
-    string ComputeSignature(string p0, string p1, System.DateTime p2, string p3);
+    string ComputeSignature(string camera_name, string ipaddr, System.DateTime timeOfMessage, string message);
     
 }

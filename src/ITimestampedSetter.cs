@@ -10,7 +10,7 @@ using BotResult = BotResponseBase;
 
 public interface ITimestampedSetter
 {
-    void SetTimestamp(System.DateTime p0);
-    void SetLabel(string p0);
+    void SetTimestamp(System.DateTime timestamp);
+    void SetLabel(string label);
     
 }
