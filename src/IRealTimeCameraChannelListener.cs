@@ -8,7 +8,7 @@ public interface IRealTimeCameraChannelListener : IDisposable
 {
     event EventHandler<ChannelEventArgs> EventReceived;
 
-    void AddEventFilter<T1>();
+    void AddEventFilter<TEvent>();
 
     void CancelById(Guid channelId);
 

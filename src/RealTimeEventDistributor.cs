@@ -46,9 +46,9 @@ public sealed class RealTimeEventDistributor : IDisposable, IRealTimeCameraChann
     /// When filtering is on, only raw event types added here are passed on. Adding the same type
     /// twice does nothing.
     /// </summary>
-    public void AddEventFilter<T1>()
+    public void AddEventFilter<TEvent>()
     {
-        Type type = typeof(T1);
+        Type type = typeof(TEvent);
         if (_coreEventRawEventFilter.Contains(type))
             return;
 
