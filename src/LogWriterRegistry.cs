@@ -10,10 +10,10 @@ public static class LogWriterRegistry
     #region Public static methods        
     /// <summary>
     /// Returns the logger with this name, creating one if none exists. The type argument only
-    /// counts when the logger is first created; later calls with another T1 return the existing
+    /// counts when the logger is first created; later calls with another T return the existing
     /// logger.
     /// </summary>
-    public static IComponentLogger GetLogger<T1>(string name) where T1: struct
+    public static IComponentLogger GetLogger<T>(string name) where T: struct
     {
         lock (Loggers)
         {
@@ -23,7 +23,7 @@ public static class LogWriterRegistry
                     return logger;
             }
 
-            CreateLogger<T1>(name);
+            CreateLogger<T>(name);
 
             foreach (var logger in Loggers)
             {
@@ -35,8 +35,8 @@ public static class LogWriterRegistry
         return null;
     }
 
-    private static void CreateLogger<T1> (string name)
-         where T1: struct
+    private static void CreateLogger<T> (string name)
+         where T: struct
     {
         // The lock is re-entrant, so taking it again inside GetLogger is fine.
         lock (Loggers)
@@ -47,7 +47,7 @@ public static class LogWriterRegistry
                 return;
             }
 
-            var logger = new Gardalor.Log.LogService.BinaryLogWriter<T1>(name, LogHost.LogDirectory);
+            var logger = new Gardalor.Log.LogService.BinaryLogWriter<T>(name, LogHost.LogDirectory);
             Loggers.Add(logger);
         }
     }
