@@ -768,17 +768,17 @@ public static class AppHelpers
 
 	public static string ToBase64( byte[] inputBytes )
 	{
-		var t1 = new ToBase64Transform();
-		var oByteArray = new byte[ t1.OutputBlockSize ];
+		var transform = new ToBase64Transform();
+		var oByteArray = new byte[ transform.OutputBlockSize ];
 		var ms = new MemoryStream();
 		int len = 0;
-		for ( int i = 0; i < inputBytes.Length / t1.InputBlockSize; i++ )
+		for ( int i = 0; i < inputBytes.Length / transform.InputBlockSize; i++ )
 		{
-			len += t1.InputBlockSize;
-			t1.TransformBlock( inputBytes, i * t1.InputBlockSize, t1.InputBlockSize, oByteArray, 0 );
-			ms.Write( oByteArray, 0, t1.OutputBlockSize );
+			len += transform.InputBlockSize;
+			transform.TransformBlock( inputBytes, i * transform.InputBlockSize, transform.InputBlockSize, oByteArray, 0 );
+			ms.Write( oByteArray, 0, transform.OutputBlockSize );
 		}
-		oByteArray = t1.TransformFinalBlock( inputBytes, len, inputBytes.Length - len );
+		oByteArray = transform.TransformFinalBlock( inputBytes, len, inputBytes.Length - len );
 		ms.Write( oByteArray, 0, oByteArray.Length );
 		string result = Encoding.ASCII.GetString( ms.ToArray() );
 		ms.Close();
