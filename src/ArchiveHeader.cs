@@ -111,9 +111,9 @@ public class ArchiveHeader
 			pos += 24;
 			// Guid needs its own 16-byte array, so the bytes are copied out of the shared buffer
 			// first.
-			byte[] buf2 = new byte[16];
-			Buffer.BlockCopy(buf, pos, buf2, 0, 16);
-			ContentGuid = new Guid(buf2);
+			byte[] guidBytes = new byte[16];
+			Buffer.BlockCopy(buf, pos, guidBytes, 0, 16);
+			ContentGuid = new Guid(guidBytes);
 			pos += 16;
 			Timestamp = DateTime.FromBinary(BitConverter.ToInt64(buf, pos));
 			pos += sizeof(long);
