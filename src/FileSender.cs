@@ -189,10 +189,10 @@ public class FileSender : IDisposable
               throw new GardalorException("Was called transmitte disputes until the data transfer");
             }
 
-            var item2 = _pushFileRequest.CreateNewInstance();
+            var chunk = _pushFileRequest.CreateNewInstance();
             // The position is taken before Read, so the offset is the start of this chunk in the
             // file.
-            item2.BytesOffset = fileStream.Position;
+            chunk.BytesOffset = fileStream.Position;
 
             int length = fileStream.Read(buffer, 0, maxPartFileLength);
 
@@ -212,15 +212,15 @@ public class FileSender : IDisposable
             // is overwritten on the next pass.
             byte[] array = new byte[length];
             Buffer.BlockCopy(buffer, 0, array, 0, length);
-            item2.Bytes = array;
-            item2.IsFirstPacket = isFirstSend;
-            item2.IsLastPacket = isLast;
+            chunk.Bytes = array;
+            chunk.IsFirstPacket = isFirstSend;
+            chunk.IsLastPacket = isLast;
 
             if (isFirstSend) {
               isFirstSend = false;
             }
 
-            var request = item2;
+            var request = chunk;
             object operationResult;
 
             try {
