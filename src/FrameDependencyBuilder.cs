@@ -17,26 +17,26 @@ internal static class FrameDependencyBuilder
 		{
 			return new List<FrameRequestDataWithLink> { frameData.CreateTypedCopy() };
 		}
-		int num = frameData.frame.FrameWithDepends.Length;
-		if (num == 1)
+		int dependsCount = frameData.frame.FrameWithDepends.Length;
+		if (dependsCount == 1)
 		{
 			return new List<FrameRequestDataWithLink> { frameData.CreateTypedCopy() };
 		}
 		RawFrameWrapper frameWrapper = frameData.frame.FrameWrapper;
-		bool flag = !frameWrapper.IsDependentFrame() && frameWrapper.IsSourceStreamHasBFrames;
+		bool keepLastOnly = !frameWrapper.IsDependentFrame() && frameWrapper.IsSourceStreamHasBFrames;
 		// For a frame that is not dependent and comes from a stream with B-frames, only the last
 		// dependency is kept.
-		if ((num > 0) & flag)
+		if ((dependsCount > 0) & keepLastOnly)
 		{
 			return new List<FrameRequestDataWithLink> { TakeLastDependency(frameData) };
 		}
 		Guid srcId = frameData.frame.SrcId;
-		List<FrameRequestDataWithLink> list = new List<FrameRequestDataWithLink>(num);
+		List<FrameRequestDataWithLink> list = new List<FrameRequestDataWithLink>(dependsCount);
 		RawFrameWrapper[] frameWithDepends = frameData.frame.FrameWithDepends;
-		for (int num2 = 0; num2 < num; num2++)
+		for (int i = 0; i < dependsCount; i++)
 		{
-			FrameRef frame = new FrameRef(frameWithDepends[num2], srcId);
-			FrameLink physicLink = new FrameLink(srcId, frameWithDepends[num2].TimeStamp, null);
+			FrameRef frame = new FrameRef(frameWithDepends[i], srcId);
+			FrameLink physicLink = new FrameLink(srcId, frameWithDepends[i].TimeStamp, null);
 			// Each split entry gets a physical link with no parent, so the pieces are not chained
 			// to one another.
 			list.Add(new FrameRequestDataWithLink(frameData.reqId, frameData.FrameType, frame, physicLink, null));
