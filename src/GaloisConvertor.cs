@@ -11,10 +11,10 @@ public static class GaloisConvertor
 		public static ushort[] ToRegisters(DateTime time)
 		{
 			TimeSpan timeSpan = time.Subtract(_startDateTime);
-			uint num = (uint)timeSpan.TotalSeconds;
-			ushort num2 = (ushort)(num >> 16);
-			ushort num3 = (ushort)num;
-			return new ushort[2] { num2, num3 };
+			uint seconds = (uint)timeSpan.TotalSeconds;
+			ushort highWord = (ushort)(seconds >> 16);
+			ushort lowWord = (ushort)seconds;
+			return new ushort[2] { highWord, lowWord };
 		}
 
 		/// <summary>
@@ -22,9 +22,9 @@ public static class GaloisConvertor
 		/// </summary>
 		public static DateTime FromRegisters(ushort[] data)
 		{
-			ushort num = data[0];
-			ushort num2 = data[1];
-			uint num3 = ((uint)num << 16) | num2;
-			return _startDateTime.AddSeconds(num3);
+			ushort highWord = data[0];
+			ushort lowWord = data[1];
+			uint seconds = ((uint)highWord << 16) | lowWord;
+			return _startDateTime.AddSeconds(seconds);
 		}
 	}
