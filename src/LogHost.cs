@@ -126,13 +126,13 @@ public static class LogHost
         // start-up; LogDirectory may then stay empty.
         try
         {
-            string s2 = GetComponentName();
-            string relative = LogsFolderPrefix + s2;
+            string componentName = GetComponentName();
+            string relative = LogsFolderPrefix + componentName;
             _logsFolder = Path.Combine(MacroscopPaths.MacroscopFolderPath, relative);
-            string sss = "{0:" + SessionFolderFormat + "}";
+            string sessionFolderPattern = "{0:" + SessionFolderFormat + "}";
             // For a start at 14:05:09 on 2024-03-01 the session folder is named
             // 2024-03-01#14_05_09.
-            LogDirectory = Path.Combine(_logsFolder, string.Format(sss, _startTime));
+            LogDirectory = Path.Combine(_logsFolder, string.Format(sessionFolderPattern, _startTime));
 
             // MaxLogSize is in megabytes; 500 gives 500 * 1024 * 1024 = 524288000 bytes.
             long bytes = GetLogSettings().MaxLogSize * 1024L * 1024L;
