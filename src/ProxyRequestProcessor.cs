@@ -199,20 +199,20 @@ public class ProxyRequestProcessor : IDisposable,
 
     protected byte[] GetTextResponse(string text)
     {
-        byte[] result1;
+        byte[] body;
         using (MemoryStream memoryStream = new MemoryStream())
         {
             using (StreamWriter streamWriter = new StreamWriter(memoryStream, Encoding.UTF8))
             {
                 streamWriter.AutoFlush = true;
                 streamWriter.WriteLine(FormatResponseText(text));
-                result1 = memoryStream.ToArray();
+                body = memoryStream.ToArray();
             }
         }
-        byte[] bytes1 = BuildSimpleMultipartHeader("text/html", result1.Length, DateTime.UtcNow);
-        byte[] resultBytes = new byte[bytes1.Length + result1.Length];
-        Buffer.BlockCopy(bytes1, 0, resultBytes, 0, bytes1.Length);
-        Buffer.BlockCopy(result1, 0, resultBytes, bytes1.Length, result1.Length);
+        byte[] header = BuildSimpleMultipartHeader("text/html", body.Length, DateTime.UtcNow);
+        byte[] resultBytes = new byte[header.Length + body.Length];
+        Buffer.BlockCopy(header, 0, resultBytes, 0, header.Length);
+        Buffer.BlockCopy(body, 0, resultBytes, header.Length, body.Length);
 
         
         return resultBytes;
