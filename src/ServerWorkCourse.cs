@@ -104,11 +104,11 @@ public class ServerWorkCourse
 		_networkThreadsMonitor.UpdateStatusOfThreadById("Processing GardalorRequest", _networkServerMonitorThreadId);
 		FrameSplitter splitter = new RawFrameSplitter();
 		PayloadCodec codec = new IdentityPayloadCodec();
-		string value = httpContext.Headers["MonitorId"];
+		string monitorIdHeader = httpContext.Headers["MonitorId"];
 		// Missing or malformed id headers leave Guid.Empty.
-		Guid.TryParse(value, out Guid monitorId);
-		string value2 = httpContext.Headers["ComputerId"];
-		Guid.TryParse(value2, out Guid computerId);
+		Guid.TryParse(monitorIdHeader, out Guid monitorId);
+		string computerIdHeader = httpContext.Headers["ComputerId"];
+		Guid.TryParse(computerIdHeader, out Guid computerId);
 		if (!Enum.TryParse<ClientType>(httpContext.Headers["ClientType"], out ClientType clientType))
 		{
 			clientType = ClientType.Unknown;
@@ -190,16 +190,16 @@ public class ServerWorkCourse
     int nClientHandle = httpContext.GetHashCode();
 		ClientConnectionInfo connectionInfo = new ClientConnectionInfo(clientContext, nClientHandle, clientId, clientType, Guid.Empty);
 		SessionContext sessionContext = new SessionContext(_context, networkType, connectionInfo);
-		string value2 = httpContext.Headers["Authorization"];
+		string authorizationHeader = httpContext.Headers["Authorization"];
 		AuthInfo authInfo;
-		if (value2 == null)
+		if (authorizationHeader == null)
 		{
 			authInfo = CreateAuthInfo(sessionContext.Headers);
 		}
 		else
 		{
 			string userTypeHeader = httpContext.Headers.Get("UserType");
-      authInfo = BasicAuthParser.ParseBasicAuth(value2);
+      authInfo = BasicAuthParser.ParseBasicAuth(authorizationHeader);
 			if (Enum.TryParse<UserType>(userTypeHeader, true, out UserType userType))
 			{
 				authInfo.UserType = userType;
