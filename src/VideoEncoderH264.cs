@@ -20,14 +20,14 @@ public abstract class VideoEncoderBase:IDisposable
             {
                 encoded = null;
                 isKeyFrame = true;
-                IntPtr ptr2;
-                int num;
-                int num2;
-                if (Encode((IntPtr)ptr, out ptr2, out num, out num2) && num > 0 && ptr2 != IntPtr.Zero)
+                IntPtr encodedFrame;
+                int encodedSize;
+                int keyFrameFlag;
+                if (Encode((IntPtr)ptr, out encodedFrame, out encodedSize, out keyFrameFlag) && encodedSize > 0 && encodedFrame != IntPtr.Zero)
                 {
-                    encoded = new byte[num];
-                    Marshal.Copy(ptr2, encoded, 0, num);
-                    isKeyFrame = num2 != 0;
+                    encoded = new byte[encodedSize];
+                    Marshal.Copy(encodedFrame, encoded, 0, encodedSize);
+                    isKeyFrame = keyFrameFlag != 0;
                     return true;
                 }
                 return false;
