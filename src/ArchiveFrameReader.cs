@@ -71,18 +71,18 @@ class ArchiveFrameReader
             }
 
             bool originalDirection;
-            Gardalor.Archiving.ArchivePos link2;
+            Gardalor.Archiving.ArchivePos startLink;
             if (link != null)
             { //ссылка двигается вперед, считаем стартовым ее
-                link2 = link;
+                startLink = link;
                 originalDirection = true;
             }
             else
             { //считаем стартовой обратную
-                link2 = backlink;
+                startLink = backlink;
                 originalDirection = false;
             }
-            var originalLink = link2;
+            var originalLink = startLink;
 
             //запомним также предполагаемое значение поиска
             Gardalor.Archiving.ArchivePos prevPos = null;
@@ -98,9 +98,9 @@ class ArchiveFrameReader
                 {
                     if (headersBuffer > 0)
                     { //считывали уже заголовки - значит, надо делать рабочей ссылкой переход по ссылке из предыдущего заголовка
-                        link2 = originalDirection ? lastHeader.PrimaryPos : lastHeader.SecondaryPos;
+                        startLink = originalDirection ? lastHeader.PrimaryPos : lastHeader.SecondaryPos;
                     }
-                    lastHeader = TryReadArchiveDataHeader(readStream, link2);
+                    lastHeader = TryReadArchiveDataHeader(readStream, startLink);
                     headersBuffer++;
                 } while (searchKeyFrame && lastHeader != null && headersBuffer < 500 && FrameFormatExtensions.IsPFrame(lastHeader.EncodingFormat));
 
@@ -122,11 +122,11 @@ class ArchiveFrameReader
                 }
 
                 //нужно двигаться дальше; он определяет, куда - то есть в ту сторону, в какую изначально указывала ссылка
-                link2 = originalDirection ? lastHeader.PrimaryPos : lastHeader.SecondaryPos;
+                startLink = originalDirection ? lastHeader.PrimaryPos : lastHeader.SecondaryPos;
 
                 // This is the end of the chain in the search direction, so the current frame is
                 // the nearest one available.
-                if (link2 == null)
+                if (startLink == null)
                 {
                     return new Gardalor.Archiving.FrameLink(lastHeader.ContentGuid, lastHeader.Timestamp, originalLink.ToByteArray());
                 }
@@ -172,7 +172,7 @@ class ArchiveFrameReader
                     //предыдущая ссылка тоже дошла до дистанции, где продолжается поиск
                     prevPos = originalLink;
                     //переходим дальше
-                    originalLink = link2;
+                    originalLink = startLink;
                     //запоминаем время предыдущего кадра
                     prevTimeStamp = lastHeader.Timestamp;
                 } //найдем ближайший
