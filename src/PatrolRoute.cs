@@ -94,16 +94,16 @@ public class PatrolRoute
 		// separate keys. For points A,B,A,B the counts are A→B 2 and B→A 1.
 		for (int i = 0; i < _points.Count - 1; i++)
 		{
-			var _p1 = _points[i];
-			var _p2 = _points[i + 1];
-			Tuple<Point, Point> _tuple = new Tuple<Point, Point>(_p1, _p2);
-			if (_lines.ContainsKey(_tuple))
+			var p1 = _points[i];
+			var p2 = _points[i + 1];
+			Tuple<Point, Point> pair = new Tuple<Point, Point>(p1, p2);
+			if (_lines.ContainsKey(pair))
 			{
-				_lines[_tuple]++;
+				_lines[pair]++;
 			}
 			else
 			{
-				_lines.Add(_tuple, 1);
+				_lines.Add(pair, 1);
 			}
 		}
 	}
