@@ -394,15 +394,15 @@ public class ArchiveFrameSearcher
         // Result is the later of the request's fromTime and the earliest channel FromTime.
         // Channels from 10:00 and 10:05 with fromTime 09:00 give 10:00. With no channels the
         // result is DateTime.MaxValue.
-        DateTime b = DateTime.MaxValue;
-        foreach (var z in searchParams.ChannelParams)
+        DateTime earliestChannelStart = DateTime.MaxValue;
+        foreach (var channel in searchParams.ChannelParams)
         {
-            if (b > z.FromTime)
-                b = z.FromTime;
+            if (earliestChannelStart > channel.FromTime)
+                earliestChannelStart = channel.FromTime;
         }
-        DateTime d = searchParams.fromTime;
-        if (b > d) d = b;
-        return d;
+        DateTime startTime = searchParams.fromTime;
+        if (earliestChannelStart > startTime) startTime = earliestChannelStart;
+        return startTime;
     }
     private void ReceiveNextPart(Guid requestId, out FramePartLink link, out ArchiveFramePartResultStatus status)
     {
