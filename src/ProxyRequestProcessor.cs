@@ -246,12 +246,12 @@ public class ProxyRequestProcessor : IDisposable,
         HttpResponseWriter.WriteHtmlResponse(Response, HttpStatusCode.OK, DefaultMessage);
     }
 
-    protected void SendRawResponse(HttpStatusCode statusCode, string text, bool flag = true)
+    protected void SendRawResponse(HttpStatusCode statusCode, string text, bool appendNewLine = true)
     {
-        HttpResponseWriter.WriteRawResponse(Response, statusCode, text, flag);
+        HttpResponseWriter.WriteRawResponse(Response, statusCode, text, appendNewLine);
     }
 
-    protected void SendCompressedResponse(HttpStatusCode statusCode, string text, bool flag = true)
+    protected void SendCompressedResponse(HttpStatusCode statusCode, string text, bool appendNewLine = true)
     {
         byte[] bytes = Encoding.UTF8.GetBytes(text);
         string content;
@@ -262,7 +262,7 @@ public class ProxyRequestProcessor : IDisposable,
             compressedStream.Position = 0;
             content = Base64Helper.Base64Encode(compressedStream.ToArray());
         }
-        HttpResponseWriter.WriteRawResponse(Response, statusCode, content, flag);
+        HttpResponseWriter.WriteRawResponse(Response, statusCode, content, appendNewLine);
     }       
 
     // ѕолучить RelayState cookie
