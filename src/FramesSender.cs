@@ -120,10 +120,10 @@ public class LogThrottler
         {
             lock (m_locker)
             {
-                int num;
-                if (TryCheckInterval(uniqueString, withoutLimitTimeOut, out num))
+                int suppressedCount;
+                if (TryCheckInterval(uniqueString, withoutLimitTimeOut, out suppressedCount))
                 {
-                    string strMsg = $"{uniqueString}\t{logMessage} ({num})";
+                    string strMsg = $"{uniqueString}\t{logMessage} ({suppressedCount})";
                     m_logger.LogInfo(strMsg);
                 }
             }
@@ -140,10 +140,10 @@ public class LogThrottler
         {
             lock (m_locker)
             {
-                int num;
-                if (TryCheckInterval(uniqueString, withoutLimitTimeOut, out num))
+                int suppressedCount;
+                if (TryCheckInterval(uniqueString, withoutLimitTimeOut, out suppressedCount))
                 {
-                    string strMsg = $"{uniqueString}\t{moreText} ({num})";
+                    string strMsg = $"{uniqueString}\t{moreText} ({suppressedCount})";
                     logAction(exception, strMsg);
                 }
             }
@@ -169,10 +169,10 @@ public class LogThrottler
         {
             lock (m_locker)
             {
-                int num;
-                if (TryCheckInterval(uniqueString, withoutLimitTimeOut, out num))
+                int suppressedCount;
+                if (TryCheckInterval(uniqueString, withoutLimitTimeOut, out suppressedCount))
                 {
-                    string strMsg = $"{uniqueString}\t{logMessage} ({num})";
+                    string strMsg = $"{uniqueString}\t{logMessage} ({suppressedCount})";
                     m_logger.LogDebug(strMsg);
                 }
             }
@@ -190,10 +190,10 @@ public class LogThrottler
         }
     }
 
-    private bool TryCheckInterval(string uniqueString, bool withoutLimitTimeOut, out int num)
+    private bool TryCheckInterval(string uniqueString, bool withoutLimitTimeOut, out int suppressedCount)
     {
         LogRestrictions logRestrictions = GetLogRestrictions(uniqueString);
-        num = logRestrictions.SuppressedCount;
+        suppressedCount = logRestrictions.SuppressedCount;
 
         if (logRestrictions.IsFirstOccurrence)
         {
