@@ -169,15 +169,15 @@ public class ServerWorkCourse
 		string text = httpContext.Url.AbsolutePath;
 		// Takes the first path segment as the request name: "/status/x" gives "status", and
 		// "/status" gives "status".
-		int num = text.IndexOf("/", StringComparison.Ordinal);
-		if (num == 0)
+		int slashIndex = text.IndexOf("/", StringComparison.Ordinal);
+		if (slashIndex == 0)
 		{
 			text = text.Substring(1, text.Length - 1);
-			num = text.IndexOf("/", StringComparison.Ordinal);
+			slashIndex = text.IndexOf("/", StringComparison.Ordinal);
 		}
-		if (num >= 0)
+		if (slashIndex >= 0)
 		{
-			text = text.Substring(0, num);
+			text = text.Substring(0, slashIndex);
 		}
 		_networkThreadsMonitor.UpdateStatusOfThreadById("Processing RawRequest type: " + text, _networkServerMonitorThreadId);
 		string value = httpContext.Headers["ClientId"];
@@ -208,7 +208,7 @@ public class ServerWorkCourse
     requestContext = sessionContext;
 		// Only checks that credentials were offered at all; whether they are valid is checked
 		// later by the handler.
-		bool flag = httpContext.QueryString.AllKeys.Contains("login") || httpContext.Headers["Authorization"] != null;
+		bool credentialsOffered = httpContext.QueryString.AllKeys.Contains("login") || httpContext.Headers["Authorization"] != null;
 		ServerInfo2 request = new ServerInfo2(text, authInfo)
 		{
 			Label = UserSessionIdentifier
@@ -227,7 +227,7 @@ public class ServerWorkCourse
 			return null;
 		}
     processorInfo = TypeAttributeExtensions.GetAttribute(processor);
-    if (RequiresAuthentication(httpContext, processorInfo) && !flag)
+    if (RequiresAuthentication(httpContext, processorInfo) && !credentialsOffered)
 		{
 			// Records the address for anti-flood tracking before rejecting a request that carries
 			// no credentials.
