@@ -46,17 +46,17 @@ public class GatewayController : IDisposable, IConfigChangeTracker
 		}
 		lock (_syncRoot)
 		{
-			bool flag = false;
+			bool mayStart = false;
 			if (!_lastStartAttemptTick.HasValue)
 			{
 				_lastStartAttemptTick = Environment.TickCount;
-				flag = true;
+				mayStart = true;
 			}
 			else if (DateTimeExtensions2.ResetTickIfExpired(ref _lastStartAttemptTick, 15000.0, false))
 			{
-				flag = true;
+				mayStart = true;
 			}
-			if (!flag)
+			if (!mayStart)
 			{
 				return true;
 			}
@@ -121,8 +121,8 @@ public class GatewayController : IDisposable, IConfigChangeTracker
 			{
 				return;
 			}
-			int num = (_settings.Port == 0) ? DefaultPort : _settings.Port;
-			Exception ex = ServerConnection.SendCommand(new GatewayApplyCommonConfigRequest(new ServerUrls($"http://{"127.0.0.1"}:{num}"), commonConfig));
+			int port = (_settings.Port == 0) ? DefaultPort : _settings.Port;
+			Exception ex = ServerConnection.SendCommand(new GatewayApplyCommonConfigRequest(new ServerUrls($"http://{"127.0.0.1"}:{port}"), commonConfig));
 			if (ex != null)
 			{
 				throw ex;
@@ -143,10 +143,10 @@ public class GatewayController : IDisposable, IConfigChangeTracker
 	{
 		string text = $"-c -settings {settingsBase64} -serverid {serverId}";
 		CommandLineArgsProvider commandLineArgs = new CommandLineArgsProvider();
-		int num = commandLineArgs.ServerInstance;
-		if (num >= 0)
+		int serverInstance = commandLineArgs.ServerInstance;
+		if (serverInstance >= 0)
 		{
-			text += $" -serverinstance {num} ";
+			text += $" -serverinstance {serverInstance} ";
 		}
 		return text;
 	}
