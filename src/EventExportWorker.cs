@@ -156,30 +156,30 @@ public class EventExportWorker
             // Fields are located by case-insensitive substring of their names, so the first match
             // wins; "plateText" also matches "plateTextFormat", so the order of FieldsDescription
             // decides which field is read.
-            EventFieldDescription fieldDescription1 = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("plateText", StringComparison.OrdinalIgnoreCase) != -1).Value;
-            EventFieldDescription fieldDescription11=  eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("plateTextFormat", StringComparison.OrdinalIgnoreCase) != -1).Value;
-            EventFieldDescription fieldDescription2 = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("lastName", StringComparison.OrdinalIgnoreCase) != -1).Value;
-            EventFieldDescription fieldDescription3 = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("firstName", StringComparison.OrdinalIgnoreCase) != -1).Value;
-            EventFieldDescription fieldDescription4 = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("patronymic", StringComparison.OrdinalIgnoreCase) != -1).Value;
-            EventFieldDescription fieldDescription5 = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("reliability", StringComparison.OrdinalIgnoreCase) != -1).Value;
-            EventFieldDescription fieldDescription6 = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("speed", StringComparison.OrdinalIgnoreCase) != -1).Value;
-            EventFieldDescription fieldDescription7 = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("groups", StringComparison.OrdinalIgnoreCase) != -1).Value;
-            EventFieldDescription fieldDescription8 = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("carbrand", StringComparison.OrdinalIgnoreCase) != -1).Value;
-            EventFieldDescription fieldDescription9 = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("carcolor", StringComparison.OrdinalIgnoreCase) != -1).Value;
-            EventFieldDescription fieldDescription10 = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("direction", StringComparison.OrdinalIgnoreCase) != -1).Value;
+            EventFieldDescription plateTextField = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("plateText", StringComparison.OrdinalIgnoreCase) != -1).Value;
+            EventFieldDescription plateTextFormatField=  eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("plateTextFormat", StringComparison.OrdinalIgnoreCase) != -1).Value;
+            EventFieldDescription lastNameField = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("lastName", StringComparison.OrdinalIgnoreCase) != -1).Value;
+            EventFieldDescription firstNameField = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("firstName", StringComparison.OrdinalIgnoreCase) != -1).Value;
+            EventFieldDescription patronymicField = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("patronymic", StringComparison.OrdinalIgnoreCase) != -1).Value;
+            EventFieldDescription reliabilityField = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("reliability", StringComparison.OrdinalIgnoreCase) != -1).Value;
+            EventFieldDescription speedField = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("speed", StringComparison.OrdinalIgnoreCase) != -1).Value;
+            EventFieldDescription groupsField = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("groups", StringComparison.OrdinalIgnoreCase) != -1).Value;
+            EventFieldDescription carBrandField = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("carbrand", StringComparison.OrdinalIgnoreCase) != -1).Value;
+            EventFieldDescription carColorField = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("carcolor", StringComparison.OrdinalIgnoreCase) != -1).Value;
+            EventFieldDescription directionField = eventDescription.FieldsDescription.First(x=>x.Value.Name.IndexOf("direction", StringComparison.OrdinalIgnoreCase) != -1).Value;
 
             // The direction field holds an int; its enum type comes from the field's attribute,
             // and the value is turned into the enum member name.
-            Type enumType = fieldDescription10.FieldInfo.GetCustomAttributes(true).OfType<EventEnumDescriptionForIntField>().First().EnumType;
+            Type enumType = directionField.FieldInfo.GetCustomAttributes(true).OfType<EventEnumDescriptionForIntField>().First().EnumType;
             foreach (IArchiveEvent archiveEvent in result.Events)
             {
-                int num = (int)fieldDescription10.FieldInfo.GetValue(archiveEvent.RawEvent);
+                int directionValue = (int)directionField.FieldInfo.GetValue(archiveEvent.RawEvent);
                 // An int that matches no enum member leaves the direction empty.
                 string direction = string.Empty;
 
                 foreach (var enumValue in Enum.GetValues(enumType))
                 {
-                    if ((int)enumValue == num)
+                    if ((int)enumValue == directionValue)
                     {
                         direction = enumValue.ToString();
                     }
@@ -188,16 +188,16 @@ public class EventExportWorker
                 list.Add(new AutoVPRSExportResult()
                 {
                     TimeUtc = archiveEvent.RawEvent.EventTime,
-                    PlateText = new string(fieldDescription1.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
-                    PlateTextFormat = new string(fieldDescription11.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
-                    FirstName = new string(fieldDescription3.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
-                    LastName = new string(fieldDescription2.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
-                    Patronymic = new string(fieldDescription4.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
-                    Reliability = (double)fieldDescription5.FieldInfo.GetValue(archiveEvent.RawEvent),
-                    Speed = (double)fieldDescription6.FieldInfo.GetValue(archiveEvent.RawEvent),
-                    Groups = new string(fieldDescription7.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
-                    Carbrand = new string(fieldDescription8.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
-                    Carcolor = new string(fieldDescription9.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
+                    PlateText = new string(plateTextField.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
+                    PlateTextFormat = new string(plateTextFormatField.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
+                    FirstName = new string(firstNameField.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
+                    LastName = new string(lastNameField.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
+                    Patronymic = new string(patronymicField.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
+                    Reliability = (double)reliabilityField.FieldInfo.GetValue(archiveEvent.RawEvent),
+                    Speed = (double)speedField.FieldInfo.GetValue(archiveEvent.RawEvent),
+                    Groups = new string(groupsField.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
+                    Carbrand = new string(carBrandField.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
+                    Carcolor = new string(carColorField.FieldInfo.GetValue(archiveEvent.RawEvent) as char[]),
                     Direction = direction
                 });
             }
