@@ -91,8 +91,8 @@ public static class AppPaths
       if (!string.IsNullOrEmpty(AppPaths._configDirectory))
         return AppPaths._configDirectory;
       string data = AppPaths.CommonAppDataDirectory;
-      string path2 = string.Format("{0}{1}", (object) "Brirarel", (object) "Config");
-      AppPaths._configDirectory = Path.Combine(data, path2);
+      string folderName = string.Format("{0}{1}", (object) "Brirarel", (object) "Config");
+      AppPaths._configDirectory = Path.Combine(data, folderName);
       if (!Directory.Exists(AppPaths._configDirectory))
         Directory.CreateDirectory(AppPaths._configDirectory);
       return AppPaths._configDirectory;
