@@ -129,9 +129,9 @@ internal static class FrameDependencyBuilder
 		{
 			return;
 		}
-		int num = 4 - frameList.Count;
+		int padCount = 4 - frameList.Count;
 		List<RawFrameWrapper> list = new List<RawFrameWrapper>();
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < padCount; i++)
 		{
 			list.Add(frameList[0]);
 		}
@@ -163,15 +163,15 @@ internal static class FrameDependencyBuilder
 			return true;
 		}
 		FrameRequestDataWithLink dependent = frames[index];
-		int num = 4 - dependent.frame.FrameWithDepends.Length;
+		int padCount = 4 - dependent.frame.FrameWithDepends.Length;
 		List<RawFrameWrapper> list = new List<RawFrameWrapper>();
-		for (int j = 0; j < num; j++)
+		for (int j = 0; j < padCount; j++)
 		{
 			list.Add(frames[index].frame.FrameWithDepends[0]);
 		}
 		list.AddRange(frames[index].frame.FrameWithDepends);
-		FrameRef frame2 = new FrameRef(list.ToArray(), dependent.frame.SrcId);
-		result = new FrameRequestDataWithLink(dependent.reqId, dependent.FrameType, frame2, dependent.Link, dependent.IsEndOfArchive);
+		FrameRef paddedFrame = new FrameRef(list.ToArray(), dependent.frame.SrcId);
+		result = new FrameRequestDataWithLink(dependent.reqId, dependent.FrameType, paddedFrame, dependent.Link, dependent.IsEndOfArchive);
 		return true;
 	}
 }
