@@ -14,14 +14,14 @@ public class ProgramLogManager : IMcLogMgr
     private static int _lastResetTick;
     public ProgramLogManager(string prefix)
     {
-        var name = prefix + "Error";
-        _errorLogger = LogHost.GetLogger2(name);
+        var errorLoggerName = prefix + "Error";
+        _errorLogger = LogHost.GetLogger2(errorLoggerName);
 
-        var name2 = prefix + "Info";
-        _infoLogger = LogHost.GetLogger2(name2);
+        var infoLoggerName = prefix + "Info";
+        _infoLogger = LogHost.GetLogger2(infoLoggerName);
 
-        var name3 = prefix + "Debug";
-        _debugLogger = LogHost.GetLogger2(name3);
+        var debugLoggerName = prefix + "Debug";
+        _debugLogger = LogHost.GetLogger2(debugLoggerName);
     }
     public void LogInfo(string info) => _infoLogger.LogInfo(info);
     public void LogException(System.Exception e, string info)
