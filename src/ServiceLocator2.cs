@@ -153,14 +153,14 @@ internal class ServiceLocator2 : IServiceLocator, IServiceResolver
         // match yields "Foo" for the component and "X p" for the parameter.
         string to = " on type '";
         string from = "Cannot resolve parameter '";
-        string to2 = "'";
+        string closingQuote = "'";
 
         string IComponentStr, paramStr;
 
-        if (!RegInfoFromError(errorMessage, to, to2, out IComponentStr))
+        if (!RegInfoFromError(errorMessage, to, closingQuote, out IComponentStr))
             return false;
 
-        if (!RegInfoFromError(errorMessage, from, to2, out paramStr))
+        if (!RegInfoFromError(errorMessage, from, closingQuote, out paramStr))
             return false;
 
         dependency = new UnresolvedDependency(IComponentStr, paramStr);
