@@ -8,14 +8,14 @@ public abstract class ThrottledFrameDistributor: FrameDistributor {
 
   public override bool CanAcceptFrame {
     get {
-      int limit1 = _spaceTicker.GetAllowance();
+      int allowance = _spaceTicker.GetAllowance();
       // A frame is refused when more than 512 items of any kind are queued, or when queued Picture
       // frames exceed the current allowance. The allowance starts at 1 and grows linearly to
       // maxBufferSize over 10 s, so a new distributor buffers only a few frames at first.
       if (frameQueue.Count > 512 ||
                 frameQueue.PositiveConditionCount(
                   fr => fr?.FrameType == FrameTypes.Picture)
-                > limit1) {
+                > allowance) {
         return false;
       }
       return true;
