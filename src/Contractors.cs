@@ -10,8 +10,8 @@ using Gardalor.Config;
 /// registry, and Shutdown, which does nothing unless overridden, against the component registry.
 /// </summary>
 public abstract class SetupStep {
-    public abstract void Register(IEventBus p0, StepEnvironment p1);
-    public abstract void Configure(IServiceRegistry p0, StepEnvironment p1);
+    public abstract void Register(IEventBus eventBus, StepEnvironment environment);
+    public abstract void Configure(IServiceRegistry registry, StepEnvironment environment);
 
     private IMcLogger _logger;
 
@@ -31,7 +31,7 @@ public abstract class SetupStep {
     protected internal SetupStep() {
         Logger = LoggerProvider.Logger;
     }
-    public virtual void Shutdown(IComponentRegistry a, StepEnvironment b) {
+    public virtual void Shutdown(IComponentRegistry registry, StepEnvironment environment) {
     }
 }
 public sealed class DesktopStep : SetupStep {
@@ -39,95 +39,95 @@ public sealed class DesktopStep : SetupStep {
     public DesktopStep() {
         // Secondary flags; PrimaryDesktopStep builds the same Desktop host with the flags
         // reversed, and only the flags differ between the two.
-        StateFlags a = new StateFlags() {
+        StateFlags flags = new StateFlags() {
             IsPrimary = false,
             IsSecondary = true
         };
-        _host = new StepHost(Logger, StepKeys.Hosts.Desktop, a);
+        _host = new StepHost(Logger, StepKeys.Hosts.Desktop, flags);
     }
-    public override void Register(IEventBus a, StepEnvironment b) {
-        _host.Register(a);
+    public override void Register(IEventBus eventBus, StepEnvironment environment) {
+        _host.Register(eventBus);
     }
-    public override void Configure(IServiceRegistry a, StepEnvironment b) {
-        _host.Configure(a);
+    public override void Configure(IServiceRegistry registry, StepEnvironment environment) {
+        _host.Configure(registry);
     }
-    public override void Shutdown(IComponentRegistry a, StepEnvironment b) {
-        _host.Shutdown(a);
+    public override void Shutdown(IComponentRegistry registry, StepEnvironment environment) {
+        _host.Shutdown(registry);
     }
 }
 public sealed class PrimaryDesktopStep : SetupStep {
     private readonly StepHost _host;
     public PrimaryDesktopStep() {
-        StateFlags a = new StateFlags() {
+        StateFlags flags = new StateFlags() {
             IsPrimary = true,
             IsSecondary = false
         };
-        _host = new StepHost(Logger, StepKeys.Hosts.Desktop, a);
+        _host = new StepHost(Logger, StepKeys.Hosts.Desktop, flags);
     }
-    public override void Register(IEventBus a, StepEnvironment b) {
-        _host.Register(a);
+    public override void Register(IEventBus eventBus, StepEnvironment environment) {
+        _host.Register(eventBus);
     }
-    public override void Configure(IServiceRegistry a, StepEnvironment b) {
-        _host.Configure(a);
+    public override void Configure(IServiceRegistry registry, StepEnvironment environment) {
+        _host.Configure(registry);
     }
-    public override void Shutdown(IComponentRegistry a, StepEnvironment b) {
-        _host.Shutdown(a);
+    public override void Shutdown(IComponentRegistry registry, StepEnvironment environment) {
+        _host.Shutdown(registry);
     }
 }
 
 public class CoreComponentsStep : SetupStep {
-    public override void Register(IEventBus a, StepEnvironment b) {
+    public override void Register(IEventBus eventBus, StepEnvironment environment) {
         // Subscribes the platform, web and product type steps; each of these then publishes or
         // subscribes further steps of its own.
-        a.Subscribe<PlatformStep>();
-        a.Subscribe<WebComponentsStep>();
-        a.Subscribe<ProductTypeStep>();
+        eventBus.Subscribe<PlatformStep>();
+        eventBus.Subscribe<WebComponentsStep>();
+        eventBus.Subscribe<ProductTypeStep>();
     }
-    public override void Configure(IServiceRegistry a, StepEnvironment b) {
+    public override void Configure(IServiceRegistry registry, StepEnvironment environment) {
     }
 }
 public class ServiceComponentsStep : SetupStep {
-    public override void Register(IEventBus a, StepEnvironment b) {
+    public override void Register(IEventBus eventBus, StepEnvironment environment) {
         // Service hosts and web hosts both pull in ClosingQueryStep, so its bindings exist in
         // either role.
-        a.Subscribe<ClosingQueryStep>();
+        eventBus.Subscribe<ClosingQueryStep>();
     }
 
-    public override void Configure(IServiceRegistry a, StepEnvironment b) {
+    public override void Configure(IServiceRegistry registry, StepEnvironment environment) {
         // Service role: real camera stream source, and the services monitor starts its check
         // timer.
-        a.Bind<ICameraStreamsSource, CameraStreamsProvider>();
+        registry.Bind<ICameraStreamsSource, CameraStreamsProvider>();
         var settings = new ServicesMonitorSettings {
             StartCheckTimer = true,
         };
-        a.Register<IServicesMonitorSettings>(settings);
+        registry.Register<IServicesMonitorSettings>(settings);
     }
 
     public ServiceComponentsStep() {
     }
 }
 public class WebComponentsStep : SetupStep {
-    public override void Register(IEventBus a, StepEnvironment b) {
-        a.Subscribe<ClosingQueryStep>();
+    public override void Register(IEventBus eventBus, StepEnvironment environment) {
+        eventBus.Subscribe<ClosingQueryStep>();
     }
 
-    public override void Configure(IServiceRegistry a, StepEnvironment b) {
+    public override void Configure(IServiceRegistry registry, StepEnvironment environment) {
         // Web role: a null stream source and default monitor settings, with no check timer
         // requested.
-        a.Bind<ICameraStreamsSource, NullCameraStreamsSource>();
-        a.Register<IServicesMonitorSettings>(new ServicesMonitorSettings());
+        registry.Bind<ICameraStreamsSource, NullCameraStreamsSource>();
+        registry.Register<IServicesMonitorSettings>(new ServicesMonitorSettings());
     }
 }
 public class ClosingQueryStep : SetupStep {
-    public override void Register(IEventBus a, StepEnvironment b) {
+    public override void Register(IEventBus eventBus, StepEnvironment environment) {
     }
-    public override void Configure(IServiceRegistry a, StepEnvironment b) {
-        a.Bind<IArchiveSyncService, ArchiveSyncService>();
-        a.Register<ICaptionedService>(new CaptionedService());
+    public override void Configure(IServiceRegistry registry, StepEnvironment environment) {
+        registry.Bind<IArchiveSyncService, ArchiveSyncService>();
+        registry.Register<ICaptionedService>(new CaptionedService());
     }
-    public override void Shutdown(IComponentRegistry a, StepEnvironment b) {
+    public override void Shutdown(IComponentRegistry registry, StepEnvironment environment) {
         // Registers the closing query processor only at shutdown, not during Configure.
-        a.RegisterComponent<ClosingQueryRequestProcessor>();
+        registry.RegisterComponent<ClosingQueryRequestProcessor>();
     }
 }
 public sealed class ServiceStep : SetupStep {
@@ -135,46 +135,46 @@ public sealed class ServiceStep : SetupStep {
     public ServiceStep() {
         _host = new StepHost(Logger, StepKeys.Hosts.Service);
     }
-    public override void Register(IEventBus a, StepEnvironment b) {
-        _host.Register(a);
+    public override void Register(IEventBus eventBus, StepEnvironment environment) {
+        _host.Register(eventBus);
     }
-    public override void Configure(IServiceRegistry a, StepEnvironment b) {
-        _host.Configure(a);
+    public override void Configure(IServiceRegistry registry, StepEnvironment environment) {
+        _host.Configure(registry);
     }
-    public override void Shutdown(IComponentRegistry a, StepEnvironment b) {
-        _host.Shutdown(a);
+    public override void Shutdown(IComponentRegistry registry, StepEnvironment environment) {
+        _host.Shutdown(registry);
     }
 }
 public class RootStep : SetupStep {
-    public override void Register(IEventBus a, StepEnvironment b) {
+    public override void Register(IEventBus eventBus, StepEnvironment environment) {
         // Publishes the root step key; this is the entry point of the step tree.
-        a.Publish<SetupStep>(StepKeys.Root);
+        eventBus.Publish<SetupStep>(StepKeys.Root);
     }
-    public override void Configure(IServiceRegistry a, StepEnvironment b) {
+    public override void Configure(IServiceRegistry registry, StepEnvironment environment) {
     }
 }
 public class ShutdownHandlerStep : SetupStep {
-    public override void Register(IEventBus a, StepEnvironment b) {
+    public override void Register(IEventBus eventBus, StepEnvironment environment) {
     }
-    public override void Configure(IServiceRegistry a, StepEnvironment b) {
+    public override void Configure(IServiceRegistry registry, StepEnvironment environment) {
     }
-    public override void Shutdown(IComponentRegistry a, StepEnvironment b) {
-        a.RegisterHandler(StepKeys.ShutdownHandler);
+    public override void Shutdown(IComponentRegistry registry, StepEnvironment environment) {
+        registry.RegisterHandler(StepKeys.ShutdownHandler);
     }
 }
 
 public class PlatformStep : SetupStep {
-    public override void Register(IEventBus a, StepEnvironment b) {
+    public override void Register(IEventBus eventBus, StepEnvironment environment) {
         // Windows and Linux are checked separately, so an OS that is neither publishes no platform
         // step.
-        if (b.OSType == OSType.Windows) {
-            a.Publish<SetupStep>(StepKeys.Windows);
+        if (environment.OSType == OSType.Windows) {
+            eventBus.Publish<SetupStep>(StepKeys.Windows);
         }
-        if (b.OSType == OSType.Linux) {
-            a.Publish<SetupStep>(StepKeys.Linux);
+        if (environment.OSType == OSType.Linux) {
+            eventBus.Publish<SetupStep>(StepKeys.Linux);
         }
     }
-    public override void Configure(IServiceRegistry a, StepEnvironment b) {
+    public override void Configure(IServiceRegistry registry, StepEnvironment environment) {
     }
 
 
@@ -184,13 +184,13 @@ public class ProductTypeStep : SetupStep {
     private const string ProductTypeFileName = "ProductTypeServices.ioc";
 
     private string _productTypeFilePath;
-    public override void Register(IEventBus a, StepEnvironment b) {
+    public override void Register(IEventBus eventBus, StepEnvironment environment) {
         // Set before the product file is read, so the process is marked as a server even if
         // reading fails.
         ServerIdentity.IsServer = true;
-        string a1;
+        string registrationFileName;
         try {
-            a1 = ReadProductType();
+            registrationFileName = ReadProductType();
         } catch (Exception e) {
             // Any read failure, including a missing or empty file, is rewrapped so start-up stops
             // with one product type error.
@@ -198,10 +198,10 @@ public class ProductTypeStep : SetupStep {
         }
         // The first line of the file names a registration file in the executable directory; for
         // example "Video.ioc" resolves to that directory plus Video.ioc.
-        var iocProvider = new ComponentRegistration(Path.Combine(ExeConfig.ExeDirectory, a1));
-        a.Publish<SetupStep>(iocProvider);
+        var iocProvider = new ComponentRegistration(Path.Combine(ExeConfig.ExeDirectory, registrationFileName));
+        eventBus.Publish<SetupStep>(iocProvider);
     }
-    public override void Configure(IServiceRegistry a, StepEnvironment b) {
+    public override void Configure(IServiceRegistry registry, StepEnvironment environment) {
     }
     private string ReadProductType() {
         _productTypeFilePath = Path.Combine(ExeConfig.ExeDirectory, ProductTypeFileName);
