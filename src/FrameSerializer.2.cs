@@ -13,9 +13,9 @@ public static class FrameSerializer
     /// Every serialized frame or link starts with four bytes of value 2. Buffers produced by the
     /// BinarySerializer fallback in Serialize do not, so Deserialize returns null for them.
     /// </summary>
-    public static bool HasFrameHeader(Gardalor.ReusableArray<byte> a)
+    public static bool HasFrameHeader(Gardalor.ReusableArray<byte> data)
     {
-        if (a != null && a.Length > 4 && a[0] == 2 && a[1] == 2 && a[2] == 2 && a[3] == 2)
+        if (data != null && data.Length > 4 && data[0] == 2 && data[1] == 2 && data[2] == 2 && data[3] == 2)
         {
             return true;
         }
@@ -27,26 +27,26 @@ public static class FrameSerializer
     /// 30 MPEG4P, 20 MPEG4I, 101 FrameLink, 100 FramePartLink. The second tag byte is always 0. An
     /// unknown tag, a short buffer or any read failure gives null instead of an exception.
     /// </summary>
-    public static object Deserialize(Gardalor.ReusableArray<byte> a)
+    public static object Deserialize(Gardalor.ReusableArray<byte> data)
     {
         try
         {
-            if (!HasFrameHeader(a))
+            if (!HasFrameHeader(data))
             {
                 return null;
             }
             var offset = 4;
             // The two tag bytes after the header must exist. Buffers of exactly 5 or 6 bytes pass
             // HasFrameHeader but still yield null.
-            if (a.Length > 6)
+            if (data.Length > 6)
             {
-                if (a[offset] == 10 && a[offset + 1] == 0)// MJPEG
+                if (data[offset] == 10 && data[offset + 1] == 0)// MJPEG
                 {
                     offset += 2;
                     // The stream covers only the used slice of the pooled buffer. Position is
-                    // relative to a.Offset, so offset 6 skips the four header bytes and the two
+                    // relative to data.Offset, so offset 6 skips the four header bytes and the two
                     // tag bytes.
-                    using (var ms = new MemoryStream(a.Data, a.Offset, a.Length))
+                    using (var ms = new MemoryStream(data.Data, data.Offset, data.Length))
                     {
                         var rawFrame = RawFrameWrapper.CreateFromRawFrame(new RawMJPEGFrame());
                         ms.Position = offset;
@@ -57,10 +57,10 @@ public static class FrameSerializer
                         return rawFrame;
                     }
                 }
-                else if (a[offset] == 210 && a[offset + 1] == 0)// NMJPEG
+                else if (data[offset] == 210 && data[offset + 1] == 0)// NMJPEG
                 {
                     offset += 2;
-                    using (var ms = new MemoryStream(a.Data, a.Offset, a.Length))
+                    using (var ms = new MemoryStream(data.Data, data.Offset, data.Length))
                     {
                         var rawFrame = RawFrameWrapper.CreateFromRawFrame(new RawNMJPEGFrame());
                         ms.Position = offset;
@@ -71,10 +71,10 @@ public static class FrameSerializer
                         return rawFrame;
                     }
                 }
-                else if (a[offset] == 50 && a[offset + 1] == 0)// H264P
+                else if (data[offset] == 50 && data[offset + 1] == 0)// H264P
                 {
                     offset += 2;
-                    using (var ms = new MemoryStream(a.Data, a.Offset, a.Length))
+                    using (var ms = new MemoryStream(data.Data, data.Offset, data.Length))
                     {
                         var rawFrame = RawFrameWrapper.CreateFromRawFrame(new RawH264PFrame());
                         ms.Position = offset;
@@ -85,10 +85,10 @@ public static class FrameSerializer
                         return rawFrame;
                     }
                 }
-                else if (a[offset] == 40 && a[offset + 1] == 0)// H264I
+                else if (data[offset] == 40 && data[offset + 1] == 0)// H264I
                 {
                     offset += 2;
-                    using (var ms = new MemoryStream(a.Data, a.Offset, a.Length))
+                    using (var ms = new MemoryStream(data.Data, data.Offset, data.Length))
                     {
                         var rawIframe = new RawH264IFrame();
                         var rawFrame = RawFrameWrapper.CreateFromRawFrame(rawIframe);
@@ -103,10 +103,10 @@ public static class FrameSerializer
                         return rawFrame;
                     }
                 }
-                else if (a[offset] == 30 && a[offset + 1] == 0)// MPEG4P
+                else if (data[offset] == 30 && data[offset + 1] == 0)// MPEG4P
                 {
                     offset += 2;
-                    using (var ms = new MemoryStream(a.Data, a.Offset, a.Length))
+                    using (var ms = new MemoryStream(data.Data, data.Offset, data.Length))
                     {
                         var rawFrame = RawFrameWrapper.CreateFromRawFrame(new RawMPEG4PFrame());
                         ms.Position = offset;
@@ -117,10 +117,10 @@ public static class FrameSerializer
                         return rawFrame;
                     }
                 }
-                else if (a[offset] == 20 && a[offset + 1] == 0)// MPEG4I
+                else if (data[offset] == 20 && data[offset + 1] == 0)// MPEG4I
                 {
                     offset += 2;
-                    using (var ms = new MemoryStream(a.Data, a.Offset, a.Length))
+                    using (var ms = new MemoryStream(data.Data, data.Offset, data.Length))
                     {
                         var rawIframe = new RawMPEG4IFrame();
                         var rawFrame = RawFrameWrapper.CreateFromRawFrame(rawIframe);
@@ -133,10 +133,10 @@ public static class FrameSerializer
                         return rawFrame;
                     }
                 }
-                else if (a[offset] == 101 && a[offset + 1] == 0)// LINKF
+                else if (data[offset] == 101 && data[offset + 1] == 0)// LINKF
                 {
                     offset += 2;
-                    using (var ms = new MemoryStream(a.Data, a.Offset, a.Length))
+                    using (var ms = new MemoryStream(data.Data, data.Offset, data.Length))
                     {
                         ms.Position = offset;
                         using (var br = new BinaryReader(ms))
@@ -148,10 +148,10 @@ public static class FrameSerializer
                         }
                     }
                 }
-                else if (a[offset] == 100 && a[offset + 1] == 0)// LINKP
+                else if (data[offset] == 100 && data[offset + 1] == 0)// LINKP
                 {
                     offset += 2;
-                    using (var ms = new MemoryStream(a.Data, a.Offset, a.Length))
+                    using (var ms = new MemoryStream(data.Data, data.Offset, data.Length))
                     {
                         ms.Position = offset;
                         using (var br = new BinaryReader(ms))
@@ -415,7 +415,7 @@ public static class FrameSerializer
         return null;
     }
 
-    public static Gardalor.ReusableArray<byte> SerializeFramePartLink(FramePartLink a)
+    public static Gardalor.ReusableArray<byte> SerializeFramePartLink(FramePartLink link)
     {
         try
         {
@@ -425,12 +425,12 @@ public static class FrameSerializer
                 {
                     WriteRawBytes(bw, new byte[] { 2, 2, 2, 2 });
                     WriteRawBytes(bw, new byte[] { 100, 0 });
-                    WriteGuid(bw, a.srcid);
-                    WriteDateTime(bw, a.timestmp);
-                    WriteLengthPrefixedBytes(bw, a.physicLink);
-                    WriteGuid(bw, a.id);
-                    WriteRectangleF(bw, a.PositionF);
-                    WriteLengthPrefixedBytes(bw, a.index);
+                    WriteGuid(bw, link.srcid);
+                    WriteDateTime(bw, link.timestmp);
+                    WriteLengthPrefixedBytes(bw, link.physicLink);
+                    WriteGuid(bw, link.id);
+                    WriteRectangleF(bw, link.PositionF);
+                    WriteLengthPrefixedBytes(bw, link.index);
                 }
                 return new Gardalor.ReusableArray<byte>(ms.ToArray());
             }
@@ -446,7 +446,7 @@ public static class FrameSerializer
 
 
 
-    public static Gardalor.ReusableArray<byte> SerializeFrameLink(FrameLink a)
+    public static Gardalor.ReusableArray<byte> SerializeFrameLink(FrameLink link)
     {
         try
         {
@@ -456,9 +456,9 @@ public static class FrameSerializer
                 {
                     WriteRawBytes(bw, new byte[] { 2, 2, 2, 2 });
                     WriteRawBytes(bw, new byte[] { 101, 0 });
-                    WriteGuid(bw, a.srcid);
-                    WriteDateTime(bw, a.timestmp);
-                    WriteLengthPrefixedBytes(bw, a.physicLink);
+                    WriteGuid(bw, link.srcid);
+                    WriteDateTime(bw, link.timestmp);
+                    WriteLengthPrefixedBytes(bw, link.physicLink);
                 }
                 return new Gardalor.ReusableArray<byte>(ms.ToArray());
             }
@@ -476,11 +476,11 @@ public static class FrameSerializer
     /// Writes bytes with no length prefix. Null or empty input writes nothing, so only fixed-size
     /// tags and headers should go through here.
     /// </summary>
-    public static void WriteRawBytes(BinaryWriter a, byte[] b)
+    public static void WriteRawBytes(BinaryWriter writer, byte[] data)
     {
-        if (b != null && b.Length != 0)
+        if (data != null && data.Length != 0)
         {
-            a.Write(b);
+            writer.Write(data);
         }
     }
 
@@ -488,16 +488,16 @@ public static class FrameSerializer
     /// Null and empty arrays are both written as a single Int32 zero. For example, {7,8,9} becomes
     /// the length 3 (4 bytes) followed by 3 bytes, 7 bytes in total.
     /// </summary>
-    public static void WriteLengthPrefixedBytes(BinaryWriter a, byte[] b)
+    public static void WriteLengthPrefixedBytes(BinaryWriter writer, byte[] data)
     {
-        if (b != null && b.Length != 0)
+        if (data != null && data.Length != 0)
         {
-            a.Write(b.Length);
-            a.Write(b);
+            writer.Write(data.Length);
+            writer.Write(data);
         }
         else
         {
-            a.Write(0);
+            writer.Write(0);
         }
     }
 
@@ -505,12 +505,12 @@ public static class FrameSerializer
     /// A zero or negative count returns null, so an empty array written by WriteLengthPrefixedBytes
     /// comes back as null, not as an empty array.
     /// </summary>
-    public static byte[] ReadLengthPrefixedBytes(BinaryReader a)
+    public static byte[] ReadLengthPrefixedBytes(BinaryReader reader)
     {
-        var count = a.ReadInt32();
+        var count = reader.ReadInt32();
         if (count > 0)
         {
-            return a.ReadBytes(count);
+            return reader.ReadBytes(count);
         }
         return null;
     }
@@ -519,29 +519,29 @@ public static class FrameSerializer
     /// ToBinary keeps the DateTime Kind together with the ticks, so FromBinary restores a local or
     /// UTC time as it was written.
     /// </summary>
-    public static void WriteDateTime(BinaryWriter a, DateTime b)
+    public static void WriteDateTime(BinaryWriter writer, DateTime data)
     {
-        a.Write(b.ToBinary());
+        writer.Write(data.ToBinary());
     }
 
-    public static DateTime ReadDateTime(BinaryReader a)
+    public static DateTime ReadDateTime(BinaryReader reader)
     {
-        return DateTime.FromBinary(a.ReadInt64());
+        return DateTime.FromBinary(reader.ReadInt64());
     }
 
-    public static void WriteGuid(BinaryWriter a, Guid b)
+    public static void WriteGuid(BinaryWriter writer, Guid guid)
     {
-        a.Write(b.ToByteArray());
+        writer.Write(guid.ToByteArray());
     }
 
     /// <summary>
     /// Reads straight from the base stream and always consumes 16 bytes, the size Guid.ToByteArray
     /// produces in WriteGuid.
     /// </summary>
-    public static Guid ReadGuid(BinaryReader a)
+    public static Guid ReadGuid(BinaryReader reader)
     {
         var buffer = GuidBuffer.Value;
-        a.BaseStream.Read(buffer, 0, 16);
+        reader.BaseStream.Read(buffer, 0, 16);
         return new Guid(buffer);
     }
 
@@ -549,69 +549,69 @@ public static class FrameSerializer
     /// Written as X, Y, Width, Height, the same order the RectangleF constructor in ReadRectangleF
     /// takes. Each value is a 4-byte float, 16 bytes in total.
     /// </summary>
-    public static void WriteRectangleF(BinaryWriter a, System.Drawing.RectangleF b)
+    public static void WriteRectangleF(BinaryWriter writer, System.Drawing.RectangleF data)
     {
-        a.Write(b.Left);
-        a.Write(b.Top);
-        a.Write(b.Width);
-        a.Write(b.Height);
+        writer.Write(data.Left);
+        writer.Write(data.Top);
+        writer.Write(data.Width);
+        writer.Write(data.Height);
 
     }
 
-    public static System.Drawing.RectangleF ReadRectangleF(BinaryReader a)
+    public static System.Drawing.RectangleF ReadRectangleF(BinaryReader reader)
     {
-        return new System.Drawing.RectangleF(a.ReadSingle(), a.ReadSingle(), a.ReadSingle(), a.ReadSingle());
+        return new System.Drawing.RectangleF(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
     }
 
-    public static void WriteBool(BinaryWriter a, bool b)
+    public static void WriteBool(BinaryWriter writer, bool data)
     {
-        a.Write(b);
+        writer.Write(data);
     }
 
-    public static bool ReadBool(BinaryReader a)
+    public static bool ReadBool(BinaryReader reader)
     {
-        return a.ReadBoolean();
+        return reader.ReadBoolean();
     }
 
-    public static void WriteByte(BinaryWriter a, byte b)
+    public static void WriteByte(BinaryWriter writer, byte data)
     {
-        a.Write(b);
+        writer.Write(data);
     }
 
-    public static byte ReadByte(BinaryReader a)
+    public static byte ReadByte(BinaryReader reader)
     {
-        return a.ReadByte();
+        return reader.ReadByte();
     }
 
-    public static void WriteInt16(BinaryWriter a, short b)
+    public static void WriteInt16(BinaryWriter writer, short data)
     {
-        a.Write(b);
+        writer.Write(data);
     }
 
-    public static short ReadInt16(BinaryReader a)
+    public static short ReadInt16(BinaryReader reader)
     {
-        return a.ReadInt16();
-    }
-
-
-    public static void WriteInt32(BinaryWriter a, int b)
-    {
-        a.Write(b);
-    }
-
-    public static int ReadInt32(BinaryReader a)
-    {
-        return a.ReadInt32();
+        return reader.ReadInt16();
     }
 
 
-    public static void WriteInt64(BinaryWriter a, long b)
+    public static void WriteInt32(BinaryWriter writer, int data)
     {
-        a.Write(b);
+        writer.Write(data);
     }
 
-    public static long ReadInt64(BinaryReader a)
+    public static int ReadInt32(BinaryReader reader)
     {
-        return a.ReadInt64();
+        return reader.ReadInt32();
+    }
+
+
+    public static void WriteInt64(BinaryWriter writer, long data)
+    {
+        writer.Write(data);
+    }
+
+    public static long ReadInt64(BinaryReader reader)
+    {
+        return reader.ReadInt64();
     }
 }
