@@ -26,16 +26,16 @@ public class RawRequestProcessor : IDisposable, IRequestHandler, ILogFormatter
     {
     }
 
-    private void ApplyParameters(IUserContext a)
+    private void ApplyParameters(IUserContext parameters)
     {
         // Throws InvalidCastException unless the context is a RequestParameterSet. OnParametersSet
         // runs only after every property below has been filled in.
-        RequestParameterSet b = (RequestParameterSet)a;
-        Context = b._yb2eAfa4XyoApp7MMGzGiHXKIGz;
-        Request = b._zBq9kWbS8TENfpRcZZl42TbIUJj;
-        Response = b._chPc4qSc5DiI5SlK82J09WWdKmd;
-        QueryParams = b._a69qwuvAVjYzhdmlpmxOpDQcyY0;
-        User = b.User;
+        RequestParameterSet parameterSet = (RequestParameterSet)parameters;
+        Context = parameterSet._yb2eAfa4XyoApp7MMGzGiHXKIGz;
+        Request = parameterSet._zBq9kWbS8TENfpRcZZl42TbIUJj;
+        Response = parameterSet._chPc4qSc5DiI5SlK82J09WWdKmd;
+        QueryParams = parameterSet._a69qwuvAVjYzhdmlpmxOpDQcyY0;
+        User = parameterSet.User;
         OnParametersSet();
     }
 
@@ -51,45 +51,45 @@ public class RawRequestProcessor : IDisposable, IRequestHandler, ILogFormatter
         ApplyParameters(parameters);
     }
 
-    public static string FormatHtmlMessage(string a)
+    public static string FormatHtmlMessage(string message)
     {
-        return String.Format(FrameKind._CTjMdLGC87Qzd79cXBrk7ZNHaFU(), a);
+        return String.Format(FrameKind._CTjMdLGC87Qzd79cXBrk7ZNHaFU(), message);
     }
 
     /// <summary>
-    /// Argument a becomes Content-Type, b becomes SubContent-Type, c is the body length and e is
+    /// contentType becomes Content-Type, subContentType becomes SubContent-Type, contentLength is the body length and queryId is
     /// the query id. ToBinary keeps the DateTime Kind, so a reader can rebuild the same instant.
     /// </summary>
-    protected static byte[] BuildSubContentHeader(string a, string b, int c, DateTime d, Guid e)
+    protected static byte[] BuildSubContentHeader(string contentType, string subContentType, int contentLength, DateTime timestamp, Guid queryId)
     {
         return
             Encoding.Default.GetBytes(
                 String.Format(
                     "{0}\r\nContent-Type: {3}\r\nTimestamp: {1}\r\nBinaryTimestamp: {4}\r\nZonedTimeStamp: {7}\r\nSubContent-Type: {5}\r\nQueryId: {6}\r\nContent-Length: {2}\r\n\r\n",
-                    "--myboundary", d.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture),
-                    c,
-                    a,
-                    d.ToBinary(),
-                    b,
-                    e,
-                    d.ToString("dd.MM.yyyy HH:mm:ss.fff ZZZZ", CultureInfo.InvariantCulture)));
+                    "--myboundary", timestamp.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture),
+                    contentLength,
+                    contentType,
+                    timestamp.ToBinary(),
+                    subContentType,
+                    queryId,
+                    timestamp.ToString("dd.MM.yyyy HH:mm:ss.fff ZZZZ", CultureInfo.InvariantCulture)));
     }
 
     /// <summary>
     /// The boundary text must match the one in the multipart stream's Content-Type header, or
     /// clients cannot split the frames.
     /// </summary>
-    public static byte[] BuildPartHeader(string a, int b, DateTime c)
+    public static byte[] BuildPartHeader(string contentType, int contentLength, DateTime timestamp)
     {
         return
             Encoding.Default.GetBytes(
                 String.Format(
                     "{0}\r\nContent-Type: {3}\r\nTimestamp: {1}\r\nBinaryTimestamp: {4}\r\nZonedTimeStamp: {5}\r\nContent-Length: {2}\r\n\r\n",
-                    "--myboundary", c.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture),
-                    b,
-                    a,
-                    c.ToBinary(),
-                    c.ToString("dd.MM.yyyy HH:mm:ss.fff ZZZZ", CultureInfo.InvariantCulture)));
+                    "--myboundary", timestamp.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture),
+                    contentLength,
+                    contentType,
+                    timestamp.ToBinary(),
+                    timestamp.ToString("dd.MM.yyyy HH:mm:ss.fff ZZZZ", CultureInfo.InvariantCulture)));
     }
 
     public void SetAntiFlooder(IStringSettingsStore antiFlooder)
@@ -102,28 +102,28 @@ public class RawRequestProcessor : IDisposable, IRequestHandler, ILogFormatter
         return BuildHtmlPart("OK");
     }
 
-    protected byte[] BuildHtmlPart(string a)
+    protected byte[] BuildHtmlPart(string message)
     {
-        byte[] b;
+        byte[] body;
         using (var ms = new MemoryStream())
         using (var sw = new StreamWriter(ms, Encoding.UTF8) { AutoFlush = true })
         {
-            sw.WriteLine(FormatHtmlMessage(a));
-            b = ms.ToArray();
+            sw.WriteLine(FormatHtmlMessage(message));
+            body = ms.ToArray();
         }
         // Content-Length counts the UTF-8 body bytes, including the line break added by WriteLine.
         // The StreamWriter here writes no byte-order mark, so the body is just the encoded text.
-        byte[] c = BuildPartHeader("text/html", b.Length, DateTime.UtcNow);
-        var d = new byte[c.Length + b.Length];
-        Buffer.BlockCopy(c, 0, d, 0, c.Length);
-        Buffer.BlockCopy(b, 0, d, c.Length, b.Length);
-        return d;
+        byte[] header = BuildPartHeader("text/html", body.Length, DateTime.UtcNow);
+        var part = new byte[header.Length + body.Length];
+        Buffer.BlockCopy(header, 0, part, 0, header.Length);
+        Buffer.BlockCopy(body, 0, part, header.Length, body.Length);
+        return part;
     }
 
-    protected void SendMessage(string a)
+    protected void SendMessage(string message)
     {
-        string b = String.Format(FormatString, a);
-        SendContent(b, "text/html");
+        string html = String.Format(FormatString, message);
+        SendContent(html, "text/html");
     }
 
     protected void SendDefaultHtml()
@@ -131,31 +131,31 @@ public class RawRequestProcessor : IDisposable, IRequestHandler, ILogFormatter
         SendContent(DefaultHtmlMessage, "text/html");
     }
 
-    protected void SendText(string a)
+    protected void SendText(string text)
     {
-        SendContent(a, "text/plain");
+        SendContent(text, "text/plain");
     }
 
-    protected void SendJavaScript(string a)
+    protected void SendJavaScript(string script)
     {
-        SendContent(a, "application/javascript");
+        SendContent(script, "application/javascript");
     }
 
-    protected void SendContent(string a, string b)
+    protected void SendContent(string content, string contentType)
     {
-        byte[] c;
+        byte[] bytes;
         using (MemoryStream ms = new MemoryStream())
         using (StreamWriter sw = new StreamWriter(ms, Encoding.UTF8) {AutoFlush = true})
         {
-            sw.WriteLine(a);
-            c = ms.ToArray();
+            sw.WriteLine(content);
+            bytes = ms.ToArray();
         }
         Response.ContentEncoding = Encoding.UTF8;
-        Response.ContentType = b;
+        Response.ContentType = contentType;
         // The length must be set before writing and must match the bytes written exactly,
         // including the trailing line break.
-        Response.ContentLength64 = c.Length;
-        Response.OutputStream.Write(c, 0, c.Length);
+        Response.ContentLength64 = bytes.Length;
+        Response.OutputStream.Write(bytes, 0, bytes.Length);
     }
 
     protected Cookie GetRelayStateCookie()
@@ -193,7 +193,7 @@ public class RawRequestProcessor : IDisposable, IRequestHandler, ILogFormatter
         SendMessage(DefaultMessage);
     }
 
-    public virtual void ProcessIds(IEnumerable<Guid> a)
+    public virtual void ProcessIds(IEnumerable<Guid> ids)
     {
     }
 
@@ -210,33 +210,33 @@ public class RawRequestProcessor : IDisposable, IRequestHandler, ILogFormatter
     }
 
     /// <summary>
-    /// On a missing or unparsable parameter, this method has already sent an HTML reply and left b
+    /// On a missing or unparsable parameter, this method has already sent an HTML reply and left date
     /// as DateTime.MinValue. Callers should only return, not write to the response again.
     /// </summary>
-    protected bool TryGetDateParameter(string a, out DateTime b)
+    protected bool TryGetDateParameter(string name, out DateTime date)
     {
-        b = DateTime.MinValue;
-        if (!QueryParams.ContainsKey(a))
+        date = DateTime.MinValue;
+        if (!QueryParams.ContainsKey(name))
         {
-            SendMessage(@"Parameter """ + a + @""" should be determined in URL query");
+            SendMessage(@"Parameter """ + name + @""" should be determined in URL query");
             return false;
         }
-        if (!TryParseDate(QueryParams[a], out b))
+        if (!TryParseDate(QueryParams[name], out date))
         {
-            SendMessage(@"Parsing """ + a + @""" parameter has failed");
+            SendMessage(@"Parsing """ + name + @""" parameter has failed");
             return false;
         }
         return true;
     }
 
-    public static bool TryParseDate(string a, out DateTime b)
+    public static bool TryParseDate(string text, out DateTime date)
     {
         // Tries the millisecond form first, then the seconds-only form. "H" accepts one- or
         // two-digit hours, but day and month need two digits. With AssumeUniversal plus
         // AdjustToUniversal, text without a zone is read as UTC, and the result has Kind Utc. For
         // example, "05.03.2020 7:04:09" parses as 07:04:09 UTC.
-        if (!DateTime.TryParseExact(a, "dd.MM.yyyy H:mm:ss.fff", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out b) &&
-            !DateTime.TryParseExact(a, "dd.MM.yyyy H:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out b))
+        if (!DateTime.TryParseExact(text, "dd.MM.yyyy H:mm:ss.fff", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out date) &&
+            !DateTime.TryParseExact(text, "dd.MM.yyyy H:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out date))
         {
             return false;
         }
