@@ -66,38 +66,38 @@ public abstract partial class ArchivePlayerBase : IDisposable, IArchivePlayer
 	/// </summary>
 	private event Action<Guid, FrameRequestDataWithLink> FrameDelivered;
 
-	public void AddFrameDelivered(Action<Guid, FrameRequestDataWithLink> a)
+	public void AddFrameDelivered(Action<Guid, FrameRequestDataWithLink> handler)
 	{
-		FrameDelivered += a;
+		FrameDelivered += handler;
 	}
 
-	public void RemoveFrameDelivered(Action<Guid, FrameRequestDataWithLink> a)
+	public void RemoveFrameDelivered(Action<Guid, FrameRequestDataWithLink> handler)
 	{
-		FrameDelivered -= a;
+		FrameDelivered -= handler;
 	}
 
 	private event Action<Guid, FrameRequestDataWithLink> FrameDropped;
 
-	public void AddFrameDropped(Action<Guid, FrameRequestDataWithLink> a)
+	public void AddFrameDropped(Action<Guid, FrameRequestDataWithLink> handler)
 	{
-		FrameDropped += a;
+		FrameDropped += handler;
 	}
 
-	public void RemoveFrameDropped(Action<Guid, FrameRequestDataWithLink> a)
+	public void RemoveFrameDropped(Action<Guid, FrameRequestDataWithLink> handler)
 	{
-		FrameDropped -= a;
+		FrameDropped -= handler;
 	}
 
 	private event Action<Guid, DateTime, DateTime, List<VideoFragment>> FragmentsFound;
 
-	public void AddFragmentsFound(Action<Guid, DateTime, DateTime, List<VideoFragment>> a)
+	public void AddFragmentsFound(Action<Guid, DateTime, DateTime, List<VideoFragment>> handler)
 	{
-		FragmentsFound += a;
+		FragmentsFound += handler;
 	}
 
-	public void RemoveFragmentsFound(Action<Guid, DateTime, DateTime, List<VideoFragment>> a)
+	public void RemoveFragmentsFound(Action<Guid, DateTime, DateTime, List<VideoFragment>> handler)
 	{
-		FragmentsFound -= a;
+		FragmentsFound -= handler;
 	}
 	#endregion
 
@@ -121,7 +121,7 @@ public abstract partial class ArchivePlayerBase : IDisposable, IArchivePlayer
 		FragmentsFound = null;
 	}
 	#region Методы
-	protected void RaiseFrameDelivered(FrameRequestDataWithLink a)
+	protected void RaiseFrameDelivered(FrameRequestDataWithLink frame)
 	{
 		// Copied to a local first so an unsubscribe on another thread between the null check and
 		// the call cannot cause a null invocation.
@@ -129,16 +129,16 @@ public abstract partial class ArchivePlayerBase : IDisposable, IArchivePlayer
 		if (evtFrameReceived != null)
 		{
 			// Handlers receive sourceId, not requestId or SessionId.
-			evtFrameReceived(sourceId, a);
+			evtFrameReceived(sourceId, frame);
 		}
 	}
 
-	protected void RaiseFrameDropped(FrameRequestDataWithLink a)
+	protected void RaiseFrameDropped(FrameRequestDataWithLink frame)
 	{
 		Action<Guid, FrameRequestDataWithLink> evtPlayEndReached = FrameDropped;
 		if (evtPlayEndReached != null)
 		{
-			evtPlayEndReached(sourceId, a);
+			evtPlayEndReached(sourceId, frame);
 		}
 	}
 
