@@ -5,45 +5,45 @@ using System;
 /// ArgumentOutOfRangeException.
 /// </summary>
 public static class DateTimeExtensions2 {
-    public static DateTime AddTimeSpanClamped(this DateTime a, TimeSpan b) {
-        long c = b.Ticks;
-        // The bound is tested before adding, so a + b can never overflow. For example, MaxValue
+    public static DateTime AddTimeSpanClamped(this DateTime time, TimeSpan span) {
+        long ticks = span.Ticks;
+        // The bound is tested before adding, so time + span can never overflow. For example, MaxValue
         // minus one day, plus two days, returns MaxValue.
-        if (c > 0) {
-            if (DateTime.MaxValue.Ticks - a.Ticks < c) return DateTime.MaxValue;
+        if (ticks > 0) {
+            if (DateTime.MaxValue.Ticks - time.Ticks < ticks) return DateTime.MaxValue;
         }
-        else if (DateTime.MinValue.Ticks - a.Ticks > c) return DateTime.MinValue;
+        else if (DateTime.MinValue.Ticks - time.Ticks > ticks) return DateTime.MinValue;
 
-        return a + b;
+        return time + span;
     }
 
     /// <summary>
     /// Wrappers convert to a TimeSpan first. Values too large for a TimeSpan still throw in the
     /// From* call before any clamping.
     /// </summary>
-    public static DateTime AddMillisecondsClamped(this DateTime a, double b) {
-        TimeSpan c = TimeSpan.FromMilliseconds(b);
-        return AddTimeSpanClamped(a, c);
+    public static DateTime AddMillisecondsClamped(this DateTime time, double milliseconds) {
+        TimeSpan span = TimeSpan.FromMilliseconds(milliseconds);
+        return AddTimeSpanClamped(time, span);
     }
 
-    public static DateTime AddSecondsClamped(this DateTime a, double b) {
-        TimeSpan c = TimeSpan.FromSeconds(b);
-        return AddTimeSpanClamped(a, c);
+    public static DateTime AddSecondsClamped(this DateTime time, double seconds) {
+        TimeSpan span = TimeSpan.FromSeconds(seconds);
+        return AddTimeSpanClamped(time, span);
     }
 
-    public static DateTime AddMinutesClamped(this DateTime a, double b) {
-        TimeSpan c = TimeSpan.FromMinutes(b);
-        return AddTimeSpanClamped(a, c);
+    public static DateTime AddMinutesClamped(this DateTime time, double minutes) {
+        TimeSpan span = TimeSpan.FromMinutes(minutes);
+        return AddTimeSpanClamped(time, span);
     }
 
-    public static DateTime AddHoursClamped(this DateTime a, double b) {
-        TimeSpan c = TimeSpan.FromHours(b);
-        return AddTimeSpanClamped(a, c);
+    public static DateTime AddHoursClamped(this DateTime time, double hours) {
+        TimeSpan span = TimeSpan.FromHours(hours);
+        return AddTimeSpanClamped(time, span);
     }
 
-    public static DateTime AddDaysClamped(this DateTime a, double b) {
-        TimeSpan c = TimeSpan.FromDays(b);
-        return AddTimeSpanClamped(a, c);
+    public static DateTime AddDaysClamped(this DateTime time, double days) {
+        TimeSpan span = TimeSpan.FromDays(days);
+        return AddTimeSpanClamped(time, span);
     }
 
     /// <summary>
