@@ -65,29 +65,29 @@ public sealed class IssueForwarder : IssueRegistryBase
 	/// Sends the change to the reporter first, then records it in the base registry, so both stay
 	/// in step.
 	/// </summary>
-	public override void UpdateIssue(IssueCode a,string b,IssueStatus d)
+	public override void UpdateIssue(IssueCode issueCode,string deviceIdentifier,IssueStatus issueStatus)
 	{
 		// Отправка проблем в движок диагностики
 		if (((ISelfDiagnosticsReporter2)_reporter) != null)
-			((ISelfDiagnosticsReporter2)_reporter).UpdateIssue(a,b,d);
+			((ISelfDiagnosticsReporter2)_reporter).UpdateIssue(issueCode,deviceIdentifier,issueStatus);
 
-		base.UpdateIssue(a,b,d);
+		base.UpdateIssue(issueCode,deviceIdentifier,issueStatus);
 	}
 	
-	private void OnIssueChanged(InternalIssue a)
+	private void OnIssueChanged(InternalIssue issue)
 	{
 		// Calls base.UpdateIssue rather than the override, so a change coming from the reporter is
 		// not sent back to it.
-		base.UpdateIssue(a.IssueCode, a.Initiator, a.Status);
+		base.UpdateIssue(issue.IssueCode, issue.Initiator, issue.Status);
 	}
 
-	private void OnIssueOccurred(InternalIssue a)
+	private void OnIssueOccurred(InternalIssue issue)
 	{
-		AddIssue(a);
+		AddIssue(issue);
 	}
 
-	private void OnIssueResolved(InternalIssue a)
+	private void OnIssueResolved(InternalIssue issue)
 	{
-		ResolveIssue(a);
+		ResolveIssue(issue);
 	}
 }
