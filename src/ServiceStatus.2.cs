@@ -14,9 +14,9 @@ public class ServiceStatus : Gardalor.IService, IServiceStatusSource
     {
         return _isRunning;
     }
-    public void SetIsRunning(bool a)
+    public void SetIsRunning(bool isRunning)
     {
-        _isRunning = a;
+        _isRunning = isRunning;
     }
 
     private int _priority;
@@ -24,9 +24,9 @@ public class ServiceStatus : Gardalor.IService, IServiceStatusSource
     {
         return _priority;
     }
-    public void SetPriority(int a)
+    public void SetPriority(int priority)
     {
-        _priority = a;
+        _priority = priority;
     }
 
     private bool _isPaused;
@@ -34,9 +34,9 @@ public class ServiceStatus : Gardalor.IService, IServiceStatusSource
     {
         return _isPaused;
     }
-    public void SetIsPaused(bool a)
+    public void SetIsPaused(bool isPaused)
     {
-        _isPaused = a;
+        _isPaused = isPaused;
     }
 
     private bool _isLocked;
@@ -44,9 +44,9 @@ public class ServiceStatus : Gardalor.IService, IServiceStatusSource
     {
         return _isLocked;
     }
-    public void SetIsLocked(bool a)
+    public void SetIsLocked(bool isLocked)
     {
-        _isLocked = a;
+        _isLocked = isLocked;
     }
     #endregion
 }
