@@ -68,9 +68,9 @@ public static class AppEnvironment
     /// Overrides detection, and ExecutablePath switches branch on the next read after this is
     /// called.
     /// </summary>
-    public static void SetIsUnderTest(bool a)
+    public static void SetIsUnderTest(bool isUnderTest)
     {
-        _isUnderTest = a;
+        _isUnderTest = isUnderTest;
     }
 
     public static bool IsPreviewBuild
