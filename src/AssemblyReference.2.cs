@@ -29,21 +29,21 @@ public class AssemblyReference
 
 
 
-  internal AssemblyReference(String a)
+  internal AssemblyReference(String fullPath)
   {
-    if (a == null)
+    if (fullPath == null)
       throw new System.ArgumentNullException("fullPath");
 
     // A relative path would make RelativePath and LoadFrom depend on the current directory, so
     // only rooted paths are accepted.
-    if (!System.IO.Path.IsPathRooted(a))
-      throw new GardalorException(String.Format("В конструктор Gardalor сборки передан относительный путь: '{0}'. Требуется абсолютный.", a));
+    if (!System.IO.Path.IsPathRooted(fullPath))
+      throw new GardalorException(String.Format("В конструктор Gardalor сборки передан относительный путь: '{0}'. Требуется абсолютный.", fullPath));
 
-    _fullPath = a;
-    _name = System.IO.Path.GetFileNameWithoutExtension(a);
+    _fullPath = fullPath;
+    _name = System.IO.Path.GetFileNameWithoutExtension(fullPath);
     // Relative to the executable's folder; for the paths in ModuleRegistry this is just the file
     // name.
-    _relativePath = PathUtils.MakeRelativePath(AppEnvironment.ExecutableDirectory, a);
+    _relativePath = PathUtils.MakeRelativePath(AppEnvironment.ExecutableDirectory, fullPath);
   }
 
 
