@@ -171,11 +171,11 @@ public class CameraPluginRegistrar
 	/// Loading to validate puts each assembly into the load-from context, and a load cannot be
 	/// undone.
 	/// </summary>
-	private static bool IsValidDll(FileInfo a)
+	private static bool IsValidDll(FileInfo file)
 	{
 		try
 		{
-			Assembly.LoadFrom(a.FullName).GetTypes();
+			Assembly.LoadFrom(file.FullName).GetTypes();
 			return true;
 		}
 		catch (Exception)
