@@ -137,12 +137,12 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
         
     }
 
-    private void IndexateObjects(FrameDetections mms, IEncodedFrame a, MotionMap mmIndexed)
+    private void IndexateObjects(FrameDetections mms, IEncodedFrame frame, MotionMap mmIndexed)
     {
         // Works on a copy of the detector's map, so indexing does not alter the map used for
         // events and the tracker.
         MotionMap mm = new MotionMap(mmIndexed);
-        ImageData img = a.ToImageData();
+        ImageData img = frame.ToImageData();
         GetObjectsByNewIndexator(mms, mm, img);
         ImageData indexatedMap;
         // A second pass runs on the anti-shadow map, when the indexator returns one, adding its
@@ -157,7 +157,7 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
         {
             if (mf.Kind != null)
             {
-                _eventReceiver.FireNewChannelEvent(new MotionObjectClustersEvent(a.Id, a.Timestamp, mf.Kind.Save(), mf.Bounds));
+                _eventReceiver.FireNewChannelEvent(new MotionObjectClustersEvent(frame.Id, frame.Timestamp, mf.Kind.Save(), mf.Bounds));
             }
         }
 
@@ -527,17 +527,17 @@ public partial class ChannelAnalyser : IDisposable, ISchedulePlanner
 
     
 
-    public object ProcessAnalystCommand(int a, Guid b, object c)
+    public object ProcessAnalystCommand(int clientId, Guid pluginId, object cmdObj)
     {
         try
         {
             // The analyst is picked by the GUID of its runtime type. The first argument is not
             // used, and any exception returns null.
-            VideoAnalyst va = _analysts.FirstOrDefault(e => e.GetType().GUID == b);
+            VideoAnalyst va = _analysts.FirstOrDefault(e => e.GetType().GUID == pluginId);
             if (va == null) //или его нет
                 return null;
 
-            return va.ProcessCommand(c);
+            return va.ProcessCommand(cmdObj);
         }
         catch (Exception)
         {
