@@ -17,9 +17,9 @@ public static class CurrentInitiatorHolder {
     }
 
 
-    public static void SetUserInitiator(Guid a, string b, string c) {
+    public static void SetUserInitiator(Guid userId, string ip, string hostName) {
         lock (_lock) {
-            _currentInitiator = new UserInitiator(a, b, c);
+            _currentInitiator = new UserInitiator(userId, ip, hostName);
         }
     }
 
@@ -27,10 +27,10 @@ public static class CurrentInitiatorHolder {
     /// The cast throws if the current initiator is not a UserInitiator. The id, IP and host name
     /// are carried over into the new instance.
     /// </summary>
-    public static void SetInitiatorType(int a) {
+    public static void SetInitiatorType(int initiatorType) {
         lock (_lock) {
             var uInitiator = (UserInitiator) _currentInitiator;
-            _currentInitiator = new UserInitiator(uInitiator.EventInitiatorId, uInitiator.Ip, uInitiator.HostName, a);
+            _currentInitiator = new UserInitiator(uInitiator.EventInitiatorId, uInitiator.Ip, uInitiator.HostName, initiatorType);
         }
     }
 }
