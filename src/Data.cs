@@ -455,9 +455,9 @@ internal partial class ArchivePlaybackController : IDisposable, IArchiveSearcher
        // Returns a copy, so the caller can dispose it without affecting the kept frame.
        return LastFrameWithReqIdEx.GetObjectCopy() ;
     }
-    public void SetLastFrame(ReferencedFrame a)
+    public void SetLastFrame(ReferencedFrame frame)
     {
-        LastFrameWithReqIdEx.SetObject(a);
+        LastFrameWithReqIdEx.SetObject(frame);
     }
 
 
