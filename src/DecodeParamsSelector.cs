@@ -23,15 +23,15 @@ internal class DecodeParamsSelector
 
 	public event Action<DecodeParams> CurrentParamsChanged;
 
-	public void SetQuality(Quality a)
+	public void SetQuality(Quality newQuality)
 	{
 		lock (syncRoot)
 		{
-			if (Equals(quality, a))
+			if (Equals(quality, newQuality))
 			{
 				return;
 			}
-			quality = a;
+			quality = newQuality;
 		}
 		UpdateParams();
 	}
@@ -50,13 +50,13 @@ internal class DecodeParamsSelector
 		UpdateParams();
 	}
 
-	public void SetSource(IVideoDecoder a)
+	public void SetSource(IVideoDecoder newSource)
 	{
 		lock (syncRoot)
 		{
 			// Passing the current decoder again returns early, so its handler is never subscribed
 			// twice.
-			if (this.source == a)
+			if (this.source == newSource)
 			{
 				return;
 			}
@@ -65,7 +65,7 @@ internal class DecodeParamsSelector
 			{
 				source.OptimalParamsChanged -= OnSourceParamsChanged;
 			}
-			source = a;
+			source = newSource;
 			if (source != null)
 			{
 				source.OptimalParamsChanged += OnSourceParamsChanged;
