@@ -23,15 +23,15 @@ internal class DecodedParamsSelector
 
 	public event Action<DecodingSettings> DecodedParamsChanged;
 
-	public void SetTarget(StreamResolutionKey a)
+	public void SetTarget(StreamResolutionKey target)
 	{
 		lock (_sync)
 		{
-			if (_target.Equals(a))
+			if (_target.Equals(target))
 			{
 				return;
 			}
-			_target = a;
+			_target = target;
 		}
 		UpdateDecodedParams();
 	}
@@ -50,11 +50,11 @@ internal class DecodedParamsSelector
 		UpdateDecodedParams();
 	}
 
-	public void SetDecoder(IDecodedVideoParamsProvider a)
+	public void SetDecoder(IDecodedVideoParamsProvider decoder)
 	{
 		lock (_sync)
 		{
-			if (_decoder == a)
+			if (_decoder == decoder)
 			{
 				return;
 			}
@@ -64,7 +64,7 @@ internal class DecodedParamsSelector
 			}
 			// Listening moves to the new decoder before recomputing, so later changes from the old
 			// one are ignored.
-			_decoder = a;
+			_decoder = decoder;
 			if (_decoder != null)
 			{
 				_decoder.ParamsChanged += OnDecoderParamsChanged;
