@@ -91,11 +91,11 @@ public static class AppLog
 
     #region WorkWithLogs
 
-    private static long DirSizeInBytes(DirectoryInfo d)
+    private static long DirSizeInBytes(DirectoryInfo directory)
     {
-        long size = d.GetFiles().Sum(fi => fi.Length);
+        long size = directory.GetFiles().Sum(fi => fi.Length);
 
-        DirectoryInfo[] subDirs = d.GetDirectories();
+        DirectoryInfo[] subDirs = directory.GetDirectories();
         return size + subDirs.Sum(di => DirSizeInBytes(di));
     }
 
