@@ -98,13 +98,13 @@ public partial class DvrArchiveProvider : ArchiveProviderBase
 	/// <summary>
 	/// A null direction asks the device for a single found frame, not playback.
 	/// </summary>
-	public override void FindVideoFrame(DateTime a)
+	public override void FindVideoFrame(DateTime time)
 	{
 		CancelPlayback();
 		if (_dvrCameraChannel != null)
 		{
 			_action = ArchiveFrameReceiverAction.Find;
-			StartPlayback(default(bool?), PlaybackSpeed.Normal, a);
+			StartPlayback(default(bool?), PlaybackSpeed.Normal, time);
 		}
 	}
 
@@ -178,7 +178,7 @@ public partial class DvrArchiveProvider : ArchiveProviderBase
 		return true;
 	}
 
-	public override void FindFragments(DateTime a, DateTime b)
+	public override void FindFragments(DateTime start, DateTime end)
 	{
 		lock (_lockObject)
 		{
@@ -186,7 +186,7 @@ public partial class DvrArchiveProvider : ArchiveProviderBase
 			{
 				// Results arrive in OnFragmentsReceived; the handle is kept so a later cancel can
 				// stop the search.
-				_fragmentsSearch = _dvrCameraChannel.CameraService.GetDeviceArchiveController().GetFragmentsAsync(a, b, OnFragmentsReceived);
+				_fragmentsSearch = _dvrCameraChannel.CameraService.GetDeviceArchiveController().GetFragmentsAsync(start, end, OnFragmentsReceived);
 			}
 		}
 	}
