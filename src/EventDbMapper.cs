@@ -255,9 +255,9 @@ public class EventDbMapper
         return data;
     }
 
-    private static void ReadParams(byte[] a, out object[] eventParams, out object[] initParams)
+    private static void ReadParams(byte[] data, out object[] eventParams, out object[] initParams)
     {
-        using (var br = new EventDataReader(a))
+        using (var br = new EventDataReader(data))
         {
             var len = (int)br.Read();
             eventParams = new object[len];
