@@ -58,13 +58,13 @@ static class FrameDependencyExpander
     /// Для этого собираются кадры начиная с последнего полного кадра-изображения
     /// перед указанной позицией и до неё самой.
     /// </summary>
-    public static ArchiveFrameItem RecoverDependencyRange(int a, IReadOnlyList<ArchiveFrameItem> storage)
+    public static ArchiveFrameItem RecoverDependencyRange(int index, IReadOnlyList<ArchiveFrameItem> storage)
     {
         // Any failure, including an index outside storage, is logged and yields null, so callers
         // must handle a null result.
         try
         {
-            int i = a;
+            int i = index;
             if (FrameFilter.IsOutOfSync(storage[i]))
                 return storage[i].GetCopy();
 
@@ -80,11 +80,11 @@ static class FrameDependencyExpander
                      storage[i].frame.IsCompleteFrameRef()))
                 i--;
 
-            var rf = storage[a];
+            var rf = storage[index];
 
 
             var tmp = new List<RawFrameWrapper>();
-            for (int j = i; j <= a; j++)
+            for (int j = i; j <= index; j++)
             {
                 // Only picture items with a frame contribute; others inside the range are skipped,
                 // so the rebuilt frame holds the dependencies of pictures from i to a, oldest
@@ -101,7 +101,7 @@ static class FrameDependencyExpander
         }
         catch (Exception ex)
         {
-            LogHost.LogException(ex, $"error was occured while recovering dependencies, index: {a}, storage count: {storage.Count}");
+            LogHost.LogException(ex, $"error was occured while recovering dependencies, index: {index}, storage count: {storage.Count}");
         }
 
         return null;
