@@ -206,9 +206,9 @@ public class McmFileWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, 
             fs.Position = Timeline.WritePosition;
         }
     }
-    private long SaveFragmentsAndLinks(long a) {
+    private long SaveFragmentsAndLinks(long startPosition) {
         try {
-            fs.Position = a;
+            fs.Position = startPosition;
             if (currentFragment != null) {
                 // The open fragment is appended temporarily so it is included in the saved table,
                 // then removed again below.
@@ -264,7 +264,7 @@ public class McmFileWriter : ArchiveReaderBase, IDisposable, IConnectionHandle, 
             LogHost.LogException(obj, "MCM->SaveFragmentsAndLinks");
         }
 
-        return a;
+        return startPosition;
     }
     /// <summary>
     /// Обновляет списки ссылок аудио и видео при записи кадра в архив.
