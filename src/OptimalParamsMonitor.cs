@@ -16,13 +16,13 @@ internal class OptimalParamsMonitor
         }
     }
 
-    public void SetRequest(DecodeRequest a)
+    public void SetRequest(DecodeRequest request)
     {
         lock (_sync)
         {
-            if (object.Equals(_request, a))
+            if (object.Equals(_request, request))
                 return;
-            _request = a;
+            _request = request;
         }
         UpdateParams();
     }
@@ -39,17 +39,17 @@ internal class OptimalParamsMonitor
         UpdateParams();
     }
 
-    public void AttachSource(IDecoderSession a)
+    public void AttachSource(IDecoderSession session)
     {
         lock (_sync)
         {
             // Reference check makes reattaching the same session a no-op, so its reset handler is
             // never subscribed twice.
-            if ((object)_session == (object)a)
+            if ((object)_session == (object)session)
                 return;
             if (_session != null)
                 _session.DecoderReset -= new Action(OnDecoderReset);
-            _session = a;
+            _session = session;
             if (_session != null)
                 _session.DecoderReset += new Action(OnDecoderReset);
         }
