@@ -381,9 +381,9 @@ public class PerformanceMonitor
         }
     }
 
-    private static int ToMegabytes(long a)
+    private static int ToMegabytes(long bytes)
     {
-        return (int)(a / 1024L / 1024L);
+        return (int)(bytes / 1024L / 1024L);
     }
 
     private static void UpdateMemoryInfo()
