@@ -1,8 +1,8 @@
 using Gardalor.IpDevices.Util;
 
 public static class ResolutionConverter {
-    public static string FormatResolution(Resolution a) {
-        return $"{a.Width} x {a.Height}";
+    public static string FormatResolution(Resolution resolution) {
+        return $"{resolution.Width} x {resolution.Height}";
     }
 
     /// <summary>
@@ -10,11 +10,11 @@ public static class ResolutionConverter {
     /// character, so "1920x1080" and "1920 x 1080" both parse. Text without two numbers makes
     /// int.Parse throw.
     /// </summary>
-    public static Resolution ParseResolution(string a) {
-        if (!string.IsNullOrEmpty(a)) {
-            var b = System.Text.RegularExpressions.Regex.Match(a,
+    public static Resolution ParseResolution(string text) {
+        if (!string.IsNullOrEmpty(text)) {
+            var match = System.Text.RegularExpressions.Regex.Match(text,
                 @"(?<w>\d+)\s*\w\s*(?<h>\d+)", System.Text.RegularExpressions.RegexOptions.Compiled);
-            return new Resolution(int.Parse(b.Groups["w"].Value), int.Parse(b.Groups["h"].Value));
+            return new Resolution(int.Parse(match.Groups["w"].Value), int.Parse(match.Groups["h"].Value));
         }
 
         return new Resolution(640, 480);
