@@ -8,8 +8,8 @@ using Gardalor.RealTimeFrameProviding;
 /// called.
 /// </summary>
 public static class SystemInitiatorFactory {
-    public static void SetInitiatorId(Guid a) {
-        _initiatorId = a;
+    public static void SetInitiatorId(Guid initiatorId) {
+        _initiatorId = initiatorId;
     }
 
     private static Guid _initiatorId = Guid.Empty;
