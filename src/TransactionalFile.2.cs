@@ -15,15 +15,15 @@ public class TransactionalFile
     /// данными, содержащимися в массиве b. С использованием файла с транзакцией fileName + ".tr"
     /// </summary>
     /// <param name="fileName">путь к файлу, который будет создан</param>
-    /// <param name="b">данные для записи в файл</param>
+    /// <param name="data">данные для записи в файл</param>
     /// <returns>Возвращает true, если файл успешно создан, иначе — false.</returns>
-    public static bool WriteFile(string fileName, byte[] b)
+    public static bool WriteFile(string fileName, byte[] data)
     {
         try
         {
             // Empty name or null data counts as success and nothing is written, so callers cannot
             // tell a skipped write from a real one.
-            if (String.IsNullOrEmpty(fileName) || b == null)
+            if (String.IsNullOrEmpty(fileName) || data == null)
             {
                 return true;
             }
@@ -73,10 +73,10 @@ public class TransactionalFile
                                 using (BinaryWriter writer = new BinaryWriter(fs))
                                 {
                                     writer.Write(new Guid("5CE032DA-6A50-4B8E-BCF2-C84CEE8CC574").ToByteArray()); //Guid начала транзакции
-                                    writer.Write(b.Length);
-                                    writer.Write(b);
-                                    writer.Write(b.Length);
-                                    writer.Write(b);
+                                    writer.Write(data.Length);
+                                    writer.Write(data);
+                                    writer.Write(data.Length);
+                                    writer.Write(data);
                                     writer.Flush();
                                     // Flush(true) forces the shadow to disk before the target is
                                     // touched. The order matters: if the target write is cut off,
@@ -92,7 +92,7 @@ public class TransactionalFile
 
                             using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                             {
-                                fs.Write(b, 0, b.Length);
+                                fs.Write(data, 0, data.Length);
                                 fs.Flush(true);
                             }
                              
