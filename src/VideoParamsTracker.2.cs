@@ -20,14 +20,14 @@ internal class VideoParamsTracker
         }
     }
 
-    public void SetRequestedFormat(VideoFormat a)
+    public void SetRequestedFormat(VideoFormat format)
     {
         lock(_sync)
         {
-            if(Equals(_requestedFormat, a))
+            if(Equals(_requestedFormat, format))
                 return;
                 
-            _requestedFormat = a;
+            _requestedFormat = format;
         }
         
         UpdateParams();
@@ -47,17 +47,17 @@ internal class VideoParamsTracker
         UpdateParams();
     }
     
-    public void SetSource(IOptimalParamsProvider a)
+    public void SetSource(IOptimalParamsProvider source)
     {
         lock(_sync)
         {
             // Reference comparison, so only the very same provider instance counts as unchanged.
-            if((object)_source == (object)a)
+            if((object)_source == (object)source)
                 return;
             
             if(_source != null)
                 _source.OptimalParamsChanged -= OnOptimalParamsChanged;
-            _source = a;
+            _source = source;
             if(_source != null)
                 _source.OptimalParamsChanged += OnOptimalParamsChanged;
         }
