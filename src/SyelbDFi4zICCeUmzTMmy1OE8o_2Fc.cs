@@ -9,57 +9,57 @@ using Gardalor.Util;
 
 public abstract class PayloadCodec
 {
-    public abstract List<ReusableArray<byte>> SerializeToChunks(object p0);
+    public abstract List<ReusableArray<byte>> SerializeToChunks(object payload);
 
-    public abstract int GetPieceCount(ReusableArray<byte> p0);
+    public abstract int GetPieceCount(ReusableArray<byte> piece);
 
-    public abstract object DeserializeFromChunks(List<ReusableArray<byte>> p0);
+    public abstract object DeserializeFromChunks(List<ReusableArray<byte>> pieces);
 }
 
 public class FramePayloadCodec : PayloadCodec
 {
-    public override List<ReusableArray<byte>> SerializeToChunks(object a)
+    public override List<ReusableArray<byte>> SerializeToChunks(object payload)
     {
-        var b = new List<ReusableArray<byte>>();
-        RawFrameWrapper f;
+        var pieces = new List<ReusableArray<byte>>();
+        RawFrameWrapper undecodedFrame;
         try
         {
-            var g = a as FrameRef;
-            if (g != null)
+            var frameRef = payload as FrameRef;
+            if (frameRef != null)
             {
-                a = g.FrameWrapper;
+                payload = frameRef.FrameWrapper;
             }
-            var h = a as RawFrameWrapper;
-            if (h != null)
+            var rawFrame = payload as RawFrameWrapper;
+            if (rawFrame != null)
             {
-                b.Add(RawFrameSerializer.Serialize(h));
+                pieces.Add(RawFrameSerializer.Serialize(rawFrame));
             }
             else
             {
-                using (var i = new MemoryStream())
+                using (var memoryStream = new MemoryStream())
                 {
-                    SerializationHelper.Serialize(i, a);
-                    b.Add(new ReusableArray<byte>(i.ToArray()));
+                    SerializationHelper.Serialize(memoryStream, payload);
+                    pieces.Add(new ReusableArray<byte>(memoryStream.ToArray()));
                 }
             }
         }
         catch (ThreadAbortException)
         {
         }
-        catch (Exception j)
+        catch (Exception ex)
         {
-            ErrorLogger.LogException(j, "");
+            ErrorLogger.LogException(ex, "");
             throw;
         }
 
-        f = a as RawFrameWrapper;
-        if (f != null)
+        undecodedFrame = payload as RawFrameWrapper;
+        if (undecodedFrame != null)
         {
-            b.Add(((ReusableReferencedBytes) f.UndecodedRefData).GetReusableArray());
+            pieces.Add(((ReusableReferencedBytes) undecodedFrame.UndecodedRefData).GetReusableArray());
         }
-        if (b.Count > 0)
+        if (pieces.Count > 0)
 		{
-            return b;
+            return pieces;
 		}
 		else
 		{
@@ -68,50 +68,50 @@ public class FramePayloadCodec : PayloadCodec
 
     }
 
-    public override int GetPieceCount(ReusableArray<byte> a)
+    public override int GetPieceCount(ReusableArray<byte> piece)
     {
-        LargePayloadWrapper b;
-        if (RawFrameSerializer.IsSerializedFrame(a))
+        LargePayloadWrapper largePayload;
+        if (RawFrameSerializer.IsSerializedFrame(piece))
         {
-            _decodedObject = RawFrameSerializer.Deserialize(a);
+            _decodedObject = RawFrameSerializer.Deserialize(piece);
         }
         else
         {
-            using (var e = new MemoryStream(a.Data, a.Offset, a.Length))
+            using (var memoryStream = new MemoryStream(piece.Data, piece.Offset, piece.Length))
             {
-                _decodedObject = SerializationHelper.Deserialize<object>(e);
+                _decodedObject = SerializationHelper.Deserialize<object>(memoryStream);
             }
         }
 
         if (_decodedObject is RawFrameWrapper)
         { return 1; }
 
-        b = _decodedObject as LargePayloadWrapper;
-        if (b != null)
+        largePayload = _decodedObject as LargePayloadWrapper;
+        if (largePayload != null)
         {
-            return b.PiecesCount;
+            return largePayload.PiecesCount;
         }
         return 0;
     }
 
-    public override object DeserializeFromChunks(List<ReusableArray<byte>> a)
+    public override object DeserializeFromChunks(List<ReusableArray<byte>> pieces)
     {
-        var b = _decodedObject as RawFrameWrapper;
-        if (b != null)
+        var rawFrame = _decodedObject as RawFrameWrapper;
+        if (rawFrame != null)
         {
-            b.UndecodedRefData = new ReusableReferencedBytes(a[0]);
+            rawFrame.UndecodedRefData = new ReusableReferencedBytes(pieces[0]);
         }
         else if (_decodedObject is LargePayloadWrapper)
         {
-            var c = new byte[a.Sum(x => x.Length)];
-            var d = 0;
-            foreach (var e in a)
+            var bytes = new byte[pieces.Sum(x => x.Length)];
+            var offset = 0;
+            foreach (var piece in pieces)
             {
-                Buffer.BlockCopy(e.Data, e.Offset, c, d, e.Length);
-                d += e.Length;
+                Buffer.BlockCopy(piece.Data, piece.Offset, bytes, offset, piece.Length);
+                offset += piece.Length;
             }
 
-            return SerializationHelper.TryDeserialize(c);
+            return SerializationHelper.TryDeserialize(bytes);
         }
         return _decodedObject;
     }
@@ -122,39 +122,39 @@ public class FramePayloadCodec : PayloadCodec
 public class PayloadReader : IDisposable
 {
     public PayloadReader(
-        Stream a,
-        PayloadCodec b,
-        ByteArrayTransformer c)
+        Stream stream,
+        PayloadCodec codec,
+        ByteArrayTransformer transformer)
     {
-        _stream = a;
-        _codec = b;
-        _transformer = c;
-        _frameReader = new PooledFrameReader(a);
+        _stream = stream;
+        _codec = codec;
+        _transformer = transformer;
+        _frameReader = new PooledFrameReader(stream);
     }
 
     public object ReadPayload()
     {
-        var b = _frameReader.ReadFrame();
-        if (b == null)
+        var piece = _frameReader.ReadFrame();
+        if (piece == null)
         {
             return null;
         }
 
-        b = _transformer.Decode(b);
-        var c = _codec.GetPieceCount(b);
+        piece = _transformer.Decode(piece);
+        var pieceCount = _codec.GetPieceCount(piece);
         _pieces.Clear();
-        b.DelConsumers(1);
-        for (var d = 0;
-             d < c;
-             d++)
+        piece.DelConsumers(1);
+        for (var i = 0;
+             i < pieceCount;
+             i++)
         {
-            b = _frameReader.ReadFrame();
-            if (b == null)
+            piece = _frameReader.ReadFrame();
+            if (piece == null)
             {
                 return null;
             }
 
-            _pieces.Add(_transformer.Decode(b));
+            _pieces.Add(_transformer.Decode(piece));
         }
 
         return _codec.DeserializeFromChunks(_pieces);
@@ -180,35 +180,35 @@ public class PayloadReader : IDisposable
 public class PayloadWriter : IDisposable
 {
     public PayloadWriter(
-        Stream a,
-        PayloadCodec b,
-        ByteArrayTransformer c)
+        Stream stream,
+        PayloadCodec codec,
+        ByteArrayTransformer transformer)
     {
-        _stream = a;
-        _codec = b;
-        _transformer = c;
+        _stream = stream;
+        _codec = codec;
+        _transformer = transformer;
     }
 
-    public void WritePayload(object a)
+    public void WritePayload(object payload)
     {
-        var b = _codec.SerializeToChunks(a);
-        var c = new List<ReusableArray<byte>>();
-        for (var d = 0;
-             d < b.Count;
-             d++)
+        var pieces = _codec.SerializeToChunks(payload);
+        var encodedPieces = new List<ReusableArray<byte>>();
+        for (var i = 0;
+             i < pieces.Count;
+             i++)
         {
-            c.Add(_transformer.Encode(b[d]));
+            encodedPieces.Add(_transformer.Encode(pieces[i]));
         }
 
-        for (var e = 0;
-             e < c.Count;
-             e++)
+        for (var j = 0;
+             j < encodedPieces.Count;
+             j++)
         {
-            var g = UrlBuilder.BuildHeader(c[e]);
-            var h = new byte[g.Length + c[e].Length];
-            Buffer.BlockCopy(g, 0, h, 0, g.Length);
-            Buffer.BlockCopy(c[e].Data, c[e].Offset, h, g.Length, c[e].Length);
-            _stream.Write(h, 0, h.Length);
+            var header = UrlBuilder.BuildHeader(encodedPieces[j]);
+            var part = new byte[header.Length + encodedPieces[j].Length];
+            Buffer.BlockCopy(header, 0, part, 0, header.Length);
+            Buffer.BlockCopy(encodedPieces[j].Data, encodedPieces[j].Offset, part, header.Length, encodedPieces[j].Length);
+            _stream.Write(part, 0, part.Length);
         }
     }
 
