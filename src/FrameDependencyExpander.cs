@@ -87,7 +87,7 @@ static class FrameDependencyExpander
             for (int j = i; j <= index; j++)
             {
                 // Only picture items with a frame contribute; others inside the range are skipped,
-                // so the rebuilt frame holds the dependencies of pictures from i to a, oldest
+                // so the rebuilt frame holds the dependencies of pictures from i to index, oldest
                 // first.
                 if(storage[j].frameType != FrameTypes.Picture || storage[j].frame == null)
                     continue;
