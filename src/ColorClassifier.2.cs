@@ -629,18 +629,18 @@ public static class ColorClassifier
         // arrives.
         byte[, ,,] nearestSeed = new byte[256, 256, 256, 4];
 
-        byte i1, i2, i3;
-        int i4, i5, i6;
+        byte voxelR, voxelG, voxelB;
+        int neighbourR, neighbourG, neighbourB;
 
-        double i7;
-        double i8;
+        double newDistance;
+        double currentDistance;
 
         byte seedR, seedG, seedB;
 
-        Color i9, i10, i11;
-        KeyValuePair<Color, Color> i13;
+        Color voxel, seed, neighbour;
+        KeyValuePair<Color, Color> entry;
 
-        int[,] i12 = new int[,] {
+        int[,] directions = new int[,] {
                 {  1,  0,  0 },
                 { -1,  0,  0 },
                 {  0,  1,  0 },
@@ -666,62 +666,62 @@ public static class ColorClassifier
             }
         }
 
-        i7 = 0;
+        newDistance = 0;
         while (queue.Count > 0)
         {
-            i7++;
+            newDistance++;
 
-            i10 = queue.First.Value.Value;
-            i9 = queue.First.Value.Key;
-            seedR = i10.R;
-            seedG = i10.G;
-            seedB = i10.B;
-            i1 = i9.R;
-            i2 = i9.G;
-            i3 = i9.B;
+            seed = queue.First.Value.Value;
+            voxel = queue.First.Value.Key;
+            seedR = seed.R;
+            seedG = seed.G;
+            seedB = seed.B;
+            voxelR = voxel.R;
+            voxelG = voxel.G;
+            voxelB = voxel.B;
             for (dir = 0; dir < 6; dir++)
             {
-                i4 = i1 + i12[dir, 0];
-                i5 = i2 + i12[dir, 1];
-                i6 = i3 + i12[dir, 2];
+                neighbourR = voxelR + directions[dir, 0];
+                neighbourG = voxelG + directions[dir, 1];
+                neighbourB = voxelB + directions[dir, 2];
                 // Neighbours outside 0..255 are skipped, so the corner and edge voxels of the cube
                 // are expanded without wrapping around.
-                if (!(i4 >= 0 && i4 <= 255 && i5 >= 0 && i5 <= 255
-                    && i6 >= 0 && i6 <= 255))
+                if (!(neighbourR >= 0 && neighbourR <= 255 && neighbourG >= 0 && neighbourG <= 255
+                    && neighbourB >= 0 && neighbourB <= 255))
                     continue;
 
-                int i14 = (i4 - nearestSeed[i4, i5, i6, 0]),
-                    i15 = (i5 - nearestSeed[i4, i5, i6, 1]),
-                    i16 = (i6 - nearestSeed[i4, i5, i6, 2]);
-                i8 = (i14 * i14 + i15 * i15 + i16 * i16);
+                int currentDR = (neighbourR - nearestSeed[neighbourR, neighbourG, neighbourB, 0]),
+                    currentDG = (neighbourG - nearestSeed[neighbourR, neighbourG, neighbourB, 1]),
+                    currentDB = (neighbourB - nearestSeed[neighbourR, neighbourG, neighbourB, 2]);
+                currentDistance = (currentDR * currentDR + currentDG * currentDG + currentDB * currentDB);
 
-                int i18 = (i4 - seedR),
-                    i19 = (i5 - seedG),
-                    i20 = (i6 - seedB);
-                i7 = (i18 * i18 + i19 * i19 + i20 * i20);
+                int newDR = (neighbourR - seedR),
+                    newDG = (neighbourG - seedG),
+                    newDB = (neighbourB - seedB);
+                newDistance = (newDR * newDR + newDG * newDG + newDB * newDB);
 
                 // The comparison is strict, so a tie keeps the seed that arrived first. This makes
                 // the labels depend on queue order at equal distances.
-                if (i8 > i7)
+                if (currentDistance > newDistance)
                 {
-                    nearestSeed[i4, i5, i6, 0] = seedR;
-                    nearestSeed[i4, i5, i6, 1] = seedG;
-                    nearestSeed[i4, i5, i6, 2] = seedB;
-                    nearestSeed[i4, i5, i6, 3] = nearestSeed[seedR, seedG, seedB, 3];
+                    nearestSeed[neighbourR, neighbourG, neighbourB, 0] = seedR;
+                    nearestSeed[neighbourR, neighbourG, neighbourB, 1] = seedG;
+                    nearestSeed[neighbourR, neighbourG, neighbourB, 2] = seedB;
+                    nearestSeed[neighbourR, neighbourG, neighbourB, 3] = nearestSeed[seedR, seedG, seedB, 3];
                     // The label is taken from the seed carried by this entry, so it matches the
                     // nearest seed stored for the neighbour.
-                    LabelCube[i4, i5, i6] =
-                    nearestSeed[i4, i5, i6, 3];
+                    LabelCube[neighbourR, neighbourG, neighbourB] =
+                    nearestSeed[neighbourR, neighbourG, neighbourB, 3];
 
-                    i11 = Color.FromArgb(i4, i5, i6);
-                    i13 = new KeyValuePair<Color, Color>(i11, i10);
+                    neighbour = Color.FromArgb(neighbourR, neighbourG, neighbourB);
+                    entry = new KeyValuePair<Color, Color>(neighbour, seed);
 
-                    queue.AddLast(i13);
+                    queue.AddLast(entry);
                 }
             }
 
             // The head entry is removed only after all six of its neighbours are checked, because
-            // i9 and i10 were read from it.
+            // voxel and seed were read from it.
             queue.RemoveFirst();
         }
 
