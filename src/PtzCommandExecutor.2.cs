@@ -198,16 +198,16 @@ class PtzCommandExecutor : IDisposable, ICameraController
         }
         if (videoStreamRotation == RotationModes.DegreesOn90)
         {
-            int num = pan;
+            int oldPan = pan;
             pan = tilt;
-            tilt = -num;
+            tilt = -oldPan;
             return;
         }
         if (videoStreamRotation == RotationModes.DegreesMinus90)
         {
-            int num2 = pan;
+            int oldPan = pan;
             pan = -tilt;
-            tilt = num2;
+            tilt = oldPan;
         }
     }
 
@@ -360,12 +360,12 @@ class PtzCommandExecutor : IDisposable, ICameraController
                 {
                     throw new NotSupportedException("Команда MovePtzCommand не поддерживается");
                 }
-                MovePtzCommand obj = command as MovePtzCommand;
-                int pan = obj.PanStep;
-                int tilt = obj.TiltStep;
+                MovePtzCommand moveCommand = command as MovePtzCommand;
+                int pan = moveCommand.PanStep;
+                int tilt = moveCommand.TiltStep;
                 // Rotation is undone before the direction check, because support is defined in
                 // camera axes, not screen axes.
-                ApplyRotationForMove(RotationModeFromStreamType(obj.StreamType), ref pan, ref tilt);
+                ApplyRotationForMove(RotationModeFromStreamType(moveCommand.StreamType), ref pan, ref tilt);
                 if (!AdjustDirection(ptzCapabilities.SupportedStepMoveDirections, ref pan, ref tilt))
                 {
                     // The reported signs are those after rotation and adjustment, in camera axes.
@@ -379,15 +379,15 @@ class PtzCommandExecutor : IDisposable, ICameraController
                 {
                     throw new NotSupportedException("Команда StartMovePtzCommand не поддерживается");
                 }
-                StartMovePtzCommand obj2 = command as StartMovePtzCommand;
-                int pan2 = obj2.PanSpeed;
-                int tilt2 = obj2.TiltSpeed;
-                ApplyRotationForMove(RotationModeFromStreamType(obj2.StreamType), ref pan2, ref tilt2);
-                if (!AdjustDirection(ptzCapabilities.SupportedContiniousMoveDirections, ref pan2, ref tilt2))
+                StartMovePtzCommand startMoveCommand = command as StartMovePtzCommand;
+                int pan = startMoveCommand.PanSpeed;
+                int tilt = startMoveCommand.TiltSpeed;
+                ApplyRotationForMove(RotationModeFromStreamType(startMoveCommand.StreamType), ref pan, ref tilt);
+                if (!AdjustDirection(ptzCapabilities.SupportedContiniousMoveDirections, ref pan, ref tilt))
                 {
-                    throw new NotSupportedException($"Невозможно выполнить команду StartMovePtzCommand. Направление {Math.Sign(pan2)}, {Math.Sign(tilt2)} не поддерживается.");
+                    throw new NotSupportedException($"Невозможно выполнить команду StartMovePtzCommand. Направление {Math.Sign(pan)}, {Math.Sign(tilt)} не поддерживается.");
                 }
-                _ptzController.ContiniousMove(pan2, tilt2);
+                _ptzController.ContiniousMove(pan, tilt);
             }
             else if (command is ZoomPtzCommand)
             {
@@ -539,9 +539,9 @@ class PtzCommandExecutor : IDisposable, ICameraController
                 // The extended commands cast to IPtzControllerV32 directly; a controller that does
                 // not implement it throws InvalidCastException even when the capability flag is
                 // set.
-                IPtzControllerV32 obj3 = (IPtzControllerV32)_ptzController;
+                IPtzControllerV32 extendedController = (IPtzControllerV32)_ptzController;
                 SetRelativePositionPtzCommand setRelativePositionPtzCommand = command as SetRelativePositionPtzCommand;
-                obj3.SetRelativeCamerasPosition(setRelativePositionPtzCommand.PanRelativePositionInDegrees, setRelativePositionPtzCommand.TiltRelativePositionInDegrees, setRelativePositionPtzCommand.ZoomRelativeFactor);
+                extendedController.SetRelativeCamerasPosition(setRelativePositionPtzCommand.PanRelativePositionInDegrees, setRelativePositionPtzCommand.TiltRelativePositionInDegrees, setRelativePositionPtzCommand.ZoomRelativeFactor);
             }
             else if (command is GetAbsolutePositionPtzCommand)
             {
@@ -558,9 +558,9 @@ class PtzCommandExecutor : IDisposable, ICameraController
                 {
                     throw new NotSupportedException("Cammera does not support command \"SetAbsolutePosition\"");
                 }
-                IPtzControllerV32 obj4 = (IPtzControllerV32)_ptzController;
+                IPtzControllerV32 extendedController = (IPtzControllerV32)_ptzController;
                 SetAbsolutePositionPtzCommand setAbsolutePositionPtzCommand = command as SetAbsolutePositionPtzCommand;
-                obj4.SetAbsolutePosition(setAbsolutePositionPtzCommand.PanAbsolutePositionInDegrees, setAbsolutePositionPtzCommand.TiltAbsolutePositionInDegrees, setAbsolutePositionPtzCommand.ZoomAbsoluteFactor);
+                extendedController.SetAbsolutePosition(setAbsolutePositionPtzCommand.PanAbsolutePositionInDegrees, setAbsolutePositionPtzCommand.TiltAbsolutePositionInDegrees, setAbsolutePositionPtzCommand.ZoomAbsoluteFactor);
             }
             else if (command is BlackAndWhiteModePtzCommand)
             {
@@ -568,14 +568,14 @@ class PtzCommandExecutor : IDisposable, ICameraController
                 {
                     throw new NotSupportedException("Cammera does not support command \"BlackWhiteMode\"");
                 }
-                IPtzControllerV32 obj5 = (IPtzControllerV32)_ptzController;
+                IPtzControllerV32 extendedController = (IPtzControllerV32)_ptzController;
                 if ((command as BlackAndWhiteModePtzCommand).BlackWhiteModeEnabled)
                 {
-                    obj5.TurnOnBlackAndWhiteMode();
+                    extendedController.TurnOnBlackAndWhiteMode();
                 }
                 else
                 {
-                    obj5.TurnOffBlackAndWhiteMode();
+                    extendedController.TurnOffBlackAndWhiteMode();
                 }
             }
             else if (command is BackLightModePtzCommand)
@@ -585,14 +585,14 @@ class PtzCommandExecutor : IDisposable, ICameraController
                 {
                     throw new NotSupportedException("Cammera does not support command \"BackLight\"");
                 }
-                IPtzControllerV32 obj6 = (IPtzControllerV32)_ptzController;
+                IPtzControllerV32 extendedController = (IPtzControllerV32)_ptzController;
                 if ((command as BackLightModePtzCommand).BackLightModeEnabled)
                 {
-                    obj6.TurnOnBackLightMode();
+                    extendedController.TurnOnBackLightMode();
                 }
                 else
                 {
-                    obj6.TurnOffBackLightMode();
+                    extendedController.TurnOffBackLightMode();
                 }
             }
             else if (command is ChangeIrisPtzCommand)
