@@ -53,9 +53,9 @@ public class McmHeader {
                     // BlockSize would make BlockCopy throw, and the whole method would then return
                     // null.
                     byte[] array = new byte[Channels[i].BlockSize];
-                    byte[] array2 = Channels[i].ToByteArray();
-                    if (array2 != null) {
-                        Buffer.BlockCopy(array2, 0, array, 0, array2.Length);
+                    byte[] channelBytes = Channels[i].ToByteArray();
+                    if (channelBytes != null) {
+                        Buffer.BlockCopy(channelBytes, 0, array, 0, channelBytes.Length);
                     }
 
                     memoryStream.Write(array, 0, array.Length);
@@ -97,14 +97,14 @@ public class McmHeader {
             num += 8;
             Buffer.BlockCopy(x, num, Reserved, 0, Reserved.Length);
             num += Reserved.Length;
-            int num2 = BitConverter.ToInt32(x, num);
+            int channelCount = BitConverter.ToInt32(x, num);
             num += 4;
             // A negative count is treated as zero channels rather than failing.
-            if (num2 < 0) {
-                num2 = 0;
+            if (channelCount < 0) {
+                channelCount = 0;
             }
 
-            for (int j = 0; j < num2; j++) {
+            for (int j = 0; j < channelCount; j++) {
                 ArchiveEntry sourceInfo = new ArchiveEntry();
                 if (sourceInfo.FromByteArray(x, num)) {
                     Channels.Add(sourceInfo);
