@@ -400,11 +400,11 @@ public class McmReader : McmReaderBase, IDisposable, IArchiveReader, IConnection
 			AudioLinks.Clear();
 			foreach (var ch in Channels)
 			{
-				var v = new List<FrameLinkEntry>();
-				VideoLinks.Add(ch.Id, v);
+				var videoLinks = new List<FrameLinkEntry>();
+				VideoLinks.Add(ch.Id, videoLinks);
 
-				var a1 = new List<FrameLinkEntry>();
-				AudioLinks.Add(ch.Id, a1);
+				var audioLinks = new List<FrameLinkEntry>();
+				AudioLinks.Add(ch.Id, audioLinks);
 			}
 
 			if (Header.LinksPosition <= 0)
