@@ -182,9 +182,9 @@ internal class MotionAnalysisChannel
         }
 
         IEnumerable<MotionDetectedEvent> lastsMotionDetectedEventsAndClear = _motionEventAggregator.GetLastsMotionDetectedEventsAndClear();
-        foreach (MotionDetectedEvent item2 in lastsMotionDetectedEventsAndClear)
+        foreach (MotionDetectedEvent motionEvent in lastsMotionDetectedEventsAndClear)
         {
-            _eventGenerator.FireNewChannelEvent(item2);
+            _eventGenerator.FireNewChannelEvent(motionEvent);
         }
 
         return motionMap;
