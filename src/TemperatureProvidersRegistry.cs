@@ -225,11 +225,11 @@ public class FrameTemperatureTracker : IFrameTemperatureReceiver,IFrameTemperatu
             var text = new System.Text.StringBuilder();
             int bufColNum = measurement.Temperatures.GetLength(0);
             int bufLineNum = measurement.Temperatures.GetLength(1);
-            for (int num = 0; num < bufLineNum; num++)
+            for (int line = 0; line < bufLineNum; line++)
             {
-                for (int num2 = 0; num2 < bufColNum; num2++)
+                for (int column = 0; column < bufColNum; column++)
                 {
-                    text.Append(measurement.Temperatures[num2, num].ToString(System.Globalization.CultureInfo.InvariantCulture).Replace('.', ','));
+                    text.Append(measurement.Temperatures[column, line].ToString(System.Globalization.CultureInfo.InvariantCulture).Replace('.', ','));
                     text.Append(";");
                 }
                 text.AppendLine();
