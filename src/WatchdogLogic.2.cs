@@ -156,21 +156,21 @@ using Gardalor.Util;
 		private static void UpdateProcessor()
 		{
 			// A value that cannot be read is written as 0.
-			if (!PerfomanceCountersHelper.TryGetCpuUsage(out int item))
+			if (!PerfomanceCountersHelper.TryGetCpuUsage(out int cpuUsage))
 			{
-				item = 0;
+				cpuUsage = 0;
 			}
-			if (!PerfomanceCountersHelper.TryGetMemoryUsage(out int item2))
+			if (!PerfomanceCountersHelper.TryGetMemoryUsage(out int memoryUsage))
 			{
-				item2 = 0;
+				memoryUsage = 0;
 			}
-			if (!PerfomanceCountersHelper.TryGetCpuTemperature(out int item3))
+			if (!PerfomanceCountersHelper.TryGetCpuTemperature(out int cpuTemperature))
 			{
-				item3 = 0;
+				cpuTemperature = 0;
 			}
-			_writer.WriteProcessorUsage(item);
-			_writer.WriteMemoryUsage(item2);
-			_writer.WriteProcessorTemperature(item3);
+			_writer.WriteProcessorUsage(cpuUsage);
+			_writer.WriteMemoryUsage(memoryUsage);
+			_writer.WriteProcessorTemperature(cpuTemperature);
 		}
 
 		private static bool IsUpdateTimeCorrect(System.DateTime time)
