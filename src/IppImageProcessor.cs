@@ -18,7 +18,7 @@ public class IppImageProcessor
         }
         try
         {
-            int num;
+            int status;
             fixed (byte* sourcePtr = source)
             {
                 fixed (byte* destinationPtr = destination)
@@ -27,10 +27,10 @@ public class IppImageProcessor
                     // and a fixed variable's address cannot be taken.
                     byte* src = sourcePtr;
                     byte* dst = destinationPtr;
-                    num = JpegDecoderNative.ConvertToGray(&src, &dst, width, height, sourceStep, destinationStep, mode);
+                    status = JpegDecoderNative.ConvertToGray(&src, &dst, width, height, sourceStep, destinationStep, mode);
                 }
             }
-            return num == 0;
+            return status == 0;
         }
         catch (Exception ex)
         {
@@ -47,17 +47,17 @@ public class IppImageProcessor
         }
         try
         {
-            int num;
+            int status;
             fixed (byte* sourcePtr = source)
             {
                 fixed (byte* destinationPtr = destination)
                 {
                     byte* src = sourcePtr;
                     byte* dst = destinationPtr;
-                    num = JpegDecoderNative.ConvertTo32Bpp(&src, &dst, width, height, sourceStep, destinationStep, mode);
+                    status = JpegDecoderNative.ConvertTo32Bpp(&src, &dst, width, height, sourceStep, destinationStep, mode);
                 }
             }
-            return num == 0;
+            return status == 0;
         }
         catch (Exception ex)
         {
@@ -154,14 +154,14 @@ public class IppImageProcessor
         {
             fixed (byte* destinationPtr = destination)
             {
-                int num = destinationLength;
+                int encodedLength = destinationLength;
                 // Only -1 counts as failure here, while other wrappers treat any non-zero result
                 // as failure.
-                if (JpegDecoderNative.EncodeFrameEx(sourcePtr, width, height, channels, stride, destinationPtr, &num, quality) == -1)
+                if (JpegDecoderNative.EncodeFrameEx(sourcePtr, width, height, channels, stride, destinationPtr, &encodedLength, quality) == -1)
                 {
                     return false;
                 }
-                destinationLength = num;
+                destinationLength = encodedLength;
             }
         }
         return true;
@@ -184,23 +184,23 @@ public class IppImageProcessor
     /// </summary>
     public unsafe static bool RotateImage(IntPtr src, int srcWidth, int srcHeight, int srcChannels, int srcStride, IntPtr dst, int rotatedWidth, int rotatedHeight, int dstStride, RotationModes rotationMode)
     {
-        int num = 0;
+        int angle = 0;
         switch (rotationMode)
         {
             case RotationModes.None:
-                num = 0;
+                angle = 0;
                 break;
             case RotationModes.Rotation180:
-                num = 180;
+                angle = 180;
                 break;
             case RotationModes.Rotation90:
-                num = -90;
+                angle = -90;
                 break;
             case RotationModes.Rotation270:
-                num = 90;
+                angle = 90;
                 break;
         }
-        return JpegDecoderNative.RotateFrame((byte*)(void*)src, srcWidth, srcHeight, srcChannels, srcStride, (byte*)(void*)dst, rotatedWidth, rotatedHeight, dstStride, num) == 0;
+        return JpegDecoderNative.RotateFrame((byte*)(void*)src, srcWidth, srcHeight, srcChannels, srcStride, (byte*)(void*)dst, rotatedWidth, rotatedHeight, dstStride, angle) == 0;
     }
 
     public unsafe static bool ScaleBitmap(byte[] source, byte[] destination, int sourceOffset, int sourceWidth, int sourceHeight, int sourceStride, int destinationWidth, int destinationHeight, int destinationStride, int channels, IppScaleQuality quality)
@@ -227,16 +227,16 @@ public class IppImageProcessor
         }
         try
         {
-            int num;
+            int status;
             fixed (byte* destinationPtr = destination)
             {
                 // IntPtr + int gives the address offset by sourceOffset bytes, e.g. 0x1000 + 54 =
                 // 0x1036.
                 byte* ptr = (byte*)(void*)(source + sourceOffset);
                 byte* dst = destinationPtr;
-                num = JpegDecoderNative.ScaleBitmap(&ptr, &dst, sourceWidth, sourceHeight, sourceStride, destinationWidth, destinationHeight, destinationStride, channels, quality);
+                status = JpegDecoderNative.ScaleBitmap(&ptr, &dst, sourceWidth, sourceHeight, sourceStride, destinationWidth, destinationHeight, destinationStride, channels, quality);
             }
-            return num == 0;
+            return status == 0;
         }
         catch (Exception ex)
         {
@@ -254,8 +254,8 @@ public class IppImageProcessor
         try
         {
             byte* ptr = (byte*)(void*)(source + sourceOffset);
-            byte* ptr2 = (byte*)(void*)destination;
-            return JpegDecoderNative.ScaleBitmap(&ptr, &ptr2, sourceWidth, sourceHeight, sourceStride, destinationWidth, destinationHeight, destinationStride, channels, quality) == 0;
+            byte* dst = (byte*)(void*)destination;
+            return JpegDecoderNative.ScaleBitmap(&ptr, &dst, sourceWidth, sourceHeight, sourceStride, destinationWidth, destinationHeight, destinationStride, channels, quality) == 0;
         }
         catch (Exception ex)
         {
@@ -272,14 +272,14 @@ public class IppImageProcessor
         }
         try
         {
-            int num;
+            int status;
             fixed (byte* sourcePtr = source)
             {
                 byte* ptr = sourcePtr + sourceOffset;
-                byte* ptr2 = (byte*)(void*)destination;
-                num = JpegDecoderNative.ScaleBitmap(&ptr, &ptr2, sourceWidth, sourceHeight, sourceStride, destinationWidth, destinationHeight, destinationStride, channels, quality);
+                byte* dst = (byte*)(void*)destination;
+                status = JpegDecoderNative.ScaleBitmap(&ptr, &dst, sourceWidth, sourceHeight, sourceStride, destinationWidth, destinationHeight, destinationStride, channels, quality);
             }
-            return num == 0;
+            return status == 0;
         }
         catch (Exception ex)
         {
@@ -299,17 +299,17 @@ public class IppImageProcessor
         }
         try
         {
-            int num;
+            int status;
             fixed (byte* sourcePtr = source)
             {
                 fixed (byte* destinationPtr = destination)
                 {
                     byte* src = sourcePtr + sourceOffset;
                     byte* dst = destinationPtr;
-                    num = JpegDecoderNative.ScaleBitmap24ByRust(&src, &dst, sourceWidth, sourceHeight, sourceStride, destinationWidth, destinationHeight, destinationStride);
+                    status = JpegDecoderNative.ScaleBitmap24ByRust(&src, &dst, sourceWidth, sourceHeight, sourceStride, destinationWidth, destinationHeight, destinationStride);
                 }
             }
-            return num == 0;
+            return status == 0;
         }
         catch (Exception ex)
         {
