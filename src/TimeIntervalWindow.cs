@@ -34,9 +34,9 @@ public class TimeIntervalWindow
 
     private void ShiftRight()
     {
-        for (int num = _size; num > 0; num--)
+        for (int i = _size; i > 0; i--)
         {
-            _timestamps[num] = _timestamps[num - 1];
+            _timestamps[i] = _timestamps[i - 1];
         }
     }
 
@@ -49,14 +49,14 @@ public class TimeIntervalWindow
             return _epsilon + 1.0;
         }
 
-        double num = 0.0;
+        double sum = 0.0;
         for (int i = 1; i < _count; i++)
         {
-            num += GetInterval(i);
+            sum += GetInterval(i);
         }
 
         // Example: times 0, 100 and 250 ms give gaps 150 and 100 and an average of 125 ms.
-        return num / (double)(_count - 1);
+        return sum / (double)(_count - 1);
     }
 
     private double GetInterval(int i)
