@@ -11,6 +11,6 @@ using BotResult = BotResponseBase;
 public interface IRequestFactory : Gardalor.IService
 {
     WarningState
-     CreateRequest(ArchiveRequestSource p0, string p1, string p2, string p3, string p4);
+     CreateRequest(ArchiveRequestSource source, string serverProductName, string serverAddress, string protocolVersion, string serverVersion);
     
 }
