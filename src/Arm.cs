@@ -40,7 +40,7 @@ public delegate void IssueReportedHandler(DiagnosticsIssue issue);
 public interface IReplicationSynchronizerFactory
 {
     IArchiveChannelSession
-     CreateReplicationArchiveSynchronizer(System.Guid p0, IRawFrameWriter p1);
+     CreateReplicationArchiveSynchronizer(System.Guid channelId, IRawFrameWriter frameWriter);
     IArchiveChannelSession
      CreateExternalReplicationArchiveSynchronizer(System.Guid chanelId, IRawFrameWriter archiveFramesWriterStream, Gardalor.NewArchive.ArchiveTypes archiveType, Gardalor.Config.ReplicationSheduler replicationSheduler);
     
@@ -128,8 +128,8 @@ public interface ICommandChannel : Gardalor.IService, System.IDisposable
     /// The constraint restricts T to IRequest types, so a value type argument would be boxed when
     /// used through the interface.
     /// </summary>
-    IRequestHandler CreateRequestHandler<T>(T p0) where T : IRequest;
-    IActionCommand OpenChannel(string p0);
+    IRequestHandler CreateRequestHandler<T>(T request) where T : IRequest;
+    IActionCommand OpenChannel(string name);
     ICommandProcessor
      SendCommand(Gardalor.ClientServer.WebSockets.CommandType p0, IAuthenticatedSession p1);
     
@@ -143,26 +143,26 @@ public interface IArchiveReader2 : IStatusTimestamp
 {
     IArchiveFrameReader ReaderState { get; }
     ArchiveCatalog GetArchiveInfo();
-    bool HasArchiveAt(System.Guid p0, System.DateTime p1);
+    bool HasArchiveAt(System.Guid channelId, System.DateTime time);
     Gardalor.NewArchive.IMediaReader<ArchiveMediaKey> GetMediaReader(ArchiveMediaKey p0);
     FrameData
      ReadFrame(FrameQuery p0, ArchiveMediaKey p1);
     /// <summary>
-    /// The int result and the out list are separate channels. An implementation must assign p3 on
+    /// The int result and the out list are separate channels. An implementation must assign links on
     /// every path, including when nothing is found.
     /// </summary>
-    int SearchFrameParts(System.Collections.Generic.List<System.Guid> p0, Gardalor.Archiving.InteractiveSearch.InteractiveSearchParams p1, Gardalor.NewArchive.ArchiveTypes p2, out System.Collections.Generic.List<Gardalor.Archiving.FramePartLink> p3);
-    int SearchFrameLinks(System.Collections.Generic.List<System.Guid> p0, Gardalor.Archiving.InteractiveSearch.InteractiveSearchParams p1, Gardalor.NewArchive.ArchiveTypes p2, out System.Collections.Generic.List<Gardalor.Archiving.FramePartLink> p3);
+    int SearchFrameParts(System.Collections.Generic.List<System.Guid> channelIds, Gardalor.Archiving.InteractiveSearch.InteractiveSearchParams searchParams, Gardalor.NewArchive.ArchiveTypes archiveType, out System.Collections.Generic.List<Gardalor.Archiving.FramePartLink> links);
+    int SearchFrameLinks(System.Collections.Generic.List<System.Guid> channelIds, Gardalor.Archiving.InteractiveSearch.InteractiveSearchParams searchParams, Gardalor.NewArchive.ArchiveTypes archiveType, out System.Collections.Generic.List<Gardalor.Archiving.FramePartLink> links);
     /// <summary>
-    /// The link comes back only through p6, which must be assigned even when no part matches.
+    /// The link comes back only through link, which must be assigned even when no part matches.
     /// </summary>
-    int FindFramePart(System.Guid p0, System.Guid p1, System.DateTime p2, bool p3, bool p4, Gardalor.NewArchive.ArchiveTypes p5, out Gardalor.Archiving.FramePartLink p6);
+    int FindFramePart(System.Guid channelId, System.Guid sourceId, System.DateTime time, bool forward, bool exact, Gardalor.NewArchive.ArchiveTypes archiveType, out Gardalor.Archiving.FramePartLink link);
     /// <summary>
     /// Null stands apart from any real time, so callers must not treat it as DateTime.MinValue.
     /// </summary>
     System.Nullable<System.DateTime> GetOldestFrameTime();
     long GetTotalSize();
-    bool TryGetServerInfo(bool p0, Gardalor.Archiving.ArchiveChannelType p1, out Gardalor.Archiving.ArchiveServerInfo p2);
+    bool TryGetServerInfo(bool isWorkingStatusPrimary, Gardalor.Archiving.ArchiveChannelType channelType, out Gardalor.Archiving.ArchiveServerInfo status);
     long GetUsedSpace();
     long GetFreeSpace();
     long GetFrameCount();
@@ -209,7 +209,7 @@ public interface IPayloadWriter : System.IDisposable
 public interface ICounter
 {
     int GetCount();
-    void SetCount(int p0);
+    void SetCount(int count);
     
 }
 public interface IChannelInfoProvider : Gardalor.IService
@@ -228,7 +228,7 @@ public interface IByteCounters
 public delegate void IssuesReportedHandler(System.Collections.Generic.List<Gardalor.SelfDiagnostics.SelfDiagnosticsIssue> issues);
 public interface IDriveManager
 {
-    System.IO.DriveInfo GetDriveInfo(string p0);
+    System.IO.DriveInfo GetDriveInfo(string path);
     System.IO.DriveInfo GetSystemDrive();
     System.Collections.Generic.IEnumerable<System.IO.DriveInfo> GetDrives();
     void RefreshDrives();
@@ -277,7 +277,7 @@ public interface IBotUserService : Gardalor.IService
 public interface IPluginFactory : Gardalor.IService
 {
     ICrossCameraTrackingService
-     CreatePluginClient(Gardalor.AuthInfo p0, Gardalor.IPluginClientToolSet p1);
+     CreatePluginClient(Gardalor.AuthInfo authInfo, Gardalor.IPluginClientToolSet toolSet);
     ISnapshotManager GetPluginSettings();
     IGroupMembership GetPluginInfo();
     
