@@ -347,13 +347,12 @@ public static class MotionMapUtils
 	    
 	    Uri uri = new Uri(path.Substring(0, path.LastIndexOf('.') + 1) + "txt");
 	    
-	    // Names are swapped: "width" holds the row count and "height" the column count, so the map
-	    // is [bheight, bwidth].
-	    short width = (short)bheight;
-	    short height = (short)bwidth;
-	    short[,] motionObjectMap = new short[width, height];
-	    int minheight = width - 1;
-	    int minwidth = height -1;
+	    // The map is [bheight, bwidth]: height counts the rows and width the columns.
+	    short height = (short)bheight;
+	    short width = (short)bwidth;
+	    short[,] motionObjectMap = new short[height, width];
+	    int minheight = height - 1;
+	    int minwidth = width -1;
 	    int maxheight = 0;
 	    int maxwidth = 0;
 	    bool fallBack = false;
@@ -414,9 +413,9 @@ public static class MotionMapUtils
 		    MotionObject motionobject = null;
 		    List<short> X = new List<short>();
 		    List<short> Y = new List<short>();
-		    for (short h = 0; h < width; h++)
+		    for (short h = 0; h < height; h++)
 		    {
-		        for (short w = 0; w < height; w++)
+		        for (short w = 0; w < width; w++)
 		        {
 		            if (motionObjectMap[h, w] == 1)
 		            {
@@ -425,7 +424,7 @@ public static class MotionMapUtils
 		            }
 		        }
 		    }
-		    motionobject = new MotionObject(X.ToArray(), Y.ToArray(), height, width);
+		    motionobject = new MotionObject(X.ToArray(), Y.ToArray(), width, height);
 		    MotionObjectsList.Add(motionobject);
 		
 		    mmResult = new MotionMap(motionObjectMap, MotionObjectsList);
