@@ -72,7 +72,7 @@ public class ArchiveWriteStatistics
             .AddValueToFlow(bytes);
     }
 
-    public double GetWriteMegabytesPerSecond(Guid channelId, MediaTypes mediaType)
+    public double GetWriteMegabitsPerSecond(Guid channelId, MediaTypes mediaType)
     {
         var key = new StatisticsKey(channelId, mediaType);
         FlowPerSecondStatistics statistics;
@@ -85,8 +85,7 @@ public class ArchiveWriteStatistics
             }
 
             // Converts bytes per second to megabits: the value is multiplied by 8 and divided by
-            // 1024 twice, so 131072 bytes/s gives 1.0. The method name says megabytes, but the
-            // result is megabits.
+            // 1024 twice, so 131072 bytes/s gives 1.0.
             return flowPerSecond.Value * 8 / 1024 / 1024;
         }
 
