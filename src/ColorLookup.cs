@@ -86,12 +86,12 @@ public class ColorLookup
     /// Преобразовывает цвет из RGB в HSV
     /// </summary>
     /// <param name="color">Цвет</param>
-    /// <param name="a">RGB.H</param>
-    /// <param name="b">RGB.S</param>
-    /// <param name="c">RGB.V</param>
-    public static void ColorToLab(Color color, out double a, out double b, out double c)
+    /// <param name="hue">RGB.H</param>
+    /// <param name="saturation">RGB.S</param>
+    /// <param name="value">RGB.V</param>
+    public static void ColorToHsv(Color color, out double hue, out double saturation, out double value)
     {
-        ColorConverter.RgbToHsv(color.R, color.G, color.B, out a, out b, out c);
+        ColorConverter.RgbToHsv(color.R, color.G, color.B, out hue, out saturation, out value);
     }
 
     /// <summary>
@@ -109,26 +109,26 @@ public class ColorLookup
     /// </returns>
     public static double CompareColorCategories(byte a, byte b, byte c, byte d, byte e, byte f)
     {
-        // Despite the names, these hold hue, saturation and value. Saturation and value are
+        // Saturation and value are
         // snapped to multiples of 10 on a 0..100 scale (0.47 → 50), and hue is snapped to the
         // nearest 10 degrees. This makes them equal to the values stored in FineSamples.
-        double firstL, firstA, firstB, secondL, secondA, secondB;
-        ColorToLab(Color.FromArgb(a, b, c), out firstL, out firstA, out firstB);
-        ColorToLab(Color.FromArgb(d, e, f), out secondL, out secondA, out secondB);
-        firstA = Math.Round(firstA * 10.0) * 10.0;
-        secondA = Math.Round(secondA * 10.0) * 10.0;
-        firstB = Math.Round(firstB * 10.0) * 10.0;
-        secondB = Math.Round(secondB * 10.0) * 10.0;
-        firstL = Math.Round(firstL / 10.0) * 10.0;
-        secondL = Math.Round(secondL / 10.0) * 10.0;
+        double firstHue, firstSaturation, firstValue, secondHue, secondSaturation, secondValue;
+        ColorToHsv(Color.FromArgb(a, b, c), out firstHue, out firstSaturation, out firstValue);
+        ColorToHsv(Color.FromArgb(d, e, f), out secondHue, out secondSaturation, out secondValue);
+        firstSaturation = Math.Round(firstSaturation * 10.0) * 10.0;
+        secondSaturation = Math.Round(secondSaturation * 10.0) * 10.0;
+        firstValue = Math.Round(firstValue * 10.0) * 10.0;
+        secondValue = Math.Round(secondValue * 10.0) * 10.0;
+        firstHue = Math.Round(firstHue / 10.0) * 10.0;
+        secondHue = Math.Round(secondHue / 10.0) * 10.0;
         // First throws InvalidOperationException when no sample has exactly these three values.
         // The comparison is exact on doubles, so the snapping above must match how the samples
         // were written.
-        var first = FineSamples.First(x => x.LStar == firstL && x.AStar == firstA && x.BStar == firstB);
-        var first2 = FineSamples.First(x => x.LStar == secondL && x.AStar == secondA && x.BStar == secondB);
+        var firstSample = FineSamples.First(x => x.LStar == firstHue && x.AStar == firstSaturation && x.BStar == firstValue);
+        var secondSample = FineSamples.First(x => x.LStar == secondHue && x.AStar == secondSaturation && x.BStar == secondValue);
         // Only black, grey, white, blue, green, yellow and red are checked here. Two browns or two
         // violets therefore return 2.
-        if ((first.IsBlack && first2.IsBlack) || (first.IsGrey && first2.IsGrey) || (first.IsWhite && first2.IsWhite) || (first.IsBlue && first2.IsBlue) || (first.IsGreen && first2.IsGreen) || (first.IsYellow && first2.IsYellow) || (first.IsRed && first2.IsRed))
+        if ((firstSample.IsBlack && secondSample.IsBlack) || (firstSample.IsGrey && secondSample.IsGrey) || (firstSample.IsWhite && secondSample.IsWhite) || (firstSample.IsBlue && secondSample.IsBlue) || (firstSample.IsGreen && secondSample.IsGreen) || (firstSample.IsYellow && secondSample.IsYellow) || (firstSample.IsRed && secondSample.IsRed))
         {
             return 0.0;
         }
@@ -156,8 +156,8 @@ public class ColorLookup
     public static double ColorDifferenceScore(byte aR, byte aG, byte aB, byte bR, byte bG, byte bB)
     {
         // Переводим в HSV
-        ColorToLab(Color.FromArgb(aR, aG, aB), out double aH, out double aS, out double aV);
-        ColorToLab(Color.FromArgb(bR, bG, bB), out double bH, out double bS, out double bV);
+        ColorToHsv(Color.FromArgb(aR, aG, aB), out double aH, out double aS, out double aV);
+        ColorToHsv(Color.FromArgb(bR, bG, bB), out double bH, out double bS, out double bV);
 
         // Saturation and value become multiples of 10 on a 0..100 scale. Dividing by 5 further
         // down therefore gives only even CoarseGrid indexes, such as 50 / 5 = 10.
