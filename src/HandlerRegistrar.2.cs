@@ -100,11 +100,10 @@ internal class HandlerRegistrar : IDisposable, IComponentRegistry
     }
 
     /// <summary>
-    /// Despite its name, this method registers rather than resolves. The same commandName
-    /// registered twice keeps both entries, and Autofac's default is that the last one wins on
-    /// resolve.
+    /// The same commandName registered twice keeps both entries, and Autofac's default is that the
+    /// last one wins on resolve.
     /// </summary>
-    public void ResolveByName<T>(string commandName) where T : IActionCommand
+    public void RegisterCommandHandler<T>(string commandName) where T : IActionCommand
     {
         Type requestProcessorType = typeof(T);
 

@@ -78,10 +78,9 @@ internal class HandlerRegistrar : IDisposable, IMessageBus
     }
 
     /// <summary>
-    /// Despite the name, this registers a command handler by name and resolves nothing. A new
-    /// instance is created on each resolve.
+    /// A new instance is created on each resolve.
     /// </summary>
-    public void Resolve<T>(string command)
+    public void RegisterCommandHandler<T>(string command)
          where T : ICommandHandler
     {
         var httpCommandHandlerType = typeof(T);

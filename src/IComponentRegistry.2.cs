@@ -5,5 +5,5 @@ public interface IComponentRegistry
 {
     void RegisterHandler<T>() where T : IRequestHandler;
     void AddDescriptor(PluginAssembly pluginAssembly);
-    void ResolveByName<T>(string name) where T : IActionCommand;
+    void RegisterCommandHandler<T>(string name) where T : IActionCommand;
 }

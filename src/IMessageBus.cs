@@ -5,5 +5,5 @@ public interface IMessageBus
 {
     void RegisterRequestHandler<T>() where T : IRequestProcessor2;
     void Dispatch(IGardalorAssembly assembly);
-    void Resolve<T>(string commandName) where T : ICommandHandler;
+    void RegisterCommandHandler<T>(string commandName) where T : ICommandHandler;
 }
