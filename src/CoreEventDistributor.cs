@@ -29,10 +29,10 @@ public sealed class CoreEventDistributor : ICoreEventDistributor, IDisposable
         _channels = channels;
         _channelListener = new RealTimeEventDistributor(channels, false);
         _channelListener.EventReceived += OnChannelEvent;
-        channels.RtChannelAdded += _channelListener.CancelById;
+        channels.RtChannelAdded += _channelListener.SubscribeById;
         channels.RtChannelRemoving += _channelListener.ReleaseById;
         foreach (RealTimeCameraChannel channel in channels.GetAllRealTimeCameraChannels())
-            _channelListener.CancelById(channel.ChannelId);
+            _channelListener.SubscribeById(channel.ChannelId);
     }
 
     public void DistributeCoreEvent(CoreEvent coreEvent)

@@ -10,7 +10,7 @@ public interface IRealTimeCameraChannelListener : IDisposable
 
     void AddEventFilter<TEvent>();
 
-    void CancelById(Guid channelId);
+    void SubscribeById(Guid channelId);
 
     void ReleaseById(Guid channelId);
 }

@@ -129,7 +129,7 @@ internal abstract class RealTimeChannelMonitorBase : IssueNotifierBase
             _subscribedChannels.Add(channelId);
             // Listener calls happen inside the lock, keeping list membership and listener state
             // changes in the same order.
-            channelListener.CancelById(channelId);
+            channelListener.SubscribeById(channelId);
         }
     }
 

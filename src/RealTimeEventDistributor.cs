@@ -56,10 +56,9 @@ public sealed class RealTimeEventDistributor : IDisposable, IRealTimeCameraChann
     }
 
     /// <summary>
-    /// Despite its name, this subscribes to the channel. Nothing is added if the channel is already
-    /// subscribed or cannot be found.
+    /// Nothing is added if the channel is already subscribed or cannot be found.
     /// </summary>
-    public void CancelById(Guid channelId)
+    public void SubscribeById(Guid channelId)
     {
         if (_channelsSubscription.Contains(channelId))
             return;
