@@ -68,20 +68,20 @@ public class HttpApiClient
     public async Task<HttpResponseMessage> DeleteAsync(ServerUrls serverUrls, CancellationToken cancelToken)
     {
         var mergedServerUrls = this.GetServerUrls(serverUrls);
-        var retval = await HttpRequestSenderExtensions.SendWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, cancelToken);
+        var retval = await HttpRequestSenderExtensions.DeleteWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, cancelToken);
         return retval;
     }
 
     public async Task<HttpResponseMessage> PatchAsync(ServerUrls serverUrls, HttpContent content, CancellationToken cancelToken)
     {
         var mergedServerUrls = this.GetServerUrls(serverUrls);
-        var retval = await HttpRequestSenderExtensions.SendWithContentFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
+        var retval = await HttpRequestSenderExtensions.DeleteWithContentFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
         return retval;
     }
 
     /// <summary>
     /// This sends through PatchWithFallbackAsync, while PatchAsync uses
-    /// SendWithContentFallbackAsync.
+    /// DeleteWithContentFallbackAsync.
     /// </summary>
     public async Task<HttpResponseMessage> SendAsync(ServerUrls serverUrls, HttpContent content, CancellationToken cancelToken)
     {

@@ -98,7 +98,7 @@ public class HttpProxySender
 	private async Task SendDeleteAsync(ServerUrls serverUrls)
 	{
 		HttpContent content = await BuildRequestBodyAsync();
-		HttpResponseMessage responseMessage = await HttpRequestSenderExtensions.SendWithContentFallbackAsync(_webClient, serverUrls, content, CancellationToken.None);
+		HttpResponseMessage responseMessage = await HttpRequestSenderExtensions.DeleteWithContentFallbackAsync(_webClient, serverUrls, content, CancellationToken.None);
 		await WriteResponseAsync(responseMessage);
 	}
 

@@ -117,9 +117,9 @@ public static class HttpRequestSenderExtensions
 	}
 
 	/// <summary>
-	/// Despite its name, this sends a DELETE request, with no body, to each address in turn.
+	/// Sends a DELETE request, with no body, to each address in turn.
 	/// </summary>
-	public static async Task<HttpResponseMessage> SendWithFallbackAsync(this WebRequestClient httpClientService, ServerUrls serverUrls, CancellationToken cancellationToken)
+	public static async Task<HttpResponseMessage> DeleteWithFallbackAsync(this WebRequestClient httpClientService, ServerUrls serverUrls, CancellationToken cancellationToken)
 	{
 		try
 		{
@@ -137,7 +137,7 @@ public static class HttpRequestSenderExtensions
     /// <summary>
     /// This sends a DELETE request with a body; the same content instance goes to both attempts.
     /// </summary>
-    public static async Task<HttpResponseMessage> SendWithContentFallbackAsync(this WebRequestClient httpClientService, ServerUrls serverUrls, HttpContent content, CancellationToken cancellationToken)
+    public static async Task<HttpResponseMessage> DeleteWithContentFallbackAsync(this WebRequestClient httpClientService, ServerUrls serverUrls, HttpContent content, CancellationToken cancellationToken)
     {
         try
         {
