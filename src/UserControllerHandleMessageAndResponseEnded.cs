@@ -35,9 +35,8 @@ internal class HttpErrorCallback
     {
         HttpErrorResult connectionCheck = HttpErrorResult.FromException(ex);
 
-        // Despite its name, this adds the CORS headers so browser clients can read the error
-        // response.
-        DisableResponseCache();
+        // The CORS headers let browser clients read the error response.
+        AddCorsHeaders();
 
         var httpListenerException = ex as ServerHttpConnectionsDeniedException;
         if (httpListenerException != null)
@@ -65,7 +64,7 @@ internal class HttpErrorCallback
         // NOP:
     }
 
-    private void DisableResponseCache()
+    private void AddCorsHeaders()
     {
         _context.Response.AddHeader("Access-Control-Allow-Origin", "*");
         _context.Response.AddHeader("Access-Control-Allow-Methods", "GET, POST");
