@@ -116,7 +116,7 @@ internal class CachingArchiveProvider : IDisposable, IArchiveCursor, IArchiveNav
             _ActivateInternalPictureStreamer();
         }
 
-        return _GetOrCreateArchivePictureStreamer().FetchSound(framesNumberAfterPlacing);
+        return _GetArchivePictureStreamer().FetchSound(framesNumberAfterPlacing);
     }
 
     public bool HasFrames()
@@ -126,7 +126,7 @@ internal class CachingArchiveProvider : IDisposable, IArchiveCursor, IArchiveNav
 
     public FrameRequestDataWithLink GetLastFrame()
     {
-        return _GetOrCreateArchivePictureStreamer()?.GetFrame();
+        return _GetArchivePictureStreamer()?.GetFrame();
     }
 
     public void SeekTo(FrameRequestDataWithLink frame)
@@ -157,7 +157,7 @@ internal class CachingArchiveProvider : IDisposable, IArchiveCursor, IArchiveNav
 
         _videoSourceRecorder.Stop();
         _videoSourceRecorder.Dispose();
-        var pictureStreamer = _GetOrCreateArchivePictureStreamer();
+        var pictureStreamer = _GetArchivePictureStreamer();
         if (pictureStreamer != null)
         {
             pictureStreamer.StopThread();
@@ -235,13 +235,13 @@ internal class CachingArchiveProvider : IDisposable, IArchiveCursor, IArchiveNav
             _ActivateInternalPictureStreamer();
         }
 
-        return _GetOrCreateArchivePictureStreamer().FetchPicture(framesNumberAfterPlacing);
+        return _GetArchivePictureStreamer().FetchPicture(framesNumberAfterPlacing);
     }
 
     public void Pause()
     {
         _CheckDisposing();
-        var internalPictureStreamer = _GetOrCreateArchivePictureStreamer();
+        var internalPictureStreamer = _GetArchivePictureStreamer();
         internalPictureStreamer?.FlushQueue();
     }
 
@@ -274,7 +274,7 @@ internal class CachingArchiveProvider : IDisposable, IArchiveCursor, IArchiveNav
     /// </summary>
     public bool TryMoveNext()
     {
-        var pictureStreamer = _GetOrCreateArchivePictureStreamer();
+        var pictureStreamer = _GetArchivePictureStreamer();
         return pictureStreamer == null || pictureStreamer.IsDraining;
     }
 
@@ -333,10 +333,9 @@ internal class CachingArchiveProvider : IDisposable, IArchiveCursor, IArchiveNav
     }
 
     /// <summary>
-    /// Despite the name, this only reads the current streamer under the lock. It returns null until
-    /// the first activation.
+    /// Reads the current streamer under the lock. It returns null until the first activation.
     /// </summary>
-    private FrameStreamer _GetOrCreateArchivePictureStreamer()
+    private FrameStreamer _GetArchivePictureStreamer()
     {
         FrameStreamer pictureStreamer;
         lock (_currentPictureStreamerLocker)
@@ -349,7 +348,7 @@ internal class CachingArchiveProvider : IDisposable, IArchiveCursor, IArchiveNav
 
     private FrameStreamer _CreateArchivePictureStreamer(int framesNumberAfterPlacing)
     {
-        var pictureStreamer = _GetOrCreateArchivePictureStreamer();
+        var pictureStreamer = _GetArchivePictureStreamer();
         if (pictureStreamer != null)
         {
             // The old streamer is unsubscribed before it is disposed, so any late loop frames from
@@ -403,12 +402,12 @@ internal class CachingArchiveProvider : IDisposable, IArchiveCursor, IArchiveNav
 
     private void _TryAskInitAction(bool forward, double velocity)
     {
-        _GetOrCreateArchivePictureStreamer().StartLoop(forward, velocity);
+        _GetArchivePictureStreamer().StartLoop(forward, velocity);
     }
 
     private void _StopGetFramesPictureStreamer()
     {
-        _GetOrCreateArchivePictureStreamer()?.StopThread();
+        _GetArchivePictureStreamer()?.StopThread();
     }
 
     private void _CheckDisposing()
