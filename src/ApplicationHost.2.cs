@@ -114,26 +114,26 @@ public class ApplicationHost : Gardalor.IService, IMessageLogger
         add
         {
             System.Action<int> initialValue = beforeRelease;
-            System.Action<int> handler2;
+            System.Action<int> currentHandler;
             do
             {
-                handler2 = initialValue;
-                System.Action<int> value2 = (System.Action<int>)System.Delegate.Combine(handler2, value);
-                initialValue = System.Threading.Interlocked.CompareExchange(ref beforeRelease, value2, handler2);
+                currentHandler = initialValue;
+                System.Action<int> newHandler = (System.Action<int>)System.Delegate.Combine(currentHandler, value);
+                initialValue = System.Threading.Interlocked.CompareExchange(ref beforeRelease, newHandler, currentHandler);
             }
-            while ((object)initialValue != handler2);
+            while ((object)initialValue != currentHandler);
         }
         remove
         {
             System.Action<int> initialValue = beforeRelease;
-            System.Action<int> handler2;
+            System.Action<int> currentHandler;
             do
             {
-                handler2 = initialValue;
-                System.Action<int> value2 = (System.Action<int>)System.Delegate.Remove(handler2, value);
-                initialValue = System.Threading.Interlocked.CompareExchange(ref beforeRelease, value2, handler2);
+                currentHandler = initialValue;
+                System.Action<int> newHandler = (System.Action<int>)System.Delegate.Remove(currentHandler, value);
+                initialValue = System.Threading.Interlocked.CompareExchange(ref beforeRelease, newHandler, currentHandler);
             }
-            while ((object)initialValue != handler2);
+            while ((object)initialValue != currentHandler);
         }
     }
 
@@ -142,26 +142,26 @@ public class ApplicationHost : Gardalor.IService, IMessageLogger
         add
         {
             System.Action initialValue = afterRelease;
-            System.Action handler2;
+            System.Action currentHandler;
             do
             {
-                handler2 = initialValue;
-                System.Action value2 = (System.Action)System.Delegate.Combine(handler2, value);
-                initialValue = System.Threading.Interlocked.CompareExchange(ref afterRelease, value2, handler2);
+                currentHandler = initialValue;
+                System.Action newHandler = (System.Action)System.Delegate.Combine(currentHandler, value);
+                initialValue = System.Threading.Interlocked.CompareExchange(ref afterRelease, newHandler, currentHandler);
             }
-            while ((object)initialValue != handler2);
+            while ((object)initialValue != currentHandler);
         }
         remove
         {
             System.Action initialValue = afterRelease;
-            System.Action handler2;
+            System.Action currentHandler;
             do
             {
-                handler2 = initialValue;
-                System.Action value2 = (System.Action)System.Delegate.Remove(handler2, value);
-                initialValue = System.Threading.Interlocked.CompareExchange(ref afterRelease, value2, handler2);
+                currentHandler = initialValue;
+                System.Action newHandler = (System.Action)System.Delegate.Remove(currentHandler, value);
+                initialValue = System.Threading.Interlocked.CompareExchange(ref afterRelease, newHandler, currentHandler);
             }
-            while ((object)initialValue != handler2);
+            while ((object)initialValue != currentHandler);
         }
     }
 
