@@ -54,34 +54,34 @@ public sealed class SelfDiagnosticsClient : IDisposable, ISelfDiagnosticsSink
 		// replaced the delegate between the read and the write.
 		add
 		{
-			EventHandler handler2;
+			EventHandler currentHandler;
 			EventHandler oldHandler = this.serverChanged;
 
 			do
 			{
-				handler2 = oldHandler;
-				var newHandler = (EventHandler)Delegate.Combine(handler2, value);
+				currentHandler = oldHandler;
+				var newHandler = (EventHandler)Delegate.Combine(currentHandler, value);
 
-				oldHandler = Interlocked.CompareExchange(ref this.serverChanged, newHandler, handler2);
+				oldHandler = Interlocked.CompareExchange(ref this.serverChanged, newHandler, currentHandler);
 			}
-			while (oldHandler != handler2);
+			while (oldHandler != currentHandler);
 		}
 
 		// Same retry loop for removal. Removing a handler that was never added leaves the list
 		// unchanged.
 		remove
 		{
-			EventHandler handler2;
+			EventHandler currentHandler;
 			EventHandler oldHandler = this.serverChanged;
 
 			do
 			{
-				handler2 = oldHandler;
-				var newHandler = (EventHandler)Delegate.Remove(handler2, value);
+				currentHandler = oldHandler;
+				var newHandler = (EventHandler)Delegate.Remove(currentHandler, value);
 
-				oldHandler = Interlocked.CompareExchange(ref this.serverChanged, newHandler, handler2);
+				oldHandler = Interlocked.CompareExchange(ref this.serverChanged, newHandler, currentHandler);
 			}
-			while (oldHandler != handler2);
+			while (oldHandler != currentHandler);
 		}
 	}
 
