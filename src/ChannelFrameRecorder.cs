@@ -270,11 +270,11 @@ internal class ChannelFrameRecorder : IChannelProcessor
                 // Regions with no kind are saved with null binary data.
                 byte[] binaryData = region.Kind != null ? region.Kind.ToBytes() : null;
                 var rect = region.Bounds;
-                var e1 = new Gardalor.RealTimeFrameProviding.MotionObjectEvent(r.ChannelId, null,
+                var motionEvent = new Gardalor.RealTimeFrameProviding.MotionObjectEvent(r.ChannelId, null,
                     region.Id, region.Id, rect.Left, rect.Top, rect.Right, rect.Bottom, binaryData, null);
 
 
-                CoreEvent coreEvent = CoreEvent.CreateChannelEvent(r.TimeStamp, e1,
+                CoreEvent coreEvent = CoreEvent.CreateChannelEvent(r.TimeStamp, motionEvent,
                     SystemInitiatorFactory.GetInitiator(SystemInitiatorTypes.Empty), EventCategories.None);
 
                 SaveEvent(coreEvent);
