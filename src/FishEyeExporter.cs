@@ -187,9 +187,9 @@ internal class FishEyeExporter : IDisposable
     private IReferencedBytes Allocate(int length)
     {
         IBytesMemoryManager memoryManager = _outerMemoryManager;
-        int length2 = _maxOuterBufferLength;
+        int maxLength = _maxOuterBufferLength;
 
-        if (length2 < length || memoryManager == null)
+        if (maxLength < length || memoryManager == null)
         {
             lock (_locker)
             {
@@ -198,9 +198,9 @@ internal class FishEyeExporter : IDisposable
                 if (_outerMemoryManager != null)
                     _retiredMemoryManagers.Add(_outerMemoryManager);
                 memoryManager = BytesMemoryManager.Create(length*3, length);
-                length2 = length;
+                maxLength = length;
                 _outerMemoryManager = memoryManager;
-                _maxOuterBufferLength = length2;
+                _maxOuterBufferLength = maxLength;
             }
         }
         return memoryManager.CreateReferencedBytes(length);
