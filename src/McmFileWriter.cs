@@ -313,16 +313,16 @@ public class McmFileWriter : MCMHeaderBase, IDisposable, IConnectionHandle, IArc
                     ArchivingFragments.Add(source.Id, new List<FragmentInfo>());
                 }
                 var dictionaryArchivingFragmentInfos = ArchivingFragments[source.Id];
-                var bytes1 = BitConverter.GetBytes(dictionaryArchivingFragmentInfos.Count);
-                fileStream.Write(bytes1, 0, 4);
+                var countBytes = BitConverter.GetBytes(dictionaryArchivingFragmentInfos.Count);
+                fileStream.Write(countBytes, 0, 4);
                 foreach (var dictionaryArchivingFragmentInfo in dictionaryArchivingFragmentInfos)
                 {
                     // Both moments are read with .Value, so every stored fragment must have its
                     // start and end set.
-                    var bytes2 = BitConverter.GetBytes(dictionaryArchivingFragmentInfo.StartMomentCorrected.Value.ToBinary());
-                    fileStream.Write(bytes2, 0, 8);
-                    var bytes3 = BitConverter.GetBytes(dictionaryArchivingFragmentInfo.EndMomentCorrected.Value.ToBinary());
-                    fileStream.Write(bytes3, 0, 8);
+                    var startBytes = BitConverter.GetBytes(dictionaryArchivingFragmentInfo.StartMomentCorrected.Value.ToBinary());
+                    fileStream.Write(startBytes, 0, 8);
+                    var endBytes = BitConverter.GetBytes(dictionaryArchivingFragmentInfo.EndMomentCorrected.Value.ToBinary());
+                    fileStream.Write(endBytes, 0, 8);
                 }
             }
             if (currentFragment != null)
