@@ -216,9 +216,9 @@ public class RawServerWorker : ILogFormatter
                 {
                     WorkerLog.Error(this, "В поток обработки клиентского запроса передан нулевой контекст.");
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    WorkerLog.Critical(this, ex2, "Ошибка при записи в лог.");
+                    WorkerLog.Critical(this, ex, "Ошибка при записи в лог.");
                 }
 
                 return;
@@ -243,9 +243,9 @@ public class RawServerWorker : ILogFormatter
                 {
                     WorkerLog.Warning(this, string.Format("{0} {1}", ex, "Ошибка при обработке запроса клиента : protocol violation exception."));
                 }
-                catch (Exception ex1)
+                catch (Exception ex)
                 {
-                    WorkerLog.Critical(this, ex1, "Ошибка при обработке запроса клиента.");
+                    WorkerLog.Critical(this, ex, "Ошибка при обработке запроса клиента.");
                 }
                 finally
                 {
@@ -274,9 +274,9 @@ public class RawServerWorker : ILogFormatter
                         // Abort after Close releases the connection even if Close failed part way.
                         response.Abort();
                     }
-                    catch (Exception ex2)
+                    catch (Exception ex)
                     {
-                        WorkerLog.Critical(this, ex2, "Ошибка при закрытии соединения с клиентом.");
+                        WorkerLog.Critical(this, ex, "Ошибка при закрытии соединения с клиентом.");
                     }
 
                     NetworkThreadsMonitor.UpdateStatusOfThreadById("Closing_stopped", currentThreadId);
@@ -297,9 +297,9 @@ public class RawServerWorker : ILogFormatter
                             eventHandler(this, new EventArgs());
                         }
                     }
-                    catch (Exception ex4)
+                    catch (Exception ex)
                     {
-                        WorkerLog.Critical(this, ex4, "Ошибка в обработчике события WorkerShutdown.");
+                        WorkerLog.Critical(this, ex, "Ошибка в обработчике события WorkerShutdown.");
                     }
 
                     WorkerLog.Warning(this, "Соединение закрыто.");
@@ -336,9 +336,9 @@ public class RawServerWorker : ILogFormatter
         {
             request = requestHandler.ParseRequest(req, resp, out channelStatus, out reqProcParams, out errorObserver);
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            throw new GardalorException("Ошибка при получении запроса клиента.", ex2);
+            throw new GardalorException("Ошибка при получении запроса клиента.", ex);
         }
 
         // A null request or channel status means parsing already dealt with the client, so nothing
