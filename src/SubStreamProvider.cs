@@ -270,19 +270,19 @@ public abstract class SubStreamProvider
             ErrorLogger.LogInfo(ex.Message);
 			return false;
 		}
-		catch (IOException ex2)
+		catch (IOException ex)
 		{
-            ErrorLogger.LogInfo(ex2.Message);
+            ErrorLogger.LogInfo(ex.Message);
 			return false;
 		}
-		catch (SubStreamException ex3)
+		catch (SubStreamException ex)
 		{
-            ErrorLogger.LogInfo(ex3.Message);
+            ErrorLogger.LogInfo(ex.Message);
 			return false;
 		}
-		catch (ServerConnectionException ex4)
+		catch (ServerConnectionException ex)
 		{
-            ErrorLogger.LogWarning(ex4, (conParams != null) ? $"Network error while try connect in SubStream: {conParams.Address} ({conParams.Id:D}). \r\n Error:\r\n  {ex4.Message}" : $"Network error while try connect in SubStream: \r\n{ex4.Message}");
+            ErrorLogger.LogWarning(ex, (conParams != null) ? $"Network error while try connect in SubStream: {conParams.Address} ({conParams.Id:D}). \r\n Error:\r\n  {ex.Message}" : $"Network error while try connect in SubStream: \r\n{ex.Message}");
 			return false;
 		}
 		catch (Exception exc)
@@ -306,13 +306,13 @@ public abstract class SubStreamProvider
 		{
             ErrorLogger.LogInfo(ex.Message);
 		}
-		catch (WebException ex2)
+		catch (WebException ex)
 		{
-            ErrorLogger.LogInfo(ex2.Message);
+            ErrorLogger.LogInfo(ex.Message);
 		}
-		catch (IOException ex3)
+		catch (IOException ex)
 		{
-            ErrorLogger.LogInfo(ex3.Message);
+            ErrorLogger.LogInfo(ex.Message);
 		}
 		catch (Exception exc)
 		{
@@ -339,13 +339,13 @@ public abstract class SubStreamProvider
 		{
             ErrorLogger.LogInfo(ex.Message);
 		}
-		catch (WebException ex2)
+		catch (WebException ex)
 		{
-            ErrorLogger.LogInfo(ex2.Message);
+            ErrorLogger.LogInfo(ex.Message);
 		}
-		catch (IOException ex3)
+		catch (IOException ex)
 		{
-            ErrorLogger.LogInfo(ex3.Message);
+            ErrorLogger.LogInfo(ex.Message);
 		}
 		catch (Exception exc)
 		{
@@ -368,14 +368,14 @@ public abstract class SubStreamProvider
             ErrorLogger.LogInfo(ex.Message);
             RaiseNoDataEvent();
 		}
-		catch (WebException ex2)
+		catch (WebException ex)
 		{
-            ErrorLogger.LogInfo(ex2.Message);
+            ErrorLogger.LogInfo(ex.Message);
             RaiseNoDataEvent();
 		}
-		catch (IOException ex3)
+		catch (IOException ex)
 		{
-            ErrorLogger.LogInfo(ex3.Message);
+            ErrorLogger.LogInfo(ex.Message);
             RaiseNoDataEvent();
 		}
 		catch (Exception exc)
