@@ -422,9 +422,9 @@ public class RawServerWorker : ILogFormatter
                 NetworkThreadsMonitor.UpdateStatusOfThreadById(string.Format("Processing request ip: {0} type: {1}", processor.ProcessorName, processor), currentThreadId);
             }
         }
-        catch (ServerRequestProcessorNotFoundException ex2)
+        catch (ServerRequestProcessorNotFoundException ex)
         {
-            errorObserver.OnError(ex2);
+            errorObserver.OnError(ex);
             // Reported to the client and then rethrown, so _WorkerEntryPoint also logs it as
             // critical.
             throw;
