@@ -241,8 +241,8 @@ public static class AppHelpers
 	{
 		// если время не делится, фиксируем принудительно началом операции
 		int newTime = Environment.TickCount;
-		int ctx = newTime - opTime;
-		bool result = ctx > timeout || ctx < 0;
+		int elapsed = newTime - opTime;
+		bool result = elapsed > timeout || elapsed < 0;
 		if ( result ) opTime = newTime;
 
 		return result;
@@ -257,8 +257,8 @@ public static class AppHelpers
 		}
 
 		int newTime = Environment.TickCount;
-		int ctx = newTime - opTime.Value;
-		bool result = ctx > timeout || ctx < 0;
+		int elapsed = newTime - opTime.Value;
+		bool result = elapsed > timeout || elapsed < 0;
 		if ( result ) opTime = newTime;
 		return result;
 	}
@@ -267,8 +267,8 @@ public static class AppHelpers
 	{
 		// если время не делится, фиксируем принудительно началом операции
 		int newTime = Environment.TickCount;
-		int ctx = newTime - opTime;
-		bool result = ctx >= timeout || ctx < 0;
+		int elapsed = newTime - opTime;
+		bool result = elapsed >= timeout || elapsed < 0;
 		if ( result ) opTime = newTime;
 
 		return result;
@@ -278,18 +278,18 @@ public static class AppHelpers
 	//При первом вызове использовать oldTime=Environment.TickCount
 	public static bool IsTickWithinInterval( int oldTime, double timeout )
 	{
-		int ctx = Environment.TickCount - oldTime;
-		return ctx < timeout && !( ctx < 0 );
+		int elapsed = Environment.TickCount - oldTime;
+		return elapsed < timeout && !( elapsed < 0 );
 	}
 
 	public static bool IsDateIntervalElapsed( DateTime newTime, DateTime oldTime, double timeout, bool isResultConsidersNegativeValue = true )
 	{
 		try
 		{
-			double ctx = ( newTime - oldTime ).TotalMilliseconds;
+			double elapsed = ( newTime - oldTime ).TotalMilliseconds;
 
-			return ctx > timeout ||
-				 ( isResultConsidersNegativeValue && ctx < 0 );
+			return elapsed > timeout ||
+				 ( isResultConsidersNegativeValue && elapsed < 0 );
 		}
 		catch ( Exception ex )
 		{
@@ -305,8 +305,8 @@ public static class AppHelpers
 		try
 		{
 			// если время не делится, фиксируем принудительно началом операции
-			double ctx = ( now - opTime ).TotalMilliseconds;
-			result = ctx > timeout || ctx < 0;
+			double elapsed = ( now - opTime ).TotalMilliseconds;
+			result = elapsed > timeout || elapsed < 0;
 		}
 		catch ( Exception ex )
 		{
