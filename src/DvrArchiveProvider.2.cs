@@ -249,9 +249,9 @@ public partial class DvrArchiveProvider : ArchiveProviderBase {
     }
 
     void ReceiveFrameInfoTerminate(PlaybackContext ad) {
-        var wtf = ad.reqId;
-        _dvrCameraChannel.DetachEventQueue(wtf);
-        _dvrCameraChannel.DetachFrameQueue(ChannelStreamTypes.ArchiveVideoStream, wtf);
+        var requestId = ad.reqId;
+        _dvrCameraChannel.DetachEventQueue(requestId);
+        _dvrCameraChannel.DetachFrameQueue(ChannelStreamTypes.ArchiveVideoStream, requestId);
         _dvrCameraChannel.StopReceivingFrames(ChannelStreamTypes.ArchiveVideoStream);
         ClearQueues();
     }
@@ -265,9 +265,9 @@ public partial class DvrArchiveProvider : ArchiveProviderBase {
         // Queues are cleared before attaching so frames left over from a previous request are not
         // played under the new one.
         ClearQueues();
-        var wtf = ad.reqId;
-        _dvrCameraChannel.AttachFrameQueue(ChannelStreamTypes.ArchiveVideoStream, wtf, _dvrFrameQueue);
-        _dvrCameraChannel.AttachEventQueue(wtf, (IQueueWriter<CoreEvent>)_dvrEventQueue);
+        var requestId = ad.reqId;
+        _dvrCameraChannel.AttachFrameQueue(ChannelStreamTypes.ArchiveVideoStream, requestId, _dvrFrameQueue);
+        _dvrCameraChannel.AttachEventQueue(requestId, (IQueueWriter<CoreEvent>)_dvrEventQueue);
 
         // Play parameters are set before frames start so the first frames already match the
         // requested time, direction and speed. A null direction comes from FindVideoFrame.
