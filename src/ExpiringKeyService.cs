@@ -61,8 +61,7 @@ public class ExpiringKeyService : IService, IKeyRegistry
         // minutes.
         try
         {
-            var flag = await IsServiceOnlineAsync(key);
-            if (flag)
+            if (await IsServiceOnlineAsync(key))
             {
                 TaskLauncher.LaunchTask(() => RemoveKeyAsync(key), "Exception during task execution");
             }
@@ -86,7 +85,6 @@ public class ExpiringKeyService : IService, IKeyRegistry
     private async Task<bool> IsServiceOnlineAsync(string key)
     {
         var url = UrlHelper.CombineUrl(key, "status");
-        var flag = (await new WebRequestClient().GetAsync(url)).StatusCode == System.Net.HttpStatusCode.OK;
-        return flag;
+        return (await new WebRequestClient().GetAsync(url)).StatusCode == System.Net.HttpStatusCode.OK;
     }
 }

@@ -47,36 +47,31 @@ public class HttpApiClient
     public async Task<HttpResponseMessage> GetAsync(ServerUrls serverUrls, CancellationToken cancelToken)
     {
         var mergedServerUrls = this.GetServerUrls(serverUrls);
-        var retval = await HttpRequestSenderExtensions.GetWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, cancelToken);
-        return retval;
+        return await HttpRequestSenderExtensions.GetWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, cancelToken);
     }
 
     public async Task<HttpResponseMessage> PostAsync(ServerUrls serverUrls, HttpContent content, CancellationToken cancelToken)
     {
         var mergedServerUrls = this.GetServerUrls(serverUrls);
-        var retval = await HttpRequestSenderExtensions.PostWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
-        return retval;
+        return await HttpRequestSenderExtensions.PostWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
     }
 
     public async Task<HttpResponseMessage> PutAsync(ServerUrls serverUrls, HttpContent content, CancellationToken cancelToken)
     {
         var mergedServerUrls = this.GetServerUrls(serverUrls);
-        var retval = await HttpRequestSenderExtensions.PutWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
-        return retval;
+        return await HttpRequestSenderExtensions.PutWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
     }
 
     public async Task<HttpResponseMessage> DeleteAsync(ServerUrls serverUrls, CancellationToken cancelToken)
     {
         var mergedServerUrls = this.GetServerUrls(serverUrls);
-        var retval = await HttpRequestSenderExtensions.SendWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, cancelToken);
-        return retval;
+        return await HttpRequestSenderExtensions.SendWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, cancelToken);
     }
 
     public async Task<HttpResponseMessage> PatchAsync(ServerUrls serverUrls, HttpContent content, CancellationToken cancelToken)
     {
         var mergedServerUrls = this.GetServerUrls(serverUrls);
-        var retval = await HttpRequestSenderExtensions.SendWithContentFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
-        return retval;
+        return await HttpRequestSenderExtensions.SendWithContentFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
     }
 
     /// <summary>
@@ -86,8 +81,7 @@ public class HttpApiClient
     public async Task<HttpResponseMessage> SendAsync(ServerUrls serverUrls, HttpContent content, CancellationToken cancelToken)
     {
         var mergedServerUrls = this.GetServerUrls(serverUrls);
-        var retval = await HttpRequestSenderExtensions.PatchWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
-        return retval;
+        return await HttpRequestSenderExtensions.PatchWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
     }
 
     /// <summary>

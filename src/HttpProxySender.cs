@@ -156,8 +156,7 @@ public class HttpProxySender
 		using (var memoryStream = new MemoryStream())
 		{
 			await request.InputStream.CopyToAsync(memoryStream);
-			var result = new ByteArrayContent(memoryStream.ToArray());
-			return result;
+			return new ByteArrayContent(memoryStream.ToArray());
 		}
 	}
 

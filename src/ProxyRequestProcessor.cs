@@ -108,9 +108,7 @@ public class ProxyRequestProcessor : IDisposable,
 	/// <returns></returns>
 	public static string FormatResponseText(string text)
 	{
-		var answerText = String.Format(HttpHelper.GetErrorPageTemplate(), text);
-        
-		return answerText;
+		return String.Format(HttpHelper.GetErrorPageTemplate(), text);
 	}
 
 	protected static byte[] BuildMultipartHeader(string contentType, string subContentType, int contentLength, DateTime timestamp, Guid queryId)

@@ -363,8 +363,7 @@ public class WebRequestClient
 
                 // Unlike the success path, the Content-Type header is not copied onto error
                 // responses.
-                var response = new HttpResponseMessage(webHttpResponse.StatusCode) { Content = resultContent };
-                return response;
+                return new HttpResponseMessage(webHttpResponse.StatusCode) { Content = resultContent };
             }
         }
     }

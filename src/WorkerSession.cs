@@ -133,8 +133,7 @@ public class WorkerSession : IDisposable, IRequestProcessor, ILogFormatter
 
 	public static string BuildHtmlPage(string message)
 	{
-		string page = string.Format(HttpHelper.GetErrorPageTemplate(), message);
-		return page;
+		return string.Format(HttpHelper.GetErrorPageTemplate(), message);
 	}
 
 	protected static byte[] BuildSubContentPartHeader(string contentType, string subContentType, int contentLength, DateTime timestamp, Guid queryId)
