@@ -20,8 +20,7 @@ internal class VideoAnalyticsServerLocator : IService, IFeatureMarker
 	/// <summary>Возвращает IP-адрес VA-сервера</summary>
 	public async Task<ServerUrls> GetVideoAnalyticsServerUrlsAsync(SecChannel secChannel, AuthInfo authInfo)
 	{
-		var videoAnalyticsServerUrls = await GetServerUrlsById(secChannel.Id);
-		return videoAnalyticsServerUrls;
+		return await GetServerUrlsById(secChannel.Id);
 	}
 
 	/// <summary>Возвращает IP-адрес VA-сервера</summary>

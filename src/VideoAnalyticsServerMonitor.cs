@@ -97,8 +97,7 @@ internal class VideoAnalyticsServerMonitor : RealTimeChannelMonitorBase
         var videoAnalyticsServerGuid = channel.Bindings.VideoAnalyticsServerId;
         // First throws if the bound server id is not in the servers configuration;
         // FindChannelConfig's result is dereferenced directly.
-        var secServer = serversConfig.Servers.First(x => x.Id == videoAnalyticsServerGuid);
-        return secServer;
+        return serversConfig.Servers.First(x => x.Id == videoAnalyticsServerGuid);
     }
 
     private InternalIssue CreateIssue(IssueStatus issueStatus, SecServer secServer)

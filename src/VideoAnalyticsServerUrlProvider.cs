@@ -46,8 +46,7 @@ using Gardalor.Network;
             var guid = binding.VideoAnalyticsServerId;
             var secServer = servers.Servers.FirstOrDefault(server => server.Id == guid);
             var proto = UserCredentialsController.GetNetworkProtocol();
-            var secServerUrls = secServer.GetServerUrls(proto);
-            return secServerUrls;
+            return secServer.GetServerUrls(proto);
         }
 
         #endregion

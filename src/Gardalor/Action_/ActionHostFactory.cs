@@ -25,9 +25,7 @@ namespace Gardalor.Action_
                 throw new CommonConfigNotFoundException();
 
             // Each call builds a new host from a fresh read of the common config.
-            var actionHost = new ActionHost(channelId, _commonConfigReader.GetCommonConfig());
-
-            return actionHost;
+            return new ActionHost(channelId, _commonConfigReader.GetCommonConfig());
         }
 
         public static void Initialize(ICommonConfigReader commonConfigReader)

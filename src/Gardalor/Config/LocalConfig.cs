@@ -852,9 +852,7 @@ namespace Gardalor.Config
             {
                 return false;
             }
-            bool isRtChannelAllowed = !cb.IsRealTimeForbidden(userGroup);
-
-            return isRtChannelAllowed;
+            return !cb.IsRealTimeForbidden(userGroup);
         }
 
         /// <summary>
@@ -871,8 +869,7 @@ namespace Gardalor.Config
             {
                 return false;
             }
-            bool isArchiveChannelAllowed = !cb.IsArchiveForbidden(userGroup);
-            return isArchiveChannelAllowed;
+            return !cb.IsArchiveForbidden(userGroup);
         }
 
         /// <summary>

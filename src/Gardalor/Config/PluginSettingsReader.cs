@@ -62,8 +62,7 @@ namespace Gardalor.Config
                 return null;
             }
             var reader = new GeneralSettingsDeserializer();
-            var settings = reader.DeserializeGeneralSettings(pluginId, rawSettings);
-            return settings;
+            return reader.DeserializeGeneralSettings(pluginId, rawSettings);
         }
 
         public PluginSettings GetFullPluginSettingsForChannel(Guid pluginId, Guid channelId)

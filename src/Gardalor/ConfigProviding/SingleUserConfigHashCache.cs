@@ -32,8 +32,7 @@ namespace Gardalor.ConfigProviding
 
 				using (var reader = new StreamReader(filePath, Encoding.UTF8))
 				{
-					var result = reader.ReadToEnd();
-					return result;
+					return reader.ReadToEnd();
 				}
 			}
 			finally

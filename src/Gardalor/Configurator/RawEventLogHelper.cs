@@ -70,8 +70,7 @@ namespace Gardalor.Configurator
             }
 
             // When comment is empty, the record ends with a trailing space.
-            var logRecord = string.Format("[{0}{1}{2}] {3} {4}", DateTime.Now.ToLongTimeString(), streamsInfo, channelLogInfo, info, comment);
-            return logRecord;
+            return string.Format("[{0}{1}{2}] {3} {4}", DateTime.Now.ToLongTimeString(), streamsInfo, channelLogInfo, info, comment);
         }
 
         /// <summary>

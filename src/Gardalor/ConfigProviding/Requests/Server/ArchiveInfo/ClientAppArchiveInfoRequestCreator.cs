@@ -16,8 +16,7 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
                 return new GetArchiveInfoRequest(new ServerUrls(string.Empty), new AuthInfo());
 
             var authInfo = user.GetAuthInfo();
-            var request = new GetArchiveInfoRequest(new ServerUrls(serverInfo.ServerUrl), authInfo);
-            return request;
+            return new GetArchiveInfoRequest(new ServerUrls(serverInfo.ServerUrl), authInfo);
         }
     }
 }

@@ -24,8 +24,7 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
             CommonConfig conf = _singleServerConfigReader.TryGetSingleServerConfig()?.Config;
             var authInfo = AuthInfo.CreateFromStrings(conf?.SuperUser, conf?.SuperPass);
 
-            var request = new GetArchiveInfoRequest(serverUrls, authInfo);
-            return request;
+            return new GetArchiveInfoRequest(serverUrls, authInfo);
         }
     }
 }
