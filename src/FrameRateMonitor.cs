@@ -174,9 +174,7 @@ internal class FrameRateMonitor
 
 		// N frames span N-1 intervals, e.g. 100 frames over 4950 ms give 1000 / 4950 * 99 = 20
 		// fps.
-		var result = 1000.0 / currentTimeMs * (_frameCount - 1);
-
-		return result;
+		return 1000.0 / currentTimeMs * (_frameCount - 1);
 	}
 
 	private void ResetTimeScope(DateTime currentTime)

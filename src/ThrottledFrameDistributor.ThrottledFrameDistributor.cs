@@ -57,9 +57,7 @@ public abstract class ThrottledFrameDistributor: FrameDistributor {
       }
       int tickCountDiff = tickCount - _noSpaceTickCount;
 
-      int space = _getNewSpace(tickCountDiff);
-
-      return space;
+      return _getNewSpace(tickCountDiff);
     }
 
     private int _getNewSpace(int tickCountDiff) {

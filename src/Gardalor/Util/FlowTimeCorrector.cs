@@ -81,8 +81,7 @@ namespace Gardalor.Util
 
                 // Linear map of the balance into that range: at 40 ms interval, balance 0 gives
                 // 40, +10000 gives 60 and -10000 gives 20.
-                var additionMs = minAvgFramesIntervalMs + (maxAvgFramesIntervalMs - minAvgFramesIntervalMs) * (balanceMsBound - MinumumBalanceMs) / (MaximumBalanceMs - MinumumBalanceMs);
-                return additionMs;
+                return minAvgFramesIntervalMs + (maxAvgFramesIntervalMs - minAvgFramesIntervalMs) * (balanceMsBound - MinumumBalanceMs) / (MaximumBalanceMs - MinumumBalanceMs);
             }
         }
 
@@ -114,8 +113,7 @@ namespace Gardalor.Util
             {
                 var avgFps = GetNormalizedAvgFps();
 
-                var timeFramesInterval = MilisecondsInSecond / avgFps;
-                return timeFramesInterval;
+                return MilisecondsInSecond / avgFps;
             }
 
             /// <summary>

@@ -48,16 +48,14 @@ namespace Gardalor.Util
             // the next call.
             var bytes = ReadBytesInternal(fromPtr, ReadInt32BytesThreadLocal);
 
-            var result = BitConverter.ToInt32(bytes, 0);
-            return result;
+            return BitConverter.ToInt32(bytes, 0);
         }
 
         public static byte ReadByte(IntPtr fromPtr)
         {
             var bytes = ReadBytesInternal(fromPtr, ReadByteThreadLocal);
 
-            var result = bytes[0];
-            return result;
+            return bytes[0];
         }
 
         public static void ReadBytes(IntPtr fromPtr, byte[] toBytes, int toOffset, int length)

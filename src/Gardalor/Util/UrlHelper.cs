@@ -140,17 +140,14 @@ namespace Gardalor.Util
             string protocol = httpUrl.StartsWith("https", StringComparison.InvariantCultureIgnoreCase)
                 ? "wss"
                 : "ws";
-            string webSocketUrl = protocol + "://" + hostAndPort;
-            return webSocketUrl;
+            return protocol + "://" + hostAndPort;
         }
 
         [Pure]
         public static string CombineUrl(this string baseUrl, params string[] relativePaths)
         {
             // Folds left: CombineUrl("a/", "/b", "c") gives "a/b/c".
-            string relativePathCombined = relativePaths.Aggregate(baseUrl, CombineUrl);
-
-            return relativePathCombined;
+            return relativePaths.Aggregate(baseUrl, CombineUrl);
         }
 
         [Pure]
