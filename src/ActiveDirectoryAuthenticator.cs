@@ -125,8 +125,7 @@ public abstract class ActiveDirectoryAuthenticator : IActiveDirectoryAuthenticat
 		}
 
 		// Throws if the found entry has no objectSid.
-		var searchResult = result.GetObjectSidString( );
-		return searchResult;
+		return result.GetObjectSidString( );
 	}
 
 	/// <summary>

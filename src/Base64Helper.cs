@@ -58,8 +58,6 @@ public static partial class Base64Helper
     {
         // Throws FormatException on invalid Base64 and ArgumentNullException on null.
         var bytes = Convert.FromBase64String(encodedPassword);
-        var password = Encoding.UTF8.GetString(bytes);
-
-        return password;
+        return Encoding.UTF8.GetString(bytes);
     }
 }

@@ -47,8 +47,7 @@ public sealed class ConsoleCommand
                     parameters.Add(nameParametersString[i]);
             }
 
-            var result = new ConsoleCommand(name, parameters.ToArray());
-            return result;
+            return new ConsoleCommand(name, parameters.ToArray());
         }
         catch (Exception exception)
         {

@@ -52,8 +52,7 @@ class IocFileLoader
             throw new GardalorException("Не удалось прочитать IoC файл. Причина: ", ex);
         }
  
-        var paths = GetValidatedPaths(iocFile.Plugins);
-        return paths;
+        return GetValidatedPaths(iocFile.Plugins);
     }
 
     

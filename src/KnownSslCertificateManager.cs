@@ -26,8 +26,7 @@ public class KnownSslCertificateManager : IService, ISslCertificateTrustManager
 
     public IEnumerable<ServerSslCertificate> GetUntrustedSslCertificates()
     {
-        var untrustedCertificates = _untrustedServerSslCertificates.Values.ToList();
-        return untrustedCertificates;
+        return _untrustedServerSslCertificates.Values.ToList();
     }
 
     public ServerSslCertificate GetServerUntrustedSslCertificate(string serverAddress)

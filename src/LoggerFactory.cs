@@ -30,8 +30,7 @@ internal static class LoggerFactory
                 appender.ActivateOptions();
                 realLogger.AddAppender(appender);
             };
-            IMcLogger mcLogger = new NamedLogger(name, addAppender, null, null);
-            return mcLogger;
+            return new NamedLogger(name, addAppender, null, null);
         }
         catch (Exception exc)
         {

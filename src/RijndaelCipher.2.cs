@@ -122,9 +122,7 @@ public static class RijndaelCipher
                 cryptoStream.Close();
             }
 
-            var plainText = Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);
-
-            return plainText;
+            return Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);
         }
         catch (Exception)
         {

@@ -43,7 +43,6 @@ class LocalizedCameraMessageFormatter : Gardalor.IService, ISignatureProvider
     public string ComputeSignature(string camera_name, string ipaddr, DateTime timeOfMessage, string message)
     {
         string time = timeOfMessage.ToString(DateFormats.FileStampFormat);
-        string s = string.Format(Localization.Strings.Common.Action.EmailChannelInfo + "\n<p>\n{3}", camera_name, ipaddr, time, message);
-        return s;
+        return string.Format(Localization.Strings.Common.Action.EmailChannelInfo + "\n<p>\n{3}", camera_name, ipaddr, time, message);
     }
 }

@@ -154,8 +154,7 @@ namespace ActiveDirectoryAuthentication
 			string inputPipeTcpLink = string.Format(" -f " + "s16le" + " -ar {0} -ac {1} -i \\\\.\\pipe\\{2}",
 				audioSamplingRate, audioChannels, pipeName);
 			string outputFileArg = " " + $"\"{outputWavFile}\"";
-			var fullCommandString = "-y" + inputPipeTcpLink + audioBitRate + outputFileArg;
-			return fullCommandString;
+			return "-y" + inputPipeTcpLink + audioBitRate + outputFileArg;
 		}
 	}
 }

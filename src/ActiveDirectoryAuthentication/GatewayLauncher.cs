@@ -139,9 +139,7 @@ namespace ActiveDirectoryAuthentication
         // Port 0 means not set and selects 8089.
         int port = gatewaySettings.Port != 0 ? gatewaySettings.Port : DefaultGatewayPort;
 
-        string gatewayLink = string.Format(gatewayLinkFormat, localIpOnEsIfExternalAddress, port);
-
-        return gatewayLink;
+        return string.Format(gatewayLinkFormat, localIpOnEsIfExternalAddress, port);
       }
 
       return null;
