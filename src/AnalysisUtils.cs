@@ -288,8 +288,7 @@ public static class MotionMapUtils
 
 		motionobject = new MotionObject(X.ToArray(), Y.ToArray(), (short)width, (short)height);
 		MotionObjectsList.Add(motionobject);
-		MotionMap ret = new MotionMap(motionObjectMap, MotionObjectsList);
-		return ret;
+		return new MotionMap(motionObjectMap, MotionObjectsList);
 	}
 
 	/// <summary>
@@ -332,8 +331,7 @@ public static class MotionMapUtils
 			MotionObjectsList.Add(motionobject);
 		}
 
-		MotionMap ret = new MotionMap(motionObjectMap, MotionObjectsList);
-		return ret;
+		return new MotionMap(motionObjectMap, MotionObjectsList);
 	}
 	
 	/// <summary>

@@ -46,8 +46,7 @@ namespace CrowdCounter
 
 		public override EventTextDescription GetDescription(Gardalor.RealTimeFrameProviding.IToStringConverter converter)
 		{
-			EventTextDescription e = new EventTextDescription(String.Format("{0}: \"{1}\"", Localization.Strings.Plugins.CrowdCounter.CrowdCountAlertEventNameComment, ZoneName));
-			return e;
+			return new EventTextDescription(String.Format("{0}: \"{1}\"", Localization.Strings.Plugins.CrowdCounter.CrowdCountAlertEventNameComment, ZoneName));
 		}
 	}
 
@@ -237,9 +236,7 @@ namespace CrowdCounter
 				CntMax = 100,
 				CntMed = 50,
 			};
-			List<DetectZoneDef> ret = new List<DetectZoneDef>() { zoneDef };
-
-			return ret;
+			return new List<DetectZoneDef>() { zoneDef };
 		}
 
 		[System.Runtime.Serialization.OnDeserialized]

@@ -32,8 +32,7 @@ namespace QueueCounter
 
 		public override EventTextDescription GetDescription(Gardalor.RealTimeFrameProviding.IToStringConverter converter)
 		{
-			EventTextDescription description = new EventTextDescription(String.Format("{0}: \"{1}\"", Localization.Strings.Plugins.QueueCounter.QueueCountAlertEventNameComment, ZoneName));
-			return description;
+			return new EventTextDescription(String.Format("{0}: \"{1}\"", Localization.Strings.Plugins.QueueCounter.QueueCountAlertEventNameComment, ZoneName));
 		}
 	}
 
@@ -307,9 +306,7 @@ namespace QueueCounter
 		private static List<DetectZoneDef> DefaultDetectionArea()
 		{
 			DetectZoneDef zoneDef = DetectZoneDef.DefaultZone();
-			List<DetectZoneDef> ret = new List<DetectZoneDef>() { zoneDef };
-
-			return ret;
+			return new List<DetectZoneDef>() { zoneDef };
 		}
 
 		[System.Runtime.Serialization.OnDeserialized]

@@ -285,8 +285,7 @@ namespace Gardalor.Analysis
                     objClusters[indObj].sh, objClusters[indObj].ss, objClusters[indObj].sv))
             {
                 map[indPattern] = indObj;
-                var res = TopDownPerebor4DrawnMan(indPattern + 1, indObj + 1, patternClusters, objClusters, map);
-                return res;
+                return TopDownPerebor4DrawnMan(indPattern + 1, indObj + 1, patternClusters, objClusters, map);
             }
 
             return 1000;
@@ -308,8 +307,7 @@ namespace Gardalor.Analysis
                     objClusters[indObj].sh, objClusters[indObj].ss, objClusters[indObj].sv))
             {
                 map[indPattern] = indObj;
-                var res = TopDownPerebor4Pattern(indPattern + 1, indObj + 1, patternClusters, objClusters, map);
-                return res;
+                return TopDownPerebor4Pattern(indPattern + 1, indObj + 1, patternClusters, objClusters, map);
             }
 
             return 1000;

@@ -89,9 +89,7 @@ public static class ColorDeltaE2000 {
 		double dCApostr = dCPrime / ( HueWeight * Sc );
 		double dHApostr = dHPrime / ( ChromaWeight * Sh );
 
-		var deltaE = Math.Sqrt( dLApostr * dLApostr + dCApostr * dCApostr + dHApostr * dHApostr + Rt * dCApostr * dHApostr );
-
-		return deltaE;
+		return Math.Sqrt( dLApostr * dLApostr + dCApostr * dCApostr + dHApostr * dHApostr + Rt * dCApostr * dHApostr );
 	}
 
 	private static double Deg( double degree ) {

@@ -38,8 +38,7 @@ namespace Gardalor.Analysis.TrackerNS
 
                 using (var stream = new MemoryStream(serializedTrack))
                 {
-                    var res = BinarySerializer.Deserialize<OneTrackBuilder>(stream);
-                    return res;
+                    return BinarySerializer.Deserialize<OneTrackBuilder>(stream);
                 }
             }
             set
@@ -70,8 +69,7 @@ namespace Gardalor.Analysis.TrackerNS
 
                 using (var stream = new MemoryStream(serializedTrack))
                 {
-                    var res = BinarySerializer.Deserialize<OneTrackBuilder>(stream);
-                    return res;
+                    return BinarySerializer.Deserialize<OneTrackBuilder>(stream);
                 }
             }
             set
