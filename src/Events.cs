@@ -83,9 +83,7 @@ public class FileHeader
         int rt = BitConverter.ToInt32(data, idx); idx += sizeof(int);
 
         TimeSpan offs = TimeSpan.FromMinutes(offset);
-        var hdr = new FileHeader(id, new Version(vermaj, vermin), utc, offs, rt);
-
-        return hdr;
+        return new FileHeader(id, new Version(vermaj, vermin), utc, offs, rt);
     }
 }
 
@@ -214,8 +212,7 @@ public class ChannelMetrics
         int a10 = counter?.GetFirstCount() ?? 0;
         // The order of the first and second counts is swapped relative to a9 and a10 as declared;
         // the order must match what JoystickState's constructor expects.
-        var stats = new JoystickState(streamId, ClampToShort(a1), ClampToShort(a2), ClampToShort(a3), ClampToShort(a4), ClampToShort(a5), ClampToShort(a6), ClampToShort(a7), ClampToShort(a8), ClampToShort(a10), ClampToShort(a9));
-        return stats;
+        return new JoystickState(streamId, ClampToShort(a1), ClampToShort(a2), ClampToShort(a3), ClampToShort(a4), ClampToShort(a5), ClampToShort(a6), ClampToShort(a7), ClampToShort(a8), ClampToShort(a10), ClampToShort(a9));
     }
 
     public void ResetCounters()

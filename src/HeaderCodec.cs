@@ -27,8 +27,7 @@ public static class HeaderCodec
         var mi = packet[cursor++];
         gotVersion = System.BitConverter.ToInt32(packet, cursor);
         cursor += 4;
-        var presenceMarker = new VersionedStuff {Major = ma, Minor = mi};
-        return presenceMarker;
+        return new VersionedStuff {Major = ma, Minor = mi};
     }
 
     /// <summary>

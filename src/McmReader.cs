@@ -22,8 +22,7 @@ public class McmReader : McmReaderBase, IDisposable, IArchiveReader, IConnection
 
 	private FileStream OpenFile()
 	{
-		var stream = new FileStream(_fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-		return stream;
+		return new FileStream(_fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 	}
 
 	public McmReader(IFrameFactory frameDecodingService, string fileName, bool isActive = true, string password = "")

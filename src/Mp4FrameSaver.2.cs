@@ -189,8 +189,7 @@ internal class Mp4FrameSaver : ArchiveExportBase
         {
             using (var rawImage = DecodeVideoFrame(frame))
             {
-                var result = _fishEyeExport.ExportFishEye(rawImage, _firstFrame, _mediaFPS, SaveFishEyeFrame);
-                return result;
+                return _fishEyeExport.ExportFishEye(rawImage, _firstFrame, _mediaFPS, SaveFishEyeFrame);
             }
         }
 
@@ -239,8 +238,7 @@ internal class Mp4FrameSaver : ArchiveExportBase
     {
         _currentVideoFrame?.Dispose();
         _currentVideoFrame = frame.GetCopy();
-        var result = ProcessVideoFrameInternal(frame);
-        return result;
+        return ProcessVideoFrameInternal(frame);
     }
 
     private void ConcatenateSegments(List<string> segmentsList, string exportPath)

@@ -1321,8 +1321,7 @@ public class PluginHost : IService, IPluginHost
         var serviceType = _inputControllerServiceTypes.FirstOrDefault(x => x.GUID == serviceGuid);
         if (serviceType != null)
         {
-            var service = (IInputControllerService) Activator.CreateInstance(serviceType);
-            return service;
+            return (IInputControllerService) Activator.CreateInstance(serviceType);
         }
 
         return null;

@@ -1180,8 +1180,7 @@ public class PluginHost : IService, IPluginHost
             {
                 try
                 {
-                    var cameraService = DevTypes[chDef.DevTypeId].GetCameraService(chDef.ExtractConnectionParameters(), chDef.ExtractSubStreamParameters());
-                    return cameraService;
+                    return DevTypes[chDef.DevTypeId].GetCameraService(chDef.ExtractConnectionParameters(), chDef.ExtractSubStreamParameters());
                 }
                 catch (Exception ex)
                 {

@@ -131,8 +131,7 @@ class VideoConcatenator
     private static string _MakePathForResultFile(string filesFolder)
     {
         string resultFileName = _GenerateNameForConcatenatedVideoFile();
-        string newVideoFilePath = Path.Combine(filesFolder, resultFileName);
-        return newVideoFilePath;
+        return Path.Combine(filesFolder, resultFileName);
     }
 
     private static string _GenerateNameForConcatenatedVideoFile()
