@@ -79,8 +79,7 @@ public class BufferedFrameReader
                 // one step before the throw.
                 if (bufferCapacity > MaxBufferSize)
                 {
-                    Exception ex = new Exception("Буффер кадров достиг " + bufferCapacity + " б (камера шлёт неверные данные)");
-                    throw ex;
+                    throw new Exception("Буффер кадров достиг " + bufferCapacity + " б (камера шлёт неверные данные)");
                 }
                 Array.Resize<byte>(ref buffer, bufferCapacity + count);
                 bufferCapacity += count;
@@ -103,8 +102,7 @@ public class BufferedFrameReader
         {
             if (docSize > MaxBufferSize)
             {
-                Exception ex = new Exception("Буффер кадров достиг " + docSize.ToString(CultureInfo.InvariantCulture) + " б (камера шлёт неверные данные)");
-                throw ex;
+                throw new Exception("Буффер кадров достиг " + docSize.ToString(CultureInfo.InvariantCulture) + " б (камера шлёт неверные данные)");
             }
             Array.Resize<byte>(ref buff, docSize + addSize);
             docSize += addSize;

@@ -135,8 +135,7 @@ public class CameraStreamsMonitor : IService, IDisposable, ICameraStreamsSession
                 var isChanged = CameraStreamsInfo.StreamsSizeChanged(kvp.Value, newChannel);
                 if (isChanged)
                 {
-                    var changedChannel = newChannel;
-                    changedChannels.Add(changedChannel);
+                    changedChannels.Add(newChannel);
                 }
             }
         }

@@ -112,11 +112,10 @@ public class PushFileTransfer
 						isFirstPacket = false;
 					}
 					
-					PushFileRequest request = packetRequest;
 					object response;
 					try
 					{
-						using( PushFileRequestSender sender = new PushFileRequestSender( request))
+						using( PushFileRequestSender sender = new PushFileRequestSender( packetRequest))
 						{
 							response = sender.GetResponse();
 						}

@@ -2208,9 +2208,8 @@ namespace Gardalor.Config
 				{
 					return true;
 				}
-				SecServer outServer = server;
 				list.RemoveAt(indexOfServer);
-				list.Insert(indexOfServer - 1, outServer);
+				list.Insert(indexOfServer - 1, server);
 				// The dictionary is rebuilt in the new order so that the enumeration order of
 				// Servers follows the moved list.
 				Dictionary<Guid, SecServer> newservers = new Dictionary<Guid, SecServer>();
@@ -2238,9 +2237,8 @@ namespace Gardalor.Config
 				{
 					return true;
 				}
-				SecServer outServer = server;
 				list.RemoveAt(indexOfServer);
-				list.Insert(indexOfServer + 1, outServer);
+				list.Insert(indexOfServer + 1, server);
 				Dictionary<Guid, SecServer> newservers = new Dictionary<Guid, SecServer>();
 				foreach (SecServer s in list)
 				{

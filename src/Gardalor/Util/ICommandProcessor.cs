@@ -118,11 +118,10 @@ public class FrameRetrievalService : Gardalor.IService, IArchiveFrameLookup
             flag = _archiveEventsReader.FindVideoFrameNearest(cameraId, time, out image, out width, out height, out cachedFrameIdx, out jpgBuffer, out dateTime2, global::Gardalor.Archiving.ArchiveFrameSearchDirection.First);
             if (flag)
             {
-                DateTime? dateTime = dateTime2;
                 // Only a frame within 1 s either side of the requested time counts as a match. A
                 // nearer archive frame that is farther off than that causes a retry, because the
                 // archive may not have written that moment yet.
-                if (dateTime.GetValueOrDefault().Subtract(time).Duration() < TimeSpan.FromSeconds(1.0))
+                if (dateTime2.GetValueOrDefault().Subtract(time).Duration() < TimeSpan.FromSeconds(1.0))
                 {
                     frame = _frameDecodingService.CreateFrameFromBytes(jpgBuffer, image, width);
                     break;
