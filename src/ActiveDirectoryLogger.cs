@@ -64,8 +64,8 @@ public class ActiveDirectoryLogger
     private static readonly Dictionary<int, string> _knownErrors =
         new Dictionary<int, string>()
         {
-            {-2147023570, WrongCredentialsMessage},
-            {-2147016646, ServerUnavailableMessage}
+            {WrongCredentialsHResult, WrongCredentialsMessage},
+            {ServerUnavailableHResult, ServerUnavailableMessage}
         };
 
     /// <summary>
