@@ -17,8 +17,8 @@ public class PooledBufferStorage : IReusableStorage<byte>, IDisposable
 	{
 		// Takes 32 extra bytes past the requested size and zeroes only that tail; the first size
 		// bytes may still hold data from an earlier user of the pooled buffer.
-		byte[] array = _bufferManager.TakeBuffer(size + 32);
-		Array.Clear(array, size, 32);
+		byte[] array = _bufferManager.TakeBuffer(size + PaddingSize);
+		Array.Clear(array, size, PaddingSize);
 		return array;
 	}
 
