@@ -22,8 +22,8 @@ public class InactivityMonitor
     public void Update(double a) {
         // Times out only when 15 minutes have passed with no activity while Update kept being
         // called; a gap of 15 minutes or more between calls does not set the flag.
-        if ((DateTime.UtcNow - _lastActivityTime >= TimeSpan.FromMinutes(15)) &&
-            (DateTime.UtcNow - _lastUpdateTime < TimeSpan.FromMinutes(15))) {
+        if ((DateTime.UtcNow - _lastActivityTime >= TimeSpan.FromMinutes(TimeoutMinutes)) &&
+            (DateTime.UtcNow - _lastUpdateTime < TimeSpan.FromMinutes(TimeoutMinutes))) {
             _isTimedOut = true;
         }
         _lastUpdateTime = DateTime.UtcNow;
