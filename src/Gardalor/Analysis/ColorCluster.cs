@@ -90,7 +90,7 @@ namespace Gardalor.Analysis
         public Color Maxclustercolor;
         public double[] inputTextureParams;
         public double[] outputTextureParams;
-        public PointD[] ColorSpotCenters = new PointD[6];
+        public PointD[] ColorSpotCenters = new PointD[HueCount];
 
         // Cluster coordinate arrays
         public int old_n;
