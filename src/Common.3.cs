@@ -343,12 +343,12 @@ public static class ShapeGeometry {
 				coefC /= lineLength;
 			}
 			//Первый ненулевой коэффициент делаем положительным
-			if(coefA < -0.0000001
+			if(coefA < -Epsilon
 			     || (Math.Abs(coefA)<Epsilon
-			         && coefB < -0.0000001
+			         && coefB < -Epsilon
 			         || Math.Abs(coefA)<Epsilon
 			         && Math.Abs(coefB)<Epsilon
-			         && coefC < -0.0000001
+			         && coefC < -Epsilon
 			    )
 			) {
 				coefA = -coefA;
