@@ -172,7 +172,7 @@ class FpsMonitor
         double diffInPercentage = absolute / delta.TotalMilliseconds * 100;
 
         // Flux starts when a gap is off by more than 1 s or 33 %, e.g. 40 ms against 54 ms.
-        if (absolute > sec || diffInPercentage > 33)
+        if (absolute > sec || diffInPercentage > _NormalDiffInPercentage)
         {
             return true;
         }
