@@ -189,7 +189,7 @@ class FpsMonitor
             return false;
         }
         double absolute = cur - actual;
-        return absolute > actual * 3 && absolute > 1000;
+        return absolute > actual * 3 && absolute > _NormalAbsoluteModuleDiffMillis;
     }
 
 
