@@ -14,7 +14,7 @@ public class ConnectionSettings
     /// <summary>
     /// Default port when none is given.
     /// </summary>
-    public int Port = 8080;
+    public int Port = HttpHelper.DefaultPort;
     private AuthInfo credentials;
 
     /// <summary>

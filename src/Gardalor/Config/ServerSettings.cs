@@ -376,7 +376,7 @@ namespace Gardalor.Config
             // created by the field initializer. It does not replace that instance.
             ServerSettings _defaultServerSettings = new ServerSettings()
             {
-                serverPort = 8080,
+                serverPort = HttpHelper.DefaultPort,
                 sslServerPort = HttpHelper.SecurePort,
                 GatewaySettings =
                 {
@@ -448,7 +448,7 @@ namespace Gardalor.Config
             // 0 is treated as never set.
             if (serverPort == 0)
             {
-                serverPort = 8080;
+                serverPort = HttpHelper.DefaultPort;
             }
             if (eventsSaveSettings == null)
             {

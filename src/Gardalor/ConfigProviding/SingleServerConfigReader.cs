@@ -68,7 +68,7 @@ namespace Gardalor.ConfigProviding
 
 		public ServerEndpoint GetPortSettings()
 		{
-			var defaultPorts = new ServerEndpoint(8080, HttpHelper.SecurePort);
+			var defaultPorts = new ServerEndpoint(HttpHelper.DefaultPort, HttpHelper.SecurePort);
 			var singleConfigReader = TryGetSingleServerConfig();
 			if (singleConfigReader == null)
 			{
