@@ -8,7 +8,7 @@ public partial class ServerConnection
     private Gardalor.AuthInfo _credentials;
     private Gardalor.AuthenticationMode _authenticationMode;
 
-    public int Port = 8080;
+    public int Port = NetworkHelper.DefaultPort;
     public Guid Id = Guid.NewGuid();
 
     public ServerConnection()
