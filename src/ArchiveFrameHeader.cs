@@ -101,8 +101,8 @@ public class ArchiveFrameHeader
             iOff += ArchivePos.Len;
             
             //+24
-            Buffer.BlockCopy(frameId.ToByteArray(), 0, resArr.Data, iOff, 24);
-            iOff += 24;
+            Buffer.BlockCopy(frameId.ToByteArray(), 0, resArr.Data, iOff, FrameId.Length);
+            iOff += FrameId.Length;
             
             //+16
             Buffer.BlockCopy(sourceId.ToByteArray(), 0, resArr.Data, iOff, 16);
@@ -172,7 +172,7 @@ public class ArchiveFrameHeader
             // frameId is filled in place, so the header object is changed even when reading later
             // fails.
             frameId.FromByteArray(buff, iOff);
-            iOff += 24;
+            iOff += FrameId.Length;
 
             byte[] srcIdBuff = new byte[16];
             Buffer.BlockCopy(buff, iOff, srcIdBuff, 0, 16);

@@ -56,8 +56,8 @@ public class ArchiveHeader
 			offset += ArchivePos.Len;
 
 			// FrameId is stored as exactly 24 bytes; ReadFrom advances by the same amount.
-			Buffer.BlockCopy(frameId.ToByteArray(), 0, buf.Data, offset, 24);
-			offset += 24;
+			Buffer.BlockCopy(frameId.ToByteArray(), 0, buf.Data, offset, FrameId.Length);
+			offset += FrameId.Length;
 			Buffer.BlockCopy(ContentGuid.ToByteArray(), 0, buf.Data, offset, 16);
 			offset += 16;
 			// ToBinary keeps the DateTimeKind along with the ticks, so FromBinary restores both.
@@ -108,7 +108,7 @@ public class ArchiveHeader
 
 			pos += ArchivePos.Len;
 			frameId.FromByteArray(buf, pos);
-			pos += 24;
+			pos += FrameId.Length;
 			// Guid needs its own 16-byte array, so the bytes are copied out of the shared buffer
 			// first.
 			byte[] buf2 = new byte[16];

@@ -233,7 +233,7 @@ public class ArchivedChannel
 
                 st.Write(BitConverter.GetBytes(this.LastArchiveTime.ToBinary()), 0, 8);
 
-                st.Write(this.LastVideoFrameId.ToByteArray(), 0, 24);
+                st.Write(this.LastVideoFrameId.ToByteArray(), 0, Gardalor.RealTimeFrameProviding.FrameId.Length);
 
                 if (VideoPos == null)
                     st.Write(ArchivePos.Empty.ToByteArray(), 0, ArchivePos.Empty.ToByteArray().Length);
@@ -249,7 +249,7 @@ public class ArchivedChannel
 
                 st.Write(BitConverter.GetBytes(SoundTime.ToBinary()), 0, 8);
 
-                st.Write(this.LastSoundFrameId.ToByteArray(), 0, 24);
+                st.Write(this.LastSoundFrameId.ToByteArray(), 0, Gardalor.RealTimeFrameProviding.FrameId.Length);
 
                 // Only the low byte of each Int16 is written, which on a little-endian machine is
                 // the value itself.
@@ -338,7 +338,7 @@ public class ArchivedChannel
 
             // Reads into the existing frame id field instead of replacing it.
             this.LastVideoFrameId.FromByteArray(src, pos);
-            pos += 24;
+            pos += Gardalor.RealTimeFrameProviding.FrameId.Length;
 
             VideoPos = new ArchivePos(src, pos);
             if (VideoPos.FileId == Guid.Empty)
@@ -357,7 +357,7 @@ public class ArchivedChannel
             pos += 8;
 
             this.LastSoundFrameId.FromByteArray(src, pos);
-            pos += 24;
+            pos += Gardalor.RealTimeFrameProviding.FrameId.Length;
 
             // Both bytes are always consumed, whatever the version, so the offsets that follow
             // stay aligned.

@@ -56,7 +56,7 @@ public class MediaPacket : IDisposable, Gardalor.IReferencedData
         // is present.
         HeaderCodec.ReadHeader(data, ref offset, out length);
         frameId.FromByteArray(data, offset);
-        offset += 24;
+        offset += FrameId.Length;
         format = (Gardalor.FrameEncodingFormats)BitConverter.ToInt32(data, offset);
         offset += sizeof(Gardalor.FrameEncodingFormats);
         var metadataLength = BitConverter.ToInt32(data, offset);
@@ -114,8 +114,8 @@ public class MediaPacket : IDisposable, Gardalor.IReferencedData
         var position = offset;
 
         HeaderCodec.PutPresenceMarkerAndVersion(buffer, ref position, SerializedLength);
-        Buffer.BlockCopy(Header.FrameId.ToByteArray(), 0, buffer, position, 24);
-        position += 24;
+        Buffer.BlockCopy(Header.FrameId.ToByteArray(), 0, buffer, position, FrameId.Length);
+        position += FrameId.Length;
         Buffer.BlockCopy(BitConverter.GetBytes((int)Header.EncodingFormat), 0, buffer, position, sizeof(Gardalor.FrameEncodingFormats));
         position += sizeof(Gardalor.FrameEncodingFormats);
 
@@ -146,7 +146,7 @@ public class MediaPacket : IDisposable, Gardalor.IReferencedData
         get {
             var metadataLength = Metadata?.Length ?? 0;
             return HeaderCodec.HeaderLength
-                + 24   //sizeof(RealTimeFrameProviding.FrameId)
+                + FrameId.Length   //sizeof(RealTimeFrameProviding.FrameId)
                 + 4   //sizeof(Alarus.FrameEncodingFormats)
                 + 4   //sizeof(int)
                 + metadataLength
