@@ -67,8 +67,8 @@ public class ArchiveFrameHeader
             }
             offset += ArchivePos.Len;
 
-            Buffer.BlockCopy(frameId.ToByteArray(), 0, result.Data, offset, 24);
-            offset += 24;
+            Buffer.BlockCopy(frameId.ToByteArray(), 0, result.Data, offset, FrameId.Length);
+            offset += FrameId.Length;
 
             Buffer.BlockCopy(sourceId.ToByteArray(), 0, result.Data, offset, 16);
             offset += 16;
@@ -133,7 +133,7 @@ public class ArchiveFrameHeader
 
             //Заголовок:
             frameId.FromByteArray(bytes, position);
-            position += 24;
+            position += FrameId.Length;
 
             var sourceBytes = new byte[16];
             Buffer.BlockCopy(bytes, position, sourceBytes, 0, 16);

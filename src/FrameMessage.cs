@@ -69,7 +69,7 @@ public class FrameMessage : IDisposable, IReferencedData
         Converter.GetInt(buffer, ref offset, out length);
 
         frameId.FromByteArray(buffer, offset);
-        offset += 24;
+        offset += FrameId.Length;
 
         var encodingFormat = (FrameEncodingFormats)BitConverter.ToInt32(buffer, offset);
         offset += 4;
@@ -126,8 +126,8 @@ public class FrameMessage : IDisposable, IReferencedData
         int localOffset = offset;
         Converter.SetInt(buffer, ref localOffset, SerializedLength);
 
-        Buffer.BlockCopy(Header.FrameId.ToByteArray(), 0, buffer, localOffset, 24);
-        localOffset += 24;
+        Buffer.BlockCopy(Header.FrameId.ToByteArray(), 0, buffer, localOffset, FrameId.Length);
+        localOffset += FrameId.Length;
 
         Buffer.BlockCopy(BitConverter.GetBytes((int)Header.Format), 0, buffer, localOffset, 4);
         localOffset += 4;
@@ -161,7 +161,7 @@ public class FrameMessage : IDisposable, IReferencedData
         {
             var rawDataLength = RawData?.Length ?? 0;
             var header = Header.IsFrameHeaderNotPresent ? 4 : 0;
-            return Converter.IntLength + 24 + 4 + 4 + rawDataLength + 4 + Payload.Length + header;
+            return Converter.IntLength + FrameId.Length + 4 + 4 + rawDataLength + 4 + Payload.Length + header;
         }
     }
 
