@@ -19,7 +19,7 @@ public static class ColorClassifier
     public static byte[,,] CoarseLabelCube = new byte[16, 16, 16];
     public static string[] BaseColorNames = new string[256];
 
-    public static byte[,,] LabelCube = new byte[256, 256, 256];
+    public static byte[,,] LabelCube = new byte[ChannelLevels, ChannelLevels, ChannelLevels];
     public static int[,] AdjacencyMatrix = new int[256, 256];
     public static int[,] DistanceMatrix = new int[256, 256];
 
@@ -627,7 +627,7 @@ public static class ColorClassifier
         // that seed's group. This array takes 64 MiB. Voxels that have not been reached are all
         // zero, so they measure their distance to (0, 0, 0) and carry label 0 until a closer seed
         // arrives.
-        byte[, ,,] nearestSeed = new byte[256, 256, 256, 4];
+        byte[, ,,] nearestSeed = new byte[ChannelLevels, ChannelLevels, ChannelLevels, 4];
 
         byte i1, i2, i3;
         int i4, i5, i6;
