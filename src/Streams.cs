@@ -359,7 +359,7 @@ public class BufferedFrameReader //CStreamReader
     {
         while (BufferCapacity - bufferFilled < count)
         {
-            if (BufferCapacity > 20971520)
+            if (BufferCapacity > MaxBufferSize)
             {
                 throw new Exception("Буффер кадров достиг " + BufferCapacity + " б (камера шлёт неверные данные)");
             }
@@ -372,7 +372,7 @@ public class BufferedFrameReader //CStreamReader
     {
         while (capacity - filled < count)
         {
-            if (capacity > 20971520)
+            if (capacity > MaxBufferSize)
             {
                 throw new Exception("Буффер кадров достиг " + capacity.ToString(CultureInfo.InvariantCulture) + " б (камера шлёт неверные данные)");
             }
