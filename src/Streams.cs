@@ -147,7 +147,7 @@ public class HeaderFrameReader:BufferedFrameReader //CRequestParser
                     bufferFilled = available;
                 }
 
-                if (ReadFromSource(102400) == 0)
+                if (ReadFromSource(MinReadChunk) == 0)
                 {
                     return null;
                 }
@@ -299,7 +299,7 @@ public class PooledFrameReader:BufferedFrameReader //CResponseParser
                     bufferFilled = available;
                 }
 
-                if (ReadFromSource(102400) == 0)
+                if (ReadFromSource(MinReadChunk) == 0)
                 {
                     return null;
                 }
