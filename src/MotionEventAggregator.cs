@@ -21,7 +21,7 @@ internal class MotionEventAggregator : IDisposable
     /// Interval equals MaxMotionDurationMs; AutoReset makes it fire every 5 minutes while motion
     /// lasts.
     /// </summary>
-    private readonly Timer _timer = new Timer(300000.0);
+    private readonly Timer _timer = new Timer(MaxMotionDurationMs);
     private DateTime _motionStartTime = DateTime.MinValue;
     private DateTime _noMotionStartTime = DateTime.MinValue;
 
