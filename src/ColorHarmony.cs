@@ -598,7 +598,7 @@ public static class ColorHarmony
 	#endregion
 
 	public static int EntryCount = 0;
-	public static List<SensitivitySettings>[] ColorSamples = new List<SensitivitySettings>[256];
+	public static List<SensitivitySettings>[] ColorSamples = new List<SensitivitySettings>[ColorLimit];
 	public static List<int>[,,] BinColorIds = new List<int>[36, 10, 10];
 	public static string[] ColorNames = new string[256];
 	public static int[,] PairScoreMatrix = new int[256, 256];
