@@ -42,11 +42,11 @@ public static class ColorHarmony
 						}
 						sw.WriteLine();
 					}
-					for (int h = 0; h < 36; h++)
+					for (int h = 0; h < HueBinCount; h++)
 					{
-						for (int s = 0; s < 10; s++)
+						for (int s = 0; s < SaturationBinCount; s++)
 						{
-							for (int v = 0; v < 10; v++)
+							for (int v = 0; v < ValueBinCount; v++)
 							{
 								if (BinColorIds[h, s, v] != null && BinColorIds[h, s, v].Count > 0)
 								{
@@ -281,9 +281,9 @@ public static class ColorHarmony
 	public static void BuildPalette()
 	{
 
-		for (int i = 0; i < 36; ++i)
-			for (int j = 0; j < 10; ++j)
-				for (int k = 0; k < 10; ++k)
+		for (int i = 0; i < HueBinCount; ++i)
+			for (int j = 0; j < SaturationBinCount; ++j)
+				for (int k = 0; k < ValueBinCount; ++k)
 				{
 					if (BinColorIds[i, j, k] != null)
 					{
@@ -321,9 +321,9 @@ public static class ColorHarmony
 			groupSamples[i, 2] = new List<int>();
 		}
 
-		for (int i = 0; i < 36; ++i)
-			for (int j = 0; j < 10; ++j)
-				for (int k = 0; k < 10; ++k)
+		for (int i = 0; i < HueBinCount; ++i)
+			for (int j = 0; j < SaturationBinCount; ++j)
+				for (int k = 0; k < ValueBinCount; ++k)
 				{
 					int id = binGroups[i, j, k];
 					byte r = 0, g = 0, b = 0;
@@ -357,14 +357,14 @@ public static class ColorHarmony
 				groupDistances[i, j] = INF;
 		// Only neighbouring bins are compared: hue wraps around (x = -1 becomes 35) while
 		// saturation and value are clamped. Groups that never sit next to each other keep INF.
-		for (int h = 0; h < 36; ++h)
-			for (int s = 0; s < 10; ++s)
-				for (int v = 0; v < 10; ++v)
+		for (int h = 0; h < HueBinCount; ++h)
+			for (int s = 0; s < SaturationBinCount; ++s)
+				for (int v = 0; v < ValueBinCount; ++v)
 					for (int x = h - 1; x <= h + 1; ++x)
-						for (int y = Math.Max(0, s - 1); y <= Math.Min(10 - 1, s + 1); ++y)
-							for (int z = Math.Max(0, v - 1); z <= Math.Min(10 - 1, v + 1); ++z)
+						for (int y = Math.Max(0, s - 1); y <= Math.Min(SaturationBinCount - 1, s + 1); ++y)
+							for (int z = Math.Max(0, v - 1); z <= Math.Min(ValueBinCount - 1, v + 1); ++z)
 							{
-								int xx = (x + 36) % 36;
+								int xx = (x + HueBinCount) % HueBinCount;
 								int i = binGroups[h, s, v];
 								int j = binGroups[xx, y, z];
 
@@ -599,14 +599,14 @@ public static class ColorHarmony
 
 	public static int EntryCount = 0;
 	public static List<SensitivitySettings>[] ColorSamples = new List<SensitivitySettings>[ColorLimit];
-	public static List<int>[,,] BinColorIds = new List<int>[36, 10, 10];
+	public static List<int>[,,] BinColorIds = new List<int>[HueBinCount, SaturationBinCount, ValueBinCount];
 	public static string[] ColorNames = new string[256];
 	public static int[,] PairScoreMatrix = new int[256, 256];
 	public static int[,] PairFlagMatrix = new int[256, 256];
 	private static Dictionary<int, int> maskGroupIds = new Dictionary<int, int>();
 	private static int[] groupMasks = new int[1000];
 	private static Dictionary<int, string> maskNames = new Dictionary<int, string>();
-	private static int[,,] binGroups = new int[36, 10, 10];
+	private static int[,,] binGroups = new int[HueBinCount, SaturationBinCount, ValueBinCount];
 	private static int groupCount = 0;
 	private static Dictionary<int, Color> groupColors = new Dictionary<int, Color>();
 }
