@@ -16,8 +16,8 @@ namespace ActiveDirectoryAuthentication {
             if (lastDequeueTime != DateTime.MinValue) {
                 // dequeueTime must have a value; a null throws InvalidOperationException here and
                 // on the last line.
-                double dequeueDelta = ((TimeSpan)(dequeueTime.Value - lastDequeueTime)).TotalMilliseconds;
-                double enqueueDelta = ((TimeSpan)(enqueueTime - lastEnqueueTime)).TotalMilliseconds;
+                double dequeueDelta = (dequeueTime.Value - lastDequeueTime).TotalMilliseconds;
+                double enqueueDelta = (enqueueTime - lastEnqueueTime).TotalMilliseconds;
                 try {
                     File.AppendAllText(@"c:\1.txt", "DateTime.ParseExact('" + enqueueTime.ToString("yyyy.MM.dd HH:mm:ss.fff") + "', 'yyyy/MM/dd HH:mm:ss.fff', CultureInfo.InvariantCulture),\n");
                 }

@@ -25,7 +25,7 @@ namespace ActiveDirectoryAuthentication {
             this.dataId = dataId;
             // A referenced copy is taken so disposing this holder releases only its own reference;
             // a null source leaves the data null.
-            this.data = ((object)source == null) ? default(TData) : (TData)source.CreateReferencedCopy();
+            this.data = (source == null) ? default(TData) : (TData)source.CreateReferencedCopy();
             this.optionalFlag = optionalFlag;
         }
 
