@@ -59,8 +59,8 @@ public static class AppPaths
     get
     {
       if (AppHelpers.IsLegacyMode)
-        return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format("{0}{1}", (object) "Brirarel", (object) "DemoServerConfigs"));
-      return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format("{0}{1}", (object) "Brirarel", (object) "ServerConfigs"));
+        return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format("{0}{1}", "Brirarel", "DemoServerConfigs"));
+      return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format("{0}{1}", "Brirarel", "ServerConfigs"));
     }
   }
 
@@ -75,8 +75,8 @@ public static class AppPaths
     }
   }
 
-  public static readonly string ServiceConfigFileName = string.Format("{0}{1}", (object) "Brirarel", (object) "Service.cfg");
-  public static readonly string ArchiveFolderName = string.Format("{0}{1}", (object) "Brirarel", (object) "Archive");
+  public static readonly string ServiceConfigFileName = string.Format("{0}{1}", "Brirarel", "Service.cfg");
+  public static readonly string ArchiveFolderName = string.Format("{0}{1}", "Brirarel", "Archive");
 
   public static string CommonAppDataDirectory => Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 
@@ -91,7 +91,7 @@ public static class AppPaths
       if (!string.IsNullOrEmpty(AppPaths._configDirectory))
         return AppPaths._configDirectory;
       string data = AppPaths.CommonAppDataDirectory;
-      string path2 = string.Format("{0}{1}", (object) "Brirarel", (object) "Config");
+      string path2 = string.Format("{0}{1}", "Brirarel", "Config");
       AppPaths._configDirectory = Path.Combine(data, path2);
       if (!Directory.Exists(AppPaths._configDirectory))
         Directory.CreateDirectory(AppPaths._configDirectory);
@@ -175,15 +175,15 @@ public static class AppPaths
   /// The file name is the Guid's default "D" format plus ".Guard". Reading ConfigsV1Directory here
   /// may create that folder.
   /// </summary>
-  public static string GetGuardConfigFilePath(Guid id) => Path.Combine(AppPaths.ConfigsV1Directory, string.Format("{0}.Guard", (object) id));
+  public static string GetGuardConfigFilePath(Guid id) => Path.Combine(AppPaths.ConfigsV1Directory, string.Format("{0}.Guard", id));
 
   /// <summary>
   /// Static readonly fields are initialized in textual order, and the fields from here on depend on
   /// ProductNames and the properties above. Reading ConfigDirectory here creates that folder during
   /// type initialization; an IO failure would surface as TypeInitializationException.
   /// </summary>
-  public static readonly string ConfiguratorExeName = string.Format("{0}.exe", (object) ProductNames.Configurator);
-  public static readonly string ClientExeName = string.Format("{0}.exe", (object) ProductNames.Client);
+  public static readonly string ConfiguratorExeName = string.Format("{0}.exe", ProductNames.Configurator);
+  public static readonly string ClientExeName = string.Format("{0}.exe", ProductNames.Client);
   public static readonly string InstallDirectory = AppEnvironment.ExecutableDirectory;
   public static readonly string FilenameOfServerNotification = Path.Combine(AppPaths.InstallDirectory, AppPaths.ServerProblemFileName);
   public static readonly string AnalyticsIdFilePath = Path.Combine(AppPaths.ConfigDirectory, "analytics.id");

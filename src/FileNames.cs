@@ -41,9 +41,9 @@ public static class FileNames
 		{
 			// IsLegacyMode always returns false, so this branch never runs.
 			if (AppEnvironment.IsLegacyMode) {
-				return System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), string.Format("{0}{1}", (object)"Brirarel", (object)DemoServerConfigsFolder));
+				return System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), string.Format("{0}{1}", "Brirarel", DemoServerConfigsFolder));
 			}
-			string path = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), string.Format("{0}{1}", (object)"Brirarel", (object)"ServerConfigs"));
+			string path = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), string.Format("{0}{1}", "Brirarel", "ServerConfigs"));
 			// With no instance set, all instances share the base ServerConfigs folder; instance 3
 			// gets a subfolder named ServerInstance_3.
 			if (string.IsNullOrWhiteSpace(ServerInstanceName)) {
@@ -187,7 +187,7 @@ public static class FileNames
 
 	public const string ServerProblemFile = "ServerProblem.bin";
 
-	public static readonly string ServiceConfigFileName = string.Format("{0}Service.cfg", (object)"Brirarel");
+	public static readonly string ServiceConfigFileName = string.Format("{0}Service.cfg", "Brirarel");
 
 	public const string StandaloneConfiguratorExchangeFileName = "scexchange.bin";
 
@@ -347,7 +347,7 @@ public static class FileNames
 	/// </summary>
 	public static string GetGuardFilePath(System.Guid id)
 	{
-		return System.IO.Path.Combine(GuardFilesDirectory, string.Format("{0}.Guard", (object)id));
+		return System.IO.Path.Combine(GuardFilesDirectory, string.Format("{0}.Guard", id));
 	}
 
 	/// <summary>
@@ -372,7 +372,7 @@ public static class FileNames
 		}
 	}
 
-	public static readonly string ArchiveFolderName = string.Format("{0}Archive", (object)"Brirarel");
+	public static readonly string ArchiveFolderName = string.Format("{0}Archive", "Brirarel");
 
 	/// <summary>
 	/// Zero or a negative number clears the instance, and ConfigDirectory falls back to the shared
@@ -380,7 +380,7 @@ public static class FileNames
 	/// </summary>
 	public static void SetServerInstance(int instanceNumber)
 	{
-		ServerInstanceName = ((instanceNumber > 0) ? string.Format("ServerInstance_{0}", (object)instanceNumber) : null);
+		ServerInstanceName = ((instanceNumber > 0) ? string.Format("ServerInstance_{0}", instanceNumber) : null);
 	}
 
 	public static readonly string ConfiguratorExeName = string.Concat(ProductNames.Configurator, ".exe");
