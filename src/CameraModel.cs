@@ -82,7 +82,7 @@ public sealed class CameraModel : ObjectModel2, IChangeNotifier
         {
             // Compared as references, so a new state instance with equal contents still replaces
             // the old one and raises AlarmState.
-            if ((Object)value == (Object)this._alarmState)
+            if (value == this._alarmState)
             {
                 return;
             }
@@ -104,7 +104,7 @@ public sealed class CameraModel : ObjectModel2, IChangeNotifier
         {
             // Reference comparison, as for AlarmState: any new instance raises DeviceState even
             // when its contents are unchanged.
-            if ((Object)value == (Object)this._deviceState)
+            if (value == this._deviceState)
             {
                 return;
             }

@@ -42,6 +42,6 @@ internal sealed class GroupExclusionRule : ObjectRule
         }
         // A group whose children were all excluded is itself excluded; an already empty group is
         // excluded too.
-        return !Enumerable.Any<ObjectModel2>((IEnumerable<ObjectModel2>)group.ObjectsModels);
+        return !Enumerable.Any<ObjectModel2>(group.ObjectsModels);
     }
 }

@@ -27,7 +27,7 @@ public sealed class GroupModel : ObjectModel2, IObjectModelVisitor
         }
         set
         {
-            if ((Object)value == (Object)this._groupInfoState)
+            if (value == this._groupInfoState)
             {
                 return;
             }
@@ -122,7 +122,7 @@ public sealed class GroupModel : ObjectModel2, IObjectModelVisitor
         this.IsCreatingViewsAvailable = SessionContext.CurrentUser.Group.CanCreateViews;
         // Builds a child model for each stored object and sums their counts, so a nested group
         // adds its whole subtree rather than one.
-        foreach (ObjectModel2 objectModel in Enumerable.Select<BaseObject, ObjectModel2>((System.Collections.Generic.IEnumerable<BaseObject>)groupingObject.Objects, (BaseObject baseObject) =>
+        foreach (ObjectModel2 objectModel in Enumerable.Select<BaseObject, ObjectModel2>(groupingObject.Objects, (BaseObject baseObject) =>
         {
             return baseObject.CreateObjectModel(baseObject);
         }))
@@ -158,7 +158,7 @@ public sealed class GroupModel : ObjectModel2, IObjectModelVisitor
         ((GroupingObject)(Object)base.BaseObject).Objects.Remove(removed.BaseObject);
         // Owners listen to GroupEmptied to take the empty group off the map; it is raised only
         // when a removal leaves no children.
-        if (!Enumerable.Any<ObjectModel2>((IEnumerable<ObjectModel2>)this.ObjectsModels))
+        if (!Enumerable.Any<ObjectModel2>(this.ObjectsModels))
         {
             this.OnGroupEmptied(this);
         }
@@ -266,7 +266,7 @@ public sealed class GroupModel : ObjectModel2, IObjectModelVisitor
 
     private void UpdateGroupState(ChannelAlarmState alarmState)
     {
-        this.GroupInfoState.IsAlarmed = alarmState.IsAlarmed || Enumerable.Any<ObjectModel2>((IEnumerable<ObjectModel2>)this.ObjectsModels, (ObjectModel2 c) =>
+        this.GroupInfoState.IsAlarmed = alarmState.IsAlarmed || Enumerable.Any<ObjectModel2>(this.ObjectsModels, (ObjectModel2 c) =>
         {
             return (c is CameraModel && ((CameraModel)c).AlarmState.IsAlarmed) || (c is GroupModel && ((GroupModel)c).GroupInfoState.IsAlarmed);
         });

@@ -39,7 +39,7 @@ public sealed class IoModel : ObjectModel2, IChangeNotifier
         {
             // Reference comparison: a new state instance is always stored and raises IoState, even
             // with equal contents.
-            if ((Object)value == (Object)this._ioState)
+            if (value == this._ioState)
             {
                 return;
             }
