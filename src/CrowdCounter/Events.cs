@@ -28,14 +28,14 @@ namespace CrowdCounter
 		/// </summary>
 		[EventFieldLocalizedName("Plugins.CrowdCounter.ZoneNameParamName")]
 		[EventFieldIsUsedInHttpApiAttribute()]
-		[EventFieldSaveableOrScenariesUsable((byte)0, false, true)]
+		[EventFieldSaveableOrScenariesUsable(0, false, true)]
 		public string ZoneName;
 
 		/// <summary>
 		/// Возможное текущее количество людей. Не удалять.
 		/// </summary>
 		[EventFieldLocalizedName("Plugins.CrowdCounter.ZoneCntParamName")]
-		[EventFieldSaveableOrScenariesUsable((byte)1, false, true)]
+		[EventFieldSaveableOrScenariesUsable(1, false, true)]
 		[EventFieldIsUsedInHttpApiAttribute()]
 		public int ZoneCnt;
 

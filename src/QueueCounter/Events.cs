@@ -22,7 +22,7 @@ namespace QueueCounter
 	{
 		[EventFieldLocalizedName("Plugins.CrowdCounter.ZoneNameParamName")]
 		[EventFieldIsUsedInHttpApiAttribute()]
-		[EventFieldSaveableOrScenariesUsable((byte)0, false, true)]
+		[EventFieldSaveableOrScenariesUsable(0, false, true)]
 		public string ZoneName;
 
 		public QueueCountAlertEvent(string comment)
