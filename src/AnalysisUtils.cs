@@ -318,9 +318,9 @@ public static class MotionMapUtils
 			short bottom = (short)(Math.Min(rect.Bottom, 1) * height);
 
 
-			for (short h = (short)top; h < bottom; h++)
+			for (short h = top; h < bottom; h++)
 			{
-				for (short w = (short)left; w < right; w++)
+				for (short w = left; w < right; w++)
 				{
 					motionObjectMap[h, w] = objectId;
 					X.Add(w);

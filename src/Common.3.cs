@@ -190,7 +190,7 @@ public static class ShapeGeometry {
 							int B2 = bitmapData[curposline];
 							// The distance is squared, so the threshold below is squared too. For
 							// example, diffColor 30 compares against 900.
-							double diff = (double)(curR - R2)*(double)(curR - R2)+(double)(curG - G2)*(double)(curG - G2)+(double)(curB - B2)*(double)(curB - B2);//чтобы не вычислять корни
+							double diff = (double)(curR - R2)*(curR - R2)+(double)(curG - G2)*(curG - G2)+(double)(curB - B2)*(curB - B2);//чтобы не вычислять корни
 							maxdiff = Math.Max(maxdiff,diff);
 							curposline += 3;
 						}

@@ -151,7 +151,7 @@ public class HsbColor
     ///</summary>
     public static double RedmeanDistance(Color e1, Color e2)
     {
-        long rmean = ((long)e1.R + (long)e2.R) / 2;
+        long rmean = ((long)e1.R + e2.R) / 2;
         long r = (long)e1.R - e2.R;
         long g = (long)e1.G - e2.G;
         long b = (long)e1.B - e2.B;
@@ -195,7 +195,7 @@ public class HsbColor
     }
     public static double ColorMismatch(Color color1, Color color2)
     {
-        long rmean = ((long)color1.R + (long)color2.R) / 2;
+        long rmean = ((long)color1.R + color2.R) / 2;
         long r = (long)color1.R - color2.R;
         long g = (long)color1.G - color2.G;
         long b = (long)color1.B - color2.B;

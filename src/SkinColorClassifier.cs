@@ -57,6 +57,6 @@ public static class SkinColorClassifier
     public static bool IsSkinRgb(byte red, byte green, byte blue)
     {
         // The FromArgb call is given red first and blue last, matching the parameter names.
-        return IsNormalizedSkin(Color.FromArgb((int)red, (int)green, (int)blue));
+        return IsNormalizedSkin(Color.FromArgb(red, green, blue));
     }
 }
