@@ -58,6 +58,6 @@ public struct MemoryUsage {
 			return 0.0;
 		}
 		// The share of total that is not available. A total of 8000 with 2000 available gives 75.
-		return (double)( Total - Available ) / (double)Total * 100.0;
+		return (double)( Total - Available ) / Total * 100.0;
 	}
 }

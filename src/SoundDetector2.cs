@@ -89,7 +89,7 @@ public class SoundDetector2
         double[] dtAmplitude = new double[n];
         for (int i = 0; i < buffer.Data.Length; i += 2)
         {
-            double amplitude = (double)System.BitConverter.ToInt16(buffer.Data, i);
+            double amplitude = System.BitConverter.ToInt16(buffer.Data, i);
             am += amplitude;
 
             dtAmplitude[i / 2] = amplitude;

@@ -56,7 +56,7 @@ public class TimeIntervalWindow
         }
 
         // Example: times 0, 100 and 250 ms give gaps 150 and 100 and an average of 125 ms.
-        return num / (double)(_count - 1);
+        return num / (_count - 1);
     }
 
     private double GetInterval(int i)

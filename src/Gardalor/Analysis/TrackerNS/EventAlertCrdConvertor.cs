@@ -15,7 +15,7 @@ namespace Gardalor.Analysis.TrackerNS
 		public static double ConvertDatabaseToIfaseCrd(int dbCrd)
 		{
 			// Example: int.MaxValue maps to 1.0, and half of int.MaxValue maps to about 0.5.
-			return ((double) dbCrd)*MaxIfaceCrd/MaxIntCrd;
+			return dbCrd*MaxIfaceCrd/MaxIntCrd;
 		}
 
 		public static int ConvertIfaceToDatabaseCrd(double ifaceCrd)
