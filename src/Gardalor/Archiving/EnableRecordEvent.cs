@@ -55,15 +55,15 @@ namespace Gardalor.Archiving
             // Hours are not reduced modulo 24, so 90000000 ms shows as 25 hours.
             if (hour > 0)
             {
-                description += string.Format(Localization.Strings.UnifiedLog.EventDescriptions.EnableRecordHoursDescription, (int)hour);
+                description += string.Format(Localization.Strings.UnifiedLog.EventDescriptions.EnableRecordHoursDescription, hour);
             }
             // The check uses total minutes, so 3600000 ms still prints "0 minutes" after 1 hour.
             if (min > 0)
             {
-                description += string.Format(Localization.Strings.UnifiedLog.EventDescriptions.EnableRecordMinutesDescription, (int)m);
+                description += string.Format(Localization.Strings.UnifiedLog.EventDescriptions.EnableRecordMinutesDescription, m);
             }
             // Seconds are always appended, so a zero interval prints 0 seconds.
-            description += string.Format(Localization.Strings.UnifiedLog.EventDescriptions.EnableRecordSecondsDescription, (int)s);
+            description += string.Format(Localization.Strings.UnifiedLog.EventDescriptions.EnableRecordSecondsDescription, s);
 
             return new EventTextDescription(description);
         }

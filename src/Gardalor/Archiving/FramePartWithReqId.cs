@@ -33,7 +33,7 @@ namespace Gardalor.Archiving
         {
             if (MotionObjectFrame != null)
             {
-                ((IDisposable)MotionObjectFrame).Dispose();
+                MotionObjectFrame.Dispose();
             }
         }
 

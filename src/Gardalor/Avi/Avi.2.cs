@@ -217,7 +217,7 @@ namespace Gardalor.Avi
         /// </summary>
         public static int mmioFOURCC(char ch0, char ch1, char ch2, char ch3)
         {
-            return (int)((byte)ch0 | ((byte)ch1 << 8) | ((byte)ch2 << 16) | ((byte)ch3 << 24));
+            return (byte)ch0 | ((byte)ch1 << 8) | ((byte)ch2 << 16) | ((byte)ch3 << 24);
         }
     }
 

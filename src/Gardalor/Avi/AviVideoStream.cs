@@ -115,7 +115,7 @@ namespace Gardalor.Avi
 			double rate = frameRate;
 			int scale = 1;
 		    GetRateAndScale(ref rate, ref scale);
-		    streamInfo.dwScale = (int) scale;
+		    streamInfo.dwScale = scale;
 			streamInfo.dwRate = (int) rate;
 			streamInfo.dwStart = 0;
 			streamInfo.dwLength = 0;

@@ -41,8 +41,8 @@ namespace Gardalor.Config
         public CameraFieldOfView(PlansCamera camera)
         {
             var width = camera.width;
-            var abscissa = (int) camera.abscissa;
-            var ordinata = (int) camera.ordinata;
+            var abscissa = camera.abscissa;
+            var ordinata = camera.ordinata;
 
             var x = abscissa + width;
             var y = ordinata;

@@ -38,7 +38,7 @@ namespace Gardalor.Scenario
 				return false;
 			}
 
-			if ((object)this == obj)
+			if (this == obj)
 			{
 				return true;
 			}

@@ -79,7 +79,7 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
             try
             {
                 //First calculate the size of the frame
-                var refFrame = ((RawFrame)rawMjpegFrame).UndecodedRefData;
+                var refFrame = rawMjpegFrame.UndecodedRefData;
                 byte[] frameBuffer = refFrame.Buffer;
                 int refOffset = refFrame.Offset;
                 int frameDataLength = refFrame.Length;
