@@ -65,9 +65,9 @@ public class AtomicFile
 								// Changing this Guid makes every existing journal unreadable;
 								// ReadFile and RecoverAndInvoke compare against the same value.
 								writer.Write(new Guid(0x5ce032da,0x6a50,0x4b8e, 0xBC, 0xF2, 0xC8, 0x4C, 0xEE, 0x8C, 0xC5, 0x74).ToByteArray());
-								writer.Write((int)data.Length);
+								writer.Write(data.Length);
 								writer.Write(data);
-								writer.Write((int)data.Length);
+								writer.Write(data.Length);
 								writer.Write(data);
 								writer.Flush();
 								// Flush(true) forces the journal to disk before the target is

@@ -147,7 +147,7 @@ public class EventExportWorker
 
         var result = _ArchiveEventsReader.FindSpecialEvents(new SpecialEventsSearchParams(guidList.ToSelectedItemsStrict(),
             PlateEventTypeId, SelectedItems<EventCategories>.CreateAll(), (DateTime?) _StartDate, (DateTime?) _EndDate,
-            true, _SkipOnDateCount, _MaxCountResultRows, (string)null, (RawQueryOptions)null));
+            true, _SkipOnDateCount, _MaxCountResultRows, null, null));
 
         if (result.Events != null && result.Events.Length != 0)
         {

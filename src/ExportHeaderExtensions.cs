@@ -24,7 +24,7 @@ internal static class ExportHeaderExtensions
             // Minimum bytes: tag, version byte and 4-byte size, plus one; e.g. 6 + 1 + 4 + 1 = 12.
             int minLen = ExportHeader.ExportTag.Length + sizeof(byte) + sizeof(int);
             minLen++;
-            if (stream.Length - pos < (long)minLen)
+            if (stream.Length - pos < minLen)
             {
                 return -1;
             }
