@@ -112,7 +112,7 @@ public class LegacyAuthService : IService, IServerAuthorization
 
                     // Directory login waits at most 300000 ms (5 min). The config timestamp ticks
                     // are passed to the cached service together with that wait.
-                    const int maxTimeWaitForAdInMs = (int)(5 * 60 * 1000); // 5 min
+                    const int maxTimeWaitForAdInMs = 5 * 60 * 1000; // 5 min
                     securityService = new DbbCachAdSecurityService(activeDirectory, maxTimeWaitForAdInMs,
                         ClientFacade.Config.TimeStamp.Ticks);
                 }

@@ -45,7 +45,7 @@ public class PtzTourPlayer
         {
             // Compared by reference, so selecting the same tour object again raises no
             // CurrentTourChanged.
-            if ((object)_currentTour == value)
+            if (_currentTour == value)
                 return;
 
             _currentTour = value;

@@ -97,7 +97,7 @@ internal class ServiceLocator : IDisposable, IServiceLocator, IServiceResolver
         _moduleRegistrar.Dispose();
         _handlerRegistrar.Dispose();
         _controllerRegistrar.Dispose();
-        ((IDisposable)_scopeFactory).Dispose();
+        _scopeFactory.Dispose();
         _container.Dispose();
     }
 

@@ -16,7 +16,7 @@ public class UserCredentialsController
     {
       get
       {
-        ICurrentUserService userService = (ICurrentUserService) UserCredentialsController._authenticationSession;
+        ICurrentUserService userService = UserCredentialsController._authenticationSession;
         return userService == null ? null : userService.GetCredentials();
       }
     }
@@ -25,7 +25,7 @@ public class UserCredentialsController
     {
       get
       {
-        ICurrentUserService userService = (ICurrentUserService) UserCredentialsController._authenticationSession;
+        ICurrentUserService userService = UserCredentialsController._authenticationSession;
         return userService == null ? null : userService.CurrentUser;
       }
     }
@@ -45,7 +45,7 @@ public class UserCredentialsController
     {
       get
       {
-        ICurrentUserService userService = (ICurrentUserService) UserCredentialsController._authenticationSession;
+        ICurrentUserService userService = UserCredentialsController._authenticationSession;
         return userService == null ? Gardalor.AuthenticationMode.Default : userService.GetAuthenticationMode();
       }
     }
@@ -60,7 +60,7 @@ public class UserCredentialsController
 
     public static void SetCredentials(ConnectionSettings credentials)
     {
-      ((ICurrentUserService) UserCredentialsController._authenticationSession).SetUserSession(credentials);
+      UserCredentialsController._authenticationSession.SetUserSession(credentials);
     }
 
     public static void ApplyCredentials(ConnectionSettings credentials)
