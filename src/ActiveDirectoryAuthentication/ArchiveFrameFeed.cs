@@ -25,80 +25,80 @@ namespace ActiveDirectoryAuthentication
 
         public void AddNoFrameReceivedHandler(Action value)
         {
-            Action action = noFrameReceivedHandler;
-            Action action2;
+            Action current = noFrameReceivedHandler;
+            Action seen;
             do
             {
-                action2 = action;
-                Action value2 = (Action)Delegate.Combine(action2, value);
-                action = Interlocked.CompareExchange(ref noFrameReceivedHandler, value2, action2);
+                seen = current;
+                Action combined = (Action)Delegate.Combine(seen, value);
+                current = Interlocked.CompareExchange(ref noFrameReceivedHandler, combined, seen);
             }
-            while ((object)action != action2);
+            while ((object)current != seen);
         }
 
         public void RemoveNoFrameReceivedHandler(Action value)
         {
-            Action action = noFrameReceivedHandler;
-            Action action2;
+            Action current = noFrameReceivedHandler;
+            Action seen;
             do
             {
-                action2 = action;
-                Action value2 = (Action)Delegate.Remove(action2, value);
-                action = Interlocked.CompareExchange(ref noFrameReceivedHandler, value2, action2);
+                seen = current;
+                Action remaining = (Action)Delegate.Remove(seen, value);
+                current = Interlocked.CompareExchange(ref noFrameReceivedHandler, remaining, seen);
             }
-            while ((object)action != action2);
+            while ((object)current != seen);
         }
 
         public void AddEndOfRecordingHandler(Action value)
         {
-            Action action = endOfRecordingHandler;
-            Action action2;
+            Action current = endOfRecordingHandler;
+            Action seen;
             do
             {
-                action2 = action;
-                Action value2 = (Action)Delegate.Combine(action2, value);
-                action = Interlocked.CompareExchange(ref endOfRecordingHandler, value2, action2);
+                seen = current;
+                Action combined = (Action)Delegate.Combine(seen, value);
+                current = Interlocked.CompareExchange(ref endOfRecordingHandler, combined, seen);
             }
-            while ((object)action != action2);
+            while ((object)current != seen);
         }
 
         public void RemoveEndOfRecordingHandler(Action value)
         {
-            Action action = endOfRecordingHandler;
-            Action action2;
+            Action current = endOfRecordingHandler;
+            Action seen;
             do
             {
-                action2 = action;
-                Action value2 = (Action)Delegate.Remove(action2, value);
-                action = Interlocked.CompareExchange(ref endOfRecordingHandler, value2, action2);
+                seen = current;
+                Action remaining = (Action)Delegate.Remove(seen, value);
+                current = Interlocked.CompareExchange(ref endOfRecordingHandler, remaining, seen);
             }
-            while ((object)action != action2);
+            while ((object)current != seen);
         }
 
         public void AddFrameReceivedHandler(Action<RawFrameWrapper> value)
         {
-            Action<RawFrameWrapper> action = frameReceivedHandler;
-            Action<RawFrameWrapper> action2;
+            Action<RawFrameWrapper> current = frameReceivedHandler;
+            Action<RawFrameWrapper> seen;
             do
             {
-                action2 = action;
-                Action<RawFrameWrapper> value2 = (Action<RawFrameWrapper>)Delegate.Combine(action2, value);
-                action = Interlocked.CompareExchange(ref frameReceivedHandler, value2, action2);
+                seen = current;
+                Action<RawFrameWrapper> combined = (Action<RawFrameWrapper>)Delegate.Combine(seen, value);
+                current = Interlocked.CompareExchange(ref frameReceivedHandler, combined, seen);
             }
-            while ((object)action != action2);
+            while ((object)current != seen);
         }
 
         public void RemoveFrameReceivedHandler(Action<RawFrameWrapper> value)
         {
-            Action<RawFrameWrapper> action = frameReceivedHandler;
-            Action<RawFrameWrapper> action2;
+            Action<RawFrameWrapper> current = frameReceivedHandler;
+            Action<RawFrameWrapper> seen;
             do
             {
-                action2 = action;
-                Action<RawFrameWrapper> value2 = (Action<RawFrameWrapper>)Delegate.Remove(action2, value);
-                action = Interlocked.CompareExchange(ref frameReceivedHandler, value2, action2);
+                seen = current;
+                Action<RawFrameWrapper> remaining = (Action<RawFrameWrapper>)Delegate.Remove(seen, value);
+                current = Interlocked.CompareExchange(ref frameReceivedHandler, remaining, seen);
             }
-            while ((object)action != action2);
+            while ((object)current != seen);
         }
 
         public double GetRequestTimeoutSec()

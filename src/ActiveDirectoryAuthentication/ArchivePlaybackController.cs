@@ -84,15 +84,15 @@ namespace ActiveDirectoryAuthentication
         {
             // Lock-free subscribe: retry the compare-exchange until no other thread has swapped
             // the delegate between the read and the write.
-            Action<Guid, FrameSearchResult> action = this.pictureReceived;
-            Action<Guid, FrameSearchResult> action2;
+            Action<Guid, FrameSearchResult> current = this.pictureReceived;
+            Action<Guid, FrameSearchResult> seen;
             do
             {
-                action2 = action;
-                Action<Guid, FrameSearchResult> value2 = (Action<Guid, FrameSearchResult>)Delegate.Combine(action2, handler);
-                action = Interlocked.CompareExchange(ref this.pictureReceived, value2, action2);
+                seen = current;
+                Action<Guid, FrameSearchResult> combined = (Action<Guid, FrameSearchResult>)Delegate.Combine(seen, handler);
+                current = Interlocked.CompareExchange(ref this.pictureReceived, combined, seen);
             }
-            while (action != action2);
+            while (current != seen);
         }
 
         /// <summary>
@@ -101,67 +101,67 @@ namespace ActiveDirectoryAuthentication
         /// </summary>
         public void RemovePictureReceived(Action<Guid, FrameSearchResult> handler)
         {
-            Action<Guid, FrameSearchResult> action = this.pictureReceived;
-            Action<Guid, FrameSearchResult> action2;
+            Action<Guid, FrameSearchResult> current = this.pictureReceived;
+            Action<Guid, FrameSearchResult> seen;
             do
             {
-                action2 = action;
-                Action<Guid, FrameSearchResult> value2 = (Action<Guid, FrameSearchResult>)Delegate.Remove(action2, handler);
-                action = Interlocked.CompareExchange(ref this.pictureReceived, value2, action2);
+                seen = current;
+                Action<Guid, FrameSearchResult> remaining = (Action<Guid, FrameSearchResult>)Delegate.Remove(seen, handler);
+                current = Interlocked.CompareExchange(ref this.pictureReceived, remaining, seen);
             }
-            while (action != action2);
+            while (current != seen);
         }
 
         public void AddFrameReceived(Action<Guid, FrameSearchResult> handler)
         {
-            Action<Guid, FrameSearchResult> action = this.frameReceived;
-            Action<Guid, FrameSearchResult> action2;
+            Action<Guid, FrameSearchResult> current = this.frameReceived;
+            Action<Guid, FrameSearchResult> seen;
             do
             {
-                action2 = action;
-                Action<Guid, FrameSearchResult> value2 = (Action<Guid, FrameSearchResult>)Delegate.Combine(action2, handler);
-                action = Interlocked.CompareExchange(ref this.frameReceived, value2, action2);
+                seen = current;
+                Action<Guid, FrameSearchResult> combined = (Action<Guid, FrameSearchResult>)Delegate.Combine(seen, handler);
+                current = Interlocked.CompareExchange(ref this.frameReceived, combined, seen);
             }
-            while (action != action2);
+            while (current != seen);
         }
 
         public void RemoveFrameReceived(Action<Guid, FrameSearchResult> handler)
         {
-            Action<Guid, FrameSearchResult> action = this.frameReceived;
-            Action<Guid, FrameSearchResult> action2;
+            Action<Guid, FrameSearchResult> current = this.frameReceived;
+            Action<Guid, FrameSearchResult> seen;
             do
             {
-                action2 = action;
-                Action<Guid, FrameSearchResult> value2 = (Action<Guid, FrameSearchResult>)Delegate.Remove(action2, handler);
-                action = Interlocked.CompareExchange(ref this.frameReceived, value2, action2);
+                seen = current;
+                Action<Guid, FrameSearchResult> remaining = (Action<Guid, FrameSearchResult>)Delegate.Remove(seen, handler);
+                current = Interlocked.CompareExchange(ref this.frameReceived, remaining, seen);
             }
-            while (action != action2);
+            while (current != seen);
         }
 
         public void AddFragmentsFound(Action<Guid, DateTime, DateTime, List<VideoFragment>> handler)
         {
-            Action<Guid, DateTime, DateTime, List<VideoFragment>> action = this.fragmentsFound;
-            Action<Guid, DateTime, DateTime, List<VideoFragment>> action2;
+            Action<Guid, DateTime, DateTime, List<VideoFragment>> current = this.fragmentsFound;
+            Action<Guid, DateTime, DateTime, List<VideoFragment>> seen;
             do
             {
-                action2 = action;
-                Action<Guid, DateTime, DateTime, List<VideoFragment>> value2 = (Action<Guid, DateTime, DateTime, List<VideoFragment>>)Delegate.Combine(action2, handler);
-                action = Interlocked.CompareExchange(ref this.fragmentsFound, value2, action2);
+                seen = current;
+                Action<Guid, DateTime, DateTime, List<VideoFragment>> combined = (Action<Guid, DateTime, DateTime, List<VideoFragment>>)Delegate.Combine(seen, handler);
+                current = Interlocked.CompareExchange(ref this.fragmentsFound, combined, seen);
             }
-            while (action != action2);
+            while (current != seen);
         }
 
         public void RemoveFragmentsFound(Action<Guid, DateTime, DateTime, List<VideoFragment>> handler)
         {
-            Action<Guid, DateTime, DateTime, List<VideoFragment>> action = this.fragmentsFound;
-            Action<Guid, DateTime, DateTime, List<VideoFragment>> action2;
+            Action<Guid, DateTime, DateTime, List<VideoFragment>> current = this.fragmentsFound;
+            Action<Guid, DateTime, DateTime, List<VideoFragment>> seen;
             do
             {
-                action2 = action;
-                Action<Guid, DateTime, DateTime, List<VideoFragment>> value2 = (Action<Guid, DateTime, DateTime, List<VideoFragment>>)Delegate.Remove(action2, handler);
-                action = Interlocked.CompareExchange(ref this.fragmentsFound, value2, action2);
+                seen = current;
+                Action<Guid, DateTime, DateTime, List<VideoFragment>> remaining = (Action<Guid, DateTime, DateTime, List<VideoFragment>>)Delegate.Remove(seen, handler);
+                current = Interlocked.CompareExchange(ref this.fragmentsFound, remaining, seen);
             }
-            while (action != action2);
+            while (current != seen);
         }
 
         public ArchiveFrameReceiverAction GetReceiverAction() {
