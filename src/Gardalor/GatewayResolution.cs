@@ -85,22 +85,22 @@ namespace Gardalor
 			// Only the first 'x' splits the text, so "1920x1080" gives width 1920 and height 1080;
 			// a leading 'x' or a trailing one fails.
 			string text = input.ToLower().Replace('x', 'x');
-			int num = text.IndexOf('x');
-			if (num < 1 || num == input.Length - 1)
+			int separatorIndex = text.IndexOf('x');
+			if (separatorIndex < 1 || separatorIndex == input.Length - 1)
 			{
 				return false;
 			}
-			string value = text.Substring(0, num).Trim();
-			string s = text.Substring(++num, text.Length - num).Trim();
-			if (!int.TryParse(value, out int result))
+			string widthText = text.Substring(0, separatorIndex).Trim();
+			string heightText = text.Substring(++separatorIndex, text.Length - separatorIndex).Trim();
+			if (!int.TryParse(widthText, out int width))
 			{
 				return false;
 			}
-			if (!int.TryParse(s, out int result2))
+			if (!int.TryParse(heightText, out int height))
 			{
 				return false;
 			}
-			resolution = new GatewayResolution(result, result2);
+			resolution = new GatewayResolution(width, height);
 			return true;
 		}
 
