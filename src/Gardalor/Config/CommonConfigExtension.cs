@@ -322,8 +322,8 @@ namespace Gardalor.Config
                 // exists in both configs; if a lookup returns null, the exception is caught below
                 // and the method reports a change.
                 var newCurUser = newConfig.GetUserById(oldCurUser.Id);
-                var oldCurUser2 = oldConfig.GetUserById(oldCurUser.Id);
-                if (oldCurUser2.PassHash != newCurUser.PassHash)
+                var oldConfigCurUser = oldConfig.GetUserById(oldCurUser.Id);
+                if (oldConfigCurUser.PassHash != newCurUser.PassHash)
                 {
                     return true;
                 }
