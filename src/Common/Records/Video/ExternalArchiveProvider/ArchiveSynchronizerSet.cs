@@ -154,8 +154,8 @@ namespace Common.Records.Video.ExternalArchiveProvider
 
             if (ArchiveSyncPolicy.DeviceArchiveSynchronizationEnabled(chDef))
             {
-                var archiveWriter1 = archiveWriter.GetArchive(ArchiveTypes.INTERNAL, chDef.Id);
-                var synchronizer = archiveSynchronizing.CreateReplicationSynchronizer(chDef.Id, archiveWriter1);
+                var channelArchive = archiveWriter.GetArchive(ArchiveTypes.INTERNAL, chDef.Id);
+                var synchronizer = archiveSynchronizing.CreateReplicationSynchronizer(chDef.Id, channelArchive);
                 synchronizers.Add(synchronizer);
             }
         }
@@ -169,10 +169,10 @@ namespace Common.Records.Video.ExternalArchiveProvider
             if (!chDef.ArchiveEnabled)
                 return;
 
-            IFrameWriter archiveWriter1 = archiveWriter.GetArchive(archiveType, chDef.Id);
+            IFrameWriter channelArchive = archiveWriter.GetArchive(archiveType, chDef.Id);
             Gardalor.Config.ReplicationSheduler replicationSheduler = replicationArchiveProvider.GetReplicationSheduler(chDef.Id);
 
-            IArchiveChannel synchronizer = archiveSynchronizing.CreateExternalReplicationArchiveSynchronizer(chDef.Id, archiveWriter1, archiveType, replicationSheduler);
+            IArchiveChannel synchronizer = archiveSynchronizing.CreateExternalReplicationArchiveSynchronizer(chDef.Id, channelArchive, archiveType, replicationSheduler);
             synchronizers.Add(synchronizer);
         }
 
