@@ -45,12 +45,12 @@ namespace ActiveDirectoryAuthentication
 
         private void ReadElement(XmlReader reader, ref TInfo info)
         {
-            ElementHandler reader2;
+            ElementHandler handler;
             // GetHandlers is called once for every element, so overrides should return a cached
             // dictionary.
-            if (GetHandlers().TryGetValue(reader.Name, out reader2))
+            if (GetHandlers().TryGetValue(reader.Name, out handler))
             {
-                reader2(reader, ref info);
+                handler(reader, ref info);
             }
             else
             {
