@@ -93,7 +93,7 @@ namespace Gardalor.DynamicDataCollecting
 		    {
                 // Returns a copy taken under the lock, so callers can read it without racing the
                 // continuations.
-                return _updatedDataMap.ToDictionary(pair => pair.Key, pair2 => pair2.Value);
+                return _updatedDataMap.ToDictionary(pair => pair.Key, pair => pair.Value);
             }
 		}
 
