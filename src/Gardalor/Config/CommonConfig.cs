@@ -1250,11 +1250,11 @@ namespace Gardalor.Config
 		/// </summary>
 		public void MoveUser(int oldIndex, int newIndex)
 		{
-			User temp = users[oldIndex];
-			User temp2 = users[newIndex];
+			User oldIndexUser = users[oldIndex];
+			User newIndexUser = users[newIndex];
 
-			users[oldIndex] = temp2;
-			users[newIndex] = temp;
+			users[oldIndex] = newIndexUser;
+			users[newIndex] = oldIndexUser;
 		}
 		public void RemoveUser(User user)
 		{
