@@ -239,11 +239,11 @@ namespace ActiveDirectoryAuthentication
 			// Logging failures are swallowed so a throttled call never throws into the caller.
 			try
 			{
-				if (ShouldLog(key, excluded, out var num))
+				if (ShouldLog(key, excluded, out var missedCalls))
 				{
 					// For example "cam1\tNo signal (3)" after three suppressed calls.
-					string text2 = $"{key}\t{text} ({num})";
-					logger.Info(text2);
+					string message = $"{key}\t{text} ({missedCalls})";
+					logger.Info(message);
 				}
 			}
 			catch
@@ -255,10 +255,10 @@ namespace ActiveDirectoryAuthentication
 		{
 			try
 			{
-				if (ShouldLog(key, excluded, out var num))
+				if (ShouldLog(key, excluded, out var missedCalls))
 				{
-					string text2 = $"{key}\t{text} ({num})";
-					log(ex, text2);
+					string message = $"{key}\t{text} ({missedCalls})";
+					log(ex, message);
 				}
 			}
 			catch
@@ -276,10 +276,10 @@ namespace ActiveDirectoryAuthentication
 		{
 			try
 			{
-				if (ShouldLog(key, excluded, out var num))
+				if (ShouldLog(key, excluded, out var missedCalls))
 				{
-					string text2 = $"{key}\t{text} ({num})";
-					logger.Warn(text2);
+					string message = $"{key}\t{text} ({missedCalls})";
+					logger.Warn(message);
 				}
 			}
 			catch
@@ -293,7 +293,7 @@ namespace ActiveDirectoryAuthentication
 		public void ClearThrottleState()
 			=> states.Clear();
 
-		private bool ShouldLog(string key, bool flag, out int missedCalls)
+		private bool ShouldLog(string key, bool excluded, out int missedCalls)
 		{
 			var state = GetState(key);
 			// Read before the reset, so the logged number counts the calls suppressed since the
@@ -307,10 +307,10 @@ namespace ActiveDirectoryAuthentication
 				Interlocked.Exchange(ref state.lastLogTicks, Environment.TickCount);
 				Interlocked.Exchange(ref state.isPending, 0);
 			}
-			bool flag2 = TickTimeHelper.IsElapsed(state.lastLogTicks, timeoutMs);
+			bool elapsed = TickTimeHelper.IsElapsed(state.lastLogTicks, timeoutMs);
 			// An excluded call bypasses the throttle but still restarts the window and zeroes the
 			// count.
-			if (flag | flag2)
+			if (excluded | elapsed)
 			{
 				Interlocked.Exchange(ref state.lastLogTicks, Environment.TickCount);
 				Interlocked.Exchange(ref state.skippedCount, 0);
@@ -446,13 +446,13 @@ namespace ActiveDirectoryAuthentication
 	{
 		public static string FormatIpAndPort(string url)
 		{
-			string addrPointPart = UrlHelper.GetAddrPointPart(url, AddrPointPart.IpAddress, string.Empty);
-			string addrPointPart2 = UrlHelper.GetAddrPointPart(url, AddrPointPart.Port, string.Empty);
-			if (!string.IsNullOrEmpty(addrPointPart2))
+			string ip = UrlHelper.GetAddrPointPart(url, AddrPointPart.IpAddress, string.Empty);
+			string port = UrlHelper.GetAddrPointPart(url, AddrPointPart.Port, string.Empty);
+			if (!string.IsNullOrEmpty(port))
 			{
-				return addrPointPart + ":" + addrPointPart2;
+				return ip + ":" + port;
 			}
-			return addrPointPart;
+			return ip;
 		}
 	}
 
@@ -548,21 +548,21 @@ namespace ActiveDirectoryAuthentication
 		{
 			try
 			{
-				string text = Path.Combine(diagnosticsFolder, "ApplicationCrashStatus.txt");
+				string statusFilePath = Path.Combine(diagnosticsFolder, "ApplicationCrashStatus.txt");
 				// On the first run only a baseline time is written and nothing is reported.
 				// Crashes logged before that moment are never reported.
-				if (!fileTransactionManager.FileExists(text))
+				if (!fileTransactionManager.FileExists(statusFilePath))
 				{
 					var applicationCrashTempState =
 						new ApplicationCrashNotifierTempState {LastDetectionDataTime = DateTime.Now};
-					fileTransactionManager.WriteAllBytes(text,
+					fileTransactionManager.WriteAllBytes(statusFilePath,
 						Encoding.UTF8.GetBytes(JsonHelper.Serialize(applicationCrashTempState)));
 					return null;
 				}
-				var array = fileTransactionManager.ReadAllBytes(text);
-				var applicationCrashTempState2 =
+				var array = fileTransactionManager.ReadAllBytes(statusFilePath);
+				var savedState =
 					JsonHelper.Deserialize<ApplicationCrashNotifierTempState>(Encoding.UTF8.GetString(array));
-				lastDetectionTime = applicationCrashTempState2.LastDetectionDataTime;
+				lastDetectionTime = savedState.LastDetectionDataTime;
 				IReadOnlyCollection<SystemLogEntry> readOnlyCollection =
 					eventLogHelper.Resolve("Application", machineName).GetEntries();
 				CrashReport report = null;
@@ -574,20 +574,20 @@ namespace ActiveDirectoryAuthentication
 				{
 					if (IsCrashEvent(entry))
 					{
-						var report2 = new CrashReport
+						var crashReport = new CrashReport
 							(Gardalor.SelfDiagnostics.Issues.IssueCode.ApplicationHasCrashed);
-						report2.AddDetails(entry.GetMessage());
-						report2.DateTime = entry.GetTimeWritten();
-						report = report2;
+						crashReport.AddDetails(entry.GetMessage());
+						crashReport.DateTime = entry.GetTimeWritten();
+						report = crashReport;
 						break;
 					}
 				}
 				// The stored time moves to now even when no crash is found, so the same entries
 				// are not examined again next run. On an exception this write is skipped and the
 				// old time stays.
-				applicationCrashTempState2.LastDetectionDataTime = DateTime.Now;
-				fileTransactionManager.WriteAllBytes(text,
-					Encoding.UTF8.GetBytes(JsonHelper.Serialize(applicationCrashTempState2)));
+				savedState.LastDetectionDataTime = DateTime.Now;
+				fileTransactionManager.WriteAllBytes(statusFilePath,
+					Encoding.UTF8.GetBytes(JsonHelper.Serialize(savedState)));
 				return report;
 			}
 			catch (Exception ex)
