@@ -45,29 +45,29 @@ namespace ActiveDirectoryAuthentication
     /// </summary>
     private static bool HasDuplicates(List<BaseObject> objects, GisLogging.ActivityLogger logger)
     {
-      var list = new List<BaseObject>();
+      var duplicates = new List<BaseObject>();
       foreach (var o in objects)
       {
-        if (list.Contains(o))
+        if (duplicates.Contains(o))
         {
           continue;
         }
 
-        var list2 = objects.Where(o2 => o2.Id == o.Id).ToList();
-        if (list2.Count <= 1)
+        var sameIdObjects = objects.Where(other => other.Id == o.Id).ToList();
+        if (sameIdObjects.Count <= 1)
         {
           continue;
         }
 
-        foreach (var item in list2)
+        foreach (var item in sameIdObjects)
         {
-          logger.Info($"Found duplicate objects. Count = {list2.Count}, {GisObjectDescriber.Describe(item)}");
+          logger.Info($"Found duplicate objects. Count = {sameIdObjects.Count}, {GisObjectDescriber.Describe(item)}");
         }
 
-        list.AddRange(list2);
+        duplicates.AddRange(sameIdObjects);
       }
 
-      return list.Count > 0;
+      return duplicates.Count > 0;
     }
 
     private static void LogGroupingObjects(List<BaseObject> objects, GisLogging.ActivityLogger logger)
