@@ -86,10 +86,10 @@ public static class FramePartUtilities {
 	public static List<FramePartLink> MergeAndSuppressParts( List<FramePartLink> pseudo_actual, List<FramePartLink> real, double coef ) {
 		// Candidates from pseudo_actual get weight 1, from real 0.1, so the first list wins
 		// overlaps.
-		var list = new List<FramePartLink>( pseudo_actual );
-		list.AddRange( real );
-		var count = list.Count;
-		var list2 = new List<FramePartLink>();
+		var candidates = new List<FramePartLink>( pseudo_actual );
+		candidates.AddRange( real );
+		var count = candidates.Count;
+		var keptParts = new List<FramePartLink>();
 
 		var u0 = new double[ count ];
 		var d = new double[ count ];
@@ -100,7 +100,7 @@ public static class FramePartUtilities {
 			else
 				u0[ i ] = 0.1;
 
-			var fpl = list[ i ];
+			var fpl = candidates[ i ];
 			g[ i ] = fpl.position;
 		}
 
@@ -131,7 +131,7 @@ public static class FramePartUtilities {
 			if( a < 0 ) {
 				continue;
 			}
-			list2.Add( list[ a ] );
+			keptParts.Add( candidates[ a ] );
 			for( var j = i - 1; j >= 0; j-- ) {
 				var b = mark[ j ];
 				if( b < 0 ) {
@@ -142,7 +142,7 @@ public static class FramePartUtilities {
 					mark[ j ] = -1;
 			}
 		}
-		return list2;
+		return keptParts;
 	}
 
 	/// <summary>
