@@ -50,18 +50,18 @@ public class FrameRetrievalService : Gardalor.IService, IArchiveFrameLookup
             return false;
         }
         // This makes a one-off request with a fresh id for the original image.
-        FrameRequest stream = new FrameRequest(Guid.NewGuid(), global::Gardalor.VideoRequiredTypes.OriginalImage, 1);
-        stream.DecodingOptions.AdditionalDecodingInfo = global::Gardalor.Config.SecChannelExtensions.GetAdditionalDecodingInfo(cameraChannel.ChDef);
+        FrameRequest request = new FrameRequest(Guid.NewGuid(), global::Gardalor.VideoRequiredTypes.OriginalImage, 1);
+        request.DecodingOptions.AdditionalDecodingInfo = global::Gardalor.Config.SecChannelExtensions.GetAdditionalDecodingInfo(cameraChannel.ChDef);
 
         try
         {
-            using (CpuSyncDistributor stream2 = _frameDecodingService.CreateCpuSyncDistributor(cameraChannel, global::Gardalor.IpDevices.ChannelStreamTypes.Video, stream))
+            using (CpuSyncDistributor distributor = _frameDecodingService.CreateCpuSyncDistributor(cameraChannel, global::Gardalor.IpDevices.ChannelStreamTypes.Video, request))
             {
                 // This waits up to 30 s for one frame. A timeout or other error inside the using
                 // blocks is caught below and reported as false.
-                using (IFrameHeader frame2 = stream2.Acquire(30000))
+                using (IFrameHeader header = distributor.Acquire(30000))
                 {
-                    IDecodedVideoFrame decodedFrame = frame2 as IDecodedVideoFrame;
+                    IDecodedVideoFrame decodedFrame = header as IDecodedVideoFrame;
                     if (decodedFrame == null)
                     {
                         return false;
@@ -89,10 +89,10 @@ public class FrameRetrievalService : Gardalor.IService, IArchiveFrameLookup
         int cachedFrameIdx;
         byte[] jpgBuffer;
         DateTime? dateTime;
-        bool flag = _archiveEventsReader.FindVideoFrameNearest(cameraId, time, out image, out width, out height, out cachedFrameIdx, out jpgBuffer, out dateTime, global::Gardalor.Archiving.ArchiveFrameSearchDirection.First);
+        bool found = _archiveEventsReader.FindVideoFrameNearest(cameraId, time, out image, out width, out height, out cachedFrameIdx, out jpgBuffer, out dateTime, global::Gardalor.Archiving.ArchiveFrameSearchDirection.First);
         // If no frame is found, foundTime is default(DateTime).
         foundTime = dateTime.GetValueOrDefault();
-        if (!flag)
+        if (!found)
         {
             return false;
         }
@@ -104,24 +104,24 @@ public class FrameRetrievalService : Gardalor.IService, IArchiveFrameLookup
     public bool TryFindFrame(Guid cameraId, DateTime time, out IDecodedVideoFrame frame)
     {
         frame = null;
-        bool flag;
-        int num = 0;
-        int num2 = 3;
+        bool found;
+        int attempts = 0;
+        int maxAttempts = 3;
         while (true)
         {
-            DateTime? dateTime2;
+            DateTime? frameTime;
             int image;
             int width;
             int height;
             int cachedFrameIdx;
             byte[] jpgBuffer;
-            flag = _archiveEventsReader.FindVideoFrameNearest(cameraId, time, out image, out width, out height, out cachedFrameIdx, out jpgBuffer, out dateTime2, global::Gardalor.Archiving.ArchiveFrameSearchDirection.First);
-            if (flag)
+            found = _archiveEventsReader.FindVideoFrameNearest(cameraId, time, out image, out width, out height, out cachedFrameIdx, out jpgBuffer, out frameTime, global::Gardalor.Archiving.ArchiveFrameSearchDirection.First);
+            if (found)
             {
                 // Only a frame within 1 s either side of the requested time counts as a match. A
                 // nearer archive frame that is farther off than that causes a retry, because the
                 // archive may not have written that moment yet.
-                if (dateTime2.GetValueOrDefault().Subtract(time).Duration() < TimeSpan.FromSeconds(1.0))
+                if (frameTime.GetValueOrDefault().Subtract(time).Duration() < TimeSpan.FromSeconds(1.0))
                 {
                     frame = _frameDecodingService.CreateFrameFromBytes(jpgBuffer, image, width);
                     break;
@@ -129,17 +129,17 @@ public class FrameRetrievalService : Gardalor.IService, IArchiveFrameLookup
             }
             // There are at most three lookups with a 5 s sleep between them, so a miss blocks the
             // caller for about 10 s. The sleep is skipped after the last attempt.
-            num++;
-            if (num >= num2)
+            attempts++;
+            if (attempts >= maxAttempts)
             {
                 // This makes sure a last lookup that found a frame outside the 1 s window still
                 // returns false.
-                flag = false;
+                found = false;
                 break;
             }
             Thread.Sleep(TimeSpan.FromSeconds(5.0));
         }
-        return flag;
+        return found;
     }
 }
 
@@ -311,14 +311,14 @@ public static class TelemetryLogger
 
     public static void LogApiRequest(string identifier, params string[] parameters)
     {
-        int num;
+        int timeoutSeconds;
         switch (identifier)
         {
             case "HddStatus":
             case "Events":
             case "SpecialArchiveEvents":
             case "HttpExternalCommand":
-                num = 10;
+                timeoutSeconds = 10;
                 break;
             case "ArchiveFragments":
             case "HttpSiteVideo":
@@ -327,15 +327,15 @@ public static class TelemetryLogger
             case "SetOrGetTime":
             case "SendMessage":
             case "SendSound":
-                num = 30;
+                timeoutSeconds = 30;
                 break;
             default:
-                num = 0;
+                timeoutSeconds = 0;
                 break;
         }
         // Identifiers from the switch are rate limited per name. For example, with "Events" at 10
         // s, a second "Events" call 4 s after a logged one is dropped, not queued.
-        LogActionWithTimeout(ApiRequestLogger, identifier, TimeSpan.FromSeconds(num), parameters);
+        LogActionWithTimeout(ApiRequestLogger, identifier, TimeSpan.FromSeconds(timeoutSeconds), parameters);
     }
 
     public static void LogPtzAction(string identifier, params string[] parameters)
@@ -382,9 +382,9 @@ public static class TelemetryLogger
         }
         // A null monitor map is logged as a count of 0.
         int count = config.PlaceToMonitorsMap?.Count ?? 0;
-        string text = count.ToString();
-        string text2 = config.VideowallGridType.ToString();
-        LogClientUserAction(identifier, text, text2);
+        string monitorCount = count.ToString();
+        string gridType = config.VideowallGridType.ToString();
+        LogClientUserAction(identifier, monitorCount, gridType);
     }
 
     private static void LogAction(Gardalor.IMcLogger logger, string identifier, params string[] parameters)
@@ -424,13 +424,13 @@ public static class TelemetryLogger
         {
             return;
         }
-        string text = JsonConverter.SerializeObjWithoutNullProperties(entry);
+        string json = JsonConverter.SerializeObjWithoutNullProperties(entry);
         // Entries go in as a comma-separated sequence: when the log file already exists, a leading
         // comma and newline are added, so the file reads as JSON objects joined by commas. The
         // first entry in a new file has no comma. If the file has just rolled over, the check sees
         // the new file, so it starts again without a comma.
-        string text2 = (LogFileExists(logger.Name) ? ("," + Environment.NewLine + text) : text);
-        logger.LogInfo(text2);
+        string line = (LogFileExists(logger.Name) ? ("," + Environment.NewLine + json) : json);
+        logger.LogInfo(line);
     }
 
     private static bool LogFileExists(string logName)
