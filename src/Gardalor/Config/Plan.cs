@@ -144,19 +144,19 @@ namespace Gardalor.Config
         /// </summary>
         public void AddCamera(double abscissa, double ordinata, Guid planId, Guid id, CameraFieldOfView cameraFov = null)
         {
-            bool flag = true;
+            bool idTaken = true;
 
             int free_id = 0;
 
-            while (flag)
+            while (idTaken)
             {
-                flag = false;
+                idTaken = false;
 
                 for (int i = 0; i < CamerasCount; i++)
                 {
                     if (cameras[i].id == free_id)
                     {
-                        flag = true;
+                        idTaken = true;
                         free_id++;
                     }
                 }
@@ -173,19 +173,19 @@ namespace Gardalor.Config
         /// </summary>
         private int FindFreeId(IEnumerable<PlansElement> elements)
         {
-            var flag = true;
+            var idTaken = true;
 
             var freeId = 0;
 
-            while (flag)
+            while (idTaken)
             {
-                flag = false;
+                idTaken = false;
 
                 foreach (var element in elements)
                 {
                     if (element.id == freeId)
                     {
-                        flag = true;
+                        idTaken = true;
                         freeId++;
                     }
                 }
@@ -217,19 +217,19 @@ namespace Gardalor.Config
         /// </summary>
         public void AddCoordLink(double abscissa, double ordinata, Guid plan, int second_link_id, double dist)
         {
-            bool flag = true;
+            bool idTaken = true;
 
             int free_id = 0;
 
-            while (flag)
+            while (idTaken)
             {
-                flag = false;
+                idTaken = false;
 
                 for (int i = 0; i < CoordLinksCount; i++)
                 {
                     if (coord_links[i].id == free_id)
                     {
-                        flag = true;
+                        idTaken = true;
                         free_id++;
                     }
                 }
@@ -415,30 +415,30 @@ namespace Gardalor.Config
 
         public bool HasCamera(int id)
         {
-            bool flag = false;
+            bool found = false;
             for (int i = 0; i < CamerasCount; i++)
             {
                 if (id == cameras[i].id)
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
 
         public bool HasCoordLink(int id)
         {
-            bool flag = false;
+            bool found = false;
             for (int i = 0; i < CoordLinksCount; i++)
             {
                 if (id == coord_links[i].id)
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
 
         #region Члены IComparable<Plan>
