@@ -281,62 +281,62 @@ namespace Gardalor.Archiving
 
             if (forward)
             {
-                int iii = -1;
+                int sharedIdIndex = -1;
                 for (int i = 0; i < objectsFromDb.Length; i++)
                 {
                     if (objectsFromDb[i].id == objectsFromHash[0].id)
                     {
-                        iii = i;
+                        sharedIdIndex = i;
                         break;
                     }
                 }
                 // No shared id means the two lists are concatenated, database first when moving
                 // forward.
-                if (iii == -1)
+                if (sharedIdIndex == -1)
                 {
                     objectsResult = new VideoFragment[objectsFromDb.Length + objectsFromHash.Length];
                     Array.Copy(objectsFromDb, objectsResult, objectsFromDb.Length);
                     Array.Copy(objectsFromHash, 0, objectsResult, objectsFromDb.Length, objectsFromHash.Length);
                 }
-                else if (iii == 0)
+                else if (sharedIdIndex == 0)
                 {
                     objectsResult = new VideoFragment[objectsFromHash.Length];
                     Array.Copy(objectsFromHash, 0, objectsResult, 0, objectsFromHash.Length);
                 }
                 else
                 {
-                    objectsResult = new VideoFragment[iii + objectsFromHash.Length];
-                    Array.Copy(objectsFromDb, 0, objectsResult, 0, iii);
-                    Array.Copy(objectsFromHash, 0, objectsResult, iii, objectsFromHash.Length);
+                    objectsResult = new VideoFragment[sharedIdIndex + objectsFromHash.Length];
+                    Array.Copy(objectsFromDb, 0, objectsResult, 0, sharedIdIndex);
+                    Array.Copy(objectsFromHash, 0, objectsResult, sharedIdIndex, objectsFromHash.Length);
                 }
             }
             else
             {
-                int iii = -1;
+                int sharedIdIndex = -1;
                 for (int i = 0; i < objectsFromHash.Length; i++)
                 {
                     if (objectsFromHash[i].id == objectsFromDb[0].id)
                     {
-                        iii = i;
+                        sharedIdIndex = i;
                         break;
                     }
                 }
-                if (iii == -1)
+                if (sharedIdIndex == -1)
                 {
                     objectsResult = new VideoFragment[objectsFromDb.Length + objectsFromHash.Length];
                     Array.Copy(objectsFromHash, objectsResult, objectsFromHash.Length);
                     Array.Copy(objectsFromDb, 0, objectsResult, objectsFromHash.Length, objectsFromDb.Length);
                 }
-                else if (iii == 0)
+                else if (sharedIdIndex == 0)
                 {
                     objectsResult = new VideoFragment[objectsFromDb.Length];
                     Array.Copy(objectsFromDb, 0, objectsResult, 0, objectsFromDb.Length);
                 }
                 else
                 {
-                    objectsResult = new VideoFragment[iii + objectsFromDb.Length];
-                    Array.Copy(objectsFromHash, 0, objectsResult, 0, iii);
-                    Array.Copy(objectsFromDb, 0, objectsResult, iii, objectsFromDb.Length);
+                    objectsResult = new VideoFragment[sharedIdIndex + objectsFromDb.Length];
+                    Array.Copy(objectsFromHash, 0, objectsResult, 0, sharedIdIndex);
+                    Array.Copy(objectsFromDb, 0, objectsResult, sharedIdIndex, objectsFromDb.Length);
                 }
             }
 
