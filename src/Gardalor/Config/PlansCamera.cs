@@ -98,7 +98,7 @@ namespace Gardalor.Config
         }
 
         public PlansCamera(double x, double y, int ident, Guid planId, Guid channelId,
-            CameraFieldOfView cwz = null)
+            CameraFieldOfView cameraFov = null)
         {
             abscissa = (int) x;
             ordinata = (int) y;
@@ -111,9 +111,9 @@ namespace Gardalor.Config
             
             // Width and position must be set before this point, because the default field of view
             // is computed from them.
-            if (cwz == null)
+            if (cameraFov == null)
                 _cameraFieldOfView = new CameraFieldOfView(this);
-            else _cameraFieldOfView = cwz;
+            else _cameraFieldOfView = cameraFov;
         }
 
         /// <summary>
