@@ -429,8 +429,8 @@ namespace Gardalor.Config
                 if (chDef.AnalystsSettings != null && chDef.AnalystsSettings.TryGetValue(videoAnalystId, out analystSettings) &&
                     analystSettings != null)
                 {
-                    var swh = new AnalystSettingsDeserializer();
-                    var settings = swh.DeserializeSettings(videoAnalystId, analystSettings);
+                    var deserializer = new AnalystSettingsDeserializer();
+                    var settings = deserializer.DeserializeSettings(videoAnalystId, analystSettings);
                     // A new plugin instance is created only to read zones from the settings. If
                     // the type matches neither interface, the list stays empty.
                     var obj = Activator.CreateInstance(pluginInfo.ValueType);
@@ -494,8 +494,8 @@ namespace Gardalor.Config
                     && commonConfig.PluginSettings.TryGetValue(videoAnalystId, out settingsBytes)
                     && settingsBytes != null)
                 {
-                    var swh = new GeneralSettingsDeserializer();
-                    var settings = swh.DeserializeGeneralSettings(videoAnalystId, settingsBytes);
+                    var deserializer = new GeneralSettingsDeserializer();
+                    var settings = deserializer.DeserializeGeneralSettings(videoAnalystId, settingsBytes);
                     var obj = Activator.CreateInstance(pluginInfo.ValueType);
                     var zones = new List<VideoAnalystZone>();
 
