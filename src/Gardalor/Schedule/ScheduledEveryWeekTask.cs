@@ -20,14 +20,14 @@ namespace Gardalor.Schedule
         {
             get
             {
-                string dys = "";
+                string days = "";
                 foreach (var item in daysList)
                 {
-                    if (!String.IsNullOrEmpty(dys))
-                        dys += ", ";
-                    dys += String.Format("{0}", item);
+                    if (!String.IsNullOrEmpty(days))
+                        days += ", ";
+                    days += String.Format("{0}", item);
                 }
-                return String.Format("ScheduledEveryWeekTask, days = {0}, weekInterval = {1}", dys, weekInterval);
+                return String.Format("ScheduledEveryWeekTask, days = {0}, weekInterval = {1}", days, weekInterval);
             }
         }
 
