@@ -41,14 +41,14 @@ namespace Common.Records.Video.ExternalArchiveProvider
             needsRestart = true;
             syncRoot = new object();
 
-            _r742f9J3Wdjh80SfnHIxvjpb0ah = frameSource;
-            StreamId = _r742f9J3Wdjh80SfnHIxvjpb0ah._pRQAixYfyzxyLzGqLrbV4Emjlne;
+            channelFrameSource = frameSource;
+            StreamId = channelFrameSource._pRQAixYfyzxyLzGqLrbV4Emjlne;
 
             LastFrameWithReqIdEx = new ObjectKeeper<ArchiveFrame>(syncRoot);
 
-            _r742f9J3Wdjh80SfnHIxvjpb0ah._1Rl3ZZiCOvjwyssbIa801ymmqZe(OnFrameReceived);
-            _r742f9J3Wdjh80SfnHIxvjpb0ah._vb6MsZnih83bs8y0yxedJvcCPtF(OnSeekFrameReceived);
-            _r742f9J3Wdjh80SfnHIxvjpb0ah._p0Ympagck16ItmYK3ZMbaQwNykH(OnFragmentsFound);
+            channelFrameSource._1Rl3ZZiCOvjwyssbIa801ymmqZe(OnFrameReceived);
+            channelFrameSource._vb6MsZnih83bs8y0yxedJvcCPtF(OnSeekFrameReceived);
+            channelFrameSource._p0Ympagck16ItmYK3ZMbaQwNykH(OnFragmentsFound);
 
             onResultAdded = resultAdded;
             onSeekCompleted = seekCompleted;
@@ -109,7 +109,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
 
             if (!isReadingPaused && frameQueue.Count > PauseThreshold)
             {
-                _r742f9J3Wdjh80SfnHIxvjpb0ah.Stop();
+                channelFrameSource.Stop();
                 isReadingPaused = true;
 
                 // Remembered so the resume in SearchArchive restarts at the last frame accepted,
@@ -121,7 +121,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
         public void AddResult(ArchiveFrame frame)
         {
             if (onResultAdded != null)
-                onResultAdded(_r742f9J3Wdjh80SfnHIxvjpb0ah._pRQAixYfyzxyLzGqLrbV4Emjlne, frame);
+                onResultAdded(channelFrameSource._pRQAixYfyzxyLzGqLrbV4Emjlne, frame);
         }
 
         /// <summary>
@@ -133,14 +133,14 @@ namespace Common.Records.Video.ExternalArchiveProvider
             isSeeking = true;
             isResuming = false;
             isReadingPaused = false;
-            _r742f9J3Wdjh80SfnHIxvjpb0ah.FindVideoFrame(time);
+            channelFrameSource.FindVideoFrame(time);
         }
 
         public void PlayRange(DateTime from, DateTime to)
         {
             // The requested range is widened on both sides with offsets of -1 and +1 so fragments
             // at the edges are found.
-            _r742f9J3Wdjh80SfnHIxvjpb0ah.FindFragments(TimeOffsetHelper._fqWKk4pk50mUKGKE6wm149Fm7Qh(from, -1d), TimeOffsetHelper._fqWKk4pk50mUKGKE6wm149Fm7Qh(to, 1d));
+            channelFrameSource.FindFragments(TimeOffsetHelper._fqWKk4pk50mUKGKE6wm149Fm7Qh(from, -1d), TimeOffsetHelper._fqWKk4pk50mUKGKE6wm149Fm7Qh(to, 1d));
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
                     searchType = searchType,
                     startTime = startTime
                 };
-                _r742f9J3Wdjh80SfnHIxvjpb0ah.Play(isForward, playbackRate, isPaused, isPreview, frameSkip, startTime, isSynchronized, isAudioEnabled, isOverlayEnabled, searchType);
+                channelFrameSource.Play(isForward, playbackRate, isPaused, isPreview, frameSkip, startTime, isSynchronized, isAudioEnabled, isOverlayEnabled, searchType);
             }
 
             // The !isResuming check stops a second Play being issued before the first resumed
@@ -191,7 +191,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
                 isReadingPaused = false;
 
                 playParameters.startTime = resumeTime;
-                _r742f9J3Wdjh80SfnHIxvjpb0ah.Play(playParameters.isForward, playParameters.playbackRate, playParameters.isPaused, playParameters.isPreview, playParameters.frameSkip, playParameters.startTime, playParameters.isSynchronized, playParameters.isAudioEnabled, playParameters.isOverlayEnabled, playParameters.searchType);
+                channelFrameSource.Play(playParameters.isForward, playParameters.playbackRate, playParameters.isPaused, playParameters.isPreview, playParameters.frameSkip, playParameters.startTime, playParameters.isSynchronized, playParameters.isAudioEnabled, playParameters.isOverlayEnabled, playParameters.searchType);
             }
 
             // The queue can return no frame once this 60 s wait runs out.
@@ -212,17 +212,17 @@ namespace Common.Records.Video.ExternalArchiveProvider
             isResuming = false;
             isReadingPaused = false;
 
-            _r742f9J3Wdjh80SfnHIxvjpb0ah.Stop();
+            channelFrameSource.Stop();
         }
 
-        public Guid ChannelId { get { return _r742f9J3Wdjh80SfnHIxvjpb0ah._9g5mOjZu3U0dbNV5fgUc5Ek2S5n; } set { _r742f9J3Wdjh80SfnHIxvjpb0ah._9g5mOjZu3U0dbNV5fgUc5Ek2S5n = value; } }
+        public Guid ChannelId { get { return channelFrameSource._9g5mOjZu3U0dbNV5fgUc5Ek2S5n; } set { channelFrameSource._9g5mOjZu3U0dbNV5fgUc5Ek2S5n = value; } }
 
         /// <summary>
         /// The source is disposed first so no callback can refill the queue after it is cleared.
         /// </summary>
         public void Dispose()
         {
-            _r742f9J3Wdjh80SfnHIxvjpb0ah.Dispose();
+            channelFrameSource.Dispose();
             frameQueue.Clear();
         }
 

@@ -38,13 +38,13 @@ namespace Common.Records.Video.ExternalArchiveProvider
         /// </summary>
         public LiveFrameSource(IServerForChannelResolver serverForChannelResolver, Gardalor.Config.IMultiServerConfigReader multiServerConfigReader, Gardalor.Config.SecChannel secChannel)
         {
-            _r742f9J3Wdjh80SfnHIxvjpb0ah = new ChannelFrameSource(serverForChannelResolver, multiServerConfigReader, secChannel, DvrSearchMode.ReceiveAndMoveToTime);
-            _r742f9J3Wdjh80SfnHIxvjpb0ah._1Rl3ZZiCOvjwyssbIa801ymmqZe(OnFrameReceived);
+            channelFrameSource = new ChannelFrameSource(serverForChannelResolver, multiServerConfigReader, secChannel, DvrSearchMode.ReceiveAndMoveToTime);
+            channelFrameSource._1Rl3ZZiCOvjwyssbIa801ymmqZe(OnFrameReceived);
         }
 
         public void PlayFrom(DateTime startTime)
         {
-            _r742f9J3Wdjh80SfnHIxvjpb0ah.Play(true, _iuxn41paGJeR50xn7xboMIUrECN._kGlA7KDVAbvJw3oEDaDbVQ7GAqpA, false, false, FrameKind._vF0jHPj8FCCg9Lq0hAOxKwmZxEB, startTime, false, false, false, SearchTypes.Nearest);
+            channelFrameSource.Play(true, _iuxn41paGJeR50xn7xboMIUrECN._kGlA7KDVAbvJw3oEDaDbVQ7GAqpA, false, false, FrameKind._vF0jHPj8FCCg9Lq0hAOxKwmZxEB, startTime, false, false, false, SearchTypes.Nearest);
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
         /// </summary>
         public void Start()
         {
-            _r742f9J3Wdjh80SfnHIxvjpb0ah.Stop();
+            channelFrameSource.Stop();
         }
 
         /// <summary>
