@@ -12,9 +12,9 @@ namespace Common.Cameras.Settings
         /// </summary>
         public static bool DeviceArchiveSynchronizationEnabled(Gardalor.Config.SecChannel chDef)
         {
-            DevType_RegInfo di1;
-            if (!AnalystRegistry._vDJamlIx18Wrc2z78k5jgZWUsSb._r7Cz1zDrJV1Xn0muzntLeGcvUUf.TryGetValue(chDef.DevTypeId, out di1)) return false;
-            bool isDevSupportDeviceArchive = di1.Capabilities.HasFlag(DevType_Capabilities.Archive) && chDef.IsUseDeviceArchive;
+            DevType_RegInfo devTypeInfo;
+            if (!AnalystRegistry._vDJamlIx18Wrc2z78k5jgZWUsSb._r7Cz1zDrJV1Xn0muzntLeGcvUUf.TryGetValue(chDef.DevTypeId, out devTypeInfo)) return false;
+            bool isDevSupportDeviceArchive = devTypeInfo.Capabilities.HasFlag(DevType_Capabilities.Archive) && chDef.IsUseDeviceArchive;
             return chDef.ArchiveEnabled && isDevSupportDeviceArchive && chDef.DeviceArchiveSynchronization;
         }
     }
