@@ -64,14 +64,14 @@ namespace QueueCounter
 				// Empty pieces, such as the one after a trailing ';', are skipped.
 				if (string.IsNullOrEmpty(zone))
 					continue;
-				var zVs = zone.Split(':');
-				int zN, zC;
-				// A piece with a non-numeric part is dropped; a piece with no ':' leaves zVs with
-				// one element and indexing zVs[1] throws.
-				if (int.TryParse(zVs[0], out zN) && int.TryParse(zVs[1], out zC))
+				var zoneParts = zone.Split(':');
+				int zoneNumber, zoneCount;
+				// A piece with a non-numeric part is dropped; a piece with no ':' leaves zoneParts with
+				// one element and indexing zoneParts[1] throws.
+				if (int.TryParse(zoneParts[0], out zoneNumber) && int.TryParse(zoneParts[1], out zoneCount))
 				{
-					var zD = new QueueZone() { ZoneNumber = zN, Count = zC };
-					ret.Add(zD);
+					var queueZone = new QueueZone() { ZoneNumber = zoneNumber, Count = zoneCount };
+					ret.Add(queueZone);
 				}
 			}
 			return ret;
