@@ -18,7 +18,7 @@ namespace Gardalor.RealTimeFrameProviding
 		/// <summary>
 		/// Whether the sound frames are read too (the players' loadSound argument).
 		/// </summary>
-		public readonly bool SourceId;
+		public readonly bool LoadSound;
 		public readonly bool UseZFormat;
 		public readonly bool ExportToOneFile;
 		public readonly double FrameRate;
@@ -26,14 +26,14 @@ namespace Gardalor.RealTimeFrameProviding
 		public readonly AviSoundCodecBase AviSoundCodecBase;
 
 		public ArchiveExportParameters(List<ChannelInfo> channels, List<string> fileNames, DateTime startTime, DateTime endTime,
-			bool sourceId, bool useZFormat, bool exportToOneFile, double frameRate,
+			bool loadSound, bool useZFormat, bool exportToOneFile, double frameRate,
 			AviVideoCodecBase aviVideoCodecBase, AviSoundCodecBase aviSoundCodecBase)
 		{
 			Channels = channels;
 			FileNames = fileNames;
 			StartTime = startTime;
 			EndTime = endTime;
-			SourceId = sourceId;
+			LoadSound = loadSound;
 			UseZFormat = useZFormat;
 			ExportToOneFile = exportToOneFile;
 			FrameRate = frameRate;
@@ -47,7 +47,7 @@ namespace Gardalor.RealTimeFrameProviding
 		public ArchiveExportParameters GetChannelParameters(int channelIndex)
 		{
 			return new ArchiveExportParameters(new List<ChannelInfo> { Channels[channelIndex] },
-				new List<string> { FileNames[channelIndex] }, StartTime, EndTime, SourceId, UseZFormat,
+				new List<string> { FileNames[channelIndex] }, StartTime, EndTime, LoadSound, UseZFormat,
 				ExportToOneFile, FrameRate, AviVideoCodecBase, AviSoundCodecBase);
 		}
 	}
