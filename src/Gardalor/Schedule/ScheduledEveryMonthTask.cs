@@ -23,22 +23,22 @@ namespace Gardalor.Schedule
         {
             get
             {
-                string mnths = "";
+                string months = "";
                 foreach (var item in monthList)
                 {
-                    if (!String.IsNullOrEmpty(mnths))
-                        mnths += ", ";
-                    mnths += String.Format("{0}", item);
+                    if (!String.IsNullOrEmpty(months))
+                        months += ", ";
+                    months += String.Format("{0}", item);
                 }
 
-                string dys = "";
+                string days = "";
                 foreach (var item in daysList)
                 {
-                    if (!String.IsNullOrEmpty(dys))
-                        dys += ", ";
-                    dys += String.Format("{0}", item);
+                    if (!String.IsNullOrEmpty(days))
+                        days += ", ";
+                    days += String.Format("{0}", item);
                 }
-                return "ScheduledEveryMonthTask, month = " + mnths + ", days = " + dys;
+                return "ScheduledEveryMonthTask, month = " + months + ", days = " + days;
             }
         }
 
