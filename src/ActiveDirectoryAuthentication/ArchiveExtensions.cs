@@ -17,58 +17,58 @@ namespace ActiveDirectoryAuthentication
         /// Returns the 4-byte length that follows the header signature and one byte, or -1 on null,
         /// short input, a missing header or an error. The stream position is always restored.
         /// </summary>
-        internal static int ReadHeaderLength(Stream a)
+        internal static int ReadHeaderLength(Stream stream)
         {
-            if (a == null)
+            if (stream == null)
             {
                 return -1;
             }
 
 
-            long b = a.Position;
+            long startPosition = stream.Position;
 
             try
             {
                 // Minimum bytes: the signature, one byte, the 4-byte length and one more byte. For
                 // example, an 8-byte signature needs 14 bytes.
-                int d =
+                int minLength =
                     ArchiveState.Signature.Length +
                     1 + 4;
 
-                d++;
+                minLength++;
 
 
-                if (a.Length - b < d)
+                if (stream.Length - startPosition < minLength)
                 {
                     return -1;
                 }
 
 
-                ArchiveHeaderReader s =
+                ArchiveHeaderReader headerReader =
                     new ArchiveHeaderReader();
 
-                int p;
+                int headerPosition;
                 // The search starts at offset 0 whatever the current position, but the size check
                 // above counts only the bytes after the current position.
-                if (!s.TryFindHeader(a, 0, out p))
+                if (!headerReader.TryFindHeader(stream, 0, out headerPosition))
                 {
                     return -1;
                 }
 
 
-                a.Position = p;
+                stream.Position = headerPosition;
 
-                if (a.ReadByte() < 0)
+                if (stream.ReadByte() < 0)
                 {
                     return -1;
                 }
 
 
-                byte[] x = new byte[4];
-                if (a.Read(x, 0, 4) == 4)
+                byte[] lengthBytes = new byte[4];
+                if (stream.Read(lengthBytes, 0, 4) == 4)
                 {
                     // Uses the machine's byte order, as BitConverter does.
-                    return BitConverter.ToInt32(x, 0);
+                    return BitConverter.ToInt32(lengthBytes, 0);
                 }
             }
             catch (Exception e)
@@ -77,7 +77,7 @@ namespace ActiveDirectoryAuthentication
             }
             finally
             {
-                a.Position = b;
+                stream.Position = startPosition;
             }
 
 
@@ -85,36 +85,36 @@ namespace ActiveDirectoryAuthentication
         }
 
         /// <summary>
-        /// d picks the primary position when true and the secondary one when false. An unknown
+        /// isVideo picks the primary position when true and the secondary one when false. An unknown
         /// channel gives null.
         /// </summary>
-        internal static ArchivePos GetLastArchivePos(this ArchiveState a, Guid b, bool d)
+        internal static ArchivePos GetLastArchivePos(this ArchiveState state, Guid channelId, bool isVideo)
         {
             try
             {
-                SavedPosition f = null;
+                SavedPosition saved = null;
 
-                foreach (SavedPosition t in a.SavedPositions)
+                foreach (SavedPosition position in state.SavedPositions)
                 {
-                    if (t.ChannelId == b)
+                    if (position.ChannelId == channelId)
                     {
-                        f = t;
+                        saved = position;
 
                         break;
                     }
                 }
 
 
-                if (f != null)
+                if (saved != null)
                 {
-                    return d ?
-                        f.PrimaryLastPos :
-                        f.SecondaryLastPos;
+                    return isVideo ?
+                        saved.PrimaryLastPos :
+                        saved.SecondaryLastPos;
                 }
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                ErrorLogger.Log(x, "MCM->GetLastPos");
+                ErrorLogger.Log(ex, "MCM->GetLastPos");
             }
 
             return null;
@@ -123,33 +123,33 @@ namespace ActiveDirectoryAuthentication
         /// <summary>
         /// An unknown channel, or an error, gives FrameId.Empty.
         /// </summary>
-        internal static FrameId GetLastFrameId(this ArchiveState a, Guid b, bool d)
+        internal static FrameId GetLastFrameId(this ArchiveState state, Guid channelId, bool isVideo)
         {
             try
             {
-            	SavedPosition f = null;
+            	SavedPosition saved = null;
 
-                foreach (SavedPosition t in a.SavedPositions)
+                foreach (SavedPosition position in state.SavedPositions)
                 {
-                    if (t.ChannelId == b)
+                    if (position.ChannelId == channelId)
                     {
-                        f = t;
+                        saved = position;
 
                         break;
                     }
                 }
 
 
-                if (f != null)
+                if (saved != null)
                 {
-                    return d ?
-                        f.PrimaryLastFrameId :
-                        f.SecondaryLastFrameId;
+                    return isVideo ?
+                        saved.PrimaryLastFrameId :
+                        saved.SecondaryLastFrameId;
                 }
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                ErrorLogger.Log(x, "MCM->GetLastFrameId");
+                ErrorLogger.Log(ex, "MCM->GetLastFrameId");
             }
 
             return FrameId.Empty;
@@ -161,77 +161,77 @@ namespace ActiveDirectoryAuthentication
         /// camera settings apply only to primary.
         /// </summary>
         internal static void UpdateSavedPos(
-            this ArchiveState a,
-            Guid b,
-            bool d,
-            RotationModes e,
-            DateTime h,
-            ArchivePos i,
-            FrameId k,
-            string l,
-            byte[] m)
+            this ArchiveState state,
+            Guid channelId,
+            bool isVideo,
+            RotationModes rotationMode,
+            DateTime time,
+            ArchivePos pos,
+            FrameId frameId,
+            string channelName,
+            byte[] fishEyeSettingsBytes)
         {
             try
             {
-            	SavedPosition n = null;
+            	SavedPosition saved = null;
 
-                foreach (SavedPosition p in a.SavedPositions)
+                foreach (SavedPosition position in state.SavedPositions)
                 {
-                    if (p.ChannelId == b)
+                    if (position.ChannelId == channelId)
                     {
-                        n = p;
+                        saved = position;
 
                         break;
                     }
                 }
 
 
-                if (n == null)
+                if (saved == null)
                 {
-                    n = new SavedPosition { ChannelId = b };
+                    saved = new SavedPosition { ChannelId = channelId };
 
-                    a.SavedPositions.Add(n);
+                    state.SavedPositions.Add(saved);
                 }
 
-                if (d)
+                if (isVideo)
                 {
-                    n.RotationMode = e;
+                    saved.RotationMode = rotationMode;
 
-                    if (n.PrimaryFirstPos == null)
+                    if (saved.PrimaryFirstPos == null)
                     {
-                        n.PrimaryFirstPos = i;
-                        n.PrimaryFirstTime = h;
+                        saved.PrimaryFirstPos = pos;
+                        saved.PrimaryFirstTime = time;
                     }
 
-                    n.PrimaryLastPos = i;
-                    n.PrimaryLastTime = h;
-                    n.PrimaryLastFrameId = k;
+                    saved.PrimaryLastPos = pos;
+                    saved.PrimaryLastTime = time;
+                    saved.PrimaryLastFrameId = frameId;
 
-                    if (m != null)
+                    if (fishEyeSettingsBytes != null)
                     {
-                        ApplyCameraSettings(n, m);
+                        ApplyCameraSettings(saved, fishEyeSettingsBytes);
                     }
                 }
                 else
                 {
-                    if (n.SecondaryFirstPos == null)
+                    if (saved.SecondaryFirstPos == null)
                     {
-                        n.SecondaryFirstPos = i;
-                        n.SecondaryFirstTime = h;
+                        saved.SecondaryFirstPos = pos;
+                        saved.SecondaryFirstTime = time;
                     }
 
-                    n.SecondaryLastPos = i;
-                    n.SecondaryLastTime = h;
-                    n.SecondaryLastFrameId = k;
+                    saved.SecondaryLastPos = pos;
+                    saved.SecondaryLastTime = time;
+                    saved.SecondaryLastFrameId = frameId;
                 }
 
 
                 // The name is set for both primary and secondary updates.
-                n.SetName(l);
+                saved.SetName(channelName);
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                ErrorLogger.Log(x, "MCM->UpdateSavedPos");
+                ErrorLogger.Log(ex, "MCM->UpdateSavedPos");
             }
         }
 
@@ -239,46 +239,46 @@ namespace ActiveDirectoryAuthentication
         /// Single throws unless exactly one property matches each pattern; UpdateSavedPos catches
         /// that and logs it.
         /// </summary>
-        private static void ApplyCameraSettings(SavedPosition a, byte[] b)
+        private static void ApplyCameraSettings(SavedPosition saved, byte[] settingsBytes)
         {
-            object v = SerializationHelper.TryDeserialize(b);
+            object settings = SerializationHelper.TryDeserialize(settingsBytes);
 
-            if (v == null)
+            if (settings == null)
             {
                 return;
             }
 
 
-            PropertyInfo[] u = v.GetType().GetProperties();
+            PropertyInfo[] properties = settings.GetType().GetProperties();
 
-            PropertyInfo s = u.Single(
+            PropertyInfo pointProperty = properties.Single(
                 prop => prop.PropertyType == typeof(Point));
 
-            PropertyInfo r = u.Single(
+            PropertyInfo radiusProperty = properties.Single(
                 prop => prop.Name.ToLowerInvariant().Contains("radius"));
 
-            PropertyInfo q = u.Single(
+            PropertyInfo positionProperty = properties.Single(
                 prop => prop.Name.ToLowerInvariant().Contains("position"));
 
 
-            Point e = (Point) s.GetValue(v);
+            Point center = (Point) pointProperty.GetValue(settings);
 
-            float f = (float) e.X;
-            float g = (float) e.Y;
+            float centerX = (float) center.X;
+            float centerY = (float) center.Y;
 
             // The radius property must be a boxed double, and the position property a boxed int,
             // or the cast throws.
-            float h = (float) (double) r.GetValue(v);
+            float radius = (float) (double) radiusProperty.GetValue(settings);
 
-            int p = (int) q.GetValue(v);
+            int position = (int) positionProperty.GetValue(settings);
 
 
-            a.SetCenterX(f);
-            a.SetCenterY(g);
-            a.SetRadius(h);
+            saved.SetCenterX(centerX);
+            saved.SetCenterY(centerY);
+            saved.SetRadius(radius);
 
             // The cast keeps only the low byte; 300, for example, becomes 44.
-            a.SetPosition((byte) p);
+            saved.SetPosition((byte) position);
         }
     }
 }
