@@ -16,14 +16,14 @@ public static class FramePartUtilities {
 	/// Разделение списка элементов на группы по общему свойству (когда общее свойство элементов совпадает,
 	/// они попадают в одну подгруппу)
 	/// </summary>
-	/// <typeparam name="t0">тип элемента списка</typeparam>
-	/// <typeparam name="t1">тип общего свойства</typeparam>
-	public static List<List<t0>> GroupByProperty<t0, t1>( List<t0> src, PropertyGetter<t0, t1> getter ) {
+	/// <typeparam name="TInstance">тип элемента списка</typeparam>
+	/// <typeparam name="TProperty">тип общего свойства</typeparam>
+	public static List<List<TInstance>> GroupByProperty<TInstance, TProperty>( List<TInstance> src, PropertyGetter<TInstance, TProperty> getter ) {
 		// Null input gives null rather than an empty list.
 		if( src == null ) return null;
 
-		var list = new List<List<t0>>();
-		var props = new List<t1>();
+		var list = new List<List<TInstance>>();
+		var props = new List<TProperty>();
 		foreach( var i in src ) {
 			var p = getter( i );
 			// Linear search with default equality, so grouping is quadratic in distinct keys;
@@ -32,7 +32,7 @@ public static class FramePartUtilities {
 			if( index >= 0 ) {
 				list[ index ].Add( i );
 			} else {
-				var k = new List<t0> { i };
+				var k = new List<TInstance> { i };
 				list.Add( k );
 				props.Add( p );
 			}
@@ -51,9 +51,9 @@ public static class FramePartUtilities {
 	/// <summary>
 	/// Определяет свойство по списку элементов (значения свойств всех элементов списка инициализируются одним значением)
 	/// </summary>
-	/// <typeparam name="t0">Тип элементов коллекции</typeparam>
-	/// <typeparam name="t1">Тип свойства</typeparam>
-	public static void SetProperty<t0, t1>( List<t0> group, t1 prop, PropertySetter<t0, t1> setter ) {
+	/// <typeparam name="TInstance">Тип элементов коллекции</typeparam>
+	/// <typeparam name="TProperty">Тип свойства</typeparam>
+	public static void SetProperty<TInstance, TProperty>( List<TInstance> group, TProperty prop, PropertySetter<TInstance, TProperty> setter ) {
 		if( group == null || group.Count == 0 ) return;
 
 		var count = @group.Count;
@@ -65,7 +65,7 @@ public static class FramePartUtilities {
 	/// <summary>
 	/// Определяет свойства по коллекции элементов (каждой группе элемнтов списка присваивается соответсвующая свойсва)
 	/// </summary>
-	public static void SetProperty<t0, t1>( List<List<t0>> grops, List<t1> props, PropertySetter<t0, t1> setter ) {
+	public static void SetProperty<TInstance, TProperty>( List<List<TInstance>> grops, List<TProperty> props, PropertySetter<TInstance, TProperty> setter ) {
 		// Both null is a no-op; only one null is an argument error.
 		if( grops == null && props == null ) return;
 		if( grops == null || props == null )
