@@ -11,10 +11,10 @@ namespace ActiveDirectoryAuthentication
     {
         public bool AppliesTo(CommonConfig config)
         {
-            bool num = config.Users.Any(x => x.IsUnionUser);
+            bool hasUnionUsers = config.Users.Any(x => x.IsUnionUser);
             SystemEditions systemEdition = config.SystemEdition;
             // The non-short-circuit & operator means the user scan runs for every edition.
-            return (systemEdition == SystemEditions.ML || systemEdition == SystemEditions.LS) & num;
+            return (systemEdition == SystemEditions.ML || systemEdition == SystemEditions.LS) & hasUnionUsers;
         }
 
         public void Apply(CommonConfig config)
