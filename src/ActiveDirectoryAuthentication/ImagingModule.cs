@@ -559,9 +559,9 @@ namespace ActiveDirectoryAuthentication
 						Encoding.UTF8.GetBytes(JsonHelper.Serialize(applicationCrashTempState)));
 					return null;
 				}
-				var array = fileTransactionManager.ReadAllBytes(statusFilePath);
+				var stateBytes = fileTransactionManager.ReadAllBytes(statusFilePath);
 				var savedState =
-					JsonHelper.Deserialize<ApplicationCrashNotifierTempState>(Encoding.UTF8.GetString(array));
+					JsonHelper.Deserialize<ApplicationCrashNotifierTempState>(Encoding.UTF8.GetString(stateBytes));
 				lastDetectionTime = savedState.LastDetectionDataTime;
 				IReadOnlyCollection<SystemLogEntry> readOnlyCollection =
 					eventLogHelper.Resolve("Application", machineName).GetEntries();
