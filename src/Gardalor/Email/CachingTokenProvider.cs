@@ -36,8 +36,8 @@ public class CachingTokenProvider: IAsyncRequestHandler
         DateTime utcNow = DateTime.UtcNow;
         // Tokens count as expired 10 seconds early, so one that expires at 12:00:00 is renewed
         // from 11:59:50 on.
-        DateTime b = token.ExpiresAt - TimeSpan.FromSeconds(10.0);
-        return utcNow >= b;
+        DateTime renewFrom = token.ExpiresAt - TimeSpan.FromSeconds(10.0);
+        return utcNow >= renewFrom;
     }
 
     private readonly AccessTokenRefresher _refresher = new AccessTokenRefresher();
