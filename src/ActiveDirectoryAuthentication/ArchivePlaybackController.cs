@@ -222,7 +222,7 @@ namespace ActiveDirectoryAuthentication
             {
                 SetReceiverAction(ArchiveFrameReceiverAction.Find);
 
-                PlaybackRequest p = new PlaybackRequest(
+                PlaybackRequest request = new PlaybackRequest(
                    true,
                    1,
                    true,
@@ -243,19 +243,19 @@ namespace ActiveDirectoryAuthentication
                 // the previous one.
                 positionNotifier.Reset();
 
-                bool r =
-                    searcher.NeedsRestart(p, true);
+                bool needsRestart =
+                    searcher.NeedsRestart(request, true);
 
                 // Set before RestartReader, which reads the request back from the searcher.
-                searcher.SetRequest(p, true);
+                searcher.SetRequest(request, true);
 
 
-                if (r)
+                if (needsRestart)
                 {
                     RestartReader();
                 }
 
-                StartStreamSeek(p.Forward, p.Speed);
+                StartStreamSeek(request.Forward, request.Speed);
             }
         }
 
@@ -284,7 +284,7 @@ namespace ActiveDirectoryAuthentication
                     forward ? ArchiveFrameReceiverAction.Play : ArchiveFrameReceiverAction.Rewind);
 
 
-                PlaybackRequest p = new PlaybackRequest(
+                PlaybackRequest request = new PlaybackRequest(
                     forward,
                     speed,
                     canSkipFrames,
@@ -299,28 +299,28 @@ namespace ActiveDirectoryAuthentication
 
                 StopStream();
 
-                bool m;
+                bool needsRestart;
                 // An explicit start time always forces a reader restart, since the reader has to
                 // reposition.
                 if (startTime != null)
                 {
                     positionNotifier.Reset();
 
-                    m = true;
+                    needsRestart = true;
                 }
                 else
                 {
-                    m = searcher.NeedsRestart(p, false);
+                    needsRestart = searcher.NeedsRestart(request, false);
                 }
 
-                searcher.SetRequest(p, true);
+                searcher.SetRequest(request, true);
 
-                if (m)
+                if (needsRestart)
                 {
                     RestartReader();
                 }
 
-                StartStreamPlay(p.Forward, p.Speed, pre);
+                StartStreamPlay(request.Forward, request.Speed, pre);
             }
         }
 
@@ -350,7 +350,7 @@ namespace ActiveDirectoryAuthentication
 
                 // timeoutMs is passed where Play passes maxBufferedFrames, so RestartReader sizes the
                 // new stream's buffer from it.
-                PlaybackRequest p = new PlaybackRequest(
+                PlaybackRequest request = new PlaybackRequest(
                    forward,
                    speed,
                    canSkipFrames,
@@ -366,13 +366,13 @@ namespace ActiveDirectoryAuthentication
                 StopStream();
 
 
-                bool m =
-                    searcher.NeedsRestart(p, false);
+                bool needsRestart =
+                    searcher.NeedsRestart(request, false);
 
-                searcher.SetRequest(p, true);
+                searcher.SetRequest(request, true);
 
 
-                if (m)
+                if (needsRestart)
                 {
                     RestartReader();
                 }
@@ -404,23 +404,23 @@ namespace ActiveDirectoryAuthentication
         /// </summary>
         private void StartStreamFast(bool forward, double speed, bool fromStop)
         {
-            FrameStream r = GetStream();
+            FrameStream stream = GetStream();
 
-            r.PlayFast(forward, speed, fromStop);
+            stream.PlayFast(forward, speed, fromStop);
         }
 
         private void StartStreamPlay(bool forward, double speed, bool fromStop)
         {
-            FrameStream r = GetStream();
+            FrameStream stream = GetStream();
 
-            r.Play(forward, speed, fromStop);
+            stream.Play(forward, speed, fromStop);
         }
 
         private void StartStreamSeek(bool forward, double speed)
         {
-            FrameStream r = GetStream();
+            FrameStream stream = GetStream();
 
-            r.Seek(forward, speed);
+            stream.Seek(forward, speed);
         }
 
         /// <summary>
@@ -429,10 +429,10 @@ namespace ActiveDirectoryAuthentication
         /// </summary>
         private void StopStream()
         {
-            FrameStream r =
+            FrameStream stream =
                 GetStream();
 
-            r?.Stop();
+            stream?.Stop();
         }
 
         /// <summary>
@@ -441,45 +441,45 @@ namespace ActiveDirectoryAuthentication
         /// </summary>
         private FrameStream RecreateStream(int maxBufferedFrames)
         {
-            FrameStream r =
+            FrameStream oldStream =
                 GetStream();
 
 
-            if (r != null)
+            if (oldStream != null)
             {
-                r.RemoveFrameReceived(OnFrameReceived);
-                r.RemovePictureReceived(OnPictureReceived);
-                r.Dispose();
+                oldStream.RemoveFrameReceived(OnFrameReceived);
+                oldStream.RemovePictureReceived(OnPictureReceived);
+                oldStream.Dispose();
             }
 
 
-            FrameStream q = new FrameStream(
+            FrameStream newStream = new FrameStream(
                 maxBufferedFrames,
                 positionNotifier);
 
-            q.AddFrameReceived(OnFrameReceived);
-            q.AddPictureReceived(OnPictureReceived);
+            newStream.AddFrameReceived(OnFrameReceived);
+            newStream.AddPictureReceived(OnPictureReceived);
 
 
             lock (streamLock)
             {
-                frameStream = q;
+                frameStream = newStream;
             }
 
 
-            return q;
+            return newStream;
         }
 
         private FrameStream GetStream()
         {
-            FrameStream x;
+            FrameStream stream;
 
             lock (streamLock)
             {
-                x = frameStream;
+                stream = frameStream;
             }
 
-            return x;
+            return stream;
         }
 
         /// <summary>
@@ -537,17 +537,17 @@ namespace ActiveDirectoryAuthentication
         /// </summary>
         private void ResumePlayback()
         {
-            PlaybackRequest p =
+            PlaybackRequest current =
                 searcher.GetRequest();
 
-            PlaybackRequest q =
+            PlaybackRequest request =
                 new PlaybackRequest(
                     true,
                     1,
                     true,
                     true,
                     BufferSettings.GetMaxBufferedFrames(),
-                    p.StartTime,
+                    current.StartTime,
                     false,
                     false,
                     false,
@@ -556,13 +556,13 @@ namespace ActiveDirectoryAuthentication
 
             StopStream();
 
-            bool m =
-                searcher.NeedsRestart(q, true);
+            bool needsRestart =
+                searcher.NeedsRestart(request, true);
 
-            searcher.SetRequest(q, true);
+            searcher.SetRequest(request, true);
 
 
-            if (m)
+            if (needsRestart)
             {
                 RestartReader();
             }
@@ -570,7 +570,7 @@ namespace ActiveDirectoryAuthentication
 
         private void RestartReader()
         {
-            PlaybackRequest p =
+            PlaybackRequest request =
                 searcher.GetRequest();
 
             // The reader is stopped before its output stream is replaced, so nothing writes into a
@@ -578,20 +578,20 @@ namespace ActiveDirectoryAuthentication
             archiveReader.Stop();
 
 
-            FrameStream w =
-                RecreateStream(p.MaxBufferedFrames);
+            FrameStream stream =
+                RecreateStream(request.MaxBufferedFrames);
 
 
             // Checked after the stream has been recreated, so an invalid request throws with the
             // reader stopped and a fresh idle stream in place.
-            if (p.OneVideoFrameOnly &&
-                p.LoadSound)
+            if (request.OneVideoFrameOnly &&
+                request.LoadSound)
             {
                 throw new ArgumentException("LoadSound");
             }
 
-            if (p.OneVideoFrameOnly &&
-                p.StartTime == null)
+            if (request.OneVideoFrameOnly &&
+                request.StartTime == null)
             {
                 throw new ArgumentException("StartTime");
             }
@@ -599,12 +599,12 @@ namespace ActiveDirectoryAuthentication
 
             // The copy is disposed once Start returns, while the kept original stays available for
             // later restarts.
-            using (FrameSearchResult b = lastPicture.GetObjectCopy())
+            using (FrameSearchResult lastPictureCopy = lastPicture.GetObjectCopy())
             {
                 archiveReader.Start(
-                    p,
-                    w,
-                    b);
+                    request,
+                    stream,
+                    lastPictureCopy);
             }
         }
 
