@@ -18,16 +18,16 @@ namespace Gardalor.Config
         /// Coordinates are truncated to int, so 12.9 becomes 12 and -0.5 becomes 0. The size is
         /// always reset to 50 by 20.
         /// </summary>
-        public PlansCoordLink(double x, double y, int first_id, Guid p, int second_id, double d)
+        public PlansCoordLink(double x, double y, int first_id, Guid plan, int second_id, double dist)
         {
             abscissa = (int) x;
             ordinata = (int) y;
-            target_plan = p;
+            target_plan = plan;
             width = 50;
             height = 20;
             id = first_id;
             id2 = second_id;
-            distance = d;
+            distance = dist;
         }
 
         public object Clone()

@@ -13,14 +13,14 @@ namespace Gardalor.Config
         /// <summary>
         /// Coordinates are truncated to int. Unlike PlansCoordLink, width and height are left at 0.
         /// </summary>
-        public PlansLinkedPlan(double x, double y, int first_id, Guid p, int second_id, double d)
+        public PlansLinkedPlan(double x, double y, int first_id, Guid plan, int second_id, double dist)
         {
             abscissa = (int) x;
             ordinata = (int) y;
-            target_plan = p;
+            target_plan = plan;
             id = first_id;
             id2 = second_id;
-            distance = d;
+            distance = dist;
         }
 
         public object Clone()
