@@ -59,16 +59,16 @@ namespace ActiveDirectoryAuthentication
             return true;
         }
 
-        private bool IsAppConditionMet(AppTypeCondition a)
+        private bool IsAppConditionMet(AppTypeCondition condition)
         {
-            if (a == AppTypeCondition.None)
+            if (condition == AppTypeCondition.None)
             {
                 return true;
             }
 
             // When the options set both Client and Server, a plugin limited to either app type is
             // allowed.
-            return this.Client && a == AppTypeCondition.Client || this.Server && a == AppTypeCondition.Server;
+            return this.Client && condition == AppTypeCondition.Client || this.Server && condition == AppTypeCondition.Server;
         }
 
         private bool LibraryExists(string rel_path)
@@ -94,17 +94,17 @@ namespace ActiveDirectoryAuthentication
             return !string.IsNullOrEmpty(resolver.Resolve());
         }
 
-        private bool IsOsConditionMet(OsTypeCondition a)
+        private bool IsOsConditionMet(OsTypeCondition condition)
         {
-            if (a == OsTypeCondition.None)
+            if (condition == OsTypeCondition.None)
             {
                 return true;
             }
 
             // Only Windows and Linux are recognised; on any other OS, only the condition None
             // passes.
-            return OsVersionChecker.IsWindows(Environment.OSVersion) && a == OsTypeCondition.Windows ||
-                OsVersionChecker.IsLinux(Environment.OSVersion) && a == OsTypeCondition.Linux;
+            return OsVersionChecker.IsWindows(Environment.OSVersion) && condition == OsTypeCondition.Windows ||
+                OsVersionChecker.IsLinux(Environment.OSVersion) && condition == OsTypeCondition.Linux;
         }
 
         private bool IsLibraryMissing(string lib)
