@@ -599,33 +599,33 @@ namespace ActiveDirectoryAuthentication
 			return null;
 		}
 
-		private bool IsCrashEvent(SystemLogEntry a)
+		private bool IsCrashEvent(SystemLogEntry entry)
 		{
 			// A match needs event id 1000, a source containing "application error", Error type and
 			// a message naming the client. Text checks ignore case.
-			if (!crashEventIds.Any(t => t == a.GetEventId()))
+			if (!crashEventIds.Any(t => t == entry.GetEventId()))
 			{
 				return false;
 			}
-			if (!a.GetSource().ToLowerInvariant().Contains("application error".ToLowerInvariant()))
+			if (!entry.GetSource().ToLowerInvariant().Contains("application error".ToLowerInvariant()))
 			{
 				return false;
 			}
-			if (a.GetEntryType() != EventLogEntryType.Error)
+			if (entry.GetEntryType() != EventLogEntryType.Error)
 			{
 				return false;
 			}
-			if (!a.GetMessage().ToLowerInvariant().Contains("macroscopclient".ToLowerInvariant()))
+			if (!entry.GetMessage().ToLowerInvariant().Contains("macroscopclient".ToLowerInvariant()))
 			{
 				return false;
 			}
 			// Strictly newer only. Accepting an entry also advances lastDetectionTime, so an equal
 			// or older entry cannot match later in the same search.
-			if (lastDetectionTime >= a.GetTimeWritten())
+			if (lastDetectionTime >= entry.GetTimeWritten())
 			{
 				return false;
 			}
-			lastDetectionTime = a.GetTimeWritten();
+			lastDetectionTime = entry.GetTimeWritten();
 			return true;
 		}
 	}
