@@ -16,7 +16,7 @@ namespace ActiveDirectoryAuthentication
         }
 
         /// <summary> Request handler for the request from the Gardalor application server. </summary>
-        public Gardalor.IRequestProcessor GetRequestProcessor<THttpRequest>(THttpRequest request, IRequestProcessorParams p)
+        public Gardalor.IRequestProcessor GetRequestProcessor<THttpRequest>(THttpRequest request, IRequestProcessorParams processorParams)
             where THttpRequest : IServerRequest
         {
             try
@@ -24,7 +24,7 @@ namespace ActiveDirectoryAuthentication
                 var requestProcessor = this.requestProcessorLocator.GetRequestProcessor(request);
                 // The parameters are applied before the processor is returned, so callers receive
                 // it already configured.
-                requestProcessor.SetParameters(p);
+                requestProcessor.SetParameters(processorParams);
                 return requestProcessor;
             }
             catch (System.Exception e)
