@@ -69,22 +69,22 @@ namespace ActiveDirectoryAuthentication
 		/// <summary>
 		/// Записать данные в pipe
 		/// </summary>
-		/// <param name="bytes">Данные</param>
-		public void WriteSamples(IAudioFrame bytes)
+		/// <param name="audioFrame">Данные</param>
+		public void WriteSamples(IAudioFrame audioFrame)
 		{
 			if (!IsRecording())
 				return;
 
 			try
 			{
-				var b = bytes.GetBuffer();
+				var data = audioFrame.GetBuffer();
 
 				if (!pipe.IsConnected)
 				{
 					if (pendingBytes == null)
 						pendingBytes = new List<byte>();
 
-					pendingBytes.AddRange(b);
+					pendingBytes.AddRange(data);
 				}
 				else
 				{
@@ -94,7 +94,7 @@ namespace ActiveDirectoryAuthentication
 						pendingBytes = null;
 					}
 
-					pipe.Write(b, 0, b.Length);
+					pipe.Write(data, 0, data.Length);
 				}
 			}
 			catch (Exception ex)
