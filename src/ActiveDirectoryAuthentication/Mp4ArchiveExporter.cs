@@ -108,10 +108,10 @@ namespace ActiveDirectoryAuthentication
         /// <summary>
         /// Добавить кадр со звуком в файл
         /// </summary>
-        /// <param name="bytes">Данные</param>
-        public void WriteAudioSamples(IAudioFrame bytes)
+        /// <param name="audioFrame">Данные</param>
+        public void WriteAudioSamples(IAudioFrame audioFrame)
         {
-            audioWriter.WriteSamples(bytes);
+            audioWriter.WriteSamples(audioFrame);
         }
 
         /// <summary>
