@@ -63,18 +63,18 @@ namespace Gardalor.Config
                 if (selectedIntervalsFrom[i] == selectedIntervalsTo[i])//Всегда
                     continue;
 
-                DateTime dateForInterval1 = StandartDay + selectedIntervalsFrom[i].TimeOfDay;
+                DateTime intervalStart = StandartDay + selectedIntervalsFrom[i].TimeOfDay;
 
-                DateTime dateForInterval2 = StandartDay + selectedIntervalsTo[i].TimeOfDay;
+                DateTime intervalEnd = StandartDay + selectedIntervalsTo[i].TimeOfDay;
                 // An end of exactly midnight means the end of the day, so 22:00–00:00 becomes
                 // 22:00 to 00:00 of the next day and 23:59 matches.
-                if (dateForInterval2.TimeOfDay == TimeSpan.Zero)
-                    dateForInterval2 = dateForInterval2.AddDays(1);
+                if (intervalEnd.TimeOfDay == TimeSpan.Zero)
+                    intervalEnd = intervalEnd.AddDays(1);
 
                 // Both bounds are inclusive, so a moment exactly at the start or the end of an
                 // interval counts as inside.
-                if (dateFilter >= dateForInterval1
-                    && dateFilter <= dateForInterval2
+                if (dateFilter >= intervalStart
+                    && dateFilter <= intervalEnd
                     && selectedIntervalsSelectedStatus[i] == status)
                 {
                     return true;
@@ -90,13 +90,13 @@ namespace Gardalor.Config
             // not moved to the next day here.
             for (int i = 0; i < selectedIntervalsFrom.Count; i++)
             {
-                DateTime dateForInterval1 = StandartDay + selectedIntervalsFrom[i].TimeOfDay;
+                DateTime intervalStart = StandartDay + selectedIntervalsFrom[i].TimeOfDay;
 
-                DateTime dateForInterval2 = StandartDay + selectedIntervalsTo[i].TimeOfDay;
+                DateTime intervalEnd = StandartDay + selectedIntervalsTo[i].TimeOfDay;
 
-                if ((fromTime <= dateForInterval1 && toTime > dateForInterval1 && selectedIntervalsSelectedStatus[i] == status)// перекрывает со слева
-                    || (fromTime < dateForInterval2   && toTime >=dateForInterval2 && selectedIntervalsSelectedStatus[i] == status)//перекрывает со справа
-                    || (fromTime >= dateForInterval1  && toTime <= dateForInterval2 && selectedIntervalsSelectedStatus[i] == status)//полное перекрытие)
+                if ((fromTime <= intervalStart && toTime > intervalStart && selectedIntervalsSelectedStatus[i] == status)// перекрывает со слева
+                    || (fromTime < intervalEnd   && toTime >=intervalEnd && selectedIntervalsSelectedStatus[i] == status)//перекрывает со справа
+                    || (fromTime >= intervalStart  && toTime <= intervalEnd && selectedIntervalsSelectedStatus[i] == status)//полное перекрытие)
                     )
                 {
                     return true;
