@@ -65,22 +65,22 @@ namespace Gardalor.Schedule
         /// </summary>
         private void GetBorderDates(DateTime currDt, List<DateTime> listDt)
         {
-            int year1 = currDt.Year;
-            int year2 = currDt.Year;
+            int prev_year = currDt.Year;
+            int next_year = currDt.Year;
             // Relies on monthList being sorted ascending and non-empty; 0 from FindLast means no
             // earlier month, so the search wraps to the previous year.
             int prev_month = monthList.FindLast(x => x < currDt.Month);
             if (prev_month == 0)
             {
-                year1 -= 1;
+                prev_year -= 1;
                 prev_month = monthList.Last();
             }
             // Days larger than the month length are clamped; for example, day 31 in February 2023
             // becomes the 28th.
             int prev_day = daysList.Last();
-            if (DateTime.DaysInMonth(year1, prev_month) < prev_day)
-                prev_day = DateTime.DaysInMonth(year1, prev_month);
-            DateTime prev_dt = new DateTime(year1, prev_month, prev_day, LocalStartDateTime.Hour, LocalStartDateTime.Minute, LocalStartDateTime.Second);
+            if (DateTime.DaysInMonth(prev_year, prev_month) < prev_day)
+                prev_day = DateTime.DaysInMonth(prev_year, prev_month);
+            DateTime prev_dt = new DateTime(prev_year, prev_month, prev_day, LocalStartDateTime.Hour, LocalStartDateTime.Minute, LocalStartDateTime.Second);
             listDt.Add(prev_dt);
 
             int curr_month = monthList.Find(x => x == currDt.Month);
@@ -98,13 +98,13 @@ namespace Gardalor.Schedule
             int next_month = monthList.Find(x => x > currDt.Month);
             if (next_month == 0)
             {
-                year2 += 1;
+                next_year += 1;
                 next_month = monthList.First();
             }
             int next_day = daysList.First();
-            if (DateTime.DaysInMonth(year2, next_month) < next_day)
-                next_day = DateTime.DaysInMonth(year2, next_month);
-            DateTime next_dt = new DateTime(year2, next_month, next_day, LocalStartDateTime.Hour, LocalStartDateTime.Minute, LocalStartDateTime.Second);
+            if (DateTime.DaysInMonth(next_year, next_month) < next_day)
+                next_day = DateTime.DaysInMonth(next_year, next_month);
+            DateTime next_dt = new DateTime(next_year, next_month, next_day, LocalStartDateTime.Hour, LocalStartDateTime.Minute, LocalStartDateTime.Second);
             listDt.Add(next_dt);
         }
 
