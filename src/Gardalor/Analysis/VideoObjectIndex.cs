@@ -226,10 +226,10 @@ namespace Gardalor.Analysis
             if (patternClusters.Count > 0)
             {
                 int k;
-                double prevv, prevv2;
+                double prevVala, prevValb;
 
-                prevv = -1;
-                prevv2 = -1;
+                prevVala = -1;
+                prevValb = -1;
                 for (k = 0; k < patternClusters.Count; k++)
                 {
                     if (patternClusters[k].isgrey)
@@ -240,11 +240,11 @@ namespace Gardalor.Analysis
                         if(System.Math.Abs(vala - valb) > 0.4)
                             return 1000;
 
-                        if(prevv >= 0 && !ValidDiff(vala, prevv, valb, prevv2))
+                        if(prevVala >= 0 && !ValidDiff(vala, prevVala, valb, prevValb))
                             return 1000;
 
-                        prevv = vala;
-                        prevv2 = valb;
+                        prevVala = vala;
+                        prevValb = valb;
                     }
                 }
             }
