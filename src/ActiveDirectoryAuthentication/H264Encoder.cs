@@ -25,13 +25,13 @@ namespace ActiveDirectoryAuthentication
     /// Cdecl must match the export. A mismatch corrupts the stack.
     /// </summary>
     [DllImport("ippMpeg4Encoder", EntryPoint = "encoder_init_h264", CallingConvention = CallingConvention.Cdecl)]
-    private static extern IntPtr EncoderInit(int p0, int p1, double p2, int p3);
+    private static extern IntPtr EncoderInit(int width, int height, double fps, int maxBitRate);
 
     [DllImport("ippMpeg4Encoder", EntryPoint = "encoder_getframe_h264", CallingConvention = CallingConvention.Cdecl)]
-    private static extern int EncoderGetFrame(IntPtr p0, IntPtr p1, out IntPtr p2, out int p3, out int p4);
+    private static extern int EncoderGetFrame(IntPtr encoderP, IntPtr inFrame, out IntPtr outFrame, out int outFrameSize, out int isKeyFrame);
 
     [DllImport("ippMpeg4Encoder", EntryPoint = "encoder_finalize_h264", CallingConvention = CallingConvention.Cdecl)]
-    private static extern int EncoderFinalize(IntPtr p0);
+    private static extern int EncoderFinalize(IntPtr encoderP);
 
     private IntPtr _encoderHandle = IntPtr.Zero;
   }
