@@ -288,8 +288,7 @@ public static class MotionMapUtils
 
 		motionobject = new MotionObject(X.ToArray(), Y.ToArray(), (short)width, (short)height);
 		MotionObjectsList.Add(motionobject);
-		MotionMap ret = new MotionMap(motionObjectMap, MotionObjectsList);
-		return ret;
+		return new MotionMap(motionObjectMap, MotionObjectsList);
 	}
 
 	/// <summary>
@@ -318,9 +317,9 @@ public static class MotionMapUtils
 			short bottom = (short)(Math.Min(rect.Bottom, 1) * height);
 
 
-			for (short h = (short)top; h < bottom; h++)
+			for (short h = top; h < bottom; h++)
 			{
-				for (short w = (short)left; w < right; w++)
+				for (short w = left; w < right; w++)
 				{
 					motionObjectMap[h, w] = objectId;
 					X.Add(w);
@@ -332,8 +331,7 @@ public static class MotionMapUtils
 			MotionObjectsList.Add(motionobject);
 		}
 
-		MotionMap ret = new MotionMap(motionObjectMap, MotionObjectsList);
-		return ret;
+		return new MotionMap(motionObjectMap, MotionObjectsList);
 	}
 	
 	/// <summary>

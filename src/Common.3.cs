@@ -190,7 +190,7 @@ public static class ShapeGeometry {
 							int B2 = bitmapData[curposline];
 							// The distance is squared, so the threshold below is squared too. For
 							// example, diffColor 30 compares against 900.
-							double diff = (double)(curR - R2)*(double)(curR - R2)+(double)(curG - G2)*(double)(curG - G2)+(double)(curB - B2)*(double)(curB - B2);//чтобы не вычислять корни
+							double diff = (double)(curR - R2)*(curR - R2)+(double)(curG - G2)*(curG - G2)+(double)(curB - B2)*(curB - B2);//чтобы не вычислять корни
 							maxdiff = Math.Max(maxdiff,diff);
 							curposline += 3;
 						}
@@ -343,12 +343,12 @@ public static class ShapeGeometry {
 				coefC /= lineLength;
 			}
 			//Первый ненулевой коэффициент делаем положительным
-			if(coefA < -0.0000001
+			if(coefA < -Epsilon
 			     || (Math.Abs(coefA)<Epsilon
-			         && coefB < -0.0000001
+			         && coefB < -Epsilon
 			         || Math.Abs(coefA)<Epsilon
 			         && Math.Abs(coefB)<Epsilon
-			         && coefC < -0.0000001
+			         && coefC < -Epsilon
 			    )
 			) {
 				coefA = -coefA;

@@ -83,9 +83,7 @@ public class FileHeader
         int rt = BitConverter.ToInt32(data, idx); idx += sizeof(int);
 
         TimeSpan offs = TimeSpan.FromMinutes(offset);
-        var hdr = new FileHeader(id, new Version(vermaj, vermin), utc, offs, rt);
-
-        return hdr;
+        return new FileHeader(id, new Version(vermaj, vermin), utc, offs, rt);
     }
 }
 
@@ -214,8 +212,7 @@ public class ChannelMetrics
         int firstCount = counter?.GetFirstCount() ?? 0;
         // The order of the first and second counts is swapped relative to secondCount and firstCount as declared;
         // the order must match what JoystickState's constructor expects.
-        var stats = new JoystickState(streamId, ClampToShort(mainFrames), ClampToShort(mainSeconds), ClampToShort(subFrames), ClampToShort(subSeconds), ClampToShort(videoFrames), ClampToShort(videoSeconds), ClampToShort(analyticsFrames), ClampToShort(analyticsSeconds), ClampToShort(firstCount), ClampToShort(secondCount));
-        return stats;
+        return new JoystickState(streamId, ClampToShort(mainFrames), ClampToShort(mainSeconds), ClampToShort(subFrames), ClampToShort(subSeconds), ClampToShort(videoFrames), ClampToShort(videoSeconds), ClampToShort(analyticsFrames), ClampToShort(analyticsSeconds), ClampToShort(firstCount), ClampToShort(secondCount));
     }
 
     public void ResetCounters()

@@ -22,7 +22,7 @@ namespace QueueCounter
 	{
 		[EventFieldLocalizedName("Plugins.CrowdCounter.ZoneNameParamName")]
 		[EventFieldIsUsedInHttpApiAttribute()]
-		[EventFieldSaveableOrScenariesUsable((byte)0, false, true)]
+		[EventFieldSaveableOrScenariesUsable(0, false, true)]
 		public string ZoneName;
 
 		public QueueCountAlertEvent(string comment)
@@ -32,8 +32,7 @@ namespace QueueCounter
 
 		public override EventTextDescription GetDescription(Gardalor.RealTimeFrameProviding.IToStringConverter converter)
 		{
-			EventTextDescription description = new EventTextDescription(String.Format("{0}: \"{1}\"", Localization.Strings.Plugins.QueueCounter.QueueCountAlertEventNameComment, ZoneName));
-			return description;
+			return new EventTextDescription(String.Format("{0}: \"{1}\"", Localization.Strings.Plugins.QueueCounter.QueueCountAlertEventNameComment, ZoneName));
 		}
 	}
 
@@ -65,14 +64,14 @@ namespace QueueCounter
 				// Empty pieces, such as the one after a trailing ';', are skipped.
 				if (string.IsNullOrEmpty(zone))
 					continue;
-				var zVs = zone.Split(':');
-				int zN, zC;
-				// A piece with a non-numeric part is dropped; a piece with no ':' leaves zVs with
-				// one element and indexing zVs[1] throws.
-				if (int.TryParse(zVs[0], out zN) && int.TryParse(zVs[1], out zC))
+				var zoneParts = zone.Split(':');
+				int zoneNumber, zoneCount;
+				// A piece with a non-numeric part is dropped; a piece with no ':' leaves zoneParts with
+				// one element and indexing zoneParts[1] throws.
+				if (int.TryParse(zoneParts[0], out zoneNumber) && int.TryParse(zoneParts[1], out zoneCount))
 				{
-					var zD = new QueueZone() { ZoneNumber = zN, Count = zC };
-					ret.Add(zD);
+					var queueZone = new QueueZone() { ZoneNumber = zoneNumber, Count = zoneCount };
+					ret.Add(queueZone);
 				}
 			}
 			return ret;
@@ -307,9 +306,7 @@ namespace QueueCounter
 		private static List<DetectZoneDef> DefaultDetectionArea()
 		{
 			DetectZoneDef zoneDef = DetectZoneDef.DefaultZone();
-			List<DetectZoneDef> ret = new List<DetectZoneDef>() { zoneDef };
-
-			return ret;
+			return new List<DetectZoneDef>() { zoneDef };
 		}
 
 		[System.Runtime.Serialization.OnDeserialized]

@@ -41,8 +41,8 @@ namespace Gardalor.Config
         public CameraFieldOfView(PlansCamera camera)
         {
             var width = camera.width;
-            var abscissa = (int) camera.abscissa;
-            var ordinata = (int) camera.ordinata;
+            var abscissa = camera.abscissa;
+            var ordinata = camera.ordinata;
 
             var x = abscissa + width;
             var y = ordinata;
@@ -98,7 +98,7 @@ namespace Gardalor.Config
         }
 
         public PlansCamera(double x, double y, int ident, Guid planId, Guid channelId,
-            CameraFieldOfView cwz = null)
+            CameraFieldOfView cameraFov = null)
         {
             abscissa = (int) x;
             ordinata = (int) y;
@@ -111,9 +111,9 @@ namespace Gardalor.Config
             
             // Width and position must be set before this point, because the default field of view
             // is computed from them.
-            if (cwz == null)
+            if (cameraFov == null)
                 _cameraFieldOfView = new CameraFieldOfView(this);
-            else _cameraFieldOfView = cwz;
+            else _cameraFieldOfView = cameraFov;
         }
 
         /// <summary>
