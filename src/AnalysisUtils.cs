@@ -730,14 +730,14 @@ public static class MotionMapUtils
 
 					for (int x = 0; x < rw; x++)
 					{
-						int num = y * rw + x;
+						int cell = y * rw + x;
 						if (l >= 0 && x >= l && x <= r)
 						{
-							result_ptr[num] = 1;
+							result_ptr[cell] = 1;
 						}
 						else
 						{
-							result_ptr[num] = 0;
+							result_ptr[cell] = 0;
 						}
 					}
 					nl = l; 
