@@ -38,23 +38,23 @@ public static class ExtensionClass
 		double help = Math.Pow((rdivsum - 0.33), 2) + Math.Pow((gdivsum - 0.33), 2);
 		double hue = RGB2Hue(p);
 
-		return (gdivsum < their_weirdFunc1(rdivsum) && gdivsum > their_weirdFunc2(rdivsum) && help > 0.001 && (hue > 240 || hue <= 20));
+		return (gdivsum < UpperGBound(rdivsum) && gdivsum > LowerGBound(rdivsum) && help > 0.001 && (hue > 240 || hue <= 20));
 	}
 	
 	/// <summary>
 	/// Upper bound on g for a given r; at r = 0.5 it is about 0.393.
 	/// </summary>
-	private static double their_weirdFunc1(double theirRdivsum)
+	private static double UpperGBound(double rdivsum)
 	{
-	    return (-1.376 * theirRdivsum * theirRdivsum + 1.0743 * theirRdivsum + 0.2);
+	    return (-1.376 * rdivsum * rdivsum + 1.0743 * rdivsum + 0.2);
 	}
 	
 	/// <summary>
 	/// Lower bound on g for a given r; at r = 0.5 it is about 0.266.
 	/// </summary>
-	private static double their_weirdFunc2(double theirRdivsum)
+	private static double LowerGBound(double rdivsum)
 	{
-	    return (-0.776 * theirRdivsum * theirRdivsum + 0.5601 * theirRdivsum + 0.18);
+	    return (-0.776 * rdivsum * rdivsum + 0.5601 * rdivsum + 0.18);
 	}
 
 	/// <summary>
