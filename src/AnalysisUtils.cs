@@ -35,10 +35,10 @@ public static class ExtensionClass
 	{
 		double rdivsum = p.R * 1.0 / (p.R + p.G + p.B);
 		double gdivsum = p.G * 1.0 / (p.R + p.G + p.B);
-		double help = Math.Pow((rdivsum - 0.33), 2) + Math.Pow((gdivsum - 0.33), 2);
+		double greyDistanceSquared = Math.Pow((rdivsum - 0.33), 2) + Math.Pow((gdivsum - 0.33), 2);
 		double hue = RGB2Hue(p);
 
-		return (gdivsum < UpperGBound(rdivsum) && gdivsum > LowerGBound(rdivsum) && help > 0.001 && (hue > 240 || hue <= 20));
+		return (gdivsum < UpperGBound(rdivsum) && gdivsum > LowerGBound(rdivsum) && greyDistanceSquared > 0.001 && (hue > 240 || hue <= 20));
 	}
 	
 	/// <summary>
@@ -96,15 +96,15 @@ public class MotionMapDifiner
     /// The timestamp arrays are sized only on the first call. Later calls must pass arrays of the
     /// same or smaller length.
     /// </summary>
-    public void Initialize(TimestampedReading[] decHumData)
+    public void Initialize(TimestampedReading[] scores)
     {
         if (zoneLastDetect == null)
-            zoneLastDetect = new DateTime[decHumData.Length];
+            zoneLastDetect = new DateTime[scores.Length];
         
         if (zoneStart == null)
-            zoneStart = new DateTime[decHumData.Length];
+            zoneStart = new DateTime[scores.Length];
         
-        zoneScores = decHumData;
+        zoneScores = scores;
     }
     
     /// <summary>
