@@ -35,26 +35,26 @@ public static class ExtensionClass
 	{
 		double rdivsum = p.R * 1.0 / (p.R + p.G + p.B);
 		double gdivsum = p.G * 1.0 / (p.R + p.G + p.B);
-		double help = Math.Pow((rdivsum - 0.33), 2) + Math.Pow((gdivsum - 0.33), 2);
+		double greyDistanceSquared = Math.Pow((rdivsum - 0.33), 2) + Math.Pow((gdivsum - 0.33), 2);
 		double hue = RGB2Hue(p);
 
-		return (gdivsum < their_weirdFunc1(rdivsum) && gdivsum > their_weirdFunc2(rdivsum) && help > 0.001 && (hue > 240 || hue <= 20));
+		return (gdivsum < UpperGBound(rdivsum) && gdivsum > LowerGBound(rdivsum) && greyDistanceSquared > 0.001 && (hue > 240 || hue <= 20));
 	}
 	
 	/// <summary>
 	/// Upper bound on g for a given r; at r = 0.5 it is about 0.393.
 	/// </summary>
-	private static double their_weirdFunc1(double theirRdivsum)
+	private static double UpperGBound(double rdivsum)
 	{
-	    return (-1.376 * theirRdivsum * theirRdivsum + 1.0743 * theirRdivsum + 0.2);
+	    return (-1.376 * rdivsum * rdivsum + 1.0743 * rdivsum + 0.2);
 	}
 	
 	/// <summary>
 	/// Lower bound on g for a given r; at r = 0.5 it is about 0.266.
 	/// </summary>
-	private static double their_weirdFunc2(double theirRdivsum)
+	private static double LowerGBound(double rdivsum)
 	{
-	    return (-0.776 * theirRdivsum * theirRdivsum + 0.5601 * theirRdivsum + 0.18);
+	    return (-0.776 * rdivsum * rdivsum + 0.5601 * rdivsum + 0.18);
 	}
 
 	/// <summary>
@@ -88,55 +88,55 @@ public static class ExtensionClass
 /// </summary>
 public class MotionMapDifiner
 {
-    private TimestampedReading[] mdp;
-    private DateTime[] mdp_lastDetect;
-    private DateTime[] mdp_start;
+    private TimestampedReading[] zoneScores;
+    private DateTime[] zoneLastDetect;
+    private DateTime[] zoneStart;
     
     /// <summary>
     /// The timestamp arrays are sized only on the first call. Later calls must pass arrays of the
     /// same or smaller length.
     /// </summary>
-    public void Initialize(TimestampedReading[] decHumData)
+    public void Initialize(TimestampedReading[] scores)
     {
-        if (mdp_lastDetect == null)
-            mdp_lastDetect = new DateTime[decHumData.Length];
+        if (zoneLastDetect == null)
+            zoneLastDetect = new DateTime[scores.Length];
         
-        if (mdp_start == null)
-            mdp_start = new DateTime[decHumData.Length];
+        if (zoneStart == null)
+            zoneStart = new DateTime[scores.Length];
         
-        mdp = decHumData;
+        zoneScores = scores;
     }
     
     /// <summary>
     /// Returns -1 when no score is strictly positive; on ties the first zone wins.
     /// </summary>
-    private int mdp_FindMax()
+    private int FindMaxZone()
     {
-        double maxRadlength = 0.0;
+        double maxScore = 0.0;
         int max = -1;
         
-        for (int i = 0; i < mdp.Length; ++i)
-            if (mdp[i].Score > maxRadlength)
+        for (int i = 0; i < zoneScores.Length; ++i)
+            if (zoneScores[i].Score > maxScore)
             {
-                maxRadlength = mdp[i].Score;
+                maxScore = zoneScores[i].Score;
                 max = i;
             }
         
         return max;
     }
-    private int mdp_current = -1;
+    private int currentZone = -1;
     
     /// <summary>
     /// Stamps the outgoing zone's start time and the incoming zone's detection time.
     /// </summary>
-    private void mdp_SetCurrent(int max)
+    private void SetCurrentZone(int max)
     {
-        if (mdp_current >= 0)
-            mdp_start[mdp_current] = DateTime.Now;//когда запомнилось видимое
+        if (currentZone >= 0)
+            zoneStart[currentZone] = DateTime.Now;//когда запомнилось видимое
         
-        mdp_current = max;
+        currentZone = max;
         
-        mdp_lastDetect[mdp_current] = DateTime.Now;
+        zoneLastDetect[currentZone] = DateTime.Now;
     }
     
     /// <summary>
@@ -144,44 +144,44 @@ public class MotionMapDifiner
     /// s since it was selected, its score is zeroed so another zone can take over. If nothing
     /// scores, the last current zone is kept; if there never was one, Guid.Empty is returned.
     /// </summary>
-    public Guid mdp_GetCurrent()
+    public Guid GetCurrentZone()
     {
-        int max = mdp_FindMax();
+        int max = FindMaxZone();
         
         if (max >= 0)
         {
-            if (max == mdp_current)
+            if (max == currentZone)
             {
-                // mdp_lastDetect is refreshed only when a zone becomes current, so this measures
+                // zoneLastDetect is refreshed only when a zone becomes current, so this measures
                 // time since the zone was selected.
-                if ((mdp[max].CapturedAt - mdp_lastDetect[max]).TotalSeconds > 7)
+                if ((zoneScores[max].CapturedAt - zoneLastDetect[max]).TotalSeconds > 7)
                 {
-                    // Zeroing the score writes into the caller's array, because mdp holds that
+                    // Zeroing the score writes into the caller's array, because zoneScores holds that
                     // reference.
-                    mdp[max].Score = 0.0;
+                    zoneScores[max].Score = 0.0;
                     
-                    max = mdp_FindMax();
+                    max = FindMaxZone();
                     
                     if (max >= 0)
                     {
-                        mdp_SetCurrent(max);
-                        return mdp[max].SourceId;
+                        SetCurrentZone(max);
+                        return zoneScores[max].SourceId;
                     }
                     
-                    return mdp[mdp_current].SourceId;
+                    return zoneScores[currentZone].SourceId;
                 }
             }
             
-            if (max != mdp_current)
-                mdp_SetCurrent(max);
+            if (max != currentZone)
+                SetCurrentZone(max);
           
-            return mdp[max].SourceId;
+            return zoneScores[max].SourceId;
 	    }
 	    
-        if (mdp_current == -1 || mdp_current >= mdp.Length)
+        if (currentZone == -1 || currentZone >= zoneScores.Length)
             return Guid.Empty;
         
-        return mdp[mdp_current].SourceId;
+        return zoneScores[currentZone].SourceId;
     }
 }
 
@@ -345,13 +345,12 @@ public static class MotionMapUtils
 	    
 	    Uri uri = new Uri(path.Substring(0, path.LastIndexOf('.') + 1) + "txt");
 	    
-	    // Names are swapped: "width" holds the row count and "height" the column count, so the map
-	    // is [bheight, bwidth].
-	    short width = (short)bheight;
-	    short height = (short)bwidth;
-	    short[,] motionObjectMap = new short[width, height];
-	    int minheight = width - 1;
-	    int minwidth = height -1;
+	    // The map is [bheight, bwidth]: height counts the rows and width the columns.
+	    short height = (short)bheight;
+	    short width = (short)bwidth;
+	    short[,] motionObjectMap = new short[height, width];
+	    int minheight = height - 1;
+	    int minwidth = width -1;
 	    int maxheight = 0;
 	    int maxwidth = 0;
 	    bool fallBack = false;
@@ -412,9 +411,9 @@ public static class MotionMapUtils
 		    MotionObject motionobject = null;
 		    List<short> X = new List<short>();
 		    List<short> Y = new List<short>();
-		    for (short h = 0; h < width; h++)
+		    for (short h = 0; h < height; h++)
 		    {
-		        for (short w = 0; w < height; w++)
+		        for (short w = 0; w < width; w++)
 		        {
 		            if (motionObjectMap[h, w] == 1)
 		            {
@@ -423,7 +422,7 @@ public static class MotionMapUtils
 		            }
 		        }
 		    }
-		    motionobject = new MotionObject(X.ToArray(), Y.ToArray(), height, width);
+		    motionobject = new MotionObject(X.ToArray(), Y.ToArray(), width, height);
 		    MotionObjectsList.Add(motionobject);
 		
 		    mmResult = new MotionMap(motionObjectMap, MotionObjectsList);
@@ -731,14 +730,14 @@ public static class MotionMapUtils
 
 					for (int x = 0; x < rw; x++)
 					{
-						int num = y * rw + x;
+						int cell = y * rw + x;
 						if (l >= 0 && x >= l && x <= r)
 						{
-							result_ptr[num] = 1;
+							result_ptr[cell] = 1;
 						}
 						else
 						{
-							result_ptr[num] = 0;
+							result_ptr[cell] = 0;
 						}
 					}
 					nl = l; 

@@ -241,8 +241,8 @@ public static class AppHelpers
 	{
 		// если время не делится, фиксируем принудительно началом операции
 		int newTime = Environment.TickCount;
-		int ctx = newTime - opTime;
-		bool result = ctx > timeout || ctx < 0;
+		int elapsed = newTime - opTime;
+		bool result = elapsed > timeout || elapsed < 0;
 		if ( result ) opTime = newTime;
 
 		return result;
@@ -257,8 +257,8 @@ public static class AppHelpers
 		}
 
 		int newTime = Environment.TickCount;
-		int ctx = newTime - opTime.Value;
-		bool result = ctx > timeout || ctx < 0;
+		int elapsed = newTime - opTime.Value;
+		bool result = elapsed > timeout || elapsed < 0;
 		if ( result ) opTime = newTime;
 		return result;
 	}
@@ -267,8 +267,8 @@ public static class AppHelpers
 	{
 		// если время не делится, фиксируем принудительно началом операции
 		int newTime = Environment.TickCount;
-		int ctx = newTime - opTime;
-		bool result = ctx >= timeout || ctx < 0;
+		int elapsed = newTime - opTime;
+		bool result = elapsed >= timeout || elapsed < 0;
 		if ( result ) opTime = newTime;
 
 		return result;
@@ -278,18 +278,18 @@ public static class AppHelpers
 	//При первом вызове использовать oldTime=Environment.TickCount
 	public static bool IsTickWithinInterval( int oldTime, double timeout )
 	{
-		int ctx = Environment.TickCount - oldTime;
-		return ctx < timeout && !( ctx < 0 );
+		int elapsed = Environment.TickCount - oldTime;
+		return elapsed < timeout && !( elapsed < 0 );
 	}
 
 	public static bool IsDateIntervalElapsed( DateTime newTime, DateTime oldTime, double timeout, bool isResultConsidersNegativeValue = true )
 	{
 		try
 		{
-			double ctx = ( newTime - oldTime ).TotalMilliseconds;
+			double elapsed = ( newTime - oldTime ).TotalMilliseconds;
 
-			return ctx > timeout ||
-				 ( isResultConsidersNegativeValue && ctx < 0 );
+			return elapsed > timeout ||
+				 ( isResultConsidersNegativeValue && elapsed < 0 );
 		}
 		catch ( Exception ex )
 		{
@@ -305,8 +305,8 @@ public static class AppHelpers
 		try
 		{
 			// если время не делится, фиксируем принудительно началом операции
-			double ctx = ( now - opTime ).TotalMilliseconds;
-			result = ctx > timeout || ctx < 0;
+			double elapsed = ( now - opTime ).TotalMilliseconds;
+			result = elapsed > timeout || elapsed < 0;
 		}
 		catch ( Exception ex )
 		{
@@ -683,9 +683,9 @@ public static class AppHelpers
 		return obj;
 	}
 
-	public static T0 Clone<T0>( T0 source )
+	public static T Clone<T>( T source )
 	{
-		return (T0)CloneBySerialization( source );
+		return (T)CloneBySerialization( source );
 	}
 
 	public static bool AreEqualBySerializedBytes( object o1, object o2 )
@@ -768,17 +768,17 @@ public static class AppHelpers
 
 	public static string ToBase64( byte[] inputBytes )
 	{
-		var t1 = new ToBase64Transform();
-		var oByteArray = new byte[ t1.OutputBlockSize ];
+		var transform = new ToBase64Transform();
+		var oByteArray = new byte[ transform.OutputBlockSize ];
 		var ms = new MemoryStream();
 		int len = 0;
-		for ( int i = 0; i < inputBytes.Length / t1.InputBlockSize; i++ )
+		for ( int i = 0; i < inputBytes.Length / transform.InputBlockSize; i++ )
 		{
-			len += t1.InputBlockSize;
-			t1.TransformBlock( inputBytes, i * t1.InputBlockSize, t1.InputBlockSize, oByteArray, 0 );
-			ms.Write( oByteArray, 0, t1.OutputBlockSize );
+			len += transform.InputBlockSize;
+			transform.TransformBlock( inputBytes, i * transform.InputBlockSize, transform.InputBlockSize, oByteArray, 0 );
+			ms.Write( oByteArray, 0, transform.OutputBlockSize );
 		}
-		oByteArray = t1.TransformFinalBlock( inputBytes, len, inputBytes.Length - len );
+		oByteArray = transform.TransformFinalBlock( inputBytes, len, inputBytes.Length - len );
 		ms.Write( oByteArray, 0, oByteArray.Length );
 		string result = Encoding.ASCII.GetString( ms.ToArray() );
 		ms.Close();
@@ -1232,7 +1232,7 @@ public static class AppHelpers
 		}
 	}
 
-	public static void Shuffle<T0>( IList<T0> list )
+	public static void Shuffle<T>( IList<T> list )
 	{
 		var rnd = new Random();
 		int n = list.Count;
@@ -1240,7 +1240,7 @@ public static class AppHelpers
 		{
 			n--;
 			int k = rnd.Next( n + 1 );
-			T0 value = list[ k ];
+			T value = list[ k ];
 			list[ k ] = list[ n ];
 			list[ n ] = value;
 		}

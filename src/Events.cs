@@ -200,19 +200,19 @@ public class ChannelMetrics
     public JoystickState TakeSnapshot()
     {
         // A null tracker or counter reports zeros instead of failing the snapshot.
-        int a1 = tracker?.GetVideoFrameCount(ChannelStreamTypes.Main) ?? 0;
-        int a2 = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Main) ?? 0;
-        int a3 = tracker?.GetVideoFrameCount(ChannelStreamTypes.Sub) ?? 0;
-        int a4 = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Sub) ?? 0;
-        int a5 = tracker?.GetVideoFrameCount(ChannelStreamTypes.Video) ?? 0;
-        int a6 = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Video) ?? 0;
-        int a7 = tracker?.GetVideoFrameCount(ChannelStreamTypes.VideoAnalitics) ?? 0;
-        int a8 = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.VideoAnalitics) ?? 0;
-        int a9 = counter?.GetSecondCount() ?? 0;
-        int a10 = counter?.GetFirstCount() ?? 0;
-        // The order of the first and second counts is swapped relative to a9 and a10 as declared;
+        int mainFrames = tracker?.GetVideoFrameCount(ChannelStreamTypes.Main) ?? 0;
+        int mainSeconds = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Main) ?? 0;
+        int subFrames = tracker?.GetVideoFrameCount(ChannelStreamTypes.Sub) ?? 0;
+        int subSeconds = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Sub) ?? 0;
+        int videoFrames = tracker?.GetVideoFrameCount(ChannelStreamTypes.Video) ?? 0;
+        int videoSeconds = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.Video) ?? 0;
+        int analyticsFrames = tracker?.GetVideoFrameCount(ChannelStreamTypes.VideoAnalitics) ?? 0;
+        int analyticsSeconds = tracker?.GetDeltaSecondsTotal(ChannelStreamTypes.VideoAnalitics) ?? 0;
+        int secondCount = counter?.GetSecondCount() ?? 0;
+        int firstCount = counter?.GetFirstCount() ?? 0;
+        // The order of the first and second counts is swapped relative to secondCount and firstCount as declared;
         // the order must match what JoystickState's constructor expects.
-        return new JoystickState(streamId, ClampToShort(a1), ClampToShort(a2), ClampToShort(a3), ClampToShort(a4), ClampToShort(a5), ClampToShort(a6), ClampToShort(a7), ClampToShort(a8), ClampToShort(a10), ClampToShort(a9));
+        return new JoystickState(streamId, ClampToShort(mainFrames), ClampToShort(mainSeconds), ClampToShort(subFrames), ClampToShort(subSeconds), ClampToShort(videoFrames), ClampToShort(videoSeconds), ClampToShort(analyticsFrames), ClampToShort(analyticsSeconds), ClampToShort(firstCount), ClampToShort(secondCount));
     }
 
     public void ResetCounters()
@@ -225,11 +225,11 @@ public class ChannelMetrics
     /// Values above short.MaxValue are capped at 32767 instead of overflowing; negative values pass
     /// through unchanged.
     /// </summary>
-    private static short ClampToShort(int a)
+    private static short ClampToShort(int value)
     {
-        if (a <= short.MaxValue)
+        if (value <= short.MaxValue)
         {
-            return Convert.ToInt16(a);
+            return Convert.ToInt16(value);
         }
         return short.MaxValue;
     }

@@ -65,18 +65,18 @@ public class HttpApiClient
     public async Task<HttpResponseMessage> DeleteAsync(ServerUrls serverUrls, CancellationToken cancelToken)
     {
         var mergedServerUrls = this.GetServerUrls(serverUrls);
-        return await HttpRequestSenderExtensions.SendWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, cancelToken);
+        return await HttpRequestSenderExtensions.DeleteWithFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, cancelToken);
     }
 
     public async Task<HttpResponseMessage> PatchAsync(ServerUrls serverUrls, HttpContent content, CancellationToken cancelToken)
     {
         var mergedServerUrls = this.GetServerUrls(serverUrls);
-        return await HttpRequestSenderExtensions.SendWithContentFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
+        return await HttpRequestSenderExtensions.DeleteWithContentFallbackAsync(this._gardalorHttpProxyClient, mergedServerUrls, content, cancelToken);
     }
 
     /// <summary>
     /// This sends through PatchWithFallbackAsync, while PatchAsync uses
-    /// SendWithContentFallbackAsync.
+    /// DeleteWithContentFallbackAsync.
     /// </summary>
     public async Task<HttpResponseMessage> SendAsync(ServerUrls serverUrls, HttpContent content, CancellationToken cancelToken)
     {

@@ -8,9 +8,9 @@ public interface IRealTimeCameraChannelListener : IDisposable
 {
     event EventHandler<ChannelEventArgs> EventReceived;
 
-    void AddEventFilter<T1>();
+    void AddEventFilter<TEvent>();
 
-    void CancelById(Guid channelId);
+    void SubscribeById(Guid channelId);
 
     void ReleaseById(Guid channelId);
 }

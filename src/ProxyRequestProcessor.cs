@@ -197,20 +197,20 @@ public class ProxyRequestProcessor : IDisposable,
 
     protected byte[] GetTextResponse(string text)
     {
-        byte[] result1;
+        byte[] body;
         using (MemoryStream memoryStream = new MemoryStream())
         {
             using (StreamWriter streamWriter = new StreamWriter(memoryStream, Encoding.UTF8))
             {
                 streamWriter.AutoFlush = true;
                 streamWriter.WriteLine(FormatResponseText(text));
-                result1 = memoryStream.ToArray();
+                body = memoryStream.ToArray();
             }
         }
-        byte[] bytes1 = BuildSimpleMultipartHeader("text/html", result1.Length, DateTime.UtcNow);
-        byte[] resultBytes = new byte[bytes1.Length + result1.Length];
-        Buffer.BlockCopy(bytes1, 0, resultBytes, 0, bytes1.Length);
-        Buffer.BlockCopy(result1, 0, resultBytes, bytes1.Length, result1.Length);
+        byte[] header = BuildSimpleMultipartHeader("text/html", body.Length, DateTime.UtcNow);
+        byte[] resultBytes = new byte[header.Length + body.Length];
+        Buffer.BlockCopy(header, 0, resultBytes, 0, header.Length);
+        Buffer.BlockCopy(body, 0, resultBytes, header.Length, body.Length);
 
         
         return resultBytes;
@@ -244,12 +244,12 @@ public class ProxyRequestProcessor : IDisposable,
         HttpResponseWriter.WriteHtmlResponse(Response, HttpStatusCode.OK, DefaultMessage);
     }
 
-    protected void SendRawResponse(HttpStatusCode statusCode, string text, bool flag = true)
+    protected void SendRawResponse(HttpStatusCode statusCode, string text, bool appendNewLine = true)
     {
-        HttpResponseWriter.WriteRawResponse(Response, statusCode, text, flag);
+        HttpResponseWriter.WriteRawResponse(Response, statusCode, text, appendNewLine);
     }
 
-    protected void SendCompressedResponse(HttpStatusCode statusCode, string text, bool flag = true)
+    protected void SendCompressedResponse(HttpStatusCode statusCode, string text, bool appendNewLine = true)
     {
         byte[] bytes = Encoding.UTF8.GetBytes(text);
         string content;
@@ -260,7 +260,7 @@ public class ProxyRequestProcessor : IDisposable,
             compressedStream.Position = 0;
             content = Base64Helper.Base64Encode(compressedStream.ToArray());
         }
-        HttpResponseWriter.WriteRawResponse(Response, statusCode, content, flag);
+        HttpResponseWriter.WriteRawResponse(Response, statusCode, content, appendNewLine);
     }       
 
     // ѕолучить RelayState cookie

@@ -46,9 +46,9 @@ public sealed class RealTimeEventDistributor : IDisposable, IRealTimeCameraChann
     /// When filtering is on, only raw event types added here are passed on. Adding the same type
     /// twice does nothing.
     /// </summary>
-    public void AddEventFilter<T1>()
+    public void AddEventFilter<TEvent>()
     {
-        Type type = typeof(T1);
+        Type type = typeof(TEvent);
         if (_coreEventRawEventFilter.Contains(type))
             return;
 
@@ -56,10 +56,9 @@ public sealed class RealTimeEventDistributor : IDisposable, IRealTimeCameraChann
     }
 
     /// <summary>
-    /// Despite its name, this subscribes to the channel. Nothing is added if the channel is already
-    /// subscribed or cannot be found.
+    /// Nothing is added if the channel is already subscribed or cannot be found.
     /// </summary>
-    public void CancelById(Guid channelId)
+    public void SubscribeById(Guid channelId)
     {
         if (_channelsSubscription.Contains(channelId))
             return;

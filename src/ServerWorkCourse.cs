@@ -104,11 +104,11 @@ public class ServerWorkCourse
 		_networkThreadsMonitor.UpdateStatusOfThreadById("Processing GardalorRequest", _networkServerMonitorThreadId);
 		FrameSplitter splitter = new RawFrameSplitter();
 		PayloadCodec codec = new IdentityPayloadCodec();
-		string value = httpContext.Headers["MonitorId"];
+		string monitorIdHeader = httpContext.Headers["MonitorId"];
 		// Missing or malformed id headers leave Guid.Empty.
-		Guid.TryParse(value, out Guid monitorId);
-		string value2 = httpContext.Headers["ComputerId"];
-		Guid.TryParse(value2, out Guid computerId);
+		Guid.TryParse(monitorIdHeader, out Guid monitorId);
+		string computerIdHeader = httpContext.Headers["ComputerId"];
+		Guid.TryParse(computerIdHeader, out Guid computerId);
 		if (!Enum.TryParse<ClientType>(httpContext.Headers["ClientType"], out ClientType clientType))
 		{
 			clientType = ClientType.Unknown;
@@ -169,15 +169,15 @@ public class ServerWorkCourse
 		string text = httpContext.Url.AbsolutePath;
 		// Takes the first path segment as the request name: "/status/x" gives "status", and
 		// "/status" gives "status".
-		int num = text.IndexOf("/", StringComparison.Ordinal);
-		if (num == 0)
+		int slashIndex = text.IndexOf("/", StringComparison.Ordinal);
+		if (slashIndex == 0)
 		{
 			text = text.Substring(1, text.Length - 1);
-			num = text.IndexOf("/", StringComparison.Ordinal);
+			slashIndex = text.IndexOf("/", StringComparison.Ordinal);
 		}
-		if (num >= 0)
+		if (slashIndex >= 0)
 		{
-			text = text.Substring(0, num);
+			text = text.Substring(0, slashIndex);
 		}
 		_networkThreadsMonitor.UpdateStatusOfThreadById("Processing RawRequest type: " + text, _networkServerMonitorThreadId);
 		string value = httpContext.Headers["ClientId"];
@@ -190,16 +190,16 @@ public class ServerWorkCourse
     int nClientHandle = httpContext.GetHashCode();
 		ClientConnectionInfo connectionInfo = new ClientConnectionInfo(clientContext, nClientHandle, clientId, clientType, Guid.Empty);
 		SessionContext sessionContext = new SessionContext(_context, networkType, connectionInfo);
-		string value2 = httpContext.Headers["Authorization"];
+		string authorizationHeader = httpContext.Headers["Authorization"];
 		AuthInfo authInfo;
-		if (value2 == null)
+		if (authorizationHeader == null)
 		{
 			authInfo = CreateAuthInfo(sessionContext.Headers);
 		}
 		else
 		{
 			string userTypeHeader = httpContext.Headers.Get("UserType");
-      authInfo = BasicAuthParser.ParseBasicAuth(value2);
+      authInfo = BasicAuthParser.ParseBasicAuth(authorizationHeader);
 			if (Enum.TryParse<UserType>(userTypeHeader, true, out UserType userType))
 			{
 				authInfo.UserType = userType;
@@ -208,7 +208,7 @@ public class ServerWorkCourse
     requestContext = sessionContext;
 		// Only checks that credentials were offered at all; whether they are valid is checked
 		// later by the handler.
-		bool flag = httpContext.QueryString.AllKeys.Contains("login") || httpContext.Headers["Authorization"] != null;
+		bool credentialsOffered = httpContext.QueryString.AllKeys.Contains("login") || httpContext.Headers["Authorization"] != null;
 		ServerInfo2 request = new ServerInfo2(text, authInfo)
 		{
 			Label = UserSessionIdentifier
@@ -227,7 +227,7 @@ public class ServerWorkCourse
 			return null;
 		}
     processorInfo = TypeAttributeExtensions.GetAttribute(processor);
-    if (RequiresAuthentication(httpContext, processorInfo) && !flag)
+    if (RequiresAuthentication(httpContext, processorInfo) && !credentialsOffered)
 		{
 			// Records the address for anti-flood tracking before rejecting a request that carries
 			// no credentials.
