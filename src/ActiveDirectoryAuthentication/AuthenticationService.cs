@@ -23,7 +23,7 @@ namespace ActiveDirectoryAuthentication
       if (Interlocked.Exchange(ref lastDomainGroupCacheUpdate, lastDomainGroupModification) !=
           lastDomainGroupModification)
       {
-        cacheContainer.aBbf4EL6Ma();
+        cacheContainer.ClearAll();
       }
 
       // use cache, if possible
@@ -50,7 +50,7 @@ namespace ActiveDirectoryAuthentication
         var userInSystem = UserResolver.ResolveUser(authInfo, configUsers);
 
         // save to cache after all conditions are checked sucessfuly
-        cacheContainer.PpCfjCGhP2(authInfo, userInSystem);
+        cacheContainer.SaveSuccessfulAuthentication(authInfo, userInSystem);
 
         return userInSystem;
       }
@@ -60,11 +60,11 @@ namespace ActiveDirectoryAuthentication
         // handle them differently.
         if (error is Exceptions.WrongCredentialsActiveDirectoryException)
         {
-          cacheContainer.cP3fCrlGWr(authInfo);
+          cacheContainer.SaveFailedAuthenticationWithWrongCredentials(authInfo);
         }
         else
         {
-          cacheContainer.ANZfUWAue4(authInfo);
+          cacheContainer.SaveFailedAuthentication(authInfo);
         }
 
         return null;
@@ -80,7 +80,7 @@ namespace ActiveDirectoryAuthentication
     private static bool TryGetUserFromCache(AuthInfo authInfo, out Config.User user)
     {
       // use cache, if possible
-      if (cacheContainer.sy3ftnvdIf(authInfo, out var cachedUser))
+      if (cacheContainer.TryGetUserFromSuccessfulAuthenticationsCache(authInfo, out var cachedUser))
       {
         user = cachedUser;
         return true;
@@ -89,12 +89,12 @@ namespace ActiveDirectoryAuthentication
       user = null;
       // True with a null user means a cached result that is not a user, so the caller returns null
       // without asking the directory.
-      if (cacheContainer.XLIfXdkoZD(authInfo))
+      if (cacheContainer.IsRecentlyFailedWithWrongCredentials(authInfo))
       {
         return true;
       }
 
-      return cacheContainer.y16fsHFVbe(authInfo);
+      return cacheContainer.IsRecentlyFailedAuthentication(authInfo);
     }
   }
 }
