@@ -45,7 +45,7 @@ namespace ActiveDirectoryAuthentication
         {
           userInSystem = selectedUserInfo;
           // A new request object is stored in place of the one that was received.
-          user = receivedRequest.gWsZdx9Nxt();
+          user = receivedRequest.Clone();
         }
         else
         {
@@ -66,7 +66,7 @@ namespace ActiveDirectoryAuthentication
       try
       {
         userInSystem = authenticatedUser;
-        user = receivedRequest.gWsZdx9Nxt();
+        user = receivedRequest.Clone();
       }
       catch (System.Exception ex)
       {
@@ -79,7 +79,7 @@ namespace ActiveDirectoryAuthentication
       try
       {
         // Stores the received object itself, unlike AcceptUser, which keeps the result of
-        // gWsZdx9Nxt.
+        // Clone.
         user = receivedRequest;
       }
       catch (System.Exception ex)
