@@ -49,7 +49,7 @@ namespace ActiveDirectoryAuthentication
         }
         else
         {
-          AppLogger.tVbRvDa778(string.Format(
+          AppLogger.LogError(string.Format(
             "Incorrect authentication.ServerURL =. {0}, Username = {1}",
             receivedRequest.bY3ZGYEIfF(),
             receivedRequest.E1KZl4FX75()));
