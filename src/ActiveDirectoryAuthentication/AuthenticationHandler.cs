@@ -57,7 +57,7 @@ namespace ActiveDirectoryAuthentication
       }
       catch (System.Exception ex)
       {
-        AppLogger.ExmRWlpQOA(ex, "");
+        AppLogger.LogException(ex, "");
       }
     }
 
@@ -70,7 +70,7 @@ namespace ActiveDirectoryAuthentication
       }
       catch (System.Exception ex)
       {
-        AppLogger.ExmRWlpQOA(ex, "");
+        AppLogger.LogException(ex, "");
       }
     }
 
@@ -84,7 +84,7 @@ namespace ActiveDirectoryAuthentication
       }
       catch (System.Exception ex)
       {
-        AppLogger.ExmRWlpQOA(ex, "");
+        AppLogger.LogException(ex, "");
       }
     }
 
@@ -103,7 +103,7 @@ namespace ActiveDirectoryAuthentication
       }
       catch (System.Exception ex)
       {
-        AppLogger.ExmRWlpQOA(ex, "");
+        AppLogger.LogException(ex, "");
       }
     }
   }

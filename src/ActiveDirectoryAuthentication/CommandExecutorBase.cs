@@ -138,7 +138,7 @@ namespace ActiveDirectoryAuthentication
             catch (Exception k)
             {
                 // логируем ошибку
-                ErrorLogger.ExmRWlpQOA(k, "{7C929B89-3894-4733-992C-D2B7168606DC}");
+                ErrorLogger.LogException(k, "{7C929B89-3894-4733-992C-D2B7168606DC}");
             }
         }
 

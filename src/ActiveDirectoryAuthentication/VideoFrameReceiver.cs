@@ -491,7 +491,7 @@ namespace ActiveDirectoryAuthentication
             catch (Exception ex)
             {
                 ErrorLogger
-                    .ExmRWlpQOA(
+                    .LogException(
                         ex,
                         "Error using parameters in OptimalDecodedVideoCeiver");
             }
