@@ -196,7 +196,7 @@ namespace ActiveDirectoryAuthentication
             // means a command that is rejected further down still pauses the tour.
             if (!isInfoCommand && !isTourCommand)
             {
-                ErrorLogger.QEwRqNlbZJ("We suspend the execution of tours");
+                ErrorLogger.LogDebug("We suspend the execution of tours");
 
                 // приостанавливаем выполнение тура
                 _tourRunner.fk2wPjyW1J();
@@ -205,7 +205,7 @@ namespace ActiveDirectoryAuthentication
             // Informational requests bypass the operator priority check completely.
             if (isInfoCommand)
             {
-                ErrorLogger.QEwRqNlbZJ("We carry out an informational request (for example, Ptzcapabilities)");
+                ErrorLogger.LogDebug("We carry out an informational request (for example, Ptzcapabilities)");
 
                 HandleInfoCommand(ptzCommand);
 
@@ -216,7 +216,7 @@ namespace ActiveDirectoryAuthentication
             // decided in HandleTourCommand.
             if (isTourCommand)
             {
-                ErrorLogger.QEwRqNlbZJ(string.Format("We perform the command {0}", ptzCommand));
+                ErrorLogger.LogDebug(string.Format("We perform the command {0}", ptzCommand));
 
                 // tour requests (immediately)
                 HandleTourCommand(ptzCommand);
@@ -229,13 +229,13 @@ namespace ActiveDirectoryAuthentication
             if (!_operatorPriority.CanAcquire(level, token))
             {
                 // Игнорируем выполнение недостаточно приоритетных команд
-                ErrorLogger.QEwRqNlbZJ(string.Format("We interrupt the execution of the team {0}" + 
+                ErrorLogger.LogDebug(string.Format("We interrupt the execution of the team {0}" + 
                     "because its priority is lower than the currently recorded on the server",   ptzCommand));
 
                 return;
             }
 
-            ErrorLogger.QEwRqNlbZJ(string.Format("Command execution {0}", ptzCommand));
+            ErrorLogger.LogDebug(string.Format("Command execution {0}", ptzCommand));
             
             // A successful command refreshes the set time and restarts both countdowns, so the
             // holder keeps control for as long as it keeps sending commands.
