@@ -199,7 +199,7 @@ namespace ActiveDirectoryAuthentication
                 ErrorLogger.LogDebug("We suspend the execution of tours");
 
                 // приостанавливаем выполнение тура
-                _tourRunner.fk2wPjyW1J();
+                _tourRunner.ScheduleResume();
             }
 
             // Informational requests bypass the operator priority check completely.
@@ -243,7 +243,7 @@ namespace ActiveDirectoryAuthentication
             _operatorPriority.ResetTimers();
 
             // приостанавливаем тур
-            _tourRunner.fk2wPjyW1J();
+            _tourRunner.ScheduleResume();
 
             // Pending queued moves are discarded so that the stop takes effect as soon as
             // possible. The clear happens even when the stop itself is not sent.
@@ -292,14 +292,14 @@ namespace ActiveDirectoryAuthentication
             {
                 // If starting from the requested preset fails, the tour is retried with preset 0.
                 // The first error message is logged only when this retry succeeds.
-                _tourRunner.mawwdknWHV(tourId, presetNumber, updateOnly);
+                _tourRunner.StartTour(tourId, presetNumber, updateOnly);
             }
             catch (GardalorException x)
             {
                 // We try not to move to preset
                 try
                 {
-                    _tourRunner.mawwdknWHV(tourId, 0, updateOnly);
+                    _tourRunner.StartTour(tourId, 0, updateOnly);
                     Logger.JKJ57BlyxgT(x.Message);
                 }
                 catch (GardalorException v)
@@ -358,12 +358,12 @@ namespace ActiveDirectoryAuthentication
         {
             if (command is StopTourPtzCommand stopCommand && (stopCommand.TourId == Guid.Empty || stopCommand.TourId == _tourController.CurrentTourId))
             {
-                _tourRunner.bbmwl0OAcf();
+                _tourRunner.StopTimers();
             }
 
             if (command is PauseTourPtzCommand)
             {
-                _tourRunner.fk2wPjyW1J();
+                _tourRunner.ScheduleResume();
             }
 
             if (command is StartTourPtzCommand startCommand)
