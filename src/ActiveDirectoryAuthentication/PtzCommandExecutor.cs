@@ -67,7 +67,7 @@ namespace ActiveDirectoryAuthentication
             _ptzQueue = (PtzCommandQueue)CommandQueue;
 
             // планировщик команд
-            CommandScheduler scheduler = DirectoryConnectorFactory.z9I0cNhG2l().Xts52Dt8LTY();
+            CommandScheduler scheduler = DirectoryConnectorFactory.z9I0cNhG2l().GetDispatcherTimerScheduler();
 
             // табло туров
             _tourController = new TourController(tours);
