@@ -54,7 +54,7 @@ namespace ActiveDirectoryAuthentication
         {
             // Created before the worker thread starts so that the thread can log from its first
             // iteration.
-            Logger = DirectoryConnectorFactory.WUj0NMvqJe().EHT57zrGV2B();
+            Logger = DirectoryConnectorFactory.WUj0NMvqJe().GetCamerasLogManager();
             CommandQueue = commandQueue;
             // размер очереди приоритетных команд вдвое больше размера штатной очереди
             PriorityCommandQueue = new DataQueue<CameraCommand>(commandQueue.MaxSize * 2, false, false);
