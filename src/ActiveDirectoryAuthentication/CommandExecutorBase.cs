@@ -119,7 +119,7 @@ namespace ActiveDirectoryAuthentication
                         try
                         {
                             // выполняем команду
-                            Camera.OEF5jP0Kx1i(command);
+                            Camera.Execute(command);
                         }
                         catch (Exception e)
                         {
