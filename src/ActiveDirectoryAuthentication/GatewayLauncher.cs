@@ -36,7 +36,7 @@ namespace ActiveDirectoryAuthentication
       // Null settings are replaced by defaults, so Port can be 0 and the default 8089 is then
       // used.
       this.gatewaySettings = gatewaySettings ?? new GatewaySettings();
-      _logger = AppLogger.P5eRGA8CXg("GatewayController");
+      _logger = AppLogger.GetLogger("GatewayController");
     }
 
     public bool EnsureRunning()
