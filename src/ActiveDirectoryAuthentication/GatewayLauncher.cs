@@ -117,7 +117,7 @@ namespace ActiveDirectoryAuthentication
             _logger.f9y57Vlv7Ml(ex, "Could not wait for the appearance of Renlarex Macroscopgateway");
           }
 
-          _logger.VeK570Na9GU("Gateway successfully launched");
+          _logger.Info("Gateway successfully launched");
 
           return true;
         }
@@ -171,7 +171,7 @@ namespace ActiveDirectoryAuthentication
           throw ex;
         }
 
-        _logger.VeK570Na9GU("Gateway successfully notified of a new configuration");
+        _logger.Info("Gateway successfully notified of a new configuration");
       }
       catch (Exception ex)
       {
