@@ -87,7 +87,7 @@ namespace ActiveDirectoryAuthentication
           // is launched.
           if (string.IsNullOrEmpty(serializedParams))
           {
-            _logger.JKJ57BlyxgT("It was not possible to encode the settings for Gateway");
+            _logger.Error("It was not possible to encode the settings for Gateway");
             return false;
           }
 

@@ -300,11 +300,11 @@ namespace ActiveDirectoryAuthentication
                 try
                 {
                     _tourRunner.StartTour(tourId, 0, updateOnly);
-                    Logger.JKJ57BlyxgT(x.Message);
+                    Logger.Error(x.Message);
                 }
                 catch (GardalorException v)
                 {
-                    Logger.JKJ57BlyxgT(v.Message);
+                    Logger.Error(v.Message);
                 }
             }
         }
@@ -407,7 +407,7 @@ namespace ActiveDirectoryAuthentication
             // commands for slow steps do not pile up.
             if (_returningToPreset)
             {
-                Logger.JKJ57BlyxgT("It was found that the tour does not have time to run or presets are not installed.");
+                Logger.Error("It was found that the tour does not have time to run or presets are not installed.");
                 return;
             }
 
