@@ -125,7 +125,7 @@ namespace ActiveDirectoryAuthentication
                         {
                             // A failing command is logged and the loop goes on, so one bad command
                             // does not stop later ones.
-                            Logger.f9y57Vlv7Ml(e, "Command execution error");
+                            Logger.Error(e, "Command execution error");
                         }
                         finally
                         {

@@ -114,7 +114,7 @@ namespace ActiveDirectoryAuthentication
           }
           catch (Exception ex)
           {
-            _logger.f9y57Vlv7Ml(ex, "Could not wait for the appearance of Renlarex Macroscopgateway");
+            _logger.Error(ex, "Could not wait for the appearance of Renlarex Macroscopgateway");
           }
 
           _logger.Info("Gateway successfully launched");
@@ -123,7 +123,7 @@ namespace ActiveDirectoryAuthentication
         }
         catch (Exception ex)
         {
-          _logger.f9y57Vlv7Ml(ex, "Failed to run Macroscopgateway");
+          _logger.Error(ex, "Failed to run Macroscopgateway");
         }
 
         return false;
@@ -175,7 +175,7 @@ namespace ActiveDirectoryAuthentication
       }
       catch (Exception ex)
       {
-        _logger.f9y57Vlv7Ml(ex, "Could not notify the Gateway about changing the configuration");
+        _logger.Error(ex, "Could not notify the Gateway about changing the configuration");
       }
     }
 
@@ -218,7 +218,7 @@ namespace ActiveDirectoryAuthentication
       }
       catch (Exception ex)
       {
-        _logger.f9y57Vlv7Ml(ex, string.Empty);
+        _logger.Error(ex, string.Empty);
         return false;
       }
     }
