@@ -95,7 +95,7 @@ namespace ActiveDirectoryAuthentication
 
           var startInfo = portChecker.xU95pnPjeeM(
             System.IO.Path.Combine(EJwJwMAfqg014X8Q8ow.OxsA2qekox(), QSchEPeR57k0eHiafBR.jMMegVDX5I), runParams);
-          processRunner.qQ75HvoIHVJ(startInfo);
+          processRunner.StartProcess(startInfo);
 
           try
           {
@@ -201,8 +201,8 @@ namespace ActiveDirectoryAuthentication
       try
       {
         bool killed = false;
-        foreach (var gatewayProcess in processRunner.IMp5UNlRRMC(
-          new KOR32srmg77Vdh0psI0(QSchEPeR57k0eHiafBR.jMMegVDX5I)))
+        foreach (var gatewayProcess in processRunner.FindProcesses(
+          new ProcessFilter(QSchEPeR57k0eHiafBR.jMMegVDX5I)))
         {
           gatewayProcess.Kill();
 
