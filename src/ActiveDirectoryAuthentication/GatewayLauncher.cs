@@ -93,7 +93,7 @@ namespace ActiveDirectoryAuthentication
 
           var runParams = BuildDebianRunParameters(serializedParams, pbOvWlEknxv6Sc76QCi.ServerId);
 
-          var startInfo = portChecker.xU95pnPjeeM(
+          var startInfo = portChecker.CreateProcessStartInfo(
             System.IO.Path.Combine(EJwJwMAfqg014X8Q8ow.OxsA2qekox(), QSchEPeR57k0eHiafBR.jMMegVDX5I), runParams);
           processRunner.StartProcess(startInfo);
 
@@ -240,7 +240,7 @@ namespace ActiveDirectoryAuthentication
       // Port 0 means not set and selects 8089, as elsewhere.
       var gatewayPort = gatewaySettings.Port != 0 ? gatewaySettings.Port : DefaultGatewayPort;
 
-      return portChecker.fYh5pyhttQ8(gatewayPort);
+      return portChecker.IsPortAvailable(gatewayPort);
     }
   }
 }
