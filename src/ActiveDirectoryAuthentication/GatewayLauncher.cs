@@ -94,7 +94,7 @@ namespace ActiveDirectoryAuthentication
           var runParams = BuildDebianRunParameters(serializedParams, pbOvWlEknxv6Sc76QCi.ServerId);
 
           var startInfo = portChecker.CreateProcessStartInfo(
-            System.IO.Path.Combine(EJwJwMAfqg014X8Q8ow.OxsA2qekox(), QSchEPeR57k0eHiafBR.jMMegVDX5I), runParams);
+            System.IO.Path.Combine(EJwJwMAfqg014X8Q8ow.OxsA2qekox(), ComponentNames.GatewayComponentName), runParams);
           processRunner.StartProcess(startInfo);
 
           try
@@ -202,7 +202,7 @@ namespace ActiveDirectoryAuthentication
       {
         bool killed = false;
         foreach (var gatewayProcess in processRunner.FindProcesses(
-          new ProcessFilter(QSchEPeR57k0eHiafBR.jMMegVDX5I)))
+          new ProcessFilter(ComponentNames.GatewayComponentName)))
         {
           gatewayProcess.Kill();
 
