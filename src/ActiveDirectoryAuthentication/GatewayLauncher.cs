@@ -91,7 +91,7 @@ namespace ActiveDirectoryAuthentication
             return false;
           }
 
-          var runParams = BuildDebianRunParameters(serializedParams, pbOvWlEknxv6Sc76QCi.ServerId);
+          var runParams = BuildDebianRunParameters(serializedParams, VideoServerFacade.ServerId);
 
           var startInfo = portChecker.CreateProcessStartInfo(
             System.IO.Path.Combine(EJwJwMAfqg014X8Q8ow.OxsA2qekox(), ComponentNames.GatewayComponentName), runParams);
