@@ -94,7 +94,7 @@ namespace ActiveDirectoryAuthentication
           var runParams = BuildDebianRunParameters(serializedParams, VideoServerFacade.ServerId);
 
           var startInfo = portChecker.CreateProcessStartInfo(
-            System.IO.Path.Combine(EJwJwMAfqg014X8Q8ow.OxsA2qekox(), ComponentNames.GatewayComponentName), runParams);
+            System.IO.Path.Combine(AppEnvironment.OxsA2qekox(), ComponentNames.GatewayComponentName), runParams);
           processRunner.StartProcess(startInfo);
 
           try
