@@ -183,7 +183,7 @@ namespace ActiveDirectoryAuthentication
     {
       string runParams = string.Format("-c -settings {0} -serverid {1}", settings, serverId);
 
-      f5PKCMeyVpvpBoH6NYV tmpRunningMacroscopIndexes = new f5PKCMeyVpvpBoH6NYV();
+      CommandLineArgsProvider tmpRunningMacroscopIndexes = new CommandLineArgsProvider();
       int ourInstanceMacroscopRunningIndex =
         tmpRunningMacroscopIndexes.zxIe1dw1DB();
 
