@@ -24,7 +24,7 @@ namespace ActiveDirectoryAuthentication
       try
       {
         // Authenticate user:
-        adUser = DirectoryConnectorFactory.z9I0cNhG2l().BFF52w2cWjQ(authInfo);
+        adUser = DirectoryConnectorFactory.z9I0cNhG2l().Authenticate(authInfo);
       }
       catch (ActiveDirectoryException error)
       {
@@ -39,7 +39,7 @@ namespace ActiveDirectoryAuthentication
         try
         {
           // Find user in groups from config
-          configUser = adUser.i4D5HDIhqha(configUsers);
+          configUser = adUser.AuthWithActiveDirectoryGroup(configUsers);
         }
         catch (ActiveDirectoryException error)
         {
