@@ -180,8 +180,8 @@ namespace ActiveDirectoryAuthentication
         /// </summary>
         public void ResetTimers()
         {
-            _priorityTimer.lAbD17Qm4a();
-            _operatorTimer.lAbD17Qm4a();
+            _priorityTimer.Restart();
+            _operatorTimer.Restart();
         }
 
         /// <summary>
