@@ -18,7 +18,7 @@ namespace ActiveDirectoryAuthentication
     public static Rect ToWpfRect(this FPuwtrlniVJtOi8EbWOB.LayoutRect rect)
     {
       // Arguments are passed in Rect's order: x, y, width, height.
-      return new Rect(rect.BOglwO4P6li, rect.r4alwvSbbBi, rect.dQklwqKFAql, rect.kf4lwaut0AJ);
+      return new Rect(rect.Left, rect.Top, rect.Width, rect.Height);
     }
   }
 }
