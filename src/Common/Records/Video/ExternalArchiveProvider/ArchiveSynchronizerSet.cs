@@ -36,7 +36,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
             catch (OutOfMemoryException) { throw; }
             catch (Exception ex)
             {
-                ErrorLogger._G8P3vmT3TtJqcyRNA1ipAkiM1WA(ex, "ExternalSyncHelper create");
+                ErrorLogger.LogException(ex, "ExternalSyncHelper create");
             }
         }
 
@@ -82,7 +82,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
                 catch (OutOfMemoryException) { throw; }
                 catch (Exception ex)
                 {
-                    ErrorLogger._G8P3vmT3TtJqcyRNA1ipAkiM1WA(ex, "ExternalSyncHelper initialize");
+                    ErrorLogger.LogException(ex, "ExternalSyncHelper initialize");
                 }
             }
         }
@@ -102,7 +102,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
                 catch (OutOfMemoryException) { throw; }
                 catch (Exception ex)
                 {
-                    ErrorLogger._G8P3vmT3TtJqcyRNA1ipAkiM1WA(ex, "ExternalSyncHelper TryNotifyAboutRealtimeVideoFrame");
+                    ErrorLogger.LogException(ex, "ExternalSyncHelper TryNotifyAboutRealtimeVideoFrame");
                 }
             }
         }
@@ -118,7 +118,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
                 catch (OutOfMemoryException) { throw; }
                 catch (Exception ex)
                 {
-                    ErrorLogger._G8P3vmT3TtJqcyRNA1ipAkiM1WA(ex, "ExternalSyncHelper TrySynchronize");
+                    ErrorLogger.LogException(ex, "ExternalSyncHelper TrySynchronize");
                 }
             }
         }
@@ -137,7 +137,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
                 }
                 catch (Exception ex)
                 {
-                    ErrorLogger._G8P3vmT3TtJqcyRNA1ipAkiM1WA(ex, "ExternalSyncHelper Dispose");
+                    ErrorLogger.LogException(ex, "ExternalSyncHelper Dispose");
                 }
             }
         }
