@@ -78,7 +78,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
             }
             else
             {
-                frameQueue.Enqueue(frame._jkQby4wKa3v83oY6ymzJKNDZvZO());
+                frameQueue.Enqueue(frame.FilteredClone());
             }
         }
 
@@ -90,7 +90,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
         {
             if (frame.frame == null)
             {
-                frameQueue.Enqueue(frame._jkQby4wKa3v83oY6ymzJKNDZvZO());
+                frameQueue.Enqueue(frame.FilteredClone());
                 return;
             }
 
@@ -102,7 +102,7 @@ namespace Common.Records.Video.ExternalArchiveProvider
             // Frames that arrive after Stop but before the source actually halts are dropped; the
             // replay from resumeTime covers them.
             if (!isReadingPaused)
-                frameQueue.Enqueue(frame._jkQby4wKa3v83oY6ymzJKNDZvZO());
+                frameQueue.Enqueue(frame.FilteredClone());
 
             if (isResuming)
                 isResuming = false;
