@@ -23,17 +23,17 @@ namespace ActiveDirectoryAuthentication
       impl = new v6adu8VrF78VlDBmfi2(s0uBWas6v1(), W4CGpO5ecVVUL4KJ2go.QXYdQ9JJ98lL3uQdYO5S.bQWJJfn5ild(), settings);
     }
 
-    public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ manager, hmxTE7Vzd6mMBPOFLPd context)
+    public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ manager, ModuleContext context)
     {
       impl.AGVVbHc9vN(manager);
     }
 
-    public override void RegisterServices(cOnbdTBlwhmpOD3QC0k builder, hmxTE7Vzd6mMBPOFLPd context)
+    public override void RegisterServices(cOnbdTBlwhmpOD3QC0k builder, ModuleContext context)
     {
       impl.afwVyeZhSc(builder);
     }
 
-    public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)
+    public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, ModuleContext context)
     {
       impl.nbXV1AdfvE(registrator);
     }

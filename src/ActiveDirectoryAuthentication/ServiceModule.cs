@@ -8,11 +8,11 @@ namespace ActiveDirectoryAuthentication
     /// <summary>
     /// Left empty on purpose: this module has no sub-modules.
     /// </summary>
-    public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ manager, hmxTE7Vzd6mMBPOFLPd context)
+    public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ manager, ModuleContext context)
     {
     }
 
-    public override void RegisterServices(cOnbdTBlwhmpOD3QC0k builder, hmxTE7Vzd6mMBPOFLPd context)
+    public override void RegisterServices(cOnbdTBlwhmpOD3QC0k builder, ModuleContext context)
     {
       // Registers three pairs of types with the container builder; the meaning of each pair is
       // defined by x065Mp1dD55.
