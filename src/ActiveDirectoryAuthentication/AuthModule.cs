@@ -28,7 +28,7 @@ namespace ActiveDirectoryAuthentication
       impl.AGVVbHc9vN(manager);
     }
 
-    public override void RegisterServices(cOnbdTBlwhmpOD3QC0k builder, ModuleContext context)
+    public override void RegisterServices(ServiceRegistrar builder, ModuleContext context)
     {
       impl.afwVyeZhSc(builder);
     }

@@ -12,7 +12,7 @@ namespace ActiveDirectoryAuthentication
     {
     }
 
-    public override void RegisterServices(cOnbdTBlwhmpOD3QC0k builder, ModuleContext context)
+    public override void RegisterServices(ServiceRegistrar builder, ModuleContext context)
     {
       // Registers three pairs of types with the container builder; the meaning of each pair is
       // defined by x065Mp1dD55.
