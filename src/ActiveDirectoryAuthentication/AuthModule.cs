@@ -23,7 +23,7 @@ namespace ActiveDirectoryAuthentication
       impl = new v6adu8VrF78VlDBmfi2(s0uBWas6v1(), W4CGpO5ecVVUL4KJ2go.QXYdQ9JJ98lL3uQdYO5S.bQWJJfn5ild(), settings);
     }
 
-    public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ manager, ModuleContext context)
+    public override void RegisterSubModules(SubModuleRegistrar manager, ModuleContext context)
     {
       impl.AGVVbHc9vN(manager);
     }

@@ -8,7 +8,7 @@ namespace ActiveDirectoryAuthentication
     /// <summary>
     /// Left empty on purpose: this module has no sub-modules.
     /// </summary>
-    public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ manager, ModuleContext context)
+    public override void RegisterSubModules(SubModuleRegistrar manager, ModuleContext context)
     {
     }
 
