@@ -45,11 +45,11 @@ namespace ActiveDirectoryAuthentication
         {
           userInSystem = selectedUserInfo;
           // A new request object is stored in place of the one that was received.
-          user = receivedRequest.gWsZdx9Nxt();
+          user = receivedRequest.Clone();
         }
         else
         {
-          AppLogger.tVbRvDa778(string.Format(
+          AppLogger.LogError(string.Format(
             "Incorrect authentication.ServerURL =. {0}, Username = {1}",
             receivedRequest.bY3ZGYEIfF(),
             receivedRequest.E1KZl4FX75()));
@@ -57,7 +57,7 @@ namespace ActiveDirectoryAuthentication
       }
       catch (System.Exception ex)
       {
-        AppLogger.ExmRWlpQOA(ex, "");
+        AppLogger.LogException(ex, "");
       }
     }
 
@@ -66,11 +66,11 @@ namespace ActiveDirectoryAuthentication
       try
       {
         userInSystem = authenticatedUser;
-        user = receivedRequest.gWsZdx9Nxt();
+        user = receivedRequest.Clone();
       }
       catch (System.Exception ex)
       {
-        AppLogger.ExmRWlpQOA(ex, "");
+        AppLogger.LogException(ex, "");
       }
     }
 
@@ -79,12 +79,12 @@ namespace ActiveDirectoryAuthentication
       try
       {
         // Stores the received object itself, unlike AcceptUser, which keeps the result of
-        // gWsZdx9Nxt.
+        // Clone.
         user = receivedRequest;
       }
       catch (System.Exception ex)
       {
-        AppLogger.ExmRWlpQOA(ex, "");
+        AppLogger.LogException(ex, "");
       }
     }
 
@@ -103,7 +103,7 @@ namespace ActiveDirectoryAuthentication
       }
       catch (System.Exception ex)
       {
-        AppLogger.ExmRWlpQOA(ex, "");
+        AppLogger.LogException(ex, "");
       }
     }
   }

@@ -54,7 +54,7 @@ namespace ActiveDirectoryAuthentication
         {
             // Created before the worker thread starts so that the thread can log from its first
             // iteration.
-            Logger = DirectoryConnectorFactory.WUj0NMvqJe().EHT57zrGV2B();
+            Logger = DirectoryConnectorFactory.WUj0NMvqJe().GetCamerasLogManager();
             CommandQueue = commandQueue;
             // размер очереди приоритетных команд вдвое больше размера штатной очереди
             PriorityCommandQueue = new DataQueue<CameraCommand>(commandQueue.MaxSize * 2, false, false);
@@ -119,13 +119,13 @@ namespace ActiveDirectoryAuthentication
                         try
                         {
                             // выполняем команду
-                            Camera.OEF5jP0Kx1i(command);
+                            Camera.Execute(command);
                         }
                         catch (Exception e)
                         {
                             // A failing command is logged and the loop goes on, so one bad command
                             // does not stop later ones.
-                            Logger.f9y57Vlv7Ml(e, "Command execution error");
+                            Logger.Error(e, "Command execution error");
                         }
                         finally
                         {
@@ -138,7 +138,7 @@ namespace ActiveDirectoryAuthentication
             catch (Exception k)
             {
                 // логируем ошибку
-                ErrorLogger.ExmRWlpQOA(k, "{7C929B89-3894-4733-992C-D2B7168606DC}");
+                ErrorLogger.LogException(k, "{7C929B89-3894-4733-992C-D2B7168606DC}");
             }
         }
 

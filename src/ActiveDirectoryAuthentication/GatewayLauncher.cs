@@ -36,7 +36,7 @@ namespace ActiveDirectoryAuthentication
       // Null settings are replaced by defaults, so Port can be 0 and the default 8089 is then
       // used.
       this.gatewaySettings = gatewaySettings ?? new GatewaySettings();
-      _logger = AppLogger.P5eRGA8CXg("GatewayController");
+      _logger = AppLogger.GetLogger("GatewayController");
     }
 
     public bool EnsureRunning()
@@ -87,15 +87,15 @@ namespace ActiveDirectoryAuthentication
           // is launched.
           if (string.IsNullOrEmpty(serializedParams))
           {
-            _logger.JKJ57BlyxgT("It was not possible to encode the settings for Gateway");
+            _logger.Error("It was not possible to encode the settings for Gateway");
             return false;
           }
 
-          var runParams = BuildDebianRunParameters(serializedParams, pbOvWlEknxv6Sc76QCi.ServerId);
+          var runParams = BuildDebianRunParameters(serializedParams, VideoServerFacade.ServerId);
 
-          var startInfo = portChecker.xU95pnPjeeM(
-            System.IO.Path.Combine(EJwJwMAfqg014X8Q8ow.OxsA2qekox(), QSchEPeR57k0eHiafBR.jMMegVDX5I), runParams);
-          processRunner.qQ75HvoIHVJ(startInfo);
+          var startInfo = portChecker.CreateProcessStartInfo(
+            System.IO.Path.Combine(AppEnvironment.OxsA2qekox(), ComponentNames.GatewayComponentName), runParams);
+          processRunner.StartProcess(startInfo);
 
           try
           {
@@ -114,16 +114,16 @@ namespace ActiveDirectoryAuthentication
           }
           catch (Exception ex)
           {
-            _logger.f9y57Vlv7Ml(ex, "Could not wait for the appearance of Renlarex Macroscopgateway");
+            _logger.Error(ex, "Could not wait for the appearance of Renlarex Macroscopgateway");
           }
 
-          _logger.VeK570Na9GU("Gateway successfully launched");
+          _logger.Info("Gateway successfully launched");
 
           return true;
         }
         catch (Exception ex)
         {
-          _logger.f9y57Vlv7Ml(ex, "Failed to run Macroscopgateway");
+          _logger.Error(ex, "Failed to run Macroscopgateway");
         }
 
         return false;
@@ -171,11 +171,11 @@ namespace ActiveDirectoryAuthentication
           throw ex;
         }
 
-        _logger.VeK570Na9GU("Gateway successfully notified of a new configuration");
+        _logger.Info("Gateway successfully notified of a new configuration");
       }
       catch (Exception ex)
       {
-        _logger.f9y57Vlv7Ml(ex, "Could not notify the Gateway about changing the configuration");
+        _logger.Error(ex, "Could not notify the Gateway about changing the configuration");
       }
     }
 
@@ -183,7 +183,7 @@ namespace ActiveDirectoryAuthentication
     {
       string runParams = string.Format("-c -settings {0} -serverid {1}", settings, serverId);
 
-      f5PKCMeyVpvpBoH6NYV tmpRunningMacroscopIndexes = new f5PKCMeyVpvpBoH6NYV();
+      CommandLineArgsProvider tmpRunningMacroscopIndexes = new CommandLineArgsProvider();
       int ourInstanceMacroscopRunningIndex =
         tmpRunningMacroscopIndexes.zxIe1dw1DB();
 
@@ -201,8 +201,8 @@ namespace ActiveDirectoryAuthentication
       try
       {
         bool killed = false;
-        foreach (var gatewayProcess in processRunner.IMp5UNlRRMC(
-          new KOR32srmg77Vdh0psI0(QSchEPeR57k0eHiafBR.jMMegVDX5I)))
+        foreach (var gatewayProcess in processRunner.FindProcesses(
+          new ProcessFilter(ComponentNames.GatewayComponentName)))
         {
           gatewayProcess.Kill();
 
@@ -218,7 +218,7 @@ namespace ActiveDirectoryAuthentication
       }
       catch (Exception ex)
       {
-        _logger.f9y57Vlv7Ml(ex, string.Empty);
+        _logger.Error(ex, string.Empty);
         return false;
       }
     }
@@ -240,7 +240,7 @@ namespace ActiveDirectoryAuthentication
       // Port 0 means not set and selects 8089, as elsewhere.
       var gatewayPort = gatewaySettings.Port != 0 ? gatewaySettings.Port : DefaultGatewayPort;
 
-      return portChecker.fYh5pyhttQ8(gatewayPort);
+      return portChecker.IsPortAvailable(gatewayPort);
     }
   }
 }

@@ -67,7 +67,7 @@ namespace ActiveDirectoryAuthentication
             _ptzQueue = (PtzCommandQueue)CommandQueue;
 
             // планировщик команд
-            CommandScheduler scheduler = DirectoryConnectorFactory.z9I0cNhG2l().Xts52Dt8LTY();
+            CommandScheduler scheduler = DirectoryConnectorFactory.z9I0cNhG2l().GetDispatcherTimerScheduler();
 
             // табло туров
             _tourController = new TourController(tours);
@@ -196,16 +196,16 @@ namespace ActiveDirectoryAuthentication
             // means a command that is rejected further down still pauses the tour.
             if (!isInfoCommand && !isTourCommand)
             {
-                ErrorLogger.QEwRqNlbZJ("We suspend the execution of tours");
+                ErrorLogger.LogDebug("We suspend the execution of tours");
 
                 // приостанавливаем выполнение тура
-                _tourRunner.fk2wPjyW1J();
+                _tourRunner.ScheduleResume();
             }
 
             // Informational requests bypass the operator priority check completely.
             if (isInfoCommand)
             {
-                ErrorLogger.QEwRqNlbZJ("We carry out an informational request (for example, Ptzcapabilities)");
+                ErrorLogger.LogDebug("We carry out an informational request (for example, Ptzcapabilities)");
 
                 HandleInfoCommand(ptzCommand);
 
@@ -216,7 +216,7 @@ namespace ActiveDirectoryAuthentication
             // decided in HandleTourCommand.
             if (isTourCommand)
             {
-                ErrorLogger.QEwRqNlbZJ(string.Format("We perform the command {0}", ptzCommand));
+                ErrorLogger.LogDebug(string.Format("We perform the command {0}", ptzCommand));
 
                 // tour requests (immediately)
                 HandleTourCommand(ptzCommand);
@@ -229,13 +229,13 @@ namespace ActiveDirectoryAuthentication
             if (!_operatorPriority.CanAcquire(level, token))
             {
                 // Игнорируем выполнение недостаточно приоритетных команд
-                ErrorLogger.QEwRqNlbZJ(string.Format("We interrupt the execution of the team {0}" + 
+                ErrorLogger.LogDebug(string.Format("We interrupt the execution of the team {0}" + 
                     "because its priority is lower than the currently recorded on the server",   ptzCommand));
 
                 return;
             }
 
-            ErrorLogger.QEwRqNlbZJ(string.Format("Command execution {0}", ptzCommand));
+            ErrorLogger.LogDebug(string.Format("Command execution {0}", ptzCommand));
             
             // A successful command refreshes the set time and restarts both countdowns, so the
             // holder keeps control for as long as it keeps sending commands.
@@ -243,7 +243,7 @@ namespace ActiveDirectoryAuthentication
             _operatorPriority.ResetTimers();
 
             // приостанавливаем тур
-            _tourRunner.fk2wPjyW1J();
+            _tourRunner.ScheduleResume();
 
             // Pending queued moves are discarded so that the stop takes effect as soon as
             // possible. The clear happens even when the stop itself is not sent.
@@ -292,19 +292,19 @@ namespace ActiveDirectoryAuthentication
             {
                 // If starting from the requested preset fails, the tour is retried with preset 0.
                 // The first error message is logged only when this retry succeeds.
-                _tourRunner.mawwdknWHV(tourId, presetNumber, updateOnly);
+                _tourRunner.StartTour(tourId, presetNumber, updateOnly);
             }
             catch (GardalorException x)
             {
                 // We try not to move to preset
                 try
                 {
-                    _tourRunner.mawwdknWHV(tourId, 0, updateOnly);
-                    Logger.JKJ57BlyxgT(x.Message);
+                    _tourRunner.StartTour(tourId, 0, updateOnly);
+                    Logger.Error(x.Message);
                 }
                 catch (GardalorException v)
                 {
-                    Logger.JKJ57BlyxgT(v.Message);
+                    Logger.Error(v.Message);
                 }
             }
         }
@@ -358,12 +358,12 @@ namespace ActiveDirectoryAuthentication
         {
             if (command is StopTourPtzCommand stopCommand && (stopCommand.TourId == Guid.Empty || stopCommand.TourId == _tourController.CurrentTourId))
             {
-                _tourRunner.bbmwl0OAcf();
+                _tourRunner.StopTimers();
             }
 
             if (command is PauseTourPtzCommand)
             {
-                _tourRunner.fk2wPjyW1J();
+                _tourRunner.ScheduleResume();
             }
 
             if (command is StartTourPtzCommand startCommand)
@@ -407,7 +407,7 @@ namespace ActiveDirectoryAuthentication
             // commands for slow steps do not pile up.
             if (_returningToPreset)
             {
-                Logger.JKJ57BlyxgT("It was found that the tour does not have time to run or presets are not installed.");
+                Logger.Error("It was found that the tour does not have time to run or presets are not installed.");
                 return;
             }
 
