@@ -44,22 +44,22 @@ namespace Gardalor.Core.AutofacAdapter
         }
 
         /// <summary> Регистрация WebSocket контроллера. </summary>
-        /// <typeparam name="T0">Тип реализующий WebSocket контроллер</typeparam>
+        /// <typeparam name="T">Тип реализующий WebSocket контроллер</typeparam>
         /// <exception cref="ServicesRegistrationException">Контроллер - абстрактный класс или интерфейс, или не реализует атрибут WebSocketRouteAttribute</exception>
-        public void Subscribe<T0>() where T0 : IEventSubscriber
+        public void Subscribe<T>() where T : IEventSubscriber
         {
             // Despite the name, this registers a WebSocket controller and throws for abstract
             // types, interfaces, or types without WebSocketRouteAttribute.
-            this.Subscribe(typeof(T0));
+            this.Subscribe(typeof(T));
         }
 
         /// <summary> Регистрация Web Api контроллера. </summary>
-        /// <typeparam name="T0">Тип реализующий Web Api контроллер</typeparam>
+        /// <typeparam name="T">Тип реализующий Web Api контроллер</typeparam>
         /// <exception cref="ServicesRegistrationException">Контроллер - абстрактный класс или интерфейс</exception>
-        public void Unsubscribe<T0>() where T0 : IEventPublisher
+        public void Unsubscribe<T>() where T : IEventPublisher
         {
             // Despite the name, this registers a Web API controller type.
-            this.Unsubscribe(typeof(T0));
+            this.Unsubscribe(typeof(T));
         }
 
         /// <summary> Регистрация контроллеров из gardalor сборки </summary>

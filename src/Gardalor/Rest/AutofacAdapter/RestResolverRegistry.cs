@@ -27,21 +27,21 @@ namespace Gardalor.Rest.AutofacAdapter
             }
         }
 
-        public void RegisterResource<T0>()
-            where T0 : IRestResourcesResolver
+        public void RegisterResource<T>()
+            where T : IRestResourcesResolver
         {
             // Each call builds a new builder and updates the existing container in place.
             // Registrations accumulate, so calling twice adds two resolvers.
             var containerBuilder = new ContainerBuilder();
-            containerBuilder.RegisterType<T0>().As<IRestResourcesResolver>().SingleInstance();
+            containerBuilder.RegisterType<T>().As<IRestResourcesResolver>().SingleInstance();
             containerBuilder.Update(_container);
         }
 
-        public void RegisterResource<T0>(T0 instance)
-            where T0 : IRestResourcesResolver
+        public void RegisterResource<T>(T instance)
+            where T : IRestResourcesResolver
         {
             var containerBuilder = new ContainerBuilder();
-            // The cast registers the instance only as IRestResourcesResolver and not as T0.
+            // The cast registers the instance only as IRestResourcesResolver and not as T.
             containerBuilder.RegisterInstance((IRestResourcesResolver)instance);
             containerBuilder.Update(_container);
         }
