@@ -126,8 +126,7 @@ namespace Gardalor.Util
 
                 var fps = (avgFps > 0) ? MilisecondsInSecond / avgFps : _meanFps;
                 var normalizedMin = Math.Min(fps, _maxFps);
-                var normalizedMax = Math.Max(normalizedMin, _minFps);
-                return normalizedMax;
+                return Math.Max(normalizedMin, _minFps);
             }
         }
 
