@@ -93,8 +93,8 @@ public class ActiveDirectoryLogger
     {
         string errorAbout;
 
-        // These keys repeat the HResult constants above and must change with them. Codes not in
-        // the map are logged with their numeric value.
+        // The keys are the HResult constants above. Codes not in the map are logged with their
+        // numeric value.
         if (!_knownErrors.TryGetValue(ex.ErrorCode, out errorAbout))
         {
             errorAbout = string.Format(UnknownErrorMessageFormat, ex.ErrorCode);
