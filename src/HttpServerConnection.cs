@@ -181,8 +181,8 @@ public class HttpServerConnection : IDisposable, IPayloadHolder
         }
         else
         {
-            httpWebRequest.ReadWriteTimeout = HttpHelper.DefaultTimeout;
-            httpWebRequest.Timeout = HttpHelper.DefaultTimeout;
+            httpWebRequest.ReadWriteTimeout = 60000;
+            httpWebRequest.Timeout = 60000;
         }
         // The same splitter and codec instances are shared by the writer and the reader, so both
         // sides of the exchange use one framing.
