@@ -233,8 +233,8 @@ public static class AppHelpers
 
 	public static bool IsTickIntervalElapsed( int oldTime, double timeout )
 	{
-		var ctx = Environment.TickCount - oldTime;
-		return ctx > timeout || ctx < 0;
+		var elapsed = Environment.TickCount - oldTime;
+		return elapsed > timeout || elapsed < 0;
 	}
 
 	public static bool RefreshTickTimer( ref int opTime,double timeout )
