@@ -1,5 +1,5 @@
 /// <summary>
-/// Registers handlers and descriptors and resolves commands by name.
+/// Registers handlers and descriptors, and command handlers by name.
 /// </summary>
 public interface IComponentRegistry
 {
