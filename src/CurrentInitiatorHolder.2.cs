@@ -27,10 +27,10 @@ public static class CurrentInitiatorHolder {
     /// The cast throws if the current initiator is not a UserInitiator. The id, IP and host name
     /// are carried over into the new instance.
     /// </summary>
-    public static void SetInitiatorType(int initiatorType) {
+    public static void SetInitiatorType(int clientNumber) {
         lock (_lock) {
             var uInitiator = (UserInitiator) _currentInitiator;
-            _currentInitiator = new UserInitiator(uInitiator.EventInitiatorId, uInitiator.Ip, uInitiator.HostName, initiatorType);
+            _currentInitiator = new UserInitiator(uInitiator.EventInitiatorId, uInitiator.Ip, uInitiator.HostName, clientNumber);
         }
     }
 }
