@@ -71,18 +71,18 @@ class ArchiveFrameReader
             }
 
             bool originalDirection;
-            Gardalor.Archiving.ArchivePos startLink;
+            Gardalor.Archiving.ArchivePos nextLink;
             if (link != null)
             { //ссылка двигается вперед, считаем стартовым ее
-                startLink = link;
+                nextLink = link;
                 originalDirection = true;
             }
             else
             { //считаем стартовой обратную
-                startLink = backlink;
+                nextLink = backlink;
                 originalDirection = false;
             }
-            var originalLink = startLink;
+            var originalLink = nextLink;
 
             //запомним также предполагаемое значение поиска
             Gardalor.Archiving.ArchivePos prevPos = null;
@@ -98,9 +98,9 @@ class ArchiveFrameReader
                 {
                     if (headersBuffer > 0)
                     { //считывали уже заголовки - значит, надо делать рабочей ссылкой переход по ссылке из предыдущего заголовка
-                        startLink = originalDirection ? lastHeader.PrimaryPos : lastHeader.SecondaryPos;
+                        nextLink = originalDirection ? lastHeader.PrimaryPos : lastHeader.SecondaryPos;
                     }
-                    lastHeader = TryReadArchiveDataHeader(readStream, startLink);
+                    lastHeader = TryReadArchiveDataHeader(readStream, nextLink);
                     headersBuffer++;
                 } while (searchKeyFrame && lastHeader != null && headersBuffer < 500 && FrameFormatExtensions.IsPFrame(lastHeader.EncodingFormat));
 
@@ -122,11 +122,11 @@ class ArchiveFrameReader
                 }
 
                 //нужно двигаться дальше; он определяет, куда - то есть в ту сторону, в какую изначально указывала ссылка
-                startLink = originalDirection ? lastHeader.PrimaryPos : lastHeader.SecondaryPos;
+                nextLink = originalDirection ? lastHeader.PrimaryPos : lastHeader.SecondaryPos;
 
                 // This is the end of the chain in the search direction, so the current frame is
                 // the nearest one available.
-                if (startLink == null)
+                if (nextLink == null)
                 {
                     return new Gardalor.Archiving.FrameLink(lastHeader.ContentGuid, lastHeader.Timestamp, originalLink.ToByteArray());
                 }
@@ -165,14 +165,14 @@ class ArchiveFrameReader
                             : new Gardalor.Archiving.FrameLink(prevHeader.ContentGuid, prevHeader.Timestamp, prevPos.ToByteArray());
                     }
 
-                    // The frame's own position is kept in originalLink, and link2 already points
+                    // The frame's own position is kept in originalLink, and nextLink already points
                     // to the next frame. prevPos and originalLink move one step each so each stays
                     // paired with its header.
                     prevHeader = lastHeader;
                     //предыдущая ссылка тоже дошла до дистанции, где продолжается поиск
                     prevPos = originalLink;
                     //переходим дальше
-                    originalLink = startLink;
+                    originalLink = nextLink;
                     //запоминаем время предыдущего кадра
                     prevTimeStamp = lastHeader.Timestamp;
                 } //найдем ближайший
