@@ -180,8 +180,8 @@ public class ServerWorkCourse
 			text = text.Substring(0, slashIndex);
 		}
 		_networkThreadsMonitor.UpdateStatusOfThreadById("Processing RawRequest type: " + text, _networkServerMonitorThreadId);
-		string value = httpContext.Headers["ClientId"];
-		Guid.TryParse(value, out Guid clientId);
+		string clientIdHeader = httpContext.Headers["ClientId"];
+		Guid.TryParse(clientIdHeader, out Guid clientId);
 		if (!Enum.TryParse<ClientType>(httpContext.Headers["ClientType"], out ClientType clientType))
 		{
 			clientType = ClientType.Unknown;
