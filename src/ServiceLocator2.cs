@@ -151,16 +151,16 @@ internal class ServiceLocator2 : IServiceLocator, IServiceResolver
 
         // In a message like "Cannot resolve parameter 'X p' of constructor ... on type 'Foo'", the
         // match yields "Foo" for the component and "X p" for the parameter.
-        string to = " on type '";
-        string from = "Cannot resolve parameter '";
+        string componentPrefix = " on type '";
+        string parameterPrefix = "Cannot resolve parameter '";
         string closingQuote = "'";
 
         string IComponentStr, paramStr;
 
-        if (!RegInfoFromError(errorMessage, to, closingQuote, out IComponentStr))
+        if (!RegInfoFromError(errorMessage, componentPrefix, closingQuote, out IComponentStr))
             return false;
 
-        if (!RegInfoFromError(errorMessage, from, closingQuote, out paramStr))
+        if (!RegInfoFromError(errorMessage, parameterPrefix, closingQuote, out paramStr))
             return false;
 
         dependency = new UnresolvedDependency(IComponentStr, paramStr);
