@@ -73,11 +73,10 @@ namespace Gardalor.Util
                 // The imbalance is clamped to ±10000 ms so long drifts cannot push the step past
                 // its limits.
                 var balanceMsBound = Math.Min(MaximumBalanceMs, Math.Max(balanceMs, MinumumBalanceMs));
-                // Despite the name, this is half the interval, so the step ranges from 0.5x to
-                // 1.5x the average.
-                var avgFramesIntervalMsFifth = avgFramesIntervalMs / 2;
-                var maxAvgFramesIntervalMs = avgFramesIntervalMs + avgFramesIntervalMsFifth;
-                var minAvgFramesIntervalMs = avgFramesIntervalMs - avgFramesIntervalMsFifth;
+                // Half the interval, so the step ranges from 0.5x to 1.5x the average.
+                var avgFramesIntervalMsHalf = avgFramesIntervalMs / 2;
+                var maxAvgFramesIntervalMs = avgFramesIntervalMs + avgFramesIntervalMsHalf;
+                var minAvgFramesIntervalMs = avgFramesIntervalMs - avgFramesIntervalMsHalf;
 
                 // Linear map of the balance into that range: at 40 ms interval, balance 0 gives
                 // 40, +10000 gives 60 and -10000 gives 20.
