@@ -72,16 +72,15 @@ public static class ColorDeltaE2000 {
 				   + 0.32 * Math.Cos( Deg( 3.0 * HPrime + 6.0 ) )
 				   - 0.20 * Math.Cos( Deg( 4.0 * HPrime - 63.0 ) );
 
-		// Holds ((H'-275)/25)^2 despite the "Plus" in its name.
-		double hPrimePlus275DividedBy25Squared = ( HPrime - 275.0 ) / 25.0;
-		hPrimePlus275DividedBy25Squared *= hPrimePlus275DividedBy25Squared;
+		double hPrimeMinus275DividedBy25Squared = ( HPrime - 275.0 ) / 25.0;
+		hPrimeMinus275DividedBy25Squared *= hPrimeMinus275DividedBy25Squared;
 
 		double Rc = 2 * Math.Sqrt( ( Math.Pow( CPrime, 7 ) ) / ( Math.Pow( CPrime, 7 ) + 6103515625.0 ) );
 
 		double Sl = 1 + ( ( 0.015 * lPrime50Squared ) / ( Math.Sqrt( 20 + lPrime50Squared ) ) );
 		double Sc = 1 + 0.045 * CPrime;
 		double Sh = 1 + 0.015 * CPrime * T;
-		double Rt = -Math.Sin( Deg( 2.0 * 30 * Math.Exp( -hPrimePlus275DividedBy25Squared ) ) ) * Rc;
+		double Rt = -Math.Sin( Deg( 2.0 * 30 * Math.Exp( -hPrimeMinus275DividedBy25Squared ) ) ) * Rc;
 
 		// These weights are public mutable statics; changing one alters every later result
 		// process-wide.
