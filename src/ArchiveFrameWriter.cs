@@ -11,8 +11,8 @@ public class ArchiveFrameWriter : ITimeProvider, IFrameArchiveWriter
     private readonly IEventWriter _archiveWriter;
     private readonly int _maxArchiveQueueSize;
 
-    private int _pendingCheckTicks;
-    private bool _hasPendingFrames;
+    private int _canWriteCheckTicks;
+    private bool _canWrite;
 
     public ArchiveFrameWriter(
         Guid channelId,
@@ -62,18 +62,18 @@ public class ArchiveFrameWriter : ITimeProvider, IFrameArchiveWriter
     }
 
     /// <summary>
-    /// Despite its name, this returns true while the default writer's queue is below the limit. It
+    /// Returns true while the default writer's queue is below the limit. It
     /// is recomputed at most once per 500 ticks, and between refreshes it returns the cached value.
     /// Example: a limit of 100 and a queue of 100 gives false, which lets callers slow down.
     /// </summary>
-    public bool HasPendingFrames()
+    public bool CanWrite()
     {
-        if (AppHelpers.RefreshTickTimer(ref _pendingCheckTicks, 500))
+        if (AppHelpers.RefreshTickTimer(ref _canWriteCheckTicks, 500))
         {
-            _hasPendingFrames = _archiveWriter.GetDefaultWriter().QueueLength < _maxArchiveQueueSize;
+            _canWrite = _archiveWriter.GetDefaultWriter().QueueLength < _maxArchiveQueueSize;
         }
 
-        return _hasPendingFrames;
+        return _canWrite;
     }
 
     /// <summary>
