@@ -14,9 +14,9 @@ public interface ISystemServices : IService
     StreamController GetStreamController();
 
     /// <summary>
-    /// Despite the name, this returns the dispatcher scheduler used to deliver notifications.
+    /// The dispatcher scheduler used to deliver notifications.
     /// </summary>
-    IDispatcherScheduler GetNotificationSink();
+    IDispatcherScheduler GetDispatcherScheduler();
 
     StorageMonitor GetStorageMonitor();
 
@@ -37,17 +37,11 @@ public interface ISystemServices : IService
 
     TimeSource GetTimeSource();
 
-    /// <summary>
-    /// Despite the name, this returns a process launcher.
-    /// </summary>
-    IProcessLauncher GetFileWatcher();
+    IProcessLauncher GetProcessLauncher();
 
     IDriveProvider GetDriveProvider();
 
-    /// <summary>
-    /// Despite the name, this returns a buffer manager provider.
-    /// </summary>
-    IBufferManagerProvider GetPrinterService();
+    IBufferManagerProvider GetBufferManagerProvider();
 
     IWorkerControl GetWorkerControl();
 
@@ -55,10 +49,7 @@ public interface ISystemServices : IService
 
     ISystemVersionInfo GetVersionInfo();
 
-    /// <summary>
-    /// Despite the name, this returns a version provider.
-    /// </summary>
-    IVersionProvider GetHardwareInfo();
+    IVersionProvider GetVersionProvider();
 
     IFrameImageFactory GetImageFactory();
 }
