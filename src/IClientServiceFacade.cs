@@ -45,10 +45,7 @@ public interface IClientServiceFacade : IService
 
     IBuildInfo GetBuildInfo();
 
-    /// <summary>
-    /// Despite its name, this method returns an IVersionInfo.
-    /// </summary>
-    IVersionInfo GetServiceUsage();
+    IVersionInfo GetVersionInfo();
 
     ArchiveSettingsInfo GetArchiveSettings();
 }
