@@ -24,10 +24,7 @@ public interface IClientServiceFacade : IService
 
     ServerTimeInfo GetServerTimeInfo();
 
-    /// <summary>
-    /// Despite its name, this method returns an IDriveMonitor.
-    /// </summary>
-    IDriveMonitor GetLicenseInfo();
+    IDriveMonitor GetDriveMonitor();
 
     IPermissionChecker GetPermissionChecker();
     ChannelListProvider GetChannelListProvider();
