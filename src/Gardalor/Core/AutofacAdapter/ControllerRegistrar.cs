@@ -50,7 +50,7 @@ namespace Gardalor.Core.AutofacAdapter
         {
             // Despite the name, this registers a WebSocket controller and throws for abstract
             // types, interfaces, or types without WebSocketRouteAttribute.
-            this.Subscribe(typeof(T));
+            this.RegisterWebSocketController(typeof(T));
         }
 
         /// <summary> Регистрация Web Api контроллера. </summary>
@@ -59,7 +59,7 @@ namespace Gardalor.Core.AutofacAdapter
         public void Unsubscribe<T>() where T : IEventPublisher
         {
             // Despite the name, this registers a Web API controller type.
-            this.Unsubscribe(typeof(T));
+            this.RegisterWebApiController(typeof(T));
         }
 
         /// <summary> Регистрация контроллеров из gardalor сборки </summary>
@@ -90,7 +90,7 @@ namespace Gardalor.Core.AutofacAdapter
             {
                 try
                 {
-                    this.Subscribe(type);
+                    this.RegisterWebSocketController(type);
                 }
                 catch (Exception ex)
                 {
@@ -110,7 +110,7 @@ namespace Gardalor.Core.AutofacAdapter
             {
                 try
                 {
-                    this.Unsubscribe(type);
+                    this.RegisterWebApiController(type);
                 }
                 catch (Exception ex)
                 {
@@ -122,7 +122,7 @@ namespace Gardalor.Core.AutofacAdapter
             this._logger.LogDebug($"Конец регистрации  WebApi контроллеров из сборки {gardalorAssembly.Name}");
         }
 
-        private void Subscribe(Type implementedType)
+        private void RegisterWebSocketController(Type implementedType)
         {
             if (implementedType.IsAbstract || implementedType.IsInterface)
             {
@@ -142,7 +142,7 @@ namespace Gardalor.Core.AutofacAdapter
             throw new ServicesRegistrationException($"Попытка зарегистрировать WebSocket контроллер'{implementedType}'" + $" не реализующий атрибут '{nameof(WebSocketRouteAttribute)}'");
         }
 
-        private void Unsubscribe(Type implementedType)
+        private void RegisterWebApiController(Type implementedType)
         {
             if (implementedType.IsAbstract || implementedType.IsInterface)
             {
