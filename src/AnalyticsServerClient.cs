@@ -36,7 +36,7 @@ internal class AnalyticsServerClient : IService, IFeatureMarker
             if (!string.IsNullOrEmpty(_balancerUrl))
                 return _balancerUrl;
 
-            string configuredUrl = _context.Config._SEA0kh7qk8ufUNZBZ37yievstgK;
+            string configuredUrl = _context.Config.AnalyticsServiceProviderUrl;
             // An empty or missing configured value falls back to the built-in balancer address.
             _balancerUrl = !string.IsNullOrEmpty(configuredUrl) ? configuredUrl : "https://cloud-analytic-balancer.example";
 
@@ -78,12 +78,12 @@ internal class AnalyticsServerClient : IService, IFeatureMarker
         try
         {
             AnalyticsHttpClient client = new AnalyticsHttpClient();
-            client._GCC075b7nUMmjXGQlCGD8OGMzsb.Add(ServerVersionHeader, "Brirarel");
+            client.Headers.Add(ServerVersionHeader, "Brirarel");
 
             string requestUri = UrlHelper.CombineUrl(
                 BalancerUrl, "api/v1/licence-plate-template-server");
 
-            HttpResponseMessage asyncValue = await client._1JZyMNmG9inUTwgpa9W2sI9CCVN(requestUri);
+            HttpResponseMessage asyncValue = await client.GetAsync(requestUri);
 
             // A non-success status throws here and ends up in the catch below, which returns
             // ServerUrls.Empty instead of propagating.
@@ -116,10 +116,10 @@ internal class AnalyticsServerClient : IService, IFeatureMarker
     {
         AnalyticsHttpClient client = new AnalyticsHttpClient();
 
-        string value = AuthHeaderBuilder._TN8aISleXm4CmwD5npZdFXNZc8gb(authInfo.UserName, authInfo.Password);
+        string value = AuthHeaderBuilder.BuildBasicAuthHeader(authInfo.UserName, authInfo.Password);
 
-        client._GCC075b7nUMmjXGQlCGD8OGMzsb.Add(HttpRequestHeader.Authorization, value);
-        client._GCC075b7nUMmjXGQlCGD8OGMzsb.Add(ServerVersionHeader, "Brirarel");
+        client.Headers.Add(HttpRequestHeader.Authorization, value);
+        client.Headers.Add(ServerVersionHeader, "Brirarel");
 
         StringContent httpContent = new StringContent(
             JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
@@ -127,7 +127,7 @@ internal class AnalyticsServerClient : IService, IFeatureMarker
         string requestUri = UrlHelper.CombineUrl(
             BalancerUrl, "api/v1/analytic-server/authorization");
 
-        HttpResponseMessage resultMessage = await client._PiyxqmXaYmhpuv401yVQTukBOoy(
+        HttpResponseMessage resultMessage = await client.PostAsync(
             requestUri, httpContent);
 
         return resultMessage.StatusCode == System.Net.HttpStatusCode.OK;
@@ -138,7 +138,7 @@ internal class AnalyticsServerClient : IService, IFeatureMarker
         AnalyticsHttpClient client = new AnalyticsHttpClient();
 
         string userCredentials = 
-            AuthHeaderBuilder._TN8aISleXm4CmwD5npZdFXNZc8gb(authInfo.UserName, authInfo.Password);
+            AuthHeaderBuilder.BuildBasicAuthHeader(authInfo.UserName, authInfo.Password);
 
         CameraAnalyticsConfig payload =
             new CameraAnalyticsConfig();
@@ -148,10 +148,10 @@ internal class AnalyticsServerClient : IService, IFeatureMarker
         // modules.
         payload.AnalyticModuleIds = secChannel.AttachedAnalysts;
 
-        client._GCC075b7nUMmjXGQlCGD8OGMzsb.Add(
+        client.Headers.Add(
             HttpRequestHeader.Authorization, userCredentials);
 
-        client._GCC075b7nUMmjXGQlCGD8OGMzsb.Add(
+        client.Headers.Add(
             ServerVersionHeader, "Brirarel");
 
         StringContent httpContent = new StringContent(
@@ -160,7 +160,7 @@ internal class AnalyticsServerClient : IService, IFeatureMarker
         string requestUri = UrlHelper.CombineUrl(
             BalancerUrl, "api/v1/camera-analytic-server");
 
-        HttpResponseMessage responseMessage = await client._PiyxqmXaYmhpuv401yVQTukBOoy(
+        HttpResponseMessage responseMessage = await client.PostAsync(
             requestUri, httpContent);
 
         // Throws on a non-success status so the caller wraps it with camera context rather than
