@@ -16,7 +16,7 @@ public abstract class ActiveDirectoryAuthenticatorBase : IActiveDirectoryAuthent
     /// no matching user exists.
     /// </summary>
     protected ActiveDirectoryAuthenticatorBase(Gardalor.AuthInfo authInfo) {
-        string password = _ZlcKzeNnZryUFa556ATsfZgPi9A._jMyCAh7aewM6kzLMP7WDgS66t1B(authInfo);
+        string password = AuthInfoExtensions.GetActualPassword(authInfo);
 
         _user = new Gardalor.ActiveDirectory.ActiveDirectoryUser(authInfo.UserName, password);
 
