@@ -44,7 +44,7 @@ public class ActiveDirectoryErrors {
 
     public static void LogInfoMessage(string source, string message) {
         // Goes through the separate info logger, which is built with a 60000 ms interval.
-        InfoLogger._YiNGuJNUNHycEO4lTDwN1FSJJ3dA(source, message, false);
+        InfoLogger.LogInfo(source, message, false);
     }
 
     public static void LogErrorWithSource(string source, System.Exception exception, string message) {
@@ -55,12 +55,12 @@ public class ActiveDirectoryErrors {
         Logger.LogInfo(message);
     }
 
-    private static readonly Gardalor.IMcLogger Logger = _uIvma1LaJZrgemT2wJifdJk1Ybw._P0RW1JLOXVGcGgtqU6v6p0058JH(LoggerName);
+    private static readonly Gardalor.IMcLogger Logger = LogHost.GetLogger2(LoggerName);
 
     /// <summary>
     /// Uses its own code and a 60-second interval, independent of the named Logger.
     /// </summary>
-    private static readonly _6nLfxD10RjR3mF9CIEPNfcaOWmj InfoLogger = new _6nLfxD10RjR3mF9CIEPNfcaOWmj(code: InfoLoggerCode, millisecondsInterval: 60000, needFireOnActivate: false);
+    private static readonly LogThrottler InfoLogger = new LogThrottler(code: InfoLoggerCode, millisecondsInterval: 60000, needFireOnActivate: false);
     private static readonly System.Collections.Generic.Dictionary<int, string> ErrorMessages = new System.Collections.Generic.Dictionary<int, string> {
         { WrongCredentialsHResult, WrongCredentialsMessage }, { ServerUnavailableHResult, ServerUnavailableMessage }
     };
