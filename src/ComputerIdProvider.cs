@@ -19,13 +19,13 @@ public class ComputerIdProvider
 
         var path = Path.Combine(folder, FileName);
 
-        if (TransactionalFile._crKsksAyPm8eD7kUchfbDIieLle(path))
+        if (TransactionalFile.Exists(path))
         {
             try
             {
-                using (var stream = new MemoryStream(TransactionalFile._rb0jxWxq6jI4ykhYx9zwIqErHme(path)))
+                using (var stream = new MemoryStream(TransactionalFile.Read(path)))
                 {
-                    info = ObjectSerializer._dNrjxzlHftrbO0ZDabbzepLOcxaA<Gardalor.RemoteControl.ComputerIdInfo>(stream);
+                    info = ObjectSerializer.Unserialize<Gardalor.RemoteControl.ComputerIdInfo>(stream);
                     _cachedComputerIdInfo = info;
                     return info.Id;
                 }
@@ -45,8 +45,8 @@ public class ComputerIdProvider
         {
             using (var stream = new MemoryStream())
             {
-                ObjectSerializer._YeGxn8b9cn7cvk7IFYfmIozsVBH(stream, info);
-                TransactionalFile._OlD66Bd67oCAzfNbmVvFwwa3yp3(path, stream.ToArray());
+                ObjectSerializer.Serialize(stream, info);
+                TransactionalFile.Write(path, stream.ToArray());
                 // The cache is set only after a successful write; while writes keep failing, each
                 // call returns a different ID.
                 _cachedComputerIdInfo = info;

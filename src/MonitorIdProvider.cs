@@ -33,14 +33,14 @@ public class MonitorIdProvider
         // For example monitor 2 uses the file "MonitorIdInfo_2".
         var path = Path.Combine(folder, $"{FileName}_{curNumber}");
 
-        if (TransactionalFile._crKsksAyPm8eD7kUchfbDIieLle(path))
+        if (TransactionalFile.Exists(path))
         {
             try
             {
-                using (var stream = new MemoryStream(TransactionalFile._rb0jxWxq6jI4ykhYx9zwIqErHme(path)))
+                using (var stream = new MemoryStream(TransactionalFile.Read(path)))
                 {
                     monitorIdInfo = new Tuple<Gardalor.RemoteControl.MonitorIdInfo, int>(
-                        ObjectSerializer._dNrjxzlHftrbO0ZDabbzepLOcxaA<Gardalor.RemoteControl.MonitorIdInfo>(stream), curNumber);
+                        ObjectSerializer.Unserialize<Gardalor.RemoteControl.MonitorIdInfo>(stream), curNumber);
 
                     _cachedMonitorIdInfo = monitorIdInfo;
                     return monitorIdInfo.Item1.Id;
@@ -61,8 +61,8 @@ public class MonitorIdProvider
         {
             using (var stream = new MemoryStream())
             {
-                ObjectSerializer._YeGxn8b9cn7cvk7IFYfmIozsVBH(stream, monitorIdInfo.Item1);
-                TransactionalFile._OlD66Bd67oCAzfNbmVvFwwa3yp3(path, stream.ToArray());
+                ObjectSerializer.Serialize(stream, monitorIdInfo.Item1);
+                TransactionalFile.Write(path, stream.ToArray());
                 // The cache is updated only after a successful write, so a failed write gives a
                 // fresh ID on each call until a later save works.
                 _cachedMonitorIdInfo = monitorIdInfo;
