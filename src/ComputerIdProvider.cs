@@ -34,7 +34,7 @@ public class ComputerIdProvider
             {
                 // A file that cannot be read or parsed is logged, and a replacement ID is then
                 // generated and saved.
-                ErrorLogger._xgnvdTzQ7ieuWibiKg4oIQjYXih(ex, "Не удалось загрузить ComputerIdInfo");
+                ErrorLogger.LogException(ex, "Не удалось загрузить ComputerIdInfo");
             }
         }
 
@@ -54,7 +54,7 @@ public class ComputerIdProvider
         }
         catch (Exception ex)
         {
-            ErrorLogger._xgnvdTzQ7ieuWibiKg4oIQjYXih(ex, "Не удалось записать ComputerIdInfo");
+            ErrorLogger.LogException(ex, "Не удалось записать ComputerIdInfo");
         }
 
         return info.Id;

@@ -50,7 +50,7 @@ public class MonitorIdProvider
             {
                 // A file that cannot be read or parsed is logged, and a new ID is then created and
                 // written over it.
-                ErrorLogger._xgnvdTzQ7ieuWibiKg4oIQjYXih(ex, "Не удалось загрузить MonitorIdInfo");
+                ErrorLogger.LogException(ex, "Не удалось загрузить MonitorIdInfo");
             }
         }
 
@@ -70,7 +70,7 @@ public class MonitorIdProvider
         }
         catch (Exception ex)
         {
-            ErrorLogger._xgnvdTzQ7ieuWibiKg4oIQjYXih(ex, "Не удалось записать MonitorIdInfo");
+            ErrorLogger.LogException(ex, "Не удалось записать MonitorIdInfo");
         }
 
         // The new ID is returned even when saving it failed.

@@ -59,7 +59,7 @@ public class PeerRequestWriter : Stream
 		}
 		catch( Exception exc )
 		{
-			ErrorLogger._xgnvdTzQ7ieuWibiKg4oIQjYXih( exc, "Error on ProcessMessageReceived in PeerInputStream" );
+			ErrorLogger.LogException( exc, "Error on ProcessMessageReceived in PeerInputStream" );
 		}
 	}
 
