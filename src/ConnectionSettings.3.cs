@@ -47,7 +47,7 @@
         {
             get
             {
-                return FrameKind._bZvxcpMeaXPAcjKEa80u68cLi5K(Host, Port);
+                return FrameKind.BuildUrl(Host, Port);
             }
         }
 

@@ -91,7 +91,7 @@ public abstract class StreamProviderBase : ICameraServiceProvider
     public IDeviceArchiveController GetDeviceArchiveController()
     {
         var serv = _serverForChannelResolver.FindServerByChannel(_conParams.Id);
-        var url = FrameKind._bZvxcpMeaXPAcjKEa80u68cLi5K(serv.Ip, serv.Port);
+        var url = FrameKind.BuildUrl(serv.Ip, serv.Port);
         // The controller is created once and reused. Later calls still resolve the server and
         // build the address, but that result is discarded.
         return _archiveController ?? (_archiveController = new ArchiveController(url, _conParams));
