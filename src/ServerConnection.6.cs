@@ -40,7 +40,7 @@ public class ServerConnection
 
     public string ServerUrl
     {
-        get { return UrlBuilder._GwWP2UJPtGfjDniMdS2KpkE4lWG(ServerHost, ServerPort); }
+        get { return UrlBuilder.BuildServerUrl(ServerHost, ServerPort); }
     }
 
     /// <summary>
