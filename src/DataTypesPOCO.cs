@@ -313,7 +313,7 @@ public class SensitivitySettings
 		Capacity = capacity;
 		Tolerance = tolerance;
 		Margin = margin;
-		ColorConverter._nxNczbBw7MyCmnEkSeveA5WXojbA((Double)capacity, (Double)tolerance / 100D, (Double)margin / 100D, ref LevelOne, ref LevelTwo, ref LevelThree);
+		ColorConverter.HsvToRgb((Double)capacity, (Double)tolerance / 100D, (Double)margin / 100D, ref LevelOne, ref LevelTwo, ref LevelThree);
 	}
 }
 
