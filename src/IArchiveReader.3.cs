@@ -1,4 +1,4 @@
-public interface IArchiveReader : System.IDisposable, _r7WCDxNOPKE473BA3Firp3oJM1o {
+public interface IArchiveReader : System.IDisposable, ISeekableSource {
     /// <summary>
     /// When returnNearestPos is set, the nearest position is returned if no exact time matches.
     /// </summary>
