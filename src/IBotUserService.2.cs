@@ -16,14 +16,14 @@ public interface IBotUserService : IService
     /// Sync, register, update and delete all return the same result type, so callers check each
     /// outcome the same way.
     /// </summary>
-    Task<_2WHlUhjVT6jkZE417UFP7r1Samd> SyncBotUsers();
+    Task<BotResponseBase> SyncBotUsers();
     /// <summary>
     /// Users are looked up by e-mail address.
     /// </summary>
     Task<BotServiceResponse<BotUser>> GetBotUserAsync(string email);
-    Task<_2WHlUhjVT6jkZE417UFP7r1Samd> RegisterUserAsync(BotUser botUser);
-    Task<_2WHlUhjVT6jkZE417UFP7r1Samd> UpdateUserAsync(BotUser botUser);
-    Task<_2WHlUhjVT6jkZE417UFP7r1Samd> DeleteUserAsync(BotUser botUser);
+    Task<BotResponseBase> RegisterUserAsync(BotUser botUser);
+    Task<BotResponseBase> UpdateUserAsync(BotUser botUser);
+    Task<BotResponseBase> DeleteUserAsync(BotUser botUser);
     /// <summary>
     /// Empties the local copy that the cached call reads from.
     /// </summary>
