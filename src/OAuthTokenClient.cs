@@ -17,17 +17,17 @@ internal class OAuthTokenClient
             token.ThrowIfCancellationRequested();
             string request_body = await this.GetRequestBody(request);
             token.ThrowIfCancellationRequested();
-            AccessTokenResponse access_token_response = ArgumentDeserializer._V8SCd68CWI0Kp62g9XaqeY2aExY<AccessTokenResponse>(request_body);
+            AccessTokenResponse access_token_response = ArgumentDeserializer.DeserializeJson<AccessTokenResponse>(request_body);
             string accessToken = access_token_response.access_token;
             string str = access_token_response.expires_in;
             if (string.IsNullOrEmpty(accessToken))
             {
-                throw new TokenProviderException(string.Format("New token was not received from {0} when refresh token", provider._EkzCr43AMpUpS20nMrtp1jo1blT));
+                throw new TokenProviderException(string.Format("New token was not received from {0} when refresh token", provider.TokenUri));
             }
 
             int num = Convert.ToInt32(str);
             DateTime dt = DateTime.UtcNow + new TimeSpan(0, 0, num);
-            return new AccessToken(accessToken, provider._d05PxzNEJtUO3ps2sfROAN9od7i, dt);
+            return new AccessToken(accessToken, provider.RefreshToken, dt);
         }
         catch (WebException ex)
         {
@@ -37,7 +37,7 @@ internal class OAuthTokenClient
 
     private async Task<HttpWebRequest> GetWebRequest(AsyncRequest provider)
     {
-        string str = provider._EkzCr43AMpUpS20nMrtp1jo1blT;
+        string str = provider.TokenUri;
         HttpWebRequest httpWebRequest = WebRequest.Create(str) as HttpWebRequest;
         if (httpWebRequest == null)
         {
@@ -45,8 +45,8 @@ internal class OAuthTokenClient
         }
         httpWebRequest.Method = "POST";
         httpWebRequest.ContentType = "application/x-www-form-urlencoded";
-        string s_request = string.Format("client_id={0}&client_secret={1}", WebUtility.UrlEncode(provider.ClientId), WebUtility.UrlEncode(provider._nFMxMebbboP8V3hFpN6QyyJkvmQ)) +
-            string.Format("&refresh_token={0}&grant_type=refresh_token", WebUtility.UrlEncode(provider._d05PxzNEJtUO3ps2sfROAN9od7i));
+        string s_request = string.Format("client_id={0}&client_secret={1}", WebUtility.UrlEncode(provider.ClientId), WebUtility.UrlEncode(provider.ClientSecret)) +
+            string.Format("&refresh_token={0}&grant_type=refresh_token", WebUtility.UrlEncode(provider.RefreshToken));
         Stream stream = await httpWebRequest.GetRequestStreamAsync();
         byte[] bytes = Encoding.UTF8.GetBytes(s_request);
         stream.Write(bytes, 0, bytes.Length);
