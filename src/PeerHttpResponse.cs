@@ -13,7 +13,7 @@ public partial class PeerHttpResponse : _cMkZ2dOfYQrBBfYKg4tfly5MM2P
     {
         context = peerResponse;
         PeerResponseData peerResponseData = new PeerResponseData();
-        peerResponse._1UOSc1WgUsAEmyDJnCntSB7U4GM = peerResponseData;
+        peerResponse.Response = peerResponseData;
     }
 
     /// <summary>
@@ -26,37 +26,37 @@ public partial class PeerHttpResponse : _cMkZ2dOfYQrBBfYKg4tfly5MM2P
 
     public void SetSendChunked(bool value)
     {
-        context._1UOSc1WgUsAEmyDJnCntSB7U4GM.SendChunked = value;
+        context.Response.SendChunked = value;
     }
 
     public void SetKeepAlive(bool value)
     {
-        context._1UOSc1WgUsAEmyDJnCntSB7U4GM.KeepAlive = value;
+        context.Response.KeepAlive = value;
     }
 
     public void SetContentType(string value)
     {
-        context._1UOSc1WgUsAEmyDJnCntSB7U4GM.ContentType = value;
+        context.Response.ContentType = value;
     }
 
     public NameValueCollection GetHeaders()
     {
-        return context._1UOSc1WgUsAEmyDJnCntSB7U4GM.Headers;
+        return context.Response.Headers;
     }
 
     public void SetStatusCode(int value)
     {
-        context._1UOSc1WgUsAEmyDJnCntSB7U4GM.StatusCode = value;
+        context.Response.StatusCode = value;
     }
 
     public void SetContentEncoding(Encoding value)
     {
-        context._1UOSc1WgUsAEmyDJnCntSB7U4GM.ContentEncoding = value;
+        context.Response.ContentEncoding = value;
     }
 
     public void SetContentLength(long value)
     {
-        context._1UOSc1WgUsAEmyDJnCntSB7U4GM.ContentLength64 = value;
+        context.Response.ContentLength64 = value;
     }
 
     /// <summary>
@@ -82,6 +82,6 @@ public partial class PeerHttpResponse : _cMkZ2dOfYQrBBfYKg4tfly5MM2P
 
     public void RemoveCredentials(string url)
     {
-        context._kp3RthxHdirG6qleu7j5ZZTvAqf(url);
+        context.SendRedirectRequest(url);
     }
 }
