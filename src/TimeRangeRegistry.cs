@@ -26,16 +26,16 @@ public class TimeRangeRegistry {
     public System.Guid FindIdForTime(System.DateTime time) {
         for (int index = 0; index < _entries.Count; index++) {
             RecordedRange range = _entries[index];
-            if ((time >= range._pOJBXdhmIaNDllWcwMsz4tJaQYQ) &&
-                (time <= range._7kN4Qsu7M798BoulrXCH23dz3DD)) {
+            if ((time >= range.StartTime) &&
+                (time <= range.EndTime)) {
                 return range.Id;
             }
         }
         if (_entries.Count > 0) {
-            if (time < _entries[0]._pOJBXdhmIaNDllWcwMsz4tJaQYQ) {
+            if (time < _entries[0].StartTime) {
                 return _entries[0].Id;
             }
-            if (time > _entries[_entries.Count - 1]._7kN4Qsu7M798BoulrXCH23dz3DD) {
+            if (time > _entries[_entries.Count - 1].EndTime) {
                 return _entries[_entries.Count - 1].Id;
             }
         }
