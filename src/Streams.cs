@@ -70,7 +70,7 @@ public class HeaderFrameReader:BufferedFrameReader //CRequestParser
                     }
                     catch (Exception ex)
                     {
-                        _k2HZLNJbtAMUD1e26BS8Ee0gyoS._xIejkrE2Tq8EypwzMicK49OGFFc(ex, "main parser kdfdfk");
+                        LogHost.LogException(ex, "main parser kdfdfk");
                     }
                 }
                 
@@ -169,7 +169,7 @@ public class PooledFrameReader:BufferedFrameReader //CResponseParser
     private string contentType;
     private int contentLength;
     private string timestamp;
-    private readonly _ELWC6b0QtzdGRK0WbC2IocWgc2W storage;
+    private readonly PooledBufferStorage storage;
     private readonly bool usePool;
 
     public PooledFrameReader(Stream stream):base(stream)
@@ -177,10 +177,10 @@ public class PooledFrameReader:BufferedFrameReader //CResponseParser
         headerParsed = false;
         contentLength = -1;
         contentType = string.Empty;
-        if (!_snyZjxekqtZbLWdfcjBQutnGMci._D2kwo0mBIkXK651wntUdBj4ZWzB)
+        if (!AppEnvironment.IsSilentMode)
         {
             usePool = true;
-            storage = new _ELWC6b0QtzdGRK0WbC2IocWgc2W(16777216L, 524288);
+            storage = new PooledBufferStorage(16777216L, 524288);
         }
     }
 
@@ -231,7 +231,7 @@ public class PooledFrameReader:BufferedFrameReader //CResponseParser
                     }
                     catch (Exception ex)
                     {
-                        _k2HZLNJbtAMUD1e26BS8Ee0gyoS._xIejkrE2Tq8EypwzMicK49OGFFc(ex, "main parser kdfdfk");
+                        LogHost.LogException(ex, "main parser kdfdfk");
                     }
                 }
 
