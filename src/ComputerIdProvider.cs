@@ -39,7 +39,7 @@ public class ComputerIdProvider
         }
 
         var id = Guid.NewGuid();
-        ErrorLogger._LeFMzWM1C5wd1bpPINAXuqHxwkL($"Create Computer id = {id}");
+        ErrorLogger.LogDebug($"Create Computer id = {id}");
         info = new Gardalor.RemoteControl.ComputerIdInfo(id);
         try
         {

@@ -55,7 +55,7 @@ public class MonitorIdProvider
         }
 
         var id = Guid.NewGuid();
-        ErrorLogger._LeFMzWM1C5wd1bpPINAXuqHxwkL($"Create MonitorIdInfo = {id}");
+        ErrorLogger.LogDebug($"Create MonitorIdInfo = {id}");
         monitorIdInfo = new Tuple<Gardalor.RemoteControl.MonitorIdInfo, int>(new Gardalor.RemoteControl.MonitorIdInfo(id), curNumber);
         try
         {
