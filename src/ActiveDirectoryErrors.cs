@@ -48,7 +48,7 @@ public class ActiveDirectoryErrors {
     }
 
     public static void LogErrorWithSource(string source, System.Exception exception, string message) {
-        InfoLogger._cVWWdxREhQQb16XcrtIdukGadED(source, exception, message, false);
+        InfoLogger.LogExceptionThrottled(source, exception, message, false);
     }
 
     public static void LogInfo(string message) {
