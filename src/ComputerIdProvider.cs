@@ -19,13 +19,13 @@ public class ComputerIdProvider
 
         var path = Path.Combine(folder, FileName);
 
-        if (TransactionalFile._crKsksAyPm8eD7kUchfbDIieLle(path))
+        if (TransactionalFile.Exists(path))
         {
             try
             {
-                using (var stream = new MemoryStream(TransactionalFile._rb0jxWxq6jI4ykhYx9zwIqErHme(path)))
+                using (var stream = new MemoryStream(TransactionalFile.Read(path)))
                 {
-                    info = ObjectSerializer._dNrjxzlHftrbO0ZDabbzepLOcxaA<Gardalor.RemoteControl.ComputerIdInfo>(stream);
+                    info = ObjectSerializer.Unserialize<Gardalor.RemoteControl.ComputerIdInfo>(stream);
                     _cachedComputerIdInfo = info;
                     return info.Id;
                 }
@@ -34,19 +34,19 @@ public class ComputerIdProvider
             {
                 // A file that cannot be read or parsed is logged, and a replacement ID is then
                 // generated and saved.
-                ErrorLogger._xgnvdTzQ7ieuWibiKg4oIQjYXih(ex, "Не удалось загрузить ComputerIdInfo");
+                ErrorLogger.LogException(ex, "Не удалось загрузить ComputerIdInfo");
             }
         }
 
         var id = Guid.NewGuid();
-        ErrorLogger._LeFMzWM1C5wd1bpPINAXuqHxwkL($"Create Computer id = {id}");
+        ErrorLogger.LogDebug($"Create Computer id = {id}");
         info = new Gardalor.RemoteControl.ComputerIdInfo(id);
         try
         {
             using (var stream = new MemoryStream())
             {
-                ObjectSerializer._YeGxn8b9cn7cvk7IFYfmIozsVBH(stream, info);
-                TransactionalFile._OlD66Bd67oCAzfNbmVvFwwa3yp3(path, stream.ToArray());
+                ObjectSerializer.Serialize(stream, info);
+                TransactionalFile.Write(path, stream.ToArray());
                 // The cache is set only after a successful write; while writes keep failing, each
                 // call returns a different ID.
                 _cachedComputerIdInfo = info;
@@ -54,7 +54,7 @@ public class ComputerIdProvider
         }
         catch (Exception ex)
         {
-            ErrorLogger._xgnvdTzQ7ieuWibiKg4oIQjYXih(ex, "Не удалось записать ComputerIdInfo");
+            ErrorLogger.LogException(ex, "Не удалось записать ComputerIdInfo");
         }
 
         return info.Id;

@@ -33,14 +33,14 @@ public class MonitorIdProvider
         // For example monitor 2 uses the file "MonitorIdInfo_2".
         var path = Path.Combine(folder, $"{FileName}_{curNumber}");
 
-        if (TransactionalFile._crKsksAyPm8eD7kUchfbDIieLle(path))
+        if (TransactionalFile.Exists(path))
         {
             try
             {
-                using (var stream = new MemoryStream(TransactionalFile._rb0jxWxq6jI4ykhYx9zwIqErHme(path)))
+                using (var stream = new MemoryStream(TransactionalFile.Read(path)))
                 {
                     monitorIdInfo = new Tuple<Gardalor.RemoteControl.MonitorIdInfo, int>(
-                        ObjectSerializer._dNrjxzlHftrbO0ZDabbzepLOcxaA<Gardalor.RemoteControl.MonitorIdInfo>(stream), curNumber);
+                        ObjectSerializer.Unserialize<Gardalor.RemoteControl.MonitorIdInfo>(stream), curNumber);
 
                     _cachedMonitorIdInfo = monitorIdInfo;
                     return monitorIdInfo.Item1.Id;
@@ -50,19 +50,19 @@ public class MonitorIdProvider
             {
                 // A file that cannot be read or parsed is logged, and a new ID is then created and
                 // written over it.
-                ErrorLogger._xgnvdTzQ7ieuWibiKg4oIQjYXih(ex, "Не удалось загрузить MonitorIdInfo");
+                ErrorLogger.LogException(ex, "Не удалось загрузить MonitorIdInfo");
             }
         }
 
         var id = Guid.NewGuid();
-        ErrorLogger._LeFMzWM1C5wd1bpPINAXuqHxwkL($"Create MonitorIdInfo = {id}");
+        ErrorLogger.LogDebug($"Create MonitorIdInfo = {id}");
         monitorIdInfo = new Tuple<Gardalor.RemoteControl.MonitorIdInfo, int>(new Gardalor.RemoteControl.MonitorIdInfo(id), curNumber);
         try
         {
             using (var stream = new MemoryStream())
             {
-                ObjectSerializer._YeGxn8b9cn7cvk7IFYfmIozsVBH(stream, monitorIdInfo.Item1);
-                TransactionalFile._OlD66Bd67oCAzfNbmVvFwwa3yp3(path, stream.ToArray());
+                ObjectSerializer.Serialize(stream, monitorIdInfo.Item1);
+                TransactionalFile.Write(path, stream.ToArray());
                 // The cache is updated only after a successful write, so a failed write gives a
                 // fresh ID on each call until a later save works.
                 _cachedMonitorIdInfo = monitorIdInfo;
@@ -70,7 +70,7 @@ public class MonitorIdProvider
         }
         catch (Exception ex)
         {
-            ErrorLogger._xgnvdTzQ7ieuWibiKg4oIQjYXih(ex, "Не удалось записать MonitorIdInfo");
+            ErrorLogger.LogException(ex, "Не удалось записать MonitorIdInfo");
         }
 
         // The new ID is returned even when saving it failed.
