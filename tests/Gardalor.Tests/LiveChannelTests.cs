@@ -78,6 +78,21 @@ namespace Gardalor.Tests
 					new ReusableArray<byte>(new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 })), Guid.Empty)));
 		}
 
+		/// <summary>
+		/// An H.265 key frame's SPS with three sub-layers, each upper one giving its level and no profile
+		/// (sub_layer_profile_present_flag 0, sub_layer_level_present_flag 1), then 1920x1080 and 64-sample blocks.
+		/// </summary>
+		[Fact]
+		public void AnHevcKeyFramesSizeComesFromItsSpsPastTheSubLayersLevels()
+		{
+			var frame = _program.Services.GetService<IFrameFactory>().CreateRawFrame(FrameTypes.Picture, FrameEncodingFormats.HevcI, new ReusableArray<byte>(new byte[1]));
+			((RawHevcIFrame)frame.Frame).SpecInitData = new byte[] { 0x00, 0x00, 0x00, 0x01, 0x42, 0x01, 0x05, 0x01, 0x60, 0x00, 0x00, 0x03,
+				0x00, 0x90, 0x00, 0x00, 0x03, 0x00, 0x00, 0x03, 0x00, 0x5D, 0x50, 0x00, 0x5A, 0x5D, 0xA0, 0x03, 0xC0, 0x80, 0x10, 0xE5, 0x94, 0x5E, 0x48 };
+
+			Assert.True(StreamStatisticUpdaterHelper.TryGetStreamSize(_program.Services.GetService<IFrameFactory>(), new FrameRef(frame, Guid.Empty), out var size));
+			Assert.Equal(new[] { 1920, 1080 }, new[] { size.Width, size.Height });
+		}
+
 		[Fact]
 		public void ALiveSubscriberGetsTheChannelsFramesChainedAsTheClientReadsThem()
 		{

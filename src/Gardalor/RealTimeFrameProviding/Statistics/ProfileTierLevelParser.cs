@@ -19,8 +19,8 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
             res.GeneralPtl.LevelIdc = _bitStreamReader.ReadUn(8);
             for (int i = 0; i < maxSubLayers - 1; ++i)
             {
-                res.SubLayerLevelPresentFlag[i] = _bitStreamReader.ReadU1() != 0;
                 res.SubLayerProfilePresentFlag[i] = _bitStreamReader.ReadU1() != 0;
+                res.SubLayerLevelPresentFlag[i] = _bitStreamReader.ReadU1() != 0;
             }
 
             // With any sub-layers the flags are padded to eight slots of two bits, e.g. 3
