@@ -3,12 +3,8 @@ using System.Runtime.InteropServices;
 
 namespace Gardalor.RealTimeFrameProviding
 {
-    /// <summary>
-    /// Has the same Guid as DeviceConnectionAttemptEvent, so anything keyed by Guid can mix up
-    /// these two events.
-    /// </summary>
     [Serializable]
-    [Guid("18B353B7-8992-4A08-9EE3-28894CBD56E1")]
+    [Guid("E6CEF74A-BA38-443F-A9ED-5A6F2340AC1C")]
     [GardalorSerializable]
     public class DeviceEstablishedPhysicalConnectionEvent : DeviceStreamTypeRelatedEvent
     {
