@@ -96,7 +96,7 @@ public class BufferedFrameReader
     /// <param name="docSize">Общий размер буфера</param>
     /// <param name="currentLen">Необходимое количество байт для записи в буфер</param>
     /// <param name="addSize">Шаг, на который увеличивается буфер</param>
-    public void EnsureCapacity(byte[] buff, int docSize, int currentLen, int addSize)
+    public void EnsureCapacity(ref byte[] buff, int docSize, int currentLen, int addSize)
     {
         while (docSize - currentLen < addSize)
         {

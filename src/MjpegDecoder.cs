@@ -58,7 +58,7 @@ public class BufferedStreamReader
         return false;
     }
 
-    public void EnsureCapacity(byte[] buf, int arrayIndex, int length, int requestLength)
+    public void EnsureCapacity(ref byte[] buf, int arrayIndex, int length, int requestLength)
     {
         while ((arrayIndex - length) < requestLength)
         {

@@ -368,7 +368,7 @@ public class BufferedFrameReader //CStreamReader
         }
     }
 
-    public void EnsureCapacity(byte[] buffer, int capacity, int filled, int count)
+    public void EnsureCapacity(ref byte[] buffer, int capacity, int filled, int count)
     {
         while (capacity - filled < count)
         {
