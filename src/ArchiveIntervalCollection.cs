@@ -90,9 +90,9 @@ public class ArchiveIntervalCollection : INodeTree
     {
         if (interval == null)
             throw new ArgumentNullException("interval");
-        // Matching is by archive device identity only; the first interval with that device is
-        // taken, whatever its times are.
-        var itemInCollection = _intervals.FirstOrDefault(candidat => candidat.ArchiveDeviceIdentity == interval.ArchiveDeviceIdentity);
+        // Matching is by archive device identity and start time; start times are unique in the
+        // collection, so several intervals of one device are told apart.
+        var itemInCollection = _intervals.FirstOrDefault(candidat => candidat.ArchiveDeviceIdentity == interval.ArchiveDeviceIdentity && candidat.StartTimeUtc == interval.StartTimeUtc);
         if (itemInCollection == null)
             throw new ArgumentOutOfRangeException("interval doesnt exist");
 

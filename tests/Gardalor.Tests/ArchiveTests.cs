@@ -228,6 +228,20 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void NextAndPreviousIntervalAreTakenFromTheAskedIntervalOfTheDevice()
+		{
+			var channel = Guid.NewGuid();
+			var device = Guid.NewGuid();
+			var intervals = new System.Collections.Generic.List<ArchiveInterval>();
+			for (var hour = 1; hour <= 3; hour++)
+				intervals.Add(new ArchiveInterval(channel, new DateTime(2026, 3, 1, hour, 0, 0), new DateTime(2026, 3, 1, hour, 30, 0), device));
+			var collection = new ArchiveIntervalCollection(intervals);
+
+			Assert.Same(intervals[2], collection.Add(new ArchiveInterval(channel, intervals[1].StartTimeUtc, intervals[1].EndTimeUtc, device)));
+			Assert.Same(intervals[1], collection.Remove(intervals[2]));
+		}
+
+		[Fact]
 		public void ArchiveConfigIsSavedAsXmlAndLoadedForAnotherFile()
 		{
 			var dir = Path.Combine(Path.GetTempPath(), "gardalor-tests-" + Guid.NewGuid().ToString("N"));
