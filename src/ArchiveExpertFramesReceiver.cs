@@ -130,9 +130,9 @@ public class ArchiveExpertFramesReceiver : IDisposable
 
 	public void Dispose()
 	{
+		StopPlayback();
 		lock (_syncRoot)
 		{
-			StopPlayback();
 			PlayTimeChanged = null;
 			ChannelNoFrame = null;
 			SyncReset = null;
@@ -149,11 +149,11 @@ public class ArchiveExpertFramesReceiver : IDisposable
 
 	public void AddChannel(int channelIndex, Guid channelId, Action<int, Guid, ArchiveDataItem> frameHandler, Action<int, Guid, DateTime, DateTime, List<VideoFragment>> fragmentsHandler, bool useExpert = false)
 	{
+		// Adding or removing a channel always stops playback first, because the play thread
+		// works on a snapshot of the channels taken when it started.
+		StopPlayback();
 		lock (_syncRoot)
 		{
-			// Adding or removing a channel always stops playback first, because the play thread
-			// works on a snapshot of the channels taken when it started.
-			StopPlayback();
 			if (_channels.ContainsKey(channelIndex))
 			{
 				return;
@@ -195,9 +195,9 @@ public class ArchiveExpertFramesReceiver : IDisposable
 
 	public void RemoveChannel(int channelIndex)
 	{
+		StopPlayback();
 		lock (_syncRoot)
 		{
-			StopPlayback();
 			if (!_channels.ContainsKey(channelIndex))
 			{
 				return;
@@ -219,9 +219,9 @@ public class ArchiveExpertFramesReceiver : IDisposable
 
 	public void ClearChannels()
 	{
+		StopPlayback();
 		lock (_syncRoot)
 		{
-			StopPlayback();
 			_cursorSynchronizer?.ClearCursors();
 			foreach (var channel in _channels.Values)
 			{
@@ -238,9 +238,9 @@ public class ArchiveExpertFramesReceiver : IDisposable
 	/// </summary>
 	public void SeekTo(DateTime time)
 	{
+		StopPlayback();
 		lock (_syncRoot)
 		{
-			StopPlayback();
 			PlayEnabled = null;
 			PlayTime = time;
 			foreach (var channel in _channels.Values)
@@ -259,9 +259,9 @@ public class ArchiveExpertFramesReceiver : IDisposable
 
 	public void StartPlayback(bool forward, double speed)
 	{
+		StopPlayback();
 		lock (_syncRoot)
 		{
-			StopPlayback();
 			PlayEnabled = forward;
 			PlaybackSpeed = speed;
 			CancelPreloading();
@@ -319,10 +319,10 @@ public class ArchiveExpertFramesReceiver : IDisposable
 	/// </summary>
 	public void ChangeSpeed(double speed)
 	{
+		var direction = PlayEnabled;
+		StopPlayback();
 		lock (_syncRoot)
 		{
-			var direction = PlayEnabled;
-			StopPlayback();
 			PlaybackSpeed = speed;
 			if (direction != null)
 			{
