@@ -646,7 +646,7 @@ internal abstract class SynchronizedFrameExporter : ArchiveExportFrameSaver
 
         Writer.HasSound = IsSoundReady;
 
-        Writer.SetSoundFormat(soundFrame.BitDepth, soundFrame.Channels, soundFrame.SampleCount);
+        Writer.SetSoundFormat(soundFrame.BitDepth, soundFrame.Channels, soundFrame.SampleRate);
     }
 
     /// <summary>
