@@ -222,5 +222,14 @@ namespace Gardalor.Tests
 			Assert.True(Met(scenario, new UserScenariosEvent(), On(8, ScenarioConditionComparison.NotEqual, "x")));
 			Assert.False(Met(scenario, new UserScenariosEvent(), On(8, ScenarioConditionComparison.Like, "x")));
 		}
+
+		[Fact]
+		public void ExternalApplicationsAreAllowedInTheScriptsFolderAndItsSubfoldersOnly()
+		{
+			bool Allowed(string path) => new RunExternalApplicationAction { AppPath = path }.IsAppLocatedInAllowedDirectory();
+			Assert.True(Allowed(Path.Combine(MacroscopPaths.ScriptsPath, "alarm.sh")));
+			Assert.True(Allowed(Path.Combine(MacroscopPaths.ScriptsPath, "night", "alarm.sh")));
+			Assert.False(Allowed(Path.Combine(MacroscopPaths.ScriptsPath + "Old", "alarm.sh")));
+		}
 	}
 }

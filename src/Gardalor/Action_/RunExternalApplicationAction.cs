@@ -65,8 +65,9 @@ namespace Gardalor.Action_
 
         public bool IsAppLocatedInAllowedDirectory()
         {
-            var appDirectory = Path.GetDirectoryName(AppPath);
-            return appDirectory != null && appDirectory.StartsWith(MacroscopPaths.ScriptsPath);
+            var appDirectory = Path.GetDirectoryName(Path.GetFullPath(AppPath));
+            var scriptsPath = Path.GetFullPath(MacroscopPaths.ScriptsPath);
+            return appDirectory != null && (appDirectory == scriptsPath || appDirectory.StartsWith(scriptsPath + Path.DirectorySeparatorChar));
         }
 
         private bool CheckCanRunExternalApp()
