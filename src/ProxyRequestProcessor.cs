@@ -24,6 +24,13 @@ public class ProxyRequestProcessor : IDisposable,
 
     private IMcLogger _logger;
 
+    private readonly IMultiServerConfigReader _multiServerConfigReader;
+
+    public ProxyRequestProcessor(IMultiServerConfigReader multiServerConfigReader)
+    {
+        _multiServerConfigReader = multiServerConfigReader;
+    }
+
 	#region —оздание запроса
 
     
@@ -431,6 +438,13 @@ public class ProxyRequestProcessor : IDisposable,
             return false;
         }
 
+        // Requests are forwarded only to the servers of this system's configuration
+        if (!IsServerOfConfiguration(_targetServerUrl) ||
+            (!string.IsNullOrEmpty(_targetExternalServerUrl) && !IsServerOfConfiguration(_targetExternalServerUrl)))
+        {
+            throw new RequestProcessorException("Target server of the proxy request is not a server of the configuration");
+        }
+
         Request.Headers.Remove("targetserverurl");
         if (!string.IsNullOrEmpty(_targetExternalServerUrl))
         {
@@ -452,6 +466,34 @@ public class ProxyRequestProcessor : IDisposable,
         }
 
         return true;
+    }
+
+    private bool IsServerOfConfiguration(string url)
+    {
+        Uri target;
+        if (!Uri.TryCreate(url, UriKind.Absolute, out target))
+        {
+            return false;
+        }
+
+        foreach (SecServer server in _multiServerConfigReader.Servers)
+        {
+            foreach (Gardalor.Network.NetworkProtocol protocol in new[] { Gardalor.Network.NetworkProtocol.Http, Gardalor.Network.NetworkProtocol.Https })
+            {
+                ServerUrls serverUrls = server.GetServerUrls(protocol);
+                foreach (string serverUrl in new[] { serverUrls.LocalUrl, serverUrls.ExternalUrl })
+                {
+                    Uri known;
+                    if (Uri.TryCreate(serverUrl, UriKind.Absolute, out known) &&
+                        Uri.Compare(known, target, UriComponents.SchemeAndServer, UriFormat.SafeUnescaped, StringComparison.OrdinalIgnoreCase) == 0)
+                    {
+                        return true;
+                    }
+                }
+            }
+        }
+
+        return false;
     }
 
     #endregion

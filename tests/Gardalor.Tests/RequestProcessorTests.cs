@@ -177,6 +177,44 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void TheTestPageForwardsARequestOnlyToAServerOfTheConfiguration()
+		{
+			// The test page on a relay listener, as ClientConnectionWorker runs it, asked as HttpApiClient asks it to forward to a
+			// listener on the port given.
+			bool Forwarded(int targetPort)
+			{
+				var port = TestConfig.FreePort();
+				using (var relay = new HttpListener())
+				using (var target = new HttpListener())
+				{
+					relay.Prefixes.Add($"http://127.0.0.1:{port}/");
+					target.Prefixes.Add($"http://127.0.0.1:{targetPort}/");
+					relay.Start();
+					target.Start();
+					var reached = target.GetContextAsync().ContinueWith(context => context.Result.Response.Close());
+					var request = WebRequest.CreateHttp($"http://127.0.0.1:{port}/test");
+					request.Proxy = null;
+					request.Headers["targetserverurl"] = $"http://127.0.0.1:{targetPort}";
+					request.Headers["targetexternalserverurl"] = "";
+					var answer = request.GetResponseAsync();
+					var context = relay.GetContext();
+					var session = new NetworkContext(new HttpRequestAdapter(context.Request), new HttpResponseAdapter(context.Response), NetworkType.Http);
+					var course = new ServerWorkCourse(session, ClientConnectionWorker.NetworkThreadsMonitor, 0,
+						new RequestHandlerFactory(_program.Services.GetService<global::IClientSession>()), new FloodGuard(), () => false);
+					var parsed = course.DeserializeRequest(session.Request, session.Response, NetworkType.Http, out _, out var holder, out _);
+					var processor = new RequestHandlerFactory(_program.Services.GetService<global::IClientSession>()).ProcessRequest<IServerRequestInfo>(parsed, holder);
+					var refused = Record.Exception(() => processor.ProcessRequest(parsed)) is RequestProcessorException;
+					context.Response.Close();
+					Assert.True(answer.ContinueWith(_ => { }).Wait(5000));
+					return !refused && reached.Wait(5000);
+				}
+			}
+
+			Assert.True(Forwarded(TestConfig.ProgramConfig.Port));
+			Assert.False(Forwarded(TestConfig.FreePort()));
+		}
+
+		[Fact]
 		public void ConfigRequestsAnswerTheServersConfigAndTheWholeOneOnlyToWhoMayConfigure()
 		{
 			var urls = new ServerUrls(_program.Url);
