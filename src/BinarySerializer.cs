@@ -56,6 +56,11 @@ public static class BinarySerializer
         return (T)Deserialize(stream);
     }
 
+    public static T Deserialize<T>(Stream stream, SerializationBinder binder)
+    {
+        return (T)CreateFormatter(binder).Deserialize(stream);
+    }
+
     public static T Deserialize<T>(byte[] bytes)
     {
         return (T)Deserialize(bytes, null);

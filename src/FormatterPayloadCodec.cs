@@ -11,7 +11,7 @@ public class FormatterPayloadCodec : FrameSplitter
 {
 	private object _currentObject;
 
-	private readonly BinaryFormatter _formatter = new BinaryFormatter();
+	private readonly BinaryFormatter _formatter = new BinaryFormatter { Binder = new PayloadTypeBinder() };
 
 	public override List<ReusableArray<byte>> Split(object payload)
 	{
@@ -98,7 +98,7 @@ public class FormatterPayloadCodec : FrameSplitter
 				Buffer.BlockCopy(item.Data, item.Offset, bytes, offset, item.Length);
 				offset += item.Length;
 			}
-			return AppHelpers.DeserializeFromBytes(bytes);
+			return Gardalor.Util.SerializationHelper.TryDeserialize(bytes, _formatter.Binder);
 		}
 		return _currentObject;
 	}

@@ -79,7 +79,7 @@ public class FramePayloadCodec : PayloadCodec
         {
             using (var memoryStream = new MemoryStream(piece.Data, piece.Offset, piece.Length))
             {
-                _decodedObject = SerializationHelper.Deserialize<object>(memoryStream);
+                _decodedObject = SerializationHelper.Deserialize<object>(memoryStream, new PayloadTypeBinder());
             }
         }
 
@@ -111,7 +111,7 @@ public class FramePayloadCodec : PayloadCodec
                 offset += piece.Length;
             }
 
-            return SerializationHelper.TryDeserialize(bytes);
+            return SerializationHelper.TryDeserialize(bytes, new PayloadTypeBinder());
         }
         return _decodedObject;
     }

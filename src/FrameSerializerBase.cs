@@ -113,7 +113,7 @@ public class FrameSerializer : FrameSerializerBase
         {
             using (var r = new MemoryStream(firstChunk.Data, firstChunk.Offset, firstChunk.Length))
             {
-                _deserializedObject = BinarySerializer.Deserialize<object>(r);
+                _deserializedObject = BinarySerializer.Deserialize<object>(r, new PayloadTypeBinder());
             }
         }
 
@@ -150,7 +150,7 @@ public class FrameSerializer : FrameSerializerBase
                 Buffer.BlockCopy(chunk.Data, chunk.Offset, bytes, bytesOffset, chunk.Length);
                 bytesOffset += chunk.Length;
             }
-            return SerializationHelper.TryDeserialize(bytes);
+            return SerializationHelper.TryDeserialize(bytes, new PayloadTypeBinder());
         }
 
         return _deserializedObject;

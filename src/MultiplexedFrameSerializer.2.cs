@@ -40,7 +40,7 @@ public class MultiplexedFrameSerializer : FrameSerializerBase
 		MultiplexedFrame frame;
 		using (var memStream = new MemoryStream(chunks[0].Data, chunks[0].Offset, chunks[0].Length))
 		{
-			frame = ObjectSerializer.Deserialize<MultiplexedFrame>(memStream);
+			frame = ObjectSerializer.Deserialize<MultiplexedFrame>(memStream, new PayloadTypeBinder());
 		}
 		boundariesSerializer.Deserialize(new Gardalor.ReusableArray<byte>(frame.MagicBuffer));
 		var rawFrameWrapper = boundariesSerializer.ComposeFrame(chunks.Skip(1).ToList()) as RawFrameWrapper;
@@ -58,7 +58,7 @@ public class MultiplexedFrameSerializer : FrameSerializerBase
 	{
 		using (var memStream = new MemoryStream(chunk.Data, chunk.Offset, chunk.Length))
 		{
-			multiplexedFrame = ObjectSerializer.Deserialize<MultiplexedFrame>(memStream);
+			multiplexedFrame = ObjectSerializer.Deserialize<MultiplexedFrame>(memStream, new PayloadTypeBinder());
 		}
 		return boundariesSerializer.Deserialize(new Gardalor.ReusableArray<byte>(multiplexedFrame.MagicBuffer));
 	}

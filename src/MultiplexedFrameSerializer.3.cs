@@ -49,7 +49,7 @@ public class MultiplexedFrameSerializer : FrameSerializerBase
 		var header = reusableByteArrays[0];
 		using (var ms = new MemoryStream(header.Data, header.Offset, header.Length))
 		{
-			frame = BinarySerializer.Deserialize<MultiplexedFrame>(ms);
+			frame = BinarySerializer.Deserialize<MultiplexedFrame>(ms, new PayloadTypeBinder());
 		}
 		// The inner header must be deserialized before AttachFrameWrapper, which builds the frame
 		// from the remaining buffers.
@@ -66,7 +66,7 @@ public class MultiplexedFrameSerializer : FrameSerializerBase
 	{
 		using (var ms = new MemoryStream(reusableByteArray.Data, reusableByteArray.Offset, reusableByteArray.Length))
 		{
-			this._framePrototype = BinarySerializer.Deserialize<MultiplexedFrame>(ms);
+			this._framePrototype = BinarySerializer.Deserialize<MultiplexedFrame>(ms, new PayloadTypeBinder());
 		}
 		return this._frameSerializer.Deserialize(new ReusableArray<byte>(this._framePrototype.MagicBuffer));
 	}

@@ -39,7 +39,7 @@ public class MultiplexedFrameSerializer : FrameSplitter
 		MultiplexedFrame frame;
 		using (var stream = new MemoryStream(pieces[0].Data, pieces[0].Offset, pieces[0].Length))
 		{
-			frame = BinarySerializer.Deserialize<MultiplexedFrame>(stream);
+			frame = BinarySerializer.Deserialize<MultiplexedFrame>(stream, new PayloadTypeBinder());
 		}
 		// Primes the raw splitter with the header; Assemble depends on this state, so this call
 		// must come first.
@@ -62,7 +62,7 @@ public class MultiplexedFrameSerializer : FrameSplitter
 		{
 			// Keeps the decoded frame so the following Assemble call can attach the payload; the
 			// calls must alternate.
-			_pendingFrame = BinarySerializer.Deserialize<MultiplexedFrame>(stream);
+			_pendingFrame = BinarySerializer.Deserialize<MultiplexedFrame>(stream, new PayloadTypeBinder());
 		}
 
 		return _rawFrameSplitter.GetPieceCount(new ReusableArray<byte>(_pendingFrame.MagicBuffer));

@@ -54,7 +54,7 @@ public class RawFrameSplitter : FrameSplitter
 			_constructor = RawFrameSerializer.Deserialize(data);
 		else
 			using (MemoryStream mem = new MemoryStream(data.Data, data.Offset, data.Length))
-				_constructor = BinarySerializer.Deserialize<object>(mem);
+				_constructor = BinarySerializer.Deserialize<object>(mem, new PayloadTypeBinder());
 
 		if (_constructor is RawFrameWrapper)
 			return 1;
@@ -80,7 +80,7 @@ public class RawFrameSplitter : FrameSplitter
 				position += m.Length;
 			}
 
-			return TryDeserialize(mem);
+			return TryDeserialize(mem, new PayloadTypeBinder());
 		}
 
 		return _constructor;

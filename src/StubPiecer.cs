@@ -85,7 +85,7 @@ public class RealTimeFrameSerializer : StubPiecer
             PiecesWrapper = RawFrameSerializer.Deserialize(data);  
         else
             using (var memoryStream = new MemoryStream(data.Data, data.Offset, data.Length))
-                PiecesWrapper = BinarySerializer.Deserialize<object>(memoryStream);
+                PiecesWrapper = BinarySerializer.Deserialize<object>(memoryStream, new PayloadTypeBinder());
 
         if (PiecesWrapper is RawFrameWrapper)
             return 1;
@@ -114,7 +114,7 @@ public class RealTimeFrameSerializer : StubPiecer
                 offset += bytes.Length;
             }
 
-            return SerializationHelper.TryDeserialize(temp);
+            return SerializationHelper.TryDeserialize(temp, new PayloadTypeBinder());
         }
 
         return PiecesWrapper;

@@ -133,6 +133,18 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void APayloadIsReadOnlyWhenItHoldsTypesThatTheMessagesCarry()
+		{
+			foreach (var splitter in new FrameSplitter[] { new RawFrameSplitter(), new FormatterPayloadCodec() })
+			{
+				Assert.Equal(0, splitter.GetPieceCount(splitter.Split(new Box<Guid>(_program.Config.ServerId))[0]));
+				Assert.Equal(_program.Config.ServerId, ((Box<Guid>)splitter.Assemble(null)).Value);
+				var other = splitter.Split(new System.Text.StringBuilder("text"))[0];
+				Assert.Throws<System.Runtime.Serialization.SerializationException>(() => splitter.GetPieceCount(other));
+			}
+		}
+
+		[Fact]
 		public void OverHttpTheLicenceRefusesARequestBeforeItsLogin()
 		{
 			foreach (var login in new[] { ProgramFixture.Admin, AuthInfo.CreateFromStrings("root", "wrong"), AuthInfo.CreateFromStrings("nobody", "x") })
