@@ -133,6 +133,18 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void APayloadIsReadOnlyWhenItHoldsTypesThatTheMessagesCarry()
+		{
+			foreach (var splitter in new FrameSplitter[] { new RawFrameSplitter(), new FormatterPayloadCodec() })
+			{
+				Assert.Equal(0, splitter.GetPieceCount(splitter.Split(new Box<Guid>(_program.Config.ServerId))[0]));
+				Assert.Equal(_program.Config.ServerId, ((Box<Guid>)splitter.Assemble(null)).Value);
+				var other = splitter.Split(new System.Text.StringBuilder("text"))[0];
+				Assert.Throws<System.Runtime.Serialization.SerializationException>(() => splitter.GetPieceCount(other));
+			}
+		}
+
+		[Fact]
 		public void OverHttpTheLicenceRefusesARequestBeforeItsLogin()
 		{
 			foreach (var login in new[] { ProgramFixture.Admin, AuthInfo.CreateFromStrings("root", "wrong"), AuthInfo.CreateFromStrings("nobody", "x") })
@@ -174,6 +186,44 @@ namespace Gardalor.Tests
 				Assert.Equal("root", parsed.Credentials.UserName);
 				Assert.Equal(UserType.Cloud, parsed.Credentials.UserType);
 			}
+		}
+
+		[Fact]
+		public void TheTestPageForwardsARequestOnlyToAServerOfTheConfiguration()
+		{
+			// The test page on a relay listener, as ClientConnectionWorker runs it, asked as HttpApiClient asks it to forward to a
+			// listener on the port given.
+			bool Forwarded(int targetPort)
+			{
+				var port = TestConfig.FreePort();
+				using (var relay = new HttpListener())
+				using (var target = new HttpListener())
+				{
+					relay.Prefixes.Add($"http://127.0.0.1:{port}/");
+					target.Prefixes.Add($"http://127.0.0.1:{targetPort}/");
+					relay.Start();
+					target.Start();
+					var reached = target.GetContextAsync().ContinueWith(context => context.Result.Response.Close());
+					var request = WebRequest.CreateHttp($"http://127.0.0.1:{port}/test");
+					request.Proxy = null;
+					request.Headers["targetserverurl"] = $"http://127.0.0.1:{targetPort}";
+					request.Headers["targetexternalserverurl"] = "";
+					var answer = request.GetResponseAsync();
+					var context = relay.GetContext();
+					var session = new NetworkContext(new HttpRequestAdapter(context.Request), new HttpResponseAdapter(context.Response), NetworkType.Http);
+					var course = new ServerWorkCourse(session, ClientConnectionWorker.NetworkThreadsMonitor, 0,
+						new RequestHandlerFactory(_program.Services.GetService<global::IClientSession>()), new FloodGuard(), () => false);
+					var parsed = course.DeserializeRequest(session.Request, session.Response, NetworkType.Http, out _, out var holder, out _);
+					var processor = new RequestHandlerFactory(_program.Services.GetService<global::IClientSession>()).ProcessRequest<IServerRequestInfo>(parsed, holder);
+					var refused = Record.Exception(() => processor.ProcessRequest(parsed)) is RequestProcessorException;
+					context.Response.Close();
+					Assert.True(answer.ContinueWith(_ => { }).Wait(5000));
+					return !refused && reached.Wait(5000);
+				}
+			}
+
+			Assert.True(Forwarded(TestConfig.ProgramConfig.Port));
+			Assert.False(Forwarded(TestConfig.FreePort()));
 		}
 
 		[Fact]
