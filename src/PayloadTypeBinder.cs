@@ -21,6 +21,7 @@ public sealed class PayloadTypeBinder : SerializationBinder
 		"System.Object", "System.String", "System.Decimal", "System.Guid", "System.DateTime", "System.DateTimeOffset",
 		"System.TimeSpan", "System.Version", "System.Uri", "System.Nullable`1", "System.Tuple`2", "System.Tuple`3",
 		"System.Collections.ArrayList", "System.Collections.ListDictionaryInternal", "System.Collections.ListDictionaryInternal+DictionaryNode",
+		"System.Collections.IDictionary", // the type an exception writes its Data under, which the framework's reader binds even when Data is null
 		"System.Collections.Generic.List`1", "System.Collections.Generic.Dictionary`2", "System.Collections.Generic.KeyValuePair`2",
 		"System.Collections.Generic.HashSet`1", "System.Collections.Generic.GenericEqualityComparer`1",
 		"System.Collections.Generic.ObjectEqualityComparer`1", "System.Collections.Generic.NullableEqualityComparer`1",
