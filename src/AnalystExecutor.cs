@@ -146,10 +146,10 @@ public class AnalystExecutor
         var bytesPerPixel = pixelFormat.GetBitsPerPixel() / 8;
         int bitsPerPixel = image.BitsPerPixel;
 
-        // A Grey8 request takes this branch and produces 24-bit output in a 32-bit buffer.
+        // A Grey8 request takes this branch and produces 24-bit output in a 24-bit buffer.
         if ((newPixelFormat & VAPixelFormat.Format_Grey8) == VAPixelFormat.Format_Grey8)
         {
-            var converter = ChartRenderer.CreateBuffer(width, height, 32);
+            var converter = ChartRenderer.CreateBuffer(width, height, 24);
             data = converter.Data;
             stride = converter.Stride;
             bitsPerPixel = 24;

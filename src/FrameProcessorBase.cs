@@ -112,11 +112,11 @@ internal abstract class FrameProcessorBase
         int srcPixelSize = PixelFormatExtensions.ToBitsPerPixel(originalPixelFormat) / 8;
         int dstBitsPerPixel = originalImage.BitsPerPixel;
 
-        // Only BGR without Default gets here. The buffer is allocated with 32 bits per pixel while
-        // the image reports 24.
+        // Only BGR without Default gets here. The buffer is allocated with 24 bits per pixel, as the
+        // image reports.
         if ((requestedPixelFormat & (VAPixelFormat.Default | VAPixelFormat.BGR)) == VAPixelFormat.BGR)
         {
-            var dstImage = PixelBufferFactory.CreateImageInfo(width, height, 32);
+            var dstImage = PixelBufferFactory.CreateImageInfo(width, height, 24);
             dstData = dstImage.Data;
             dstStride = dstImage.Stride;
             dstBitsPerPixel = 24;

@@ -102,8 +102,8 @@ internal abstract class QueuedAnalysisBase
         // Rgb24 is checked before Gray8, so a format with both flags gets the colour path.
         if (targetFormat.HasFlag(Gardalor.Analysis.VAPixelFormat.Rgb24))
         {
-            // The buffer is allocated at 32 bits per pixel while the resulting image reports 24.
-            var colorBuffer = ChartRenderer.CreateBuffer(width, height, 32);
+            // The buffer is allocated at 24 bits per pixel, the three bytes a pixel the converter writes.
+            var colorBuffer = ChartRenderer.CreateBuffer(width, height, 24);
             converted = colorBuffer.Data;
             convertedStride = colorBuffer.Stride;
             bitsPerPixel = 24;
