@@ -29,7 +29,8 @@ public class ReferencedBytesFrame : ReadonlyImageData
     }
 
     /// <summary>
-    /// Width is passed into the quantizer parameter position of the constructor.
+    /// Stride and BitPerPixel go back into the quantizerParam and codecSubtype positions, which the
+    /// constructor hands on to the base as stride and bits per pixel.
     /// </summary>
     public override IReferencedData CreateReferencedCopy()
     {
