@@ -64,13 +64,14 @@ public class FrameTimeWindow
 
     public void RemoveOldest()
     {
-        for (var i = _framesAnalysedTimeCount - 1; i < _flushAverageFrameAnalysedDuration; i++)
+        for (var i = _framesAnalysedTimeCount; i < _flushAverageFrameAnalysedDuration; i++)
         {
             _framesAnalysedTimes[i] = _framesAnalysedTimes[i + 1];
         }
 
-        // The shift starts at the oldest time, index count - 1, so the newest at index 0 stays; on an
-        // empty window the loop starts at index -1 and throws.
+        // The shift starts past the oldest counted time (index count - 1), which the decrement
+        // drops, so the newest at index 0 stays. Nothing stops the count going below zero if this
+        // runs on an empty window.
         _framesAnalysedTimeCount--;
     }
 
