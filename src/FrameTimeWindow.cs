@@ -64,12 +64,14 @@ public class FrameTimeWindow
 
     public void RemoveOldest()
     {
-        for (var i = 0; i < _flushAverageFrameAnalysedDuration; i++)
+        for (var i = _framesAnalysedTimeCount; i < _flushAverageFrameAnalysedDuration; i++)
         {
             _framesAnalysedTimes[i] = _framesAnalysedTimes[i + 1];
         }
 
-        // Nothing stops the count going below zero if this runs on an empty window.
+        // The shift starts past the oldest counted time (index count - 1), which the decrement
+        // drops, so the newest at index 0 stays. Nothing stops the count going below zero if this
+        // runs on an empty window.
         _framesAnalysedTimeCount--;
     }
 
