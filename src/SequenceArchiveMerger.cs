@@ -52,9 +52,9 @@ public sealed class SequenceArchiveMerger
                 // most one calendar day after its end day.
                 if (last.StartDateTime.Date <= interval.StartArchiveDateTime.Date && gapDays <= 1)
                 {
-                    // The end is replaced, not maximised, so an interval ending earlier than the
-                    // range shrinks it.
-                    last.EndDateTime = interval.EndArchiveDateTime;
+                    // The end only grows, so an interval ending earlier than the range leaves it
+                    // whole.
+                    if (interval.EndArchiveDateTime > last.EndDateTime) last.EndDateTime = interval.EndArchiveDateTime;
                 }
                 else
                 {

@@ -228,6 +228,15 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void AnIntervalInsideTheLastRangeOfTheSameCallKeepsItsEnd()
+		{
+			var gate = Guid.NewGuid();
+			var merger = new SequenceArchiveMerger();
+			merger.AddIntervals(new System.Collections.Generic.List<ArchiveDateTimeInterval> { Interval(gate, 1, 10), Interval(gate, 3, 5) });
+			Assert.Equal(new DateTime(2026, 3, 10, 20, 0, 0), Assert.Single(merger.AllDays).EndDateTime);
+		}
+
+		[Fact]
 		public void NextAndPreviousIntervalAreTakenFromTheAskedIntervalOfTheDevice()
 		{
 			var channel = Guid.NewGuid();
