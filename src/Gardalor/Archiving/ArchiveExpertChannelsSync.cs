@@ -120,22 +120,32 @@ namespace Gardalor.Archiving
             var lastFrameForPlaceIndex = GetLastDataForPlaceIndex(placeIndex);
             var dataForPlaceIndex = PickDataForPlaceIndex(placeIndex);
             // Equal timestamps mean stepping against the cached direction produced the same frame
-            // again, so a fresh fetch and a dependent frame are built instead of repeating it.
-            if (dataForPlaceIndex.Data.Link.timestmp != lastFrameForPlaceIndex.Data.Link.timestmp)
-                return dataForPlaceIndex;
+            // again, so a fresh fetch and a dependent frame are built instead of repeating it. With
+            // no frame on either side there is nothing to compare, and the picked result (the end
+            // of data when it holds no frame) is returned. Results not handed on are disposed.
+            using (lastFrameForPlaceIndex)
+                if (dataForPlaceIndex.Data == null || lastFrameForPlaceIndex.Data == null ||
+                    dataForPlaceIndex.Data.Link.timestmp != lastFrameForPlaceIndex.Data.Link.timestmp)
+                    return dataForPlaceIndex;
+            dataForPlaceIndex.Dispose();
             dataForPlaceIndex = GetDataForSrcId(placeIndex);
+            dataForPlaceIndex.Dispose();
             dataForPlaceIndex = PickDataForPlaceIndex(placeIndex);
-            return CreateDataWithDependencyForPlaceIndex(dataForPlaceIndex, placeIndex);
+            using (dataForPlaceIndex)
+                return CreateDataWithDependencyForPlaceIndex(dataForPlaceIndex, placeIndex);
         }
 
         protected override ArchiveChannelsSyncResult<FrameRequestDataWithLink> PrepareNextDataForPlaceIndex(int placeIndex)
         {
             // The fetched frame is stored first so the entry is never left stale; it is replaced
-            // by the preview only when the preview holds data.
+            // (and disposed) by the preview only when the preview holds data.
             DataMap[placeIndex] = GetDataForSrcId(placeIndex);
             var dataForPlaceIndex = PickDataForPlaceIndex(placeIndex);
             if (dataForPlaceIndex.Data != null)
+            {
+                DataMap[placeIndex].Dispose();
                 DataMap[placeIndex] = dataForPlaceIndex;
+            }
             return DataMap[placeIndex];
         }
 
