@@ -38,8 +38,8 @@ public static class ServerProblemsStore
     /// <param name="problems">Проблемы сервера</param>
     public static void SaveToDisk(ServerProblems problems)
     {
-        // Passes false, so this writes only when the server setting allows it.
-        Inject(problems, false);
+        // Passes true, so this writes even where Inject's condition alone would not.
+        Inject(problems, true);
     }
 
     /// <summary>
