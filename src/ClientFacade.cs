@@ -60,7 +60,7 @@ public static class ClientFacade {
     /// <summary>
     /// False without a session.
     /// </summary>
-    public static bool IsArchiveEnabled => _client != null && _client.IsOfflineMode;
+    public static bool IsArchiveEnabled => _client != null && _client.IsArchiveEnabled;
 
     public static IArchiveEventsReader GetArchiveEventsReader() {
         return _client.GetArchiveEventsReader();

@@ -31,9 +31,9 @@ public partial interface IClientSession
     int[] PendingChannelIds { get; }
 
     /// <summary>
-    /// True when the session works without a server connection.
+    /// True when the archive is enabled for the session.
     /// </summary>
-    bool IsOfflineMode { get; }
+    bool IsArchiveEnabled { get; }
 
     IArchiveEventsReader GetArchiveEventsReader();
 }
