@@ -3,5 +3,5 @@ public interface IFrameSourceFactory
     /// <summary>
     /// Each call creates a new frame source.
     /// </summary>
-    IUiDispatcher CreateFrameSource();
+    IFrameSource CreateFrameSource();
 }
