@@ -85,9 +85,9 @@ public static partial class HttpHelper
 	public static byte[] BuildPartHeader(int frameLength)
 	{
 		// Used by both overloads. For a 1024-byte frame this gives
-		// "\r\nGardalorBoundary\r\nContent-Length: 1024\r\n\r\n". Encoding.Default is the system
+		// "\r\n--GardalorBoundary\r\nContent-Length: 1024\r\n\r\n". Encoding.Default is the system
 		// code page, but every character here is ASCII.
-		return System.Text.Encoding.Default.GetBytes(String.Format("\r\n{0}\r\nContent-Length: {1}\r\n\r\n", DefaultBoundary, frameLength));
+		return System.Text.Encoding.Default.GetBytes(String.Format("\r\n--{0}\r\nContent-Length: {1}\r\n\r\n", DefaultBoundary, frameLength));
 	}
 
 	/// <summary>

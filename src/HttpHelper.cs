@@ -38,7 +38,7 @@ public static partial class HttpHelper
 	}
 	public static byte[] GetPartHeader(int length)
 	{
-		return System.Text.Encoding.Default.GetBytes(string.Format("\r\n{0}\r\nContent-Length: {1}\r\n\r\n", DefaultBoundary, length));
+		return System.Text.Encoding.Default.GetBytes(string.Format("\r\n--{0}\r\nContent-Length: {1}\r\n\r\n", DefaultBoundary, length));
 	}
 
 	public static string BuildHttpUrl(int port)

@@ -46,13 +46,13 @@ public static class NetworkHelper
 	}
 
 	/// <summary>
-	/// Example: length 512 gives "\r\nGardalorBoundary\r\nContent-Length: 512\r\n\r\n";
+	/// Example: length 512 gives "\r\n--GardalorBoundary\r\nContent-Length: 512\r\n\r\n";
 	/// Encoding.Default is the machine's ANSI code page, which is enough because the header is
 	/// ASCII only.
 	/// </summary>
 	public static byte[] BuildPartHeader(int length)
 	{
-		return Encoding.Default.GetBytes(string.Format("\r\n{0}\r\nContent-Length: {1}\r\n\r\n", DefaultBoundary, length));
+		return Encoding.Default.GetBytes(string.Format("\r\n--{0}\r\nContent-Length: {1}\r\n\r\n", DefaultBoundary, length));
 	}
 
 	public static string BuildHttpUrl(int port)

@@ -114,7 +114,7 @@ public static class WebUtilities
 
 	public static byte[] GetPartHeader(int contentLength)
 	{
-		return Encoding.Default.GetBytes($"\r\n{"GardalorBoundary"}\r\nContent-Length: {contentLength}\r\n\r\n");
+		return Encoding.Default.GetBytes($"\r\n--{"GardalorBoundary"}\r\nContent-Length: {contentLength}\r\n\r\n");
 	}
 
 	public static int ClampValue(int value)

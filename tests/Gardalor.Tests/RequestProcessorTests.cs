@@ -133,6 +133,15 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void EachReplyPartOpensWithTheDelimiterOfTheBoundaryThatTheReplysContentTypeDeclares()
+		{
+			// A multipart delimiter line is "--" and the boundary (RFC 2046).
+			var boundary = HttpHelper.MultipartContentType.Split('=')[1];
+			foreach (var header in new[] { HttpHelper.GetPartHeader(3), WebUtilities.GetPartHeader(3) })
+				Assert.StartsWith("\r\n--" + boundary + "\r\n", System.Text.Encoding.ASCII.GetString(header));
+		}
+
+		[Fact]
 		public void APayloadIsReadOnlyWhenItHoldsTypesThatTheMessagesCarry()
 		{
 			foreach (var splitter in new FrameSplitter[] { new RawFrameSplitter(), new FormatterPayloadCodec() })
