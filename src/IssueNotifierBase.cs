@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using Gardalor.SelfDiagnostics.Issues;
 
 public abstract class IssueNotifierBase : IDisposable, IIssueNotifier, IReleasableResource
@@ -7,10 +8,11 @@ public abstract class IssueNotifierBase : IDisposable, IIssueNotifier, IReleasab
 	public event IssueReportedHandler IssueCleared;
 
 	/// <summary>
-	/// Shared by every issue this notifier handles, so raising one issue and resolving another uses
-	/// the same flag.
+	/// True while an issue this notifier raised is not cleared; issues are told apart by their Guid,
+	/// so resolving one leaves another raised.
 	/// </summary>
 	protected bool isRaised;
+	private readonly ConcurrentDictionary<Guid, bool> raisedIssues = new ConcurrentDictionary<Guid, bool>();
 
 	public virtual void Check()
 	{}
@@ -35,19 +37,21 @@ public abstract class IssueNotifierBase : IDisposable, IIssueNotifier, IReleasab
 	}
 	protected void RaiseIssue(InternalIssue issue)
 	{
+		raisedIssues[issue.Guid] = true;
 		isRaised = true;
 		IssueRaised?.Invoke(issue);
 	}
 	protected void ClearIssue(InternalIssue issue)
 	{
-		isRaised = false;
+		raisedIssues.TryRemove(issue.Guid, out _);
+		isRaised = !raisedIssues.IsEmpty;
 		IssueCleared?.Invoke(issue);
 	}
 	protected void ResolveIssue(InternalIssue issue)
 	{
-		// A resolve with nothing raised is dropped, so IssueCleared never fires without an earlier
+		// A resolve of an issue not raised is dropped, so IssueCleared never fires without an earlier
 		// IssueRaised.
-		if (isRaised == false)
+		if (!raisedIssues.ContainsKey(issue.Guid))
 		{
 			return;
 		}
