@@ -135,8 +135,10 @@ public sealed class SequenceArchiveMerger
             }
 
             // Merged ranges are collected apart from the existing set so that it is not changed
-            // while it is enumerated.
-            merged.Add(combined);
+            // while it is enumerated. Two incoming ranges that absorbed the same existing range share
+            // its start, and the set keeps one of them, so the one kept takes the later end.
+            if (!merged.Add(combined) && merged.TryGetValue(combined, out var kept) && combined.EndDateTime > kept.EndDateTime)
+                kept.EndDateTime = combined.EndDateTime;
         }
 
         // A range may be listed twice when both cases match; the Contains check makes the second

@@ -228,6 +228,16 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void TwoIntervalsOfOneCallThatReachTheSameKnownRangeKeepTheLaterEnd()
+		{
+			var gate = Guid.NewGuid();
+			var merger = new SequenceArchiveMerger();
+			merger.AddIntervals(new System.Collections.Generic.List<ArchiveDateTimeInterval> { Interval(gate, 1, 10) });
+			merger.AddIntervals(new System.Collections.Generic.List<ArchiveDateTimeInterval> { Interval(gate, 5, 6), Interval(gate, 8, 20) });
+			Assert.Equal(new DateTime(2026, 3, 20, 20, 0, 0), Assert.Single(merger.AllDays).EndDateTime);
+		}
+
+		[Fact]
 		public void AnIntervalInsideTheLastRangeOfTheSameCallKeepsItsEnd()
 		{
 			var gate = Guid.NewGuid();
