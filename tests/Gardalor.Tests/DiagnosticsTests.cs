@@ -103,5 +103,26 @@ namespace Gardalor.Tests
 			Assert.Equal("release/3.6", repositories[0].BranchName);
 			Assert.Equal(40, repositories[1].LastCommitHash.Length);
 		}
+
+		[Fact]
+		public void ChannelStatisticsLogLeftByAnEarlierRunIsContinuedFromItsHeaderTime()
+		{
+			var dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			new Gardalor.Log.LogService.BinaryLogWriter<JoystickState>("channels.blog", dir).LogInfo(new JoystickState());
+			new Gardalor.Log.LogService.BinaryLogWriter<JoystickState>("channels.blog", dir).LogInfo(new JoystickState());
+
+			var bytes = System.IO.File.ReadAllBytes(System.IO.Path.Combine(dir, "channels.blog"));
+			using (var reader = new RecordReader(new System.IO.MemoryStream(bytes, 0, bytes.Length, false, true)))
+			{
+				reader.GetCurrentItem();
+				for (int i = 0; i < 2; i++)
+				{
+					Assert.True(reader.TryReadNext(out var record));
+					Assert.InRange(record.Timestamp.UtcDateTime, DateTime.UtcNow.AddMinutes(-2), DateTime.UtcNow.AddMinutes(2));
+				}
+				Assert.False(reader.TryReadNext(out _));
+			}
+			System.IO.Directory.Delete(dir, true);
+		}
 	}
 }

@@ -45,7 +45,7 @@ namespace Gardalor.Log.LogService
                 throw new ArgumentException($"Argument {nameof(data)} have wrong type: {data.GetType().Name} but should be {typeof(T).Name}");
             }
 
-            if (!File.Exists(_fullPath))
+            if (!File.Exists(_fullPath) || _currentHeader == null)
             {
                 CreateNewLogFile();
             }
@@ -107,10 +107,15 @@ namespace Gardalor.Log.LogService
                     Directory.CreateDirectory(_logFilePath);
                 }
 
-                // Another writer may have created the file between the caller's check and here;
-                // returning keeps its header.
+                // The file may be left by a previous run or created by another writer between the
+                // caller's check and here; its header is read back and kept.
                 if (File.Exists(_fullPath))
                 {
+                    using (var logFileStream = new FileStream(_fullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (var logFileReader = new BinaryReader(logFileStream))
+                    {
+                        _currentHeader = FileHeader.Deserialize(logFileReader.ReadBytes(FileHeader.HeaderSize + sizeof(int)), 0);
+                    }
                     return;
                 }
 
@@ -123,8 +128,7 @@ namespace Gardalor.Log.LogService
                 return;
             }
 
-            // _currentHeader is set only when this instance created the file. If the file existed
-            // from a previous run, offsets are measured from the default header time.
+            // A file created here gets a new header.
             _currentHeader = FileHeader.CreateCurrent(_serializer.UnmanagedSize);
             WriteBytes(_currentHeader.Serialize());
         }
