@@ -124,5 +124,29 @@ namespace Gardalor.Tests
 			}
 			System.IO.Directory.Delete(dir, true);
 		}
+
+		[Fact]
+		public void ChannelStatisticsLogPastItsTwoByteMinuteOffsetsIsRotatedBeforeTheNextRecord()
+		{
+			var dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			var path = System.IO.Path.Combine(dir, "channels.blog");
+			new Gardalor.Log.LogService.BinaryLogWriter<JoystickState>("channels.blog", dir).LogInfo(new JoystickState());
+			var old = System.IO.File.ReadAllBytes(path);
+			BitConverter.GetBytes(DateTime.UtcNow.AddDays(-50).ToBinary()).CopyTo(old, 12);
+			System.IO.File.WriteAllBytes(path, old);
+
+			new Gardalor.Log.LogService.BinaryLogWriter<JoystickState>("channels.blog", dir).LogInfo(new JoystickState());
+
+			Assert.True(System.IO.File.Exists(path + ".1"));
+			var bytes = System.IO.File.ReadAllBytes(path);
+			using (var reader = new RecordReader(new System.IO.MemoryStream(bytes, 0, bytes.Length, false, true)))
+			{
+				reader.GetCurrentItem();
+				Assert.True(reader.TryReadNext(out var record));
+				Assert.InRange(record.Timestamp.UtcDateTime, DateTime.UtcNow.AddMinutes(-2), DateTime.UtcNow.AddMinutes(2));
+				Assert.False(reader.TryReadNext(out _));
+			}
+			System.IO.Directory.Delete(dir, true);
+		}
 	}
 }

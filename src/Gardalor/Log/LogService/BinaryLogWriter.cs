@@ -63,7 +63,9 @@ namespace Gardalor.Log.LogService
             if(!fileInfo.Exists)
                 return;
 
-            if(fileInfo.Length < _fileSize)
+            // A file is also rotated once its header time is too old for a two-byte minute offset.
+            ushort offset;
+            if(fileInfo.Length < _fileSize && TryGetTimeOffset(out offset))
                 return;
 
             RotateLog();
@@ -140,7 +142,7 @@ namespace Gardalor.Log.LogService
 
             // Write 2 byte offset in minutes
             ushort offset;
-            // The return value is ignored. Past 65535 minutes the offset is written as 0.
+            // The return value is ignored: a file past 65535 minutes has just been rotated.
             TryGetTimeOffset(out offset);
             WriteBytes(BitConverter.GetBytes(offset));
 
