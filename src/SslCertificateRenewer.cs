@@ -17,7 +17,7 @@ public class SslCertificateRenewer
     public SslCertificateRenewer(ISingleServerConfigReader serverConfigReader)
     {
         _serverConfigReader = serverConfigReader;
-        _certificateStore = new CertificateStore(StoreName.My, StoreLocation.LocalMachine);
+        _certificateStore = new CertificateStore(StoreName.My, EnvironmentHelper.IsGuardEnabled() ? StoreLocation.CurrentUser : StoreLocation.LocalMachine);
         _timer = new Timer(CheckSertificate, null, Timeout.Infinite, Timeout.Infinite);
     }
 
