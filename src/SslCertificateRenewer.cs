@@ -53,7 +53,10 @@ public class SslCertificateRenewer
         if (_sslCertificate.Type == CertificateType.SelfGenerated)
         {
             var ssl = _certificateStore.FindBySubject(_sslCertificate.Info.Name);
-            _certificateStore.RemoveCertificateFromStore(ssl);
+            if (ssl != null)
+            {
+                _certificateStore.RemoveCertificateFromStore(ssl);
+            }
         }
 
         VideoServerFacade.DistributeCoreEvent(CoreEvent.CreateSystemEvent(
