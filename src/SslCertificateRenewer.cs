@@ -17,7 +17,7 @@ public class SslCertificateRenewer
     public SslCertificateRenewer(ISingleServerConfigReader serverConfigReader)
     {
         _serverConfigReader = serverConfigReader;
-        _certificateStore = new CertificateStore(StoreName.My, StoreLocation.LocalMachine);
+        _certificateStore = new CertificateStore(StoreName.My, EnvironmentHelper.IsGuardEnabled() ? StoreLocation.CurrentUser : StoreLocation.LocalMachine);
         _timer = new Timer(CheckSertificate, null, Timeout.Infinite, Timeout.Infinite);
     }
 
@@ -53,7 +53,10 @@ public class SslCertificateRenewer
         if (_sslCertificate.Type == CertificateType.SelfGenerated)
         {
             var ssl = _certificateStore.FindBySubject(_sslCertificate.Info.Name);
-            _certificateStore.RemoveCertificateFromStore(ssl);
+            if (ssl != null)
+            {
+                _certificateStore.RemoveCertificateFromStore(ssl);
+            }
         }
 
         VideoServerFacade.DistributeCoreEvent(CoreEvent.CreateSystemEvent(
