@@ -39,7 +39,11 @@ internal sealed class GroupExclusionRule : ObjectRule
         foreach (ObjectModel2 child in excluded)
         {
             group.ObjectsModels.Remove(child);
+            group.Objects.Remove(child.BaseObject);
         }
+        // The count is summed again, as the group's constructor sums it, so that it also drops by
+        // what was removed inside the nested groups that stay.
+        group.IncludedObjectsCount = Enumerable.Sum<ObjectModel2>(group.ObjectsModels, (ObjectModel2 c) => c.IncludedObjectsCount);
         // A group whose children were all excluded is itself excluded; an already empty group is
         // excluded too.
         return !Enumerable.Any<ObjectModel2>(group.ObjectsModels);

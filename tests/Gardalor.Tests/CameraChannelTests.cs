@@ -264,5 +264,30 @@ namespace Gardalor.Tests
 				Thread.Sleep(20);
 			Assert.Equal(new[] { 0, 1, 0, 0 }, camera.Outputs);
 		}
+
+		[Fact]
+		public void AGroupOnAPlanKeepsOnlyTheCamerasOfTheConfigInItsObjectsAndItsCount()
+		{
+			var channels = new ChannelsConfig();
+			var channel = new SecChannel { Id = Guid.NewGuid(), Name = "Camera 2", DevTypeId = VirtualCameraDevType.TypeId };
+			channels.AddChannel(null, channel);
+			var kept = new Gis.CameraObject { ChannelId = channel.Id };
+			var inner = new Gis.GroupingObject { Objects = { kept, new Gis.CameraObject { ChannelId = Guid.NewGuid() } } };
+			var outer = new Gis.GroupingObject { Objects = { inner, new Gis.CameraObject { ChannelId = Guid.NewGuid() } } };
+			SessionContext.SetCurrentCredentialsAndUser(ServerConnection.Default, new User { Name = "op", Group = new UserGroup { Name = "operators" } });
+			try
+			{
+				var group = new GroupModel(outer);
+				Assert.Equal(3, group.IncludedObjectsCount);
+				Assert.True(new ObjectRuleChecker(channels).PassesRules(group));
+				Assert.Equal(1, group.IncludedObjectsCount);
+				Assert.Equal(new Gis.BaseObject[] { inner }, outer.Objects);
+				Assert.Equal(new Gis.BaseObject[] { kept }, inner.Objects);
+			}
+			finally
+			{
+				SessionContext.ResetCredentials();
+			}
+		}
 	}
 }
