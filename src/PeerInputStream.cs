@@ -23,7 +23,7 @@ public class PeerInputStream : Stream
 			_channelId = channelId;
 			_requestId = requestId;
 			_buffer = _bytesMemoryManager.CreateReferencedBytes(0);
-			_peerConnection.StatusChanged += OnMessageReceived;
+			_peerConnection.Connected += OnMessageReceived;
 		}
 
 
@@ -63,7 +63,7 @@ public class PeerInputStream : Stream
 
 		protected override void Dispose(bool disposing)
 		{
-			_peerConnection.StatusChanged -= OnMessageReceived;
+			_peerConnection.Connected -= OnMessageReceived;
 			_buffer.Dispose();
 			_dataAvailable.Dispose();
 		}
@@ -174,7 +174,7 @@ public class PeerInputStream : Stream
 		}
 	
 
-		private void OnMessageReceived(object sender, IPeerMessageEventArgs arg)
+		private void OnMessageReceived(object sender, PeerMessageEventArgs arg)
 		{
 			try
 			{
