@@ -108,6 +108,11 @@ public class PeerInputStream : Stream
 				return true;
 			}
 
+			// The reset comes before the empty-queue check, so that a signal left by an earlier
+			// message cannot end the wait at once, while a message or close that arrives after the
+			// check still does.
+			_dataAvailable.Reset();
+
 			if (_payloadQueue.IsEmpty)
 			{
 				if (_isClosed)
@@ -115,11 +120,7 @@ public class PeerInputStream : Stream
 					return false;
 				}
 
-				// The reset comes before the wait so that a signal left by an earlier message
-				// cannot end it at once. ReadTimeout defaults to 0, so unless it is set the wait
-				// does not block.
-				_dataAvailable.Reset();
-
+				// ReadTimeout defaults to 0, so unless it is set the wait does not block.
 				if (!_dataAvailable.WaitOne(ReadTimeout))
 				{
 					return false;

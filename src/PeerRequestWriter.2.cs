@@ -169,12 +169,14 @@ public class PeerRequestWriter : Stream
 	{
 		if( buffer.Length >= count ) return true;
 
+		// Reset before the empty-queue check, so a message or close that arrives after the check
+		// still ends the wait.
+		dataAvailableEvent.Reset();
 		if( payloadQueue.IsEmpty )
 		{
 			// Closed and the queue is drained, so no more data can come.
 			if( closeReceived ) return false;
 
-			dataAvailableEvent.Reset();
 			// The default ReadTimeout is 0, so this only polls; Timeout.Infinite waits without
 			// limit.
 			if( !dataAvailableEvent.WaitOne( ReadTimeout ) ) return false;

@@ -92,13 +92,15 @@ public class PeerRequestWriter : Stream
         if (_buffer.Length >= count)
             return true;
 
+        // Reset before the empty-queue check, so a message or close that arrives after the check
+        // still ends the wait.
+        _messageReceived.Reset();
         if (_messages.IsEmpty)
         {
             // Closed with nothing queued: the reader gets only what is buffered.
             if (_isClosed)
                 return false;
 
-            _messageReceived.Reset();
             // Waits at most ReadTimeout ms; the default 0 only polls, -1 waits indefinitely.
             if (!_messageReceived.WaitOne(ReadTimeout))
                 return false;
