@@ -247,18 +247,20 @@ class Mp4FrameSaver : ArchiveExportBase
 
 			try
 			{
-				// Failures are logged and not rethrown, so a failed join or move leaves no
-				// destination file and raises no error to the caller.
+				// Failures are logged and rethrown, so a failed join or move, which leaves no
+				// destination file, fails the call.
 				File.Move(concatenatedFile, destinationFile);
 			}
 			catch (Exception ex)
 			{
 				_logger.LogException(ex, "Error occurred. Video segments concatenation. " + string.Format("Move file. Source file: ({0}) Destination file:({1})", concatenatedFile, destinationFile));
+				throw;
 			}
 		}
 		catch (Exception ex)
 		{
 			_logger.LogException(ex, "Error occurred. Video segments concatenation. " + string.Format("Destination file: ({0}).", destinationFile));
+			throw;
 		}
 	}
 

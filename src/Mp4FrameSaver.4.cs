@@ -242,11 +242,13 @@ internal class Mp4FrameSaver : ArchiveExportWriter
             catch (Exception ex)
             {
                 _logger.LogException(ex, "Error occurred. Video segments concatenation. " + string.Format("Move file. Source file: ({0}) Destination file:({1})", concatenatedFile, destinationPath));
+                throw;
             }
         }
         catch (Exception ex)
         {
             _logger.LogException(ex, "Error occurred. Video segments concatenation. " + string.Format("Destination file: ({0}).", destinationPath));
+            throw;
         }
     }
 
