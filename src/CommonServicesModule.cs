@@ -17,9 +17,8 @@ public class CommonServicesModule : RegistrationModule
 	{
 		serviceRegistrator.RegisterService<IKeyRegistry, ExpiringKeyService>();
 		serviceRegistrator.RegisterService<IRequestAuthenticator, DefaultServerConnectionFactory>();
-		// The time zone service gets its own new config holder rather than the one the container
-		// resolves.
-		serviceRegistrator.RegisterInstance<ITimeZoneService>(new TimeZoneService(new CommonConfigHolder()));
+		// The time zone service reads the config holder that the container resolves.
+		serviceRegistrator.RegisterService<ITimeZoneService, TimeZoneService>();
 		serviceRegistrator.RegisterService<ISelfDiagnosticsReporter2, DefaultConfigurator>();
 		serviceRegistrator.RegisterService<IServerLifecycle, SelfDiagnosticsLifecycle>();
 		serviceRegistrator.RegisterService<ICoreEventDistributor, CoreEventDistributor>();

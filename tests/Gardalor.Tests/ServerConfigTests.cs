@@ -43,6 +43,23 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void TheProgramsTimeZoneServiceFollowsTheServersConfig()
+		{
+			var config = TestConfig.ProgramServices.GetService<ICommonConfigReader>().GetCommonConfig();
+			var timeZones = TestConfig.ProgramServices.GetService<ITimeZoneService>();
+			var considered = config.ConsiderTimeZones;
+			config.ConsiderTimeZones = true;
+			try
+			{
+				Assert.True(timeZones.ConsiderTimeZones);
+			}
+			finally
+			{
+				config.ConsiderTimeZones = considered;
+			}
+		}
+
+		[Fact]
 		public void AConfigReadWithoutItsUserListSignsNobodyIn()
 		{
 			var config = new CommonConfig("");
