@@ -151,6 +151,17 @@ namespace Gardalor.Tests
 		}
 
 		[Fact]
+		public void ServerWithoutExternalAddressGetsNoExternalUrl()
+		{
+			var server = new Gardalor.Config.SecServer();
+			server.ServerNetworkInfo.Ip = "10.1.1.1";
+			server.ServerNetworkInfo.Port = 8080;
+			var urls = server.GetServerUrls(NetworkProtocol.Http);
+			Assert.Equal("http://10.1.1.1:8080", urls.LocalUrl);
+			Assert.Equal("", urls.ExternalUrl);
+		}
+
+		[Fact]
 		public void AddressIsBlockedAfterMoreThanTwentyBadRequestsInThreeSeconds()
 		{
 			var guard = new FloodGuard();

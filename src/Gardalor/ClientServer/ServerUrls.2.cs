@@ -49,7 +49,7 @@ namespace Gardalor.ClientServer
             int localPort = networkProtocol == NetworkProtocol.Http ? localHttpPort : localHttpsPort;
             int externalPort = networkProtocol == NetworkProtocol.Http ? externalHttpPort : externalHttpsPort;
             LocalUrl = HttpHelper.BuildUrl(localHostName, localPort, networkProtocol);
-            ExternalUrl = HttpHelper.BuildUrl(externalHostName, externalPort, networkProtocol);
+            ExternalUrl = string.IsNullOrEmpty(externalHostName) ? string.Empty : HttpHelper.BuildUrl(externalHostName, externalPort, networkProtocol);
         }
 
         public ServerUrls(ServerLocation serverLocation, NetworkProtocol networkProtocol)
