@@ -5,8 +5,8 @@ public class CommonServicesModule : RegistrationModule
 	public override void RegisterModules(IComponentRegistry moduleRegistrator,
 		IEnvironment environment)
 	{
-		// This order registers the common modules; core services come after the notification
-		// visitor.
+		// This order registers the common modules; core services come after the read-only state
+		// handler.
 		moduleRegistrator.RegisterComponent<ReadOnlyStateHandler>();
 		moduleRegistrator.RegisterComponent<CoreServicesModule>();
 		moduleRegistrator.RegisterComponent<ExternalSystemModule>();
